@@ -1,0 +1,23 @@
+namespace ALRINOR.Zeno.Framework
+{
+    /// <summary>
+    /// 画面遷移の導線
+    /// </summary>
+    public enum PageNavigationType
+    {
+        /// <summary>
+        /// 前の画面に戻る方法
+        /// </summary>
+        Previous,
+
+        /// <summary>
+        /// 次の画面に移る方法
+        /// </summary>
+        Next,
+
+        /// <summary>
+        /// 画面から出て行く方法
+        /// </summary>
+        Cancel
+    }
+}

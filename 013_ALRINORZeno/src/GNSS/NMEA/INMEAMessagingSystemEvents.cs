@@ -1,0 +1,7 @@
+namespace ALRINOR.Zeno.GNSS.NMEA
+{
+    internal interface INMEAMessagingSystemEvents
+    {
+        event NMEAMessagingSystemEvents.OnNewNMEAMessageEventHandler OnNewNMEAMessage;
+    }
+}

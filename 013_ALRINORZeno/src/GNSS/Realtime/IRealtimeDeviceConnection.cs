@@ -1,0 +1,9 @@
+using System;
+
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal interface IRealtimeDeviceConnection
+    {
+        RealtimeDeviceConnectionType Type { get; }
+    }
+}

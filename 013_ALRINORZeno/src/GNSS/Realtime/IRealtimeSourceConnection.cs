@@ -1,0 +1,7 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal interface IRealtimeSourceConnection
+    {
+        RealtimeSourceConnectionType Type { get; }
+    }
+}

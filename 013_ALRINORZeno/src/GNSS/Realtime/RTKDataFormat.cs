@@ -1,0 +1,21 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    /// <summary>
+    /// Any and None sit at the two ends, so new formats added between them shift None's value.
+    /// </summary>
+    internal enum RTKDataFormat
+    {
+        Any,
+        SBAS,
+        CMRPlus,
+        Alrinor4G,
+        AlrinorCMR,
+        CMR,
+        RTCM_v3,
+        RTCM_1_2_v2,
+        RTCM_9_2_v2,
+        RTCM_18_19_v2,
+        RTCM_20_21_v2,
+        None
+    }
+}

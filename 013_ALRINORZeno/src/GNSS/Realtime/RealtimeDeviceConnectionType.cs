@@ -1,0 +1,10 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal enum RealtimeDeviceConnectionType
+    {
+        ComPort,
+        Bluetooth,
+        InternalGSM,
+        USBPort
+    }
+}

@@ -1,0 +1,9 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal enum RealtimeDeviceType
+    {
+        GSM,
+        CDMA,
+        InternalGSMModem
+    }
+}

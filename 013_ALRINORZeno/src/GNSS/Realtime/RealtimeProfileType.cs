@@ -1,0 +1,11 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal enum RealtimeProfileType
+    {
+        Unknown,
+        SBAS,
+        Radio,
+        DialUp,
+        Internet
+    }
+}

@@ -1,0 +1,10 @@
+namespace ALRINOR.Zeno.GNSS.Realtime
+{
+    internal enum RealtimeSourceConnectionType
+    {
+        Internet,
+        DialUp,
+        Radio,
+        SBAS
+    }
+}

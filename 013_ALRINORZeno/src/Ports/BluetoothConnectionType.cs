@@ -1,0 +1,8 @@
+namespace ALRINOR.Zeno.Ports
+{
+    public enum BluetoothConnectionType
+    {
+        Incoming,
+        Outgoing
+    }
+}

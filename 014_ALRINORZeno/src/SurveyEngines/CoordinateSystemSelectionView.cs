@@ -1,0 +1,89 @@
+using System;
+using System.Reflection;
+ 
+using Android.App;
+using Android.OS;
+using Android.Content;
+using Android.Graphics;
+using Android.Locations;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using Log4NetAdapter = log4net.LogManager;
+using log4net;
+using MvvmCross.Binding.BindingContext;
+using MvvmCross.Droid.FullFragging.Fragments;
+using MvvmCross.Binding.Droid.Views;
+ 
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.SurveyDevices;
+ 
+namespace ALRINOR.Zeno.SurveyEngines
+{
+  [Activity ( Icon = "@drawable/settings" )]
+  public class CoordinateSystemSelectionView : MvxDialogFragment
+  {
+    private static readonly ILog log = Log4NetAdapter.GetLogger ( MethodBase.GetCurrentMethod ().DeclaringType );
+
+    private ActionMode  m_actionMode = null;
+    private MvxListView  m_lvCoordSystems = null;
+
+    private IMenuItem m_menuItmSettings = null;
+    private IMenuItem m_menuItmDelServer = null;
+    private IMenuItem m_menuItmAddServer = null;
+
+    private IMultiSelectionViewModel  m_viewModel = null;
+
+    private ActionModeCallback m_actionModeCallback = null;
+
+    /// <summary>
+    /// Uses the application context, so the toast does not depend on the dialog's activity.
+    /// </summary>
+    private void WizardPage_OnError ( string Message )
+    {
+      Toast.MakeText ( Android.App.Application.Context, Message, ToastLength.Short ).Show ();
+    }
+
+    private void Dialog_OnClosed ( DialogViewResult eResult )
+    {
+      Dismiss();
+    }
+
+    public override Dialog OnCreateDialog ( Bundle savedState )
+    {
+      // Built outside the try, so a dialog is always returned, even if setup failed.
+      AlertDialog.Builder dialog = new AlertDialog.Builder(MvvmCross.Platform.Mvx.Resolve<MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity>().Activity);
+
+      try
+      {
+        // Must precede the BindingInflate calls, which use this context.
+        EnsureBindingContextSet(savedState);
+
+        ( (IDialogEvents)ViewModel ).OnClosed += Dialog_OnClosed;
+
+        Android.Views.View parentView = (BindingContext as MvvmCross.Binding.Droid.BindingContext.MvxAndroidBindingContext)
+                                                  .BindingInflate(Resource.Layout.coordinate_system_selection, null);
+
+        RelativeLayout buttonsHolder = parentView.FindViewById<RelativeLayout>(Resource.Id.rlDialogButtonHolder);
+
+        // Inflated through the binding context, so OK and Cancel bind to this view model. They are
+        // placed in rlDialogButtonHolder.
+        Android.Views.View child1 = (BindingContext as MvvmCross.Binding.Droid.BindingContext.MvxAndroidBindingContext)
+                                    .BindingInflate(Resource.Layout.ok_cancel_button, null);
+
+        buttonsHolder.AddView(child1);
+
+        dialog.SetTitle ( ( (IDialogViewModel)ViewModel ).Title );
+        dialog.SetView ( parentView );
+      }
+      catch(Exception exc)
+      {
+        log.Error ( exc );
+      }
+      
+      return dialog.Create();
+    }
+  }
+}

@@ -1,0 +1,70 @@
+namespace ALRINOR.Zeno.SurveyEngines
+{
+    #region Assemblies
+
+    using System;
+    using System.Reflection;
+    using Android.App;
+    using Android.OS;
+    using Android.Views;
+    using Android.Widget;
+    using Framework;
+    using log4net;
+    using MvvmCross.Binding.Droid.BindingContext;
+    using MvvmCross.Droid.FullFragging.Fragments;
+    #endregion
+
+    /// <summary>
+    /// Wizard page for naming a new profile. The error handler attached in OnCreateView is removed
+    /// in OnDestroyView.
+    /// </summary>
+    public class NewProfileView : MvxFragment
+    {
+        #region Variables
+
+        // READONLY
+        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        #endregion
+        #region Private Events
+
+        private void WizardPage_OnError(string Message)
+        {
+            Toast.MakeText(Application.Context, Message, ToastLength.Short).Show();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns null if inflation fails, after logging the error.
+        /// </summary>
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            try
+            {
+                base.OnCreateView(inflater, container, savedInstanceState);
+                ((IPageValidationEvents)ViewModel).OnError += new PageValidationEvents.OnErrorEventHandler(WizardPage_OnError  );
+                return this.BindingInflate(Resource.Layout.rtk_new_profile, null);
+            }
+            catch (Exception ex)
+            {
+                log.Error(null, ex);
+            }
+            return null;
+        }
+
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            try
+            {
+                ((IPageValidationEvents)ViewModel).OnError -= new PageValidationEvents.OnErrorEventHandler(WizardPage_OnError);
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex);
+            }
+        }
+
+    }
+}

@@ -1,0 +1,31 @@
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.Util;
+using Android.Views;
+using Android.Runtime;
+using Android.Graphics;
+using Android.Animation;
+
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Platform;
+
+using Android.App;
+using MvvmCross.Platform.Platform;
+using Android.Widget;
+
+using log4net;
+
+namespace ALRINOR.Zeno.UIControls.Platform.Android
+{
+    /// <summary>
+    /// Linear layout that picks each child's template from its item's type through a
+    /// DataTemplateSelector.
+    /// </summary>
+    public class DataTemplateLinearLayout : MvxLinearLayout
+    {
+        public DataTemplateLinearLayout(global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs) : base(context, attrs, new DataTemplateSelector(context))
+        {
+           
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.IO;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.ZenoMobile.PCL.Core.Models;
+using ALRINOR.Zeno.ZenoMobile.PCL.Core.Interfaces;
+
+namespace ALRINOR.Zeno.ZenoMobile
+{
+    public class KmlExportControllerCloudStorage : KmlExportController
+    {
+        public override void OnFolderSelected(string path)
+        {
+            // The archive folder is cleared and recreated so only this export's files are present.
+            string archivFolder = AppUtilities.GetCacheFolder() + "Archive/";
+            if (Directory.Exists(archivFolder))
+            {
+                Directory.Delete(archivFolder, true);
+            }
+            Directory.CreateDirectory(archivFolder);
+
+            OnFolderSelectedFinished += (folder) =>
+            {
+            };
+
+            // Export goes to the local cache folder, not the selected path.
+            base.OnFolderSelected(archivFolder);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using log4net;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Map;
+using MvvmCross.Core.ViewModels;
+using System;
+
+namespace ALRINOR.Zeno.ZenoMobile
+{
+    internal class LayerAttributesCadViewModel : LayerAttributesBaseViewModel
+    {
+        protected override void Initialize(IMvxBundle parameters)
+        {
+            try
+            {
+                // The index parameter is "layerIndex,subLayerIndex"; a missing comma makes
+                // strIndex[1] throw, which is caught and logged, leaving AttributesTable unset.
+                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                int layerIndex = int.Parse(strIndex[0]);
+                int subLayerIndex = int.Parse(strIndex[1]);
+
+                IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
+                ICompositeLayer layerGroup = zenoApp.Map.GetLayer(layerIndex) as ICompositeLayer;
+                // The sub-layer index counts only real layers of the composite, so virtual layers
+                // must not be opened through this view model.
+                ICadLayer typedLayer = layerGroup.GetLayer(subLayerIndex) as ICadLayer;
+
+                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex);
+            }
+        }
+
+        /// <summary>
+        /// Returns null when the layer is not an ICadLayer or its object class is not a table.
+        /// </summary>
+        public override ITable GetLayerAttributesTable(ILayer layer)
+        {
+            return (layer as ICadLayer).ObjectClass as ITable;
+        }
+    }
+}

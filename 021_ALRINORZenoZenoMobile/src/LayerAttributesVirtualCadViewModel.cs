@@ -1,0 +1,47 @@
+using log4net;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Map;
+using MvvmCross.Core.ViewModels;
+using System;
+
+namespace ALRINOR.Zeno.ZenoMobile
+{
+    internal class LayerAttributesVirtualCadViewModel : LayerAttributesBaseViewModel
+    {
+        private int m_layerIndex;
+        private int m_subLayerIndex;
+
+        protected override void Initialize(IMvxBundle parameters)
+        {
+            try
+            {
+                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                this.m_layerIndex = int.Parse(strIndex[0]);
+                IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
+                ICadDrawingLayer parentLayer = zenoApp.Map.GetLayer(m_layerIndex) as ICadDrawingLayer;
+                this.m_subLayerIndex = int.Parse(strIndex[1]);
+                // The incoming sub-layer index counts real layers first and virtual layers after
+                // them, so subtracting the real count gives the position in the virtual list.
+                // Example: 3 real layers and index 4 gives virtual index 1.
+                this.m_subLayerIndex -= (parentLayer as ICompositeLayer).NumLayers;
+
+                // The order of this list must match the order used when the combined index was
+                // built, or the wrong virtual layer is opened.
+                System.Collections.Generic.List<ILayer> lstVirtualLayers = LayerSettingsCadDrawingViewModel.GetVirtualLayers(parentLayer);
+
+                IVirtualCadLayer virtualLayer = lstVirtualLayers[m_subLayerIndex] as IVirtualCadLayer;
+                this.AttributesTable = this.GetLayerAttributesTable(virtualLayer);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex);
+            }
+        }
+
+        public override ITable GetLayerAttributesTable(ILayer layer)
+        {
+            return (layer as IVirtualCadLayer).ObjectClass as ITable;
+        }
+    }
+}

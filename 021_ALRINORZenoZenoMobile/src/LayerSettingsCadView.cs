@@ -1,0 +1,17 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace ALRINOR.Zeno.ZenoMobile
+{
+    /// <summary>
+    /// Layer settings for CAD layers, with no changes to the base.
+    /// </summary>
+    [Activity(Icon = "@drawable/settings")]
+    class LayerSettingsCadView : LayerSettingsBaseView
+    {
+    }
+}
