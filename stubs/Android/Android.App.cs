@@ -107,7 +107,7 @@ namespace Android.App
 	}
 
 	/// <summary>The app's AndroidManifest.xml (next to the program), if present.</summary>
-	internal static class Manifest
+	internal static class AppManifest
 	{
 		static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 		static XDocument doc;

@@ -136,18 +136,18 @@ namespace Android.Content.PM
 
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			if (packageName != Manifest.Package)
+			if (packageName != AppManifest.Package)
 				throw new NameNotFoundException(packageName);
-			return new PackageInfo { PackageName = packageName, VersionName = Manifest.VersionName, VersionCode = Manifest.VersionCode, ApplicationInfo = GetApplicationInfo(packageName, flags) };
+			return new PackageInfo { PackageName = packageName, VersionName = AppManifest.VersionName, VersionCode = AppManifest.VersionCode, ApplicationInfo = GetApplicationInfo(packageName, flags) };
 		}
 
 		public PackageInfo GetPackageInfo(string packageName, int flags) { return GetPackageInfo(packageName, (PackageInfoFlags)flags); }
 
 		public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
 		{
-			if (packageName != Manifest.Package)
+			if (packageName != AppManifest.Package)
 				throw new NameNotFoundException(packageName);
-			return new ApplicationInfo { PackageName = packageName, MetaData = flags.HasFlag(PackageInfoFlags.MetaData) ? Manifest.MetaData : null, DataDir = DataRoot.Path };
+			return new ApplicationInfo { PackageName = packageName, MetaData = flags.HasFlag(PackageInfoFlags.MetaData) ? AppManifest.MetaData : null, DataDir = DataRoot.Path };
 		}
 
 		/// <summary>The device's features: location, Bluetooth and Wi-Fi are present.</summary>

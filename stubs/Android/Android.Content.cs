@@ -384,7 +384,7 @@ namespace Android.Content
 		protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
 		public virtual Context ApplicationContext { get { return Application.Context; } }
-		public virtual string PackageName { get { return Manifest.Package; } }
+		public virtual string PackageName { get { return AppManifest.Package; } }
 		public virtual Resources Resources { get { return Resources.System; } }
 		public virtual AssetManager Assets { get { return AssetManager.Instance; } }
 		public virtual PackageManager PackageManager { get { return PackageManager.Instance; } }

@@ -131,6 +131,10 @@ namespace Android.Content
 				case Context.VibratorService: return new Android.OS.Vibrator();
 				case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
 				case Context.LayoutInflaterService: return Android.Views.LayoutInflater.From(context);
+				case Context.LocationService: return (Java.Lang.Object)Activator.CreateInstance(typeof(Android.Locations.LocationManager), true);
+				case Context.SensorService: return (Java.Lang.Object)Activator.CreateInstance(typeof(Android.Hardware.SensorManager), true);
+				case Context.WifiService: return (Java.Lang.Object)Activator.CreateInstance(typeof(Android.Net.Wifi.WifiManager), true);
+				case Context.TelephonyService: return (Java.Lang.Object)Activator.CreateInstance(typeof(Android.Telephony.TelephonyManager), true);
 				default: return null;
 			}
 		}

@@ -35,3 +35,17 @@ namespace Android
 		}
 	}
 }
+
+namespace Android
+{
+	public static class Manifest
+	{
+		public static class Permission
+		{
+			public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
+			public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
+			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+			public const string Bluetooth = "android.permission.BLUETOOTH";
+		}
+	}
+}

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): Java.Lang, the base of every Java peer.
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Android.Runtime;
 
@@ -37,8 +38,29 @@ namespace Java.Lang
 			return null;
 		}
 
+		public Class Class { get { return Class.FromType(GetType()); } }
+
 		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
 		protected virtual void Dispose(bool disposing) { }
+
+		public static implicit operator Object(bool value) { return new Boolean(value); }
+		public static implicit operator Object(int value) { return new Integer(value); }
+		public static implicit operator Object(string value) { return value == null ? null : new String(value); }
+	}
+
+	public sealed class Integer : Object
+	{
+		readonly int value;
+		public Integer(int value) { this.value = value; }
+		public int IntValue() { return value; }
+		public override bool Equals(object o) { return o is Integer i && i.value == value; }
+		public override int GetHashCode() { return value; }
+		public override string ToString() { return value.ToString(global::System.Globalization.CultureInfo.InvariantCulture); }
+	}
+
+	public sealed class Math : Object
+	{
+		Math() { }
 	}
 
 	public class Enum : Object
@@ -96,6 +118,14 @@ namespace Java.Lang
 		public Type Type { get; private set; }
 		public static Class FromType(Type type) { return new Class { Type = type }; }
 		public string Name { get { return Type.FullName; } }
+
+		/// <summary>The methods the class declares under a Java name ([Register]).</summary>
+		public Java.Lang.Reflect.Method[] GetDeclaredMethods()
+		{
+			return Type.GetMethods(global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.Static | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.DeclaredOnly)
+				.Where(m => m.GetCustomAttributes(typeof(RegisterAttribute), false).Length > 0)
+				.Select(m => new Java.Lang.Reflect.Method(m)).ToArray();
+		}
 	}
 
 	public static class JavaSystem
@@ -116,7 +146,7 @@ namespace Java.Lang
 		static readonly Runtime runtime = new Runtime();
 		public static Runtime GetRuntime() { return runtime; }
 		public long TotalMemory() { return GC.GetTotalMemory(false); }
-		public long FreeMemory() { return Math.Max(0, GC.GetGCMemoryInfo().TotalAvailableMemoryBytes - GC.GetTotalMemory(false)); }
+		public long FreeMemory() { return global::System.Math.Max(0, GC.GetGCMemoryInfo().TotalAvailableMemoryBytes - GC.GetTotalMemory(false)); }
 		public long MaxMemory() { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; }
 		public void Gc() { GC.Collect(); }
 	}
@@ -189,11 +219,24 @@ namespace Java.Lang.Reflect
 	{
 		readonly global::System.Reflection.MethodInfo method;
 		public Method(global::System.Reflection.MethodInfo method) { this.method = method; }
-		public string Name { get { return method.Name; } }
+		public string Name { get { return ((Android.Runtime.RegisterAttribute)method.GetCustomAttributes(typeof(Android.Runtime.RegisterAttribute), false)[0]).Name; } }
+
 		public Java.Lang.Object Invoke(Java.Lang.Object receiver, params Java.Lang.Object[] args)
 		{
-			return method.Invoke(receiver, args) as Java.Lang.Object;
+			try
+			{
+				return method.Invoke(receiver, args) as Java.Lang.Object;
+			}
+			catch (global::System.Reflection.TargetInvocationException e)
+			{
+				throw new InvocationTargetException(e.InnerException);
+			}
 		}
+	}
+
+	public class InvocationTargetException : Java.Lang.Exception
+	{
+		public InvocationTargetException(global::System.Exception inner) : base(inner?.Message) { }
 	}
 }
 
