@@ -25,9 +25,9 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.IColor
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.IColor
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IColor(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.IColor(ALRINOR.Zeno.IClone i)
         {
             // QueryInterface is asked for the IColor interface of the same native object; no new
             // colour is created.
@@ -37,13 +37,13 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IColor to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IColor to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.IColor i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.IColor i)
         {
             // The same null-in, null-out rule applies in the other direction.
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
     }

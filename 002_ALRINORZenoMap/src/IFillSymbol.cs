@@ -13,9 +13,9 @@ namespace ALRINOR.Zeno.Map
     public class IFillSymbol : ComObject<ALRINOR.Zeno.Map.IFillSymbol>
     {
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.IFillSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.IFillSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IFillSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.IFillSymbol(ALRINOR.Zeno.IClone i)
         {
             // A null source gives null. The result comes from the native QueryInterface on the
             // same object.
@@ -25,12 +25,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IFillSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IFillSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.IFillSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.IFillSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 

@@ -13,9 +13,9 @@ namespace ALRINOR.Zeno.Map
     public class ILineSymbol : ComObject<ALRINOR.Zeno.Map.ILineSymbol>
     {
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.ILineSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.ILineSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ILineSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.ILineSymbol(ALRINOR.Zeno.IClone i)
         {
             // A null source gives null. The result comes from the native QueryInterface on the
             // same object.
@@ -25,12 +25,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ILineSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ILineSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.ILineSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.ILineSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 

@@ -13,9 +13,9 @@ namespace ALRINOR.Zeno.Map
     public class IPointSymbol : ComObject<ALRINOR.Zeno.Map.IPointSymbol>
     {
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.IPointSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.IPointSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IPointSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.IPointSymbol(ALRINOR.Zeno.IClone i)
         {
             // A null source gives null. The target interface must be supported by the native
             // object behind the source.
@@ -25,12 +25,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IPointSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IPointSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.IPointSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.IPointSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 

@@ -137,9 +137,9 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.IRgbColor
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.IRgbColor
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IRgbColor(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.IRgbColor(ALRINOR.Zeno.IClone i)
         {
             // A null source gives null. The result is whatever the native QueryInterface returns
             // for that object.
@@ -149,12 +149,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IRgbColor to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IRgbColor to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.IRgbColor i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.IRgbColor i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 

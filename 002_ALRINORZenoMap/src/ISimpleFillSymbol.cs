@@ -161,9 +161,9 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.ISimpleFillSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.ISimpleFillSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimpleFillSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimpleFillSymbol(ALRINOR.Zeno.IClone i)
         {
             if (i != null)
                 return ((ComObjectRoot)i).QueryInterface< ALRINOR.Zeno.Map.ISimpleFillSymbol>();
@@ -171,19 +171,19 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleFillSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleFillSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.ISimpleFillSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.ISimpleFillSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IPersistStream to ALRINOR.Zeno.Map.ISimpleFillSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IPersistStream to ALRINOR.Zeno.Map.ISimpleFillSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimpleFillSymbol(ALRINOR.Zeno.Map.IPersistStream i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimpleFillSymbol(ALRINOR.Zeno.IPersistStream i)
         {
             // IPersistStream reaches the same native fill symbol.
             if (i != null)
@@ -192,12 +192,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleFillSymbol to ALRINOR.Zeno.Map.IPersistStream
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleFillSymbol to ALRINOR.Zeno.IPersistStream
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IPersistStream(ALRINOR.Zeno.Map.ISimpleFillSymbol i)
+        public static explicit operator ALRINOR.Zeno.IPersistStream(ALRINOR.Zeno.Map.ISimpleFillSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IPersistStream>();
+                return i.QueryInterface<ALRINOR.Zeno.IPersistStream>();
             return null;
         }
 

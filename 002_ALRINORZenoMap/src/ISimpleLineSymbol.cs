@@ -225,9 +225,9 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.ISimpleLineSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.ISimpleLineSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimpleLineSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimpleLineSymbol(ALRINOR.Zeno.IClone i)
         {
             if (i != null)
                 return ((ComObjectRoot)i).QueryInterface< ALRINOR.Zeno.Map.ISimpleLineSymbol>();
@@ -235,19 +235,19 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleLineSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleLineSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.ISimpleLineSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.ISimpleLineSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IPersistStream to ALRINOR.Zeno.Map.ISimpleLineSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IPersistStream to ALRINOR.Zeno.Map.ISimpleLineSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimpleLineSymbol(ALRINOR.Zeno.Map.IPersistStream i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimpleLineSymbol(ALRINOR.Zeno.IPersistStream i)
         {
             // IPersistStream reaches the same native line symbol.
             if (i != null)
@@ -256,12 +256,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleLineSymbol to ALRINOR.Zeno.Map.IPersistStream
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimpleLineSymbol to ALRINOR.Zeno.IPersistStream
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IPersistStream(ALRINOR.Zeno.Map.ISimpleLineSymbol i)
+        public static explicit operator ALRINOR.Zeno.IPersistStream(ALRINOR.Zeno.Map.ISimpleLineSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IPersistStream>();
+                return i.QueryInterface<ALRINOR.Zeno.IPersistStream>();
             return null;
         }
 

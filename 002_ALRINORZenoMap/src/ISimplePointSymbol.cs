@@ -175,9 +175,9 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IClone to ALRINOR.Zeno.Map.ISimplePointSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IClone to ALRINOR.Zeno.Map.ISimplePointSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimplePointSymbol(ALRINOR.Zeno.Map.IClone i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimplePointSymbol(ALRINOR.Zeno.IClone i)
         {
             if (i != null)
                 return ((ComObjectRoot)i).QueryInterface< ALRINOR.Zeno.Map.ISimplePointSymbol>();
@@ -185,19 +185,19 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimplePointSymbol to ALRINOR.Zeno.Map.IClone
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimplePointSymbol to ALRINOR.Zeno.IClone
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IClone(ALRINOR.Zeno.Map.ISimplePointSymbol i)
+        public static explicit operator ALRINOR.Zeno.IClone(ALRINOR.Zeno.Map.ISimplePointSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IClone>();
+                return i.QueryInterface<ALRINOR.Zeno.IClone>();
             return null;
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.IPersistStream to ALRINOR.Zeno.Map.ISimplePointSymbol
+        /// Defines an explicit conversion of ALRINOR.Zeno.IPersistStream to ALRINOR.Zeno.Map.ISimplePointSymbol
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.ISimplePointSymbol(ALRINOR.Zeno.Map.IPersistStream i)
+        public static explicit operator ALRINOR.Zeno.Map.ISimplePointSymbol(ALRINOR.Zeno.IPersistStream i)
         {
             // IPersistStream is reached through the same native object, so persisting the result
             // saves this symbol.
@@ -207,12 +207,12 @@ namespace ALRINOR.Zeno.Map
         }
 
         /// <summary>
-        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimplePointSymbol to ALRINOR.Zeno.Map.IPersistStream
+        /// Defines an explicit conversion of ALRINOR.Zeno.Map.ISimplePointSymbol to ALRINOR.Zeno.IPersistStream
         /// </summary>
-        public static explicit operator ALRINOR.Zeno.Map.IPersistStream(ALRINOR.Zeno.Map.ISimplePointSymbol i)
+        public static explicit operator ALRINOR.Zeno.IPersistStream(ALRINOR.Zeno.Map.ISimplePointSymbol i)
         {
             if (i != null)
-                return i.QueryInterface<ALRINOR.Zeno.Map.IPersistStream>();
+                return i.QueryInterface<ALRINOR.Zeno.IPersistStream>();
             return null;
         }
 

@@ -23,7 +23,7 @@ namespace ALRINOR.Zeno
         }
 
         // Creates the DateTime instance from OADate value.
-        public static DateTime FromOADate(double oaDate)
+        public static DateTime FromOADate(this double oaDate)
         {
             // Negative values produce dates before the start date, which ToOADate maps back to 0.
             return oaStartDate.AddDays(oaDate);

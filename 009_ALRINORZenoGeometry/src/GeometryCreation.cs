@@ -106,11 +106,7 @@ namespace ALRINOR.Zeno.Geometry
 		}
     }
 
-	/// <summary>
-	/// This class carries the same Guid as CircularArcClass, so anything that looks up a class by
-	/// its Guid cannot tell the two apart.
-	/// </summary>
-	[Guid("4248EF0C-2986-4F0B-B102-221330EC2B77")]
+	[Guid("52162E87-F4A1-4002-BEA8-77CF19952C77")]
 	public class HelmertTransformation2DClass : IHelmertTransformation2D
 	{
 		[DllImport(DllImportConstants.dllFileName)]

@@ -76,13 +76,13 @@ namespace ALRINOR.Zeno.SpatialReferences
         public IDatum Datum1 {
             // Assigning null passes a zero pointer to the native setter, which is how the datum
             // reference is cleared.
-            set { SetProperty(IDatumTransformation_putref_Datum1, (value == null) ? System.IntPtr.Zero : value.m_ip); }
+            set { SetProperty<IDatum>(IDatumTransformation_putref_Datum1, (value == null) ? System.IntPtr.Zero : value.m_ip); }
             get { return GetProperty<IDatum>(IDatumTransformation_get_Datum1); }
         }
 
         public IDatum Datum2 {
             // Same null handling as Datum1: null becomes a zero pointer on the native side.
-            set { SetProperty(IDatumTransformation_putref_Datum2, (value == null) ? System.IntPtr.Zero : value.m_ip); }
+            set { SetProperty<IDatum>(IDatumTransformation_putref_Datum2, (value == null) ? System.IntPtr.Zero : value.m_ip); }
             get { return GetProperty<IDatum>(IDatumTransformation_get_Datum2); }
         }
 

@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 using System;
-using ALRINOR.Zeno.Core;
-using ALRINOR.System.ComInterop;
 
 namespace ALRINOR.Zeno.SpatialReferences
 {

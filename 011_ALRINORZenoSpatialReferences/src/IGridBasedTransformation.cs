@@ -37,7 +37,7 @@ namespace ALRINOR.Zeno.SpatialReferences
         public IGridBasedTransformationModel Model {
             // A null model is passed as a zero pointer, which clears the reference on the native
             // side.
-            set { SetProperty(IGridBasedTransformation_putref_Model, (value == null) ? System.IntPtr.Zero : value.m_ip);  }
+            set { SetProperty<IGridBasedTransformationModel>(IGridBasedTransformation_putref_Model, (value == null) ? System.IntPtr.Zero : value.m_ip);  }
             get { return GetProperty<IGridBasedTransformationModel>(IGridBasedTransformation_get_Model); }
         }
 

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System;
-using ALRINOR.System.ComInterop;
 
 namespace ALRINOR.Zeno.SpatialReferences
 {

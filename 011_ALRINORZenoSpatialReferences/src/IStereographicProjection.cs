@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using ALRINOR.System.Utilities;
 
 namespace ALRINOR.Zeno.SpatialReferences
 {

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System;
 using ALRINOR.Zeno.Geometry;
-using ALRINOR.System.ComInterop;
 
 namespace ALRINOR.Zeno.SpatialReferences
 {

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System;
 using System.Runtime.CompilerServices;
 using ALRINOR.Zeno.Geometry;
-using ALRINOR.System.ComInterop;
 
 namespace ALRINOR.Zeno.SpatialReferences
 {

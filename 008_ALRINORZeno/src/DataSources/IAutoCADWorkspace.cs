@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.DataSources
     /// callers can switch between the generic and CAD views of one object.
     /// </summary>
     [Guid("54F7BC94-28EB-4D27-827E-00EB4D12A47F")]
-    public class IAutoCADWorkspace : ALRINOR.Zeno.GeoDatabase.ComObject<IAutoCADWorkspace>
+    public class IAutoCADWorkspace : ALRINOR.Zeno.ComObject<IAutoCADWorkspace>
     {
         #region QueryInterfaces
         /// <summary>

@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.DataSources
     /// factory wrapper.
     /// </summary>
     [Guid("92CB7F97-D671-47A9-9D00-97F53485D3C2")]
-    public class IAutoCADWorkspaceFactory : ALRINOR.Zeno.GeoDatabase.ComObject<IAutoCADWorkspaceFactory>
+    public class IAutoCADWorkspaceFactory : ALRINOR.Zeno.ComObject<IAutoCADWorkspaceFactory>
     {
         #region QueryInterfaces
         /// <summary>

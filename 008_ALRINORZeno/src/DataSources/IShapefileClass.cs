@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.DataSources
     /// page.
     /// </summary>
     [Guid("041434A9-5AE4-4E45-BE40-694AC5FDE74C")]
-    public class IShapefileClass : ALRINOR.Zeno.GeoDatabase.ComObject<IShapefileClass>
+    public class IShapefileClass : ALRINOR.Zeno.ComObject<IShapefileClass>
     {
         #region InvokeMethods
         [DllImport("DataSources")]

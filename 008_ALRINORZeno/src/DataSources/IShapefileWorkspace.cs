@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.DataSources
     /// reached only by querying another workspace wrapper.
     /// </summary>
     [Guid("313FAEE0-4C9D-46C1-92E6-F042CDE7E8AD")]
-    public class IShapefileWorkspace : ALRINOR.Zeno.GeoDatabase.ComObject<IShapefileWorkspace>
+    public class IShapefileWorkspace : ALRINOR.Zeno.ComObject<IShapefileWorkspace>
     {
         #region QueryInterfaces
         /// <summary>

@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.DataSources
     /// workspace factory wrapper it is queried from.
     /// </summary>
     [Guid("E41C7AE5-3F9E-4275-92BC-0F7C0183B25F")]
-    public class IShapefileWorkspaceFactory : ALRINOR.Zeno.GeoDatabase.ComObject<IShapefileWorkspaceFactory>
+    public class IShapefileWorkspaceFactory : ALRINOR.Zeno.ComObject<IShapefileWorkspaceFactory>
     {
         #region QueryInterfaces
         /// <summary>

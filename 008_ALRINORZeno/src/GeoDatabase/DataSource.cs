@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using ALRINOR.Zeno.Geometry;
-using ALRINOR.Zeno.MapGraphics;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 

@@ -1,10 +1,8 @@
 using System.Runtime.InteropServices;
-using ALRINOR.Zeno.Catalog;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Map;
-using ALRINOR.System.Utilities.Data;
 
 namespace ALRINOR.Zeno.GeoDatabase {
 	/// <summary>

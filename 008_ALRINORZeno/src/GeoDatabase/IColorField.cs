@@ -1,11 +1,9 @@
 using System.Runtime.InteropServices;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Geodata;
 using System;
 using System.Drawing;
 using Microsoft.Win32;
 using System.Windows;
-using System.Windows.Media;
 
 namespace ALRINOR.Zeno.GeoDatabase
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Geodata;
 using System;
 using Microsoft.Win32;
 using System.Windows;

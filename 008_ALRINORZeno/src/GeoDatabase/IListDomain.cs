@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.GeoDatabase
         [DllImport("DataSources")]
         private static extern int IListDomain_GetItem(System.IntPtr ipI, int nIndex, System.IntPtr ipValue, [MarshalAs(UnmanagedType.BStr)] out string AliasName);
         [DllImport("DataSources")]
-        private static extern int IListDomain_AddItem(System.IntPtr ipI, [MarshalAs(UnmanagedType.Struct)] object Value, [MarshalAs(UnmanagedType.BStr)] string AliasName);
+        private static extern int IListDomain_AddItem(System.IntPtr ipI, System.IntPtr Value, [MarshalAs(UnmanagedType.BStr)] string AliasName);
         [DllImport("DataSources")]
         private static extern int IListDomain_DeleteItem(System.IntPtr ipI, int nIndex);
         [DllImport("DataSources")]
@@ -59,14 +59,21 @@ namespace ALRINOR.Zeno.GeoDatabase
         }
 
         /// <summary>
-        /// The value is marshalled as a variant by the runtime, so no manual release is needed
-        /// here, unlike GetItem.
+        /// The value is passed in a native variant that is released after the call, as in GetItem.
         /// </summary>
         public void AddItem(object Value, string strAliasName)
         {
-            int hr = IListDomain_AddItem(m_ip, Value, strAliasName);
-            if (hr < 0)
-                throw new System.Runtime.InteropServices.COMException("Failed to call method.", hr);
+            ComVariant varValue = new ComVariant();
+            try
+            {
+                int hr = IListDomain_AddItem(m_ip, varValue.FromObject(Value).ToIntPtr(), strAliasName);
+                if (hr < 0)
+                    throw new System.Runtime.InteropServices.COMException("Failed to call method.", hr);
+            }
+            finally
+            {
+                varValue.Release();
+            }
         }
 		/// <summary>
 		/// Deleting shifts later items down, so indexes held by callers are stale afterwards.

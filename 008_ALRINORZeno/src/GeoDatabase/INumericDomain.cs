@@ -10,20 +10,16 @@ namespace ALRINOR.Zeno.GeoDatabase
     {
         #region InvokeMethods
         [DllImport("DataSources")]
-        private static extern int INumericDomain_put_MinValue(System.IntPtr ipI,
-            [MarshalAs(UnmanagedType.Struct)] object Value);
+        private static extern int INumericDomain_put_MinValue(System.IntPtr ipI, System.IntPtr Value);
 
         [DllImport("DataSources")]
-        private static extern int INumericDomain_get_MinValue(System.IntPtr ipI,
-            [MarshalAs(UnmanagedType.Struct)] out object Value);
+        private static extern int INumericDomain_get_MinValue(System.IntPtr ipI, System.IntPtr Value);
 
         [DllImport("DataSources")]
-        private static extern int INumericDomain_put_MaxValue(System.IntPtr ipI,
-            [MarshalAs(UnmanagedType.Struct)] object Value);
+        private static extern int INumericDomain_put_MaxValue(System.IntPtr ipI, System.IntPtr Value);
 
         [DllImport("DataSources")]
-        private static extern int INumericDomain_get_MaxValue(System.IntPtr ipI,
-            [MarshalAs(UnmanagedType.Struct)] out object Value);
+        private static extern int INumericDomain_get_MaxValue(System.IntPtr ipI, System.IntPtr Value);
 
         [DllImport("DataSources")]
         private static extern int INumericDomain_put_NumberOfDigits(System.IntPtr ipI, int nDigits);
@@ -47,14 +43,48 @@ namespace ALRINOR.Zeno.GeoDatabase
         /// </summary>
         public object MinValue
         {
-            set { SetProperty(INumericDomain_put_MinValue, value); }
-            get { return GetProperty(INumericDomain_get_MinValue); }
+            set { SetVariant(INumericDomain_put_MinValue, value); }
+            get { return GetVariant(INumericDomain_get_MinValue); }
         }
 
         public object MaxValue
         {
-            set { SetProperty(INumericDomain_put_MaxValue, value); }
-            get { return GetProperty(INumericDomain_get_MaxValue); }
+            set { SetVariant(INumericDomain_put_MaxValue, value); }
+            get { return GetVariant(INumericDomain_get_MaxValue); }
+        }
+
+        /// <summary>
+        /// The bounds travel as pointers to native variants that this wrapper owns and releases.
+        /// </summary>
+        private void SetVariant(System.Func<System.IntPtr, System.IntPtr, int> dlg, object value)
+        {
+            ComVariant varValue = new ComVariant();
+            try
+            {
+                int hr = dlg(m_ip, varValue.FromObject(value).ToIntPtr());
+                if (hr != 0)
+                    throw new COMException("Failed to set property.", hr);
+            }
+            finally
+            {
+                varValue.Release();
+            }
+        }
+
+        private object GetVariant(System.Func<System.IntPtr, System.IntPtr, int> dlg)
+        {
+            ComVariant varValue = new ComVariant();
+            try
+            {
+                int hr = dlg(m_ip, varValue.ToIntPtr());
+                if (hr != 0)
+                    throw new COMException("Failed to get property.", hr);
+                return varValue.ToObject();
+            }
+            finally
+            {
+                varValue.Release();
+            }
         }
 
         /// <summary>

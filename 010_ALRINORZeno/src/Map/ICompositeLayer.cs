@@ -1,5 +1,4 @@
 using System;
-using static ALRINOR.Zeno.NativeModuleLoader;
 
 namespace ALRINOR.Zeno.Map {
   /// <summary>

@@ -1,0 +1,94 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ALRINOR.Zeno.SpatialReferences
+{
+	[Guid("B450DD31-015F-4525-AFB3-A3AC396CA3A2")]
+	public class IMercatorProjection :
+		_IProjection
+	{
+		#region InnerUsing
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_put_FalseEasting(IntPtr ipI, Double dFalseEasting);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_get_FalseEasting(IntPtr ipI, out Double dFalseEasting);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_put_FalseNorthing(IntPtr ipI, Double dFalseNorthing);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_get_FalseNorthing(IntPtr ipI, out Double dFalseNorthing);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_put_CentralMeridian(IntPtr ipI, Double dCentralMeridian);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_get_CentralMeridian(IntPtr ipI, out Double dCentralMeridian);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_put_LatitudeOfOrigin(IntPtr ipI, Double dLatitudeOfOrigin);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_get_LatitudeOfOrigin(IntPtr ipI, out Double dLatitudeOfOrigin);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_put_Scale(IntPtr ipI, Double dScale);
+
+		[DllImport("SpatialReferences", CallingConvention = CallingConvention.StdCall)]
+		private static extern Int32 IMercatorProjection_get_Scale(IntPtr ipI, out Double dScale);
+		#endregion
+
+        #region COM object operator
+
+        public static explicit operator IMercatorProjection(IProjection i)
+		{
+			return (i == null) ? null : i.QueryInterface<IMercatorProjection>();
+		}
+
+        public static explicit operator IMercatorProjection(IAlrinorProjection i)
+		{
+			return (i == null) ? null : i.QueryInterface<IMercatorProjection>();
+		}
+
+        public static explicit operator IMercatorProjection(ISpatialReferenceEdit i)
+        {
+            return (i == null) ? null : i.QueryInterface<IMercatorProjection>();
+        }
+
+        #endregion
+
+        #region Properties
+
+		public Double FalseEasting
+		{
+			set { SetProperty(new dlgSetDoubleProperty(IMercatorProjection_put_FalseEasting), value); }
+			get { return GetProperty(new dlgGetDoubleProperty(IMercatorProjection_get_FalseEasting)); }
+		}
+
+		public Double FalseNorthing
+		{
+			set { SetProperty(new dlgSetDoubleProperty(IMercatorProjection_put_FalseNorthing), value); }
+			get { return GetProperty(new dlgGetDoubleProperty(IMercatorProjection_get_FalseNorthing)); }
+		}
+
+		public Double CentralMeridian
+		{
+			set { SetProperty(new dlgSetDoubleProperty(IMercatorProjection_put_CentralMeridian), value); }
+			get { return GetProperty(new dlgGetDoubleProperty(IMercatorProjection_get_CentralMeridian)); }
+		}
+
+		public Double LatitudeOfOrigin
+		{
+			set { SetProperty(new dlgSetDoubleProperty(IMercatorProjection_put_LatitudeOfOrigin), value); }
+			get { return GetProperty(new dlgGetDoubleProperty(IMercatorProjection_get_LatitudeOfOrigin)); }
+		}
+
+		public Double Scale
+		{
+			set { SetProperty(new dlgSetDoubleProperty(IMercatorProjection_put_Scale), value); }
+			get { return GetProperty(new dlgGetDoubleProperty(IMercatorProjection_get_Scale)); }
+		}
+        #endregion
+    }
+}
