@@ -8,7 +8,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 	/// <summary>
 	/// <para>The color field object describes the field properties of a color style attribute.</para>
 	/// </summary>
-	[Guid("FDBF507B-FB52-47B0-B8C2-E490448208FF")]
+	[Guid("B0A4101F-1358-4306-A25F-2F1E67A23FB3")]
 	public class ColorFieldClass : IColorField
 	{
 
