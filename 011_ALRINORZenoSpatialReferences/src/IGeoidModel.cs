@@ -30,7 +30,7 @@ namespace ALRINOR.Zeno.SpatialReferences
         /// separation value back.
         /// </summary>
         [DllImport("SpatialReferences")]
-        private static extern int IGeoidModel_InterpolateSeparation(IntPtr ipI, [MarshalAs(UnmanagedType.R8)]double[] arrXY, out double dSeparation);
+        private static extern int IGeoidModel_InterpolateSeparation(IntPtr ipI, [MarshalAs(UnmanagedType.LPArray)]double[] arrXY, out double dSeparation);
         #endregion Imports
 
         #region Public Operators

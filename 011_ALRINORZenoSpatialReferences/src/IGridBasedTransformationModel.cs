@@ -89,7 +89,7 @@ namespace ALRINOR.Zeno.SpatialReferences
         static extern int IGridBasedTransformationModel_IsBasedOnLocalEllipsoid(System.IntPtr ipI, out bool bBasedOnLocalEllipsoid);
 
         [System.Runtime.InteropServices.DllImport("SpatialReferences")]
-        static extern int IGridBasedTransformationModel_InterpolateOffsets(System.IntPtr ipI, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.R8)] double[] XY, out double dX, out double dY);
+        static extern int IGridBasedTransformationModel_InterpolateOffsets(System.IntPtr ipI, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPArray)] double[] XY, out double dX, out double dY);
 
         #endregion // DLLImports
 
