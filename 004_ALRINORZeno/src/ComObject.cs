@@ -36,7 +36,7 @@ namespace ALRINOR.Zeno
                     // releases it.
                     if (!m_dicInterface2Object.TryGetValue(m_ip, out interfaces))
                     {
-                        log.Error(String.Format("{0}: Interface pointer: {1} / type: {2} not cached.", "ComObjectRoot.QueryInterface", ((IntPtr)m_ip).ToInt32(), this.GetType()));
+                        log.Error(String.Format("{0}: Interface pointer: {1} / type: {2} not cached.", "ComObjectRoot.QueryInterface", ((IntPtr)m_ip).ToInt64(), this.GetType()));
                         return;
                     }
 
@@ -418,7 +418,7 @@ namespace ALRINOR.Zeno
                 // never registered, so the query is refused.
                 if (!m_dicInterface2Object.TryGetValue(m_ip, out interfaces))
                 {
-                    log.Error(String.Format("{0}: Interface pointer: {1} not cached.", "ComObjectRoot.QueryInterface", ((IntPtr)m_ip).ToInt32()));
+                    log.Error(String.Format("{0}: Interface pointer: {1} not cached.", "ComObjectRoot.QueryInterface", ((IntPtr)m_ip).ToInt64()));
                     throw new Exception("The underlying COM object has been disconnected from the managed object.");
                 }
 
