@@ -119,7 +119,7 @@ inline HRESULT OutNew(void** pp, Object* o)
 		return E_POINTER;
 	}
 	*pp = o;
-	return o ? S_OK : E_FAIL;
+	return S_OK;
 }
 template <class T> inline HRESULT OutValue(T* p, const T& v)
 {
