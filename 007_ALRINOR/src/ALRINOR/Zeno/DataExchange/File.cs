@@ -1,7 +1,7 @@
 using System;
-using ALRINOR.Zeno.CloudStorage;
+using ALRINOR.Zeno.DataExchange;
 
-namespace ALRINOR.Zeno.DataExchange
+namespace ALRINOR.Zeno.CloudStorage
 {
   public class File : IFile
   {

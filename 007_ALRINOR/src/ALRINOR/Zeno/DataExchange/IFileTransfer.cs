@@ -2,7 +2,7 @@ using System.IO;
 
 namespace ALRINOR.Zeno.DataExchange
 {
-    public interface IFileTransfer
+    public interface IFileTransfer : IFileTransferEvents
     {
         long FileSize { get; }
 

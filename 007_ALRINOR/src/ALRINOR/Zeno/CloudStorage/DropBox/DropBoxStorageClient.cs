@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using RestSharp;
 using ALRINOR.Zeno.DataExchange;
 using Dropbox.Api.Files;
-using File = ALRINOR.Zeno.DataExchange.File;
+using File = ALRINOR.Zeno.CloudStorage.File;
 
 namespace ALRINOR.Zeno.CloudStorage.DropBox
 {

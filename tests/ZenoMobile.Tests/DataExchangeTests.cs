@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.CloudStorage;
+using File = System.IO.File;
+using ALRINOR.Zeno.DataExchange;
+using ALRINOR.Zeno.DataExchange.CloudStorage;
+using Xunit;
+
+namespace ZenoMobile.Tests
+{
+	public class DataExchangeTests
+	{
+		static string NewFolder()
+		{
+			var path = Path.Combine(Path.GetTempPath(), "zeno-dx-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		static void RunToEnd(IFileTransfer transfer)
+		{
+			var done = new ManualResetEventSlim();
+			transfer.OnTransferDone += e => done.Set();
+			transfer.Start();
+			Assert.True(done.Wait(10000));
+		}
+
+		[Fact]
+		public void LayerFilesAreTransferredBetweenFolders()
+		{
+			string source = NewFolder(), target = NewFolder(), back = NewFolder();
+			File.WriteAllText(Path.Combine(source, "roads.shp"), new string('s', 700000));
+			File.WriteAllText(Path.Combine(source, "roads.dbf"), "dbf");
+			File.WriteAllText(Path.Combine(source, "notes.txt"), "not a layer file");
+
+			var filter = new FileEndingTransferFilter(new[] { "shp", "dbf" }, "roads");
+			var upload = FileSystemStorageClient.Instance.Upload(source, target, filter);
+			Assert.Equal(700003, upload.FileSize);
+			RunToEnd(upload);
+			Assert.Equal(new[] { "roads.dbf", "roads.shp" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(n => n));
+			Assert.Equal(700000, new FileInfo(Path.Combine(target, "roads.shp")).Length);
+
+			// A download never overwrites: a counter goes before the extension.
+			File.WriteAllText(Path.Combine(back, "roads.dbf"), "older");
+			RunToEnd(FileSystemStorageClient.Instance.Download(target, back, filter));
+			Assert.Equal("older", File.ReadAllText(Path.Combine(back, "roads.dbf")));
+			Assert.Equal("dbf", File.ReadAllText(Path.Combine(back, "roads0.dbf")));
+			Assert.Equal(700000, new FileInfo(Path.Combine(back, "roads.shp")).Length);
+		}
+	}
+}
