@@ -17,7 +17,7 @@ namespace ALRINOR.Zeno.UIControls
         event NorthArrowViewEvents.OnClickedEventHandler OnClicked;
     }
 
-    public interface INorthArrowView
+    public interface INorthArrowView : INorthArrowViewEvents
     {
         double Azimuth { get; set; }
     }
