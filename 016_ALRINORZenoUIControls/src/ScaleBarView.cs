@@ -197,7 +197,7 @@ namespace ALRINOR.Zeno.UIControls
                 // meters-per-pixel. This conversion must match the one in OnMeasure, or the drawn
                 // bar and the measured view width drift apart.
                 float fStartX = (float)(m_iScaleValueRange / m_dMeterByPixels);
-                if (m_eUnit == Units.Feet)
+                if (m_eUnit == Units.Feets)
                 {
                     // Imperial ranges above 2000 hold miles times 10^6, and smaller ones hold
                     // feet. Feet ranges never exceed 2000, because meters-per-pixel up to 10
@@ -242,13 +242,13 @@ namespace ALRINOR.Zeno.UIControls
                 // first one's measured width, taken from the bounds just computed.
                 switch (m_eDisplayUnitEnum)
                 {
-                    case DisplayUnit.m:
+                    case DisplayUnit.M:
                         m_strDisplayUnit = "m";
                         m_paintTextBold.GetTextBounds(m_strDisplayUnit, 0, m_strDisplayUnit.Length, m_rectTextDimensions);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX, m_iUnitStartY, m_paintTextBold);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX, m_iUnitStartY, m_paintText);
                         break;
-                    case DisplayUnit.km:
+                    case DisplayUnit.KM:
                         m_strDisplayUnit = "k";
                         m_paintTextBold.GetTextBounds(m_strDisplayUnit, 0, m_strDisplayUnit.Length, m_rectTextDimensions);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX, m_iUnitStartY, m_paintTextBold);
@@ -258,7 +258,7 @@ namespace ALRINOR.Zeno.UIControls
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX + m_rectTextDimensions.Width(), m_iUnitStartY, m_paintTextBold);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX + m_rectTextDimensions.Width(), m_iUnitStartY, m_paintText);
                         break;
-                    case DisplayUnit.ft:
+                    case DisplayUnit.FT:
                         m_strDisplayUnit = "f";
                         m_paintTextBold.GetTextBounds(m_strDisplayUnit, 0, m_strDisplayUnit.Length, m_rectTextDimensions);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX, m_iUnitStartY, m_paintTextBold);
@@ -268,7 +268,7 @@ namespace ALRINOR.Zeno.UIControls
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX + m_rectTextDimensions.Width(), m_iUnitStartY, m_paintTextBold);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX + m_rectTextDimensions.Width(), m_iUnitStartY, m_paintText);
                         break;
-                    case DisplayUnit.mi:
+                    case DisplayUnit.MI:
                         m_strDisplayUnit = "m";
                         m_paintTextBold.GetTextBounds(m_strDisplayUnit, 0, m_strDisplayUnit.Length, m_rectTextDimensions);
                         canvas.DrawText(m_strDisplayUnit, m_iUnitStartX, m_iUnitStartY, m_paintTextBold);
@@ -310,7 +310,7 @@ namespace ALRINOR.Zeno.UIControls
                     m_fCtrlHeight = m_dm.Density * c_fCtrlHeight;
                     // Same conversion as in OnDraw. Keep both in step.
                     m_fCtrlWidth = (float)(m_iScaleValueRange / m_dMeterByPixels);
-                    if (m_eUnit == Units.Feet)
+                    if (m_eUnit == Units.Feets)
                     {
                         if (m_iScaleValueRange > 2000)
                         {
@@ -396,7 +396,7 @@ namespace ALRINOR.Zeno.UIControls
             if (meterPerPixel > 0)
             {
                 int iScaleCount = 0;
-                if (m_eUnit == Units.Meter)
+                if (m_eUnit == Units.Meters)
                 {
                     // Divides by 10 until the value is at most 0.15, counting the steps. The count
                     // is the power of ten applied to 2, 5 or 10. Example: 2.0 m/px becomes 0.02
@@ -498,13 +498,13 @@ namespace ALRINOR.Zeno.UIControls
         /// </summary>
         private void Initialize()
         {
-            m_eUnit = Units.Meter;
+            m_eUnit = Units.Meters;
             m_fScaleValue = 1;
             m_dMeterByPixels = 1;
             m_fTextSize = c_fTextSize;
             m_rectTextDimensions = new Rect();
             m_iUnitStartX = m_iUnitStartY = m_iValueStartX = m_iValueStartY = 0;
-            m_eDisplayUnitEnum = DisplayUnit.m;
+            m_eDisplayUnitEnum = DisplayUnit.M;
 
             m_paintLine = new Paint();
             m_paintLine.SetStyle(Paint.Style.FillAndStroke);
