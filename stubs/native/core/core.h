@@ -148,6 +148,10 @@ bool QuerySupports(const Object* o, const GUID& iid);
 	static ClassEntry s_class_##Name(#Name, []() -> Object* { return new Type(); }); \
 	EXPORT HRESULT Name##_CreateInstance(void** pp) { return OutNew(pp, new Type()); }
 
+// A class that persists and clones but has no creating export in the C# code.
+#define REGISTER_CLASS(Name, Type) \
+	static ClassEntry s_class_##Name(#Name, []() -> Object* { return new Type(); });
+
 // Strings: BSTR = UTF-16 text after a 4-byte byte length; .NET frees an out BSTR with free(p - 8).
 typedef std::u16string ustring;
 BSTR AllocBstr(const ustring& s);
