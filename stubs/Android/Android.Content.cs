@@ -249,6 +249,8 @@ namespace Android.Content
 			return this;
 		}
 
+		public Intent SetClass(Context packageContext, Java.Lang.Class cls) { return SetClass(packageContext, cls.Type); }
+
 		public Intent SetComponent(ComponentName component)
 		{
 			Component = component;

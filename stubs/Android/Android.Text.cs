@@ -115,6 +115,7 @@ namespace Android.Views.Animations
 		public long Duration { get; set; }
 		public bool FillAfter { get; set; }
 		public int RepeatCount { get; set; }
+		public IInterpolator Interpolator { get; set; }
 
 		public event EventHandler<AnimationStartEventArgs> AnimationStart;
 		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
@@ -164,5 +165,10 @@ namespace Android.Views.Animations
 	public class TranslateAnimation : Animation
 	{
 		public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { }
+		public TranslateAnimation(Dimension fromXType, float fromXValue, Dimension toXType, float toXValue, Dimension fromYType, float fromYValue, Dimension toYType, float toYValue) { }
 	}
+
+	public interface IInterpolator : IJavaObject { }
+
+	public class AccelerateInterpolator : Java.Lang.Object, IInterpolator { }
 }

@@ -1068,7 +1068,7 @@ namespace Android.Views
 					if (found != null)
 						break;
 				}
-				if (found == null && name.Contains('.'))
+				if (found == null)
 				{
 					// the last part alone, in any loaded assembly (a layout may name a view by a Java package)
 					var shortName = name.Substring(name.LastIndexOf('.') + 1);

@@ -149,6 +149,30 @@ namespace Java.Lang
 		public long FreeMemory() { return global::System.Math.Max(0, GC.GetGCMemoryInfo().TotalAvailableMemoryBytes - GC.GetTotalMemory(false)); }
 		public long MaxMemory() { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; }
 		public void Gc() { GC.Collect(); }
+
+		/// <summary>Starts the program (not waited for).</summary>
+		public Process Exec(string[] progArray)
+		{
+			try
+			{
+				var info = new global::System.Diagnostics.ProcessStartInfo(progArray[0]) { UseShellExecute = false };
+				foreach (var arg in progArray.Skip(1))
+					info.ArgumentList.Add(arg);
+				return new Process(global::System.Diagnostics.Process.Start(info));
+			}
+			catch (global::System.ComponentModel.Win32Exception e)
+			{
+				throw new Java.IO.IOException("Cannot run program \"" + progArray[0] + "\": " + e.Message);
+			}
+		}
+	}
+
+	public class Process : Object
+	{
+		readonly global::System.Diagnostics.Process process;
+		internal Process(global::System.Diagnostics.Process process) { this.process = process; }
+		public int WaitFor() { process.WaitForExit(); return process.ExitCode; }
+		public void Destroy() { try { process.Kill(); } catch (InvalidOperationException) { } }
 	}
 
 	public sealed class String : Object, ICharSequence
