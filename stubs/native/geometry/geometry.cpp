@@ -7,24 +7,7 @@
 
 namespace
 {
-// Metres around an origin: identity on a projected (or unknown) spatial reference, the local
-// ellipsoidal scale on a geographic one.
-struct Frame
-{
-	double x0 = 0, y0 = 0, kx = 1, ky = 1;
-	Frame(const Object* sr, double ox, double oy) : x0(ox), y0(oy)
-	{
-		double a, f, r;
-		if (Spatial().geographic(sr, &a, &f, &r))
-		{
-			double e2 = f * (2 - f), phi = oy * r, s = sin(phi), w = 1 - e2 * s * s;
-			kx = a / sqrt(w) * cos(phi) * r;
-			ky = a * (1 - e2) / (w * sqrt(w)) * r;
-		}
-	}
-	void ToLocal(double x, double y, double& u, double& v) const { u = (x - x0) * kx; v = (y - y0) * ky; }
-	void FromLocal(double u, double v, double& x, double& y) const { x = x0 + u / kx; y = y0 + v / ky; }
-};
+typedef LocalFrame Frame;
 
 double NormAngle(double a)
 {
@@ -105,6 +88,17 @@ bool ExtendsAtStart(int ext) { return ext == 2 || ext == 3 || ext == 5 || ext ==
 bool ExtendsAtEnd(int ext) { return ext == 1 || ext == 3 || ext == 4 || ext == 6; }
 }
 
+LocalFrame::LocalFrame(const Object* sr, double ox, double oy) : x0(ox), y0(oy)
+{
+	double a, f, r;
+	if (Spatial().geographic(sr, &a, &f, &r))
+	{
+		double e2 = f * (2 - f), phi = oy * r, s = sin(phi), w = 1 - e2 * s * s;
+		kx = a / sqrt(w) * cos(phi) * r;
+		ky = a * (1 - e2) / (w * sqrt(w)) * r;
+	}
+}
+
 Point* NewPoint(double x, double y, double z, int type, const Ref<Object>& sr)
 {
 	Point* p = new Point();
@@ -175,6 +169,42 @@ double Area(Geometry* g)
 		total += (r && !r->outside) ? -a : a;
 	}
 	return total;
+}
+
+bool HitTest(Geometry* g, double x, double y, double radius, int hitType)
+{
+	Frame f(g->sr.get(), x, y);
+	bool hit = false;
+	if (hitType & 1)
+	{
+		g->ForEachPoint([&](Point& p) {
+			double u, v;
+			f.ToLocal(p.x, p.y, u, v);
+			hit = hit || hypot(u, v) <= radius;
+		});
+	}
+	if (Envelope* e = dynamic_cast<Envelope*>(g))
+		return hit || (!e->box.Empty() && (hitType & 6) && x >= e->box.x0 && x <= e->box.x1 && y >= e->box.y0 && y <= e->box.y1);
+	if (Point* p = dynamic_cast<Point*>(g))
+	{
+		double u, v;
+		f.ToLocal(p->x, p->y, u, v);
+		return hit || ((hitType & 6) && hypot(u, v) <= radius);
+	}
+	bool inside = false;
+	for (Seg s : Segments(g))
+	{
+		double au, av, bu, bv;
+		f.ToLocal(s.a->x, s.a->y, au, av);
+		f.ToLocal(s.b->x, s.b->y, bu, bv);
+		double du = bu - au, dv = bv - av, len2 = du * du + dv * dv;
+		double t = len2 > 0 ? std::max(0.0, std::min(1.0, -(au * du + av * dv) / len2)) : 0;
+		if ((hitType & 2) && hypot(au + t * du, av + t * dv) <= radius)
+			hit = true;
+		if ((av > 0) != (bv > 0) && 0 < au + (0 - av) * du / dv)
+			inside = !inside;
+	}
+	return hit || ((hitType & 4) && g->GeometryType() == geomPolygon && inside);
 }
 
 // ---- objects

@@ -162,8 +162,21 @@ public:
 // The parts of a geometry as vertex lists (a curve is one part, a polyline or polygon each of its parts).
 std::vector<Curve*> PartsOf(Geometry* g);
 
+// Metres around an origin: identity on a projected (or unknown) spatial reference, the local
+// ellipsoidal scale (metres per unit of longitude and latitude) on a geographic one.
+struct LocalFrame
+{
+	double x0 = 0, y0 = 0, kx = 1, ky = 1;
+	LocalFrame(const Object* sr, double ox, double oy);
+	void ToLocal(double x, double y, double& u, double& v) const { u = (x - x0) * kx; v = (y - y0) * ky; }
+	void FromLocal(double u, double v, double& x, double& y) const { x = x0 + u / kx; y = y0 + v / ky; }
+};
+
 // Measures: in the units of the coordinates, or in metres on a geographic spatial reference.
 double Distance2D(const Object* sr, double x0, double y0, double x1, double y1);
 double Azimuth(const Object* sr, double x0, double y0, double x1, double y1); // radians clockwise from north
 double CurveLength(Geometry* g);
 double Area(Geometry* g); // outside rings positive, holes negative
+// Whether (x, y) hits the geometry within `radius` metres (map units on a projected reference):
+// hitType bits 1 = a vertex, 2 = the boundary (a line), 4 = the surface (inside a polygon).
+bool HitTest(Geometry* g, double x, double y, double radius, int hitType);

@@ -131,17 +131,14 @@ EXPORT HRESULT IGraphicSymbol_SetScale(void* ip, double x, double y)
 
 EXPORT HRESULT IEnumSymbol_Next(void* ip, void** pp)
 {
-	SymbolEnum* e = As<SymbolEnum>(ip);
-	return e ? e->Next(pp) : E_INVALIDARG;
+	Cursor* c = As<Cursor>(ip);
+	return c ? c->Next(pp) : E_INVALIDARG;
 }
 
 EXPORT HRESULT IEnumSymbol_Reset(void* ip)
 {
-	SymbolEnum* e = As<SymbolEnum>(ip);
-	if (!e)
-		return E_INVALIDARG;
-	e->next = 0;
-	return S_OK;
+	Cursor* c = As<Cursor>(ip);
+	return c ? c->Reset() : E_INVALIDARG;
 }
 
 // ---- graphic objects
@@ -154,17 +151,14 @@ BAG_STR(SimpleTextObject, ISimpleTextObject_get_Text, ISimpleTextObject_put_Text
 
 EXPORT HRESULT IGraphicObjectCursor_NextObject(void* ip, void** pp)
 {
-	GraphicObjectCursor* c = As<GraphicObjectCursor>(ip);
+	Cursor* c = As<Cursor>(ip);
 	return c ? c->Next(pp) : E_INVALIDARG;
 }
 
 EXPORT HRESULT IGraphicObjectCursor_Reset(void* ip)
 {
-	GraphicObjectCursor* c = As<GraphicObjectCursor>(ip);
-	if (!c)
-		return E_INVALIDARG;
-	c->next = 0;
-	return S_OK;
+	Cursor* c = As<Cursor>(ip);
+	return c ? c->Reset() : E_INVALIDARG;
 }
 
 // ---- the container

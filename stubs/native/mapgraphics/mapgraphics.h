@@ -2,6 +2,7 @@
 // bags, the graphic-object container (shared with the map engine), symbol enumerations and cursors.
 #pragma once
 #include "bag.h"
+#include "cursor.h"
 
 class RgbColor : public Bag
 {
@@ -113,31 +114,3 @@ public:
 	Object* Clone() const override;
 };
 
-// Enumerations handed out by the libraries: symbols and graphic objects, in order.
-template <class T> class Sequence : public Object
-{
-public:
-	std::vector<Ref<T>> items;
-	size_t next = 0;
-	HRESULT Next(void** pp)
-	{
-		if (!pp)
-			return E_POINTER;
-		*pp = nullptr;
-		if (next >= items.size())
-			return S_FALSE;
-		return OutObject(pp, (Object*)items[next++].get());
-	}
-};
-
-class SymbolEnum : public Sequence<Object>
-{
-public:
-	OBJECT_CLASS("EnumSymbol", "IEnumSymbol")
-};
-
-class GraphicObjectCursor : public Sequence<GraphicObject>
-{
-public:
-	OBJECT_CLASS("GraphicObjectCursor", "IGraphicObjectCursor")
-};
