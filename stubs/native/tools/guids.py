@@ -9,7 +9,7 @@ import os, re, sys
 root, out = sys.argv[1], sys.argv[2]
 os.makedirs(os.path.dirname(os.path.abspath(out)), exist_ok=True)
 attr = re.compile(r'\[\s*(?:System\.Runtime\.InteropServices\.)?Guid(?:Attribute)?\s*\(\s*"([0-9A-Fa-f-]{36})"\s*\)\s*\]')
-decl = re.compile(r'\b(?:class|interface|struct)\s+(\w+)')
+decl = re.compile(r'\b(class|interface|struct|enum|delegate)\s+(?:[\w.<>]+\s+)??(\w+)\s*[:{(<\n\r]')
 rows = set()
 for d, dirs, files in os.walk(root):
 	dirs[:] = [x for x in dirs if x not in ('build', 'bin', 'obj', '.git', 'tests')]
@@ -19,8 +19,8 @@ for d, dirs, files in os.walk(root):
 		text = open(os.path.join(d, f), encoding='utf-8', errors='replace').read()
 		for m in attr.finditer(text):
 			n = decl.search(text, m.end(), m.end() + 400)
-			if n:
-				rows.add((m.group(1).upper(), n.group(1).lstrip('_')))
+			if n and n.group(1) in ('class', 'interface', 'struct'):
+				rows.add((m.group(1).upper(), n.group(2).lstrip('_')))
 lines = []
 for g, name in sorted(rows, key=lambda r: (r[1], r[0])):
 	h = g.replace('-', '')
