@@ -5,7 +5,6 @@ using System.IO;
 
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
-using ALRINOR.Zeno.SpatialReferences.CoordinateConverter;
 using ALRINOR.SystemUtilities;
 
 namespace ALRINOR.Zeno.Utilities
@@ -175,7 +174,7 @@ namespace ALRINOR.Zeno.Utilities
                     geoid = GetDefaultGeoid(GetGeographicCoordinateSystemForWGS84());
                 }
 
-                if ((geoid != null) && geoid.IsEqual(spatialRef.Datum.Geoid))
+                if ((geoid != null) && geoid.QueryInterface<IClone>().IsEqual(spatialRef.Datum.Geoid.QueryInterface<IClone>()))
                     return true;
             }
             catch (Exception ex)
@@ -304,7 +303,7 @@ namespace ALRINOR.Zeno.Utilities
                         IDatumTransformationSet set = factory.GetDatumTransformationSet(spatialRef.Datum);
                         // Outside the national grids, the set's existing default transformation to
                         // WGS84 is used, and no grid file is consulted.
-                        trf = set.GetDefaultDatumTransformation(factory.GetDatumByType((int)alrinorDatumCode.alrinorDatum_WGS84));
+                        trf = set.GetDefaultDatumTransformation(factory.GetDatumByType((int)alrinorDatumType.alrinorDatumWGS1984));
                         break;
                 }
             }
@@ -358,7 +357,7 @@ namespace ALRINOR.Zeno.Utilities
             if (m_SpatialRefWGS84 == null)
             {
                 m_SpatialRefWGS84 = SpatialReferenceFactory.CreateGeographicCoordinateSystem("WGS 1984",
-                    SpatialReferenceFactory.GetDatumByType((int)alrinorDatumCode.alrinorDatum_WGS84));
+                    SpatialReferenceFactory.GetDatumByType((int)alrinorDatumType.alrinorDatumWGS1984));
 
                 ((IVerticalDatum)m_SpatialRefWGS84.Datum).Geoid = GetDefaultGeoid(m_SpatialRefWGS84);
             }
@@ -375,12 +374,12 @@ namespace ALRINOR.Zeno.Utilities
         /// <returns>The projected coordinate system centered at (longitude, latitude). Return null for invalid parameters.</returns>
         public static ISpatialReference GetProjectedCoordinateSystem(ISpatialReference geographicCrdSys, double dLon, double dLat)
         {
-            IGeographicCoordinateSystem gcs = geographicCrdSys as IGeographicCoordinateSystem;
+            IGeographicCoordinateSystem gcs = cast<IGeographicCoordinateSystem>.obj(geographicCrdSys);
             // A non-geographic system or a NaN coordinate yields null rather than an exception.
             if (gcs == null || double.IsNaN(dLon) || double.IsNaN(dLat))
                 return null;
 
-            ITransverseMercatorProjection projTM = (ITransverseMercatorProjection)SpatialReferenceFactory.CreateProjection((int)alrinorProjectionType.alrinorPrj_TransverseMercator);
+            ITransverseMercatorProjection projTM = (ITransverseMercatorProjection)SpatialReferenceFactory.CreateProjection((int)alrinorProjectionType.alrinorTransverseMercatorProjection);
             // The false origin is fixed at 600000 east and 200000 north, whatever the centre.
             projTM.FalseEasting = 600000;
             projTM.FalseNorthing = 200000;
@@ -412,7 +411,7 @@ namespace ALRINOR.Zeno.Utilities
 
                 // Convert the WKT to alrinor spatial references. We asume that we have only a
                 // projected or geographic coordinate system with a vertical coordinate system
-                IWellKnowText[] pWktObjs = WellKnownTextParser.Parse(strWkt);
+                List<IWellKnowText> pWktObjs = WellKnownTextParser.Parse(strWkt);
                 foreach (IWellKnowText pWktObj in pWktObjs)
                 {
                     // When the text holds more than one horizontal system, the last one wins. A
@@ -475,14 +474,14 @@ namespace ALRINOR.Zeno.Utilities
                         }
 
                         // Set the z unit of the spatialRef
-                        IProjectedCoordinateSystem projCs = spatialRef as IProjectedCoordinateSystem;
+                        IProjectedCoordinateSystem projCs = cast<IProjectedCoordinateSystem>.obj(spatialRef);
                         if (projCs != null)
                         {
                             projCs.ZUnit_2 = verticalCsUnit;
                         }
                         else
                         {
-                            IGeographicCoordinateSystem geogCrdSys = spatialRef as IGeographicCoordinateSystem;
+                            IGeographicCoordinateSystem geogCrdSys = cast<IGeographicCoordinateSystem>.obj(spatialRef);
                             if (geogCrdSys != null)
                             {
                                 geogCrdSys.ZUnit_2 = verticalCsUnit;
@@ -522,7 +521,7 @@ namespace ALRINOR.Zeno.Utilities
                 }
 
                 // Check the wkt export for projected or geographic coordinate system
-                if (spatialReference is IProjectedCoordinateSystem)
+                if (trycast<IProjectedCoordinateSystem>.obj(spatialReference))
                 {
                     IProjectedCoordinateSystem projCoordSys = (IProjectedCoordinateSystem)spatialReference;
                     string prjName = FormatWktPCSName(projCoordSys.Name);
@@ -535,7 +534,7 @@ namespace ALRINOR.Zeno.Utilities
                     }
                     wkt = ConvertToWktProjectedCoordSystem(projCoordSys).ToWkt();
                 }
-                else if (spatialReference is IGeographicCoordinateSystem)
+                else if (trycast<IGeographicCoordinateSystem>.obj(spatialReference))
                 {
                     wkt = ConvertToWktGeographicCoordSystem((IGeographicCoordinateSystem)spatialReference, false).ToWkt();
                 }
@@ -605,7 +604,7 @@ namespace ALRINOR.Zeno.Utilities
             {
                 if (m_unitMeters == null)
                 {
-                    m_unitMeters = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorLinearUnitCode.alrinorLinearUnit_Meter);
+                    m_unitMeters = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
                 }
                 return m_unitMeters;
             }
@@ -617,7 +616,7 @@ namespace ALRINOR.Zeno.Utilities
             {
                 if (m_unitDegrees == null)
                 {
-                    m_unitDegrees = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorAngularUnitCode.alrinorAngularUnit_Degree);
+                    m_unitDegrees = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitDegrees);
                 }
                 return m_unitDegrees;
             }
@@ -629,7 +628,7 @@ namespace ALRINOR.Zeno.Utilities
             {
                 if (m_unitIntFeet == null)
                 {
-                    m_unitIntFeet = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorLinearUnitCode.alrinorLinearUnit_InternationalFeet);
+                    m_unitIntFeet = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitInternationalFeet);
                 }
                 return m_unitIntFeet;
             }
@@ -641,7 +640,7 @@ namespace ALRINOR.Zeno.Utilities
             {
                 if (m_unitSurveyFeet == null)
                 {
-                    m_unitSurveyFeet = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorLinearUnitCode.alrinorLinearUnit_USSurveyFeet);
+                    m_unitSurveyFeet = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitUSSurveyFeet);
                 }
                 return m_unitSurveyFeet;
             }
@@ -716,12 +715,12 @@ namespace ALRINOR.Zeno.Utilities
                 if (trf == null)
                 {
                     // Create the transformation
-                    trf = new BursaWolfTransformationClass();
+                    trf = (IDatumTransformation)new BursaWolfTransformationClass();
 
                     trf.Name = strTrfName;
-                    trf.Datum1 = factory.GetDatumByType((int)alrinorDatumCode.alrinorDatum_WGS84);
+                    trf.Datum1 = factory.GetDatumByType((int)alrinorDatumType.alrinorDatumWGS1984);
                     trf.Datum2 = spatialRef.Datum;
-                    trf.TransformationDirection = alrinorTransformationDirection.alrinorTransformationDirection_Forward;
+                    trf.TransformationDirection = alrinorTransformationDirection.alrinorTransformForward;
                     IGridBasedTransformationModel gridTransformationModel = new AlrinorCSCSModelClass();
                     gridTransformationModel.Dataset = crdsysFilePath;
                     ((IGridBasedTransformation)trf).Model = gridTransformationModel;
@@ -733,7 +732,7 @@ namespace ALRINOR.Zeno.Utilities
                     return trf;
                 }
             }
-            return set.GetDefaultDatumTransformation(factory.GetDatumByType((int)alrinorDatumCode.alrinorDatum_WGS84));
+            return set.GetDefaultDatumTransformation(factory.GetDatumByType((int)alrinorDatumType.alrinorDatumWGS1984));
         }
 
         /// <summary>
@@ -842,11 +841,11 @@ namespace ALRINOR.Zeno.Utilities
                 }
                 else if (String.Compare(WKT_UNITS_GRAD, angularUnit.Name, true) == 0)
                 {
-                    unit = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorAngularUnitCode.alrinorAngularUnit_Grad);
+                    unit = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitGrads);
                 }
                 else if (String.Compare(WKT_UNIT_RADIANS, angularUnit.Name, true) == 0)
                 {
-                    unit = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorAngularUnitCode.alrinorAngularUnit_Rad);
+                    unit = ScalarReferenceFactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitRadians);
                 }
                 else
                 {
@@ -891,11 +890,11 @@ namespace ALRINOR.Zeno.Utilities
                         // The result is rounded to 9 decimals so that unit conversion noise does
                         // not leak into the stored value. In metre systems the parsed value is
                         // used as it stands.
-                        mercProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        mercProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        mercProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        mercProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_CENTRAL_MERIDIAN, true) == 0)
                     {
@@ -916,11 +915,11 @@ namespace ALRINOR.Zeno.Utilities
 
                     if (String.Compare(strName, PROJ_FIELD_FALSE_EASTING, true) == 0)
                     {
-                        transProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        transProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        transProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        transProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_SCALE_FACTOR, true) == 0)
                     {
@@ -949,11 +948,11 @@ namespace ALRINOR.Zeno.Utilities
 
                     if (String.Compare(strName, PROJ_FIELD_FALSE_EASTING, true) == 0)
                     {
-                        cassinProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        cassinProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        cassinProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        cassinProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_SCALE_FACTOR, true) == 0)
                     {
@@ -982,11 +981,11 @@ namespace ALRINOR.Zeno.Utilities
 
                     if (String.Compare(strName, PROJ_FIELD_FALSE_EASTING, true) == 0)
                     {
-                        lambertProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        lambertProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        lambertProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        lambertProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_SCALE_FACTOR, true) == 0)
                     {
@@ -1015,11 +1014,11 @@ namespace ALRINOR.Zeno.Utilities
                 // projection is a one-standard-parallel Lambert.
                 if (wktParams.Find(x => x.Name == PROJ_FIELD_STANDARD_PARALLEL_2) == null)
                 {
-                    lambertProj.LambertProjectionType = alrinorLambertProjectionType.alrinorLambertProjection_1SP;
+                    lambertProj.LambertProjectionType = alrinorLambertProjectionType.alrinorLambertProjectionType1;
                 }
                 else
                 {
-                    lambertProj.LambertProjectionType = alrinorLambertProjectionType.alrinorLambertProjection_2SP;
+                    lambertProj.LambertProjectionType = alrinorLambertProjectionType.alrinorLambertProjectionType2;
                 }
             }
             else if (IsStereographicProjection(projName) || IsDoubleStereographicProjection(projName))
@@ -1035,11 +1034,11 @@ namespace ALRINOR.Zeno.Utilities
 
                     if (String.Compare(strName, PROJ_FIELD_FALSE_EASTING, true) == 0)
                     {
-                        stereoProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        stereoProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        stereoProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        stereoProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_SCALE_FACTOR, true) == 0)
                     {
@@ -1060,11 +1059,11 @@ namespace ALRINOR.Zeno.Utilities
                     // The plain "Stereographic" name maps to the oblique type and
                     // "Double_Stereographic" to the double-polar type. FormatWktProjectionName
                     // reverses this pairing on export.
-                    stereoProj.StereographicProjectionType = alrinorStereographicProjectionType.alrinorStereographicProjection_Oblique;
+                    stereoProj.StereographicProjectionType = alrinorStereographicProjectionType.alrinorStereographicProjectionTypePolar;
                 }
                 else
                 {
-                    stereoProj.StereographicProjectionType = alrinorStereographicProjectionType.alrinorStereographicProjection_DoublePolar;
+                    stereoProj.StereographicProjectionType = alrinorStereographicProjectionType.alrinorStereographicProjectionTypeDouble;
                 }
             }
             else if (IsRSOProjection(projName))
@@ -1080,11 +1079,11 @@ namespace ALRINOR.Zeno.Utilities
 
                     if (String.Compare(strName, PROJ_FIELD_FALSE_EASTING, true) == 0)
                     {
-                        rsoProj.FalseEasting = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        rsoProj.FalseEasting = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_FALSE_NORTHING, true) == 0)
                     {
-                        rsoProj.FalseNorthing = (linearUnit.Code == (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
+                        rsoProj.FalseNorthing = (linearUnit.Code == (int)alrinorScalarReferenceType.alrinorUnitMeters) ? dValue : Math.Round(linearUnit.Convert(dValue, UnitMeter), 9);
                     }
                     else if (String.Compare(strName, PROJ_FIELD_SCALE_FACTOR, true) == 0)
                     {
@@ -1105,7 +1104,7 @@ namespace ALRINOR.Zeno.Utilities
                         // these two fields with the angle keeps them tied to the presence of the
                         // Azimuth parameter.
                         rsoProj.ObliqueAxis = false;
-                        rsoProj.RectifyType = alrinorRectifyProjectionType.alrinorRectifyProjection_Minor;
+                        rsoProj.RectifyType = alrinorRectifyProjectionType.alrinorRectifyTypeAzimuth;
                     }
                 }
             }
@@ -1140,7 +1139,7 @@ namespace ALRINOR.Zeno.Utilities
             // Only an average-separation geoid has a single number to write; any other geoid, or
             // none, is exported as a shift of "0.0". On import a zero shift is skipped, so a real
             // zero separation reads back as no geoid rather than as a zero-separation one.
-            string strShift = (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModel_Average) ?
+            string strShift = (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset) ?
                 (UnitMeter.Convert(geoid.AverageGeoidSeparation, ZUnit)).
                 ToString(CultureInfo.InvariantCulture) : "0.0";
             vSys.Parameters.Add(new WktParameter() { Name = VCRDSYS_FIELD_VERTICAL_SHIFT, Value = strShift });
@@ -1155,7 +1154,7 @@ namespace ALRINOR.Zeno.Utilities
             // Oblique Mercator is tested before Transverse Mercator and Mercator. The order of
             // these type checks decides which parameter set is written when a projection object
             // implements more than one interface.
-            if (alrinorProjection is IObliqueMercatorProjection)
+            if (trycast<IObliqueMercatorProjection>.obj(alrinorProjection))
             {
                 // Hotine Oblique Mercator Azimuth Center
                 IObliqueMercatorProjection obliqueMerc = (IObliqueMercatorProjection)alrinorProjection;
@@ -1201,7 +1200,7 @@ namespace ALRINOR.Zeno.Utilities
                     ToString(CultureInfo.InvariantCulture)
                 });
             }
-            else if (alrinorProjection is ITransverseMercatorProjection)
+            else if (trycast<ITransverseMercatorProjection>.obj(alrinorProjection))
             {
                 // Transverse Mercator
                 ITransverseMercatorProjection transverseMerc = (ITransverseMercatorProjection)alrinorProjection;
@@ -1241,7 +1240,7 @@ namespace ALRINOR.Zeno.Utilities
                 });
 
             }
-            else if (alrinorProjection is IMercatorProjection)
+            else if (trycast<IMercatorProjection>.obj(alrinorProjection))
             {
                 // Mercator
                 IMercatorProjection mercator = (IMercatorProjection)alrinorProjection;
@@ -1268,7 +1267,7 @@ namespace ALRINOR.Zeno.Utilities
                     ToString(CultureInfo.InvariantCulture)
                 });
             }
-            else if (alrinorProjection is ICassiniSoldnerProjection)
+            else if (trycast<ICassiniSoldnerProjection>.obj(alrinorProjection))
             {
                 // Cassini Soldner
                 ICassiniSoldnerProjection cassini = (ICassiniSoldnerProjection)alrinorProjection;
@@ -1307,7 +1306,7 @@ namespace ALRINOR.Zeno.Utilities
                     ToString(CultureInfo.InvariantCulture)
                 });
             }
-            else if (alrinorProjection is ILambertProjection)
+            else if (trycast<ILambertProjection>.obj(alrinorProjection))
             {
                 // Lambert Conformal Conic
                 ILambertProjection lambert = (ILambertProjection)alrinorProjection;
@@ -1365,7 +1364,7 @@ namespace ALRINOR.Zeno.Utilities
                     });
                 }
             }
-            else if (alrinorProjection is IStereographicProjection)
+            else if (trycast<IStereographicProjection>.obj(alrinorProjection))
             {
                 // Stereographic
                 IStereographicProjection stereographic = (IStereographicProjection)alrinorProjection;
@@ -1404,7 +1403,7 @@ namespace ALRINOR.Zeno.Utilities
                     ToString(CultureInfo.InvariantCulture)
                 });
             }
-            else if (alrinorProjection is IRSOProjection)
+            else if (trycast<IRSOProjection>.obj(alrinorProjection))
             {
                 // RSO
                 IRSOProjection rso = (IRSOProjection)alrinorProjection;
@@ -1543,7 +1542,7 @@ namespace ALRINOR.Zeno.Utilities
             // A vertical coordinate system is written only when Z is not in metres or the geoid is
             // an average-separation one; a grid-file geoid leaves no trace in the WKT, so on
             // re-import the default geoid for the system's code is assigned instead.
-            if ((alrinorPcs.ZUnit.Code != (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) || (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModel_Average))
+            if ((alrinorPcs.ZUnit.Code != (int)alrinorScalarReferenceType.alrinorUnitMeters) || (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset))
             {
                 wktPcs.VerticalCoordinateSystem = GetVerticalCoordinateSystem(alrinorPcs.ZUnit, alrinorPcs.GeographicCoordinateSystem.Datum);
             }
@@ -1581,7 +1580,7 @@ namespace ALRINOR.Zeno.Utilities
             {
                 // Set the vertcal coordiante system (geoid) 
                 IGeoid geoid = alrinorGcs.Datum.Geoid;
-                if ((alrinorGcs.ZUnit.Code != (int)alrinorLinearUnitCode.alrinorLinearUnit_Meter) || (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModel_Average))
+                if ((alrinorGcs.ZUnit.Code != (int)alrinorScalarReferenceType.alrinorUnitMeters) || (geoid != null && geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset))
                 {
                     wktGcs.VerticalCoordinateSystem = GetVerticalCoordinateSystem(alrinorGcs.ZUnit, alrinorGcs.Datum);
 
@@ -1759,59 +1758,59 @@ namespace ALRINOR.Zeno.Utilities
             strName = strName.Replace(" ", "_");
 
             // Check whether this is a projection in WKT as well
-            if (prj is IObliqueMercatorProjection)
+            if (trycast<IObliqueMercatorProjection>.obj(prj))
             {
                 if (!IsObliqueMercatorProjection(strName))
                 {
                     strName = PROJ_OBLIQUE_MERCATOR_AZIMUTH_CENTER;
                 }
             }
-            else if (prj is ITransverseMercatorProjection)
+            else if (trycast<ITransverseMercatorProjection>.obj(prj))
             {
                 if (!IsTransverseMercatorProjection(strName))
                 {
                     strName = PROJ_TRANSVERSE_MERCATOR;
                 }
             }
-            else if (prj is IMercatorProjection)
+            else if (trycast<IMercatorProjection>.obj(prj))
             {
                 if (!IsMercatorProjection(strName))
                 {
                     strName = PROJ_MERCATOR;
                 }
             }
-            else if (prj is ICassiniSoldnerProjection)
+            else if (trycast<ICassiniSoldnerProjection>.obj(prj))
             {
                 if (!IsCassiniSoldnerProjection(strName))
                 {
                     strName = PROJ_CASSINI;
                 }
             }
-            else if (prj is ILambertProjection)
+            else if (trycast<ILambertProjection>.obj(prj))
             {
                 if (!IsLambertProjection(strName))
                 {
                     strName = PROJ_LAMBERT_CONFORMAL_CONIC;
                 }
             }
-            else if (prj is IRSOProjection)
+            else if (trycast<IRSOProjection>.obj(prj))
             {
                 if (!IsRSOProjection(strName))
                 {
                     strName = PROJ_RSO;
                 }
             }
-            else if (prj is IStereographicProjection)
+            else if (trycast<IStereographicProjection>.obj(prj))
             {
                 IStereographicProjection stereoProj = (IStereographicProjection)prj;
-                if (stereoProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorStereographicProjection_Oblique)
+                if (stereoProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorStereographicProjectionTypePolar)
                 {
                     if (!IsStereographicProjection(strName))
                     {
                         strName = PROJ_STEREOGRAPHIC;
                     }
                 }
-                else if (stereoProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorStereographicProjection_DoublePolar)
+                else if (stereoProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorStereographicProjectionTypeDouble)
                 {
                     if (!IsDoubleStereographicProjection(strName))
                     {

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Threading.Tasks;
+
 namespace ALRINOR.Zeno.DataSources
 {
     /// <summary>
@@ -73,6 +76,15 @@ namespace ALRINOR.Zeno.DataSources
 
         public void Abort()
         {
+        }
+
+        /// <summary>
+        /// The layer fetches the tiles itself and the service has no description to load, so
+        /// there is nothing to connect to.
+        /// </summary>
+        public Task<WebExceptionStatus> Connect()
+        {
+            return Task.FromResult(WebExceptionStatus.Success);
         }
 
         /// <summary>
