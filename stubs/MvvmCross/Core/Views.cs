@@ -50,6 +50,16 @@ namespace MvvmCross.Core.Views
 			throw new KeyNotFoundException("Could not find view for " + viewModelType);
 		}
 
+		// the view model a view is paired with, for a view started without a request
+		public Type GetViewModelType(Type viewType)
+		{
+			lock (m_bindingMap)
+				foreach (KeyValuePair<Type, Type> pair in m_bindingMap)
+					if (pair.Value == viewType)
+						return pair.Key;
+			return ConcreteViewModelType(viewType);
+		}
+
 		// 4.x MvxViewModelViewLookupBuilder: each concrete view is paired with its concrete ViewModel type, else with the
 		// view model named after it ("XxxView", "XxxActivity", "XxxFragment" -> "XxxViewModel", or "Xxx" -> "XxxViewModel")
 		public void AddAll(IEnumerable<Assembly> viewAssemblies, IEnumerable<Assembly> viewModelAssemblies)

@@ -86,3 +86,13 @@ namespace MvvmCross.Platform.Plugins
 		}
 	}
 }
+
+namespace MvvmCross.Platform.UI
+{
+	public enum MvxVisibility
+	{
+		Visible,
+		Collapsed,
+		Hidden
+	}
+}
