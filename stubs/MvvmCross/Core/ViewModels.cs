@@ -124,22 +124,22 @@ namespace MvvmCross.Core.ViewModels
 
 		public bool ShouldAlwaysRaiseInpcOnUserInterfaceThread { get; set; } = true;
 
-		protected void RaisePropertyChanged<T>(Expression<Func<T>> property)
+		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
 			RaisePropertyChanged(GetPropertyName(property));
 		}
 
-		protected void RaisePropertyChanged(string whichProperty)
+		public void RaisePropertyChanged(string whichProperty)
 		{
 			RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
 		}
 
-		protected void RaiseAllPropertiesChanged()
+		public void RaiseAllPropertiesChanged()
 		{
 			RaisePropertyChanged(new PropertyChangedEventArgs(string.Empty));
 		}
 
-		protected void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
+		public virtual void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
 		{
 			Action raise = () => PropertyChanged?.Invoke(this, changedArgs);
 			if (ShouldAlwaysRaiseInpcOnUserInterfaceThread)
