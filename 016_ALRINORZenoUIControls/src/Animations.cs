@@ -32,11 +32,10 @@ namespace ALRINOR.Zeno.UIControls
 
         private static Animation Slide(float fromXDelta, float toXDelta)
         {
-            var animation = new TranslateAnimation(
-                Dimension.RelativeToParent, fromXDelta, Dimension.RelativeToParent, toXDelta,
-                Dimension.RelativeToParent, 0.0f, Dimension.RelativeToParent, 0.0f);
+            // The deltas are fractions of the screen width, which the tab content fills.
+            float width = Android.Content.Res.Resources.System.DisplayMetrics.WidthPixels;
+            var animation = new TranslateAnimation(fromXDelta * width, toXDelta * width, 0.0f, 0.0f);
             animation.Duration = Duration;
-            animation.Interpolator = new AccelerateInterpolator();
             return animation;
         }
     }

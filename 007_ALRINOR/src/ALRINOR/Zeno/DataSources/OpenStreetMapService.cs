@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.DataSources
 
         public OpenStreetMapService()
         {
-            m_Layer = new ALRINOR.Zeno.Map.OpenStreetMapLayerClass();
+            m_Layer = (ALRINOR.Zeno.Map.ILayer)new ALRINOR.Zeno.Map.OpenStreetMapLayerClass();
             // The layer must also implement IWebMapLayerConnection, or this cast throws and
             // construction fails.
             m_wmsConnection = (ALRINOR.Zeno.Map.IWebMapLayerConnection)m_Layer;
