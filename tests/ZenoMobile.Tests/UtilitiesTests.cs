@@ -55,6 +55,20 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void EquipmentIdAndSerialOfAPlainDeviceComeFromPreferencesAndBuildSerial()
+		{
+			Assert.False(ALRINOR.Zeno.SystemInfo.IsAlrinorDevice());
+			// Ids above int.MaxValue are stored as negative ints and read back with the same bits.
+			Assert.True(ALRINOR.Zeno.SystemInfo.SetEquipmentId(0x80000005u));
+			Assert.Equal(0x80000005u, ALRINOR.Zeno.SystemInfo.GetEquipmentId());
+			Assert.True(ALRINOR.Zeno.SystemInfo.SetEquipmentId(4711));
+			Assert.Equal(4711u, ALRINOR.Zeno.SystemInfo.GetEquipmentId());
+			// Serial "unknown": "unkn" XOR "own" packed little-endian is 0x6E05191A, above
+			// 9999999, so only its low 23 bits are kept.
+			Assert.Equal(0x05191Au, ALRINOR.Zeno.SystemInfo.GetSerialNumber());
+		}
+
+		[Fact]
 		public void WktOfPrjFileIsParsed()
 		{
 			var parsed = WellKnownTextParser.Parse(UtmPrj);
