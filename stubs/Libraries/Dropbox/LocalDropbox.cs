@@ -171,25 +171,23 @@ namespace Dropbox.Api
 					return;
 			}
 
-			string path;
 			string local;
 			switch (context.Request.Url.AbsolutePath)
 			{
 				case "/2/files/list_folder":
-					path = (string)args["path"];
-					local = LocalPath(root, path);
-					if (local == null || !(Directory.Exists(local) || File.Exists(local)))
+					local = LocalPath(root, (string)args["path"]);
+					if (local == null || !Directory.Exists(local))
 					{
-						Reply(context, 409, Error("path/not_found/"));
+						Reply(context, 409, Error(local != null && File.Exists(local) ? "path/not_folder/" : "path/not_found/"));
 						return;
 					}
-					JsonObject listing = MetaData(root, local);
-					if (Directory.Exists(local))
+					Reply(context, 200, new JsonObject
 					{
-						listing["contents"] = new JsonArray(Directory.GetFileSystemEntries(local).OrderBy(e => e, StringComparer.Ordinal)
-							.Select(e => (JsonNode)MetaData(root, e)).ToArray());
-					}
-					Reply(context, 200, listing);
+						["entries"] = new JsonArray(Directory.GetFileSystemEntries(local).OrderBy(e => e, StringComparer.Ordinal)
+							.Select(e => (JsonNode)MetaData(root, e)).ToArray()),
+						["cursor"] = "",
+						["has_more"] = false
+					});
 					return;
 				case "/2/files/download":
 					local = LocalPath(root, (string)args["path"]);
@@ -239,8 +237,7 @@ namespace Dropbox.Api
 					{
 						File.Delete(local);
 					}
-					deleted["is_deleted"] = true;
-					Reply(context, 200, deleted);
+					Reply(context, 200, new JsonObject { ["metadata"] = deleted });
 					return;
 			}
 			Reply(context, 400, Error("unknown endpoint " + context.Request.Url.AbsolutePath));
@@ -253,17 +250,22 @@ namespace Dropbox.Api
 			return local == root || local.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) ? local.TrimEnd(Path.DirectorySeparatorChar) : null;
 		}
 
+		/// <summary>The metadata of a file or folder, as API v2 gives it.</summary>
 		private static JsonObject MetaData(string root, string local)
 		{
-			bool isDir = Directory.Exists(local);
-			return new JsonObject
+			string path = "/" + Path.GetRelativePath(root, local).Replace(Path.DirectorySeparatorChar, '/');
+			var metaData = new JsonObject
 			{
-				["name"] = local == root ? "" : Path.GetFileName(local),
-				["path"] = local == root ? "" : "/" + Path.GetRelativePath(root, local).Replace(Path.DirectorySeparatorChar, '/'),
-				["is_dir"] = isDir,
-				["is_deleted"] = false,
-				["bytes"] = isDir ? 0 : new FileInfo(local).Length
+				[".tag"] = Directory.Exists(local) ? "folder" : "file",
+				["name"] = Path.GetFileName(local),
+				["path_lower"] = path.ToLowerInvariant(),
+				["path_display"] = path
 			};
+			if (!Directory.Exists(local))
+			{
+				metaData["size"] = new FileInfo(local).Length;
+			}
+			return metaData;
 		}
 	}
 }
