@@ -21,9 +21,6 @@ namespace MvvmCross.Binding.Droid
 {
 	public static class MvxAndroidBindingBuilder
 	{
-		// the assemblies the app's setup names for the view classes in layouts
-		public static IList<Assembly> ViewAssemblies { get; set; } = new List<Assembly>();
-
 		// the standard Android targets (4.x MvxAndroidBindingBuilder.FillTargetFactories)
 		public static void FillDefaultTargetFactories(IMvxTargetBindingFactoryRegistry registry)
 		{

@@ -154,7 +154,7 @@ namespace MvvmCross.Droid.Platform
 			return new[] { Mvx.Resolve<IMvxApplication>().GetType().Assembly };
 		}
 
-		// the assemblies whose view classes layouts may name
+		// the assemblies whose view classes layouts may name (the Android stand-in's inflater looks in every loaded assembly)
 		protected virtual IEnumerable<Assembly> AndroidViewAssemblies
 		{
 			get { return new[] { typeof(Android.Views.View).Assembly, typeof(MvxAndroidSetup).Assembly }; }
@@ -178,8 +178,6 @@ namespace MvvmCross.Droid.Platform
 			converters.Fill(GetViewModelAssemblies().Concat(GetViewAssemblies()).Distinct().SelectMany(MvxAndroidSetupSingleton.SafeTypes));
 			converters.Fill(ValueConverterHolders);
 			Mvx.RegisterSingleton<IMvxValueConverterRegistry>(converters);
-
-			MvvmCross.Binding.Droid.MvxAndroidBindingBuilder.ViewAssemblies = AndroidViewAssemblies.Distinct().ToList();
 		}
 
 		protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)

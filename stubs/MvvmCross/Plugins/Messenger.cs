@@ -57,7 +57,6 @@ namespace MvvmCross.Plugins.Messenger
 		private class Subscription
 		{
 			public Guid Id;
-			public string Tag;
 			public Action<object> Deliver;   // null once a weak action is collected
 			public bool OnMainThread;
 		}
@@ -78,7 +77,7 @@ namespace MvvmCross.Plugins.Messenger
 		{
 			if (deliveryAction == null)
 				throw new ArgumentNullException(nameof(deliveryAction));
-			var subscription = new Subscription { Id = Guid.NewGuid(), Tag = tag, OnMainThread = onMainThread };
+			var subscription = new Subscription { Id = Guid.NewGuid(), OnMainThread = onMainThread };
 			if (reference == MvxReference.Strong)
 			{
 				subscription.Deliver = m => deliveryAction((TMessage)m);
