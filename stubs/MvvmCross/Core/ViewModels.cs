@@ -107,14 +107,9 @@ namespace MvvmCross.Core.ViewModels
 
 	public abstract class MvxMainThreadDispatchingObject
 	{
-		// with no dispatcher yet (no setup has run) the action runs at once
 		protected void InvokeOnMainThread(Action action)
 		{
-			IMvxMainThreadDispatcher dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
-			if (dispatcher != null)
-				dispatcher.RequestMainThreadAction(action);
-			else
-				action();
+			MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(action);
 		}
 	}
 

@@ -142,7 +142,7 @@ namespace MvvmCross.Plugins.Messenger
 			}
 			foreach (Subscription s in targets)
 			{
-				if (s.OnMainThread && MvxSingleton<IMvxMainThreadDispatcher>.Instance != null)
+				if (s.OnMainThread)
 					MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => s.Deliver(message));
 				else
 					s.Deliver(message);
