@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ALRINOR.Zeno.IFMT;
+using ALRINOR.Zeno.GNSS;
 using System.IO;
 
 namespace ALRINOR.Zeno.Data
@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.Data
     {
       get
       {
-        return MdbRecordType.eAntennaType;
+        return MdbRecordType.AntennaType;
       }
     }
 

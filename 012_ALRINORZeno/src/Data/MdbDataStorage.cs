@@ -1,5 +1,5 @@
 using System;
-using ALRINOR.Zeno.IFMT;
+using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.Data;
 using System.IO;
 
@@ -127,7 +127,7 @@ namespace ALRINOR.Zeno.Data
 
           switch (Type)
           {
-            case MdbRecordType.eAntennaType:
+            case MdbRecordType.AntennaType:
               DataRecord = new AlrinorMdbAntennaTypeRecord();
               break;
           }
@@ -201,7 +201,7 @@ namespace ALRINOR.Zeno.Data
         m_fs.Close();
         m_fs = null;
         // Resets the search type so FindNext requires a new FindFirst after reopening.
-        m_NextRecordToFind = MdbRecordType.eAbstractRecord;
+        m_NextRecordToFind = MdbRecordType.Unknown;
       }
     }
 
@@ -253,7 +253,7 @@ namespace ALRINOR.Zeno.Data
     {
       if (m_fs == null)
         throw new Exception("Storage not open.");
-      if (m_NextRecordToFind == MdbRecordType.eAbstractRecord)
+      if (m_NextRecordToFind == MdbRecordType.Unknown)
         throw new Exception("Record type not initialized. Please call FindFirst before using this method.");
       DataRecord = null;
       bool bReturn = false;

@@ -100,7 +100,7 @@ namespace ALRINOR.Zeno.GNSS
             Write((byte)MdbRecordType.GPSAlmanac);
             Write((byte)17);
 
-            Write((byte)MdbRecordType.IonosphereModel);
+            Write((byte)MdbRecordType.IonosphereUTC);
             Write((byte)17);
 
             Write((byte)123);
@@ -115,7 +115,7 @@ namespace ALRINOR.Zeno.GNSS
             Write((byte)MdbRecordType.CanceledPoint);
             Write((byte)17);
 
-            Write((byte)MdbRecordType.ObservationLogRate);
+            Write((byte)MdbRecordType.ObsLogRate);
             Write((byte)17);
 
             Write((byte)130);

@@ -47,7 +47,7 @@ namespace ALRINOR.Zeno.GNSS
 
         public override MdbRecordType Type
         {
-            get { return MdbRecordType.IonosphereModel; }
+            get { return MdbRecordType.IonosphereUTC; }
         }
 
 #endregion

@@ -24,7 +24,7 @@ namespace ALRINOR.Zeno.GNSS
 
         public override MdbRecordType Type
         {
-            get { return MdbRecordType.ObservationLogRate; }
+            get { return MdbRecordType.ObsLogRate; }
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ALRINOR.Zeno.Data;
 
 namespace ALRINOR.Zeno.GNSS
 {

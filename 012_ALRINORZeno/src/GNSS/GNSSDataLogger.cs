@@ -6,6 +6,7 @@ using ALRINOR.Zeno.GNSS.Devices;
 using ALRINOR.Zeno.Geometry.PCL;
 using ALRINOR.Zeno.SpatialReferences;
 using System.Reflection;
+using ALRINOR.Zeno.Data;
 
 namespace ALRINOR.Zeno.GNSS
 {
@@ -261,8 +262,8 @@ namespace ALRINOR.Zeno.GNSS
                     record5.strAntennaName = m_GNSSDevice.RoverAntenna.Name;
                     record5.strIGSAntennaName = m_GNSSDevice.RoverAntenna.IGSName;
                     record5.byAntennaType = (byte)m_GNSSDevice.RoverAntenna.Code;
-                    bool imported = (m_GNSSDevice.RoverAntenna.Type & GNSSRoverAntennaType.EXTERNAL) ==
-                        GNSSRoverAntennaType.EXTERNAL;
+                    bool imported = (m_GNSSDevice.RoverAntenna.Type & GNSSAntennaType.External) ==
+                        GNSSAntennaType.External;
                     // The content flag is 0 for an external antenna and 1 otherwise.
                     record5.byAntennaContentFlag = imported ? (byte)0x00 : (byte)0x01;
                     m_DataStorage.Store(record5);
@@ -271,7 +272,7 @@ namespace ALRINOR.Zeno.GNSS
                     m_DataStorage.Store(record6);
                     m_DataStorage.Flush();
                     AlrinorMdbSatelliteSettingsRecord record7 = new AlrinorMdbSatelliteSettingsRecord(
-                        (byte)GNSSSystemType.GPS | (byte)GNSSSystemType.GLONASS);
+                        (byte)GNSSSystemFlag.GPS | (byte)GNSSSystemFlag.Glonass);
                     m_DataStorage.Store(record7);
                     // The rates are written as fixed values of 1000 and 5000, not taken from
                     // LoggingRateStatic or LoggingRateKinematic.
@@ -886,19 +887,19 @@ namespace ALRINOR.Zeno.GNSS
                     (ushort)(AlrinorMdbPointContent.EPHEMERIS_CORRECTION_USED |
                     (ushort)AlrinorMdbPointContent.ATMOSPHERIC_CORRECTIONS_USED));
 
-                if ((Obs.System & GNSSSystemType.GPS) == GNSSSystemType.GPS)
+                if ((Obs.System & GNSSSystemFlag.GPS) == GNSSSystemFlag.GPS)
                 {
                     // The available counts per system are written as 0. Only the used counts are
                     // taken from the packed value.
                     record1.byNumAvailableGPSSats = unchecked((byte)0x00);
                     record1.byNumUsedGPSSats = unchecked((byte)((ulNumUsedSatellites & 0x00FF0000UL) >> 16));
-                    record1.byGNSSContentFlag |= (byte)GNSSSystemType.GPS;
+                    record1.byGNSSContentFlag |= (byte)GNSSSystemFlag.GPS;
                 }
-                if ((Obs.System & GNSSSystemType.GLONASS) == GNSSSystemType.GLONASS)
+                if ((Obs.System & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                 {
                     record1.byNumAvailableGlonassSats = unchecked((byte)0x00);
                     record1.byNumUsedGlonassSats = unchecked((byte)((ulNumUsedSatellites & 0x0000FF00UL) >> 8));
-                    record1.byGNSSContentFlag |= (byte)GNSSSystemType.GLONASS;
+                    record1.byGNSSContentFlag |= (byte)GNSSSystemFlag.Glonass;
                 }
 
                 if (m_DataStorage != null)
@@ -1010,7 +1011,7 @@ namespace ALRINOR.Zeno.GNSS
                                 // drops the estimate to NaN and restarts the occupation timing. A
                                 // finished point falls back to the static state.
                                 if (novBestPosition.ulPositionType == (uint)PsrPositionType.NONE ||
-                                    novBestPosition.ulSolutionStatus != (uint)SolutionStatus.SOL_COMPUTED ||
+                                    novBestPosition.ulSolutionStatus != (uint)SolutionStatus.Computed ||
                                     novBestPosition.byNumSatsUsed < 4)
                                 {
                                     m_bContinousTracking = false;
@@ -1282,7 +1283,7 @@ namespace ALRINOR.Zeno.GNSS
             // single frequency.
             try
             {
-                bResult = (m_GNSSDevice.RoverAntenna.Type & GNSSRoverAntennaType.DUAL_FREQUENCY) == GNSSRoverAntennaType.DUAL_FREQUENCY;
+                bResult = (m_GNSSDevice.RoverAntenna.Type & GNSSAntennaType.L2) == GNSSAntennaType.L2;
             }
             catch
             {

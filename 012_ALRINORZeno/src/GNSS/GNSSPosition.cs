@@ -86,11 +86,11 @@ namespace ALRINOR.Zeno.GNSS
         // Solution types without a case stay eNone; RTK fixed maps to eDGPS, not eFixed.
         switch (ggaMsg.PositionSolution)
                 {
-          case NMEAPosSolutionType.eRTKFixedSolution:
-          case NMEAPosSolutionType.eSBASSolution:      m_ePositionType = GNSSSolutionType.eDGPS;       break;
-          case NMEAPosSolutionType.eRTKFloatSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
-          case NMEAPosSolutionType.eRTKRoverSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
-          case NMEAPosSolutionType.eValidSolution:     m_ePositionType = GNSSSolutionType.eStandalone;  break;
+          case NMEAPosSolutionType.RTKFixedSolution:
+          case NMEAPosSolutionType.WAASSolution:      m_ePositionType = GNSSSolutionType.eDGPS;       break;
+          case NMEAPosSolutionType.RTKFloatingSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
+          case NMEAPosSolutionType.RTKRoverSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
+          case NMEAPosSolutionType.GPSFix:     m_ePositionType = GNSSSolutionType.eStandalone;  break;
         }
       }
     }
@@ -146,14 +146,14 @@ namespace ALRINOR.Zeno.GNSS
 
             switch (pos.Type)
             {
-        case GNSSSolutionType.eStandalone: ggaMsg.PositionSolution = NMEAPosSolutionType.eValidSolution; break;
+        case GNSSSolutionType.eStandalone: ggaMsg.PositionSolution = NMEAPosSolutionType.GPSFix; break;
         case GNSSSolutionType.eDGPS:
-        case GNSSSolutionType.eWADGPS:     ggaMsg.PositionSolution = NMEAPosSolutionType.eDiffSolution;  break;
+        case GNSSSolutionType.eWADGPS:     ggaMsg.PositionSolution = NMEAPosSolutionType.DifferentialGPSFix;  break;
         case GNSSSolutionType.ePPKFloat:
-        case GNSSSolutionType.eFloat:      ggaMsg.PositionSolution = NMEAPosSolutionType.eRTKFloatSolution; break;
+        case GNSSSolutionType.eFloat:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFloatingSolution; break;
         case GNSSSolutionType.ePPKFixed:
-        case GNSSSolutionType.eFixed:      ggaMsg.PositionSolution = NMEAPosSolutionType.eRTKFixedSolution; break;
-        default:                           ggaMsg.PositionSolution = NMEAPosSolutionType.eNoSolution;       break;
+        case GNSSSolutionType.eFixed:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFixedSolution; break;
+        default:                           ggaMsg.PositionSolution = NMEAPosSolutionType.NoFix;       break;
       }
       
       ggaMsg.PositionTime = pos.Time;

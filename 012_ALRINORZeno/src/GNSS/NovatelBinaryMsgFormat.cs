@@ -28,6 +28,32 @@ namespace ALRINOR.Zeno.GNSS
             public bool bPrimaryL1Channel;
             public bool bChannelAssignement;
         }
+
+        /// <summary>
+        /// Signal type field (bits 21-25) of the channel tracking status, per satellite system.
+        /// </summary>
+        public enum SignalType : byte
+        {
+            GPSL1CA = 0,
+            GPSL2P = 5,
+            GPSL5 = 6,
+            GPSL2PY = 9,
+            GPSL5Q = 14,
+            GPSL1C = 16,
+            GPSL2C = 17,
+            GLONASSL1CA = 0,
+            GLONASSL2CA = 1,
+            GLONASSL1P = 4,
+            GLONASSL2P = 5,
+            SBASL1CA = 0,
+            SBASL5 = 6,
+            GALILEOE1 = 2,
+            BEIDOU_B1I = 0,
+            QZSS_L1CA = 0,
+            QZSS_L5Q = 14,
+            QZSS_L2C = 17,
+            Reserved = 31
+        }
         #endregion
 
         #region Constants
@@ -281,7 +307,7 @@ namespace ALRINOR.Zeno.GNSS
         private static void ConvertGPSEphemerisMessage(NovatelGPSEphemerisMessage Msg, out AlrinorMdbRecord Data)
         {
             m_mdbGPSEphemeris.byPrnID = (byte)Msg.ulPRN;
-            m_mdbGPSEphemeris.eSatelliteHealth = Msg.ulHealthStatus == 0 ? SatelliteHealthType.Healthy : SatelliteHealthType.Unhealthy;
+            m_mdbGPSEphemeris.eSatelliteHealth = Msg.ulHealthStatus == 0 ? SatelliteHealthType.Healthy : SatelliteHealthType.UnHealthy;
             m_mdbGPSEphemeris.unGPSweek = (ushort)Msg.ulGPSWeek;
             m_mdbGPSEphemeris.unUserRangeAccuracy = GetIndex(ref s_arrUraGPS, Msg.dUserRangeAccuracy);
             m_mdbGPSEphemeris.unAntiSpoofingFlag = (ushort)Msg.lAntiSpoofing;
@@ -646,23 +672,23 @@ namespace ALRINOR.Zeno.GNSS
                     case SatelliteSystem.GPS:
                         switch (cts.bySignalType)
                         {
-                            case (byte)SignalType.SignalType_GPS_L1_CA: eFreqType = FrequencyType.L1CA; break;
-                            case (byte)SignalType.SignalType_GPS_L2_Y: eFreqType = FrequencyType.L2PY; break;
-                            case (byte)SignalType.SignalType_GPS_L5: eFreqType = FrequencyType.L5; break;
-                            case (byte)SignalType.SignalType_GPS_L2_P: eFreqType = FrequencyType.L2P; break;
-                            case (byte)SignalType.SignalType_GPS_L5_Q: eFreqType = FrequencyType.L5; break;
-                            case (byte)SignalType.SignalType_GPS_L1_C: eFreqType = FrequencyType.Unknown; break;
-                            case (byte)SignalType.SignalType_GPS_L2_C: eFreqType = FrequencyType.L2C; break;
+                            case (byte)SignalType.GPSL1CA: eFreqType = FrequencyType.L1CA; break;
+                            case (byte)SignalType.GPSL2PY: eFreqType = FrequencyType.L2PY; break;
+                            case (byte)SignalType.GPSL5: eFreqType = FrequencyType.L5; break;
+                            case (byte)SignalType.GPSL2P: eFreqType = FrequencyType.L2P; break;
+                            case (byte)SignalType.GPSL5Q: eFreqType = FrequencyType.L5; break;
+                            case (byte)SignalType.GPSL1C: eFreqType = FrequencyType.Unknown; break;
+                            case (byte)SignalType.GPSL2C: eFreqType = FrequencyType.L2C; break;
                             default: eFreqType = FrequencyType.Unknown; break;
                         } break;
 
                     case SatelliteSystem.Glonass:
                         switch (cts.bySignalType)
                         {
-                            case (byte)SignalType.SignalType_Glonass_L1_CA: eFreqType = FrequencyType.L1CA; break;
-                            case (byte)SignalType.SignalType_Glonass_L2_P: eFreqType = FrequencyType.L2P; break;
-                            case (byte)SignalType.SignalType_Glonass_L1_P: eFreqType = FrequencyType.Unknown; break;
-                            case (byte)SignalType.SignalType_Glonass_L2_CA: eFreqType = FrequencyType.L2C; break;
+                            case (byte)SignalType.GLONASSL1CA: eFreqType = FrequencyType.L1CA; break;
+                            case (byte)SignalType.GLONASSL2P: eFreqType = FrequencyType.L2P; break;
+                            case (byte)SignalType.GLONASSL1P: eFreqType = FrequencyType.Unknown; break;
+                            case (byte)SignalType.GLONASSL2CA: eFreqType = FrequencyType.L2C; break;
                             default: eFreqType = FrequencyType.Unknown; break;
                         } break;
 
@@ -670,8 +696,8 @@ namespace ALRINOR.Zeno.GNSS
 
                         switch (cts.bySignalType)
                         {
-                            case (byte)SignalType.SignalType_SBAS_L1: eFreqType = FrequencyType.L1CA; break;
-                            case (byte)SignalType.SignalType_SBAS_2: eFreqType = FrequencyType.Unknown; break;
+                            case (byte)SignalType.SBASL1CA: eFreqType = FrequencyType.L1CA; break;
+                            case (byte)SignalType.SBASL5: eFreqType = FrequencyType.Unknown; break;
                             default: eFreqType = FrequencyType.Unknown; break;
                         } break;
                 }

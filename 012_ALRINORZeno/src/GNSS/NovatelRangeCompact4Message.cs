@@ -486,27 +486,27 @@ namespace ALRINOR.Zeno.GNSS
         private byte ConvertSatSys(SatelliteSystem eSatSys)
         {
             // Unmapped systems fall back to SatelliteSystemOther.
-            byte byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemOther;
+            byte byRetVal = (byte)SatSystemType.SatteliteSystemType_Other;
 
             switch (eSatSys)
             {
                 case SatelliteSystem.GPS:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemGPS;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_GPS;
                     break;
                 case SatelliteSystem.Glonass:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemGLONASS;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_Glonass;
                     break;
                 case SatelliteSystem.SBAS:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemSBAS;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_SBAS;
                     break;
                 case SatelliteSystem.Galileo:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemGALILEO;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_Galileo;
                     break;
                 case SatelliteSystem.BeiDou:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemBEIDOU;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_BeiDou;
                     break;
                 case SatelliteSystem.QZSS:
-                    byRetVal = (byte)NovatelBinaryMsgFormat.SatelliteSystem.SatelliteSystemQZSS;
+                    byRetVal = (byte)SatSystemType.SatteliteSystemType_QZSS;
                     break;
             }
 

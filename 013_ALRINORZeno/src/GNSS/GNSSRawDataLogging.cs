@@ -189,7 +189,12 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// L5.
 		/// </summary>
-		L5 = 4
+		L5 = 4,
+
+		/// <summary>
+		/// External antenna.
+		/// </summary>
+		External = 8
 	}
 
 	/// <summary>

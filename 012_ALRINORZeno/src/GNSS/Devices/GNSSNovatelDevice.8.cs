@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
                 switch (msgNMEA.MessageType)
                 {
-                    case NMEAMessageType.GGAMessage:
+                    case NMEAMessageType.GGA:
                         // indicator if we have a limits exceed here, but with providing
                         // modified position (RTK rejection)
                         bool bProvidingModify = false;
@@ -276,7 +276,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
                         break;
 
-                    case NMEAMessageType.GSAMessage:
+                    case NMEAMessageType.GSA:
                         // position invalid ->  no-fix
                         if (m_bLimitsExceeded)
                         {
@@ -285,13 +285,13 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             {
                                 // While limits are exceeded, GSA reports no fix so that it agrees
                                 // with the invalidated GGA.
-                                msgGSA.PosFixType = NMEAPosFixType.PFNoFix;
+                                msgGSA.PosFixType = NMEAPosFixType.NotAvailable;
                                 strMsg = msgNMEA.Message;
                             }
                         }
                         break;
 
-                    case NMEAMessageType.GSTMessage:
+                    case NMEAMessageType.GST:
                         GSTMessage msgGST = msgNMEA as GSTMessage;
                         if (msgGST != null && m_CurrentPosition != null)
                         {
@@ -317,7 +317,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 // GGA itself is forwarded only when GGA logging is on. Every other type is always
                 // forwarded. Derived GGQ/LLQ messages are still produced below even when GGA is
                 // suppressed.
-                if (m_bLogGGAMsg || msgNMEA.MessageType != NMEAMessageType.GGAMessage)
+                if (m_bLogGGAMsg || msgNMEA.MessageType != NMEAMessageType.GGA)
                 {
                     foreach (INMEALoggingPort port in m_nmeaLoggingPorts)
                         port.WriteLine(strMsg);
@@ -326,7 +326,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         OnNewNMEAMessage(msgNMEA);
                 }
 
-                if (msgNMEA.MessageType == NMEAMessageType.GGAMessage)
+                if (msgNMEA.MessageType == NMEAMessageType.GGA)
                 {
                     GGQMessage msgGGQ = null;
                     if (m_bLogGGQMsg)
@@ -424,7 +424,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 string strCmd = "";
                 switch (m_NMEAMessageType)
                 {
-                    case NMEAMessageType.GGAMessage:
+                    case NMEAMessageType.GGA:
                         // A substring match on model or hardware version chooses "gpggalong" for
                         // the matching receivers.
                         strCmd = (msgVersion.strModel.IndexOf("GSPE") < 0) &&
@@ -433,22 +433,22 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                      ? "gpgga"
                                      : "gpggalong";
                         break;
-                    case NMEAMessageType.GLLMessage:
+                    case NMEAMessageType.GLL:
                         strCmd = "gpgll";
                         break;
-                    case NMEAMessageType.GSAMessage:
+                    case NMEAMessageType.GSA:
                         strCmd = "gpgsa";
                         break;
-                    case NMEAMessageType.GSVMessage:
+                    case NMEAMessageType.GSV:
                         strCmd = "gpgsv";
                         break;
-                    case NMEAMessageType.RMCMessage:
+                    case NMEAMessageType.RMC:
                         strCmd = "gprmc";
                         break;
-                    case NMEAMessageType.VTGMessage:
+                    case NMEAMessageType.VTG:
                         strCmd = "gpvtg";
                         break;
-                    case NMEAMessageType.GSTMessage:
+                    case NMEAMessageType.GST:
                         strCmd = "gpgst";
                         break;
                     default:

@@ -87,34 +87,34 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 				switch (nStatus)
 				{
 					case 0:
-						m_ePositionSolution = NMEAPosSolutionType.Invalid;
+						m_ePositionSolution = NMEAPosSolutionType.NoFix;
 						break;
 					case 1:
-						m_ePositionSolution = NMEAPosSolutionType.AutonomousGPSFix;
+						m_ePositionSolution = NMEAPosSolutionType.GPSFix;
                         break;
 					case 2:
-						m_ePositionSolution = NMEAPosSolutionType.RealTimeDifferentialSolution;
+						m_ePositionSolution = NMEAPosSolutionType.DifferentialGPSFix;
                         break;
 					case 3:
-						m_ePositionSolution = NMEAPosSolutionType.Obsolete;
+						m_ePositionSolution = NMEAPosSolutionType.PrecisePositionFix;
 						break;
 					case 4:
-						m_ePositionSolution = NMEAPosSolutionType.PreciseGPSRTK;
+						m_ePositionSolution = NMEAPosSolutionType.RTKFixedSolution;
 						break;
 					case 5:
-						m_ePositionSolution = NMEAPosSolutionType.FloatRTKFix;
+						m_ePositionSolution = NMEAPosSolutionType.RTKFloatingSolution;
 						break;
 					case 6:
-						m_ePositionSolution = NMEAPosSolutionType.DRFix;
+						m_ePositionSolution = NMEAPosSolutionType.Estimated;
 						break;
 					case 7:
-						m_ePositionSolution = NMEAPosSolutionType.Manual;
+						m_ePositionSolution = NMEAPosSolutionType.ManualInput;
 						break;
 					case 8:
-						m_ePositionSolution = NMEAPosSolutionType.Simulation;
+						m_ePositionSolution = NMEAPosSolutionType.SimualtorMode;
 						break;
 					case 9:
-						m_ePositionSolution = NMEAPosSolutionType.RTKFixedAmbiguity;
+						m_ePositionSolution = NMEAPosSolutionType.WAASSolution;
 						break;
 				}
 
@@ -283,7 +283,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			m_dLongitude = Double.NaN;
 			m_dLatitude = Double.NaN;
 			m_dHeight = Double.NaN;
-			m_ePositionSolution = NMEAPosSolutionType.Invalid;
+			m_ePositionSolution = NMEAPosSolutionType.NoFix;
 			m_strNMEAMessage = null;
 		}
 
@@ -308,19 +308,19 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 				int nType = 0;
 				switch (m_ePositionSolution)
 				{
-					case NMEAPosSolutionType.Invalid:
+					case NMEAPosSolutionType.NoFix:
 						nType = 0;
 						break;
-					case NMEAPosSolutionType.AutonomousGPSFix:
+					case NMEAPosSolutionType.GPSFix:
 						nType = 1;
 						break;
-					case NMEAPosSolutionType.RealTimeDifferentialSolution:
-					case NMEAPosSolutionType.FloatRTKFix:
-					case NMEAPosSolutionType.Obsolete:
-					case NMEAPosSolutionType.RTKFixedAmbiguity:
+					case NMEAPosSolutionType.DifferentialGPSFix:
+					case NMEAPosSolutionType.RTKFloatingSolution:
+					case NMEAPosSolutionType.PrecisePositionFix:
+					case NMEAPosSolutionType.WAASSolution:
 						nType = 2;
 						break;
-					case NMEAPosSolutionType.PreciseGPSRTK:
+					case NMEAPosSolutionType.RTKFixedSolution:
 						nType = 3;
 						break;
 					default:

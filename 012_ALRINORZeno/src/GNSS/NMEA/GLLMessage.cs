@@ -62,22 +62,22 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 				switch (parsedMsg[7])
 				{
 					case "D":
-						m_ePositionSolution = NMEAPosSolutionType.RealTimeDifferentialSolution;
+						m_ePositionSolution = NMEAPosSolutionType.DifferentialGPSFix;
 						break;
 					case "A":
-						m_ePositionSolution = NMEAPosSolutionType.AutonomousGPSFix;
+						m_ePositionSolution = NMEAPosSolutionType.GPSFix;
 						break;
 					case "E":
-						m_ePositionSolution = NMEAPosSolutionType.DRFix;
+						m_ePositionSolution = NMEAPosSolutionType.Estimated;
 						break;
 					case "S":
-						m_ePositionSolution = NMEAPosSolutionType.Simulation;
+						m_ePositionSolution = NMEAPosSolutionType.SimualtorMode;
 						break;
 					case "M":
-						m_ePositionSolution = NMEAPosSolutionType.Manual;
+						m_ePositionSolution = NMEAPosSolutionType.ManualInput;
 						break;
 					default:
-						m_ePositionSolution = NMEAPosSolutionType.Invalid;
+						m_ePositionSolution = NMEAPosSolutionType.NoFix;
 						break;
 				}
 			}
@@ -174,7 +174,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 		{
 			// Only the solution is cleared, so coordinates remain. The cached sentence is not
 			// cleared, so a sentence already built keeps its old mode until it is rebuilt.
-			m_ePositionSolution = NMEAPosSolutionType.Invalid;
+			m_ePositionSolution = NMEAPosSolutionType.NoFix;
 		}
 
 		/// <summary>
@@ -204,23 +204,23 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			// RealTimeDifferentialSolution.
 			switch (m_ePositionSolution)
 			{
-				case NMEAPosSolutionType.PreciseGPSRTK:
-				case NMEAPosSolutionType.FloatRTKFix:
-				case NMEAPosSolutionType.RTKFixedAmbiguity:
-				case NMEAPosSolutionType.Obsolete:
-				case NMEAPosSolutionType.RealTimeDifferentialSolution:
+				case NMEAPosSolutionType.RTKFixedSolution:
+				case NMEAPosSolutionType.RTKFloatingSolution:
+				case NMEAPosSolutionType.WAASSolution:
+				case NMEAPosSolutionType.PrecisePositionFix:
+				case NMEAPosSolutionType.DifferentialGPSFix:
 					ch = 'D';
 					break;
-				case NMEAPosSolutionType.AutonomousGPSFix:
+				case NMEAPosSolutionType.GPSFix:
 					ch = 'A';
 					break;
-				case NMEAPosSolutionType.DRFix:
+				case NMEAPosSolutionType.Estimated:
 					ch = 'E';
 					break;
-				case NMEAPosSolutionType.Simulation:
+				case NMEAPosSolutionType.SimualtorMode:
 					ch = 'S';
 					break;
-				case NMEAPosSolutionType.Manual:
+				case NMEAPosSolutionType.ManualInput:
 					ch = 'M';
 					break;
 				default:

@@ -35,19 +35,19 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			// Uses the same solution-to-code mapping as the GGQ output status.
 			switch (gga.PositionSolution)
 			{
-				case NMEAPosSolutionType.Invalid:
+				case NMEAPosSolutionType.NoFix:
 					m_lPositionQuality = 0;
 					break;
-				case NMEAPosSolutionType.AutonomousGPSFix:
+				case NMEAPosSolutionType.GPSFix:
 					m_lPositionQuality = 1;
 					break;
-				case NMEAPosSolutionType.RealTimeDifferentialSolution:
-				case NMEAPosSolutionType.FloatRTKFix:
-				case NMEAPosSolutionType.Obsolete:
-				case NMEAPosSolutionType.RTKFixedAmbiguity:
+				case NMEAPosSolutionType.DifferentialGPSFix:
+				case NMEAPosSolutionType.RTKFloatingSolution:
+				case NMEAPosSolutionType.PrecisePositionFix:
+				case NMEAPosSolutionType.WAASSolution:
 					m_lPositionQuality = 2;
 					break;
-				case NMEAPosSolutionType.PreciseGPSRTK:
+				case NMEAPosSolutionType.RTKFixedSolution:
 					m_lPositionQuality = 3;
 					break;
 				default:

@@ -24,6 +24,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
     {
         Unknown = 0,
         TerraStarC = 1,
-        TerraStarL = 2
+        TerraStarL = 2,
+        HPXP = 3,
+        XP = 4
     }
 }

@@ -29,6 +29,10 @@ namespace ALRINOR.Zeno.GNSS.NMEA
         Estimated = 7,
         ManualInput = 8,
         SimualtorMode = 9,
-        WAASSolution = 10
+        WAASSolution = 10,
+
+        RTKRoverSolution = 11,
+
+        PSRKlobuchar = 12
     }
 }
