@@ -107,14 +107,9 @@ namespace MvvmCross.Core.ViewModels
 
 	public abstract class MvxMainThreadDispatchingObject
 	{
-		// with no dispatcher yet (no setup has run) the action runs at once
 		protected void InvokeOnMainThread(Action action)
 		{
-			IMvxMainThreadDispatcher dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
-			if (dispatcher != null)
-				dispatcher.RequestMainThreadAction(action);
-			else
-				action();
+			MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(action);
 		}
 	}
 
@@ -124,22 +119,22 @@ namespace MvvmCross.Core.ViewModels
 
 		public bool ShouldAlwaysRaiseInpcOnUserInterfaceThread { get; set; } = true;
 
-		protected void RaisePropertyChanged<T>(Expression<Func<T>> property)
+		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
 			RaisePropertyChanged(GetPropertyName(property));
 		}
 
-		protected void RaisePropertyChanged(string whichProperty)
+		public void RaisePropertyChanged(string whichProperty)
 		{
 			RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
 		}
 
-		protected void RaiseAllPropertiesChanged()
+		public void RaiseAllPropertiesChanged()
 		{
 			RaisePropertyChanged(new PropertyChangedEventArgs(string.Empty));
 		}
 
-		protected void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
+		public virtual void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
 		{
 			Action raise = () => PropertyChanged?.Invoke(this, changedArgs);
 			if (ShouldAlwaysRaiseInpcOnUserInterfaceThread)

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Threading.Tasks;
+
 namespace ALRINOR.Zeno.DataSources
 {
     /// <summary>
@@ -11,7 +14,7 @@ namespace ALRINOR.Zeno.DataSources
 
         public OpenStreetMapService()
         {
-            m_Layer = new ALRINOR.Zeno.Map.OpenStreetMapLayerClass();
+            m_Layer = (ALRINOR.Zeno.Map.ILayer)new ALRINOR.Zeno.Map.OpenStreetMapLayerClass();
             // The layer must also implement IWebMapLayerConnection, or this cast throws and
             // construction fails.
             m_wmsConnection = (ALRINOR.Zeno.Map.IWebMapLayerConnection)m_Layer;
@@ -73,6 +76,15 @@ namespace ALRINOR.Zeno.DataSources
 
         public void Abort()
         {
+        }
+
+        /// <summary>
+        /// The layer fetches the tiles itself and the service has no description to load, so
+        /// there is nothing to connect to.
+        /// </summary>
+        public Task<WebExceptionStatus> Connect()
+        {
+            return Task.FromResult(WebExceptionStatus.Success);
         }
 
         /// <summary>
