@@ -164,7 +164,7 @@ namespace Android.App
 		public Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { instance = this; }
 
 		/// <summary>The application's context (a plain Application when the program made none).</summary>
-		public static new Context Context
+		public static Context Context
 		{
 			get
 			{
@@ -302,6 +302,8 @@ namespace Android.App
 			resumed = true;
 			OnResume();
 			OnPostResume();
+			if (!Window.DecorView.IsAttachedToWindow)
+				Window.Attach();
 			if (optionsMenu == null)
 				BuildOptionsMenu();
 		}
@@ -345,6 +347,7 @@ namespace Android.App
 			OnStop();
 			destroyed = true;
 			OnDestroy();
+			Window.Detach();
 			Log.Info("ActivityManager", "Destroyed " + GetType().FullName);
 		}
 
@@ -833,6 +836,7 @@ namespace Android.App
 			}
 			OnStart();
 			IsShowing = true;
+			Window.Attach();
 			lock (showing)
 				showing.Add(this);
 			Log.Info("Dialog", GetType().Name + " shown: " + Describe());
@@ -847,6 +851,7 @@ namespace Android.App
 				if (!showing.Remove(this) && !IsShowing)
 					return;
 			IsShowing = false;
+			Window.Detach();
 			OnStop();
 			DismissEvent?.Invoke(this, EventArgs.Empty);
 			DismissListener?.OnDismiss(this);

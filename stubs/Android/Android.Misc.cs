@@ -100,9 +100,16 @@ namespace Android.Opengl
 {
 	public enum Rendermode { WhenDirty = 0, Continuously = 1 }
 
-	/// <summary>A GL surface: it keeps its renderer and draws nothing.</summary>
+	/// <summary>A GL surface. Once its window shows, the surface is created and a GL thread calls the
+	/// renderer (surface created, changed, and a frame for each render request); the frames draw
+	/// nothing here.</summary>
 	public class GLSurfaceView : SurfaceView
 	{
+		readonly object gate = new object();
+		readonly System.Collections.Generic.Queue<Action> events = new System.Collections.Generic.Queue<Action>();
+		System.Threading.Thread glThread;
+		bool exit, paused, created, sizeChanged, dirty;
+
 		public GLSurfaceView(Context context) : base(context) { }
 		public GLSurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		protected GLSurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -114,13 +121,83 @@ namespace Android.Opengl
 		public void SetRenderer(IRenderer renderer) { Renderer = renderer; }
 		public void SetEGLContextClientVersion(int version) { }
 		public void SetEGLConfigChooser(int redSize, int greenSize, int blueSize, int alphaSize, int depthSize, int stencilSize) { }
-		public void RequestRender() { }
-		public void QueueEvent(Action r) { Post(r); }
-		public virtual void OnPause() { }
-		public virtual void OnResume() { }
-		public virtual void SurfaceCreated(ISurfaceHolder holder) { }
-		public virtual void SurfaceDestroyed(ISurfaceHolder holder) { }
-		public virtual void SurfaceChanged(ISurfaceHolder holder, Format format, int w, int h) { }
+
+		public void RequestRender() { Signal(() => dirty = true); }
+		public void QueueEvent(Action r) { Signal(() => events.Enqueue(r)); }
+		public virtual void OnPause() { Signal(() => paused = true); }
+		public virtual void OnResume() { Signal(() => { paused = false; dirty = true; }); }
+
+		void Signal(Action change)
+		{
+			lock (gate)
+			{
+				change();
+				System.Threading.Monitor.PulseAll(gate);
+			}
+		}
+
+		internal override void OnSurfaceCreated() { SurfaceCreated(Holder); }
+		internal override void OnSurfaceDestroyed() { SurfaceDestroyed(Holder); }
+
+		public virtual void SurfaceCreated(ISurfaceHolder holder)
+		{
+			if (Renderer == null || glThread != null)
+				return;
+			exit = false; created = false; sizeChanged = true; dirty = true;
+			glThread = new System.Threading.Thread(GLLoop) { IsBackground = true, Name = "GLThread" };
+			glThread.Start();
+		}
+
+		public virtual void SurfaceDestroyed(ISurfaceHolder holder)
+		{
+			var thread = glThread;
+			if (thread == null)
+				return;
+			Signal(() => exit = true);
+			if (thread != System.Threading.Thread.CurrentThread)
+				thread.Join(5000);
+			glThread = null;
+		}
+
+		public virtual void SurfaceChanged(ISurfaceHolder holder, Format format, int w, int h) { Signal(() => sizeChanged = true); }
+
+		void GLLoop()
+		{
+			try
+			{
+				while (true)
+				{
+					Action job = null;
+					bool create = false, change = false, draw = false;
+					lock (gate)
+					{
+						while (!exit && (paused || events.Count == 0 && created && !sizeChanged && !dirty))
+							System.Threading.Monitor.Wait(gate);
+						if (exit)
+							return;
+						if (events.Count > 0)
+							job = events.Dequeue();
+						else
+						{
+							create = !created; change = sizeChanged; draw = dirty;
+							created = true; sizeChanged = false; dirty = false;
+						}
+					}
+					if (job != null)
+						job();
+					if (create)
+						Renderer.OnSurfaceCreated(null, null);
+					if (change)
+						Renderer.OnSurfaceChanged(null, Width, Height);
+					if (draw)
+						Renderer.OnDrawFrame(null);
+				}
+			}
+			catch (Exception e)
+			{
+				Log.Error("GLThread", e.ToString());
+			}
+		}
 
 		public interface IRenderer : IJavaObject
 		{
@@ -138,12 +215,31 @@ namespace Android.Graphics
 
 namespace Android.Views
 {
+	/// <summary>A view with its own surface: made when the window shows, destroyed when it goes.</summary>
 	public class SurfaceView : View
 	{
 		public SurfaceView(Context context) : base(context) { }
 		public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public ISurfaceHolder Holder { get { return null; } }
+
+		internal virtual void OnSurfaceCreated() { }
+		internal virtual void OnSurfaceDestroyed() { }
+
+		internal override void DispatchAttach(int left, int top, int right, int bottom)
+		{
+			bool first = !IsAttachedToWindow;
+			base.DispatchAttach(left, top, right, bottom);
+			if (first)
+				OnSurfaceCreated();
+		}
+
+		internal override void DispatchDetach()
+		{
+			if (IsAttachedToWindow)
+				OnSurfaceDestroyed();
+			base.DispatchDetach();
+		}
 	}
 }
 

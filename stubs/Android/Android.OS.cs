@@ -110,7 +110,13 @@ namespace Android.OS
 				current.Value = new Looper();
 		}
 
-		public static void PrepareMainLooper() { current.Value = main; }
+		/// <summary>Makes the calling thread the main thread: posts to the main loop wait for Loop.</summary>
+		public static void PrepareMainLooper()
+		{
+			current.Value = main;
+			lock (main.gate)
+				main.Thread = System.Threading.Thread.CurrentThread;
+		}
 
 		/// <summary>Runs the current thread's loop until Quit (the main loop when PrepareMainLooper
 		/// was called or the thread has no loop of its own).</summary>

@@ -443,6 +443,16 @@ namespace Android.Views
 
 		public View FindViewById(int id) { return DecorView.FindViewById(id); }
 
+		/// <summary>The window shows: its views are laid out on the screen (or in the window's own size).</summary>
+		internal void Attach()
+		{
+			var m = Resources.System.DisplayMetrics;
+			int w = Attributes.Width > 0 ? Attributes.Width : m.WidthPixels, h = Attributes.Height > 0 ? Attributes.Height : m.HeightPixels;
+			DecorView.DispatchAttach(0, 0, w, h);
+		}
+
+		internal void Detach() { decor?.DispatchDetach(); }
+
 		public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
 		public void AddFlags(WindowManagerFlags flags) { Attributes.Flags |= flags; }
 		public void ClearFlags(WindowManagerFlags flags) { Attributes.Flags &= ~flags; }
@@ -663,6 +673,35 @@ namespace Android.Views
 		}
 
 		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
+
+		public bool IsAttachedToWindow { get; private set; }
+
+		/// <summary>The view joins a shown window: it is measured and placed in the given bounds
+		/// (its own size where its layout parameters give one) and hears OnAttachedToWindow.</summary>
+		internal virtual void DispatchAttach(int left, int top, int right, int bottom)
+		{
+			int w = right - left, h = bottom - top;
+			Measure(View.MeasureSpec.MakeMeasureSpec(w, MeasureSpecMode.AtMost), View.MeasureSpec.MakeMeasureSpec(h, MeasureSpecMode.AtMost));
+			var lp = LayoutParameters;
+			if (lp != null)
+			{
+				w = lp.Width >= 0 ? lp.Width : lp.Width == ViewGroup.LayoutParams.WrapContent && MeasuredWidth > 0 ? MeasuredWidth : w;
+				h = lp.Height >= 0 ? lp.Height : lp.Height == ViewGroup.LayoutParams.WrapContent && MeasuredHeight > 0 ? MeasuredHeight : h;
+			}
+			bool first = !IsAttachedToWindow;
+			IsAttachedToWindow = true;
+			Layout(left, top, left + w, top + h);
+			if (first)
+				OnAttachedToWindow();
+		}
+
+		internal virtual void DispatchDetach()
+		{
+			if (!IsAttachedToWindow)
+				return;
+			IsAttachedToWindow = false;
+			OnDetachedFromWindow();
+		}
 		protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
 		protected virtual void OnAttachedToWindow() { }
 		protected virtual void OnDetachedFromWindow() { }
@@ -814,12 +853,15 @@ namespace Android.Views
 			children.Insert(index, child);
 			child.ParentView = this;
 			ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
+			if (IsAttachedToWindow)
+				child.DispatchAttach(0, 0, Width, Height);
 		}
 
 		public virtual void RemoveView(View view)
 		{
 			if (!children.Remove(view))
 				return;
+			view.DispatchDetach();
 			view.ParentView = null;
 			ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(this, view));
 		}
@@ -861,6 +903,20 @@ namespace Android.Views
 		}
 
 		public override bool DispatchTouchEvent(MotionEvent e) { return base.DispatchTouchEvent(e); }
+
+		internal override void DispatchAttach(int left, int top, int right, int bottom)
+		{
+			base.DispatchAttach(left, top, right, bottom);
+			foreach (var child in children.ToList())
+				child.DispatchAttach(0, 0, Width, Height);
+		}
+
+		internal override void DispatchDetach()
+		{
+			foreach (var child in children.ToList())
+				child.DispatchDetach();
+			base.DispatchDetach();
+		}
 
 		public override void Draw(Canvas canvas)
 		{

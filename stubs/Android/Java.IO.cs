@@ -126,12 +126,15 @@ namespace Java.Util.Zip
 		public long Time { get; set; } = -1;
 	}
 
-	/// <summary>Reads a zip file entry by entry from a stream (local headers, stored or deflated).</summary>
-	public class ZipInputStream : Stream
+	/// <summary>Reads a zip file entry by entry from a stream (local headers; stored or deflated
+	/// entries whose sizes the header gives). Read follows Java: -1 at the end of the entry.</summary>
+	public class ZipInputStream : Java.Lang.Object
 	{
 		readonly Stream input;
 		Stream entryStream;
 		bool closed;
+
+		static ZipInputStream() { System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); }
 
 		public ZipInputStream(Stream input) { this.input = input; }
 
@@ -143,31 +146,26 @@ namespace Java.Util.Zip
 				var header = new byte[30];
 				if (ReadFully(input, header, 0, 4) < 4 || BitConverter.ToUInt32(header, 0) != 0x04034b50)
 					return null;
-				ReadFully(input, header, 4, 26);
+				if (ReadFully(input, header, 4, 26) < 26)
+					throw new Java.IO.IOException("truncated zip entry header");
 				int flags = BitConverter.ToUInt16(header, 6);
 				int method = BitConverter.ToUInt16(header, 8);
 				long compressed = BitConverter.ToUInt32(header, 18);
 				long size = BitConverter.ToUInt32(header, 22);
-				int nameLength = BitConverter.ToUInt16(header, 26);
-				int extraLength = BitConverter.ToUInt16(header, 28);
-				var name = new byte[nameLength];
-				ReadFully(input, name, 0, nameLength);
-				var extra = new byte[extraLength];
-				ReadFully(input, extra, 0, extraLength);
-				bool dataDescriptor = (flags & 8) != 0;
-				if (dataDescriptor && method != 8)
-					throw new Java.IO.IOException("stored entry with data descriptor is not supported");
-				Stream raw = dataDescriptor ? input : new BoundedStream(input, compressed);
+				var name = new byte[BitConverter.ToUInt16(header, 26)];
+				ReadFully(input, name, 0, name.Length);
+				var extra = new byte[BitConverter.ToUInt16(header, 28)];
+				ReadFully(input, extra, 0, extra.Length);
+				if ((flags & 8) != 0)
+					throw new Java.IO.IOException("zip entries without sizes in their header (data descriptors) are not read");
+				if (method != 0 && method != 8)
+					throw new Java.Util.Zip.ZipException("invalid compression method " + method);
+				Stream raw = new BoundedStream(input, compressed);
 				entryStream = method == 8 ? new System.IO.Compression.DeflateStream(raw, System.IO.Compression.CompressionMode.Decompress, true) : raw;
-				pendingDescriptor = dataDescriptor;
-				var text = ((flags & 0x800) != 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.GetEncoding(437, System.Text.EncoderFallback.ReplacementFallback, System.Text.DecoderFallback.ReplacementFallback)).GetString(name);
-				return new ZipEntry(text) { Size = dataDescriptor ? -1 : size };
+				var encoding = (flags & 0x800) != 0 ? System.Text.Encoding.UTF8 : System.Text.Encoding.GetEncoding(437);
+				return new ZipEntry(encoding.GetString(name)) { Size = size };
 			}
 		}
-
-		bool pendingDescriptor;
-
-		static ZipInputStream() { System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); }
 
 		static int ReadFully(Stream s, byte[] buffer, int offset, int count)
 		{
@@ -175,7 +173,7 @@ namespace Java.Util.Zip
 			while (total < count)
 			{
 				int n = s.Read(buffer, offset + total, count - total);
-				if (n <= 0)
+				if (n <= 0 || n > count - total)
 					break;
 				total += n;
 			}
@@ -188,18 +186,12 @@ namespace Java.Util.Zip
 				return;
 			var skip = new byte[8192];
 			while (entryStream.Read(skip, 0, skip.Length) > 0) { }
-			if (pendingDescriptor)
-			{
-				// DeflateStream may read past the entry; descriptor entries work only when the
-				// underlying stream is seekable enough to give the bytes back.
-				throw new Java.IO.IOException("zip entries with data descriptors are not supported");
-			}
 			entryStream = null;
 		}
 
 		public int Read(byte[] buffer) { return Read(buffer, 0, buffer.Length); }
 
-		public override int Read(byte[] buffer, int offset, int count)
+		public int Read(byte[] buffer, int offset, int count)
 		{
 			if (entryStream == null)
 				return -1;
@@ -207,24 +199,15 @@ namespace Java.Util.Zip
 			return n == 0 ? -1 : n;
 		}
 
-		public override void Close()
+		public void Close()
 		{
 			if (closed)
 				return;
 			closed = true;
 			input.Dispose();
-			base.Close();
 		}
 
-		public override bool CanRead { get { return true; } }
-		public override bool CanSeek { get { return false; } }
-		public override bool CanWrite { get { return false; } }
-		public override long Length { get { throw new NotSupportedException(); } }
-		public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-		public override void Flush() { }
-		public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-		public override void SetLength(long value) { throw new NotSupportedException(); }
-		public override void Write(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
+		protected override void Dispose(bool disposing) { Close(); }
 
 		sealed class BoundedStream : Stream
 		{
@@ -236,7 +219,9 @@ namespace Java.Util.Zip
 				if (left <= 0)
 					return 0;
 				int n = inner.Read(buffer, offset, (int)Math.Min(count, left));
-				left -= Math.Max(0, n);
+				if (n < 0 || n > count)
+					n = 0;
+				left -= n;
 				return n;
 			}
 			public override bool CanRead { get { return true; } }
@@ -251,8 +236,13 @@ namespace Java.Util.Zip
 		}
 	}
 
+	public class ZipException : Java.IO.IOException
+	{
+		public ZipException(string message) : base(message) { }
+	}
+
 	/// <summary>Writes a zip file entry by entry (through System.IO.Compression.ZipArchive).</summary>
-	public class ZipOutputStream : Stream
+	public class ZipOutputStream : Java.Lang.Object
 	{
 		readonly System.IO.Compression.ZipArchive archive;
 		Stream entryStream;
@@ -272,31 +262,26 @@ namespace Java.Util.Zip
 			entryStream = null;
 		}
 
-		public override void Write(byte[] buffer, int offset, int count)
+		public void Write(byte[] buffer) { Write(buffer, 0, buffer.Length); }
+
+		public void Write(byte[] buffer, int offset, int count)
 		{
 			if (entryStream == null)
-				throw new Java.IO.IOException("no current ZIP entry");
+				throw new ZipException("no current ZIP entry");
 			entryStream.Write(buffer, offset, count);
 		}
 
-		public override void Close()
+		public void Flush() { }
+
+		public void Close()
 		{
 			if (closed)
 				return;
 			closed = true;
 			CloseEntry();
 			archive.Dispose();
-			base.Close();
 		}
 
-		public override bool CanRead { get { return false; } }
-		public override bool CanSeek { get { return false; } }
-		public override bool CanWrite { get { return true; } }
-		public override long Length { get { throw new NotSupportedException(); } }
-		public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-		public override void Flush() { }
-		public override int Read(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
-		public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-		public override void SetLength(long value) { throw new NotSupportedException(); }
+		protected override void Dispose(bool disposing) { Close(); }
 	}
 }
