@@ -411,7 +411,7 @@ namespace MvvmCross.Binding.Droid.Views
 				m_itemsSource = value;
 				if (m_itemsSource is INotifyCollectionChanged newObservable)
 					newObservable.CollectionChanged += OnItemsSourceCollectionChanged;
-				NotifyDataSetChanged();
+				NotifyDataSetChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			}
 		}
 
