@@ -117,8 +117,6 @@ namespace MvvmCross.Core.ViewModels
 	{
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		public bool ShouldAlwaysRaiseInpcOnUserInterfaceThread { get; set; } = true;
-
 		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
 			RaisePropertyChanged(GetPropertyName(property));
@@ -136,11 +134,8 @@ namespace MvvmCross.Core.ViewModels
 
 		public virtual void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
 		{
-			Action raise = () => PropertyChanged?.Invoke(this, changedArgs);
-			if (ShouldAlwaysRaiseInpcOnUserInterfaceThread)
-				InvokeOnMainThread(raise);
-			else
-				raise();
+			// 4.x raises property changes on the main thread
+			InvokeOnMainThread(() => PropertyChanged?.Invoke(this, changedArgs));
 		}
 
 		private static string GetPropertyName<T>(Expression<Func<T>> property)

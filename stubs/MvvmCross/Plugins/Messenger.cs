@@ -57,7 +57,7 @@ namespace MvvmCross.Plugins.Messenger
 		private class Subscription
 		{
 			public Guid Id;
-			public Action<object> Deliver;   // null once a weak action is collected
+			public Func<object, bool> Deliver;   // false once a weak action is collected
 			public bool OnMainThread;
 		}
 
@@ -80,7 +80,11 @@ namespace MvvmCross.Plugins.Messenger
 			var subscription = new Subscription { Id = Guid.NewGuid(), OnMainThread = onMainThread };
 			if (reference == MvxReference.Strong)
 			{
-				subscription.Deliver = m => deliveryAction((TMessage)m);
+				subscription.Deliver = m =>
+				{
+					deliveryAction((TMessage)m);
+					return true;
+				};
 			}
 			else
 			{
@@ -88,8 +92,10 @@ namespace MvvmCross.Plugins.Messenger
 				subscription.Deliver = m =>
 				{
 					Action<TMessage> action;
-					if (weak.TryGetTarget(out action))
-						action((TMessage)m);
+					if (!weak.TryGetTarget(out action))
+						return false;
+					action((TMessage)m);
+					return true;
 				};
 			}
 			lock (m_subscriptions)
@@ -142,10 +148,15 @@ namespace MvvmCross.Plugins.Messenger
 			}
 			foreach (Subscription s in targets)
 			{
+				// a weak subscription whose action is gone is dropped
 				if (s.OnMainThread)
-					MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() => s.Deliver(message));
-				else
-					s.Deliver(message);
+					MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
+					{
+						if (!s.Deliver(message))
+							Unsubscribe(messageType, s.Id);
+					});
+				else if (!s.Deliver(message))
+					Unsubscribe(messageType, s.Id);
 			}
 		}
 	}
