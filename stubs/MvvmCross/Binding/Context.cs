@@ -34,14 +34,24 @@ namespace MvvmCross.Binding.Bindings
 				return result;
 			foreach (string part in text.Split(';').Select(p => p.Trim()).Where(p => p.Length > 0))
 			{
-				string[] pieces = part.Split(',');
+				var description = new MvxBindingDescription();
+				string rest = part;
+				// the "Tibet" converter call: "Target Converter(Path[, Parameter])[, options]"
+				var call = System.Text.RegularExpressions.Regex.Match(part, @"^(\S+)\s+(\w+)\(\s*([^,()]*?)\s*(?:,\s*'?([^()']*?)'?\s*)?\)\s*(,.*)?$");
+				if (call.Success)
+				{
+					IMvxValueConverterRegistry converters;
+					if (Mvx.TryResolve(out converters))
+						description.Converter = converters.Find(call.Groups[2].Value);
+					if (call.Groups[4].Success)
+						description.ConverterParameter = call.Groups[4].Value;
+					rest = call.Groups[1].Value + " " + call.Groups[3].Value + call.Groups[5].Value;
+				}
+				string[] pieces = rest.Split(',');
 				string head = pieces[0].Trim();
 				int space = head.IndexOfAny(new[] { ' ', '\t' });
-				var description = new MvxBindingDescription
-				{
-					TargetName = space < 0 ? head : head.Substring(0, space),
-					SourcePath = space < 0 ? "" : head.Substring(space + 1).Trim()
-				};
+				description.TargetName = space < 0 ? head : head.Substring(0, space);
+				description.SourcePath = space < 0 ? "" : head.Substring(space + 1).Trim();
 				foreach (string option in pieces.Skip(1))
 				{
 					int eq = option.IndexOf('=');
