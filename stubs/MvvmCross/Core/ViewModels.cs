@@ -107,9 +107,14 @@ namespace MvvmCross.Core.ViewModels
 
 	public abstract class MvxMainThreadDispatchingObject
 	{
+		// the dispatcher comes with the setup; before it the action runs at once
 		protected void InvokeOnMainThread(Action action)
 		{
-			MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(action);
+			IMvxMainThreadDispatcher dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
+			if (dispatcher != null)
+				dispatcher.RequestMainThreadAction(action);
+			else
+				action();
 		}
 	}
 

@@ -287,16 +287,6 @@ namespace MvvmCross.Droid.Views
 		}
 	}
 
-	// as Android's main thread is there before any setup, its dispatcher is there from the start (the setup's view dispatcher replaces it)
-	internal static class MvxMainThreadDispatcherInitializer
-	{
-		[System.Runtime.CompilerServices.ModuleInitializer]
-		internal static void Initialize()
-		{
-			new MvxAndroidMainThreadDispatcher();
-		}
-	}
-
 	// 4.x MvxAndroidMainThreadDispatcher: on the main thread (or with no main loop running) the action runs at once, else it is posted to the main loop
 	public class MvxAndroidMainThreadDispatcher : MvxMainThreadDispatcher, IMvxMainThreadDispatcher
 	{

@@ -149,7 +149,7 @@ namespace MvvmCross.Plugins.Messenger
 			foreach (Subscription s in targets)
 			{
 				// a weak subscription whose action is gone is dropped
-				if (s.OnMainThread)
+				if (s.OnMainThread && MvxSingleton<IMvxMainThreadDispatcher>.Instance != null)
 					MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
 					{
 						if (!s.Deliver(message))
