@@ -374,6 +374,7 @@ namespace MvvmCross.Binding.Droid.Views
 		IEnumerable ItemsSource { get; set; }
 		int ItemTemplateId { get; set; }
 		object GetRawItem(int position);
+		int GetPosition(object item);
 	}
 
 	public interface IMvxAdapterWithChangedEvent : IMvxAdapter
