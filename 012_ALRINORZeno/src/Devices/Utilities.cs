@@ -119,7 +119,7 @@ namespace ALRINOR.Zeno.Devices
             {
                 if (!double.IsNaN(dVal) && (eSrcUnit != eTgtUnit))
                 {
-                    if (eSrcUnit == ALRINOR.Zeno.Measuring.MeasurementUnit.FootInch)
+                    if (eSrcUnit == ALRINOR.Zeno.Measuring.MeasurementUnit.FeetInches)
                     {
                         // round integer part of the value sample 1--> 1.01 or -1 --> -1.01
                         double preRoundedVal = dVal > 0 ? Math.Floor(dVal) : Math.Ceiling(dVal);
@@ -131,9 +131,9 @@ namespace ALRINOR.Zeno.Devices
 
                     // FootInch is converted as Foot on both sides; the notation is handled only in
                     // the steps before and after.
-                    dVal = GetUnitOfDepth(eSrcUnit != ALRINOR.Zeno.Measuring.MeasurementUnit.FootInch ? eSrcUnit : ALRINOR.Zeno.Measuring.MeasurementUnit.Foot).Convert(dVal, GetUnitOfDepth(eTgtUnit != ALRINOR.Zeno.Measuring.MeasurementUnit.FootInch ? eTgtUnit : ALRINOR.Zeno.Measuring.MeasurementUnit.Foot));
+                    dVal = GetUnitOfDepth(eSrcUnit != ALRINOR.Zeno.Measuring.MeasurementUnit.FeetInches ? eSrcUnit : ALRINOR.Zeno.Measuring.MeasurementUnit.Feet).Convert(dVal, GetUnitOfDepth(eTgtUnit != ALRINOR.Zeno.Measuring.MeasurementUnit.FeetInches ? eTgtUnit : ALRINOR.Zeno.Measuring.MeasurementUnit.Feet));
 
-                    if (eTgtUnit == ALRINOR.Zeno.Measuring.MeasurementUnit.FootInch)
+                    if (eTgtUnit == ALRINOR.Zeno.Measuring.MeasurementUnit.FeetInches)
                     {
                         // round integer part of the value sample 1--> 1.08333333
                         double preRoundedVal = dVal > 0 ? Math.Floor(dVal) : Math.Ceiling(dVal);
@@ -167,31 +167,31 @@ namespace ALRINOR.Zeno.Devices
             {
                 switch (eType)
                 {
-                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Meter:
+                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Meters:
                         if (m_unitOfDepthMeters == null)
                         {
-                            m_unitOfDepthMeters = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactory().GetScalarReferenceByType(ALRINOR.Zeno.SpatialReferences.ScalarReferenceSystem.MetersReference);
+                            m_unitOfDepthMeters = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactoryClass().GetScalarReferenceByType((int)ALRINOR.Zeno.SpatialReferences.alrinorScalarReferenceType.alrinorUnitMeters);
                         }
                         scalarRef = m_unitOfDepthMeters;
                         break;
-                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Foot:
+                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Feet:
                         if (m_unitOfDepthFeets == null)
                         {
-                            m_unitOfDepthFeets = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactory().GetScalarReferenceByType(ALRINOR.Zeno.SpatialReferences.ScalarReferenceSystem.FootReference);
+                            m_unitOfDepthFeets = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactoryClass().GetScalarReferenceByType((int)ALRINOR.Zeno.SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet);
                         }
                         scalarRef = m_unitOfDepthFeets;
                         break;
-                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Inch:
+                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Inches:
                         if (m_unitOfDepthInches == null)
                         {
-                            m_unitOfDepthInches = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactory().GetScalarReferenceByType(ALRINOR.Zeno.SpatialReferences.ScalarReferenceSystem.InchReference);
+                            m_unitOfDepthInches = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactoryClass().GetScalarReferenceByType((int)ALRINOR.Zeno.SpatialReferences.alrinorScalarReferenceType.alrinorUnitInches);
                         }
                         scalarRef = m_unitOfDepthInches;
                         break;
-                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Centimeter:
+                    case ALRINOR.Zeno.Measuring.MeasurementUnit.Centimeters:
                         if (m_unitOfDepthCentimeters == null)
                         {
-                            m_unitOfDepthCentimeters = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactory().GetScalarReferenceByType(ALRINOR.Zeno.SpatialReferences.ScalarReferenceSystem.CentimetersReference);
+                            m_unitOfDepthCentimeters = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactoryClass().GetScalarReferenceByType((int)ALRINOR.Zeno.SpatialReferences.alrinorScalarReferenceType.alrinorUnitCentimeters);
                         }
                         scalarRef = m_unitOfDepthCentimeters;
                         break;

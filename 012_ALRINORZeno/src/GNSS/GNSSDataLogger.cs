@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 
-using ALRINOR.Zeno.DbStoreInterface;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.Geometry.PCL;
 using ALRINOR.Zeno.SpatialReferences;
 using System.Reflection;
 using ALRINOR.Zeno.Data;

@@ -3,7 +3,6 @@ using log4net;
 using System.Reflection;
 
 
-using ALRINOR.SystemUtilities;
 
 namespace ALRINOR.Zeno.GNSS
 {

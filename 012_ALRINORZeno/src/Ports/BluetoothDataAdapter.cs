@@ -24,7 +24,7 @@ namespace ALRINOR.Zeno.Ports
         private System.IO.Stream m_strmInput;
         private System.IO.Stream m_strmOutput;
         private string m_strBtAddress;
-        private BluetoothConnectionType m_eConnectionType = BluetoothConnectionType.Insecure;
+        private BluetoothConnectionType m_eConnectionType = BluetoothConnectionType.Outgoing;
 
         private BluetoothSocket    m_btSocket;
         private BluetoothDevice    m_btDevice;
@@ -34,7 +34,7 @@ namespace ALRINOR.Zeno.Ports
         //SPP service UUID 
         internal static readonly Java.Util.UUID SPS_UUID = Java.Util.UUID.FromString("00001101-0000-1000-8000-00805F9B34FB");
 
-        public BluetoothDataAdapter(string strBluetoothAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Insecure)
+        public BluetoothDataAdapter(string strBluetoothAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Outgoing)
         {
             m_nChannel = nChannel;
             m_eConnectionType = eConnectionType;
@@ -80,7 +80,7 @@ namespace ALRINOR.Zeno.Ports
         {
             try
             {
-                if (m_eConnectionType == BluetoothConnectionType.Secure)
+                if (m_eConnectionType == BluetoothConnectionType.Incoming)
                 {
                     // In secure mode, a dead but non-null accept thread means an accepted link has
                     // just dropped, so Close then Open starts a fresh listener. Close clears the
@@ -165,7 +165,7 @@ namespace ALRINOR.Zeno.Ports
             //
             // Some additional information here: - http://stackoverflow.com/questions/13341926/android-bluetooth-connection-failure-after-paring-the-device
 
-            if (m_eConnectionType == BluetoothConnectionType.Secure)
+            if (m_eConnectionType == BluetoothConnectionType.Incoming)
             {
                 // Secure mode returns at once. The link arrives later, when AcceptThread hands
                 // over the socket and raises OnConnected.

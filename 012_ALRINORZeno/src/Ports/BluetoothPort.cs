@@ -42,7 +42,7 @@ namespace ALRINOR.Zeno.Ports
         private FileStream m_CommunicationLogFile = null;
         private SerialDataBuffer m_serialDataBuff = null;
         private BluetoothDataAdapter m_btDataAdapter = null;
-        private BluetoothConnectionType m_eConnectionType = BluetoothConnectionType.Insecure;
+        private BluetoothConnectionType m_eConnectionType = BluetoothConnectionType.Outgoing;
 
         #region Events
 
@@ -57,14 +57,14 @@ namespace ALRINOR.Zeno.Ports
         {
         }
 
-        public BluetoothPort(long lAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Insecure) : this()
+        public BluetoothPort(long lAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Outgoing) : this()
         {
             this.Address = lAddress;
             this.Channel = nChannel;
             m_eConnectionType = eConnectionType;
         }
 
-        public BluetoothPort(string strAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Insecure) : this()
+        public BluetoothPort(string strAddress, int nChannel = -1, BluetoothConnectionType eConnectionType = BluetoothConnectionType.Outgoing) : this()
         {
             this.Channel = nChannel;
             m_eConnectionType = eConnectionType;

@@ -2,7 +2,6 @@
 
 using System;
 using System.Net.Sockets;
-using ALRINOR.Zeno.Containers;
 using System.Text;
 using System.IO;
 using System.Reflection;

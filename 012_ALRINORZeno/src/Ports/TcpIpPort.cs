@@ -4,7 +4,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using ALRINOR.Zeno.Containers;
 
 #endregion
 

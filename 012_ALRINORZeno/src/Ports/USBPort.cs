@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.Utilities;
 
 namespace ALRINOR.Zeno.Ports

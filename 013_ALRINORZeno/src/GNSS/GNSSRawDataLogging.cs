@@ -187,6 +187,11 @@ namespace ALRINOR.Zeno.GNSS
 		L2 = 2,
 
 		/// <summary>
+		/// L1 and L2.
+		/// </summary>
+		L1L2 = 3,
+
+		/// <summary>
 		/// L5.
 		/// </summary>
 		L5 = 4,

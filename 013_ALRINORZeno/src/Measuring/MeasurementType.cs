@@ -20,6 +20,14 @@ namespace ALRINOR.Zeno.Measuring
         VerticalDistanceDown,
         Pressure,
         Temperature,
-        Humidity
+        Humidity,
+        Generic,
+        Distance,
+        Length,
+        Depth,
+        MetaData,
+        DeltaHeight,
+        DeltaHeight2,
+        ReceiverHeight
     }
 }

@@ -16,6 +16,9 @@ namespace ALRINOR.Zeno.Measuring
         Meters,
         Inches,
         Feet,
-        FeetInches
+        FeetInches,
+        Millimeters,
+        UsSurveyFeet,
+        Generic
     }
 }

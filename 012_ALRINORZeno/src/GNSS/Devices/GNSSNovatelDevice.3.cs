@@ -7,13 +7,10 @@ using ALRINOR.Zeno.Ports;
 using ALRINOR;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
-using ALRINOR.Geometry;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.GNSS.NMEA;
-using ALRINOR.Zeno.GNSS.Resources;
-using ing = ALRINOR.Zeno.GNSS.Resources.Strings;
 
 using Android.OS;
 using Device.Service;

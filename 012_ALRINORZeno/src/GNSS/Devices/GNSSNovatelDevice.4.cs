@@ -3,12 +3,9 @@ namespace ALRINOR.Zeno.GNSS.Devices
 #if ANDROID
 using Device.Service;
 using log4net;
-using ALRINOR.Zeno.Collections;
-using ALRINOR.Zeno.Ephemeris;
 using ALRINOR.Zeno.GNSS.NMEA;
 using ALRINOR.Zeno.Ports;
 using ALRINOR.Zeno.SpatialReferences;
-using ALRINOR.Zeno.TotalStation.Calibration;
 using ALRINOR.SystemUtilities;
 using System;
 using System.IO;

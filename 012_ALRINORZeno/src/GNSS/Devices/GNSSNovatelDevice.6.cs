@@ -11,10 +11,8 @@ using log4net;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.SurveyDevices;
-using ALRINOR.Zeno.IO;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.GNSS.AntennaParameters;
 
 namespace ALRINOR.Zeno.GNSS.Devices
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 
-using ALRINOR.System.Utilities;
 
 using ALRINOR.Zeno.SurveyDevices;
 
@@ -12,10 +11,8 @@ using ALRINOR.Zeno.GNSS.NMEA;
 
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
-using ALRINOR.Zeno.SpatialReferences.SpatialFormat;
 
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.System.Log4Net;
 
 using log4net;
 

@@ -10,18 +10,12 @@ using System.Runtime.InteropServices;
 using log4net;
 
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.Zeno.Tools;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.GNSS.NMEA;
-using ALRINOR.Zeno.RealtimeGeoid;
 using ALRINOR.Zeno.Ports;
-using ALRINOR.Zeno.Devices.Utilities;
-using Alrinor.Zeno.Services.Device;
-using ALRINOR.Zeno.System;
-using ALRINOR.Zeno.System.Devices;
-using ALRINOR.System;
-using ALRINOR.System.DeviceService;
+using Device.Service;
+using static ALRINOR.Zeno.Devices.Utilities;
 
 namespace ALRINOR.Zeno.GNSS.Devices
 {

@@ -34,7 +34,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             IMeasurementDeviceCapabilities capabilities = new MeasurementDeviceCapabilities
             {
                     StreamingInterval = Double.NaN,
-                    TriggeringCapability = MeasurementTriggeringCapability.Auto,
+                    TriggeringCapability = MeasurementTriggeringCapability.Automatically,
                     SupportedValues = new List<IReadingDefinition>
                     {
                             new MeasurementReadingDefinition
@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                     Name = "Depth",
                                     AliasName = "Depth",
                                     MeasurementType = MeasurementType.Length,
-                                    MeasurementUnit = MeasurementUnit.Meter,
+                                    MeasurementUnit = MeasurementUnit.Meters,
                                     UsedAsAttribute = true,
                                     UsedAsMeasurement = true
                             },
@@ -267,7 +267,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                 // The device sends depth in millimetres and it is converted to the
                                 // unit declared for "Depth" (metres). For example, "1250" becomes
                                 // 1.25. A field that does not parse stays NaN.
-                                val = ALRINOR.Zeno.Devices.Utilities.ConvertValue(val, MeasurementUnit.Millimeter, def.MeasurementUnit);
+                                val = ALRINOR.Zeno.Devices.Utilities.ConvertValue(val, MeasurementUnit.Millimeters, def.MeasurementUnit);
 
                                 reading = new MeasurementReading()
                                 {
@@ -446,9 +446,9 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             try
             {
                 // Any port that is not SPP is replaced by a new SPP port at the same address.
-                if (m_btPort == null || m_btPort.ConnectionType != BluetoothConnectionType.SPP)
+                if (m_btPort == null || m_btPort.ConnectionType != BluetoothConnectionType.Outgoing)
                 {
-                    m_btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.SPP);
+                    m_btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.Outgoing);
                 }
 
                 m_btPort.Open();

@@ -39,7 +39,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             var defaultCapabilities = new MeasurementDeviceCapabilities()
             {
                 StreamingInterval = double.NaN,
-                TriggeringCapability = MeasurementTriggeringCapability.Manual,
+                TriggeringCapability = MeasurementTriggeringCapability.Manually,
                 SupportedValues = new List<IReadingDefinition>()
                 {
                     new MeasurementReadingDefinition
@@ -68,7 +68,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                         Name = "Depth",
                         AliasName = "Depth",
                         MeasurementType = MeasurementType.Distance,
-                        MeasurementUnit = MeasurementUnit.Meter,
+                        MeasurementUnit = MeasurementUnit.Meters,
                         UsedAsAttribute = true,
                         UsedAsMeasurement = true,
                     },
@@ -379,9 +379,9 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                             // definition's unit, Meter for Depth. A value without
                                             // a space throws here.
                                             var values = attrVal[1].Split(' ');
-                                            if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeter;
-                                            else if (values[1].Contains("in"))  unit = MeasurementUnit.Inch;
-                                            else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.InternationalFeetAndInch;
+                                            if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeters;
+                                            else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
+                                            else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
 
                                             // double.Parse uses the current culture, so the
                                             // device's decimal separator must match the handheld's
@@ -446,9 +446,9 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                     {
                                         var unit = MeasurementUnit.Generic;
                                         var values = attrVal[1].Split(' ');
-                                        if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeter;
-                                        else if (values[1].Contains("in"))  unit = MeasurementUnit.Inch;
-                                        else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.InternationalFeetAndInch;
+                                        if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeters;
+                                        else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
+                                        else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
 
                                         double val = double.Parse(values[0]);
                                         attrVal[1] = Devices.Utilities.ConvertValue(val, unit, readVal.MeasurementUnit).ToString();
@@ -543,7 +543,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                 {
                     var t = new System.Threading.Tasks.Task(() =>
                     {
-                        var port = new Ports.BluetoothPort(m_btPort.Address, -1, Ports.BluetoothConnectionType.Insecure);
+                        var port = new Ports.BluetoothPort(m_btPort.Address, -1, Ports.BluetoothConnectionType.Outgoing);
                         try
                         {
                             port.Open();

@@ -113,7 +113,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         /// <summary>
         /// value of the depth estimation
         /// </summary>
-        [ReadingDefinition("Depth Estimation Value", PropertyMeasurementType = MeasurementType.Length, PropertyMeasurementUnit = MeasurementUnit.Meter)]
+        [ReadingDefinition("Depth Estimation Value", PropertyMeasurementType = MeasurementType.Length, PropertyMeasurementUnit = MeasurementUnit.Meters)]
         public int Dv { get; set; }
 
         /// <summary>

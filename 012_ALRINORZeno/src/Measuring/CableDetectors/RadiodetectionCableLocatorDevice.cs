@@ -97,7 +97,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                 var capabilities = new MeasurementDeviceCapabilities()
                 {
                     StreamingInterval = Double.NaN,
-                    TriggeringCapability = MeasurementTriggeringCapability.Automatic,
+                    TriggeringCapability = MeasurementTriggeringCapability.Automatically,
                     SupportedValues = new List<IReadingDefinition>(),
                     SupportedCategories = new List<IReadingCategory>
                     {
@@ -349,17 +349,17 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                         unit = ((RadioDetectionCommandFormat3Version2)res).Du;
                     }
 
-                    MeasurementUnit unit_radio_detection = MeasurementUnit.Meter; // Default
+                    MeasurementUnit unit_radio_detection = MeasurementUnit.Meters; // Default
                     // Only "cm" and "inches" are recognised. Any other Du, including "m" or an
                     // unknown string, is treated as metres.
                     switch (unit)
                     {
                         case "cm":
-                            unit_radio_detection = MeasurementUnit.Centimeter;
+                            unit_radio_detection = MeasurementUnit.Centimeters;
                             break;
 
                         case "inches":
-                            unit_radio_detection = MeasurementUnit.Inch;
+                            unit_radio_detection = MeasurementUnit.Inches;
                             break;
                     }
 
@@ -477,9 +477,9 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             {
                 // Connect always works on a Secure connection. A port of another connection type
                 // is replaced by a new one at the same address.
-                if (m_btPort == null || m_btPort.ConnectionType != BluetoothConnectionType.Secure)
+                if (m_btPort == null || m_btPort.ConnectionType != BluetoothConnectionType.Incoming)
                 {
-                    m_btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.Secure);
+                    m_btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.Incoming);
                 }
 
                 // When the device is not bonded, a background task opens an Insecure connection to
@@ -489,7 +489,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                 {
                     Task pairTask = new Task(() =>
                     {
-                        var btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.Insecure);
+                        var btPort = new BluetoothPort(m_btPort.Address, -1, BluetoothConnectionType.Outgoing);
                         try
                         {
                             btPort.Open();

@@ -177,7 +177,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         /// F1 is the only Depth field in this format, so it is the only value converted, with
         /// metres as both the source and the target unit.
         /// </summary>
-        [ReadingDefinitionAttribute("Depth", PropertyMeasurementType = MeasurementType.Depth, PropertyMeasurementUnit = MeasurementUnit.Meter)]
+        [ReadingDefinitionAttribute("Depth", PropertyMeasurementType = MeasurementType.Depth, PropertyMeasurementUnit = MeasurementUnit.Meters)]
         public float F1 { get; set; }               // field_size = 4;
 
         [ReadingDefinitionAttribute("Fault Find Signal in dB Microvolts")]
@@ -281,7 +281,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         [ReadingDefinitionAttribute("Antenna Mode")]
         public string Ant { get; set; }
         public string Du { get; set; }
-        [ReadingDefinitionAttribute("Depth Estimation Value", PropertyMeasurementType = MeasurementType.Depth, PropertyMeasurementUnit = MeasurementUnit.Meter)]
+        [ReadingDefinitionAttribute("Depth Estimation Value", PropertyMeasurementType = MeasurementType.Depth, PropertyMeasurementUnit = MeasurementUnit.Meters)]
         public int Dv { get; set; }
         /// <summary>
         /// Cu, Lu and Fu are never used for conversion, so Cv, Lv and Fv keep the device's own
