@@ -120,7 +120,7 @@ namespace ALRINOR.Zeno.GNSS
                     this.PhaseCenterVariations = phaseCenterOffsets;
                     #endregion
                     break;
-                case GNSSAntennaCode.GS05_06:
+                case GNSSAntennaCode.GS0506:
                     m_strAntennaName = "GS05/06";
                     m_strIGSAntennaName = "LEIGS05_06";
                     m_eAntennaType = GNSSAntennaType.L1;
@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.GNSS
                     SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0.0878));
                     SetOffsets(GNSSAntennaType.L2, new GNSSAntennaOffsets(0, 0, 0.085));
                     break;
-                case GNSSAntennaCode.GG02_plus:
+                case GNSSAntennaCode.GG02plus:
                     m_strAntennaName = "GG02 plus";
                     m_strIGSAntennaName = "LEIGG02plus";
                     m_eAntennaType = GNSSAntennaType.L1L2;

@@ -15,8 +15,8 @@ namespace ALRINOR.Zeno.GNSS
     /// </summary>
     internal class GNSSDataLogger : IGNSSRawDataLogging, IGNSSRawDataLoggingEvents, IGNSSJobInfo
     {
-        private static GNSSMessageFormat[] s_arrSupportedMessageFormats = new GNSSMessageFormat[1] { GNSSMessageFormat.NovatelFirmwareFormat };
-        private static GNSSLoggingFormat[] s_arrSupportedLoggingFormats = new GNSSLoggingFormat[] { GNSSLoggingFormat.AlrinorMeasurementDatabase, GNSSLoggingFormat.NovatelFormat };
+        private static GNSSMessageFormat[] s_arrSupportedMessageFormats = new GNSSMessageFormat[1] { GNSSMessageFormat.Novatel };
+        private static GNSSLoggingFormat[] s_arrSupportedLoggingFormats = new GNSSLoggingFormat[] { GNSSLoggingFormat.AlrinorMeasurementDatabase, GNSSLoggingFormat.Novatel };
         private string m_strJobName = "GNSS Survey";
         private string m_strJobDescription = "GNSS Survey";
         private string m_strJobCreator = "Example Surveying Ltd";
@@ -62,7 +62,7 @@ namespace ALRINOR.Zeno.GNSS
         /// </summary>
         private bool m_bStoreIntervalRecord = false;
         private string m_strStorageName;
-        private GNSSObservationLoggingState m_eLoggingState = GNSSObservationLoggingState.STATIC;
+        private GNSSObservationLoggingState m_eLoggingState = GNSSObservationLoggingState.Static;
         private GNSSLoggingFormat m_LogFormat = GNSSLoggingFormat.AlrinorMeasurementDatabase;
         private MdbDataStorage m_DataStorage = null;
         private System.IO.FileStream m_NovatelFileStream = null;
@@ -131,8 +131,8 @@ namespace ALRINOR.Zeno.GNSS
                             m_strStorageName : m_strStorageName + ".m00");
                     }
                 }
-                if ((CurrentLoggingFormat & GNSSLoggingFormat.NovatelFormat) ==
-                    GNSSLoggingFormat.NovatelFormat)
+                if ((CurrentLoggingFormat & GNSSLoggingFormat.Novatel) ==
+                    GNSSLoggingFormat.Novatel)
                 {
                     if (m_NovatelFileStream == null)
                     {
@@ -266,7 +266,7 @@ namespace ALRINOR.Zeno.GNSS
                     record5.byAntennaContentFlag = imported ? (byte)0x00 : (byte)0x01;
                     m_DataStorage.Store(record5);
                     AlrinorMdbMovingAntennaHeightRecord record6 = new AlrinorMdbMovingAntennaHeightRecord
-                        (m_GNSSDevice == null ? 0 : positioningSystem.AntennaHeight, true);
+                        ((float)(m_GNSSDevice == null ? 0 : positioningSystem.AntennaHeight), true);
                     m_DataStorage.Store(record6);
                     m_DataStorage.Flush();
                     AlrinorMdbSatelliteSettingsRecord record7 = new AlrinorMdbSatelliteSettingsRecord(
@@ -305,8 +305,8 @@ namespace ALRINOR.Zeno.GNSS
                     m_DataStorage.Store(record);
                     m_DataStorage.Close();
                 }
-                if ((CurrentLoggingFormat & GNSSLoggingFormat.NovatelFormat) ==
-                    GNSSLoggingFormat.NovatelFormat)
+                if ((CurrentLoggingFormat & GNSSLoggingFormat.Novatel) ==
+                    GNSSLoggingFormat.Novatel)
                 {
                     if (m_NovatelFileStream != null)
                     {
@@ -350,7 +350,7 @@ namespace ALRINOR.Zeno.GNSS
                         // call, so callers change the state only after closing the interval.
                         record1.byIntervalFlag |= 0x02;
                     }
-                    if (m_eLoggingState == GNSSObservationLoggingState.POINT_OCCUPATION)
+                    if (m_eLoggingState == GNSSObservationLoggingState.PointOccupation)
                         record1.byIntervalFlag |= 0x01;
                     record1.ObsStartOrEndTime = ObsTime;
                     m_DataStorage.Store(record1);
@@ -418,7 +418,7 @@ namespace ALRINOR.Zeno.GNSS
                         bool supported = false;
                         foreach (GNSSMessageFormat formate in dataLoggingSystem.SupportedMessageFormats)
                         {
-                            if (formate == GNSSMessageFormat.NovatelFirmwareFormat)
+                            if (formate == GNSSMessageFormat.Novatel)
                             {
                                 supported = true;
                                 break;
@@ -526,7 +526,7 @@ namespace ALRINOR.Zeno.GNSS
                 // Only the two known flags are allowed. Zero is accepted and means neither storage
                 // gets opened.
                 if ((value & ~(GNSSLoggingFormat.AlrinorMeasurementDatabase |
-                    GNSSLoggingFormat.NovatelFormat)) != 0)
+                    GNSSLoggingFormat.Novatel)) != 0)
                 {
                     throw new ArgumentException();
                 }
@@ -561,7 +561,7 @@ namespace ALRINOR.Zeno.GNSS
                     // It starts with NaN when there is no solution or for SirfStar devices. The
                     // positioning system is assumed to be non-null whenever a data logging system
                     // is set.
-                    EstimatedPositionAccuracy = positioningSystem.PositionType == GNSSSolutionType.NONE ||
+                    EstimatedPositionAccuracy = positioningSystem.PositionType == GNSSSolutionType.Unknown ||
                         m_GNSSDevice is ISirfStarDevice ? double.NaN : m_dPosAccuracyCode;
 
                     if (!IsLogging())
@@ -580,7 +580,7 @@ namespace ALRINOR.Zeno.GNSS
                 // The logger counts as started even without a data logging system. In that case no
                 // storage is opened.
                 m_bLoggingStarted = true;
-                m_eLoggingState = GNSSObservationLoggingState.STATIC;
+                m_eLoggingState = GNSSObservationLoggingState.Static;
                 if (OnLoggingStarted != null)
                 {
                     OnLoggingStarted();
@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.GNSS
                 {
                     // An open occupation is aborted first, so the canceled-point record and the
                     // interval end are written before the survey-stop record.
-                    if (m_eLoggingState == GNSSObservationLoggingState.POINT_OCCUPATION)
+                    if (m_eLoggingState == GNSSObservationLoggingState.PointOccupation)
                     {
                         AbortPointOccupation();
                     }
@@ -634,7 +634,7 @@ namespace ALRINOR.Zeno.GNSS
                 // Assigned directly so that no change event fires during the stop.
                 m_dEstimatedPosAccuracy = double.NaN;
                 SetInitialValuesForEstimatedPositionAccuracy();
-                m_eLoggingState = GNSSObservationLoggingState.STATIC;
+                m_eLoggingState = GNSSObservationLoggingState.Static;
             }
             catch (Exception e)
             {
@@ -670,7 +670,7 @@ namespace ALRINOR.Zeno.GNSS
                     StoreIntervalRecord(false, m_LastReceivedObsTime);
                 }
                 m_bStoreIntervalRecord = true;
-                m_eLoggingState = GNSSObservationLoggingState.POINT_OCCUPATION;
+                m_eLoggingState = GNSSObservationLoggingState.PointOccupation;
                 if (OnPointOccupationStarted != null)
                 {
                     OnPointOccupationStarted();
@@ -708,7 +708,7 @@ namespace ALRINOR.Zeno.GNSS
                 // a new interval in static state.
                 m_bStoreIntervalRecord = true;
                 m_PointOccupyStartTime.Reset();
-                m_eLoggingState = GNSSObservationLoggingState.STATIC;
+                m_eLoggingState = GNSSObservationLoggingState.Static;
                 if (OnPointOccupationAborted != null)
                 {
                     OnPointOccupationAborted();
@@ -731,10 +731,10 @@ namespace ALRINOR.Zeno.GNSS
                 // The state is moved to POINT_FINISHED before the throw, so even a failed stop
                 // leaves point-occupation mode.
                 if (!m_bIntervalStarted || m_eLoggingState !=
-                    GNSSObservationLoggingState.POINT_OCCUPATION)
+                    GNSSObservationLoggingState.PointOccupation)
                 {
                     m_PointOccupyStartTime.Reset();
-                    m_eLoggingState = GNSSObservationLoggingState.POINT_FINISHED;
+                    m_eLoggingState = GNSSObservationLoggingState.PointFinished;
                     throw new Exception("Static interval not started yet.");
                 }
                 Pos = null;
@@ -784,8 +784,8 @@ namespace ALRINOR.Zeno.GNSS
                     // fixed RTK solutions.
                     switch (Pos.Type)
                     {
-                        case GNSSSolutionType.NONE:
-                        case GNSSSolutionType.SINGLE:
+                        case GNSSSolutionType.Unknown:
+                        case GNSSSolutionType.Navigated:
                             record1.byCoordClass = 0x28;
                             break;
                         default:
@@ -794,13 +794,13 @@ namespace ALRINOR.Zeno.GNSS
                     }
                     switch (Pos.Type)
                     {
-                        case GNSSSolutionType.DIFFERENTIAL:
+                        case GNSSSolutionType.RealTimeCode:
                             record1.byCoordSubClass = 0x01;
                             break;
-                        case GNSSSolutionType.FLOATRTK:
+                        case GNSSSolutionType.RealTimePhaseFloat:
                             record1.byCoordSubClass = 0x02;
                             break;
-                        case GNSSSolutionType.REALTIMEKINEMATIC:
+                        case GNSSSolutionType.RealTimePhaseFixed:
                             record1.byCoordSubClass = 0x03;
                             break;
                         default:
@@ -926,7 +926,7 @@ namespace ALRINOR.Zeno.GNSS
                 m_PointOccupyStartTime.Reset();
                 // After a finished point, observations are thinned to the kinematic rate until the
                 // next occupation starts.
-                m_eLoggingState = GNSSObservationLoggingState.POINT_FINISHED;
+                m_eLoggingState = GNSSObservationLoggingState.PointFinished;
                 if (OnPointOccupationStopped != null)
                 {
                     OnPointOccupationStopped();
@@ -949,8 +949,8 @@ namespace ALRINOR.Zeno.GNSS
                 // The raw file and the database are handled independently. One message can be
                 // written to both.
                 if (objMsg is Stream && m_NovatelFileStream != null &&
-                    (CurrentLoggingFormat & GNSSLoggingFormat.NovatelFormat) ==
-                    GNSSLoggingFormat.NovatelFormat)
+                    (CurrentLoggingFormat & GNSSLoggingFormat.Novatel) ==
+                    GNSSLoggingFormat.Novatel)
                 {
                     byte[] arrMessage = null;
 
@@ -1015,9 +1015,9 @@ namespace ALRINOR.Zeno.GNSS
                                     m_bContinousTracking = false;
                                     m_PointOccupyStartTime.Reset();
                                     EstimatedPositionAccuracy = double.NaN;
-                                    if (m_eLoggingState == GNSSObservationLoggingState.POINT_FINISHED)
+                                    if (m_eLoggingState == GNSSObservationLoggingState.PointFinished)
                                     {
-                                        m_eLoggingState = GNSSObservationLoggingState.STATIC;
+                                        m_eLoggingState = GNSSObservationLoggingState.Static;
                                     }
                                 }
                                 else
@@ -1043,9 +1043,9 @@ namespace ALRINOR.Zeno.GNSS
                                         m_bContinousTracking = false;
                                         m_PointOccupyStartTime.Reset();
                                         EstimatedPositionAccuracy = double.NaN;
-                                        if (m_eLoggingState == GNSSObservationLoggingState.POINT_FINISHED)
+                                        if (m_eLoggingState == GNSSObservationLoggingState.PointFinished)
                                         {
-                                            m_eLoggingState = GNSSObservationLoggingState.STATIC;
+                                            m_eLoggingState = GNSSObservationLoggingState.Static;
                                         }
                                     }
                                     else
@@ -1122,7 +1122,7 @@ namespace ALRINOR.Zeno.GNSS
                                 // In static state, observations are not stored at all. Only
                                 // occupations and kinematic logging after a finished point write
                                 // them.
-                                if (m_eLoggingState == GNSSObservationLoggingState.STATIC)
+                                if (m_eLoggingState == GNSSObservationLoggingState.Static)
                                 {
                                     return;
                                 }
@@ -1157,7 +1157,7 @@ namespace ALRINOR.Zeno.GNSS
                                 m_bStoreIntervalRecord = false;
                             }
 
-                            if (m_eLoggingState == GNSSObservationLoggingState.POINT_OCCUPATION)
+                            if (m_eLoggingState == GNSSObservationLoggingState.PointOccupation)
                             {
                                 if (!m_PointOccupyStartTime.IsValid())
                                 {
@@ -1166,7 +1166,7 @@ namespace ALRINOR.Zeno.GNSS
                                     m_PointOccupyStartTime = newObs.ObsTime;
                                 }
                             }
-                            else if (m_eLoggingState == GNSSObservationLoggingState.POINT_FINISHED)
+                            else if (m_eLoggingState == GNSSObservationLoggingState.PointFinished)
                             {
                                 // After a finished point, an observation is only stored when at
                                 // least LoggingRateKinematic seconds have passed since the last
@@ -1177,7 +1177,7 @@ namespace ALRINOR.Zeno.GNSS
                                     return;
                             }
 
-                            if (m_eLoggingState == GNSSObservationLoggingState.POINT_OCCUPATION)
+                            if (m_eLoggingState == GNSSObservationLoggingState.PointOccupation)
                                 newObs.unDataAvailFlag |= (ushort)0x01;
                             m_LastStoredObsTime = newObs.ObsTime;
                         }

@@ -80,17 +80,17 @@ namespace ALRINOR.Zeno.GNSS
         m_dLatitude = ggaMsg.Latitude;
         m_dHeight = ggaMsg.Height;
         m_dtPositionTime = ggaMsg.PositionTime;
-        m_ePositionType = GNSSSolutionType.eNone;
+        m_ePositionType = GNSSSolutionType.Unknown;
         m_dHDOP = ggaMsg.HDOP;
 
-        // Solution types without a case stay eNone; RTK fixed maps to eDGPS, not eFixed.
+        // Solution types without a case stay eNone.
         switch (ggaMsg.PositionSolution)
                 {
-          case NMEAPosSolutionType.RTKFixedSolution:
-          case NMEAPosSolutionType.WAASSolution:      m_ePositionType = GNSSSolutionType.eDGPS;       break;
-          case NMEAPosSolutionType.RTKFloatingSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
-          case NMEAPosSolutionType.RTKRoverSolution:  m_ePositionType = GNSSSolutionType.eFloat;      break;
-          case NMEAPosSolutionType.GPSFix:     m_ePositionType = GNSSSolutionType.eStandalone;  break;
+          case NMEAPosSolutionType.RTKFixedSolution:  m_ePositionType = GNSSSolutionType.RealTimePhaseFixed;      break;
+          case NMEAPosSolutionType.WAASSolution:      m_ePositionType = GNSSSolutionType.RealTimeCode;       break;
+          case NMEAPosSolutionType.RTKFloatingSolution:  m_ePositionType = GNSSSolutionType.RealTimePhaseFloat;      break;
+          case NMEAPosSolutionType.RTKRoverSolution:  m_ePositionType = GNSSSolutionType.RealTimePhaseFloat;      break;
+          case NMEAPosSolutionType.GPSFix:     m_ePositionType = GNSSSolutionType.Navigated;  break;
         }
       }
     }
@@ -146,13 +146,13 @@ namespace ALRINOR.Zeno.GNSS
 
             switch (pos.Type)
             {
-        case GNSSSolutionType.eStandalone: ggaMsg.PositionSolution = NMEAPosSolutionType.GPSFix; break;
-        case GNSSSolutionType.eDGPS:
-        case GNSSSolutionType.eWADGPS:     ggaMsg.PositionSolution = NMEAPosSolutionType.DifferentialGPSFix;  break;
-        case GNSSSolutionType.ePPKFloat:
-        case GNSSSolutionType.eFloat:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFloatingSolution; break;
-        case GNSSSolutionType.ePPKFixed:
-        case GNSSSolutionType.eFixed:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFixedSolution; break;
+        case GNSSSolutionType.Navigated: ggaMsg.PositionSolution = NMEAPosSolutionType.GPSFix; break;
+        case GNSSSolutionType.RealTimeCode:
+        case GNSSSolutionType.RealTimeWideAreaCode:     ggaMsg.PositionSolution = NMEAPosSolutionType.DifferentialGPSFix;  break;
+        case GNSSSolutionType.PostProcessedPhaseFloat:
+        case GNSSSolutionType.RealTimePhaseFloat:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFloatingSolution; break;
+        case GNSSSolutionType.PostProcessedPhaseFixed:
+        case GNSSSolutionType.RealTimePhaseFixed:      ggaMsg.PositionSolution = NMEAPosSolutionType.RTKFixedSolution; break;
         default:                           ggaMsg.PositionSolution = NMEAPosSolutionType.NoFix;       break;
       }
       
@@ -190,7 +190,7 @@ namespace ALRINOR.Zeno.GNSS
           IGeoid geoid = SpatialRef.Datum.Geoid;
           if (geoid != null)
           {
-            if (geoid.Type == alrinorGeoidModelType.eEmbeddedgeoidAverageSeparation)
+            if (geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset)
             {
               bValid = !Double.IsNaN(geoid.AverageGeoidSeparation);
             }
@@ -313,37 +313,37 @@ namespace ALRINOR.Zeno.GNSS
       bool bGeoidValid = IsGeoidValid(SpatialRef);
       // A geodetic request is resolved to lat/long or grid depending on whether SpatialRef is
       // geographic, and gains a height kind when a height exists.
-      if (eType == alrinorPointType.eGeodeticPoint)
+      if (eType == alrinorPointType.alrinorPointTypeGeographic)
       {
-        eType = trycast<IGeographicCoordinateSystem>.obj(SpatialRef) ? alrinorPointType.eLatLongPoint : alrinorPointType.eMapGridPoint;
+        eType = trycast<IGeographicCoordinateSystem>.obj(SpatialRef) ? alrinorPointType.alrinorPointTypeGeographic : alrinorPointType.alrinorPointTypeProjected;
         if (!Double.IsNaN(m_dHeight))
         {
-          if (bGeoidValid || Trf == null || Trf.HeightKind == alrinorHeightKind.eOrthometricHeight)
+          if (bGeoidValid || Trf == null || Trf.HeightKind == alrinorHeightKind.alrinorHeightKindOrthometric)
           {
-            eType |= alrinorPointType.eOrthometricHeightPoint; // circular: means height is in same reference frame as geoid separation
+            eType |= alrinorPointType.alrinorPointTypeOrthometricHeight; // circular: means height is in same reference frame as geoid separation
           }
           else
           {
-            eType |= alrinorPointType.eEllipsoidHeightPoint;
+            eType |= alrinorPointType.alrinorPointTypeEllipsoidalHeight;
           }
         }
       }
 	  lock (m_objLock)
       {
         double dHeight = m_dHeight;
-        alrinorPointType ePointType = alrinorPointType.eLatLongPoint;
+        alrinorPointType ePointType = alrinorPointType.alrinorPointTypeGeographic;
         // Without a valid geoid or an orthometric transformation the undulation is subtracted; if
         // that undulation is NaN the height becomes NaN.
         if (!Double.IsNaN(dHeight))
         {
-          if (bGeoidValid || (Trf != null && Trf.HeightKind == alrinorHeightKind.eOrthometricHeight))
+          if (bGeoidValid || (Trf != null && Trf.HeightKind == alrinorHeightKind.alrinorHeightKindOrthometric))
           {
-            ePointType |= alrinorPointType.eEllipsoidHeightPoint;
+            ePointType |= alrinorPointType.alrinorPointTypeEllipsoidalHeight;
           }
           else
           {
             dHeight = m_dHeight - m_dGeoidUndulation;               // subtract to get orthometric height
-            ePointType |= alrinorPointType.eOrthometricHeightPoint; 
+            ePointType |= alrinorPointType.alrinorPointTypeOrthometricHeight; 
           }
         }
         m_Pt.SetCoordinates(ePointType, m_dLongitude * c_dRadToDegFactor, m_dLatitude * c_dRadToDegFactor, dHeight);

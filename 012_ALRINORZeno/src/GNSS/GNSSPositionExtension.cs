@@ -23,17 +23,17 @@ namespace ALRINOR.Zeno.GNSS
         if (null == m_SpatialRefWGS84)
         {
           SpatialReferenceFactoryClass factory = new SpatialReferenceFactoryClass();
-          var datumWgs84 = (IDatum)((factory as _ISpatialReferenceFactory).GetDatumByType(6326) as IClone).Clone();
+          var datumWgs84 = (IDatum)(factory as _ISpatialReferenceFactory).GetDatumByType(6326).QueryInterface<IClone>().Clone();
           m_SpatialRefWGS84 = (factory as _ISpatialReferenceFactory).CreateGeographicCoordinateSystem("WGS 1984", datumWgs84);
         }
         outPt.SpatialReference = m_SpatialRefWGS84;
         // Longitude and latitude are divided by the XY unit's conversion factor, so they are
         // expected in radians and leave in the reference's own angular unit.
         var unit = outPt.SpatialReference.XYUnit.ConversionFactor;
-        outPt.SetCoordinates(alrinorPointType.eLatLongHeightPoint, gnssPos.Longitude / unit, gnssPos.Latitude / unit, gnssPos.Height );
+        outPt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, gnssPos.Longitude / unit, gnssPos.Latitude / unit, gnssPos.Height );
         // Direct cast: a position that does not also implement IGNSSPositionQuality throws here.
         var quality = (IGNSSPositionQuality)gnssPos;
-        (outPt as IPositionQuality).SetStandardDeviations(quality.StdDevLongitude,quality.StdDevLatitude,quality.StdDevHeight);
+        outPt.QueryInterface<IPositionQuality>().SetStandardDeviations(quality.StdDevLongitude,quality.StdDevLatitude,quality.StdDevHeight);
       }
       return outPt;
     }

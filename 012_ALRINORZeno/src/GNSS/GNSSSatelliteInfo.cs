@@ -39,19 +39,19 @@ namespace ALRINOR.Zeno.GNSS
         m_nSatelliteNr = value;
         if (m_nSatelliteNr >= 1 && m_nSatelliteNr <= 32)
         {
-          m_GNSSSystem = GNSSSystem.eGps; 
+          m_GNSSSystem = GNSSSystem.GPS; 
         }
         else if (m_nSatelliteNr >= 65 && m_nSatelliteNr <= 96)
         {
-          m_GNSSSystem = GNSSSystem.eGlonass;
+          m_GNSSSystem = GNSSSystem.Glonass;
         }
         else if (m_nSatelliteNr >= 33 && m_nSatelliteNr <= 64)
         {
-          m_GNSSSystem = GNSSSystem.eWAAS;
+          m_GNSSSystem = GNSSSystem.SBAS;
         }
         else
         {
-          m_GNSSSystem = GNSSSystem.eNone;
+          m_GNSSSystem = GNSSSystem.Unknown;
         }
       }
     }

@@ -69,16 +69,16 @@ namespace ALRINOR.Zeno.GNSS
     /// <summary>
     /// Content flags of the MDB point record.
     /// </summary>
-    internal enum AlrinorMdbPointContent : ushort
+    internal static class AlrinorMdbPointContent
     {
-        POINT_NAME_AND_NUMBER = 0x0001,
-        CONFIGURED_HEIGHT = 0x0002,
-        CONFIGURED_TARGET_HEIGHT = 0x0004,
-        COORD = 0x0008,
-        VAR_COVAR_MATRIX = 0x0010,
-        DOP = 0x0020,
-        NUMBER_SATELLITES = 0x0040,
-        EPHEMERIS_CORRECTION_USED = 0x0080,
-        ATMOSPHERIC_CORRECTIONS_USED = 0x0100
+        public const ushort POINT_NAME_AND_NUMBER = 0x0001;
+        public const ushort CONFIGURED_HEIGHT = 0x0002;
+        public const ushort CONFIGURED_TARGET_HEIGHT = 0x0004;
+        public const ushort COORD = 0x0008;
+        public const ushort VAR_COVAR_MATRIX = 0x0010;
+        public const ushort DOP = 0x0020;
+        public const ushort NUMBER_SATELLITES = 0x0040;
+        public const ushort EPHEMERIS_CORRECTION_USED = 0x0080;
+        public const ushort ATMOSPHERIC_CORRECTIONS_USED = 0x0100;
     }
 }

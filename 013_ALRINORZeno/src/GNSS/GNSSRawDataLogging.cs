@@ -161,7 +161,26 @@ namespace ALRINOR.Zeno.GNSS
 		/// Antenna code of the internal antenna of SirfstarIV receivers (GS12).
 		/// This number was chosen to match with Alrinor's deviceprofile definitions.
 		/// </summary>
-		SirfStarIV = 1000
+		SirfStarIV = 1000,
+
+		AT504GG = 201,
+		AX1201 = 202,
+		GAX1202 = 203,
+		GGA20 = 204,
+		GGA20M = 205,
+		GGA21 = 206,
+		MNA0_GPSIMU = 207,
+		MNA1_GSPE = 208,
+		ME4GIS_Internal = 209,
+		NOV702 = 210,
+		NOV702GG = 211,
+		NOV702GGL1 = 212,
+		Receiver_VeriposExtended = 213,
+		Receiver_VeripostJ23D = 214,
+		Receiver_VeripostRTK = 215,
+		AlrinorReceiver_VeripostRTK9 = 216,
+		SF3050 = 217,
+		eRTK_42_1_INTICO_V3 = 218
 	}
 
 	/// <summary>
@@ -199,7 +218,10 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// External antenna.
 		/// </summary>
-		External = 8
+		External = 8,
+
+		All = 7,
+		Interference_Fail = 16
 	}
 
 	/// <summary>
@@ -254,5 +276,8 @@ namespace ALRINOR.Zeno.GNSS
 		/// Logging is in kinematic mode.
 		/// </summary>
 		Kinematic,
+
+		PointOccupation,
+		PointFinished
 	}
 }

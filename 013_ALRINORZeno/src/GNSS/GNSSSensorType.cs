@@ -47,6 +47,19 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// SirfStarIV sensor.
 		/// </summary>
-		SirfStarIV = 1000
+		SirfStarIV = 1000,
+
+		GG05 = 130,
+		GNSSSensorType_GIS4000 = 131,
+		HardwareiG = 132,
+		NovatelFieldPC = 133,
+		NovatelReceiver_VeriposExtended = 134,
+		NovatelReceiver_VeripostJ23D = 135,
+		NovatelReceiver_VeripostRTK = 136,
+		NovatelReceiver_VeripostRTK9 = 137,
+		OEM615 = 138,
+		OEM615Internal = 139,
+		Rover = 140,
+		SR20 = 141
 	}
 }

@@ -47,6 +47,9 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// Post processed phase float solution.
 		/// </summary>
-		PostProcessedPhaseFloat = 7
+		PostProcessedPhaseFloat = 7,
+
+		RealTimeWideAreaCode = 8,
+		MeasurementWithoutHeight = 9
 	}
 }

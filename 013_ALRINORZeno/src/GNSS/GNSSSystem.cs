@@ -41,7 +41,9 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// All systems.
 		/// </summary>
-		All = 6
+		All = 6,
+
+		QZSS = 7
 	}
 
 	/// <summary>
@@ -75,7 +77,9 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// BeiDou.
 		/// </summary>
-		BeiDou = 8
+		BeiDou = 8,
+
+		Multi = 15
 	}
 
 	/// <summary>
@@ -162,6 +166,11 @@ namespace ALRINOR.Zeno.GNSS
 		/// <summary>
 		/// Hundred per second.
 		/// </summary>
-		HundertPerSecond = 9
+		HundertPerSecond = 9,
+
+		TwoPerSecond = 10,
+		EveryTwentySeconds = 11,
+		EveryFiftySeconds = 12,
+		EveryHundredSeconds = 13
 	}
 }

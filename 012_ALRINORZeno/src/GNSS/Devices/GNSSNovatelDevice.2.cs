@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 // && binds tighter than ||. This therefore rejects a reference station with no
                 // position, or any station ID longer than five characters, before the receiver is
                 // touched.
-                if (m_eOperationMode == GNSSDeviceOperationMode.ReferenceStation && m_ReferenceStationPosition == null
+                if (m_eOperationMode == GNSSDeviceOperationMode.Reference && m_ReferenceStationPosition == null
                     || m_strReferenceStationID != null && m_strReferenceStationID.Length > 5)
                 {
                     throw new Exception("Invalid argument");
@@ -52,18 +52,18 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         iNumSatellites = 31;
                         rtkprovider = "cmr";
                         break;
-                    case RTKDataFormat.RTCM:
-                    case RTKDataFormat.RTCM1819:
-                    case RTKDataFormat.RTCM2021:
-                    case RTKDataFormat.RTCM9:
+                    case RTKDataFormat.RTCM_1_2_v2:
+                    case RTKDataFormat.RTCM_18_19_v2:
+                    case RTKDataFormat.RTCM_20_21_v2:
+                    case RTKDataFormat.RTCM_9_2_v2:
                         iNumSatellites = 1023;
                         rtkprovider = "rtcm";
                         break;
-                    case RTKDataFormat.RTCMv3:
+                    case RTKDataFormat.RTCM_v3:
                         iNumSatellites = 4095;
                         rtkprovider = "rtcmv3";
                         break;
-                    case RTKDataFormat.Automatic:
+                    case RTKDataFormat.Any:
                         rtkprovider = "auto";
                         break;
                     // SBAS38Bit keeps provider "none" and a bound of zero. It is handled by the
@@ -155,7 +155,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                 {
                                     m_ComPort1.WriteLine("psrdiffsource sbas");
                                 }
-                                else if (m_eRealtimeDataFormat == RTKDataFormat.RTCM || m_eRealtimeDataFormat == RTKDataFormat.RTCM9)
+                                else if (m_eRealtimeDataFormat == RTKDataFormat.RTCM_1_2_v2 || m_eRealtimeDataFormat == RTKDataFormat.RTCM_9_2_v2)
                                 {
                                     m_ComPort1.WriteLine(string.Format("psrdiffsource {0} {1}",
                                                                         "rtcm", refid));
@@ -224,7 +224,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                 // format other than RTCM and RTCM9.
                                 if (!string.IsNullOrEmpty(m_strReferenceStationID))
                                 {
-                                    if (m_eRealtimeDataFormat == RTKDataFormat.RTCM || m_eRealtimeDataFormat == RTKDataFormat.RTCM9)
+                                    if (m_eRealtimeDataFormat == RTKDataFormat.RTCM_1_2_v2 || m_eRealtimeDataFormat == RTKDataFormat.RTCM_9_2_v2)
                                     {
                                         m_ComPort1.WriteLine(string.Format("psrdiffsource {0} {1}",
                                                                        "rtcm", m_strReferenceStationID));
@@ -240,7 +240,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             // With a PPP subscription, Automatic and SBAS select a PPP source;
                             // without one, they enable SBAS instead.
                             bool hasPPP = IsSubscriptionValid();
-                            if (m_eRealtimeDataFormat == RTKDataFormat.Automatic || 
+                            if (m_eRealtimeDataFormat == RTKDataFormat.Any || 
                                 m_eRealtimeDataFormat == RTKDataFormat.SBAS)
                             {
                                 if (!hasPPP)
@@ -299,7 +299,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             }
                             break;
                         }
-                    case GNSSDeviceOperationMode.ReferenceStation:
+                    case GNSSDeviceOperationMode.Reference:
                         {
                             string strResponse = "";
 
@@ -308,7 +308,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             // input and returns without fixing a position, starting a stream or
                             // saving.
                             if (m_eRealtimeDataFormat == RTKDataFormat.SBAS
-                                || m_eRealtimeDataFormat == RTKDataFormat.Automatic)
+                                || m_eRealtimeDataFormat == RTKDataFormat.Any)
                                 throw new Exception("RTK format not supported to be transmitted from a reference station");
                             else if (m_eRealtimeDataFormat == RTKDataFormat.SBAS38Bit)
                             {
@@ -371,19 +371,19 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             // then interfacemode and fix position have already been sent.
                             switch (m_eRealtimeDataFormat)
                             {
-                                case RTKDataFormat.RTCM:
+                                case RTKDataFormat.RTCM_1_2_v2:
                                     rtkstreamMsgName = "rtcm1";
                                     break;
-                                case RTKDataFormat.RTCM1819:
+                                case RTKDataFormat.RTCM_18_19_v2:
                                     rtkstreamMsgName = "rtcm1819";
                                     break;
-                                case RTKDataFormat.RTCM2021:
+                                case RTKDataFormat.RTCM_20_21_v2:
                                     rtkstreamMsgName = "rtcm2021";
                                     break;
-                                case RTKDataFormat.RTCM9:
+                                case RTKDataFormat.RTCM_9_2_v2:
                                     rtkstreamMsgName = "rtcm9";
                                     break;
-                                case RTKDataFormat.RTCMv3:
+                                case RTKDataFormat.RTCM_v3:
                                     rtkstreamMsgName = "rtcm3";
                                     break;
                                 default:
@@ -453,9 +453,9 @@ namespace ALRINOR.Zeno.GNSS.Devices
             m_eGeoidModelType = GeoidModelType.GeoidModelNone;
             if (m_SpatialReference != null && m_SpatialReference.Datum.Geoid != null)
             {
-                if (m_SpatialReference.Datum.Geoid.Type == SpatialReferences.alrinorGeoidModelType.File)
+                if (m_SpatialReference.Datum.Geoid.Type == SpatialReferences.alrinorGeoidModelType.alrinorGeoidModelTypeModel)
                     m_eGeoidModelType = GeoidModelType.GeoidModelFile;
-                else if (m_SpatialReference.Datum.Geoid.Type == SpatialReferences.alrinorGeoidModelType.Custom)
+                else if (m_SpatialReference.Datum.Geoid.Type == SpatialReferences.alrinorGeoidModelType.alrinorGeoidModelTypeOffset)
                     m_eGeoidModelType = GeoidModelType.GeoidModelCustom;
             }
             return;
@@ -533,7 +533,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 // For non-OEM615 sensors with GLONASS support, the GLONASS cutoff is sent on every
                 // call, even when the GPS cutoff was unchanged.
                 if (m_eSensorType != GNSSSensorType.OEM615 &&
-                    (this.SupportedSatelliteSystems & GNSSSystemFlag.GLONASS) == GNSSSystemFlag.GLONASS)
+                    (this.SupportedSatelliteSystems & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                 {
                     string strCommand = string.Format(new System.Globalization.NumberFormatInfo(),
                                                       "gloecutoff {0:0.0}", dCutOffAngle);
@@ -603,7 +603,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
                 if (m_Version.strHardwareVersion.IndexOf("OEM615") >= 0)
                 {
-                    string strCommand = eAntModel == AntennaModel.ModelRover ? "antennamodel" : "baseantennamodel";
+                    string strCommand = eAntModel == AntennaModel.RoverAntenna ? "antennamodel" : "baseantennamodel";
                     if (Antenna == null)
                     {
                         strCommand = string.Format("{0} none none 0 none", strCommand);
@@ -626,10 +626,10 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         }
 
                         IGNSSAntennaOffsets aoffset;
-                        Antenna.GetOffsets(GNSSAntennaType.L1PhaseCenter, out aoffset);
+                        Antenna.GetOffsets(GNSSAntennaType.L1, out aoffset);
                         double e1, n1, u1;
                         aoffset.GetOffsets(out e1, out n1, out u1);
-                        Antenna.GetOffsets(GNSSAntennaType.L2PhaseCenter, out aoffset);
+                        Antenna.GetOffsets(GNSSAntennaType.L2, out aoffset);
                         double e2, n2, u2;
                         aoffset.GetOffsets(out e2, out n2, out u2);
 
@@ -642,8 +642,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         if (pcv != null && pcv.Type == GNSSPhaseCenterVariationType.AzimuthElevationDependent)
                         {
                             IGNSSAzimuthElevationDependentPCV aedepcv = (IGNSSAzimuthElevationDependentPCV)pcv;
-                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L1PhaseCenter, out pcvl1);
-                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L2PhaseCenter, out pcvl2);
+                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L1, out pcvl1);
+                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L2, out pcvl2);
                         }
 
                         // Offsets are converted from metres to millimetres and sent as north,
@@ -694,7 +694,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                     // The device-service antenna setting changes only for these codes; other codes
                     // leave it as it was. Failures are logged and swallowed, so the antenna model
                     // already accepted still stands.
-                    if (m_eSensorType == GNSSSensorType.OEM615Internal && eAntModel == AntennaModel.ModelRover &&
+                    if (m_eSensorType == GNSSSensorType.OEM615Internal && eAntModel == AntennaModel.RoverAntenna &&
                         m_deviceService != null)
                     {
                         try
@@ -732,7 +732,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
                     if (Antenna == null)
                     {
-                        string strCommand = eAntModel == AntennaModel.ModelRover ?
+                        string strCommand = eAntModel == AntennaModel.RoverAntenna ?
                                             "thisantennatype none" : "baseantennatype none";
                         m_ComPort1.WriteLine(strCommand);
                         log.Debug("SendCommand: " + strCommand);
@@ -747,14 +747,14 @@ namespace ALRINOR.Zeno.GNSS.Devices
                     {
                         // antenna pco
                         IGNSSAntennaOffsets aoff;
-                        Antenna.GetOffsets(GNSSAntennaType.L1PhaseCenter, out aoff);
+                        Antenna.GetOffsets(GNSSAntennaType.L1, out aoff);
                         double E, N, U;
                         aoff.GetOffsets(out E, out N, out U);
-                        Antenna.GetOffsets(GNSSAntennaType.L2PhaseCenter, out aoff);
+                        Antenna.GetOffsets(GNSSAntennaType.L2, out aoff);
                         double l2E, l2N, l2U;
                         aoff.GetOffsets(out l2E, out l2N, out l2U);
 
-                        string strPrefix = eAntModel == AntennaModel.ModelRover ?
+                        string strPrefix = eAntModel == AntennaModel.RoverAntenna ?
                                             "thisantennapco" : "baseantennapco";
 
                         string strCommand = string.Format(
@@ -793,8 +793,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         if (pcv != null && pcv.Type == GNSSPhaseCenterVariationType.AzimuthElevationDependent)
                         {
                             IGNSSAzimuthElevationDependentPCV aedepcv = (IGNSSAzimuthElevationDependentPCV)pcv;
-                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L1PhaseCenter, out l1);
-                            strCommand = eAntModel == AntennaModel.ModelRover ?
+                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L1, out l1);
+                            strCommand = eAntModel == AntennaModel.RoverAntenna ?
                                                "thisantennapcv" : "baseantennapcv";
                             strCommand = strCommand + " gpsl1";
                             if (l1 == null)
@@ -818,8 +818,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                                                     strCommand, messageResponse);
                             }
 
-                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L2PhaseCenter, out l2);
-                            strCommand = eAntModel == AntennaModel.ModelRover ?
+                            aedepcv.GetNGSStandardCorrections(GNSSAntennaType.L2, out l2);
+                            strCommand = eAntModel == AntennaModel.RoverAntenna ?
                                                "thisantennapcv" : "baseantennapcv";
                             strCommand = strCommand + " gpsl2";
                             if (l2 == null)

@@ -196,7 +196,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                     {
                         strLogType = "ecutoffb";
                     }
-                    else if (eSystem == GNSSSystem.GLONASS)
+                    else if (eSystem == GNSSSystem.Glonass)
                     {
                         strLogType = "gloecutoffb";
                     }
@@ -333,7 +333,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// </summary>
         private AlrinorAntennaConfigType GetGSPEAntennaType()
         {
-            AlrinorAntennaConfigType eAlrinorAntennaType = AlrinorAntennaConfigType.Antenna_OTHER;
+            AlrinorAntennaConfigType eAlrinorAntennaType = AlrinorAntennaConfigType.Unknown;
             bool bDetachedDataReceivedEvents = m_evhSerialDataReceived != null;
             try
             {
@@ -363,13 +363,13 @@ namespace ALRINOR.Zeno.GNSS.Devices
                     switch (nAntennaType)
                     {
                         case 100:
-                            eAlrinorAntennaType = AlrinorAntennaConfigType.Antenna_GX1230;
+                            eAlrinorAntennaType = AlrinorAntennaConfigType.GPSOnly;
                             break;
                         case 101:
-                            eAlrinorAntennaType = AlrinorAntennaConfigType.Antenna_GZA10 | AlrinorAntennaConfigType.AntennaTarget_Track_L1L2;
+                            eAlrinorAntennaType = AlrinorAntennaConfigType.GPSAndGlonass;
                             break;
                         default:
-                            eAlrinorAntennaType = AlrinorAntennaConfigType.Antenna_OTHER;
+                            eAlrinorAntennaType = AlrinorAntennaConfigType.Unknown;
                             break;
                     }
                 }
@@ -397,31 +397,31 @@ namespace ALRINOR.Zeno.GNSS.Devices
             double dRateHz = 1.0;
             switch (eDataRate)
             {
-                case OutputDataRate.MIN_10Hz:
+                case OutputDataRate.TenPerSecond:
                     dRateHz = 10.0;
                     break;
-                case OutputDataRate.MIN_5Hz:
+                case OutputDataRate.FivePerSecond:
                     dRateHz = 5.0;
                     break;
-                case OutputDataRate.MIN_2Hz:
+                case OutputDataRate.TwoPerSecond:
                     dRateHz = 2.0;
                     break;
-                case OutputDataRate.MIN_1Hz:
+                case OutputDataRate.OnePerSecond:
                     dRateHz = 1.0;
                     break;
-                case OutputDataRate.MIN_0_2Hz:
+                case OutputDataRate.EveryFiveSeconds:
                     dRateHz = 0.2;
                     break;
-                case OutputDataRate.MIN_0_1Hz:
+                case OutputDataRate.EveryTenSeconds:
                     dRateHz = 0.1;
                     break;
-                case OutputDataRate.MIN_0_05Hz:
+                case OutputDataRate.EveryTwentySeconds:
                     dRateHz = 0.05;
                     break;
-                case OutputDataRate.MIN_0_02Hz:
+                case OutputDataRate.EveryFiftySeconds:
                     dRateHz = 0.02;
                     break;
-                case OutputDataRate.MIN_0_01Hz:
+                case OutputDataRate.EveryHundredSeconds:
                     dRateHz = 0.01;
                     break;
                 default:
@@ -439,35 +439,35 @@ namespace ALRINOR.Zeno.GNSS.Devices
         {
             if (m_eSensorType == GNSSSensorType.NovatelFieldPC)
             {
-                return OutputDataRate.MIN_0_2Hz;
+                return OutputDataRate.EveryFiveSeconds;
             }
 
-            OutputDataRate eMinDataRate = OutputDataRate.MIN_1Hz;
+            OutputDataRate eMinDataRate = OutputDataRate.OnePerSecond;
 
             if (m_Version != null && m_Version.strModel.Length >= 7)
             {
                 switch (m_Version.strModel[6])
                 {
                     case '1':
-                        eMinDataRate = OutputDataRate.MIN_1Hz;
+                        eMinDataRate = OutputDataRate.OnePerSecond;
                         break;
                     case '5':
-                        eMinDataRate = OutputDataRate.MIN_0_2Hz;
+                        eMinDataRate = OutputDataRate.EveryFiveSeconds;
                         break;
                     case 'X':
-                        eMinDataRate = OutputDataRate.MIN_0_1Hz;
+                        eMinDataRate = OutputDataRate.EveryTenSeconds;
                         break;
                     case 'T':
-                        eMinDataRate = OutputDataRate.MIN_0_05Hz;
+                        eMinDataRate = OutputDataRate.EveryTwentySeconds;
                         break;
                     case 'F':
-                        eMinDataRate = OutputDataRate.MIN_0_02Hz;
+                        eMinDataRate = OutputDataRate.EveryFiftySeconds;
                         break;
                     case 'C':
-                        eMinDataRate = OutputDataRate.MIN_0_01Hz;
+                        eMinDataRate = OutputDataRate.EveryHundredSeconds;
                         break;
                     default:
-                        eMinDataRate = OutputDataRate.MIN_1Hz;
+                        eMinDataRate = OutputDataRate.OnePerSecond;
                         break;
                 }
             }
@@ -586,7 +586,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// </summary>
         private GNSSAntennaCode GetAntennaCodeFromVersion(NovatelVersionMessage Version)
         {
-            GNSSAntennaCode eAntennaCodeFromVersion = GNSSAntennaCode.UNKNOWN;
+            GNSSAntennaCode eAntennaCodeFromVersion = GNSSAntennaCode.Unknown;
 
             if (Version != null)
             {
@@ -622,7 +622,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 }
                 else
                 {
-                    eAntennaCodeFromVersion = GNSSAntennaCode.UNKNOWN;
+                    eAntennaCodeFromVersion = GNSSAntennaCode.Unknown;
                 }
             }
             return eAntennaCodeFromVersion;
@@ -752,27 +752,27 @@ namespace ALRINOR.Zeno.GNSS.Devices
             byMsgID = 0x00;
             nMsgLength = 0;
             nMsgStartIndex = -1;
-            eDataFormat = RTKDataFormat.Unknown;
+            eDataFormat = RTKDataFormat.None;
             try
             {
                 if (ContainsRtcmV3(byRawData, nRawDataLength, nRawDataIndex, out nMsgStartIndex, out nMsgLength))
                 {
-                    eDataFormat = RTKDataFormat.RtcmV3;
+                    eDataFormat = RTKDataFormat.RTCM_v3;
                 }
                 else if (ContainsRtcmV2(byRawData, nRawDataLength, nRawDataIndex, out nMsgStartIndex, out nMsgLength, out byMsgID))
                 {
-                    eDataFormat = RTKDataFormat.RtcmV2;
+                    eDataFormat = RTKDataFormat.RTCM_1_2_v2;
                 }
                 else if (ContainsCMR(byRawData, nRawDataLength, nRawDataIndex, out nMsgStartIndex, out nMsgLength))
                 {
                     eDataFormat = RTKDataFormat.CMR;
                 }
 
-                if (eDataFormat != RTKDataFormat.Unknown)
+                if (eDataFormat != RTKDataFormat.None)
                 {
                     if (nMsgStartIndex < 0 || nMsgLength < 0 || (nMsgStartIndex + nMsgLength) > nRawDataLength)
                     {
-                        eDataFormat = RTKDataFormat.Unknown;
+                        eDataFormat = RTKDataFormat.None;
                     }
                 }
             }
@@ -780,7 +780,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
             {
             }
 
-            return eDataFormat != RTKDataFormat.Unknown;
+            return eDataFormat != RTKDataFormat.None;
         }
 
         /// <summary>
@@ -812,11 +812,11 @@ namespace ALRINOR.Zeno.GNSS.Devices
             {
                 unMsgID = 103;//Cmr message
             }
-            else if (eDataFormat == RTKDataFormat.RtcmV3)
+            else if (eDataFormat == RTKDataFormat.RTCM_v3)
             {
                 unMsgID = 776;//RTCMV3 Message
             }
-            else if (eDataFormat == RTKDataFormat.RtcmV2 || eDataFormat == RTKDataFormat.RtcmV2Sz || eDataFormat == RTKDataFormat.RtcmV2Meas || eDataFormat == RTKDataFormat.RtcmV23)
+            else if (eDataFormat == RTKDataFormat.RTCM_1_2_v2 || eDataFormat == RTKDataFormat.RtcmV2Sz || eDataFormat == RTKDataFormat.RTCM_18_19_v2 || eDataFormat == RTKDataFormat.RtcmV23)
             {
                 unMsgID = 108;//RTCMV2 Message
             }
@@ -940,7 +940,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             if (SearchRTKMessage(byDataBufferPointer, nDataBufferPointerLength, nSearchStartIndex, out nMsgStartIndex, out nMsgLength, out eDataFormat, out byMsgID))
                             {
                                 bool bDiscard = false;
-                                if (eDataFormat == RTKDataFormat.RtcmV2)
+                                if (eDataFormat == RTKDataFormat.RTCM_1_2_v2)
                                 {
                                     // RTCM2 filter: until a type 20 or 21 message has been seen,
                                     // nothing is dropped; after that, types 23 and 24 are dropped.

@@ -81,19 +81,19 @@ using System.Linq;
                 {
                     switch (GetSupportedPositionDataRate())
                     {
-                        case OutputDataRate.EveryHundredthSecond:
+                        case OutputDataRate.HundertPerSecond:
                             name = name + " 100Hz";
                             break;
-                        case OutputDataRate.EveryFiftiethSecond:
+                        case OutputDataRate.FiftyPerSecond:
                             name = name + " 50Hz";
                             break;
-                        case OutputDataRate.EveryTwentiethSecond:
+                        case OutputDataRate.TwentyPerSecond:
                             name = name + " 20Hz";
                             break;
-                        case OutputDataRate.EveryTenthSecond:
+                        case OutputDataRate.TenPerSecond:
                             name = name + " 10Hz";
                             break;
-                        case OutputDataRate.EveryFifthSecond:
+                        case OutputDataRate.FivePerSecond:
                             name = name + " 5Hz";
                             break;
                         default:
@@ -175,15 +175,15 @@ using System.Linq;
                     {
                         switch (m_eSkyViewObs)
                         {
-                            case SkyViewObstruction.Open:
+                            case SkyViewObstruction.Low:
                                 eNewChannelConfig = GNSSChannelConfig.Low;
                                 dCutOffAngle = 5.0;
                                 break;
-                            case SkyViewObstruction.Intermediate:
+                            case SkyViewObstruction.Medium:
                                 eNewChannelConfig = GNSSChannelConfig.Low;
                                 dCutOffAngle = 10.0;
                                 break;
-                            case SkyViewObstruction.Obstructed:
+                            case SkyViewObstruction.High:
                                 eNewChannelConfig = GNSSChannelConfig.Low;
                                 dCutOffAngle = 12;
                                 break;
@@ -193,15 +193,15 @@ using System.Linq;
                     {
                         switch (m_eSkyViewObs)
                         {
-                            case SkyViewObstruction.Open:
+                            case SkyViewObstruction.Low:
                                 eNewChannelConfig = GNSSChannelConfig.Medium;
                                 dCutOffAngle = 5.0;
                                 break;
-                            case SkyViewObstruction.Intermediate:
+                            case SkyViewObstruction.Medium:
                                 eNewChannelConfig = GNSSChannelConfig.High;
                                 dCutOffAngle = 10.0;
                                 break;
-                            case SkyViewObstruction.Obstructed:
+                            case SkyViewObstruction.High:
                                 eNewChannelConfig = GNSSChannelConfig.Low;
                                 dCutOffAngle = 12;
                                 break;
@@ -218,7 +218,7 @@ using System.Linq;
 
                 if (m_eSensorType == GNSSSensorType.GG04)
                 {
-                    SetPDPFilter(m_eSkyViewObs == SkyViewObstruction.Open || m_eSkyViewObs == SkyViewObstruction.Intermediate);
+                    SetPDPFilter(m_eSkyViewObs == SkyViewObstruction.Low || m_eSkyViewObs == SkyViewObstruction.Medium);
                 }
                 else if (m_RoverAntenna != null && m_RoverAntenna.Type == GNSSAntennaType.Interference_Fail)
                 {
@@ -244,30 +244,30 @@ using System.Linq;
                 {
                     if (eDefChannelConfig == GNSSChannelConfig.Low && dDefCutOffAngle == 5.0)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Open;
+                        m_eSkyViewObs = SkyViewObstruction.Low;
                     }
                     else if (eDefChannelConfig == GNSSChannelConfig.Low && dDefCutOffAngle == 10.0)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Intermediate;
+                        m_eSkyViewObs = SkyViewObstruction.Medium;
                     }
                     else if (eDefChannelConfig == GNSSChannelConfig.Low && dDefCutOffAngle == 12)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Obstructed;
+                        m_eSkyViewObs = SkyViewObstruction.High;
                     }
                 }
                 else if (AlrinorAntennaConfiguration == AlrinorAntennaConfigType.IntegratedFullHeightCarbonFiberRange)
                 {
                     if (eDefChannelConfig == GNSSChannelConfig.Medium && dDefCutOffAngle == 5.0)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Open;
+                        m_eSkyViewObs = SkyViewObstruction.Low;
                     }
                     else if (eDefChannelConfig == GNSSChannelConfig.High && dDefCutOffAngle == 10.0)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Intermediate;
+                        m_eSkyViewObs = SkyViewObstruction.Medium;
                     }
                     else if (eDefChannelConfig == GNSSChannelConfig.Low && dDefCutOffAngle == 12)
                     {
-                        m_eSkyViewObs = SkyViewObstruction.Obstructed;
+                        m_eSkyViewObs = SkyViewObstruction.High;
                     }
 
                 }
@@ -790,7 +790,7 @@ using System.Linq;
         internal GNSSAntennaCode QueryConnectedAntenna(IVirtualPort Port)
         {
             bool bIsOpen = Port.IsOpen;
-            GNSSAntennaCode eAntennaCode = GNSSAntennaCode.n_a;
+            GNSSAntennaCode eAntennaCode = GNSSAntennaCode.Unknown;
 
             try
             {

@@ -118,31 +118,31 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             ModifyLogfileNamePort2();
                             break;
                         }
-                    case GNSSSensorType.GG02:
+                    case GNSSSensorType.GG02plus:
                         {
-                            if (eAntennaCode != GNSSAntennaCode.GGA02)
+                            if (eAntennaCode != GNSSAntennaCode.GG02plus)
                             {
                                 throw new Exception(string.Format("Antenna {0} not supported by the GG02plus sensor", eAntennaCode));
                             }
-                            if (m_RoverAntenna == null || m_RoverAntenna.Code != GNSSAntennaCode.GGA02)
+                            if (m_RoverAntenna == null || m_RoverAntenna.Code != GNSSAntennaCode.GG02plus)
                             {
-                                m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GGA02, m_Version.strModel);
+                                m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GG02plus, m_Version.strModel);
                             }
                             SetAntennaModel(AntennaModel.RoverAntenna, m_RoverAntenna);
                             // GG02 can be updated with Glonass firmware
                             GNSSSystemFlag satSystem = this.SupportedSatelliteSystems;
-                            EnableGlonassSatellites((satSystem & GNSSSystemFlag.GNSSSystemFlag_Glonass) == GNSSSystemFlag.GNSSSystemFlag_Glonass);
+                            EnableGlonassSatellites((satSystem & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass);
                             break;
                         }
                     case GNSSSensorType.GG03:
                         {
-                            if (eAntennaCode != GNSSAntennaCode.GGA03)
+                            if (eAntennaCode != GNSSAntennaCode.GG03)
                             {
                                 throw new Exception(string.Format("Antenna {0} not supported by the GG03 sensor", eAntennaCode));
                             }
-                            m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GGA03, m_Version.strModel);
+                            m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GG03, m_Version.strModel);
                             SetAntennaModel(AntennaModel.RoverAntenna, m_RoverAntenna);
-                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.GNSSSystemFlag_Glonass) == GNSSSystemFlag.GNSSSystemFlag_Glonass)
+                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                             {
                                 EnableGlonassSatellites(true);
                             }
@@ -150,13 +150,13 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         }
                     case GNSSSensorType.GG04:
                         {
-                            if (eAntennaCode != GNSSAntennaCode.GGA04)
+                            if (eAntennaCode != GNSSAntennaCode.GG04)
                             {
                                 throw new Exception(string.Format("Antenna {0} not supported by the GG04 sensor", eAntennaCode));
                             }
-                            m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GGA04, m_Version.strModel);
+                            m_RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GG04, m_Version.strModel);
                             SetAntennaModel(AntennaModel.RoverAntenna, m_RoverAntenna);
-                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.GNSSSystemFlag_Glonass) == GNSSSystemFlag.GNSSSystemFlag_Glonass)
+                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                             {
                                 EnableGlonassSatellites(true);
                             }
@@ -177,13 +177,13 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             }
                             m_RoverAntenna = new GNSSAntenna(eAntennaCode, m_Version.strModel);
                             SetAntennaModel(AntennaModel.RoverAntenna, m_RoverAntenna);
-                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.GNSSSystemFlag_Glonass) == GNSSSystemFlag.GNSSSystemFlag_Glonass)
+                            if ((this.SupportedSatelliteSystems & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                             {
                                 EnableGlonassSatellites(true);
                             }
                             break;
                         }
-                    case GNSSSensorType.CS25GNSS:
+                    case GNSSSensorType.CS25:
                         {
                             eAntennaCode = m_RoverAntenna == null ? GNSSAntennaCode.Unknown : m_RoverAntenna.Code;
                             switch (eAntennaCode)
@@ -194,7 +194,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                     {
                                         m_RoverAntenna = new GNSSAntenna(eAntennaCode, m_Version.strModel);
                                         SetAntennaModel(AntennaModel.RoverAntenna, m_RoverAntenna);
-                                        if ((this.SupportedSatelliteSystems & GNSSSystemFlag.GNSSSystemFlag_Glonass) == GNSSSystemFlag.GNSSSystemFlag_Glonass)
+                                        if ((this.SupportedSatelliteSystems & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                                         {
                                             EnableGlonassSatellites(true);
                                         }
@@ -345,8 +345,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 switch (m_eSensorType)
                 {
                     case GNSSSensorType.GS0506: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.GS0506; break;
-                    case GNSSSensorType.CS25GNSS: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.CS25; break;
-                    case GNSSSensorType.GG02: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.GG02; break;
+                    case GNSSSensorType.CS25: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.CS25; break;
+                    case GNSSSensorType.GG02plus: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.GG02; break;
                     case GNSSSensorType.GG03: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.GG03; break;
                     case GNSSSensorType.GG04: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.GG04; break;
                     case GNSSSensorType.Zeno20: driverID = AlrinorSurveyDeviceDriverIDs.GNSS.Zeno20; break;
@@ -465,17 +465,17 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         {
                             switch (AlrinorAntennaConfiguration)
                             {
-                                case AlrinorAntennaConfigType.MSS: flag = GNSSSystemFlag.GNSSSystemFlag_GPS; break;
-                                case AlrinorAntennaConfigType.GSGD:
-                                    flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass; break;
+                                case AlrinorAntennaConfigType.GPSOnly: flag = GNSSSystemFlag.GPS; break;
+                                case AlrinorAntennaConfigType.GPSAndGlonass:
+                                    flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass; break;
                             }
                         }
                         break;
-                    case GNSSSensorType.GG02:
-                        flag = CheckOption(Options.Price4) ? (GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass) : GNSSSystemFlag.GNSSSystemFlag_GPS;
+                    case GNSSSensorType.GG02plus:
+                        flag = CheckOption(Options.GlonassForSmartAntenna) ? (GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass) : GNSSSystemFlag.GPS;
                         break;
                     case GNSSSensorType.GG03:
-                    case GNSSSensorType.CS25GNSS:
+                    case GNSSSensorType.CS25:
                     case GNSSSensorType.GG04:
                     case GNSSSensorType.Zeno20:
                         {
@@ -491,28 +491,28 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                         case 'S':
                                             break;
                                         case 'G':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS;
+                                            flag = flag = GNSSSystemFlag.GPS;
                                             break;
                                         case 'R':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_Glonass;
+                                            flag = flag = GNSSSystemFlag.Glonass;
                                             break;
                                         case 'D':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass;
                                             break;
                                         case 'W':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Galileo;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Galileo;
                                             break;
                                         case 'T':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass | GNSSSystemFlag.GNSSSystemFlag_Galileo;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass | GNSSSystemFlag.Galileo;
                                             break;
                                         case 'P':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_BeiDou;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.BeiDou;
                                             break;
                                         case 'C':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass | GNSSSystemFlag.GNSSSystemFlag_BeiDou;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass | GNSSSystemFlag.BeiDou;
                                             break;
                                         case 'F':
-                                            flag = flag = GNSSSystemFlag.GNSSSystemFlag_GPS | GNSSSystemFlag.GNSSSystemFlag_Glonass | GNSSSystemFlag.GNSSSystemFlag_Galileo | GNSSSystemFlag.GNSSSystemFlag_BeiDou;
+                                            flag = flag = GNSSSystemFlag.GPS | GNSSSystemFlag.Glonass | GNSSSystemFlag.Galileo | GNSSSystemFlag.BeiDou;
                                             break;
                                     }
                                 }
@@ -619,7 +619,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
             }
             set
             {
-                if (m_eSensorType == GNSSSensorType.GG02)
+                if (m_eSensorType == GNSSSensorType.GG02plus)
                 {
                     throw new NotSupportedException();
                 }
@@ -900,8 +900,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
             {
                 m_DatumTransformation = value;
                 SetGeoidModelType();
-                m_eTrfHeightKind = m_DatumTransformation == null || m_DatumTransformation.HeightKind == alrinorHeightKind.alrinorHeightKind_Ellipsoidal
-                    ? alrinorHeightKind.alrinorHeightKind_Ellipsoidal : alrinorHeightKind.alrinorHeightKind_Orthometric;
+                m_eTrfHeightKind = m_DatumTransformation == null || m_DatumTransformation.HeightKind == alrinorHeightKind.alrinorHeightKindEllipsoidal
+                    ? alrinorHeightKind.alrinorHeightKindEllipsoidal : alrinorHeightKind.alrinorHeightKindOrthometric;
             }
         }
         #endregion

@@ -213,9 +213,9 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
         public GNSSMessageFormat CurrentMessageFormat
         {
-            get { return GNSSMessageFormat.Binary; }
+            get { return GNSSMessageFormat.Novatel; }
             // Binary is the only format. Setting any other value throws.
-            set { if (value != GNSSMessageFormat.Binary) throw new ArgumentException(); }
+            set { if (value != GNSSMessageFormat.Novatel) throw new ArgumentException(); }
         }
         bool IGNSSDataLoggingSystem.IsLogging()
         {
@@ -277,7 +277,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
             SendCommand("unlog gpsephemb", 25);
             // The unlog condition checks the antenna configuration, not the supported-systems
             // flags that StartLogging checks.
-            if (m_eGSPEAntennaConfiguration == AlrinorAntennaConfigType.GS_GPSGLONASS)
+            if (m_eGSPEAntennaConfiguration == AlrinorAntennaConfigType.GPSAndGlonass)
             {
                 SendCommand("unlog gloalmanacb", 25);
                 SendCommand("unlog gloephemerisb", 25);
@@ -549,7 +549,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 // None on every reset.
                 StdDevHeight = double.NaN;
                 StdDevPosition = double.NaN;
-                PositionType = GNSSSolutionType.None;
+                PositionType = GNSSSolutionType.Unknown;
                 if (OnPositionLost != null)
                 {
                     OnPositionLost();
@@ -637,7 +637,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         m_CurrentPosition = null;
                         m_dStdDevHeight = double.NaN;
                         StdDevPosition = double.NaN;
-                        PositionType = GNSSSolutionType.None;
+                        PositionType = GNSSSolutionType.Unknown;
                         if (OnPositionLost != null && !m_bPositionLost)
                         {
                             OnPositionLost();
@@ -680,7 +680,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             // Stamped with the local clock so the timer check compares against the
                             // same clock.
                             m_dtLastPositionMsg = DateTime.Now;
-                            GNSSSolutionType newPositionType = GNSSSolutionType.None;
+                            GNSSSolutionType newPositionType = GNSSSolutionType.Unknown;
                             NovatelBestPositionMessage msg = (NovatelBestPositionMessage)Msg;
 
                             if (!SysUtil.IsZeno20())
@@ -693,7 +693,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             {
                                 m_CurrentPosition = null;
                                 m_dStdDevHeight = double.NaN;
-                                if (PositionType != GNSSSolutionType.None)
+                                if (PositionType != GNSSSolutionType.Unknown)
                                 {
                                     GNSSSatelliteInfoSystem_Reset();
                                 }
@@ -780,12 +780,12 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                 dStdDevPosition = Math.Sqrt(VarianceStdDevLat + VarianceStdDevLong); 
                                 m_dStdDevHeight = Math.Sqrt(VarianceStdDevHeight);
 
-                                newPositionType = GNSSSolutionType.None;
+                                newPositionType = GNSSSolutionType.Unknown;
                                 switch (msg.ulPositionType)
                                 {
                                     case (uint)NovatelPositionType.SinglePoint:
                                     case (uint)NovatelPositionType.Propagated:
-                                        newPositionType = GNSSSolutionType.StandAlone;
+                                        newPositionType = GNSSSolutionType.Navigated;
                                         break;
 
                                     case (uint)NovatelPositionType.PsrDiff:
@@ -793,38 +793,38 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                     case (uint)NovatelPositionType.Omnistar:
                                     case (uint)NovatelPositionType.OmnistarHP:
                                     case (uint)NovatelPositionType.OmnistarXP:
-                                        newPositionType = GNSSSolutionType.CodeDifferential;
+                                        newPositionType = GNSSSolutionType.RealTimeCode;
                                         break;
 
                                     case (uint)NovatelPositionType.L1Float:
                                     case (uint)NovatelPositionType.IonoFreeFloat:
                                     case (uint)NovatelPositionType.NarrowFloat:
-                                        newPositionType = GNSSSolutionType.RtkFloat;
+                                        newPositionType = GNSSSolutionType.RealTimePhaseFloat;
                                         break;
 
                                     case (uint)NovatelPositionType.L1Int:
                                     case (uint)NovatelPositionType.WideInt:
                                     case (uint)NovatelPositionType.NarrowInt:
-                                        newPositionType = GNSSSolutionType.Rtk;
+                                        newPositionType = GNSSSolutionType.RealTimePhaseFixed;
                                         break;
 
                                     case (uint)NovatelPositionType.PPPConverging:
                                     case (uint)NovatelPositionType.PPPBasicConverging:
-                                        newPositionType = GNSSSolutionType.StandAlone;
+                                        newPositionType = GNSSSolutionType.Navigated;
                                         
                                         log.Debug("PPP position converging");
                                         break;
 
                                     case (uint)NovatelPositionType.PPP:
                                     case (uint)NovatelPositionType.PPPBasic:
-                                        newPositionType = GNSSSolutionType.Rtk;
+                                        newPositionType = GNSSSolutionType.RealTimePhaseFixed;
                                         log.Debug("PPP position converged");
                                         break;
 
                                     case (uint)NovatelPositionType.CDGPS:
                                     case (uint)NovatelPositionType.ExtConstrained:
                                     default:
-                                        newPositionType = GNSSSolutionType.None;
+                                        newPositionType = GNSSSolutionType.Unknown;
                                         break;
                                 }
 
@@ -1001,7 +1001,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
             }
             else
             {
-                eGNSSSystem = GNSSSystem.None;
+                eGNSSSystem = GNSSSystem.Unknown;
             }
             return eGNSSSystem;
         }
@@ -1045,7 +1045,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 if (OnTrackedSatellitesChanged != null)
                 {
                     // Update all Systems to n/a
-                    for (int Index = (int)GNSSSystem.GPS; Index <= (int)GNSSSystem.Beidou; Index++)
+                    for (int Index = (int)GNSSSystem.GPS; Index <= (int)GNSSSystem.BeiDou; Index++)
                     {
                         OnTrackedSatellitesChanged((GNSSSystem)Index, -1);
                     }
@@ -1053,7 +1053,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 if (OnVisibleSatellitesChanged != null)
                 {
                     // Update all Systems to n/a
-                    for (int Index = (int)GNSSSystem.GPS; Index <= (int)GNSSSystem.Beidou; Index++)
+                    for (int Index = (int)GNSSSystem.GPS; Index <= (int)GNSSSystem.BeiDou; Index++)
                     {
                         OnVisibleSatellitesChanged((GNSSSystem)Index, -1);
                     }

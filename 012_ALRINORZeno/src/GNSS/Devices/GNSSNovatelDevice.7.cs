@@ -51,14 +51,14 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 return;
             // Each reset runs only when a count is still non-zero, so subscribers get one
             // notification per loss of data instead of one on every timer tick.
-            if (QueryNumTrackedSatellites(GNSSSystem.SS_ALL) > 0)
+            if (QueryNumTrackedSatellites(GNSSSystem.All) > 0)
             {
                 GNSSSatelliteInfoSystem_Reset();
             }
-            if (QueryNumVisibleSatellites(GNSSSystem.SS_ALL) > 0)
+            if (QueryNumVisibleSatellites(GNSSSystem.All) > 0)
             {
                 m_nNumVisibleSats = 0;
-                OnVisibleSatellitesChanged(GNSSSystem.SS_ALL, 0);
+                OnVisibleSatellitesChanged(GNSSSystem.All, 0);
             }
 		}
 
@@ -77,7 +77,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 				    {
                         m_nNumVisibleSats = nNumVisibleSats;
 				        if (OnVisibleSatellitesChanged != null)
-					        OnVisibleSatellitesChanged(GNSSSystem.SS_ALL, m_nNumVisibleSats);
+					        OnVisibleSatellitesChanged(GNSSSystem.All, m_nNumVisibleSats);
 				    }
 
                     // Sentence 1 starts a new GSV cycle. Clearing the set of systems seen in this
@@ -147,7 +147,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             for (int i = 0; i < msgPSRDOP.arrTrackedPRN.Length; i++)
                             {
                                 GNSSSystem gnssSystem = GetSatelliteSystemFromPRN(msgPSRDOP.arrTrackedPRN[i]);
-                                if (gnssSystem != GNSSSystem.SS_NONE)
+                                if (gnssSystem != GNSSSystem.Unknown)
                                 {
                                     int nIdx = (int)gnssSystem - 1;
                                     // The first PRN of a system turns the -1 marker into 1, and
@@ -214,11 +214,11 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             // counted at all.
                             switch (msg.arrSatInfo[i].ulSystem)
                             {
-                                case 0x00: gnssSystem = GNSSSystem.SS_GPS; break;    // tracking GPS
-                                case 0x01: gnssSystem = GNSSSystem.SS_GLONASS; break;    // tracking GLONASS
-                                case 0x02: gnssSystem = GNSSSystem.SS_QZSS; break;    // tracking QZSS
-                                case 0x05: gnssSystem = GNSSSystem.SS_SBAS; break;    // tracking SBAS (WAAS)
-                                case 0x06: gnssSystem = GNSSSystem.SS_BEIDOU; break;    // tracking BEIDOU
+                                case 0x00: gnssSystem = GNSSSystem.GPS; break;    // tracking GPS
+                                case 0x01: gnssSystem = GNSSSystem.Glonass; break;    // tracking GLONASS
+                                case 0x02: gnssSystem = GNSSSystem.QZSS; break;    // tracking QZSS
+                                case 0x05: gnssSystem = GNSSSystem.SBAS; break;    // tracking SBAS (WAAS)
+                                case 0x06: gnssSystem = GNSSSystem.BeiDou; break;    // tracking BEIDOU
                                 default: continue;
                             }
 
@@ -346,7 +346,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// eMsgType 0 starts every configured message. A specific type starts only that one. A NaN
         /// rate means the message is not configured and it is skipped.
         /// </summary>
-        private void StartLoggingEx(NMEAMessageType eMsgType)
+        private void StartLoggingEx(NMEAMessageType eMsgType = NMEAMessageType.Unknown)
         {
             OutputDataRate eRate;
 
@@ -460,7 +460,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 		/// Mirrors StartLoggingEx. GGA is unlogged only when no remaining GGA, GGQ or LLQ user
 		/// still needs it.
 		/// </summary>
-		private void StopLoggingEx(NMEAMessageType eMsgType)
+		private void StopLoggingEx(NMEAMessageType eMsgType = NMEAMessageType.Unknown)
         {
             foreach (NMEALoggingInfo loggingInfo in m_lstMsgLogInfo)
             {

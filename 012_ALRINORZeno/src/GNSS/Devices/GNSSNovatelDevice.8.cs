@@ -163,15 +163,15 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                         // The height flag is OR-ed in and picks orthometric
                                         // whenever a custom or file geoid is active, whatever the
                                         // target height kind is.
-                                        alrinorPointType eProjPointType = m_bLogLLQMsg ? alrinorPointType.alrinorPointType_Point3DAngle : alrinorPointType.alrinorPointType_Point3D;
+                                        alrinorPointType eProjPointType = m_bLogLLQMsg ? alrinorPointType.alrinorPointTypeGeographic : alrinorPointType.alrinorPointTypeProjected;
                                         eProjPointType |=
-                                            m_eTrfHeightKind == alrinorHeightKind.alrinorHeightKind_Orthometric
+                                            m_eTrfHeightKind == alrinorHeightKind.alrinorHeightKindOrthometric
                                             || m_eGeoidModelType == GeoidModelType.GeoidModelCustom
                                             || m_eGeoidModelType == GeoidModelType.GeoidModelFile
-                                                ? alrinorPointType.alrinorPointType_Height_Orthometric
-                                                : alrinorPointType.alrinorPointType_Height_Ellipsoidal;
+                                                ? alrinorPointType.alrinorPointTypeOrthometricHeight
+                                                : alrinorPointType.alrinorPointTypeEllipsoidalHeight;
 
-                                        m_CrdSysWGS84.Project(alrinorPointType.alrinorPointType_Geographic3D,
+                                        m_CrdSysWGS84.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal,
                                                                  eProjPointType,
                                                                  m_SpatialReference, m_DatumTransformation,
                                                                  arrPointIn, arrResult);
@@ -225,7 +225,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                         // height. The undulation is set so that height plus
                                         // undulation still gives the original ellipsoidal height:
                                         // 460.15 - 410.90 = 49.25.
-                                        if (m_eTrfHeightKind == alrinorHeightKind.alrinorHeightKind_Orthometric
+                                        if (m_eTrfHeightKind == alrinorHeightKind.alrinorHeightKindOrthometric
                                             || m_eGeoidModelType == GeoidModelType.GeoidModelCustom
                                             || m_eGeoidModelType == GeoidModelType.GeoidModelFile)
                                         {

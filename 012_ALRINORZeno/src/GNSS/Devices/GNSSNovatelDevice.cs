@@ -199,7 +199,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         private static ISpatialReference m_CrdSysWGS84;
         private IDatumTransformation m_DatumTransformation;
         private GeoidModelType m_eGeoidModelType;
-        private alrinorHeightKind m_eTrfHeightKind = alrinorHeightKind.alrinorHeightKind_Orthometric;
+        private alrinorHeightKind m_eTrfHeightKind = alrinorHeightKind.alrinorHeightKindOrthometric;
 
         /// Message buffers
         private byte[] m_byBuffer1 = new byte[MSG_BUFFER_SIZE];
@@ -234,7 +234,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// <summary>
         /// Sky View Obstruction configuration
         /// </summary>
-        private SkyViewObstruction m_eSkyViewObs = SkyViewObstruction.LowObstruction;
+        private SkyViewObstruction m_eSkyViewObs = SkyViewObstruction.Low;
 
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// <summary>
         /// Alrinor GSPE antenna type in use
         /// </summary>
-        private AlrinorAntennaConfigType m_eGSPEAntennaConfiguration = AlrinorAntennaConfigType.Undefined;
+        private AlrinorAntennaConfigType m_eGSPEAntennaConfiguration = AlrinorAntennaConfigType.Unknown;
 
         /// <summary>
         /// Indicates whether the CMR reception is activated.
@@ -347,7 +347,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// </summary>
         protected GNSSNovatelDevice()
         {
-            Init(GNSSSensorType.None, null);
+            Init(GNSSSensorType.Unknown, null);
         }
 
         ~GNSSNovatelDevice()

@@ -547,7 +547,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
 		{
             // This resets the type to None and raises OnPositionTypeChanged. The next fix sets it
             // back to MeasurementWithoutHeight.
-            PositionType = GNSS.GNSSSolutionType.None;
+            PositionType = GNSS.GNSSSolutionType.Unknown;
 		}
 
 		public void OnProviderEnabled(string provider)

@@ -12,7 +12,10 @@ namespace ALRINOR.Zeno.GNSS.Devices
     {
         Unknown = 0,
         GPSOnly = 100,
-        GPSAndGlonass = 101
+        GPSAndGlonass = 101,
+
+        IntegratedHalfHeightCarbonFiberRange = 102,
+        IntegratedFullHeightCarbonFiberRange = 103
     }
 
     /// <summary>
@@ -26,6 +29,10 @@ namespace ALRINOR.Zeno.GNSS.Devices
         TerraStarC = 1,
         TerraStarL = 2,
         HPXP = 3,
-        XP = 4
+        XP = 4,
+
+        PPPConvergence = 5,
+        PPPRealtime = 6,
+        PPPRefined = 7
     }
 }

@@ -47,6 +47,10 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// <summary>
         /// 16 GPS channels.
         /// </summary>
-        GPS16
+        GPS16,
+
+        Low,
+        Medium,
+        High
     };
 }

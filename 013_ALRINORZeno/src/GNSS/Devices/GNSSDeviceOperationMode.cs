@@ -18,6 +18,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
 		/// <summary>
 		/// Reference mode.
 		/// </summary>
-		Reference
+		Reference,
+
+		LocalPositioningSystem
 	};
 }

@@ -19,6 +19,8 @@ namespace ALRINOR.Zeno.GNSS.NMEA
         RME = 7,
         GGQ = 8,
         GST = 9,
-        LLQ = 10
+        LLQ = 10,
+
+        ZDA = 11
     }
 }

@@ -3,7 +3,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
     /// <summary>
     /// Connect uses the DeviceConnection and SourceConnection that were assigned before the call.
     /// </summary>
-    internal interface IRealtimeDevice
+    internal interface IRealtimeDevice : IRealtimeDeviceEvents
     {
         string Name { get; }
 

@@ -16,6 +16,13 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         RTCM_9_2_v2,
         RTCM_18_19_v2,
         RTCM_20_21_v2,
-        None
+        None,
+
+        SBAS38Bit,
+        IMAXi27,
+        CMRself,
+        OMNISTAR,
+        RtcmV2Sz,
+        RtcmV23
     }
 }

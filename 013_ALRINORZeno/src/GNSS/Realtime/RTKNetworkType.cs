@@ -8,6 +8,8 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         IMAX,
         VRS,
         FKP,
-        Auto
+        Auto,
+
+        None
     }
 }
