@@ -25,7 +25,10 @@ namespace ALRINOR.Zeno
 		/// <summary>
 		/// Driver implements an Level.
 		/// </summary>
-		Level = 4
+		Level = 4,
+
+		MeasurementDevice = 8,
+		External = 16
 	}
 
 
