@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
             }
             request.Resource = ApiContentBaseUrl+ string.Format("/{0}/files/upload_session/start", Version);
             request.AddHeader("Content-Type", "application/octet-stream");
-            request.AddParameter("Dropbox-API-Arg", request.JsonSerializer.Serialize(new { close = false }), ParameterType.HttpHeader);
+            request.AddParameter("Dropbox-API-Arg", JsonConvert.SerializeObject(new { close = false }), ParameterType.HttpHeader);
 
             var response = m_restClient.Execute<DropBoxJunkMetaData>(request);
             sessionId = response.Data.Session_Id;
@@ -114,7 +114,7 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
         {
             RestRequest request = new RestRequest(Method.POST);
             request.Resource = ApiContentBaseUrl + string.Format("/{0}/files/download", Version);
-            request.AddParameter("Dropbox-API-Arg", request.JsonSerializer.Serialize(new { path = path }), ParameterType.HttpHeader);
+            request.AddParameter("Dropbox-API-Arg", JsonConvert.SerializeObject(new { path = path }), ParameterType.HttpHeader);
             return request;
         }
 
@@ -141,7 +141,7 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
             RestRequest request = new RestRequest(Method.POST);
             request.Resource = ApiContentBaseUrl + string.Format("/{0}/files/upload_session/finish", Version);
             request.AddHeader("Content-Type", "application/octet-stream");
-            request.AddHeader("Dropbox-API-Arg", request.JsonSerializer.Serialize(new
+            request.AddHeader("Dropbox-API-Arg", JsonConvert.SerializeObject(new
             {
                 cursor = new
                 {

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.CloudStorage;
+using ALRINOR.Zeno.DataExchange;
+using Dropbox.Api;
+using Xunit;
+using DropBoxProvider = ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient;
+using File = System.IO.File;
+
+namespace ZenoMobile.Tests
+{
+	public class CloudStorageTests
+	{
+		static string NewFolder()
+		{
+			var path = Path.Combine(Path.GetTempPath(), "zeno-cloud-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		static void RunToEnd(IFileTransfer transfer)
+		{
+			var done = new ManualResetEventSlim();
+			transfer.OnTransferDone += e => done.Set();
+			transfer.Start();
+			Assert.True(done.Wait(20000));
+		}
+
+		[Fact]
+		public void ExportIsUploadedListedAndDownloadedThroughDropbox()
+		{
+			string token = Guid.NewGuid().ToString("N"), remote = "/exports-" + token;
+			LocalDropbox.AddAccount(token, "dbid:" + token, "Field Crew");
+			ICloudStorageClient client = DropBoxProvider.Instance;
+			client.Token = token;
+			Assert.True(client.IsAuthenticated());
+			Assert.Equal("Field Crew", client.GetAccountData().Name);
+
+			string export = NewFolder(), import = NewFolder();
+			File.WriteAllText(Path.Combine(export, "parcels.kml"), "<kml>" + new string('x', 1200000) + "</kml>");
+			File.WriteAllText(Path.Combine(export, "parcels.txt"), "not uploaded");
+			var filter = new FileEndingTransferFilter(new[] { "kml", "kmz" }, "parcels");
+			RunToEnd(client.Upload(export, remote, filter));
+
+			var file = Assert.Single(client.GetFiles(remote));
+			Assert.Equal("parcels", file.Name);
+			Assert.Equal(".kml", file.Extension);
+			Assert.Equal(1200011, file.Size);
+
+			RunToEnd(client.Download(remote, import, filter));
+			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(import, "parcels.kml")));
+
+			Assert.True(client.DeleteFile(file));
+			Assert.Empty(client.GetFiles(remote));
+			Assert.False(client.DeleteFile(remote + "/parcels.kml"));
+		}
+
+		[Fact]
+		public void UnknownTokenIsNotAuthenticated()
+		{
+			ICloudStorageClient client = DropBoxProvider.Instance;
+			client.Token = "";
+			Assert.False(client.IsAuthenticated());
+			client.Token = "no-such-account";
+			Assert.False(client.IsAuthenticated());
+		}
+	}
+}
