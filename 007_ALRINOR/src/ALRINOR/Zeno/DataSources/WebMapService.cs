@@ -16,7 +16,6 @@ using Android.App;
 using Android.Util;
 using Javax.Net.Ssl;
 using Java.Security;
-using Javax.Security.Cert;
 using Android.OS;
 using System.Net.Http;
 using Java.Net;
