@@ -154,7 +154,7 @@ namespace MvvmCross.Droid.Platform
 			return new[] { Mvx.Resolve<IMvxApplication>().GetType().Assembly };
 		}
 
-		// the assemblies whose view classes layouts may name
+		// the assemblies whose view classes layouts may name (the Android stand-in's inflater looks in every loaded assembly)
 		protected virtual IEnumerable<Assembly> AndroidViewAssemblies
 		{
 			get { return new[] { typeof(Android.Views.View).Assembly, typeof(MvxAndroidSetup).Assembly }; }
@@ -178,8 +178,6 @@ namespace MvvmCross.Droid.Platform
 			converters.Fill(GetViewModelAssemblies().Concat(GetViewAssemblies()).Distinct().SelectMany(MvxAndroidSetupSingleton.SafeTypes));
 			converters.Fill(ValueConverterHolders);
 			Mvx.RegisterSingleton<IMvxValueConverterRegistry>(converters);
-
-			MvvmCross.Binding.Droid.MvxAndroidBindingBuilder.ViewAssemblies = AndroidViewAssemblies.Distinct().ToList();
 		}
 
 		protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
@@ -286,6 +284,16 @@ namespace MvvmCross.Droid.Views
 				launch.ParameterValues == null ? null : new MvxBundle(launch.ParameterValues),
 				launch.PresentationValues == null ? null : new MvxBundle(launch.PresentationValues),
 				new MvxRequestedBy(launch.RequestedByType, launch.RequestedByInfo));
+		}
+	}
+
+	// as Android's main thread is there before any setup, its dispatcher is there from the start (the setup's view dispatcher replaces it)
+	internal static class MvxMainThreadDispatcherInitializer
+	{
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void Initialize()
+		{
+			new MvxAndroidMainThreadDispatcher();
 		}
 	}
 
