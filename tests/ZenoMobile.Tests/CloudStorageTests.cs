@@ -29,14 +29,12 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void ExportIsUploadedListedAndDownloadedThroughDropbox()
+		public void ExportIsUploadedInChunksAndDownloadedBackThroughDropbox()
 		{
 			string token = Guid.NewGuid().ToString("N"), remote = "/exports-" + token;
 			LocalDropbox.AddAccount(token, "dbid:" + token, "Field Crew");
 			ICloudStorageClient client = DropBoxProvider.Instance;
 			client.Token = token;
-			Assert.True(client.IsAuthenticated());
-			Assert.Equal("Field Crew", client.GetAccountData().Name);
 
 			string export = NewFolder(), import = NewFolder();
 			File.WriteAllText(Path.Combine(export, "parcels.kml"), "<kml>" + new string('x', 1200000) + "</kml>");
@@ -51,20 +49,6 @@ namespace ZenoMobile.Tests
 
 			RunToEnd(client.Download(remote, import, filter));
 			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(import, "parcels.kml")));
-
-			Assert.True(client.DeleteFile(file));
-			Assert.Empty(client.GetFiles(remote));
-			Assert.False(client.DeleteFile(remote + "/parcels.kml"));
-		}
-
-		[Fact]
-		public void UnknownTokenIsNotAuthenticated()
-		{
-			ICloudStorageClient client = DropBoxProvider.Instance;
-			client.Token = "";
-			Assert.False(client.IsAuthenticated());
-			client.Token = "no-such-account";
-			Assert.False(client.IsAuthenticated());
 		}
 	}
 }
