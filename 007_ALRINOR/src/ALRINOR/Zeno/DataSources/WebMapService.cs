@@ -160,13 +160,13 @@ namespace ALRINOR.Zeno.DataSources
                         return null;
                     }
                     // only one layer...
-                    pNewLayer = new WebMapLayerClass() as ILayer;
+                    pNewLayer = cast<ILayer>.obj(new WebMapLayerClass());
                     IWebMapLayer webMapLayer = (IWebMapLayer)pNewLayer;
                     wmsLayerDesc = webMapLayer.LayerDescription;
                 }
                 else
                 {
-                    pNewLayer = new WebMapServiceLayerClass() as ILayer;
+                    pNewLayer = cast<ILayer>.obj(new WebMapServiceLayerClass());
                     ICompositeLayer pCompLayer = (ICompositeLayer)pNewLayer;
                     IWebMapServiceLayer webMapLayer = (IWebMapServiceLayer)pNewLayer;
                     wmsLayerDesc = webMapLayer.LayerDescription;
