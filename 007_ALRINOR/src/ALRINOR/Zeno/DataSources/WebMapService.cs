@@ -151,6 +151,8 @@ namespace ALRINOR.Zeno.DataSources
                 List<ILayer> lstLayers = (from e in value.Elements()
                                           where e.Name.LocalName == "Layer"
                                           select RetrieveLayerInfo(e, lstSupportedCrdSys, strNamespace)).ToList<ILayer>();
+                // A child without a Name gives null, which the composite cannot hold.
+                lstLayers.RemoveAll(x => x == null);
                 // A layer with child Layer elements always becomes a composite, even if it has its
                 // own Name.
                 if (lstLayers == null || lstLayers.Count == 0)
