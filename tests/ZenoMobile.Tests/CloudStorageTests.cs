@@ -33,7 +33,8 @@ namespace ZenoMobile.Tests
 		{
 			string token = Guid.NewGuid().ToString("N"), remote = "/exports-" + token;
 			LocalDropbox.AddAccount(token, "dbid:" + token, "Field Crew");
-			ICloudStorageClient client = DropBoxProvider.Instance;
+			// An instance of its own, as the shared one may carry another test's token meanwhile.
+			var client = (ICloudStorageClient)Activator.CreateInstance(typeof(DropBoxProvider), true);
 			client.Token = token;
 
 			string export = NewFolder(), import = NewFolder();

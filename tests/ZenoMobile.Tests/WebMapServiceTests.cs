@@ -22,10 +22,15 @@ namespace ZenoMobile.Tests
 		// A WMS server on this machine answering every request with the given status and body.
 		static string Serve(HttpStatusCode status, string body, out HttpListener listener)
 		{
-			int port = new Random().Next(20000, 60000);
-			listener = new HttpListener();
-			listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-			listener.Start();
+			int port;
+			while (true)
+			{
+				port = Random.Shared.Next(20000, 60000);
+				listener = new HttpListener();
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				try { listener.Start(); break; }
+				catch (HttpListenerException) { }
+			}
 			var l = listener;
 			Task.Run(() =>
 			{
