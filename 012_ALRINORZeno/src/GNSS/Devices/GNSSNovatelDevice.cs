@@ -10,18 +10,12 @@ using System.Runtime.InteropServices;
 using log4net;
 
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.Zeno.Tools;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.GNSS.NMEA;
-using ALRINOR.Zeno.RealtimeGeoid;
 using ALRINOR.Zeno.Ports;
-using ALRINOR.Zeno.Devices.Utilities;
-using Alrinor.Zeno.Services.Device;
-using ALRINOR.Zeno.System;
-using ALRINOR.Zeno.System.Devices;
-using ALRINOR.System;
-using ALRINOR.System.DeviceService;
+using Device.Service;
+using static ALRINOR.Zeno.Devices.Utilities;
 
 namespace ALRINOR.Zeno.GNSS.Devices
 {
@@ -205,7 +199,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         private static ISpatialReference m_CrdSysWGS84;
         private IDatumTransformation m_DatumTransformation;
         private GeoidModelType m_eGeoidModelType;
-        private alrinorHeightKind m_eTrfHeightKind = alrinorHeightKind.alrinorHeightKind_Orthometric;
+        private alrinorHeightKind m_eTrfHeightKind = alrinorHeightKind.alrinorHeightKindOrthometric;
 
         /// Message buffers
         private byte[] m_byBuffer1 = new byte[MSG_BUFFER_SIZE];
@@ -240,7 +234,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// <summary>
         /// Sky View Obstruction configuration
         /// </summary>
-        private SkyViewObstruction m_eSkyViewObs = SkyViewObstruction.LowObstruction;
+        private SkyViewObstruction m_eSkyViewObs = SkyViewObstruction.Low;
 
 
         /// <summary>
@@ -251,7 +245,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// <summary>
         /// Alrinor GSPE antenna type in use
         /// </summary>
-        private AlrinorAntennaConfigType m_eGSPEAntennaConfiguration = AlrinorAntennaConfigType.Undefined;
+        private AlrinorAntennaConfigType m_eGSPEAntennaConfiguration = AlrinorAntennaConfigType.Unknown;
 
         /// <summary>
         /// Indicates whether the CMR reception is activated.
@@ -353,7 +347,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         /// </summary>
         protected GNSSNovatelDevice()
         {
-            Init(GNSSSensorType.None, null);
+            Init(GNSSSensorType.Unknown, null);
         }
 
         ~GNSSNovatelDevice()
