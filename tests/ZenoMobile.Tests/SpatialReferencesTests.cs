@@ -75,13 +75,19 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void SpatialReferenceAndTransformationReloadEqualFromTheirStrings()
+		public void SpatialReferenceAndTransformationReloadEqualFromTheirStringsAndStreams()
 		{
 			var utm = Utm33N();
 			var copy = Factory.LoadSpatialReferenceFromString(Factory.SaveSpatialReferenceToString(utm));
 			Assert.Equal("WGS 84 / UTM zone 33N", copy.Name);
 			Assert.True(((IClone)utm).IsEqual((IClone)copy));
 			Assert.False(((IClone)utm).IsEqual((IClone)Geographic(6326, "WGS 1984")));
+
+			var stm = new StreamClass();
+			StmUtil.SaveObject(stm, (IPersistStream)utm);
+			stm.Seek(0, 0, out ulong _);
+			StmUtil.LoadObject(stm, "ALRINOR.Zeno.SpatialReferences.dll", out object stored);
+			Assert.True(((IClone)utm).IsEqual((IClone)(ISpatialReference)(ProjectedCoordinateSystemClass)stored));
 
 			var mb = new MolodenskyBadekasTransformationClass();
 			var trf = (IDatumTransformation)mb;

@@ -436,6 +436,7 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 					legs.push_back({t, wgs.get()});
 		}
 	}
+	bool same = from->IsEqual(*to);
 	for (size_t i = 0; i < n; i++)
 	{
 		int kind = types[i] & ptKinds, heights = types[i] & ptHeights;
@@ -443,6 +444,18 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 			kind = NaturalKind(from);
 		if (kind == ptCartesian)
 			heights = ptEllipsoidal;
+		int outKind = toType & ptKinds, outHeights = toType & ptHeights;
+		if (outKind != ptGeographic && outKind != ptCartesian && outKind != ptProjected)
+			outKind = NaturalKind(to);
+		if (!outHeights)
+			outHeights = heights;
+		if (outKind == ptCartesian)
+			outHeights = ptEllipsoidal;
+		if (same && outKind == kind && outHeights == heights)
+		{
+			types[i] = outKind | outHeights; // nothing to compute between equal systems
+			continue;
+		}
 		double lon, lat, h;
 		double* p = xyz + 3 * i;
 		if (!ToGeodetic(from, kind, p[0], p[1], p[2], lon, lat, h))
@@ -453,13 +466,6 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 		for (auto& leg : legs)
 			if (!leg.first->Apply(*leg.second, &lon, &lat, &h, 1))
 				return E_FAIL;
-		int outKind = toType & ptKinds, outHeights = toType & ptHeights;
-		if (outKind != ptGeographic && outKind != ptCartesian && outKind != ptProjected)
-			outKind = NaturalKind(to);
-		if (!outHeights)
-			outHeights = heights;
-		if (outKind == ptCartesian)
-			outHeights = ptEllipsoidal;
 		// orthometric heights stay as they are; ellipsoidal ones come from or go to the geoid
 		if (outHeights == ptOrtho)
 			h = heights == ptOrtho ? orthometric : h - SeparationOf(dt, lon, lat);
