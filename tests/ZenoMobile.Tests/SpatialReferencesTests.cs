@@ -39,11 +39,18 @@ namespace ZenoMobile.Tests
 		{
 			var wgs = Geographic(6326, "WGS 1984");
 			var pt = Point(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, 13.4, 52.5, 100, wgs);
-			((_IGeometry)pt).Project(Utm33N());
+			var utm = Utm33N();
+			((_IGeometry)pt).Project(utm);
 			Assert.Equal(391390.731, pt.X, 2);
 			Assert.Equal(5817855.241, pt.Y, 2);
 			Assert.Equal(100.0, pt.Z, 6);
 			Assert.Equal(alrinorPointType.alrinorPointTypeProjectedEllipsoidal, pt.Type);
+
+			// Within its own system the point turns geographic (entering coordinates does this).
+			var geographic = (IPoint)((IClone)pt).Clone();
+			geographic.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, utm);
+			Assert.Equal(13.4, geographic.X, 9);
+			Assert.Equal(52.5, geographic.Y, 9);
 
 			((_IGeometry)pt).Project(wgs);
 			Assert.Equal(13.4, pt.X, 9);

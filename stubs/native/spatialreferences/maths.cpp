@@ -402,7 +402,7 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 {
 	const SpatialRef* from = dynamic_cast<const SpatialRef*>(fromObj);
 	const SpatialRef* to = dynamic_cast<const SpatialRef*>(toObj);
-	if (!fromObj || !toObj || fromObj == toObj)
+	if (!fromObj || !toObj)
 	{
 		for (size_t i = 0; toType && i < n; i++)
 			types[i] = toType;
