@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using ALRINOR.Zeno.UIControls.Platform.Android;
 using ALRINOR.Zeno.UIControls;
 using Android.Graphics;
 using Android.Views;
@@ -8,6 +10,19 @@ namespace ZenoMobile.Tests
 {
 	public class UIControlsTests
 	{
+		class ItemViewModel { }
+		class PointItemViewModel : ItemViewModel { }
+
+		[Fact]
+		public void ListItemGetsTheTemplateOfItsNearestRegisteredType()
+		{
+			// The list adapter reads the registered templates through IDictionary.
+			IDictionary<Type, int> templates = new DroidDataTemplateDictionary { { typeof(ItemViewModel), 17 }, { typeof(string), 23 } };
+			Assert.True(templates.TryGetValue(typeof(PointItemViewModel), out int layout));
+			Assert.Equal(17, layout);
+			Assert.False(templates.TryGetValue(typeof(int), out layout));
+		}
+
 		[Fact]
 		public void TouchesOnTheColourPickerGiveTheChosenColour()
 		{
