@@ -82,6 +82,42 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void GeoidModelTurnsEllipsoidalIntoOrthometricHeights()
+		{
+			// A 2 x 2 grid over 50..55 N, 10..15 E in the GTX layout the .gem models use.
+			string gem = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".gem");
+			using (var w = new BinaryWriter(File.Create(gem)))
+			{
+				void Big(byte[] b) { Array.Reverse(b); w.Write(b); }
+				foreach (double d in new[] { 50.0, 10.0, 5.0, 5.0 })
+					Big(BitConverter.GetBytes(d));
+				Big(BitConverter.GetBytes(2));
+				Big(BitConverter.GetBytes(2));
+				foreach (float n in new[] { 40f, 42f, 44f, 46f })
+					Big(BitConverter.GetBytes(n));
+			}
+			try
+			{
+				IGeoidModel model = new AlrinorGeoidModelClass();
+				model.Dataset = gem;
+				Assert.True(model.IsValid());
+				IGeoid geoid = new GeoidClass();
+				geoid.DefineEx(model.Name, model);
+				var wgs = Geographic(6326, "WGS 1984");
+				((IVerticalDatum)wgs.Datum).Geoid = geoid;
+
+				var pt = Point(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, 12.5, 52.5, 100, wgs);
+				pt.Project(alrinorPointType.alrinorPointTypeGeographicOrthometric, wgs);
+				Assert.Equal(57.0, pt.Z, 6);
+				Assert.Equal(alrinorPointType.alrinorPointTypeGeographicOrthometric, pt.Type);
+			}
+			finally
+			{
+				File.Delete(gem);
+			}
+		}
+
+		[Fact]
 		public void SpatialReferenceAndTransformationReloadEqualFromTheirStringsAndStreams()
 		{
 			var utm = Utm33N();

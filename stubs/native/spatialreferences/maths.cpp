@@ -4,7 +4,10 @@
 // (installed through SetSpatialApi). PROJ (Debian libproj-dev) does the projections and reads grids.
 #include "sr.h"
 #include "spatial.h"
+#include <algorithm>
 #include <cmath>
+#include <cstdio>
+#include <memory>
 #include <proj.h>
 
 namespace
@@ -174,10 +177,86 @@ bool RunProj(const std::string& def, bool inverse, double* x, double* y, double*
 	return true;
 }
 
+namespace
+{
+// A geoid grid in the GTX layout (the .gem models here): big-endian doubles south latitude, west
+// longitude, latitude and longitude steps (degrees), int32 rows and columns, then rows x columns
+// float32 separations in metres, south to north, west to east; -88.8888 marks no value.
+struct GtxGrid
+{
+	double lat0, lon0, dlat, dlon;
+	int rows = 0, cols = 0;
+	std::vector<float> v;
+	bool Read(const std::string& path)
+	{
+		FILE* f = fopen(path.c_str(), "rb");
+		if (!f)
+			return false;
+		unsigned char h[40];
+		bool ok = fread(h, 1, 40, f) == 40;
+		auto be64 = [&](int o) { uint64_t x = 0; for (int i = 0; i < 8; i++) x = x << 8 | h[o + i]; double d; memcpy(&d, &x, 8); return d; };
+		auto be32 = [&](const unsigned char* b) { return (uint32_t)b[0] << 24 | (uint32_t)b[1] << 16 | (uint32_t)b[2] << 8 | b[3]; };
+		if (ok)
+		{
+			lat0 = be64(0), lon0 = be64(8), dlat = be64(16), dlon = be64(24), rows = (int)be32(h + 32), cols = (int)be32(h + 36);
+			fseek(f, 0, SEEK_END);
+			long size = ftell(f);
+			ok = rows > 1 && cols > 1 && dlat > 0 && dlon > 0 && size == 40 + 4L * rows * cols;
+		}
+		if (ok)
+		{
+			std::vector<unsigned char> raw(4L * rows * cols);
+			fseek(f, 40, SEEK_SET);
+			ok = fread(raw.data(), 1, raw.size(), f) == raw.size();
+			v.resize((size_t)rows * cols);
+			for (size_t i = 0; ok && i < v.size(); i++)
+			{
+				uint32_t x = be32(&raw[4 * i]);
+				memcpy(&v[i], &x, 4);
+			}
+		}
+		fclose(f);
+		return ok;
+	}
+	bool At(double lon, double lat, double* n) const
+	{
+		double x = fmod(lon - lon0, 360.0), y = (lat - lat0) / dlat;
+		if (x < 0)
+			x += 360;
+		x /= dlon;
+		if (y < 0 || y > rows - 1 || x > cols - 1 + 1e-9)
+			return false;
+		int i = std::min((int)y, rows - 2), j = std::min((int)x, cols - 2);
+		double fy = y - i, fx = x - j, c[4] = {v[i * cols + j], v[i * cols + j + 1], v[(i + 1) * cols + j], v[(i + 1) * cols + j + 1]};
+		for (double d : c)
+			if (d < -88.88 && d > -88.89)
+				return false;
+		*n = (c[0] * (1 - fx) + c[1] * fx) * (1 - fy) + (c[2] * (1 - fx) + c[3] * fx) * fy;
+		return true;
+	}
+};
+
+const GtxGrid* GeoidGrid(const std::string& path)
+{
+	static std::map<std::string, std::unique_ptr<GtxGrid>> cache;
+	auto it = cache.find(path);
+	if (it != cache.end())
+		return it->second.get();
+	std::unique_ptr<GtxGrid> g(new GtxGrid());
+	if (!g->Read(path))
+		g.reset();
+	return (cache[path] = std::move(g)).get();
+}
+}
+
 bool GeoidModel::Separation(double lonDeg, double latDeg, double* n) const
 {
 	std::lock_guard<std::recursive_mutex> g(ProjLock());
-	PJ* p = Exists() ? GridOperation("vgridshift", dataset, " +multiplier=1") : nullptr;
+	if (!Exists())
+		return false;
+	if (const GtxGrid* grid = GeoidGrid(dataset))
+		return grid->At(lonDeg, latDeg, n);
+	PJ* p = GridOperation("vgridshift", dataset, " +multiplier=1");
 	if (!p)
 		return false;
 	PJ_COORD c = proj_trans(p, PJ_FWD, proj_coord(lonDeg * D2R, latDeg * D2R, 0, 0));
@@ -190,7 +269,7 @@ bool GeoidModel::Separation(double lonDeg, double latDeg, double* n) const
 bool GeoidModel::Readable() const
 {
 	std::lock_guard<std::recursive_mutex> g(ProjLock());
-	return Exists() && GridOperation("vgridshift", dataset, " +multiplier=1");
+	return Exists() && (GeoidGrid(dataset) || GridOperation("vgridshift", dataset, " +multiplier=1"));
 }
 
 bool GridModel::Readable() const
