@@ -82,6 +82,40 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void GridBasedTransformationShiftsThroughItsModelOrSaysItCannot()
+		{
+			var nzgd49 = Geographic(6272, "NZGD49");
+			var nzgd2000 = Geographic(6167, "NZGD2000");
+			var bursaWolf = new BursaWolfTransformationClass();
+			var trf = (IDatumTransformation)bursaWolf;
+			trf.Datum1 = nzgd49.Datum;
+			trf.Datum2 = nzgd2000.Datum;
+			IGridBasedTransformationModel model = new AlrinorCSCSModelClass();
+			model.Dataset = "/usr/share/proj/nzgd2kgrid0005.gsb"; // NTv2, from PROJ's data
+			((IGridBasedTransformation)trf).Model = model;
+
+			var pt = Point(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, 174.78, -41.3, 0, nzgd49);
+			pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd2000, trf);
+			double east = (pt.X - 174.78) * 111320 * Math.Cos(41.3 * Math.PI / 180), north = (pt.Y + 41.3) * 110900;
+			Assert.InRange(Math.Sqrt(east * east + north * north), 150, 250);
+			pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd49, trf);
+			Assert.Equal(174.78, pt.X, 8);
+
+			string csc = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csc");
+			File.WriteAllBytes(csc, new byte[64]);
+			try
+			{
+				model.Dataset = csc;
+				Assert.False(model.IsValid());
+				Assert.ThrowsAny<Exception>(() => pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd2000, trf));
+			}
+			finally
+			{
+				File.Delete(csc);
+			}
+		}
+
+		[Fact]
 		public void GeoidModelTurnsEllipsoidalIntoOrthometricHeights()
 		{
 			// A 2 x 2 grid over 50..55 N, 10..15 E in the GTX layout the .gem models use.

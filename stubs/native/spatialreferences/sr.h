@@ -113,7 +113,7 @@ public:
 class GridModel : public ModelFile
 {
 public:
-	OBJECT_CLASS("AlrinorCSCSModelClass", "IGridBasedTransformationModel IGridBasedTransformation IDataModificationEvent" PERSIST_IFACES)
+	OBJECT_CLASS("AlrinorCSCSModelClass", "IGridBasedTransformationModel IDataModificationEvent" PERSIST_IFACES)
 	GridModel() { type = 1; }
 	// Shifts geographic degrees through the grid (forward or back); false when no reader reads it.
 	bool Shift(bool forward, double* lonDeg, double* latDeg, size_t n, size_t stride) const;
