@@ -409,7 +409,13 @@ const GeographicCS* GcsOf(const SpatialRef* sr)
 
 // A point's coordinates in its spatial reference -> longitude/latitude (radians, Greenwich) and
 // height (metres); kind = geographic, cartesian or projected.
-bool ToGeodetic(const SpatialRef* sr, int kind, double x, double y, double z, double& lon, double& lat, double& h)
+std::string ProjOf(const SpatialRef* sr)
+{
+	const ProjectedCS* p = dynamic_cast<const ProjectedCS*>(sr);
+	return p && p->projection ? p->projection->ProjString(*sr->GetDatum()->ellipsoid) : "";
+}
+
+bool ToGeodetic(const SpatialRef* sr, const std::string& def, int kind, double x, double y, double z, double& lon, double& lat, double& h)
 {
 	const GeographicCS* g = GcsOf(sr);
 	const Ellipsoid& e = *sr->GetDatum()->ellipsoid;
@@ -431,13 +437,13 @@ bool ToGeodetic(const SpatialRef* sr, int kind, double x, double y, double z, do
 		return false;
 	double f = p->xyUnit->Def().factor;
 	lon = x * f, lat = y * f;
-	if (!RunProj(p->projection->ProjString(e), true, &lon, &lat, nullptr, 1))
+	if (def.empty() || !RunProj(def, true, &lon, &lat, nullptr, 1))
 		return false;
 	lon += g->primeMeridian * D2R;
 	return true;
 }
 
-bool FromGeodetic(const SpatialRef* sr, int kind, double lon, double lat, double h, double& x, double& y, double& z)
+bool FromGeodetic(const SpatialRef* sr, const std::string& def, int kind, double lon, double lat, double h, double& x, double& y, double& z)
 {
 	const GeographicCS* g = GcsOf(sr);
 	const Ellipsoid& e = *sr->GetDatum()->ellipsoid;
@@ -459,7 +465,7 @@ bool FromGeodetic(const SpatialRef* sr, int kind, double lon, double lat, double
 	const ProjectedCS* p = dynamic_cast<const ProjectedCS*>(sr);
 	if (!p || !p->projection)
 		return false;
-	if (!RunProj(p->projection->ProjString(e), false, &lon, &lat, nullptr, 1))
+	if (def.empty() || !RunProj(def, false, &lon, &lat, nullptr, 1))
 		return false;
 	double f = p->xyUnit->Def().factor;
 	x = lon / f, y = lat / f;
@@ -516,6 +522,7 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 		}
 	}
 	bool same = from->IsEqual(*to);
+	std::string fromDef = ProjOf(from), toDef = ProjOf(to);
 	for (size_t i = 0; i < n; i++)
 	{
 		int kind = types[i] & ptKinds, heights = types[i] & ptHeights;
@@ -537,7 +544,7 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 		}
 		double lon, lat, h;
 		double* p = xyz + 3 * i;
-		if (!ToGeodetic(from, kind, p[0], p[1], p[2], lon, lat, h))
+		if (!ToGeodetic(from, fromDef, kind, p[0], p[1], p[2], lon, lat, h))
 			return E_FAIL;
 		double orthometric = h;
 		if (heights == ptOrtho)
@@ -550,7 +557,7 @@ HRESULT Project(const Object* fromObj, const Object* fromTrf, const Object* toOb
 			h = heights == ptOrtho ? orthometric : h - SeparationOf(dt, lon, lat);
 		else if (heights == ptOrtho)
 			h = orthometric + SeparationOf(dt, lon, lat);
-		if (!FromGeodetic(to, outKind, lon, lat, h, p[0], p[1], p[2]))
+		if (!FromGeodetic(to, toDef, outKind, lon, lat, h, p[0], p[1], p[2]))
 			return E_FAIL;
 		types[i] = outKind | outHeights;
 	}
