@@ -82,6 +82,76 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void GridBasedTransformationShiftsThroughItsModelOrSaysItCannot()
+		{
+			var nzgd49 = Geographic(6272, "NZGD49");
+			var nzgd2000 = Geographic(6167, "NZGD2000");
+			var bursaWolf = new BursaWolfTransformationClass();
+			var trf = (IDatumTransformation)bursaWolf;
+			trf.Datum1 = nzgd49.Datum;
+			trf.Datum2 = nzgd2000.Datum;
+			IGridBasedTransformationModel model = new AlrinorCSCSModelClass();
+			model.Dataset = "/usr/share/proj/nzgd2kgrid0005.gsb"; // NTv2, from PROJ's data
+			((IGridBasedTransformation)trf).Model = model;
+
+			var pt = Point(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, 174.78, -41.3, 0, nzgd49);
+			pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd2000, trf);
+			double east = (pt.X - 174.78) * 111320 * Math.Cos(41.3 * Math.PI / 180), north = (pt.Y + 41.3) * 110900;
+			Assert.InRange(Math.Sqrt(east * east + north * north), 150, 250);
+			pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd49, trf);
+			Assert.Equal(174.78, pt.X, 8);
+
+			string csc = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csc");
+			File.WriteAllBytes(csc, new byte[64]);
+			try
+			{
+				model.Dataset = csc;
+				Assert.False(model.IsValid());
+				Assert.ThrowsAny<Exception>(() => pt.Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, nzgd2000, trf));
+			}
+			finally
+			{
+				File.Delete(csc);
+			}
+		}
+
+		[Fact]
+		public void GeoidModelTurnsEllipsoidalIntoOrthometricHeights()
+		{
+			// A 2 x 2 grid over 50..55 N, 10..15 E in the GTX layout the .gem models use.
+			string gem = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".gem");
+			using (var w = new BinaryWriter(File.Create(gem)))
+			{
+				void Big(byte[] b) { Array.Reverse(b); w.Write(b); }
+				foreach (double d in new[] { 50.0, 10.0, 5.0, 5.0 })
+					Big(BitConverter.GetBytes(d));
+				Big(BitConverter.GetBytes(2));
+				Big(BitConverter.GetBytes(2));
+				foreach (float n in new[] { 40f, 42f, 44f, 46f })
+					Big(BitConverter.GetBytes(n));
+			}
+			try
+			{
+				IGeoidModel model = new AlrinorGeoidModelClass();
+				model.Dataset = gem;
+				Assert.True(model.IsValid());
+				IGeoid geoid = new GeoidClass();
+				geoid.DefineEx(model.Name, model);
+				var wgs = Geographic(6326, "WGS 1984");
+				((IVerticalDatum)wgs.Datum).Geoid = geoid;
+
+				var pt = Point(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, 12.5, 52.5, 100, wgs);
+				pt.Project(alrinorPointType.alrinorPointTypeGeographicOrthometric, wgs);
+				Assert.Equal(57.0, pt.Z, 6);
+				Assert.Equal(alrinorPointType.alrinorPointTypeGeographicOrthometric, pt.Type);
+			}
+			finally
+			{
+				File.Delete(gem);
+			}
+		}
+
+		[Fact]
 		public void SpatialReferenceAndTransformationReloadEqualFromTheirStringsAndStreams()
 		{
 			var utm = Utm33N();
