@@ -197,6 +197,9 @@ public:
 double GeodesicDistance(double a, double f, double lon1, double lat1, double lon2, double lat2);
 double GeodesicArea(double a, double f, const std::vector<std::pair<double, double>>& lonlat);
 
+// Writes the definitions of the classes holding a field or domain that changed in place.
+HRESULT SchemaEdited(const Object* o);
+
 // The .prj callbacks into C#.
 typedef int (*SrToPrj)(void* sr, const char* file);
 typedef int (*PrjToSr)(const char* file, void** sr);

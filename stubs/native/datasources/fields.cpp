@@ -256,15 +256,15 @@ DOMAIN_CLASS(SymbolDomain, SymbolDomainClass, "ISymbolDomain", domSymbol, ftInte
 		return E_INVALIDARG;
 
 EXPORT HRESULT IDomain_get_Id(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->id); }
-EXPORT HRESULT IDomain_put_Id(void* ip, int32_t v) { DOM(Domain, d); d->id = v; return S_OK; }
+EXPORT HRESULT IDomain_put_Id(void* ip, int32_t v) { DOM(Domain, d); d->id = v; return SchemaEdited(d); }
 EXPORT HRESULT IDomain_get_Name(void* ip, BSTR* v) { DOM(Domain, d); return OutBstr(v, d->name); }
-EXPORT HRESULT IDomain_put_Name(void* ip, const char16_t* v) { DOM(Domain, d); d->name = FromBstr(v); return S_OK; }
+EXPORT HRESULT IDomain_put_Name(void* ip, const char16_t* v) { DOM(Domain, d); d->name = FromBstr(v); return SchemaEdited(d); }
 EXPORT HRESULT IDomain_get_Description(void* ip, BSTR* v) { DOM(Domain, d); return OutBstr(v, d->description); }
-EXPORT HRESULT IDomain_put_Description(void* ip, const char16_t* v) { DOM(Domain, d); d->description = FromBstr(v); return S_OK; }
+EXPORT HRESULT IDomain_put_Description(void* ip, const char16_t* v) { DOM(Domain, d); d->description = FromBstr(v); return SchemaEdited(d); }
 EXPORT HRESULT IDomain_get_Type(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->type); }
-EXPORT HRESULT IDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->type = v; return S_OK; }
+EXPORT HRESULT IDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->type = v; return SchemaEdited(d); }
 EXPORT HRESULT IDomain_get_DataType(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->dataType); }
-EXPORT HRESULT IDomain_put_DataType(void* ip, int32_t v) { DOM(Domain, d); d->dataType = v; return S_OK; }
+EXPORT HRESULT IDomain_put_DataType(void* ip, int32_t v) { DOM(Domain, d); d->dataType = v; return SchemaEdited(d); }
 
 EXPORT HRESULT IDomain_Validate(void* ip, const VARIANT* v, BOOL* valid)
 {
@@ -283,7 +283,7 @@ EXPORT HRESULT IDomain_SupportsDataType(void* ip, int32_t type, BOOL* r)
 
 EXPORT HRESULT IListDomain_get_NumItems(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, (int32_t)d->items.size()); }
 EXPORT HRESULT IListDomain_get_Type(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->listType); }
-EXPORT HRESULT IListDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->listType = v; return S_OK; }
+EXPORT HRESULT IListDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->listType = v; return SchemaEdited(d); }
 
 EXPORT HRESULT IListDomain_GetItem(void* ip, int32_t index, VARIANT* value, BSTR* alias)
 {
@@ -298,7 +298,7 @@ EXPORT HRESULT IListDomain_AddItem(void* ip, const VARIANT* value, const char16_
 {
 	DOM(Domain, d);
 	d->items.emplace_back(ReadVariant(value), FromBstr(alias));
-	return S_OK;
+	return SchemaEdited(d);
 }
 
 EXPORT HRESULT IListDomain_DeleteItem(void* ip, int32_t index)
@@ -307,27 +307,27 @@ EXPORT HRESULT IListDomain_DeleteItem(void* ip, int32_t index)
 	if (index < 0 || (size_t)index >= d->items.size())
 		return E_INVALIDARG;
 	d->items.erase(d->items.begin() + index);
-	return S_OK;
+	return SchemaEdited(d);
 }
 
 EXPORT HRESULT INumericDomain_get_MinValue(void* ip, VARIANT* v) { DOM(Domain, d); WriteVariant(v, d->minValue); return S_OK; }
-EXPORT HRESULT INumericDomain_put_MinValue(void* ip, const VARIANT* v) { DOM(Domain, d); d->minValue = ReadVariant(v); return S_OK; }
+EXPORT HRESULT INumericDomain_put_MinValue(void* ip, const VARIANT* v) { DOM(Domain, d); d->minValue = ReadVariant(v); return SchemaEdited(d); }
 EXPORT HRESULT INumericDomain_get_MaxValue(void* ip, VARIANT* v) { DOM(Domain, d); WriteVariant(v, d->maxValue); return S_OK; }
-EXPORT HRESULT INumericDomain_put_MaxValue(void* ip, const VARIANT* v) { DOM(Domain, d); d->maxValue = ReadVariant(v); return S_OK; }
+EXPORT HRESULT INumericDomain_put_MaxValue(void* ip, const VARIANT* v) { DOM(Domain, d); d->maxValue = ReadVariant(v); return SchemaEdited(d); }
 EXPORT HRESULT INumericDomain_get_NumberOfDigits(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->digits); }
-EXPORT HRESULT INumericDomain_put_NumberOfDigits(void* ip, int32_t v) { DOM(Domain, d); d->digits = v; return S_OK; }
+EXPORT HRESULT INumericDomain_put_NumberOfDigits(void* ip, int32_t v) { DOM(Domain, d); d->digits = v; return SchemaEdited(d); }
 EXPORT HRESULT INumericDomain_get_NumberOfDecimals(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->decimals); }
-EXPORT HRESULT INumericDomain_put_NumberOfDecimals(void* ip, int32_t v) { DOM(Domain, d); d->decimals = v; return S_OK; }
+EXPORT HRESULT INumericDomain_put_NumberOfDecimals(void* ip, int32_t v) { DOM(Domain, d); d->decimals = v; return SchemaEdited(d); }
 
 EXPORT HRESULT IDateTimeDomain_get_MinValue(void* ip, double* v) { DOM(Domain, d); return OutValue(v, d->minDate); }
-EXPORT HRESULT IDateTimeDomain_put_MinValue(void* ip, double v) { DOM(Domain, d); d->minDate = v; return S_OK; }
+EXPORT HRESULT IDateTimeDomain_put_MinValue(void* ip, double v) { DOM(Domain, d); d->minDate = v; return SchemaEdited(d); }
 EXPORT HRESULT IDateTimeDomain_get_MaxValue(void* ip, double* v) { DOM(Domain, d); return OutValue(v, d->maxDate); }
-EXPORT HRESULT IDateTimeDomain_put_MaxValue(void* ip, double v) { DOM(Domain, d); d->maxDate = v; return S_OK; }
+EXPORT HRESULT IDateTimeDomain_put_MaxValue(void* ip, double v) { DOM(Domain, d); d->maxDate = v; return SchemaEdited(d); }
 EXPORT HRESULT IDateTimeDomain_get_Type(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->dateType); }
-EXPORT HRESULT IDateTimeDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->dateType = v; return S_OK; }
+EXPORT HRESULT IDateTimeDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->dateType = v; return SchemaEdited(d); }
 
 EXPORT HRESULT IContentDomain_get_Type(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, d->contentType); }
-EXPORT HRESULT IContentDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->contentType = v; return S_OK; }
+EXPORT HRESULT IContentDomain_put_Type(void* ip, int32_t v) { DOM(Domain, d); d->contentType = v; return SchemaEdited(d); }
 
 EXPORT HRESULT ISymbolDomain_get_NumSymbols(void* ip, int32_t* v) { DOM(Domain, d); return OutValue(v, (int32_t)d->symbols.size()); }
 
@@ -343,7 +343,7 @@ EXPORT HRESULT ISymbolDomain_AddSymbol(void* ip, void* symbol)
 {
 	DOM(Domain, d);
 	d->symbols.push_back(Ref<Object>(As<Object>(symbol)));
-	return S_OK;
+	return SchemaEdited(d);
 }
 
 EXPORT HRESULT ISymbolDomain_DeleteSymbol(void* ip, int32_t index)
@@ -352,7 +352,7 @@ EXPORT HRESULT ISymbolDomain_DeleteSymbol(void* ip, int32_t index)
 	if (index < 0 || (size_t)index >= d->symbols.size())
 		return E_INVALIDARG;
 	d->symbols.erase(d->symbols.begin() + index);
-	return S_OK;
+	return SchemaEdited(d);
 }
 
 // ---- fields
@@ -417,37 +417,37 @@ FIELD_CLASS(AutoOffsetField, AutoOffsetFieldClass, " IAutoField IAutoOffsetField
 		return E_INVALIDARG;
 
 EXPORT HRESULT IField_get_Name(void* ip, BSTR* v) { FLD(f); return OutBstr(v, f->name); }
-EXPORT HRESULT IField_put_Name(void* ip, const char16_t* v) { FLD(f); f->name = FromBstr(v); return S_OK; }
+EXPORT HRESULT IField_put_Name(void* ip, const char16_t* v) { FLD(f); f->name = FromBstr(v); return SchemaEdited(f); }
 EXPORT HRESULT IField_get_AliasName(void* ip, BSTR* v) { FLD(f); return OutBstr(v, f->alias.empty() ? f->name : f->alias); }
-EXPORT HRESULT IField_put_AliasName(void* ip, const char16_t* v) { FLD(f); f->alias = FromBstr(v); return S_OK; }
+EXPORT HRESULT IField_put_AliasName(void* ip, const char16_t* v) { FLD(f); f->alias = FromBstr(v); return SchemaEdited(f); }
 EXPORT HRESULT IField_get_Type(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->type); }
-EXPORT HRESULT IField_put_Type(void* ip, int32_t v) { FLD(f); f->type = v; return S_OK; }
+EXPORT HRESULT IField_put_Type(void* ip, int32_t v) { FLD(f); f->type = v; return SchemaEdited(f); }
 EXPORT HRESULT IField_get_Length(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->length); }
-EXPORT HRESULT IField_put_Length(void* ip, int32_t v) { FLD(f); f->length = v; return S_OK; }
+EXPORT HRESULT IField_put_Length(void* ip, int32_t v) { FLD(f); f->length = v; return SchemaEdited(f); }
 EXPORT HRESULT IField_get_Unit(void* ip, void** pp) { FLD(f); return OutObject(pp, f->unit); }
-EXPORT HRESULT IField_putref_Unit(void* ip, void* v) { FLD(f); f->unit = Ref<Object>(As<Object>(v)); return S_OK; }
+EXPORT HRESULT IField_putref_Unit(void* ip, void* v) { FLD(f); f->unit = Ref<Object>(As<Object>(v)); return SchemaEdited(f); }
 EXPORT HRESULT IField_get_Domain(void* ip, void** pp) { FLD(f); return OutObject(pp, f->domain); }
-EXPORT HRESULT IField_putref_Domain(void* ip, void* v) { FLD(f); f->domain = Ref<Object>(As<Object>(v)); return S_OK; }
+EXPORT HRESULT IField_putref_Domain(void* ip, void* v) { FLD(f); f->domain = Ref<Object>(As<Object>(v)); return SchemaEdited(f); }
 EXPORT HRESULT IField_get_DefaultValue(void* ip, VARIANT* v) { FLD(f); WriteVariant(v, f->defaultValue); return S_OK; }
-EXPORT HRESULT IField_put_DefaultValue(void* ip, const VARIANT* v) { FLD(f); f->defaultValue = ReadVariant(v); return S_OK; }
+EXPORT HRESULT IField_put_DefaultValue(void* ip, const VARIANT* v) { FLD(f); f->defaultValue = ReadVariant(v); return SchemaEdited(f); }
 EXPORT HRESULT IField_IsEditable(void* ip, BOOL* v) { FLD(f); return OutValue(v, (BOOL)f->editable); }
-EXPORT HRESULT IField_put_Editable(void* ip, BOOL v) { FLD(f); f->editable = v; return S_OK; }
+EXPORT HRESULT IField_put_Editable(void* ip, BOOL v) { FLD(f); f->editable = v; return SchemaEdited(f); }
 EXPORT HRESULT IField_IsRequired(void* ip, BOOL* v) { FLD(f); return OutValue(v, (BOOL)f->required); }
-EXPORT HRESULT IField_put_Required(void* ip, BOOL v) { FLD(f); f->required = v; return S_OK; }
+EXPORT HRESULT IField_put_Required(void* ip, BOOL v) { FLD(f); f->required = v; return SchemaEdited(f); }
 EXPORT HRESULT IField_IsNullable(void* ip, BOOL* v) { FLD(f); return OutValue(v, (BOOL)f->nullable); }
-EXPORT HRESULT IField_put_Nullable(void* ip, BOOL v) { FLD(f); f->nullable = v; return S_OK; }
+EXPORT HRESULT IField_put_Nullable(void* ip, BOOL v) { FLD(f); f->nullable = v; return SchemaEdited(f); }
 EXPORT HRESULT IField_IsSystemField(void* ip, BOOL* v) { FLD(f); return OutValue(v, (BOOL)0); }
 EXPORT HRESULT IField2_IsHeritable(void* ip, BOOL* v) { FLD(f); return OutValue(v, (BOOL)f->heritable); }
-EXPORT HRESULT IField2_put_Heritable(void* ip, BOOL v) { FLD(f); f->heritable = v; return S_OK; }
+EXPORT HRESULT IField2_put_Heritable(void* ip, BOOL v) { FLD(f); f->heritable = v; return SchemaEdited(f); }
 
 EXPORT HRESULT IColorField_get_Color(void* ip, void** pp) { FLD(f); return OutObject(pp, f->color); }
-EXPORT HRESULT IColorField_putref_Color(void* ip, void* v) { FLD(f); f->color = Ref<Object>(As<Object>(v)); return S_OK; }
+EXPORT HRESULT IColorField_putref_Color(void* ip, void* v) { FLD(f); f->color = Ref<Object>(As<Object>(v)); return SchemaEdited(f); }
 EXPORT HRESULT ISymbolField_get_Symbol(void* ip, void** pp) { FLD(f); return OutObject(pp, f->symbol); }
-EXPORT HRESULT ISymbolField_putref_Symbol(void* ip, void* v) { FLD(f); f->symbol = Ref<Object>(As<Object>(v)); return S_OK; }
+EXPORT HRESULT ISymbolField_putref_Symbol(void* ip, void* v) { FLD(f); f->symbol = Ref<Object>(As<Object>(v)); return SchemaEdited(f); }
 
 EXPORT HRESULT IAutoField_get_Type(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->autoType); }
 EXPORT HRESULT IAutoField_get_EventType(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->eventType); }
-EXPORT HRESULT IAutoDateField_put_EventType(void* ip, int32_t v) { FLD(f); f->eventType = v; return S_OK; }
+EXPORT HRESULT IAutoDateField_put_EventType(void* ip, int32_t v) { FLD(f); f->eventType = v; return SchemaEdited(f); }
 EXPORT HRESULT IAutoField_get_ValueBuilder(void* ip, void** pp) { FLD(f); return OutObject(pp, nullptr); }
 EXPORT HRESULT IAutoValueBuilder_GetValue(void* ip, void* obj, VARIANT* v) { return E_NOTIMPL; }
 
@@ -473,11 +473,11 @@ EXPORT HRESULT IAutoField_CanBeUsedBy(void* ip, void* featureClass, BOOL* r)
 }
 
 EXPORT HRESULT IAutoNumberField_get_StartValue(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->startValue); }
-EXPORT HRESULT IAutoNumberField_put_StartValue(void* ip, int32_t v) { FLD(f); f->startValue = v; return S_OK; }
+EXPORT HRESULT IAutoNumberField_put_StartValue(void* ip, int32_t v) { FLD(f); f->startValue = v; return SchemaEdited(f); }
 EXPORT HRESULT IAutoOffsetField_get_OffsetType(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->offsetType); }
-EXPORT HRESULT IAutoOffsetField_put_OffsetType(void* ip, int32_t v) { FLD(f); f->offsetType = v; return S_OK; }
+EXPORT HRESULT IAutoOffsetField_put_OffsetType(void* ip, int32_t v) { FLD(f); f->offsetType = v; return SchemaEdited(f); }
 EXPORT HRESULT IAutoAccuracyField_get_AccuracyType(void* ip, int32_t* v) { FLD(f); return OutValue(v, f->accuracyType); }
-EXPORT HRESULT IAutoAccuracyField_put_AccuracyType(void* ip, int32_t v) { FLD(f); f->accuracyType = v; return S_OK; }
+EXPORT HRESULT IAutoAccuracyField_put_AccuracyType(void* ip, int32_t v) { FLD(f); f->accuracyType = v; return SchemaEdited(f); }
 
 // ---- field sets
 

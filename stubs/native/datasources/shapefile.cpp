@@ -104,10 +104,9 @@ ustring Decode(const char* p, int codePage)
 		{
 			unsigned char c = s[i];
 			int n = c < 0x80 ? 0 : (c >> 5) == 6 ? 1 : (c >> 4) == 14 ? 2 : (c >> 3) == 30 ? 3 : -1;
-			if (n < 0 || i + n >= s.size() + (n == 0))
-				valid = n == 0;
+			valid = n >= 0 && i + n < s.size();
 			for (int k = 1; valid && k <= n; k++)
-				valid = i + k < s.size() && ((unsigned char)s[i + k] >> 6) == 2;
+				valid = ((unsigned char)s[i + k] >> 6) == 2;
 			i += n + 1;
 		}
 		if (valid)
@@ -811,7 +810,7 @@ HRESULT FeatureClass::SaveRow(Row* row)
 			break;
 		case autoDate:
 		{
-			bool now = f->eventType == onCreated ? isNew : f->eventType == onGeometryChanged ? geometryChanged
+			bool now = f->eventType == onCreated ? isNew && row->values[i].IsNull() : f->eventType == onGeometryChanged ? geometryChanged
 				: f->eventType == onAttributesChanged ? attributesChanged : (geometryChanged || attributesChanged);
 			if (now)
 			{
@@ -889,7 +888,7 @@ bool FeatureClass::Matches(size_t index, QueryFilter* f, Geometry* query)
 	int rel = f ? f->relation : 0;
 	if (rel == 0 || rel == 2 || rel == 3)
 		return boxes;
-	if (!boxes && rel != 8 && rel != 7)
+	if (!boxes)
 		return false;
 	BOOL res = 0;
 	void* s = r.shape.get();
@@ -1206,13 +1205,47 @@ EXPORT HRESULT IGeoDataset_Project(void* ip, void* sr, void* trf)
 EXPORT HRESULT IGeoDatasetEdit_putref_SpatialReference(void* ip, void* sr)
 {
 	DS(d);
+	if (FeatureClass* fc = dynamic_cast<FeatureClass*>(d))
+	{
+		std::lock_guard<std::mutex> g(fc->lock);
+		return d->SetSpatialReference(As<Object>(sr));
+	}
 	return d->SetSpatialReference(As<Object>(sr));
 }
 
 EXPORT HRESULT IGeoDatasetEdit_putref_DatumTransformation(void* ip, void* trf)
 {
 	DS(d);
+	if (FeatureClass* fc = dynamic_cast<FeatureClass*>(d))
+	{
+		std::lock_guard<std::mutex> g(fc->lock);
+		return d->SetDatumTransformation(As<Object>(trf));
+	}
 	return d->SetDatumTransformation(As<Object>(trf));
+}
+
+// A field or domain changed in place: the classes holding it keep its definition on disk.
+HRESULT SchemaEdited(const Object* o)
+{
+	std::vector<Ref<FeatureClass>> classes;
+	{
+		std::lock_guard<std::mutex> g(s_registryLock);
+		for (auto& e : Registry())
+			classes.push_back(e.second);
+	}
+	for (auto& fc : classes)
+	{
+		std::lock_guard<std::mutex> g(fc->lock);
+		for (auto& f : fc->fields->list)
+		{
+			if ((f.get() == o || f->domain.get() == o) && !fc->inTransaction && !fc->removed)
+			{
+				fc->WriteSchema();
+				break;
+			}
+		}
+	}
+	return S_OK;
 }
 
 // ---- feature classes, tables, transactions
