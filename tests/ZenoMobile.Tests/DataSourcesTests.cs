@@ -89,6 +89,12 @@ namespace ZenoMobile.Tests
 			Assert.Equal(1, found.GetValue(2));
 			Assert.Equal(3, ((IPointCollection)(IPolyline)found.Shape).NumPoints);
 
+			// beside the line but within its extent: only the envelope relation finds it
+			env.SetCoordinates(0, 5, 1, 9);
+			Assert.Equal(1, reopened.GetNumberOfFeatures(filter));
+			filter.SpatialRelation = alrinorSpatialRelation.alrinorSpatialRelIntersects;
+			Assert.Equal(0, reopened.GetNumberOfFeatures(filter));
+
 			// object ids and the auto number go on past the deleted feature
 			IFeatureObject far = AddRoad(reopened, "Next", 7, 7, 8, 8);
 			Assert.Equal(4L, far.ObjId);
