@@ -64,6 +64,17 @@ std::string JoinPath(const ustring& folder, const ustring& name)
 	return f + n;
 }
 
+// The folder as one spelling (so that one class object stands for one set of files).
+ustring Canonical(const ustring& folder)
+{
+	char* r = realpath(ToUtf8(folder).c_str(), nullptr);
+	if (!r)
+		return folder;
+	ustring c = FromUtf8(r);
+	free(r);
+	return c;
+}
+
 // The class name of a shapefile name ("roads.shp" -> "roads").
 ustring BaseName(const ustring& name)
 {
@@ -918,8 +929,8 @@ COCLASS(ShapefileWorkspaceFactoryClass, ShapefileWorkspaceFactory)
 // The opened feature class of folder/name (one object per files, reread when they changed on disk).
 static HRESULT OpenClass(const ustring& folder, const ustring& name, Ref<FeatureClass>& out)
 {
-	ustring n = BaseName(name);
-	std::string key = JoinPath(folder, n);
+	ustring n = BaseName(name), dir = Canonical(folder);
+	std::string key = JoinPath(dir, n);
 	std::lock_guard<std::mutex> g(s_registryLock);
 	auto it = Registry().find(key);
 	if (it != Registry().end())
@@ -942,7 +953,7 @@ static HRESULT OpenClass(const ustring& folder, const ustring& name, Ref<Feature
 		}
 	}
 	Ref<FeatureClass> fc = Ref<FeatureClass>::Adopt(new FeatureClass());
-	fc->folder = folder, fc->name = n;
+	fc->folder = dir, fc->name = n;
 	HRESULT hr = fc->Read();
 	if (hr != S_OK)
 		return hr;
@@ -1003,12 +1014,12 @@ EXPORT HRESULT IFeatureWorkspace_CreateFeatureClass(void* ip, const char16_t* na
 	Fields* f = As<Fields>(fourth);
 	if (!def && !f)
 		def = As<GeometryDefinition>(fourth), f = As<Fields>(third);
-	ustring n = BaseName(FromBstr(name));
-	std::string key = JoinPath(w->folder, n);
+	ustring n = BaseName(FromBstr(name)), dir = Canonical(w->folder);
+	std::string key = JoinPath(dir, n);
 	if (n.empty() || FileExists(key + ".shp"))
 		return E_FAIL;
 	Ref<FeatureClass> fc = Ref<FeatureClass>::Adopt(new FeatureClass());
-	fc->folder = w->folder, fc->name = n;
+	fc->folder = dir, fc->name = n;
 	HRESULT hr = fc->Create(f, def);
 	if (hr != S_OK)
 		return hr;
