@@ -3,9 +3,7 @@ using System.Reflection;
 using log4net;
 using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.System.Network;
 using ALRINOR.Zeno.SpatialReferences;
-using ALRINOR.System.Utilities;
 
 
 namespace ALRINOR.Zeno.AppCore

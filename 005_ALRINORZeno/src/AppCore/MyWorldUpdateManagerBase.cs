@@ -116,6 +116,8 @@ namespace ALRINOR.Zeno.AppCore
     #endregion
 
     #region IUpdateManager
+    public abstract void InstallUpdate(string path);
+
     public virtual void Init(IMvxBundle bundle)
     {
       if (bundle.Data.ContainsKey(BundleParameters.ApplicationVersion))

@@ -15,21 +15,4 @@ namespace ALRINOR.Zeno.Framework
         /// </summary>
         event ApplicationEvents.OnInitializedEventHandler OnInitialized;
     }
-
-
-    /// <summary>
-    /// This class defines the event handlers for application events
-    /// </summary>
-    public sealed class ApplicationEvents
-    {
-        /// <summary>
-        /// Event handler for application terminating event
-        /// </summary>
-        public delegate void OnShutdownEventHandler();
-
-        /// <summary>
-        /// Event handler for application initialized event
-        /// </summary>
-        public delegate void OnInitializedEventHandler();
-    }
 }

@@ -15,22 +15,4 @@ namespace ALRINOR.Zeno.Framework
         /// </summary>
         event ContextMenuEvents.OnMenuExecutedEventHandler OnMenuExecuted;
     }
-
-
-    /// <summary>
-    /// Event handlers for context menu events
-    /// </summary>
-    public sealed class ContextMenuEvents
-    {
-        /// <summary>
-        /// Event handler for the OnMenuClosed event
-        /// </summary>
-        public delegate void OnMenuClosedEventHandler(IContextMenuItem MenuItem);
-
-        /// <summary>
-        /// Event handler for the OnMenuExecuted event
-        /// </summary>
-        /// <param name="MenuItem">the menu item that was executed</param>
-        public delegate void OnMenuExecutedEventHandler(IContextMenuItem MenuItem);
-    }
 }

@@ -6,7 +6,6 @@ using System.Text;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Renderscripts;
 using Android.Util;
 using Android.Views;
 using Android.Views.Animations;

@@ -1,7 +1,4 @@
 using ALRINOR.Zeno.DataExchange.CloudStorage;
-using ALRINOR.Zeno.DataExchange.ExchangeHandler.Interface;
-using ALRINOR.Zeno.DataExchange.Extensions.File;
-using ALRINOR.Zeno.DataExchange.PluginSystem.SupportedFormatsManager;
 using ALRINOR.Zeno.Utilities;
 using System;
 using System.IO;

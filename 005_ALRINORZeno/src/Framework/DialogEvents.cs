@@ -10,20 +10,4 @@ namespace ALRINOR.Zeno.Framework
         /// </summary>
         event DialogEvents.OnClosedEventHandler OnClosed;
     }
-
-
-    /// <summary>
-    /// Event handlers for dialog events
-    /// </summary>
-    public sealed class DialogEvents
-    {
-        /// <summary>
-        /// Event handler for the OnClosed event
-        /// </summary>
-        /// <param name="bCancel">
-        /// If true, then the cancel button of the dialog was pressed
-        /// If false, then the ok button of the dialog was pressed
-        /// </param>
-        public delegate void OnClosedEventHandler(bool bCancel);
-    }
 }

@@ -31,11 +31,18 @@ namespace ALRINOR.Zeno.Framework
 
     #region Dialogs
 
+    /// <summary>
+    /// Event handlers for dialog events
+    /// </summary>
     public abstract class DialogEvents
     {
         protected DialogEvents()
         { }
 
+        /// <summary>
+        /// Event handler for the OnClosed event
+        /// </summary>
+        /// <param name="result">the button the dialog was closed with</param>
         public delegate void OnClosedEventHandler(DialogViewResult result);
     }
 
@@ -64,12 +71,21 @@ namespace ALRINOR.Zeno.Framework
 
     #region Application
 
+    /// <summary>
+    /// This class defines the event handlers for application events
+    /// </summary>
     public abstract class ApplicationEvents
     {
         protected ApplicationEvents()
         { }
 
+        /// <summary>
+        /// Event handler for application initialized event
+        /// </summary>
         public delegate void OnInitializedEventHandler();
+        /// <summary>
+        /// Event handler for application terminating event
+        /// </summary>
         public delegate void OnShutdownEventHandler();
 
     }
@@ -130,11 +146,21 @@ namespace ALRINOR.Zeno.Framework
 
     #region Menu
 
+    /// <summary>
+    /// Event handlers for context menu events
+    /// </summary>
     public abstract class ContextMenuEvents
     {
         protected ContextMenuEvents()
         { }
+        /// <summary>
+        /// Event handler for the OnMenuClosed event
+        /// </summary>
         public delegate void OnMenuClosedEventHandler(IContextMenu menu);
+        /// <summary>
+        /// Event handler for the OnMenuExecuted event
+        /// </summary>
+        /// <param name="menuItem">the menu item that was executed</param>
         public delegate void OnMenuExecutedEventHandler(IContextMenuItem menuItem);
     }
     #endregion Menu
@@ -305,12 +331,16 @@ namespace ALRINOR.Zeno.Framework
         public delegate void OnFilesSelectionStartedEventHandler();
     }
 
+    /// <summary>
+    /// This class defines the event handlers for cloud storage file selection controller events
+    /// </summary>
     public abstract class CloudStorageFileSelectionControllerEvents
     {
         protected CloudStorageFileSelectionControllerEvents() 
         { }
         /// <summary>
         /// Gets called when file or directory is selected
+        /// Event handler for the OnDataItemAddedFinished event
         /// </summary>
         public delegate void EventHandler(ISelectableItemViewModel item);
     }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Core;
 using Android.Views;
 
 

@@ -1,5 +1,4 @@
 using MvvmCross.Core.ViewModels;
-using ALRINOR.Zeno.StorageSystem;
 
 namespace ALRINOR.Zeno.Framework
 {

@@ -1,4 +1,3 @@
-using ALRINOR.Zeno.AppCore.Licensing;
 using ALRINOR.Zeno.DataExchange.CloudStorage;
 using ALRINOR.Zeno.Utilities;
 using System;

@@ -22,7 +22,7 @@ namespace ALRINOR.Zeno.Framework
 	{
 		#region Constants 
 
-		private const PositionUsageType POSITION_USAGE_TYPE = PositionUsageType.None;
+		private const PositionUsageType POSITION_USAGE_TYPE = PositionUsageType.NewPosition;
 
 		#endregion
 

@@ -13,10 +13,8 @@ using Android.Graphics.Drawables;
 
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.MapGraphics;
 using ALRINOR.Zeno.MapRenderEngine;
 using ALRINOR.Zeno.Geometry;
-using ALRINOR.System.DeviceService;
 
 namespace ALRINOR.Zeno.Framework
 {

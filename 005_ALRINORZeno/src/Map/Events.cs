@@ -1,7 +1,6 @@
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.Zeno.MapRenderEngine;
-using ALRINOR.Zeno.MapGraphics;
 using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.Map
