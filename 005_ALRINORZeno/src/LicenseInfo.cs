@@ -92,7 +92,7 @@ namespace ALRINOR.Zeno
         /// </summary>
         public Boolean IsExpired()
         {
-            if (License == LicenseType.Standard)
+            if (License == LicenseType.Unlimited)
             {
                 return false;
             }

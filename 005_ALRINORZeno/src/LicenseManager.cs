@@ -157,7 +157,7 @@ namespace ALRINOR.Zeno
                         var licInfo = QueryLicense(ZenoApp.GetInstance().Product);
                         if (licInfo != null)
                         {
-                            if (licInfo.License == LicenseType.Extended || licInfo.License == LicenseType.Trial)
+                            if (licInfo.License == LicenseType.Extended || licInfo.License == LicenseType.Evaluation)
                             {
                                 // The cast truncates toward zero: 15.9 days gives 15 (expiring).
                                 // Both 0.6 and -0.6 days give 0, reported as expired.
@@ -365,7 +365,7 @@ namespace ALRINOR.Zeno
                     // Non-Standard licences reuse the licence expiry for maintenance. Standard
                     // ones decode maintenance separately; a failed decode leaves MaintenanceInfo
                     // null, and the daily job then skips maintenance checks.
-                    if (licInfo.License != LicenseType.Standard)
+                    if (licInfo.License != LicenseType.Unlimited)
                     {
                         mi.ExpiryDate = licInfo.ExpiryDate;
                     }else if (!licDecodeMaintenanceLicense(ucOption, out expiryDays))
@@ -399,8 +399,8 @@ namespace ALRINOR.Zeno
             switch (licType)
             {
                 case LEIT_LT_Standard:
-                    licInfo.License = LicenseType.Standard;
-                    licInfo.Edition = EditionType.Light;
+                    licInfo.License = LicenseType.Unlimited;
+                    licInfo.Edition = EditionType.Standard;
                     break;
 
                 case 0x02: //Temporary License without any limitations
@@ -413,14 +413,14 @@ namespace ALRINOR.Zeno
                         default:
                             {
                                 licInfo.License = LicenseType.Extended;
-                                licInfo.Edition = EditionType.Light;
+                                licInfo.Edition = EditionType.Standard;
                                 licInfo.ExpiryDate = new DateTime(2002, 1, 1).Add(new TimeSpan(expiryDays, 0, 0, 0));
                                 break;
                             }
                         case ProductType.ZenoMobile:
                             {
-                                licInfo.License = LicenseType.Standard;
-                                licInfo.Edition = EditionType.Office;
+                                licInfo.License = LicenseType.Unlimited;
+                                licInfo.Edition = EditionType.Professional;
                                 break;
                             }
                     }
@@ -433,15 +433,15 @@ namespace ALRINOR.Zeno
                         case ProductType.ZenoConnect:
                         default:
                             {
-                                licInfo.License = LicenseType.Trial;
-                                licInfo.Edition = EditionType.Light;
+                                licInfo.License = LicenseType.Evaluation;
+                                licInfo.Edition = EditionType.Standard;
                                 licInfo.ExpiryDate = new DateTime(2002, 1, 1).Add(new TimeSpan(expiryDays, 0, 0, 0));
                                 break;
                             }
                         case ProductType.ZenoMobile:
                             {
                                 licInfo.License = LicenseType.Extended;
-                                licInfo.Edition = EditionType.Office;
+                                licInfo.Edition = EditionType.Professional;
                                 licInfo.ExpiryDate = new DateTime(2002, 1, 1).Add(new TimeSpan(expiryDays, 0, 0, 0));
                                 break;
                             }
@@ -462,8 +462,8 @@ namespace ALRINOR.Zeno
                             }
                         case ProductType.ZenoMobile:
                             {
-                                licInfo.License = LicenseType.Trial;
-                                licInfo.Edition = EditionType.Office;
+                                licInfo.License = LicenseType.Evaluation;
+                                licInfo.Edition = EditionType.Professional;
                                 break;
                             }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content.PM;
 
@@ -13,11 +14,14 @@ namespace ALRINOR.Zeno
         
         static Product()
         {
-            // Order must follow the ProductType values: Info maps value 1 to index 0, so 0 or
-            // anything above 3 throws IndexOutOfRangeException.
+            // Order must follow the ProductType values: Info maps value 1 to index 0, so 0
+            // throws IndexOutOfRangeException. The products after Zeno Mobile have no release:
+            // their release date is the latest, so no maintenance covers it.
             m_Info = new Product[] { new Product("Zeno Field","3.6", new DateTime(2018, 2, 16)),
                  new Product("Zeno Connect", "3.0", new DateTime(2018, 1, 19)),
-                 new Product("Zeno Mobile", "1.9", new DateTime(2018, 2, 16)) };
+                 new Product("Zeno Mobile", "1.9", new DateTime(2018, 2, 16)) }
+                 .Concat(Enum.GetValues(typeof(ProductType)).Cast<ProductType>().Where(p => p > ProductType.ZenoMobile)
+                 .Select(p => new Product(p.ToString(), "", DateTime.MaxValue))).ToArray();
             var activity = Application.Context;
             var app = activity.PackageManager.GetApplicationInfo(activity.PackageName, PackageInfoFlags.MetaData);
             // The manifest must carry "build" and "revision" meta-data; if either is missing this

@@ -9,7 +9,7 @@ namespace ALRINOR.Zeno
     [ComVisible(true)]
     [Guid("2F123ED7-3FCD-4F0B-89EE-EF4E1B0EED6D")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-    public interface ILicenseManager
+    public interface ILicenseManager : ILicenseManagerEvents
     {
         /// <summary>
         /// The result reports whether the key was accepted.

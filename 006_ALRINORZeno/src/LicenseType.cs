@@ -15,6 +15,12 @@ namespace ALRINOR.Zeno
         Demonstration,
         Evaluation,
         Education,
-        Maintenance
+        Maintenance,
+        Extended,
+        Production,
+        DEV,
+        EURO,
+        LEASING,
+        SUBSCRIPTION
     }
 }

@@ -13,6 +13,19 @@ namespace ALRINOR.Zeno
         Unknown,
         ZenoField,
         ZenoConnect,
-        ZenoMobile
+        ZenoMobile,
+        CPS,
+        DotNetMessenger,
+        MyWorld,
+        I_AM,
+        LICENSE,
+        LICENSE_EXTENDED,
+        BaseProduct,
+        Stakeout,
+        Station,
+        SurveyPro,
+        SurveyProGNSS,
+        Rover,
+        kGNSS
     }
 }

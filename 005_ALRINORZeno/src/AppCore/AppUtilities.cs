@@ -90,7 +90,7 @@ namespace ALRINOR.Zeno.AppCore
                 dialog.ShowMenuBar = false;
                 dialog.BeforeProgessInfo = "";
                 dialog.AfterProgressInfo = Strings.Aborting;
-                dialog.BeforeProgessInfoVisibility = ZenoVisibility.Collapsed;
+                dialog.BeforeProgessInfoVisibility = ZenoVisibility.Gone;
                 dialog.Close();
             };
 
@@ -116,7 +116,7 @@ namespace ALRINOR.Zeno.AppCore
                             {
                                 dialog.BeforeProgessInfo = args;
                                 dialog.ShowMenuBar = true;
-                                dialog.ProgressBarVisibilty = ZenoVisibility.Collapsed;
+                                dialog.ProgressBarVisibilty = ZenoVisibility.Gone;
                                 dialog.AcceptCancelMenubarViewModel.IsOkVisible = false;
                                 // After an error the cancel button is relabelled as the only way
                                 // to dismiss the message; it still runs the cancel handler above.
@@ -214,7 +214,7 @@ namespace ALRINOR.Zeno.AppCore
                        // without the main-thread dispatch used for finish.
                        indicatorDialogViewModel.BeforeProgessInfo = args;
                        indicatorDialogViewModel.ShowMenuBar = true;
-                       indicatorDialogViewModel.ProgressBarVisibilty = ZenoVisibility.Collapsed;
+                       indicatorDialogViewModel.ProgressBarVisibilty = ZenoVisibility.Gone;
                        indicatorDialogViewModel.AcceptCancelMenubarViewModel.IsOkVisible = false;
                         // Each error adds another handler, so repeated errors make one click run
                         // Close several times besides the cancel handler.
@@ -263,7 +263,7 @@ namespace ALRINOR.Zeno.AppCore
             {
                 case LicenseType.Unknown:
                     return Strings.LicenseTypeUnknown;
-                case LicenseType.Full:
+                case LicenseType.Unlimited:
                     return Strings.LicenseTypeFull;
                 case LicenseType.Demonstration:
                     return Strings.LicenseTypeDemonstration;
@@ -571,7 +571,7 @@ namespace ALRINOR.Zeno.AppCore
         /// </summary>
         /// <param name="builder">Builder instance.</param>
         /// <param name="action">Action executed as soon as the notification is clicked. A <see cref="PendingIntent"/> is opened as soon as the notification is clicked. It is of type <see cref="NotificationActionActivity"/>. This method will register the passed action as event handler which will be executed withing the started activity.</param>
-        public static void SetOnClickListener(this Notification.Builder builder, Action action)
+        public static void SetOnClickListener(this Android.App.Notification.Builder builder, Action action)
         {
             // Pendingintent: Erstelle eine anonyme Activity ohne aktuelle Application Class, die dann direkt geschlossen wird. In der Activity ist aber noch der Notification Intent vorhanden
             // Durch die anonyme Activity wird der Launchpfad nicht zerstört, da man sonst bei Start aus der Notification immer auf dem Applis Startview landet.
@@ -632,7 +632,7 @@ namespace ALRINOR.Zeno.AppCore
                     // keeps its reference system.
                     if (geometry.SpatialReference != TgtCrdSys)
                     {
-                        geometry = (IGeometry)geometry.Clone();
+                        geometry = (IGeometry)((IClone)geometry).Clone();
                         geometry.Project(TgtCrdSys, DatumTrf);
                     }
                 }
@@ -661,7 +661,7 @@ namespace ALRINOR.Zeno.AppCore
             }
 
             // Classes that are neither feature nor CAD classes report the null geometry type.
-            return alrinorGeometryType.alrinorGeometryNull;
+            return alrinorGeometryType.alrinorGeometryUnknown;
         }
 
         #endregion

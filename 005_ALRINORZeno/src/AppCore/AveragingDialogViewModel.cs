@@ -23,11 +23,11 @@ namespace ALRINOR.Zeno.AppCore
             this.AcceptCancelMenubarViewModel = new OkCancelMenubarViewModel();
             this.AcceptCancelMenubarViewModel.Apply = new MvxCommand(() =>
                 {
-                    this.InvokeOnClosed(DialogViewResult.Yes);
+                    this.InvokeOnClosed(DialogViewResult.OK);
                 });
             this.AcceptCancelMenubarViewModel.Cancel = new MvxCommand(() =>
                 {
-                    this.InvokeOnClosed(DialogViewResult.No);
+                    this.InvokeOnClosed(DialogViewResult.Cancel);
                 });
 
             var device = (SurveySettings)ZenoApp.GetInstance().SystemSettings.Get(SurveySettings.Name);
@@ -82,7 +82,7 @@ namespace ALRINOR.Zeno.AppCore
             {
                 var device = (SurveySettings)ZenoApp.GetInstance().SystemSettings.Get(SurveySettings.Name);
 
-                if (result == DialogViewResult.Yes)
+                if (result == DialogViewResult.OK)
                 {
                     if (this.Period <= 0)
                     {

@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.AppCore
             {
                 if (OnClosed != null)
                 {
-                    OnClosed(DialogViewResult.Yes);
+                    OnClosed(DialogViewResult.OK);
                 }
             }
             catch (Exception e)
@@ -115,7 +115,7 @@ namespace ALRINOR.Zeno.AppCore
             {
                 if (OnClosed != null)
                 {
-                    OnClosed(DialogViewResult.No);
+                    OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception e)

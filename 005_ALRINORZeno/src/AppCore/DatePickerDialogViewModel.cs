@@ -24,10 +24,10 @@ namespace ALRINOR.Zeno.AppCore
 				// exception is only logged.
 				try{
 					if (OnPreClosing != null) {
-						OnPreClosing (DialogViewResult.Ok);
+						OnPreClosing (DialogViewResult.OK);
 					}
 					if (OnClosed != null) {
-						OnClosed (DialogViewResult.Ok);
+						OnClosed (DialogViewResult.OK);
 					}
 				}catch(Exception ex){
 					log.Error(ex);

@@ -61,7 +61,7 @@ namespace ALRINOR.Zeno.AppCore
 
 			GeographicPoint = new PointClass();
 			((_IGeometry)GeographicPoint).SpatialReference = GeographicSpatialReference;
-			GeographicPoint.Type = alrinorPointType.alrinorPointTypeGeographic | alrinorPointType.alrinorPointTypeOrthometric;
+			GeographicPoint.Type = alrinorPointType.alrinorPointTypeGeographic | alrinorPointType.alrinorPointTypeOrthometricHeight;
 
 			// IsGridAvailable was just set by the SpatialReference setter, so GridPoint exists
 			// only for projected references and stays null otherwise.
@@ -69,7 +69,7 @@ namespace ALRINOR.Zeno.AppCore
 			{
 				GridPoint = new PointClass();
 				((_IGeometry)GridPoint).SpatialReference = reference;
-				GridPoint.Type = alrinorPointType.alrinorPointTypeGrid | alrinorPointType.alrinorPointTypeOrthometric;
+				GridPoint.Type = alrinorPointType.alrinorPointTypeProjected | alrinorPointType.alrinorPointTypeOrthometricHeight;
 			}
 
 			ScalarReference = scalarReference;
@@ -116,7 +116,7 @@ namespace ALRINOR.Zeno.AppCore
 		public bool IsHeightAvailable
 		{
 			// Height counts as present if either height type bit is set or Z holds a number.
-			get { return (Point.Type & alrinorPointType.alrinorPointTypeHeight) != 0 || !double.IsNaN(Point.Z); }
+			get { return (Point.Type & (alrinorPointType.alrinorPointTypeOrthometricHeight | alrinorPointType.alrinorPointTypeEllipsoidalHeight)) != 0 || !double.IsNaN(Point.Z); }
 		}
 
 		public bool IsGridAvailable
@@ -167,9 +167,9 @@ namespace ALRINOR.Zeno.AppCore
 				m_reference = value;
 				// Only a projected reference gets grid entry; any other reference switches to
 				// geographic mode and becomes the geographic reference.
-				IsGridAvailable = m_reference is IProjectedCoordinateSystem;
+				IsGridAvailable = m_reference != null && m_reference.TryCast<IProjectedCoordinateSystem>();
                 IsGeographicModeEnabled = !IsGridAvailable;
-                GridVisibility = IsGridAvailable ? ZenoVisibility.Visible : ZenoVisibility.Collapsed;
+                GridVisibility = IsGridAvailable ? ZenoVisibility.Visible : ZenoVisibility.Gone;
                 if (!IsGridAvailable)
                 {
                     GeographicSpatialReference = m_reference;
@@ -293,7 +293,7 @@ namespace ALRINOR.Zeno.AppCore
 			{
 				if (GridPoint != null)
 				{
-					GridPoint.Type = alrinorPointType.alrinorPointTypeGrid;
+					GridPoint.Type = alrinorPointType.alrinorPointTypeProjected;
 				}
 				if (GeographicPoint != null)
 				{
@@ -303,9 +303,9 @@ namespace ALRINOR.Zeno.AppCore
 			else
 			{
 				var heightType = Point.SpatialReference.Datum.Geoid == null
-					? alrinorPointType.alrinorPointTypeEllipsoid
-					: alrinorPointType.alrinorPointTypeOrthometric;
-				if (GridPoint != null) GridPoint.Type = alrinorPointType.alrinorPointTypeGrid | heightType;
+					? alrinorPointType.alrinorPointTypeEllipsoidalHeight
+					: alrinorPointType.alrinorPointTypeOrthometricHeight;
+				if (GridPoint != null) GridPoint.Type = alrinorPointType.alrinorPointTypeProjected | heightType;
 				if (GeographicPoint != null) GeographicPoint.Type = alrinorPointType.alrinorPointTypeGeographic | heightType;
 			}
 		}
@@ -321,21 +321,21 @@ namespace ALRINOR.Zeno.AppCore
 			{
 				if (point.SpatialReference != SpatialReference)
 				{
-					point = (IPoint)point.Clone();
+					point = (IPoint)((IClone)point).Clone();
 					((_IGeometry)point).Project(SpatialReference, DatumTransformation);
 				}
 
-				if (point.SpatialReference is IGeographicCoordinateSystem)
+				if (point.SpatialReference != null && point.SpatialReference.TryCast<IGeographicCoordinateSystem>())
 				{
 					m_geographicPoint.Type = point.Type;
-					if (m_gridPoint != null) m_gridPoint.Type = alrinorPointType.alrinorPointTypeGrid | (point.Type & alrinorPointType.alrinorPointTypeHeight);
+					if (m_gridPoint != null) m_gridPoint.Type = alrinorPointType.alrinorPointTypeProjected | (point.Type & (alrinorPointType.alrinorPointTypeOrthometricHeight | alrinorPointType.alrinorPointTypeEllipsoidalHeight));
 					Longitude.LoadData(point.X);
 					Latitude.LoadData(point.Y);
 				}
-				else if (point.SpatialReference is IProjectedCoordinateSystem)
+				else if (point.SpatialReference != null && point.SpatialReference.TryCast<IProjectedCoordinateSystem>())
 				{
 					if (m_gridPoint != null) m_gridPoint.Type = point.Type;
-					if (m_geographicPoint != null) m_geographicPoint.Type = alrinorPointType.alrinorPointTypeGeographic | (point.Type & alrinorPointType.alrinorPointTypeHeight);
+					if (m_geographicPoint != null) m_geographicPoint.Type = alrinorPointType.alrinorPointTypeGeographic | (point.Type & (alrinorPointType.alrinorPointTypeOrthometricHeight | alrinorPointType.alrinorPointTypeEllipsoidalHeight));
 					GridCoordinateView.X = point.X;
 					GridCoordinateView.Y = point.Y;
 				}

@@ -44,7 +44,7 @@ namespace ALRINOR.Zeno.AppCore
             });
             AcceptCancelMenubarViewModel.Cancel = new MvxCommand(() =>
             {
-                InvokeOnClosed(DialogViewResult.CANCEL);
+                InvokeOnClosed(DialogViewResult.Cancel);
             });
             // The unit abbreviation is read once here. MetricUnit has no setter, so a unit change
             // later is not shown by this instance.

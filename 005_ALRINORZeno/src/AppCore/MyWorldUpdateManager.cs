@@ -2,6 +2,8 @@ namespace ALRINOR.Zeno.AppCore
 {
     using System;
     using Android.App;
+    using Notification = Android.App.Notification;
+    using NotificationManager = Android.App.NotificationManager;
     using Android.Content;
     using Java.IO;
     using ALRINOR.Zeno.Framework;
@@ -119,7 +121,7 @@ namespace ALRINOR.Zeno.AppCore
 
                                         vm.OnClosed += (DialogViewResult result) =>
                                             {
-                                                if (result == DialogViewResult.Yes)
+                                                if (result == DialogViewResult.OK)
                                                 {
                                                     this.StartDownloadingUpdateFile(AppUtilities.GetDownloadFolder() + AppUtilities.ToUiString(product) + ".apk");
                                                 }

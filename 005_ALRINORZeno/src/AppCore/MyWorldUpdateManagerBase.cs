@@ -163,10 +163,10 @@ namespace ALRINOR.Zeno.AppCore
         switch (product)
         {
           case ProductType.LICENSE:
-            code = UpdateCode.UPDZC_AD;
+            code = UpdateCode.ZenoConnect_Android;
             break;
           case ProductType.LICENSE_EXTENDED:
-            code = UpdateCode.UPDZM_AD;
+            code = UpdateCode.ZenoMobile_Android;
             break;
           default:
             throw new Exception("not supported product");
@@ -270,7 +270,7 @@ namespace ALRINOR.Zeno.AppCore
           }
         }
       }
-      return response.Status == UpdateStatus.NORMAL && isNew;
+      return response.Status == UpdateStatus.None && isNew;
     }
 
     public string GetReleaseNotes()
@@ -459,29 +459,29 @@ namespace ALRINOR.Zeno.AppCore
     {
       switch (code)
       {
-        case UpdateCode.UPDZF_W7:
+        case UpdateCode.ZenoField_W7:
           return "UPDZF_W7";
-        case UpdateCode.UPDZF_WE:
+        case UpdateCode.ZenoField_WEmbedded:
           return "UPDZF_WE";
-        case UpdateCode.UPDZF_WC:
+        case UpdateCode.ZenoField_CE:
           return "UPDZF_WC";
-        case UpdateCode.UPDZF_AD:
+        case UpdateCode.ZenoField_Android:
           return "UPDZF_AD";
-        case UpdateCode.UPDZC_W7:
+        case UpdateCode.ZenoConnect_W7:
           return "UPDZC_W7";
-        case UpdateCode.UPDZC_WE:
+        case UpdateCode.ZenoConnect_WEmbedded:
           return "UPDZC_WE";
-        case UpdateCode.UPDZC_WC:
+        case UpdateCode.ZenoConnect_CE:
           return "UPDZC_WC";
-        case UpdateCode.UPDZC_AD:
+        case UpdateCode.ZenoConnect_Android:
           return "UPDZC_AD";
-        case UpdateCode.UPDZM_W7:
+        case UpdateCode.ZenoMobile_W7:
           return "UPDZM_W7";
-        case UpdateCode.UPDZM_WE:
+        case UpdateCode.ZenoMobile_WEmbedded:
           return "UPDZM_WE";
-        case UpdateCode.UPDZM_WC:
+        case UpdateCode.ZenoMobile_CE:
           return "UPDZM_WC";
-        case UpdateCode.UPDZM_AD:
+        case UpdateCode.ZenoMobile_Android:
           return "UPDZM_AD";
 
         default:

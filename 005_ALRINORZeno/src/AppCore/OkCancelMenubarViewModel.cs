@@ -91,7 +91,7 @@ namespace ALRINOR.Zeno.AppCore
 			get { return m_cancelVisibility == ZenoVisibility.Visible; }
 			set
 			{
-				CancelVisibility = value ? ZenoVisibility.Visible : ZenoVisibility.Collapsed;
+				CancelVisibility = value ? ZenoVisibility.Visible : ZenoVisibility.Gone;
 				RaisePropertyChanged(() => IsCancelVisible);
 			}
 		}
@@ -114,7 +114,7 @@ namespace ALRINOR.Zeno.AppCore
 			get { return m_okVisibility == ZenoVisibility.Visible; }
 			set
 			{
-				OkVisibility = value ? ZenoVisibility.Visible : ZenoVisibility.Collapsed;
+				OkVisibility = value ? ZenoVisibility.Visible : ZenoVisibility.Gone;
 				RaisePropertyChanged(() => IsOkVisible);
 			}
 		}

@@ -48,7 +48,7 @@ namespace ALRINOR.Zeno.AppCore
         {
             try
             {
-                if (OnClosed != null) OnClosed(DialogViewResult.CANCEL);
+                if (OnClosed != null) OnClosed(DialogViewResult.Cancel);
             }
             catch (Exception ex)
             {

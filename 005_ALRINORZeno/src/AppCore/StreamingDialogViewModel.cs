@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.AppCore
 
 			AcceptCancelMenubarViewModel = new OkCancelMenubarViewModel ();
 			AcceptCancelMenubarViewModel.Apply = new MvxCommand (() => {
-				InvokeOnClosed (DialogViewResult.Ok);
+				InvokeOnClosed (DialogViewResult.OK);
 			});
 			AcceptCancelMenubarViewModel.Cancel = new MvxCommand (() => {
 				InvokeOnClosed (DialogViewResult.Cancel);
@@ -91,7 +91,7 @@ namespace ALRINOR.Zeno.AppCore
 		{
 			try {
 				PositionSettings positionSettings = m_settings.Get (PositionSettings.Name) as PositionSettings;
-				if (result == DialogViewResult.Ok) {
+				if (result == DialogViewResult.OK) {
 					positionSettings.Streaming.TimeInterval = TimeInterval;
 					positionSettings.Streaming.DistanceInterval = DistanceInterval;
 				}

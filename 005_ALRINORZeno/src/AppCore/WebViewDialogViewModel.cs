@@ -17,7 +17,7 @@ namespace ALRINOR.Zeno.AppCore
 		{
 			AcceptCancelMenubarViewModel = new OkCancelMenubarViewModel ();
 			AcceptCancelMenubarViewModel.Apply = new MvxCommand (() => {
-				InvokeOnClosed (DialogViewResult.Ok);
+				InvokeOnClosed (DialogViewResult.OK);
 			});
 			AcceptCancelMenubarViewModel.Cancel = new MvxCommand (() => {
 				InvokeOnClosed (DialogViewResult.Cancel);

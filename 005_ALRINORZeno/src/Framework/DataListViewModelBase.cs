@@ -16,6 +16,7 @@ using ALRINOR.Zeno.CloudStorage;
 using System.Windows.Input;
 using ColorEx = Android.Graphics.Color;
 using Android.Graphics;
+using Path = System.IO.Path;
 
 
 namespace ALRINOR.Zeno.Framework
@@ -154,7 +155,7 @@ namespace ALRINOR.Zeno.Framework
 			// Downloads are placed in timestamped subfolders of the app cache directory.
 			m_rootDownloadDir = Android.App.Application.Context.CacheDir.ToString();
 			m_strDirSep = Path.DirectorySeparatorChar.ToString();
-			m_progressBarVisibilty = ZenoVisibility.Collapsed;
+			m_progressBarVisibilty = ZenoVisibility.Gone;
 
 			m_NotificationManager = notificationManager;
 
@@ -637,7 +638,7 @@ namespace ALRINOR.Zeno.Framework
 						IsLocked = true,
 						IsDirectory = true,
 						Path = folder.Path,
-						RadioButtonVisibility = ZenoVisibility.Collapsed,
+						RadioButtonVisibility = ZenoVisibility.Gone,
 						IsButtonVisible = false,
 						Parent=this
 
@@ -657,7 +658,7 @@ namespace ALRINOR.Zeno.Framework
 						Name = file.Name,
 						Path = file.Path,
 						Image = GetImageForFileEnding(System.IO.Path.GetExtension(file.Path)),
-						RadioButtonVisibility = ZenoVisibility.Collapsed,
+						RadioButtonVisibility = ZenoVisibility.Gone,
 						IsButtonVisible = false,
 						IsLoading = false,
 						Parent = this
@@ -688,7 +689,7 @@ namespace ALRINOR.Zeno.Framework
 
 
 				ReorderDataItems();
-				ProgressBarVisibilty = ZenoVisibility.Collapsed;
+				ProgressBarVisibilty = ZenoVisibility.Gone;
 			}
 			catch (Exception ex)
 			{
@@ -850,7 +851,7 @@ namespace ALRINOR.Zeno.Framework
 		{
 			try
 			{
-				if (result == DialogViewResult.Okay)
+				if (result == DialogViewResult.OK)
 				{
 					DeleteSelectedItems();
 				}
@@ -1208,7 +1209,7 @@ namespace ALRINOR.Zeno.Framework
 				{
 					try
 					{
-						if (e == DialogViewResult.Okay)
+						if (e == DialogViewResult.OK)
 						{
 							TryCreateFolder(vm.Text);
 						}

@@ -978,12 +978,12 @@ namespace ALRINOR.Zeno.Framework
                     SpatialReferences.IScalarReferenceFactory fac = new SpatialReferences.ScalarReferenceFactoryClass();
                     switch (UnitOfLength.Code)
                     {
-                        case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                        case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
-                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareFeetType);
+                        case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                        case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
+                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareFeet);
                             break;
                         default:
-                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareMetersType);
+                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareMeters);
                             break;
                     }
                 }
@@ -992,7 +992,7 @@ namespace ALRINOR.Zeno.Framework
             set
             {
                 // Only square units are accepted, and null is refused as well.
-                if (!(value is SpatialReferences.IScalarReferenceSquare))
+                if (!(value != null && value.TryCast<SpatialReferences.IScalarReferenceSquare>()))
                 {
                     throw new Java.Security.InvalidParameterException();
                 }
@@ -1028,7 +1028,7 @@ namespace ALRINOR.Zeno.Framework
                     {
                         SpatialReferences.IScalarReferenceFactory fac = new SpatialReferences.ScalarReferenceFactoryClass();
                         // The meters default is returned without being stored.
-                        val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceMetersType);
+                        val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitMeters);
                     }
                 }
                 return (SpatialReferences.IScalarReference)val;
@@ -1036,7 +1036,7 @@ namespace ALRINOR.Zeno.Framework
             set
             {
                 // Only linear units are accepted, and null is refused as well.
-                if (!(value is SpatialReferences.IScalarReferenceLinear))
+                if (!(value != null && value.TryCast<SpatialReferences.IScalarReferenceLinear>()))
                 {
                     throw new Java.Security.InvalidParameterException();
                 }
@@ -1050,12 +1050,12 @@ namespace ALRINOR.Zeno.Framework
                 // after setting the distance unit we handle dependencies to the other unit types
                 switch (m_unitOfLength.Code)
                 {
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorMetersCode:
-                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareMetersType);
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitMeters:
+                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareMeters);
                         break;
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
-                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareFeetType);
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
+                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareFeet);
                         break;
                 }
             }
@@ -1074,8 +1074,8 @@ namespace ALRINOR.Zeno.Framework
                 // returns null.
                 switch (eType)
                 {
-                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceLinearType: aRetVal = UnitOfLength; break;
-                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareType: aRetVal = UnitOfArea; break;
+                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefLength: aRetVal = UnitOfLength; break;
+                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefAreas: aRetVal = UnitOfArea; break;
                 }
             }
             catch (Exception ex)
@@ -1090,8 +1090,8 @@ namespace ALRINOR.Zeno.Framework
             // Other types are ignored. Units of the wrong kind throw from the property setters.
             switch (eType)
             {
-                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceLinearType: UnitOfLength = Unit; break;
-                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareType: UnitOfArea = Unit; break;
+                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefLength: UnitOfLength = Unit; break;
+                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefAreas: UnitOfArea = Unit; break;
             }
         }
 
@@ -1115,8 +1115,8 @@ namespace ALRINOR.Zeno.Framework
                 // abbreviation.
                 switch (m_unitOfLength.Code)
                 {
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
                         bAutoFormat = false;
                         dFactCM = 1;
                         dVal /= m_unitOfLength.ConversionFactor;

@@ -6,7 +6,7 @@ namespace ALRINOR.Zeno.Framework
     /// <summary>
     /// View Model interface for a dialog
     /// </summary>
-    public interface IDialogViewModel
+    public interface IDialogViewModel : IDialogEvents
     {
         /// <summary>
         /// Gets or sets the title of the dialog

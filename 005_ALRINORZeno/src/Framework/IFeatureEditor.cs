@@ -9,7 +9,7 @@ namespace ALRINOR.Zeno.Framework
     /// <summary>
     /// This interface defines a feature editor
     /// </summary>
-    public interface IFeatureEditor
+    public interface IFeatureEditor : IFeatureEditorEvents
     {
         /// <summary>
         /// Returns the position that is currently activated

@@ -5,7 +5,7 @@ namespace ALRINOR.Zeno.Framework
     /// <summary>
     /// Interface ILicenseFileController
     /// </summary>
-    public interface ILicenseFileController
+    public interface ILicenseFileController : ILicenseFileControllerEvents
     {
         /// <summary>
         /// Adds the license.

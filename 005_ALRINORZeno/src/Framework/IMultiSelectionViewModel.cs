@@ -6,7 +6,7 @@ namespace ALRINOR.Zeno.Framework
 	/// Commands a list view binds to for selecting, clearing, deleting and sharing several items at
 	/// once.
 	/// </summary>
-	public interface IMultiSelectionViewModel
+	public interface IMultiSelectionViewModel : IMultiSelectionViewModelEvents
 	{
         /// <summary>
         /// Gets the select items.

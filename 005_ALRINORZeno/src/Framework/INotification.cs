@@ -15,7 +15,7 @@ namespace ALRINOR.Zeno.Framework
     /// <summary>
     /// TimeStamp has no setter, so the implementation fixes when the notification was made.
     /// </summary>
-    public interface INotification
+    public interface INotification : INotificationMessageEvents
     {
         int ID { get; set; }
         string Title { get; set; }

@@ -3,7 +3,7 @@ namespace ALRINOR.Zeno.Framework
     /// <summary>
     /// Ordered notification list; Find looks one up by its ID, so IDs should be unique.
     /// </summary>
-    public interface INotificationManager
+    public interface INotificationManager : INotificationManagerEvents
     {
         int Count { get; }
         INotification this[int index] { get; }

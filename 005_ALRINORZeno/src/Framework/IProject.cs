@@ -11,7 +11,7 @@ namespace ALRINOR.Zeno.Framework
 	/// A field project: its map layers, storage, and the spatial reference and datum transformation
 	/// its data uses.
 	/// </summary>
-	public interface IProject
+	public interface IProject : IProjectEvents
 	{
         /// <summary>
         /// gets or sets the project's name

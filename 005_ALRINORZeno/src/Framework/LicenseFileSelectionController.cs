@@ -182,9 +182,9 @@ namespace ALRINOR.Zeno.Framework
                 // Types not listed keep the earlier result.
                 switch (info.License)
                 {
-                    case LicenseType.PERM:
+                    case LicenseType.Unlimited:
                     case LicenseType.EURO:
-                    case LicenseType.TRIAL:
+                    case LicenseType.Evaluation:
                     case LicenseType.DEV:
                         shouldAdd = true;
                         break;

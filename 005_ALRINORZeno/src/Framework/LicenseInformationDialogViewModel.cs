@@ -16,7 +16,7 @@ namespace ALRINOR.Zeno.Framework
             Title = Strings.LicenseShowTitle;
             // Both buttons close through InvokeOnClose; only the result passed to listeners
             // differs.
-            Apply = new MvxCommand(() => InvokeOnClose(DialogViewResult.Apply));
+            Apply = new MvxCommand(() => InvokeOnClose(DialogViewResult.OK));
             Cancel = new MvxCommand(() => InvokeOnClose(DialogViewResult.Cancel));
         }
 

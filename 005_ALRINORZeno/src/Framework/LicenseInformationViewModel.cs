@@ -38,7 +38,7 @@ namespace ALRINOR.Zeno.Framework
                 base.InitFromBundle(parameters);
 
                 ILicenseManager licenseManager = LicenseManager.GetInstance();
-                ProductType productType = ProductType.None;
+                ProductType productType = ProductType.Unknown;
                 // A missing or unparseable product type, or no licence for it, leaves Entries
                 // empty.
                 if (parameters.Data.ContainsKey(BundleParameters.ProductType) && Enum.TryParse<ProductType>(parameters.Data[BundleParameters.ProductType], out productType))
@@ -53,7 +53,7 @@ namespace ALRINOR.Zeno.Framework
 
                     // The maintenance row appears only on a device for which IsAlrinorDevice is
                     // true, and never for leasing, trial or subscription licences.
-                    bool showCPP = SystemInfo.IsAlrinorDevice() && !(info.License == LicenseType.LEASING || info.License == LicenseType.TRIAL || info.License == LicenseType.SUBSCRIPTION);
+                    bool showCPP = SystemInfo.IsAlrinorDevice() && !(info.License == LicenseType.LEASING || info.License == LicenseType.Evaluation || info.License == LicenseType.SUBSCRIPTION);
                     
                     // show the license and the maintenance expiry date seperately
                     if (info.MaintenanceInfo != null && showCPP)

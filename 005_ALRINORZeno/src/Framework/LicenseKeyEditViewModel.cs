@@ -74,7 +74,7 @@ namespace ALRINOR.Zeno.Framework
                         m_licenseFileController.AddLicense(LicenseKey);
 
                         Close(this);
-                        InvokeOnClosed(DialogViewResult.Apply);
+                        InvokeOnClosed(DialogViewResult.OK);
                     }
                 }
                 catch (Exception e)
@@ -108,7 +108,7 @@ namespace ALRINOR.Zeno.Framework
                     if (parameters.Data.ContainsKey(BundleParameters.ProductType))
                         m_licenseFileController.ProductType = (ProductType)Enum.Parse(typeof(ProductType), parameters.Data[BundleParameters.ProductType]);
                     else 
-                        m_licenseFileController.ProductType = ProductType.None;
+                        m_licenseFileController.ProductType = ProductType.Unknown;
 
                     // Only controllers implementing the events interface report progress and
                     // results here. Others add licences without notification.

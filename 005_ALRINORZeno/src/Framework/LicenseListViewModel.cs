@@ -2,6 +2,7 @@ using ALRINOR.Zeno.DataExchange.CloudStorage;
 using ALRINOR.Zeno.Utilities;
 using System;
 using System.Reflection;
+using System.Collections.Generic;
 using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.Framework
@@ -62,7 +63,7 @@ namespace ALRINOR.Zeno.Framework
                     };
 
                     ((ILicenseFileControllerEvents)m_fileSelectionController).OnLicensesAddFinished += 
-                        (string strSerial, bool bFinished) => { };
+                        (IEnumerable<ILicenseAddInfo> licenseInfo) => { };
                 }
             }
             catch (Exception ex)

@@ -183,7 +183,7 @@ namespace ALRINOR.Zeno.Framework
                 { "ILicenseFileController", m_licenseFileController.GetType().FullName },
                 { "ProductType", m_productType.ToString() }
             }));
-            ShowDialogViewModel(viewModel);
+            this.ShowDialogViewModel(viewModel);
         }
 
         private async void GetLicenseOnline()
@@ -444,7 +444,7 @@ namespace ALRINOR.Zeno.Framework
 
                 // Tests the controller's product type, which matches m_productType only when
                 // ProductType was in the bundle.
-                if (m_licenseFileController.ProductType != ProductType.None)
+                if (m_licenseFileController.ProductType != ProductType.Unknown)
                 {
                     m_showItem = new TwoLineListViewItem();
 

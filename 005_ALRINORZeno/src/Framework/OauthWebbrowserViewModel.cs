@@ -77,12 +77,16 @@ namespace ALRINOR.Zeno.Framework
                         {
                             OAuthenticationStatus status = m_cloudStorageClient.Authenticator.GetAuthenticationStateFromUrl(Url);
 
-                            // Only Fail and Deny end the flow; any other status leaves the page
+                            // Only a failure or a denial ends the flow; any other status leaves the page
                             // open.
                             switch (status)
                             {
-                                case OAuthenticationStatus.Fail:
-                                case OAuthenticationStatus.Deny:
+                                case OAuthenticationStatus.InvalidScope:
+                                case OAuthenticationStatus.ServerError:
+                                case OAuthenticationStatus.TemporarilyUnavailable:
+                                case OAuthenticationStatus.UnauthorizedClient:
+                                case OAuthenticationStatus.UnsupportedResponseType:
+                                case OAuthenticationStatus.AccessDenied:
                                     Close(this);
                                     if (m_errorReturnType != null)
                                     {

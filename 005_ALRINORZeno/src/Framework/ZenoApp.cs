@@ -50,7 +50,7 @@ namespace ALRINOR.Zeno.Framework
             {
                 Title = strTitle,
                 Message = strInfo,
-                CancelVisibility = ZenoVisibility.Collapsed,
+                CancelVisibility = ZenoVisibility.Gone,
                 AcceptButtonText = Strings.Ok
             };
 
@@ -60,14 +60,14 @@ namespace ALRINOR.Zeno.Framework
         public async static Task<DialogViewResult> ShowMessage(string strTitle, string strMessage,
                                                                string strAcceptText, string strCancelText)
 		{
-		    DialogViewResult result = DialogViewResult.NONE;
+		    DialogViewResult result = DialogViewResult.None;
 
             var pParameter = new ConfirmationDialogViewModel()
             {
                 Title = strTitle,
                 Message = strMessage,
-                OkVisibility = string.IsNullOrEmpty(strAcceptText) ? ZenoVisibility.Collapsed: ZenoVisibility.Visible,
-                CancelVisibility = string.IsNullOrEmpty(strCancelText) ? ZenoVisibility.Collapsed : ZenoVisibility.Visible,
+                OkVisibility = string.IsNullOrEmpty(strAcceptText) ? ZenoVisibility.Gone: ZenoVisibility.Visible,
+                CancelVisibility = string.IsNullOrEmpty(strCancelText) ? ZenoVisibility.Gone : ZenoVisibility.Visible,
                 AcceptButtonText = string.IsNullOrEmpty(strAcceptText) ? "" : strAcceptText,
                 CancelButtonText = string.IsNullOrEmpty(strCancelText) ? "" : strCancelText
             };

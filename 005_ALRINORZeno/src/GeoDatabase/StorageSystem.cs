@@ -65,7 +65,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 			try
 			{
 				// 1st find the feature name, the cached FC id will be used then
-				var fc = SearchFeatureClass(ftObj.ObjectClass.Name);
+				var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name);
 				// No feature class row means no link was ever stored for this class, since
 				// inserting a link creates it.
 				if(fc == null)
@@ -126,7 +126,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 			try
 			{
 				// 1st find the feature name, the cached FC id will be used then
-				var fc = SearchFeatureClass(ftObj.ObjectClass.Name);
+				var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name);
 				if(fc == null)
 				{
 					return 0;
@@ -164,7 +164,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 			try
 			{
 				// 1st find the feature name, the cached FC id will be used then
-				var fc = SearchFeatureClass(ftObj.ObjectClass.Name);
+				var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name);
 				if(fc == null)
 				{
 					return;
@@ -191,7 +191,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 			try
 			{
 				// 1st find the feature name, the cached FC id will be used then
-				var fc = SearchFeatureClass(ftObj.ObjectClass.Name);
+				var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name);
 				if(fc == null)
 				{
 					return;
@@ -213,7 +213,8 @@ namespace ALRINOR.Zeno.GeoDatabase
 				// and shift next entries
 				if(bVertexDeleted)
 				{
-					var pc = AppUtilities.GetShape(ftObj, null, null) as IPointCollection;	
+					var shape = AppUtilities.GetShape(ftObj, null, null);
+					var pc = shape != null && shape.TryCast<IPointCollection>() ? (IPointCollection)shape : null;	
 					// Shifts only when the index was not the last one. Example: 5 points and index
 					// 2 turn links 3 and 4 into 2 and 3.
 					if(pc != null && nVertexIndex < (pc.NumPoints - 1))
@@ -241,11 +242,12 @@ namespace ALRINOR.Zeno.GeoDatabase
 			{
 				// 1st find the feature name, the cached FC id will be used then
 				// create feature class name if not existing (true: add)
-				var fc = SearchFeatureClass(ftObj.ObjectClass.Name, true);
+				var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name, true);
 
 				// check if new vertex has been inserted
 				// and shift next entries
-                var pc = AppUtilities.GetShape(ftObj, null, null) as IPointCollection;
+                var shape = AppUtilities.GetShape(ftObj, null, null);
+                var pc = shape != null && shape.TryCast<IPointCollection>() ? (IPointCollection)shape : null;
                 var entry = new GDB_FVToSP(){FCID = fc.Id, FOID = ((IRow)ftObj).ObjId, FVID = nVertexIndex, SPID = nSurveyPtId};
 			    // Shift before inserting so index n is free for the new link. Example: inserting
 			    // at 1 in a 4-point shape moves links 1 and 2 to 2 and 3. An index at the end, or
@@ -287,7 +289,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 				{
 					// 1st find the feature name, the cached FC id will be used then
 					// create feature class name if not existing (true: add)
-					var fc = SearchFeatureClass(ftObj.ObjectClass.Name, true);
+					var fc = SearchFeatureClass(((IDataset)ftObj.ObjectClass).Name, true);
 
 					// Never shifts other vertices; only this vertex's link is added or replaced.
 					if(GetLinkedSurveyPointId(ftObj, nVertexIndex) == 0)

@@ -10,7 +10,7 @@ namespace ALRINOR.Zeno.Map
     /// <summary>
     /// IMap interface
     /// </summary>
-    public interface IMap
+    public interface IMap : IMapView, IMapGraphics, IMapGraphicEvents
     {
         /// <summary>
         /// gets the number of layers

@@ -7,7 +7,7 @@ namespace ALRINOR.Zeno.Map
 	/// <summary>
 	/// Interface IMapView
 	/// </summary>
-	public interface IMapView
+	public interface IMapView : IMapViewEvents
 	{
         /// <summary>
         /// gets the scale

@@ -9,6 +9,7 @@ namespace ALRINOR.Zeno.Framework
         /// OK is zero, the default value.
         /// </summary>
         OK,
-        Cancel
+        Cancel,
+        None
     }
 }

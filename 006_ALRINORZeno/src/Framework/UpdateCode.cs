@@ -18,6 +18,9 @@ namespace ALRINOR.Zeno.Framework
         ZenoMobile_W7,
         ZenoMobile_WEmbedded,
         ZenoMobile_CE,
-        ZenoMobile_Android
+        ZenoMobile_Android,
+        StakeoutApp,
+        ZenoConnectFirmware,
+        kGNSS
     }
 }
