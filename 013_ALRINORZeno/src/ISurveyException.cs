@@ -1,0 +1,9 @@
+namespace ALRINOR.Zeno
+{
+	/// <summary>
+	/// An error reported by a survey device.
+	/// </summary>
+	public interface ISurveyException
+	{
+	}
+}
