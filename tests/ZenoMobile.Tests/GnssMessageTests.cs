@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using ALRINOR.Zeno.Data;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.NMEA;
 using Xunit;
@@ -182,6 +183,43 @@ namespace ZenoMobile.Tests
 			Assert.Equal(0.031, gst.StdDevHeight);
 			gst.StdDevLat = 0.5;
 			Assert.Equal(0.5, Assert.IsType<GSTMessage>(NMEAMessage.CreateObject(gst.Message)).StdDevLat);
+		}
+	}
+}
+
+namespace ZenoMobile.Tests
+{
+	public class MdbStorageTests
+	{
+		[Fact]
+		public void StoredAntennaRecordIsFoundAgainAmongOtherRecords()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mdb");
+			var storage = new MdbDataStorage();
+			try
+			{
+				storage.Open(path);
+				Assert.True(storage.IsNew());
+				storage.Store(new AlrinorMdbJobRecord { strName = "Job 1" });
+				storage.Store(new AlrinorMdbAntennaTypeRecord { strAntennaName = "GG04", strIGSAntennaName = "LEIGG04", strAntennaSerialID = "123", fOffsetV = 0.25f });
+				storage.Flush();
+
+				AlrinorMdbRecord found;
+				Assert.True(storage.FindFirst(MdbRecordType.AntennaType, out found));
+				var antenna = Assert.IsType<AlrinorMdbAntennaTypeRecord>(found);
+				Assert.Equal("GG04", antenna.strAntennaName);
+				Assert.Equal("LEIGG04", antenna.strIGSAntennaName);
+				Assert.Equal(0.25f, antenna.fOffsetV);
+				Assert.False(storage.FindNext(out found));
+
+				// only antenna records can be read back
+				Assert.False(storage.FindFirst(MdbRecordType.Job, out found));
+			}
+			finally
+			{
+				storage.Close();
+				File.Delete(path);
+			}
 		}
 	}
 }

@@ -125,7 +125,7 @@ namespace ALRINOR.Zeno.Data
                 _buffer[i] = (byte)0;
             }
             Read(_buffer, 0, size);
-            int _max = (ec.GetType() == typeof(ASCIIEncoding)) ? 1 : 2;
+            int _max = (ec is ASCIIEncoding) ? 1 : 2;
             i = 0;
             int _zeroCount;
             for (_zeroCount = 0; (i < size) && (_zeroCount != _max); ++i)
