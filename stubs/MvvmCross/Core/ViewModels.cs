@@ -107,17 +107,20 @@ namespace MvvmCross.Core.ViewModels
 
 	public abstract class MvxMainThreadDispatchingObject
 	{
+		// the dispatcher comes with the setup; before it the action runs at once
 		protected void InvokeOnMainThread(Action action)
 		{
-			MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(action);
+			IMvxMainThreadDispatcher dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
+			if (dispatcher != null)
+				dispatcher.RequestMainThreadAction(action);
+			else
+				action();
 		}
 	}
 
 	public abstract class MvxNotifyPropertyChanged : MvxMainThreadDispatchingObject, INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged;
-
-		public bool ShouldAlwaysRaiseInpcOnUserInterfaceThread { get; set; } = true;
 
 		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
@@ -136,11 +139,8 @@ namespace MvvmCross.Core.ViewModels
 
 		public virtual void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
 		{
-			Action raise = () => PropertyChanged?.Invoke(this, changedArgs);
-			if (ShouldAlwaysRaiseInpcOnUserInterfaceThread)
-				InvokeOnMainThread(raise);
-			else
-				raise();
+			// 4.x raises property changes on the main thread
+			InvokeOnMainThread(() => PropertyChanged?.Invoke(this, changedArgs));
 		}
 
 		private static string GetPropertyName<T>(Expression<Func<T>> property)
