@@ -51,5 +51,17 @@ namespace ZenoMobile.Tests
 			RunToEnd(client.Download(remote, import, filter));
 			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(import, "parcels.kml")));
 		}
+
+		[Fact]
+		public void SignInPageRedirectGivesTokenOrRefusal()
+		{
+			var authenticator = DropBoxProvider.Instance.Authenticator;
+			Assert.StartsWith("https://www.dropbox.com/oauth2/authorize?client_id=", authenticator.GetAuthorizeUrl());
+			const string granted = "http://localhost/#access_token=tok-123&token_type=bearer&uid=42";
+			Assert.Equal(OAuthenticationStatus.Authenticated, authenticator.GetAuthenticationStateFromUrl(granted));
+			Assert.Equal("tok-123", authenticator.GetTokenFromUrl(granted));
+			Assert.Equal(OAuthenticationStatus.AccessDenied, authenticator.GetAuthenticationStateFromUrl("http://localhost/#error=access_denied&error_description=x"));
+			Assert.Equal(OAuthenticationStatus.InProgress, authenticator.GetAuthenticationStateFromUrl("https://www.dropbox.com/login"));
+		}
 	}
 }
