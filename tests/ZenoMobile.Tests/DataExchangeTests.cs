@@ -49,5 +49,40 @@ namespace ZenoMobile.Tests
 			Assert.Equal("dbf", File.ReadAllText(Path.Combine(back, "roads0.dbf")));
 			Assert.Equal(700000, new FileInfo(Path.Combine(back, "roads.shp")).Length);
 		}
+
+		// A connection that drops once, on its second write.
+		class DroppingStream : MemoryStream
+		{
+			int writes;
+			public override void Write(byte[] buffer, int offset, int count)
+			{
+				if (++writes == 2)
+					throw new IOException("connection lost");
+				base.Write(buffer, offset, count);
+			}
+		}
+
+		[Fact]
+		public void UploadPausedByALostConnectionResumesWhereItStopped()
+		{
+			string source = Path.Combine(NewFolder(), "survey.zip");
+			var content = Enumerable.Range(0, 1300000).Select(i => (byte)(i % 251)).ToArray();
+			File.WriteAllBytes(source, content);
+			var target = new DroppingStream();
+			var transfer = new UploadFileTransfer(target, new FileInfo(source), "/exports/survey.zip");
+			var paused = new ManualResetEventSlim();
+			var done = new ManualResetEventSlim();
+			transfer.OnTransferPaused += e => paused.Set();
+			transfer.OnTransferDone += e => done.Set();
+
+			transfer.Start();
+			Assert.True(paused.Wait(10000));
+			Assert.Equal(FileTransferStatus.Paused, transfer.Status);
+			Assert.Equal(512000, transfer.ProcessedBytes);
+
+			transfer.Resume();
+			Assert.True(done.Wait(10000));
+			Assert.Equal(content, target.ToArray());
+		}
 	}
 }
