@@ -102,6 +102,54 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void GeographicClassMeasuresOnTheEllipsoidAndProjectsInATransaction()
+		{
+			ISpatialReferenceFactory factory = new SpatialReferenceFactoryClass();
+			var wgs = factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326));
+			IProjection prj = factory.CreateProjection((int)alrinorProjectionType.alrinorUTMProjection);
+			((IUTMProjection)prj).ZoneNumber = 33;
+			((IUTMProjection)prj).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
+			var utm = factory.CreateProjectedCoordinateSystem("UTM 33N", prj, (IGeographicCoordinateSystem)wgs);
+
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPolygon;
+			geoDef.SpatialReference = wgs;
+			IFields fields = new FieldsClass();
+			IField area = (IField)new AutoShapeAreaFieldClass();
+			area.Name = "Area";
+			fields.AddField(area);
+			IField perimeter = (IField)new AutoShapeLengthFieldClass();
+			perimeter.Name = "Perimeter";
+			fields.AddField(perimeter);
+			IFeatureClass fc = Open(m_dir).CreateFeatureClass("Parcels", geoDef, fields);
+
+			var square = new PolygonClass();
+			foreach (var xy in new[] { (13.4, 52.5), (13.401, 52.5), (13.401, 52.501), (13.4, 52.501) })
+			{
+				var pt = new PointClass();
+				pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographicEllipsoidal, xy.Item1, xy.Item2);
+				((IPointCollection)square).AddPoint(pt);
+			}
+			IFeatureObject parcel = fc.CreateFeature();
+			parcel.Shape = square;
+			parcel.Save();
+			Assert.Equal(7556.75, (double)parcel.GetValue(0), 0);
+			Assert.Equal(358.373, (double)parcel.GetValue(1), 2);
+
+			var dataset = (IGeoDataset)fc;
+			var transaction = (ITransaction)fc;
+			transaction.Start();
+			dataset.Project(utm, null);
+			transaction.Abort();
+			Assert.Equal(13.4, dataset.Extent.LowerLeft.X, 9);
+			transaction.Start();
+			dataset.Project(utm, null);
+			transaction.Commit();
+			Assert.Equal(391390.731, dataset.Extent.LowerLeft.X, 2);
+			Assert.Equal(391390.731, ((IPointCollection)(IPolygon)fc.GetFeature(1).Shape).get_Point(0).X, 2);
+		}
+
+		[Fact]
 		public void TransactionAbortDropsWhatWasSavedInIt()
 		{
 			IFeatureClass fc = CreateRoads(Open(m_dir));
