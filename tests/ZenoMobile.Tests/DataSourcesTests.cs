@@ -5,6 +5,7 @@ using ALRINOR.Zeno;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 using Xunit;
 
@@ -190,6 +191,18 @@ namespace ZenoMobile.Tests
 			Assert.NotNull(cursor.NextObject());
 			Assert.Null(cursor.NextObject());
 			Assert.Throws<COMException>(() => factory.OpenWorkspace(m_dir, "site.dwg"));
+
+			// a drawing layer saved with the project reads its drawing again
+			var layer = new CadDrawingLayerClass();
+			((ICadDrawingLayer)layer).Workspace = cad;
+			var stm = new StreamClass();
+			StmUtil.SaveObject(stm, (IPersistStream)layer);
+			ulong pos;
+			stm.Seek(0, 0, out pos);
+			object obj;
+			StmUtil.LoadObject(stm, "ALRINOR.Zeno.MapRenderEngine.dll", out obj);
+			cursor = ((ICadDrawingLayer)(CadDrawingLayerClass)obj).Workspace.Search(null, false);
+			Assert.NotNull(cursor.NextObject());
 		}
 	}
 }

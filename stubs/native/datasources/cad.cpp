@@ -45,7 +45,7 @@ public:
 class CadWorkspace : public Dataset
 {
 public:
-	OBJECT_CLASS("CadWorkspace", "IWorkspace ICadWorkspace IAutoCADWorkspace IDataset IGeoDataset IGeoDatasetEdit")
+	OBJECT_CLASS("CadWorkspace", "IWorkspace ICadWorkspace IAutoCADWorkspace IDataset IGeoDataset IGeoDatasetEdit" PERSIST_IFACES)
 	ustring folder, file;
 	std::vector<Ref<CadObject>> objects;
 	std::map<std::string, Ref<CadDataset>> datasets;
@@ -91,7 +91,33 @@ public:
 		return S_OK;
 	}
 	HRESULT Read(const std::string& path);
+	std::string Path() const
+	{
+		std::string f = ToUtf8(folder), n = ToUtf8(file);
+		return n.empty() ? f : (f.empty() || f.back() == '/' ? f : f + "/") + n;
+	}
+	// A layer's drawing persists as its file and spatial reference, and is read again on loading.
+	HRESULT Save(Stream& s) const override
+	{
+		s.PutString(folder), s.PutString(file);
+		PutObjectSafe(s, sr.get());
+		PutObjectSafe(s, trf.get());
+		return S_OK;
+	}
+	HRESULT Load(Stream& s) override
+	{
+		if (!s.GetString(folder) || !s.GetString(file))
+			return E_FAIL;
+		Ref<Object> r, t;
+		GetObjectSafe(s, r);
+		GetObjectSafe(s, t);
+		objects.clear(), datasets.clear();
+		Read(Path());
+		trf = t;
+		return SetSpatialReference(r.get());
+	}
 };
+REGISTER_CLASS(CadWorkspace, CadWorkspace)
 
 Object* CadDataset::Workspace() const
 {
@@ -276,7 +302,6 @@ HRESULT CadWorkspace::Read(const std::string& path)
 		if (!d)
 		{
 			d = Ref<CadDataset>::Adopt(new CadDataset());
-			d->ws = Ref<CadWorkspace>(this);
 			d->layer = o->layer;
 			d->shapeType = o->shapeType;
 		}
@@ -288,22 +313,17 @@ HRESULT CadWorkspace::Read(const std::string& path)
 
 HRESULT OpenCadWorkspace(const ustring& folder, const ustring& file, void** pp)
 {
-	std::string f = ToUtf8(folder), n = ToUtf8(file);
-	std::string path = n.empty() ? f : (f.empty() || f.back() == '/' ? f : f + "/") + n;
-	std::string lower = path;
+	CadWorkspace* w = new CadWorkspace();
+	Ref<CadWorkspace> keep = Ref<CadWorkspace>::Adopt(w);
+	w->folder = folder, w->file = file;
+	std::string path = w->Path(), lower = path;
 	for (auto& c : lower)
 		c = (char)tolower(c);
 	if (lower.size() < 4 || lower.compare(lower.size() - 4, 4, ".dxf") != 0)
 		return E_FAIL; // DWG and anything else: not readable here
-	CadWorkspace* w = new CadWorkspace();
-	Ref<CadWorkspace> keep = Ref<CadWorkspace>::Adopt(w);
-	w->folder = folder, w->file = file;
 	HRESULT hr = w->Read(path);
 	if (hr != S_OK)
 		return hr;
-	// the datasets hold their workspace: break the cycle by letting the workspace own them only
-	for (auto& d : w->datasets)
-		d.second->ws = Ref<CadWorkspace>();
 	return OutObject(pp, w);
 }
 
