@@ -3,7 +3,9 @@
 // read into CAD objects, grouped in datasets by layer; a DWG drawing cannot be read here and is
 // refused with E_FAIL.
 #include "datasources.h"
+#include "bag.h"
 #include <cmath>
+#include <cstdlib>
 #include <fstream>
 
 extern "C" HRESULT IGeometry_Project(void* ip, void* sr, void* trf);
@@ -413,7 +415,26 @@ EXPORT HRESULT ICadWorkspace_GetObjectClass(void* ip, void* symbol, void** pp)
 EXPORT HRESULT ICadWorkspace_GetSupportedSymbols(void* ip, int32_t shapeType, void** pp)
 {
 	CWS(w);
-	return OutNew(pp, new Cursor("IEnumSymbol"));
+	Cursor* c = new Cursor("IEnumSymbol");
+	Ref<Cursor> keep = Ref<Cursor>::Adopt(c);
+	// the point symbols AutoCAD draws (PDMODE: a figure, plus 32 a circle, 64 a square) with an image
+	for (int figure = 0; shapeType == geomPoint && g_pointSymbolFile && figure <= 4; figure++)
+		for (int frame : {0, 32, 64, 96})
+		{
+			char* file = g_pointSymbolFile(figure + frame, 0xFF000000);
+			std::string path = file ? file : "";
+			free(file);
+			Bag* symbol = As<Bag>(CreateObject("ImagePointSymbolClass"));
+			if (path.empty() || !symbol)
+			{
+				if (symbol)
+					symbol->Release();
+				continue;
+			}
+			symbol->strs["Image"] = FromUtf8(path);
+			c->items.push_back(Ref<Object>::Adopt(symbol));
+		}
+	return OutObject(pp, c);
 }
 
 EXPORT HRESULT ICadWorkspace_Search(void* ip, void* filter, BOOL recycling, void** pp)

@@ -205,6 +205,9 @@ typedef int (*SrToPrj)(void* sr, const char* file);
 typedef int (*PrjToSr)(const char* file, void** sr);
 extern SrToPrj g_srToPrj;
 extern PrjToSr g_prjToSr;
+// The C# image (PNG path) of an AutoCAD point symbol (PDMODE) in a colour; the string is ours to free.
+typedef char* (*PointSymbolFile)(int id, uint32_t argb);
+extern PointSymbolFile g_pointSymbolFile;
 
 // Date now as an OLE automation date (local time).
 double OleNow();

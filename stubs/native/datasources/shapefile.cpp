@@ -13,8 +13,7 @@
 
 SrToPrj g_srToPrj = nullptr;
 PrjToSr g_prjToSr = nullptr;
-typedef const char* (*PointSymbolFile)(int id, uint32_t argb);
-static PointSymbolFile g_pointSymbolFile = nullptr;
+PointSymbolFile g_pointSymbolFile = nullptr;
 
 EXPORT void RegisterConversionMethods(SrToPrj toPrj, PrjToSr toSr)
 {
