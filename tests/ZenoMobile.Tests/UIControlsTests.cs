@@ -4,6 +4,9 @@ using ALRINOR.Zeno.UIControls.Platform.Android;
 using ALRINOR.Zeno.UIControls;
 using Android.Graphics;
 using Android.Views;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
+using MvvmCross.Platform;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -51,6 +54,37 @@ namespace ZenoMobile.Tests
 			Assert.True(Touch(MotionEventActions.Down, 300, 450));
 			Assert.Equal(0x7Fu, chosen[6] >> 24);
 			Assert.False(Touch(MotionEventActions.Down, 505, 450));
+		}
+
+		public class TabViewModel : MvxViewModel { }
+		public class TabView : Android.App.Activity { }
+
+		[Fact]
+		public void TabIndicatorsNearTheCurrentTabStayVisible()
+		{
+			if (!Mvx.CanResolve<IMvxViewsContainer>())
+				Mvx.RegisterSingleton<IMvxViewsContainer>(new MvxViewsContainer());
+			Mvx.Resolve<IMvxViewsContainer>().Add(typeof(TabViewModel), typeof(TabView));
+			var tabs = new TabHostControl(new Android.App.Activity());
+			foreach (var title in new[] { "Map", "Layers", "Features", "Notifications", "Survey" })
+				tabs.AddTab<TabViewModel>(new MvxBundle(new Dictionary<string, string> { { TabHostControl.BundleParameters.TITLE, title } }));
+			List<string> Visible()
+			{
+				var visible = new List<string>();
+				for (int i = 0; i < tabs.TabWidget.ChildCount; i++)
+					if (tabs.TabWidget.GetChildAt(i).Visibility == ViewStates.Visible)
+						visible.Add(tabs.TabWidget.GetChildAt(i).Tag.ToString());
+				return visible;
+			}
+
+			// The first and last tabs show two neighbours, the others one on each side.
+			tabs.CurrentTab = 4;
+			Assert.Equal(new[] { "Features", "Notifications", "Survey" }, Visible());
+			tabs.CurrentTab = 2;
+			Assert.Equal(new[] { "Layers", "Features", "Notifications" }, Visible());
+			tabs.CurrentTab = 0;
+			Assert.Equal(new[] { "Map", "Layers", "Features" }, Visible());
+			Assert.Same(tabs.CurrentView, tabs.ActiveView);
 		}
 	}
 }
