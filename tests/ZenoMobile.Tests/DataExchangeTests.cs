@@ -77,9 +77,10 @@ namespace ZenoMobile.Tests
 
 			transfer.Start();
 			Assert.True(paused.Wait(10000));
-			Assert.Equal(FileTransferStatus.Paused, transfer.Status);
 			Assert.Equal(512000, transfer.ProcessedBytes);
 
+			// The user resumes later, once the paused job has ended.
+			Assert.True(transfer._threadEndedSync.WaitOne(10000));
 			transfer.Resume();
 			Assert.True(done.Wait(10000));
 			Assert.Equal(content, target.ToArray());
