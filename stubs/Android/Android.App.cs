@@ -177,6 +177,31 @@ namespace Android.App
 		public virtual void OnCreate() { }
 		public virtual void OnTerminate() { }
 		public virtual void OnLowMemory() { }
+
+		static readonly List<IActivityLifecycleCallbacks> lifecycleCallbacks = new List<IActivityLifecycleCallbacks>();
+
+		public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Add(callback); }
+		public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Remove(callback); }
+
+		internal static void Notify(Action<IActivityLifecycleCallbacks> call)
+		{
+			IActivityLifecycleCallbacks[] targets;
+			lock (lifecycleCallbacks)
+				targets = lifecycleCallbacks.ToArray();
+			foreach (var t in targets)
+				call(t);
+		}
+
+		public interface IActivityLifecycleCallbacks : IJavaObject
+		{
+			void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+			void OnActivityStarted(Activity activity);
+			void OnActivityResumed(Activity activity);
+			void OnActivityPaused(Activity activity);
+			void OnActivityStopped(Activity activity);
+			void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+			void OnActivityDestroyed(Activity activity);
+		}
 	}
 
 	public class Activity : ContextWrapper
@@ -267,6 +292,7 @@ namespace Android.App
 			lock (gate)
 				stack.Add(activity);
 			activity.OnCreate(null);
+			Application.Notify(c => c.OnActivityCreated(activity, null));
 			if (activity.IsFinishing)
 			{
 				activity.Destroy(true);
@@ -274,11 +300,12 @@ namespace Android.App
 				return;
 			}
 			activity.OnStart();
+			Application.Notify(c => c.OnActivityStarted(activity));
 			activity.OnPostCreate(null);
 			activity.PerformResume();
 			if (previous != null)
 			{
-				previous.OnStop();
+				previous.PerformStop();
 				bool noHistory = intent.Flags.HasFlag(ActivityFlags.NoHistory) && false
 					|| previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
 					|| previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
@@ -293,6 +320,7 @@ namespace Android.App
 				return;
 			resumed = false;
 			OnPause();
+			Application.Notify(c => c.OnActivityPaused(this));
 		}
 
 		void PerformResume()
@@ -301,11 +329,18 @@ namespace Android.App
 				return;
 			resumed = true;
 			OnResume();
+			Application.Notify(c => c.OnActivityResumed(this));
 			OnPostResume();
 			if (!Window.DecorView.IsAttachedToWindow)
 				Window.Attach();
 			if (optionsMenu == null)
 				BuildOptionsMenu();
+		}
+
+		void PerformStop()
+		{
+			OnStop();
+			Application.Notify(c => c.OnActivityStopped(this));
 		}
 
 		void BuildOptionsMenu()
@@ -341,13 +376,16 @@ namespace Android.App
 				{
 					previous.OnRestart();
 					previous.OnStart();
+					Application.Notify(c => c.OnActivityStarted(previous));
 					previous.PerformResume();
 				}
 			}
-			OnStop();
+			PerformStop();
 			destroyed = true;
 			OnDestroy();
+			FragmentManager.RemoveAll();
 			Window.Detach();
+			Application.Notify(c => c.OnActivityDestroyed(this));
 			Log.Info("ActivityManager", "Destroyed " + GetType().FullName);
 		}
 
@@ -717,6 +755,12 @@ namespace Android.App
 			if (!fragments.Remove(fragment))
 				return;
 			fragment.Remove();
+		}
+
+		internal void RemoveAll()
+		{
+			foreach (var f in fragments.ToList())
+				Remove(f);
 		}
 
 		internal void Replace(int containerId, Fragment fragment, string tag)

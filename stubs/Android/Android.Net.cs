@@ -112,6 +112,12 @@ namespace Android.Provider
 			public static class Media
 			{
 				public static Android.Net.Uri ExternalContentUri { get { return Android.Net.Uri.Parse("content://media/external/images/media"); } }
+
+				public static class InterfaceConsts
+				{
+					public const string Data = "_data";
+					public const string DisplayName = "_display_name";
+				}
 			}
 		}
 	}
