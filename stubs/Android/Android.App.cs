@@ -142,6 +142,38 @@ namespace Android.App
 		public static string VersionName { get { return Attr("versionName", "1.0"); } }
 		public static int VersionCode { get { return int.TryParse(Attr("versionCode", "1"), out var v) ? v : 1; } }
 
+		/// <summary>The class of this program an implicit intent names: a component of the manifest
+		/// (service or activity) with an intent filter for the action, else a class whose
+		/// [Service]/[Activity] Name is the action.</summary>
+		public static Type Resolve(string action, bool service)
+		{
+			if (string.IsNullOrEmpty(action))
+				return null;
+			string name = null;
+			var app = Doc?.Root?.Element("application");
+			if (app != null)
+				name = app.Elements(service ? "service" : "activity")
+					.Where(c => c.Elements("intent-filter").Elements("action").Any(a => (string)a.Attribute(android + "name") == action))
+					.Select(c => (string)c.Attribute(android + "name")).FirstOrDefault();
+			if (name != null && name.StartsWith("."))
+				name = Package + name;
+			return FindComponent(name ?? action, service);
+		}
+
+		static Type FindComponent(string name, bool service)
+		{
+			var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+				.Where(t => !t.IsAbstract && (service ? typeof(Service) : typeof(Activity)).IsAssignableFrom(t));
+			foreach (var t in types)
+			{
+				var declared = service ? t.GetCustomAttribute<ServiceAttribute>()?.Name : t.GetCustomAttribute<ActivityAttribute>()?.Name;
+				if (declared == name || t.FullName == name)
+					return t;
+			}
+			return null;
+		}
+
 		public static Bundle MetaData
 		{
 			get
@@ -250,7 +282,7 @@ namespace Android.App
 
 		internal static void Start(Context from, Intent intent, int requestCode)
 		{
-			var type = intent.ComponentType;
+			var type = intent.ComponentType ?? AppManifest.Resolve(intent.Action, false);
 			if (type == null || !typeof(Activity).IsAssignableFrom(type))
 			{
 				Log.Info("ActivityManager", "No activity here handles " + (intent.Action ?? intent.Component?.ClassName) + " " + intent.DataString);

@@ -425,23 +425,34 @@ namespace Android.Content
 		/// <summary>Starts the activity the intent names (see Activity).</summary>
 		public virtual void StartActivity(Intent intent) { Activity.Start(this, intent, -1); }
 
+		static Type ServiceType(Intent intent)
+		{
+			var type = intent.ComponentType ?? AppManifest.Resolve(intent.Action, true);
+			return type != null && typeof(Service).IsAssignableFrom(type) ? type : null;
+		}
+
+		/// <summary>Starts the service the intent names: created if not running, then OnStartCommand,
+		/// on the main loop. Null when no service of this program answers the intent.</summary>
 		public virtual ComponentName StartService(Intent service)
 		{
-			var s = GetService(service);
-			s?.OnStartCommand(service, 0, 1);
-			return service.Component;
+			var type = ServiceType(service);
+			if (type == null)
+				return null;
+			Looper.PostToMainThread(() => GetService(type).OnStartCommand(service, 0, 1));
+			return new ComponentName(PackageName, type.FullName);
 		}
 
 		public virtual bool StopService(Intent name)
 		{
+			var type = ServiceType(name);
 			Service s;
 			lock (services)
 			{
-				if (name.ComponentType == null || !services.TryGetValue(name.ComponentType, out s))
+				if (type == null || !services.TryGetValue(type, out s))
 					return false;
-				services.Remove(name.ComponentType);
+				services.Remove(type);
 			}
-			s.OnDestroy();
+			Looper.PostToMainThread(s.OnDestroy);
 			return true;
 		}
 
@@ -452,17 +463,14 @@ namespace Android.Content
 					services.Remove(s.GetType());
 		}
 
-		Service GetService(Intent intent)
+		static Service GetService(Type type)
 		{
-			var type = intent.ComponentType;
-			if (type == null || !typeof(Service).IsAssignableFrom(type))
-				return null;
 			Service s;
 			lock (services)
 			{
 				if (services.TryGetValue(type, out s))
 					return s;
-				s = (Service)Activator.CreateInstance(type);
+				s = (Service)Activator.CreateInstance(type, true);
 				services[type] = s;
 			}
 			s.OnCreate();
@@ -471,22 +479,31 @@ namespace Android.Content
 
 		readonly Dictionary<IServiceConnection, Service> bound = new Dictionary<IServiceConnection, Service>();
 
+		/// <summary>Binds to the service (created if needed); the connection hears of it on the main loop.</summary>
 		public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags)
 		{
-			var s = GetService(service);
-			if (s == null)
+			var type = ServiceType(service);
+			if (type == null)
 				return false;
-			bound[conn] = s;
-			var binder = s.OnBind(service);
-			conn.OnServiceConnected(service.Component, binder);
+			Looper.PostToMainThread(() =>
+			{
+				var s = GetService(type);
+				lock (bound)
+					bound[conn] = s;
+				conn.OnServiceConnected(new ComponentName(PackageName, type.FullName), s.OnBind(service));
+			});
 			return true;
 		}
 
 		public virtual void UnbindService(IServiceConnection conn)
 		{
-			if (!bound.TryGetValue(conn, out var s))
-				return;
-			bound.Remove(conn);
+			Service s;
+			lock (bound)
+			{
+				if (!bound.TryGetValue(conn, out s))
+					return;
+				bound.Remove(conn);
+			}
 			s.OnUnbind(new Intent(this, s.GetType()));
 		}
 
