@@ -140,7 +140,7 @@ namespace ALRINOR.Zeno.Ports
 
         public override void WriteBytes(byte[] byBuffer, int nOffset, int nCount)
         {
-            _tcpClient.GetStream().Write(byBuffer, nOffset, byBuffer.Length);
+            _tcpClient.GetStream().Write(byBuffer, nOffset, nCount);
         }
 
         public override void WriteLine(string strText)

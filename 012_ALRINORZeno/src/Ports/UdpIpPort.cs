@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.Ports
         public override void WriteBytes(byte[] byBuffer, int nOffset, int nCount)
         {
             if (nOffset >0) throw new NotSupportedException("offset is not supported");
-            this._udpClient.Send(byBuffer, byBuffer.Length,_endpoint);
+            this._udpClient.Send(byBuffer, nCount,_endpoint);
         }
 
         public override void WriteLine(string strText)

@@ -1,0 +1,53 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using ALRINOR.Zeno.GNSS.NMEA;
+using ALRINOR.Zeno.Ports;
+using Xunit;
+
+namespace ZenoMobile.Tests
+{
+	public class PortTests
+	{
+		[Fact]
+		public void TcpPortReadsTheReceiversLinesAndWritesWhatItIsGiven()
+		{
+			// the port number of the code is a short: listen below 32768
+			TcpListener listener = null;
+			for (int p = 20000 + new Random().Next(10000); listener == null; p++)
+			{
+				try { listener = new TcpListener(IPAddress.Loopback, p); listener.Start(); }
+				catch (SocketException) { listener = null; }
+			}
+			try
+			{
+				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);
+				port.Open();
+				using (TcpClient receiver = listener.AcceptTcpClient())
+				{
+					NetworkStream stream = receiver.GetStream();
+					byte[] lines = Encoding.ASCII.GetBytes("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,545.4,M,46.9,M,1,0123*73\rPART");
+					stream.Write(lines, 0, lines.Length);
+					for (int i = 0; i < 200 && port.BytesToRead < lines.Length; i++) Thread.Sleep(10);
+
+					string line = port.ReadLine();
+					Assert.Equal(48.1173, Assert.IsType<GGAMessage>(NMEAMessage.CreateObject(line)).Latitude, 6);
+					Assert.Null(port.ReadLine());               // "PART" has no line end yet
+
+					port.WriteBytes(new byte[] { 1, 2, 3, 4 }, 1, 2);
+					byte[] got = new byte[4];
+					stream.ReadTimeout = 2000;
+					Assert.Equal(2, stream.Read(got, 0, 4));
+					Assert.Equal(new byte[] { 2, 3 }, new[] { got[0], got[1] });
+				}
+				port.Close();
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
