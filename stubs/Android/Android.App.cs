@@ -120,7 +120,7 @@ namespace Android.App
 				if (!read)
 				{
 					read = true;
-					foreach (var path in new[] { Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml") })
+					foreach (var path in new[] { Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Resources", "AndroidManifest.xml") })
 						if (File.Exists(path))
 						{
 							try { doc = XDocument.Load(path); }

@@ -2,6 +2,7 @@
 // (LockPixels hands it to SkiaSharp); Canvas keeps its size and draws nothing.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Android.Content.Res;
 using Android.Runtime;
@@ -163,15 +164,62 @@ namespace Android.Graphics
 		}
 	}
 
-	/// <summary>Decoding: resources give a blank 48 x 48 placeholder (the art is not here); files and
-	/// bytes give null where the format is not read.</summary>
+	/// <summary>Decoding gives a blank bitmap of the image's size (PNG sizes are read from the file;
+	/// a drawable resource is Resources/drawable*/NAME.png next to the program; other images and
+	/// missing art are 48 x 48).</summary>
 	public class BitmapFactory : Java.Lang.Object
 	{
-		public static Bitmap DecodeResource(Resources res, int id) { return Bitmap.CreateBitmap(48, 48, Bitmap.Config.Argb8888); }
+		const int PlaceholderSize = 48;
+
+		static Bitmap Blank(byte[] header)
+		{
+			// PNG: signature, then the IHDR chunk with width and height (big-endian) at 16 and 20
+			if (header != null && header.Length >= 24 && header[0] == 0x89 && header[1] == (byte)'P' && header[2] == (byte)'N' && header[3] == (byte)'G')
+			{
+				int w = header[16] << 24 | header[17] << 16 | header[18] << 8 | header[19];
+				int h = header[20] << 24 | header[21] << 16 | header[22] << 8 | header[23];
+				if (w > 0 && h > 0 && (long)w * h <= 64L * 1024 * 1024)
+					return Bitmap.CreateBitmap(w, h, Bitmap.Config.Argb8888);
+			}
+			return Bitmap.CreateBitmap(PlaceholderSize, PlaceholderSize, Bitmap.Config.Argb8888);
+		}
+
+		static byte[] Header(string path)
+		{
+			using (var f = System.IO.File.OpenRead(path))
+			{
+				var b = new byte[24];
+				int n = f.Read(b, 0, b.Length);
+				return n == b.Length ? b : null;
+			}
+		}
+
+		public static Bitmap DecodeResource(Resources res, int id)
+		{
+			var name = Android.Views.ResourceNames.NameOf("Drawable", id);
+			var root = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+			if (name != null && System.IO.Directory.Exists(root))
+				foreach (var dir in System.IO.Directory.GetDirectories(root, "drawable*").OrderBy(d => d.Length))
+				{
+					var path = System.IO.Path.Combine(dir, name + ".png");
+					if (System.IO.File.Exists(path))
+						return Blank(Header(path));
+				}
+			return Blank(null);
+		}
+
 		public static Bitmap DecodeResource(Resources res, int id, Options opts) { return DecodeResource(res, id); }
-		public static Bitmap DecodeFile(string pathName) { return System.IO.File.Exists(pathName) ? Bitmap.CreateBitmap(48, 48, Bitmap.Config.Argb8888) : null; }
-		public static Bitmap DecodeByteArray(byte[] data, int offset, int length) { return data == null || length == 0 ? null : Bitmap.CreateBitmap(48, 48, Bitmap.Config.Argb8888); }
-		public static Bitmap DecodeStream(System.IO.Stream stream) { return stream == null ? null : Bitmap.CreateBitmap(48, 48, Bitmap.Config.Argb8888); }
+		public static Bitmap DecodeFile(string pathName) { return System.IO.File.Exists(pathName) ? Blank(Header(pathName)) : null; }
+		public static Bitmap DecodeByteArray(byte[] data, int offset, int length) { return data == null || length == 0 ? null : Blank(data.Skip(offset).Take(Math.Min(length, 24)).ToArray()); }
+
+		public static Bitmap DecodeStream(System.IO.Stream stream)
+		{
+			if (stream == null)
+				return null;
+			var b = new byte[24];
+			int n = stream.Read(b, 0, b.Length);
+			return Blank(n == b.Length ? b : null);
+		}
 
 		public class Options : Java.Lang.Object
 		{

@@ -999,6 +999,8 @@ namespace Android.Views
 				throw new Resources.NotFoundException("Resource ID #0x" + resource.ToString("x") + " is no layout");
 			var path = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".xml");
 			if (!File.Exists(path))
+				path = System.IO.Path.ChangeExtension(path, ".axml");
+			if (!File.Exists(path))
 				throw new Resources.NotFoundException("Layout file not found: " + path);
 			return Inflate(XDocument.Load(path).Root, root, attachToRoot);
 		}
@@ -1196,29 +1198,41 @@ namespace Android.Views
 		}
 	}
 
-	/// <summary>Resource names and ids, read from the Resource classes of the loaded assemblies.</summary>
+	/// <summary>Resource names and ids, read from the Resource classes of the loaded assemblies
+	/// (the app's constants first, then the libraries' fields).</summary>
 	public static class ResourceNames
 	{
-		static readonly Dictionary<string, Dictionary<string, int>> byName = new Dictionary<string, Dictionary<string, int>>();
+		sealed class Kind
+		{
+			public readonly Dictionary<string, int> ByName = new Dictionary<string, int>();
+			public readonly Dictionary<int, string> ById = new Dictionary<int, string>();
+		}
+
+		static readonly Dictionary<string, Kind> kinds = new Dictionary<string, Kind>();
 		static readonly object gate = new object();
 		static int nextId = 0x7f0f0000;
 
-		static Dictionary<string, int> Table(string kind)
+		static Kind Table(string kind)
 		{
 			lock (gate)
 			{
-				if (byName.TryGetValue(kind, out var table))
+				if (kinds.TryGetValue(kind, out var table))
 					return table;
-				table = new Dictionary<string, int>();
+				table = new Kind();
 				var fields = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
 					.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
 					.Where(t => t.IsNested && t.Name == kind && t.DeclaringType.Name == "Resource")
 					.SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
-					.OrderBy(f => f.IsLiteral ? 0 : 1);
+					.OrderBy(f => f.IsLiteral ? 0 : 1).ToList();
 				foreach (var f in fields)
-					if (!table.ContainsKey(f.Name))
-						table[f.Name] = f.IsLiteral ? (int)f.GetRawConstantValue() : (int)f.GetValue(null);
-				byName[kind] = table;
+				{
+					int id = f.IsLiteral ? (int)f.GetRawConstantValue() : (int)f.GetValue(null);
+					if (!table.ByName.ContainsKey(f.Name))
+						table.ByName[f.Name] = id;
+					if (!table.ById.ContainsKey(id))
+						table.ById[id] = f.Name;
+				}
+				kinds[kind] = table;
 				return table;
 			}
 		}
@@ -1228,7 +1242,7 @@ namespace Android.Views
 		{
 			var table = Table(kind);
 			lock (gate)
-				return table.FirstOrDefault(kv => kv.Value == id).Key;
+				return table.ById.TryGetValue(id, out var name) ? name : null;
 		}
 
 		/// <summary>The id of "@+id/name", "@id/name", "@layout/name" or "name"; a new id for a
@@ -1239,8 +1253,11 @@ namespace Android.Views
 			var table = Table(kind);
 			lock (gate)
 			{
-				if (!table.TryGetValue(name, out var id))
-					table[name] = id = nextId++;
+				if (!table.ByName.TryGetValue(name, out var id))
+				{
+					table.ByName[name] = id = nextId++;
+					table.ById[id] = name;
+				}
 				return id;
 			}
 		}
