@@ -575,6 +575,48 @@ namespace Android.App
 		}
 	}
 
+	/// <summary>Runs code on the main thread for a test and waits for the main loop to settle.</summary>
+	public class Instrumentation : Java.Lang.Object
+	{
+		/// <summary>Runs the action on the main thread and waits for it (its exception is rethrown).</summary>
+		public void RunOnMainSync(Action action)
+		{
+			if (Looper.IsMainThread || !Looper.IsMainLoopRunning)
+			{
+				action();
+				return;
+			}
+			Exception error = null;
+			using (var done = new System.Threading.ManualResetEventSlim())
+			{
+				new Handler(Looper.MainLooper).Post(() =>
+				{
+					try { action(); }
+					catch (Exception e) { error = e; }
+					finally { done.Set(); }
+				});
+				done.Wait();
+			}
+			if (error != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+		}
+
+		/// <summary>Waits until the main loop has no message due (runs them here when no thread runs the loop).</summary>
+		public void WaitForIdleSync()
+		{
+			if (!Looper.IsMainLoopRunning)
+			{
+				Looper.MainLooper.RunDue();
+				return;
+			}
+			if (Looper.IsMainThread)
+				throw new Java.Lang.RuntimeException("This method can not be called from the main application thread");
+			do
+				RunOnMainSync(() => { });
+			while (!Looper.MainLooper.IsIdle);
+		}
+	}
+
 	public class ActionBar : Java.Lang.Object
 	{
 		public string Title { get; set; }

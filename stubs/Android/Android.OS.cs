@@ -192,6 +192,39 @@ namespace Android.OS
 			}
 		}
 
+		/// <summary>True when no message is due now.</summary>
+		internal bool IsIdle
+		{
+			get
+			{
+				var now = DateTime.UtcNow;
+				lock (gate)
+					return !queue.Exists(m => m.When <= now);
+			}
+		}
+
+		/// <summary>Runs the messages due now on the calling thread (for a loop no thread runs).</summary>
+		internal void RunDue()
+		{
+			while (true)
+			{
+				Action next = null;
+				var now = DateTime.UtcNow;
+				lock (gate)
+				{
+					int best = -1;
+					for (int i = 0; i < queue.Count; i++)
+						if (queue[i].When <= now && (best < 0 || queue[i].When < queue[best].When || queue[i].When == queue[best].When && queue[i].Seq < queue[best].Seq))
+							best = i;
+					if (best < 0)
+						return;
+					next = queue[best].Action;
+					queue.RemoveAt(best);
+				}
+				next();
+			}
+		}
+
 		internal void Remove(object token)
 		{
 			lock (gate)
