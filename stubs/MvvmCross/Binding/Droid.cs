@@ -374,6 +374,7 @@ namespace MvvmCross.Binding.Droid.Views
 		IEnumerable ItemsSource { get; set; }
 		int ItemTemplateId { get; set; }
 		object GetRawItem(int position);
+		int GetPosition(object item);
 	}
 
 	public interface IMvxAdapterWithChangedEvent : IMvxAdapter
@@ -411,7 +412,7 @@ namespace MvvmCross.Binding.Droid.Views
 				m_itemsSource = value;
 				if (m_itemsSource is INotifyCollectionChanged newObservable)
 					newObservable.CollectionChanged += OnItemsSourceCollectionChanged;
-				NotifyDataSetChanged();
+				NotifyDataSetChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			}
 		}
 

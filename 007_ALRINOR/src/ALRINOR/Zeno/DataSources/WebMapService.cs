@@ -16,7 +16,6 @@ using Android.App;
 using Android.Util;
 using Javax.Net.Ssl;
 using Java.Security;
-using Javax.Security.Cert;
 using Android.OS;
 using System.Net.Http;
 using Java.Net;
@@ -152,6 +151,8 @@ namespace ALRINOR.Zeno.DataSources
                 List<ILayer> lstLayers = (from e in value.Elements()
                                           where e.Name.LocalName == "Layer"
                                           select RetrieveLayerInfo(e, lstSupportedCrdSys, strNamespace)).ToList<ILayer>();
+                // A child without a Name gives null, which the composite cannot hold.
+                lstLayers.RemoveAll(x => x == null);
                 // A layer with child Layer elements always becomes a composite, even if it has its
                 // own Name.
                 if (lstLayers == null || lstLayers.Count == 0)
@@ -161,13 +162,13 @@ namespace ALRINOR.Zeno.DataSources
                         return null;
                     }
                     // only one layer...
-                    pNewLayer = new WebMapLayerClass() as ILayer;
+                    pNewLayer = cast<ILayer>.obj(new WebMapLayerClass());
                     IWebMapLayer webMapLayer = (IWebMapLayer)pNewLayer;
                     wmsLayerDesc = webMapLayer.LayerDescription;
                 }
                 else
                 {
-                    pNewLayer = new WebMapServiceLayerClass() as ILayer;
+                    pNewLayer = cast<ILayer>.obj(new WebMapServiceLayerClass());
                     ICompositeLayer pCompLayer = (ICompositeLayer)pNewLayer;
                     IWebMapServiceLayer webMapLayer = (IWebMapServiceLayer)pNewLayer;
                     wmsLayerDesc = webMapLayer.LayerDescription;
