@@ -163,7 +163,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                         // The height flag is OR-ed in and picks orthometric
                                         // whenever a custom or file geoid is active, whatever the
                                         // target height kind is.
-                                        alrinorPointType eProjPointType = m_bLogLLQMsg ? alrinorPointType.alrinorPointTypeGeographic : alrinorPointType.alrinorPointTypeProjected;
+                                        alrinorPointType eProjPointType = m_bLogLLQMsg ? alrinorPointType.alrinorPointTypeProjected : alrinorPointType.alrinorPointTypeProjected;
                                         eProjPointType |=
                                             m_eTrfHeightKind == alrinorHeightKind.alrinorHeightKindOrthometric
                                             || m_eGeoidModelType == GeoidModelType.GeoidModelCustom
