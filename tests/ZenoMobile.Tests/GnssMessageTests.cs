@@ -106,6 +106,10 @@ namespace ZenoMobile.Tests
 			var dop = Decode<NovatelPseudoRangeDOPMessage>(174, P(36, 2.0f, 1.8f, 0.9f, 1.0f, 0.7f, 10f, 2, 5u, 40u));
 			Assert.Equal(0.9f, dop.dop.fHDOP); Assert.Equal(1, dop.TrackedGPSSatellites);
 			Assert.Empty(Decode<NovatelRangeCompact4Message>(2050, P(6, 2, (ushort)0)).m_lstSatInfo);
+			var terra = Decode<NovatelTerraStarInfoMessage>(1719, P(52, "ABC123", 1u, 0x400u, 45u, 2024u));
+			Assert.Equal("ABC123", terra.strProductActivationCode);
+			Assert.Equal(ALRINOR.Zeno.GNSS.Devices.PrecisePointPositioningType.XP, terra.eServiceType);
+			Assert.Equal(new DateTime(2024, 2, 15), terra.dtServiceEndDate);
 		}
 
 		[Fact]

@@ -18,7 +18,7 @@ namespace ALRINOR.Zeno.GNSS
         /// <summary>
         /// Scratch buffer shared by all messages for the pointer reads of their fields.
         /// </summary>
-        public static byte[] m_byBuffer = new byte[8];
+        public static byte[] m_byBuffer = new byte[16];
 
         public class MessageHeader
         {
