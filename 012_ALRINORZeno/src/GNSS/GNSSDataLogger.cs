@@ -1008,7 +1008,7 @@ namespace ALRINOR.Zeno.GNSS
                                 // A position that was not computed or uses fewer than 4 satellites
                                 // drops the estimate to NaN and restarts the occupation timing. A
                                 // finished point falls back to the static state.
-                                if (novBestPosition.ulPositionType == (uint)PsrPositionType.NONE ||
+                                if (novBestPosition.ulPositionType == (uint)NovatelPositionType.None ||
                                     novBestPosition.ulSolutionStatus != (uint)SolutionStatus.Computed ||
                                     novBestPosition.byNumSatsUsed < 4)
                                 {

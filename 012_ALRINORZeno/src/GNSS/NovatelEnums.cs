@@ -28,14 +28,6 @@ namespace ALRINOR.Zeno.GNSS
     }
 
     /// <summary>
-    /// Pseudorange position type; NONE is the receiver's "no solution".
-    /// </summary>
-    internal enum PsrPositionType : uint
-    {
-        NONE = 0
-    }
-
-    /// <summary>
     /// Solution status of the receiver's position logs.
     /// </summary>
     internal enum SolutionStatus : uint
