@@ -3,6 +3,7 @@ namespace ALRINOR.Zeno.SpatialReferences
     [System.Runtime.InteropServices.GuidAttribute("F51F5B11-C365-44C5-A7F8-4EC10589BBEB")]
     public enum alrinorHeightKind
     {
+        alrinorHeightKindNone = 0,
         alrinorHeightKindEllipsoidal = 1,
         alrinorHeightKindOrthometric,
     }
