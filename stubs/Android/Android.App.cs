@@ -120,7 +120,7 @@ namespace Android.App
 				if (!read)
 				{
 					read = true;
-					foreach (var path in new[] { Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml") })
+					foreach (var path in new[] { Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Resources", "AndroidManifest.xml") })
 						if (File.Exists(path))
 						{
 							try { doc = XDocument.Load(path); }
@@ -141,6 +141,38 @@ namespace Android.App
 		public static string Package { get { return Attr("package", "app"); } }
 		public static string VersionName { get { return Attr("versionName", "1.0"); } }
 		public static int VersionCode { get { return int.TryParse(Attr("versionCode", "1"), out var v) ? v : 1; } }
+
+		/// <summary>The class of this program an implicit intent names: a component of the manifest
+		/// (service or activity) with an intent filter for the action, else a class whose
+		/// [Service]/[Activity] Name is the action.</summary>
+		public static Type Resolve(string action, bool service)
+		{
+			if (string.IsNullOrEmpty(action))
+				return null;
+			string name = null;
+			var app = Doc?.Root?.Element("application");
+			if (app != null)
+				name = app.Elements(service ? "service" : "activity")
+					.Where(c => c.Elements("intent-filter").Elements("action").Any(a => (string)a.Attribute(android + "name") == action))
+					.Select(c => (string)c.Attribute(android + "name")).FirstOrDefault();
+			if (name != null && name.StartsWith("."))
+				name = Package + name;
+			return FindComponent(name ?? action, service);
+		}
+
+		static Type FindComponent(string name, bool service)
+		{
+			var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+				.Where(t => !t.IsAbstract && (service ? typeof(Service) : typeof(Activity)).IsAssignableFrom(t));
+			foreach (var t in types)
+			{
+				var declared = service ? t.GetCustomAttribute<ServiceAttribute>()?.Name : t.GetCustomAttribute<ActivityAttribute>()?.Name;
+				if (declared == name || t.FullName == name)
+					return t;
+			}
+			return null;
+		}
 
 		public static Bundle MetaData
 		{
@@ -177,6 +209,31 @@ namespace Android.App
 		public virtual void OnCreate() { }
 		public virtual void OnTerminate() { }
 		public virtual void OnLowMemory() { }
+
+		static readonly List<IActivityLifecycleCallbacks> lifecycleCallbacks = new List<IActivityLifecycleCallbacks>();
+
+		public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Add(callback); }
+		public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (lifecycleCallbacks) lifecycleCallbacks.Remove(callback); }
+
+		internal static void Notify(Action<IActivityLifecycleCallbacks> call)
+		{
+			IActivityLifecycleCallbacks[] targets;
+			lock (lifecycleCallbacks)
+				targets = lifecycleCallbacks.ToArray();
+			foreach (var t in targets)
+				call(t);
+		}
+
+		public interface IActivityLifecycleCallbacks : IJavaObject
+		{
+			void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+			void OnActivityStarted(Activity activity);
+			void OnActivityResumed(Activity activity);
+			void OnActivityPaused(Activity activity);
+			void OnActivityStopped(Activity activity);
+			void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+			void OnActivityDestroyed(Activity activity);
+		}
 	}
 
 	public class Activity : ContextWrapper
@@ -225,7 +282,7 @@ namespace Android.App
 
 		internal static void Start(Context from, Intent intent, int requestCode)
 		{
-			var type = intent.ComponentType;
+			var type = intent.ComponentType ?? AppManifest.Resolve(intent.Action, false);
 			if (type == null || !typeof(Activity).IsAssignableFrom(type))
 			{
 				Log.Info("ActivityManager", "No activity here handles " + (intent.Action ?? intent.Component?.ClassName) + " " + intent.DataString);
@@ -267,6 +324,7 @@ namespace Android.App
 			lock (gate)
 				stack.Add(activity);
 			activity.OnCreate(null);
+			Application.Notify(c => c.OnActivityCreated(activity, null));
 			if (activity.IsFinishing)
 			{
 				activity.Destroy(true);
@@ -274,11 +332,12 @@ namespace Android.App
 				return;
 			}
 			activity.OnStart();
+			Application.Notify(c => c.OnActivityStarted(activity));
 			activity.OnPostCreate(null);
 			activity.PerformResume();
 			if (previous != null)
 			{
-				previous.OnStop();
+				previous.PerformStop();
 				bool noHistory = intent.Flags.HasFlag(ActivityFlags.NoHistory) && false
 					|| previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
 					|| previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
@@ -293,6 +352,7 @@ namespace Android.App
 				return;
 			resumed = false;
 			OnPause();
+			Application.Notify(c => c.OnActivityPaused(this));
 		}
 
 		void PerformResume()
@@ -301,11 +361,18 @@ namespace Android.App
 				return;
 			resumed = true;
 			OnResume();
+			Application.Notify(c => c.OnActivityResumed(this));
 			OnPostResume();
 			if (!Window.DecorView.IsAttachedToWindow)
 				Window.Attach();
 			if (optionsMenu == null)
 				BuildOptionsMenu();
+		}
+
+		void PerformStop()
+		{
+			OnStop();
+			Application.Notify(c => c.OnActivityStopped(this));
 		}
 
 		void BuildOptionsMenu()
@@ -341,13 +408,16 @@ namespace Android.App
 				{
 					previous.OnRestart();
 					previous.OnStart();
+					Application.Notify(c => c.OnActivityStarted(previous));
 					previous.PerformResume();
 				}
 			}
-			OnStop();
+			PerformStop();
 			destroyed = true;
 			OnDestroy();
+			FragmentManager.RemoveAll();
 			Window.Detach();
+			Application.Notify(c => c.OnActivityDestroyed(this));
 			Log.Info("ActivityManager", "Destroyed " + GetType().FullName);
 		}
 
@@ -502,6 +572,48 @@ namespace Android.App
 		{
 			var types = args.Select(x => x?.GetType() ?? typeof(Bundle)).ToArray();
 			typeof(Activity).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, types, null).Invoke(a, args);
+		}
+	}
+
+	/// <summary>Runs code on the main thread for a test and waits for the main loop to settle.</summary>
+	public class Instrumentation : Java.Lang.Object
+	{
+		/// <summary>Runs the action on the main thread and waits for it (its exception is rethrown).</summary>
+		public void RunOnMainSync(Action action)
+		{
+			if (Looper.IsMainThread || !Looper.IsMainLoopRunning)
+			{
+				action();
+				return;
+			}
+			Exception error = null;
+			using (var done = new System.Threading.ManualResetEventSlim())
+			{
+				new Handler(Looper.MainLooper).Post(() =>
+				{
+					try { action(); }
+					catch (Exception e) { error = e; }
+					finally { done.Set(); }
+				});
+				done.Wait();
+			}
+			if (error != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+		}
+
+		/// <summary>Waits until the main loop has no message due (runs them here when no thread runs the loop).</summary>
+		public void WaitForIdleSync()
+		{
+			if (!Looper.IsMainLoopRunning)
+			{
+				Looper.MainLooper.RunDue();
+				return;
+			}
+			if (Looper.IsMainThread)
+				throw new Java.Lang.RuntimeException("This method can not be called from the main application thread");
+			do
+				RunOnMainSync(() => { });
+			while (!Looper.MainLooper.IsIdle);
 		}
 	}
 
@@ -717,6 +829,12 @@ namespace Android.App
 			if (!fragments.Remove(fragment))
 				return;
 			fragment.Remove();
+		}
+
+		internal void RemoveAll()
+		{
+			foreach (var f in fragments.ToList())
+				Remove(f);
 		}
 
 		internal void Replace(int containerId, Fragment fragment, string tag)
