@@ -314,7 +314,7 @@ Column ColumnOf(const Field* f)
 	case ftShort: return {'N', 6, 0};
 	case ftInteger: case ftLong: return {'N', 11, 0};
 	case ftFloat: case ftDouble: return {'N', 19, 8};
-	case ftDate: return {'C', 19, 0};
+	case ftDate: return f->length == 8 ? Column{'D', 8, 0} : Column{'C', 19, 0}; // a dBase date (from a .dbf) or date and time
 	case ftString: return {'C', f->length > 0 ? std::min(f->length, 254) : 254, 0};
 	default: return {'C', 254, 0};
 	}
@@ -336,8 +336,13 @@ void WriteValue(DBFHandle d, int row, int col, const Field* f, const Value& v, i
 		DBFWriteDoubleAttribute(d, row, col, v.d);
 		break;
 	case ftDate:
-		DBFWriteStringAttribute(d, row, col, DateText(v.d).c_str());
+	{
+		std::string t = DateText(v.d);
+		if (f->length == 8)
+			t = t.substr(0, 4) + t.substr(5, 2) + t.substr(8, 2);
+		DBFWriteStringAttribute(d, row, col, t.c_str());
 		break;
+	}
 	default:
 		DBFWriteStringAttribute(d, row, col, Encode(v.s, codePage).c_str());
 		break;
