@@ -651,6 +651,8 @@ HRESULT FeatureClass::Read()
 		r.shape = FromShp(o, sr, trf);
 		if (o)
 			SHPDestroyObject(o);
+		if (columns == 0 && !r.shape)
+			r.deleted = true; // a .dbf without columns keeps no deletion marks: deleted shapes are null
 		r.values.resize(columns);
 		for (int c = 0; c < columns && i < DBFGetRecordCount(d); c++)
 			r.values[c] = ReadValue(d, i, c, fields->list[c].get(), codePage);
