@@ -27,14 +27,18 @@ namespace ALRINOR.Zeno.Utilities
             dlgGetPointSymbolFileForAutoCAD dlg);
         
         /// <summary>
-        /// The native side can reach these callbacks only after this call. Each delegate is created
-        /// from a method group and passed as a function pointer.
+        /// The native side can reach these callbacks only after this call. Each delegate is kept in a
+        /// static field and passed as a function pointer, so the collector never frees it.
         /// </summary>
         public static void Register()
         {
-            RegisterGetPointSymbolFileForAutoCAD(GetPointSymbolFileForAutoCAD);
-            RegisterConversionMethods(ConvertSpatialReferenceToPrj, ConvertPrjToSpatialReference);
+            RegisterGetPointSymbolFileForAutoCAD(s_dlgGetPointSymbolFile);
+            RegisterConversionMethods(s_dlgToPrj, s_dlgFromPrj);
         }
+
+        private static readonly dlgGetPointSymbolFileForAutoCAD s_dlgGetPointSymbolFile = GetPointSymbolFileForAutoCAD;
+        private static readonly dlgConvertSpatialReferenceToPrj s_dlgToPrj = ConvertSpatialReferenceToPrj;
+        private static readonly dlgConvertPrjToSpatialReference s_dlgFromPrj = ConvertPrjToSpatialReference;
 
         /// <summary>
         /// Both conversion callbacks return 0 for success and -1 for failure.
