@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using ALRINOR.Zeno.Data;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.NMEA;
 using Xunit;
@@ -105,6 +106,10 @@ namespace ZenoMobile.Tests
 			var dop = Decode<NovatelPseudoRangeDOPMessage>(174, P(36, 2.0f, 1.8f, 0.9f, 1.0f, 0.7f, 10f, 2, 5u, 40u));
 			Assert.Equal(0.9f, dop.dop.fHDOP); Assert.Equal(1, dop.TrackedGPSSatellites);
 			Assert.Empty(Decode<NovatelRangeCompact4Message>(2050, P(6, 2, (ushort)0)).m_lstSatInfo);
+			var terra = Decode<NovatelTerraStarInfoMessage>(1719, P(52, "ABC123", 1u, 0x400u, 45u, 2024u));
+			Assert.Equal("ABC123", terra.strProductActivationCode);
+			Assert.Equal(ALRINOR.Zeno.GNSS.Devices.PrecisePointPositioningType.XP, terra.eServiceType);
+			Assert.Equal(new DateTime(2024, 2, 15), terra.dtServiceEndDate);
 		}
 
 		[Fact]
@@ -182,6 +187,43 @@ namespace ZenoMobile.Tests
 			Assert.Equal(0.031, gst.StdDevHeight);
 			gst.StdDevLat = 0.5;
 			Assert.Equal(0.5, Assert.IsType<GSTMessage>(NMEAMessage.CreateObject(gst.Message)).StdDevLat);
+		}
+	}
+}
+
+namespace ZenoMobile.Tests
+{
+	public class MdbStorageTests
+	{
+		[Fact]
+		public void StoredAntennaRecordIsFoundAgainAmongOtherRecords()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mdb");
+			var storage = new MdbDataStorage();
+			try
+			{
+				storage.Open(path);
+				Assert.True(storage.IsNew());
+				storage.Store(new AlrinorMdbJobRecord { strName = "Job 1" });
+				storage.Store(new AlrinorMdbAntennaTypeRecord { strAntennaName = "GG04", strIGSAntennaName = "LEIGG04", strAntennaSerialID = "123", fOffsetV = 0.25f });
+				storage.Flush();
+
+				AlrinorMdbRecord found;
+				Assert.True(storage.FindFirst(MdbRecordType.AntennaType, out found));
+				var antenna = Assert.IsType<AlrinorMdbAntennaTypeRecord>(found);
+				Assert.Equal("GG04", antenna.strAntennaName);
+				Assert.Equal("LEIGG04", antenna.strIGSAntennaName);
+				Assert.Equal(0.25f, antenna.fOffsetV);
+				Assert.False(storage.FindNext(out found));
+
+				// only antenna records can be read back
+				Assert.False(storage.FindFirst(MdbRecordType.Job, out found));
+			}
+			finally
+			{
+				storage.Close();
+				File.Delete(path);
+			}
 		}
 	}
 }
