@@ -18,6 +18,14 @@ namespace ALRINOR.Zeno.AppCore
             SelectDatumTransformationViewClosed,
             WebMapLayerSelected,
             BackPressed,
+            UpdateUIData,
+            DistoDisconnect,
+            MapToolStatusUpdated,
+            NetworkConnectionChanged,
+            ShowingDialog,
+            DialogShowFeatureLayerCreationView,
+            ConfirmSeleceteSaveSpatialRef,
+            E_DIALOGFINISHED,
         }
 
         public MvxNotificationMessage(object sender, MessageId messageType) 

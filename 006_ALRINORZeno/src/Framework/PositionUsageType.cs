@@ -11,6 +11,18 @@ namespace ALRINOR.Zeno.Framework
 
         VerifyPosition,
 
-        ImprovePosition
+        ImprovePosition,
+
+        ApplyStream,
+
+        ApplyAmb,
+
+        AssistDigitize,
+
+        ByBluetooth,
+
+        StakeOutPosition,
+
+        eUsageGIS
     }
 }
