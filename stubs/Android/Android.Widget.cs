@@ -489,8 +489,21 @@ namespace Android.Widget
 		public virtual IListAdapter Adapter
 		{
 			get { return adapter; }
-			set { adapter = value; }
+			set
+			{
+				if (adapter is BaseAdapter oldAdapter)
+					oldAdapter.Changed -= OnDataSetChanged;
+				adapter = value;
+				if (adapter is BaseAdapter newAdapter)
+					newAdapter.Changed += OnDataSetChanged;
+				OnDataSetChanged(this, EventArgs.Empty);
+			}
 		}
+
+		void OnDataSetChanged(object sender, EventArgs e) { LayoutChildren(); }
+
+		/// <summary>Makes the item views from the adapter.</summary>
+		internal virtual void LayoutChildren() { }
 
 		public int FirstVisiblePosition { get { return 0; } }
 		public int LastVisiblePosition { get { return (adapter?.Count ?? 0) - 1; } }
@@ -603,6 +616,30 @@ namespace Android.Widget
 			else if (ChoiceMode == ChoiceMode.Multiple || ChoiceMode == ChoiceMode.MultipleModal)
 				SetItemChecked(position, !IsItemChecked(position));
 			return base.PerformItemClick(view, position, id);
+		}
+
+		/// <summary>The most item views a list holds (the rest lie off the screen).</summary>
+		const int MaxItemViews = 100;
+
+		/// <summary>The item views, one per adapter item from the first, made by the adapter's
+		/// GetView (each old view is handed back to it for reuse).</summary>
+		internal override void LayoutChildren()
+		{
+			var a = Adapter;
+			int count = a == null ? 0 : Math.Min(a.Count, MaxItemViews);
+			var old = new List<View>();
+			for (int i = 0; i < ChildCount; i++)
+				old.Add(GetChildAt(i));
+			RemoveAllViews();
+			for (int i = 0; i < count; i++)
+			{
+				var view = a.GetView(i, i < old.Count ? old[i] : null, this);
+				if (view == null)
+					continue;
+				if (view.ParentView != null)
+					view.ParentView.RemoveView(view);
+				AddView(view);
+			}
 		}
 
 		public int PointToPosition(int x, int y) { return -1; }
