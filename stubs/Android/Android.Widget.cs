@@ -500,7 +500,29 @@ namespace Android.Widget
 			}
 		}
 
-		void OnDataSetChanged(object sender, EventArgs e) { LayoutChildren(); }
+		bool layoutPending;
+
+		/// <summary>A change of the data lays the item views out again: on the next pass of the main
+		/// loop when the view shows, else when it comes to show.</summary>
+		void OnDataSetChanged(object sender, EventArgs e)
+		{
+			if (!IsAttachedToWindow || layoutPending)
+				return;
+			layoutPending = true;
+			Post(() =>
+			{
+				layoutPending = false;
+				if (IsAttachedToWindow)
+					LayoutChildren();
+			});
+		}
+
+		internal override void DispatchAttach(int left, int top, int right, int bottom)
+		{
+			if (!IsAttachedToWindow)
+				LayoutChildren();
+			base.DispatchAttach(left, top, right, bottom);
+		}
 
 		/// <summary>Makes the item views from the adapter.</summary>
 		internal virtual void LayoutChildren() { }
