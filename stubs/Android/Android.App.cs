@@ -249,6 +249,7 @@ namespace Android.App
 		Result resultCode = Result.Canceled;
 		Intent resultData;
 		bool resumed;
+		bool stopped;
 		bool destroyed;
 		MenuBuilder optionsMenu;
 
@@ -371,6 +372,9 @@ namespace Android.App
 
 		void PerformStop()
 		{
+			if (stopped)
+				return;
+			stopped = true;
 			OnStop();
 			Application.Notify(c => c.OnActivityStopped(this));
 		}
@@ -404,13 +408,14 @@ namespace Android.App
 			{
 				if (caller == previous && requestCode >= 0)
 					previous.OnActivityResult(requestCode, resultCode, resultData);
-				if (!previous.resumed)
+				if (previous.stopped)
 				{
+					previous.stopped = false;
 					previous.OnRestart();
 					previous.OnStart();
 					Application.Notify(c => c.OnActivityStarted(previous));
-					previous.PerformResume();
 				}
+				previous.PerformResume();
 			}
 			PerformStop();
 			destroyed = true;
