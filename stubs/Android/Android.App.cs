@@ -339,8 +339,7 @@ namespace Android.App
 			if (previous != null)
 			{
 				previous.PerformStop();
-				bool noHistory = intent.Flags.HasFlag(ActivityFlags.NoHistory) && false
-					|| previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
+				bool noHistory = previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
 					|| previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
 				if (noHistory)
 					previous.Destroy(false);
