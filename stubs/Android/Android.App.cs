@@ -374,6 +374,7 @@ namespace Android.App
 			if (stopped)
 				return;
 			stopped = true;
+			Window.SetVisible(false);
 			OnStop();
 			Application.Notify(c => c.OnActivityStopped(this));
 		}
@@ -413,6 +414,7 @@ namespace Android.App
 					previous.OnRestart();
 					previous.OnStart();
 					Application.Notify(c => c.OnActivityStarted(previous));
+					previous.Window.SetVisible(true);
 				}
 				previous.PerformResume();
 			}

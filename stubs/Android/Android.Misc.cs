@@ -226,18 +226,29 @@ namespace Android.Views
 		internal virtual void OnSurfaceCreated() { }
 		internal virtual void OnSurfaceDestroyed() { }
 
+		bool hasSurface;
+
+		/// <summary>The surface exists while the view is in a window that shows.</summary>
+		internal void SetSurface(bool present)
+		{
+			if (present == hasSurface)
+				return;
+			hasSurface = present;
+			if (present)
+				OnSurfaceCreated();
+			else
+				OnSurfaceDestroyed();
+		}
+
 		internal override void DispatchAttach(int left, int top, int right, int bottom)
 		{
-			bool first = !IsAttachedToWindow;
 			base.DispatchAttach(left, top, right, bottom);
-			if (first)
-				OnSurfaceCreated();
+			SetSurface(true);
 		}
 
 		internal override void DispatchDetach()
 		{
-			if (IsAttachedToWindow)
-				OnSurfaceDestroyed();
+			SetSurface(false);
 			base.DispatchDetach();
 		}
 	}

@@ -453,6 +453,22 @@ namespace Android.Views
 
 		internal void Detach() { decor?.DispatchDetach(); }
 
+		/// <summary>The window is hidden or shown again: the surfaces of its surface views go and come.</summary>
+		internal void SetVisible(bool visible)
+		{
+			if (decor != null && decor.IsAttachedToWindow)
+				SetSurfaces(decor, visible);
+		}
+
+		static void SetSurfaces(View v, bool present)
+		{
+			if (v is SurfaceView sv)
+				sv.SetSurface(present);
+			if (v is ViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					SetSurfaces(g.GetChildAt(i), present);
+		}
+
 		public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
 		public void AddFlags(WindowManagerFlags flags) { Attributes.Flags |= flags; }
 		public void ClearFlags(WindowManagerFlags flags) { Attributes.Flags &= ~flags; }
