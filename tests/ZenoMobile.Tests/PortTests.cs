@@ -49,5 +49,48 @@ namespace ZenoMobile.Tests
 				listener.Stop();
 			}
 		}
+	
+		// a USB driver that hands over what the receiver sent, a little at a time
+		class FakeUsbDriver : ISerialDataTransfer
+		{
+			public byte[] Pending = new byte[0];
+			public string PortName { get; set; }
+			public void Init() { }
+			public void Open() { }
+			public void Close() { }
+			public bool IsOpen() { return true; }
+			public int Read(byte[] byBuffer, int nOffset, int nCount)
+			{
+				lock (this)
+				{
+					int n = Math.Min(Math.Min(nCount, 5), Pending.Length);
+					Array.Copy(Pending, 0, byBuffer, nOffset, n);
+					Pending = Pending.AsSpan(n).ToArray();
+					return n;
+				}
+			}
+			public int Write(byte[] byBuffer, int nOffset, int nCount) { return nCount; }
+		}
+
+		[Fact]
+		public void UsbPortReadsLinesThroughItsReceiveBufferAndTimesOut()
+		{
+			var driver = new FakeUsbDriver { Pending = Encoding.ASCII.GetBytes("<OK\r\n$GPGST,172814.0,0.006,0.023,0.020,273.6,0.023,0.020,0.031*6A\r\n") };
+			var port = new USBPort(driver);
+			port.ReadTimeout = 2000;
+			port.Open();
+			try
+			{
+				Assert.Equal("<OK", port.ReadLine());
+				Assert.IsType<GSTMessage>(NMEAMessage.CreateObject(port.ReadLine()));
+				port.ReadTimeout = 50;
+				Assert.Throws<TimeoutException>(() => port.ReadLine());
+				Assert.Throws<TimeoutException>(() => port.ReadByte());
+			}
+			finally
+			{
+				port.Close();
+			}
+		}
 	}
 }
