@@ -225,5 +225,19 @@ namespace ZenoMobile.Tests
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void ReferenceAntennaIsLookedUpInTheShippedAntennaList()
+		{
+			var file = new GNSSAntennaFile(Path.Combine(AppContext.BaseDirectory, "Assets", "list.ant"));
+			IGNSSAntenna antenna;
+			Assert.True(file.SearchAntennaByIGSName("GPPNULLANTENNA  NONE", out antenna));
+			Assert.Equal("GPPNULLANTENNA", antenna.Name);
+			IGNSSAntennaOffsets l2;
+			antenna.GetOffsets(GNSSAntennaType.L2, out l2);
+			Assert.Equal(0.0, l2.OffsetH);
+			Assert.False(file.SearchAntennaByIGSName("LEIAR25.R4      LEIT", out antenna));
+			Assert.Null(antenna);
+		}
 	}
 }
