@@ -3,7 +3,9 @@
 // read into CAD objects, grouped in datasets by layer; a DWG drawing cannot be read here and is
 // refused with E_FAIL.
 #include "datasources.h"
+#include "bag.h"
 #include <cmath>
+#include <cstdlib>
 #include <fstream>
 
 extern "C" HRESULT IGeometry_Project(void* ip, void* sr, void* trf);
@@ -45,7 +47,7 @@ public:
 class CadWorkspace : public Dataset
 {
 public:
-	OBJECT_CLASS("CadWorkspace", "IWorkspace ICadWorkspace IAutoCADWorkspace IDataset IGeoDataset IGeoDatasetEdit")
+	OBJECT_CLASS("CadWorkspace", "IWorkspace ICadWorkspace IAutoCADWorkspace IDataset IGeoDataset IGeoDatasetEdit" PERSIST_IFACES)
 	ustring folder, file;
 	std::vector<Ref<CadObject>> objects;
 	std::map<std::string, Ref<CadDataset>> datasets;
@@ -91,7 +93,33 @@ public:
 		return S_OK;
 	}
 	HRESULT Read(const std::string& path);
+	std::string Path() const
+	{
+		std::string f = ToUtf8(folder), n = ToUtf8(file);
+		return n.empty() ? f : (f.empty() || f.back() == '/' ? f : f + "/") + n;
+	}
+	// A layer's drawing persists as its file and spatial reference, and is read again on loading.
+	HRESULT Save(Stream& s) const override
+	{
+		s.PutString(folder), s.PutString(file);
+		PutObjectSafe(s, sr.get());
+		PutObjectSafe(s, trf.get());
+		return S_OK;
+	}
+	HRESULT Load(Stream& s) override
+	{
+		if (!s.GetString(folder) || !s.GetString(file))
+			return E_FAIL;
+		Ref<Object> r, t;
+		GetObjectSafe(s, r);
+		GetObjectSafe(s, t);
+		objects.clear(), datasets.clear();
+		Read(Path());
+		trf = t;
+		return SetSpatialReference(r.get());
+	}
 };
+REGISTER_CLASS(CadWorkspace, CadWorkspace)
 
 Object* CadDataset::Workspace() const
 {
@@ -276,7 +304,6 @@ HRESULT CadWorkspace::Read(const std::string& path)
 		if (!d)
 		{
 			d = Ref<CadDataset>::Adopt(new CadDataset());
-			d->ws = Ref<CadWorkspace>(this);
 			d->layer = o->layer;
 			d->shapeType = o->shapeType;
 		}
@@ -288,22 +315,17 @@ HRESULT CadWorkspace::Read(const std::string& path)
 
 HRESULT OpenCadWorkspace(const ustring& folder, const ustring& file, void** pp)
 {
-	std::string f = ToUtf8(folder), n = ToUtf8(file);
-	std::string path = n.empty() ? f : (f.empty() || f.back() == '/' ? f : f + "/") + n;
-	std::string lower = path;
+	CadWorkspace* w = new CadWorkspace();
+	Ref<CadWorkspace> keep = Ref<CadWorkspace>::Adopt(w);
+	w->folder = folder, w->file = file;
+	std::string path = w->Path(), lower = path;
 	for (auto& c : lower)
 		c = (char)tolower(c);
 	if (lower.size() < 4 || lower.compare(lower.size() - 4, 4, ".dxf") != 0)
 		return E_FAIL; // DWG and anything else: not readable here
-	CadWorkspace* w = new CadWorkspace();
-	Ref<CadWorkspace> keep = Ref<CadWorkspace>::Adopt(w);
-	w->folder = folder, w->file = file;
 	HRESULT hr = w->Read(path);
 	if (hr != S_OK)
 		return hr;
-	// the datasets hold their workspace: break the cycle by letting the workspace own them only
-	for (auto& d : w->datasets)
-		d.second->ws = Ref<CadWorkspace>();
 	return OutObject(pp, w);
 }
 
@@ -393,7 +415,26 @@ EXPORT HRESULT ICadWorkspace_GetObjectClass(void* ip, void* symbol, void** pp)
 EXPORT HRESULT ICadWorkspace_GetSupportedSymbols(void* ip, int32_t shapeType, void** pp)
 {
 	CWS(w);
-	return OutNew(pp, new Cursor("IEnumSymbol"));
+	Cursor* c = new Cursor("IEnumSymbol");
+	Ref<Cursor> keep = Ref<Cursor>::Adopt(c);
+	// the point symbols AutoCAD draws (PDMODE: a figure, plus 32 a circle, 64 a square) with an image
+	for (int figure = 0; shapeType == geomPoint && g_pointSymbolFile && figure <= 4; figure++)
+		for (int frame : {0, 32, 64, 96})
+		{
+			char* file = g_pointSymbolFile(figure + frame, 0xFF000000);
+			std::string path = file ? file : "";
+			free(file);
+			Bag* symbol = As<Bag>(CreateObject("ImagePointSymbolClass"));
+			if (path.empty() || !symbol)
+			{
+				if (symbol)
+					symbol->Release();
+				continue;
+			}
+			symbol->strs["Image"] = FromUtf8(path);
+			c->items.push_back(Ref<Object>::Adopt(symbol));
+		}
+	return OutObject(pp, c);
 }
 
 EXPORT HRESULT ICadWorkspace_Search(void* ip, void* filter, BOOL recycling, void** pp)
