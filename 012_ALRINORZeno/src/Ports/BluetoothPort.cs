@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 using log4net;
+using log4net.Core;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.Utilities;
 

@@ -13,7 +13,6 @@ using System.IO.Ports;
 using System.Threading;
 using System.Text;
 using System.Diagnostics;
-using ALRINOR.SystemUtilities.Utilities;
 using System.Linq;
     partial class GNSSNovatelDevice : ISurveyDevice2, IPrecisePointPositioning
     {
