@@ -543,7 +543,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         private void InvokeOnProgress(string strMsg)
         {
             this.Message = strMsg;
-            this.State = TaskState.Progress;
+            this.State = TaskState.Running;
 
             if (OnProgress != null)
             {
@@ -888,7 +888,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                         // WAN_IP needs no modem activation. Other types are activated over
                         // Bluetooth or the internal modem, and are not activated at all when there
                         // is no device connection.
-                        if (internetConnection.ConnectionType != InternetConnectionType.WAN_IP)
+                        if (internetConnection.ConnectionType != InternetConnectionType.Active)
                         {
                             if (m_rtDeviceConnection is BluetoothConnection)
                             {

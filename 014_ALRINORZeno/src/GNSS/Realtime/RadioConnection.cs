@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
 				if( m_CorrectionSettings == null )
 				{
 					m_CorrectionSettings = new RealtimeCorrectionSettings();
-					m_CorrectionSettings.DataFormat = RTKDataFormat.RTCM_3_1;
+					m_CorrectionSettings.DataFormat = RTKDataFormat.RTCM_v3;
 				}
 
 				return m_CorrectionSettings;

@@ -214,7 +214,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
 		protected DateTime m_dtModificationDate = DateTime.Now;
 
 		[XmlElementAttribute( ElementName = "Type" )]
-		private RealtimeDataServerType m_eDataServerType = RealtimeDataServerType.Normal;
+		private RealtimeDataServerType m_eDataServerType = RealtimeDataServerType.Unknown;
 
 		[XmlElementAttribute( ElementName = "Name" )]
 		private string m_strName;

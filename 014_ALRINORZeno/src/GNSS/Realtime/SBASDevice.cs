@@ -109,7 +109,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                 // and do nothing.
                 if (m_PosSystem != null)
                 {
-                    if (m_PosSystem.PositionType != GNSSSolutionType.NONE)
+                    if (m_PosSystem.PositionType != GNSSSolutionType.Unknown)
                     {
                         if ((m_PosSystem as IGNSSSatelliteInfoSystem).QueryNumTrackedSatellites(GNSSSystem.SBAS) > 0)
                         {
@@ -256,7 +256,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                 InvokeOnConnecting();
 
                 //------------------------------------------------------------------------
-                m_ePosType = GNSSSolutionType.NONE;
+                m_ePosType = GNSSSolutionType.Unknown;
                 // Read once and cast, so m_PosSystem is null when the engine's device does not
                 // implement positioning.
                 IGNSSDevice Device = GNSSMeasurementEngine.Device;
@@ -269,9 +269,9 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                     IGNSSRealtimeConfiguration x = Device as IGNSSRealtimeConfiguration;
                     // Switches the receiver to SBAS rover with NMEA output before registering this
                     // device with it.
-                    x.NetworkType = RTKNetworkType.SBAS;
-                    x.RealtimeDataFormat = RTKDataFormat.NMEA;
-                    x.OperationMode = GNSSDeviceOperationMode.ROVER;
+                    x.NetworkType = RTKNetworkType.None;
+                    x.RealtimeDataFormat = RTKDataFormat.SBAS;
+                    x.OperationMode = GNSSDeviceOperationMode.Rover;
                     x.ApplyConfiguration();
 
                     (Device as IGNSSDeviceConfiguration).RealtimeDevice = this;
@@ -331,15 +331,15 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                 m_Timer = null;
 
                 m_PosSystem = null;
-                m_ePosType = GNSSSolutionType.NONE;
+                m_ePosType = GNSSSolutionType.Unknown;
 
                 //------------------------------------------------------------------------
                 IGNSSRealtimeConfiguration x = GNSSMeasurementEngine.Device as IGNSSRealtimeConfiguration;
                 if (x != null)
                 {
                     // Network type stays SBAS while the data format goes back to RTCM 3.1.
-                    x.NetworkType = RTKNetworkType.SBAS;
-                    x.RealtimeDataFormat = RTKDataFormat.ALRINOR_RTCM_3_1;
+                    x.NetworkType = RTKNetworkType.None;
+                    x.RealtimeDataFormat = RTKDataFormat.RTCM_v3;
                     x.ApplyConfiguration();
                 }
                 
