@@ -43,7 +43,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // first would shift USB to a different index.
             if (!SysUtil.IsExternalStorageAvailable(ExternalStorageKind.Usb))
                 settingsItems.RemoveAt((int)DataSource.UsbStorage);
-            if (!SysUtil.IsExternalStorageAvailable(ExternalStorageKind.SD))
+            if (!SysUtil.IsExternalStorageAvailable(ExternalStorageKind.SdCard))
                 settingsItems.RemoveAt((int)DataSource.SdCard);
             m_map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
 
@@ -144,7 +144,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                             bundle = new MvxBundle();
                             bundle.Data.Add("IDataTransferController", typeof(LayerFileController).ToString());
-                            strRootDir = SysUtil.GetExternalStoragePath(ExternalStorageKind.SD);
+                            strRootDir = SysUtil.GetExternalStoragePath(ExternalStorageKind.SdCard);
                             // If no SD card path is found, no list is shown, but the menu still
                             // closes below.
                             if(!string.IsNullOrWhiteSpace(strRootDir))

@@ -37,7 +37,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 try
                 {
                     if (Save())
-                        InvokeOnClosed(DialogViewResult.Ok);
+                        InvokeOnClosed(DialogViewResult.OK);
                 }
                 catch (Exception e)
                 {
@@ -139,13 +139,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                         length = 8;
                         fieldType = alrinorFieldType.alrinorFieldTypeDouble;
                         break;
-                    case alrinorFieldType.alrinorFieldTypeDateTime:
+                    case alrinorFieldType.alrinorFieldTypeDate:
                         length = 8;
-                        fieldType = alrinorFieldType.alrinorFieldTypeDateTime;
+                        fieldType = alrinorFieldType.alrinorFieldTypeDate;
                         break;
-                    case alrinorFieldType.alrinorFieldTypeSingle:
+                    case alrinorFieldType.alrinorFieldTypeFloat:
                         length = m_featureField.Length;
-                        fieldType = alrinorFieldType.alrinorFieldTypeSingle;
+                        fieldType = alrinorFieldType.alrinorFieldTypeFloat;
                         break;
                     default:
                         return false;
@@ -273,7 +273,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IListDomain listDomain = new ListDomainClass();
             m_featureField.Domain = listDomain;
 
-            listDomain.Type = IsMultiSelect ? alrinorListDomainType.alrinorListDomainTypeMultiSelect : alrinorListDomainType.alrinorListDomainTypeSingleSelect;
+            listDomain.Type = IsMultiSelect ? alrinorListDomainType.alrinorListDomainMultiSelect : alrinorListDomainType.alrinorListDomainSingleSelect;
             foreach (var item in m_listItems)
             {
                 // Blank rows, including the trailing temporary one, are not stored. Each item uses
@@ -308,7 +308,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // refresh items will add the ending empty item
                 RefreshItems();
 
-                IsMultiSelect = listDomain.Type == alrinorListDomainType.alrinorListDomainTypeMultiSelect;
+                IsMultiSelect = listDomain.Type == alrinorListDomainType.alrinorListDomainMultiSelect;
 
                 // get the offered Values
                 string[] items = DefaultValue != null ? ((string)DefaultValue).Split(';') : null;
@@ -502,7 +502,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             INumericDomain numericDomain = new NumericDomainClass();
             // Integer types always store 0 decimals regardless of the selector.
-            numericDomain.NumberOfDecimals = fieldTypeChoice == alrinorFieldType.alrinorFieldTypeSingle || fieldTypeChoice == alrinorFieldType.alrinorFieldTypeDouble ? NumberOfDecimals : 0;
+            numericDomain.NumberOfDecimals = fieldTypeChoice == alrinorFieldType.alrinorFieldTypeFloat || fieldTypeChoice == alrinorFieldType.alrinorFieldTypeDouble ? NumberOfDecimals : 0;
             numericDomain.MinValue = MinValue;
             numericDomain.MaxValue = MaxValue;
 
@@ -528,7 +528,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             DefaultValue = (double?)m_featureField.DefaultValue;
 
             // hide the decimalplaces selector if this is not float
-            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShortInteger || m_featureField.Type == alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
+            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
         }
 
         private bool Validate(double? min, double? max)
@@ -573,7 +573,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // The field was just replaced, so this always creates a new ContentDomainClass.
             IContentDomain listDomain = m_featureField.Domain != null && m_featureField.Domain is IContentDomain ? (IContentDomain)m_featureField.Domain : new ContentDomainClass();
-            listDomain.Type = alrinorContentDomainType.alrinorContentDomainImage;
+            listDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
             m_featureField.Domain = listDomain;
 
             return true;

@@ -12,16 +12,13 @@ using Android.OS;
 using Android.Widget;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.UserInterface;
 using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.Map;
-using ALRINOR.Zeno.Mobile;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.Zeno.ZenoMobile.Fields;
 using log4net;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views;
@@ -93,10 +90,10 @@ namespace ALRINOR.Zeno.ZenoMobile
       string strAntenna = Strings.Unknown;
       switch (eSensorType)
       {
-        case GNSSSensorType.GnssSensorGG02Plus:
+        case GNSSSensorType.GG02plus:
           strAntenna = "GG02 Plus";
           break;
-        case GNSSSensorType.GnssSensorGG03:
+        case GNSSSensorType.GG03:
           strAntenna = "GG03";
           break;
       }
@@ -303,21 +300,21 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       try
       {
-        var eGeomType = shp == null ? ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomInvalid : shp.GeometryType;
-        if (eGeomType != ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint)
+        var eGeomType = shp == null ? ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryUnknown : shp.GeometryType;
+        if (eGeomType != ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint)
         {
           var ptSet = cast<ALRINOR.Zeno.Geometry.IPointCollection>.obj(shp);
           var numPoints = ptSet == null ? 0 : ptSet.NumPoints;
           // Lines need more than two points and polygons at least three. A missing or
           // non-collection shape counts as having zero points.
           if (numPoints == 0
-            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString && numPoints <= 2)
-            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon && numPoints < 3))
+            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline && numPoints <= 2)
+            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon && numPoints < 3))
           {
             isFinalizable = false;
 
             // disable also in case of duplicated line
-            if (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString)
+            if (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline)
             {
               var ptFirst = ptSet.get_Point(0);
               var ptSecond = ptSet.get_Point(1);
@@ -351,9 +348,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             var nTypeIndex = -1;
             switch (ftLayer.FeatureClass.ShapeType)
             {
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint: nTypeIndex = 0; break;
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString: nTypeIndex = 1; break;
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon: nTypeIndex = 2; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint: nTypeIndex = 0; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline: nTypeIndex = 1; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon: nTypeIndex = 2; break;
             }
             if (nTypeIndex >= 0)
             {
@@ -384,15 +381,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       switch (eShapeType)
       {
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint:
           nIndex = arrLayerPos[0, 1] < 0 ? -1 : arrLayerPos[0, 1] + 1;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline:
           nIndex = arrLayerPos[1, 1] < 0 ? -1 : arrLayerPos[1, 1] + 1;
           if (nIndex < 0)
             nIndex = arrLayerPos[0, 0];
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon:
           nIndex = arrLayerPos[2, 1] < 0 ? -1 : arrLayerPos[2, 1] + 1;
           if (nIndex < 0)
             nIndex = arrLayerPos[1, 0];
@@ -438,13 +435,13 @@ namespace ALRINOR.Zeno.ZenoMobile
       string strTypeName = Strings.Unknown;
       switch (eGeometryType)
       {
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint:
           strTypeName = Strings.Point;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline:
           strTypeName = Strings.Polyline;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon:
           strTypeName = Strings.Polygon;
           break;
       }
@@ -478,13 +475,13 @@ namespace ALRINOR.Zeno.ZenoMobile
           // content type falls back to a text editor.
           switch ((field.Domain as IContentDomain).Type)
           {
-            case alrinorContentDomainType.alrinorRichText:
-            case alrinorContentDomainType.alrinorUrl:
-            case alrinorContentDomainType.alrinorVideo:
-            case alrinorContentDomainType.alrinorAudio:
+            case alrinorContentDomainType.alrinorContentTypeDocument:
+            case alrinorContentDomainType.alrinorContentTypeUrl:
+            case alrinorContentDomainType.alrinorContentTypeVideo:
+            case alrinorContentDomainType.alrinorContentTypeAudio:
               return null;
 
-            case alrinorContentDomainType.alrinorImage:
+            case alrinorContentDomainType.alrinorContentTypeImage:
               return new ImageAttributeViewModel(field, feature, tableIndex);
             default:
               return new TextAttributeViewModel(field, feature, tableIndex);
@@ -517,7 +514,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             case alrinorFieldType.alrinorFieldTypeString:
               return new TextAttributeViewModel(field, feature, tableIndex);
 
-            case alrinorFieldType.alrinorFieldTypeDateTime:
+            case alrinorFieldType.alrinorFieldTypeDate:
               return new DateTimeAttributeViewModel(field,feature,tableIndex);
 
             case alrinorFieldType.alrinorFieldTypeBlob:
@@ -557,22 +554,22 @@ namespace ALRINOR.Zeno.ZenoMobile
         // GetAttributeViewModel, which returns null for them.
         switch (field.Domain.Type)
         {
-          case alrinorDomainType.alrinorRange:
+          case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.List;
-          case alrinorDomainType.alrinorNumeric:
+          case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
-          case alrinorDomainType.alrinorDateTime:
+          case alrinorDomainType.alrinorDomainTypeDateTime:
             return FeatureAttributeType.DateTime;
-          case alrinorDomainType.alrinorContent:
+          case alrinorDomainType.alrinorDomainTypeContent:
             var contentDomain = field.Domain as IContentDomain;
             switch (contentDomain.Type)
             {
-              case alrinorContentDomainType.alrinorRichText:
-              case alrinorContentDomainType.alrinorUrl:
-              case alrinorContentDomainType.alrinorVideo:
-              case alrinorContentDomainType.alrinorAudio:
+              case alrinorContentDomainType.alrinorContentTypeDocument:
+              case alrinorContentDomainType.alrinorContentTypeUrl:
+              case alrinorContentDomainType.alrinorContentTypeVideo:
+              case alrinorContentDomainType.alrinorContentTypeAudio:
                 return FeatureAttributeType.Invalid;
-              case alrinorContentDomainType.alrinorImage:
+              case alrinorContentDomainType.alrinorContentTypeImage:
                 return FeatureAttributeType.Photo;
               default:
                 throw new ArgumentOutOfRangeException();
@@ -591,7 +588,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           return FeatureAttributeType.Number;
         case alrinorFieldType.alrinorFieldTypeString:
           return FeatureAttributeType.Text;
-        case alrinorFieldType.alrinorFieldTypeDateTime:
+        case alrinorFieldType.alrinorFieldTypeDate:
           return FeatureAttributeType.DateTime;
         case alrinorFieldType.alrinorFieldTypeBlob:
         default:
@@ -642,14 +639,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         lstTypes.Add(FeatureAttributeType.Auto);
         switch (field.Type)
         {
-          case alrinorAutoFieldType.alrinorAutoFieldLength:
-          case alrinorAutoFieldType.alrinorAutoFieldArea:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
           case alrinorAutoFieldType.alrinorAutoFieldAccuracy:
-          case alrinorAutoFieldType.alrinorAutoFieldAutonumber:
-          case alrinorAutoFieldType.alrinorAutoOffsetField:
+          case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
+          case alrinorAutoFieldType.alrinorAutoFieldOffset:
             { lstTypes.Add(FeatureAttributeType.Number); }
             break;
-          case alrinorAutoFieldType.alrinorAutoFieldDateOfEvent:
+          case alrinorAutoFieldType.alrinorAutoFieldDate:
             lstTypes.Add(FeatureAttributeType.DateTime);
             if (field.SupportsDataType(alrinorFieldType.alrinorFieldTypeString))
               lstTypes.Add(FeatureAttributeType.Text);
@@ -674,13 +671,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       if (featureField.Domain != null)
       {
-        if (featureField.Domain.Type == alrinorDomainType.alrinorContent)
+        if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeContent)
           lstTypes.AddRange(new[] { FeatureAttributeType.Text, FeatureAttributeType.Photo });
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorDateTime)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeDateTime)
         {
           switch (featureField.Type)
           {
-            case alrinorFieldType.alrinorFieldTypeDateTime:
+            case alrinorFieldType.alrinorFieldTypeDate:
               lstTypes.Add(FeatureAttributeType.DateTime);
               break;
             case alrinorFieldType.alrinorFieldTypeString:
@@ -693,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           }
           lstTypes.Add(FeatureAttributeType.Auto);
         }
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorRange)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeNumeric)
         {
           lstTypes.Add(FeatureAttributeType.Text);
           lstTypes.Add(FeatureAttributeType.List);
@@ -719,7 +716,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           case alrinorFieldType.alrinorFieldTypeString:
             lstTypes.AddRange(new[] { FeatureAttributeType.Text, FeatureAttributeType.Photo, FeatureAttributeType.List, FeatureAttributeType.DateTime, FeatureAttributeType.Auto });
             break;
-          case alrinorFieldType.alrinorFieldTypeDateTime:
+          case alrinorFieldType.alrinorFieldTypeDate:
             lstTypes.Add(FeatureAttributeType.DateTime);
             break;
         }
@@ -734,15 +731,15 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorContentDomainType.alrinorUrl:
+        case alrinorContentDomainType.alrinorContentTypeUrl:
           return Strings.AlrinorContentTypeUrl;
-        case alrinorContentDomainType.alrinorImage:
+        case alrinorContentDomainType.alrinorContentTypeImage:
           return Strings.AlrinorContentTypeImage;
-        case alrinorContentDomainType.alrinorVideo:
+        case alrinorContentDomainType.alrinorContentTypeVideo:
           return Strings.AlrinorContentTypeVideo;
-        case alrinorContentDomainType.alrinorAudio:
+        case alrinorContentDomainType.alrinorContentTypeAudio:
           return Strings.AlrinorContentTypeAudio;
-        case alrinorContentDomainType.alrinorRichText:
+        case alrinorContentDomainType.alrinorContentTypeDocument:
           return Strings.AlrinorContentTypeDocument;
         default:
           return "not defined";
@@ -753,21 +750,21 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearMeter:
+        case alrinorScalarReferenceType.alrinorUnitMeters:
           return Strings.AlrinorUnitMeters;
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearUSSFoot:
+        case alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
           return Strings.AlrinorUnitUSSurveyFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearInternationalFoot:
+        case alrinorScalarReferenceType.alrinorUnitInternationalFeet:
           return Strings.AlrinorUnitInternationalFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularRadian:
+        case alrinorScalarReferenceType.alrinorUnitRadians:
           return Strings.AlrinorUnitRadians;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAreaUSSFoot:
+        case alrinorScalarReferenceType.alrinorUnitSquareFeet:
           return Strings.AlrinorUnitSquareFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAreaSquareMeter:
+        case alrinorScalarReferenceType.alrinorUnitSquareMeters:
           return Strings.AlrinorUnitSquareMeters;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularDegree:
+        case alrinorScalarReferenceType.alrinorUnitDegrees:
           return Strings.AlrinorUnitDegrees;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularGrad:
+        case alrinorScalarReferenceType.alrinorUnitGrads:
           return Strings.AlrinorUnitGrads;
         default:
           return "not defined";
@@ -778,11 +775,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (eType)
       {
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetX:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetX:
           return Strings.AlrinorOffsetFieldTypeX;
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetY:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetY:
           return Strings.AlrinorOffsetFieldTypeY;
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetZ:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetZ:
           return Strings.AlrinorOffsetFieldTypeZ;
         default:
           throw new ArgumentOutOfRangeException("offset", eType, null);
@@ -793,11 +790,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (accuracy)
       {
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField1D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D:
           return Strings.AlrinorAccuracyFieldType1D;
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField2D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D:
           return Strings.AlrinorAccuracyFieldType2D;
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField3D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D:
           return Strings.AlrinorAccuracyFieldType3D;
         default:
           throw new ArgumentOutOfRangeException("accuracy", accuracy, null);
@@ -833,11 +830,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorDateDomainType.alrinorDateUIDateCurrent:
+        case alrinorDateDomainType.alrinorDateDomain:
           return DateTime.Now.ToString("d");
-        case alrinorDateDomainType.alrinorDateUITimeCurrent:
+        case alrinorDateDomainType.alrinorTimeDomain:
           return DateTime.Now.ToString("t");
-        case alrinorDateDomainType.alrinorDateUIDateTimeCurrent:
+        case alrinorDateDomainType.alrinorDateTimeDomain:
           return DateTime.Now.ToString("g");
       }
       return null;
@@ -854,7 +851,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           return Strings.AlrinorDomainNumeric;
         case alrinorFieldType.alrinorFieldTypeString:
           return Strings.AlrinorFieldTypeString;
-        case alrinorFieldType.alrinorFieldTypeDateTime:
+        case alrinorFieldType.alrinorFieldTypeDate:
           return Strings.AlrinorFieldTypeDate;
         case alrinorFieldType.alrinorFieldTypeBlob:
           return Strings.AlrinorFieldTypeBlob;
@@ -898,7 +895,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         case StorageType.Internal:
           return Strings.StorageTypeInternal;
-        case StorageType.SdCard:
+        case StorageType.ExternSD:
           return Strings.StorageTypeSdCard;
         default:
           return "not defined";
@@ -912,13 +909,13 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case PositionUsageType.NewPoint:
+        case PositionUsageType.NewPosition:
           return Strings.PosUsageOptionNewPoint;
-        case PositionUsageType.ResetLtp:
+        case PositionUsageType.ResetPosition:
           return Strings.PosUsageOptionReset;
-        case PositionUsageType.VerifyLtp:
+        case PositionUsageType.VerifyPosition:
           return Strings.PosUsageOptionVerify;
-        case PositionUsageType.ImproveLtp:
+        case PositionUsageType.ImprovePosition:
           return Strings.PosUsageOptionImprove;
         default:
           return "not defined";
@@ -1054,7 +1051,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         switch (autoField.Type)
         {
-          case alrinorAutoFieldType.alrinorAutoOffsetField:
+          case alrinorAutoFieldType.alrinorAutoFieldOffset:
             {
               type = AutoFieldUiType.Offset;
               break;
@@ -1064,10 +1061,10 @@ namespace ALRINOR.Zeno.ZenoMobile
               type = AutoFieldUiType.Accuracy;
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldLength:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
             {
               // Length on a polygon is shown as a perimeter.
-              if (shapeType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon)
+              if (shapeType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon)
               {
                 type = AutoFieldUiType.ShapePerimeter;
               }
@@ -1077,24 +1074,24 @@ namespace ALRINOR.Zeno.ZenoMobile
               }
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldArea:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
             {
               type = AutoFieldUiType.ShapeArea;
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldDateOfEvent:
+          case alrinorAutoFieldType.alrinorAutoFieldDate:
             {
               type = AutoFieldUiType.CreationDate;
               switch (autoField.EventType)
               {
-                case alrinorObjectModificationEvent.alrinorObjModEvtAdd:
+                case alrinorObjectModificationEvent.alrinorOnObjectCreated:
                   {
                     type = AutoFieldUiType.CreationDate;
                     break;
                   }
-                case alrinorObjectModificationEvent.alrinorObjModEvtModify:
+                case alrinorObjectModificationEvent.alrinorOnObjectChanged:
                 case alrinorObjectModificationEvent.alrinorObjModEvtDelete:
-                case alrinorObjectModificationEvent.alrinorObjModEvtMove:
+                case alrinorObjectModificationEvent.alrinorOnGeometryChanged:
                   {
                     type = AutoFieldUiType.ModificationDate;
                     break;
@@ -1104,7 +1101,7 @@ namespace ALRINOR.Zeno.ZenoMobile
               }
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldAutonumber:
+          case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
             {
               type = AutoFieldUiType.AutoNumber;
               break;
@@ -1148,12 +1145,12 @@ namespace ALRINOR.Zeno.ZenoMobile
         SQLite.Net.SQLiteConnection sPDB = null;
         // The file name is appended straight to the GeoDb path, so that path is expected to end
         // with a separator.
-        string strGDB = basedOnProject.GetPath(ProjectPathType.GeoDb) + @"gdb.zmsys";
+        string strGDB = basedOnProject.GetPath(ProjectPathType.Root) + @"gdb.zmsys";
 
         if (File.Exists(strGDB))
         {
           // The copy overwrites any file already at the destination.
-          File.Copy(strGDB, projectCopy.GetPath(ProjectPathType.GeoDb) + @"gdb.zmsys", true);
+          File.Copy(strGDB, projectCopy.GetPath(ProjectPathType.Root) + @"gdb.zmsys", true);
           sPDB = projectCopy.StorageSystem;
         }
         (projectCopy).Open();
@@ -1302,8 +1299,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorImage
-            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorVideo)
+          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeImage
+            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeVideo)
           {
             indices.Add(i);
           }
@@ -1319,11 +1316,11 @@ namespace ALRINOR.Zeno.ZenoMobile
           string path = "";
           switch ((field.Domain as IContentDomain).Type)
           {
-            case alrinorContentDomainType.alrinorImage:
-              path = project.GetPath(ProjectPathType.Photo);
+            case alrinorContentDomainType.alrinorContentTypeImage:
+              path = project.GetPath(ProjectPathType.Images);
               break;
-            case alrinorContentDomainType.alrinorVideo:
-              path = project.GetPath(ProjectPathType.Video);
+            case alrinorContentDomainType.alrinorContentTypeVideo:
+              path = project.GetPath(ProjectPathType.Videos);
               break;
             default:
               continue;
@@ -1347,7 +1344,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       var dirs = new List<CompressionEngine.CompressionDirectory>();
       // Paths are grouped by their directory so that each directory becomes one compression entry.
       var groups = GetContentDomainPaths(layer, project).GroupBy(Path.GetDirectoryName);
-      int length = project.GetPath(ProjectPathType.GeoDb).Length;
+      int length = project.GetPath(ProjectPathType.Root).Length;
       foreach (var group in groups)
       {
         

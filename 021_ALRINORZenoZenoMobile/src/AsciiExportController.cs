@@ -5,7 +5,6 @@ using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.UIControls;
-using ALRINOR.Zeno.SurveySystems;
 using ALRINOR.Zeno.SpatialReferences;
 using LayerExportInfo = ALRINOR.Zeno.ZenoMobile.LayerExportControllerBase.ExportInfo;
 
@@ -212,7 +211,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // An already opened project with the same full path is reused; otherwise
                         // it is opened from disk.
-                        IProject project = projects.FirstOrDefault((IProject item) => {return item.GetPath(ProjectPathType.FullPath) == exportInfo.ProjectRoot;});
+                        IProject project = projects.FirstOrDefault((IProject item) => {return item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot;});
                         DateTime _timestamp = DateTime.Now;
                         if (project == null)
                         {

@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public override IField Save()
         {
-            ((IAutoDateField)AutoField).EventType = alrinorObjectModificationEvent.alrinorObjectCreated;
+            ((IAutoDateField)AutoField).EventType = alrinorObjectModificationEvent.alrinorOnObjectCreated;
             ((IDateTimeDomain)Field.Domain).Type = TimeFormatViewModel.SelectedFormat.Value;
             return Field;
         }

@@ -24,7 +24,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // The base call sets the event to created and the format; the line after must run
             // later to override the event.
             base.Save();
-            ((IAutoDateField)AutoField).EventType = alrinorObjectModificationEvent.alrinorObjectModified;
+            ((IAutoDateField)AutoField).EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
             return Field;
         }
     }

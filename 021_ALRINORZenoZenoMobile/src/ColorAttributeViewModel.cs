@@ -46,7 +46,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (o == ALRINOR.Zeno.Framework.DialogViewResult.Ok)
+                            if (o == ALRINOR.Zeno.Framework.DialogViewResult.OK)
                             {
                                 // The picked colour is stored through a new RgbColorClass holding
                                 // its ARGB integer.

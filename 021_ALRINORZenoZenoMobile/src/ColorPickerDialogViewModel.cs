@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // OnClosed is raised before Close so subscribers read Color while the dialog is
                 // still alive.
                 if (OnClosed != null)
-                    OnClosed(DialogViewResult.Ok);
+                    OnClosed(DialogViewResult.OK);
                 Close(this);
             }
             catch (Exception ex)

@@ -139,25 +139,25 @@ namespace ALRINOR.Zeno.ZenoMobile
                 DateVisibility = TimeVisibility = ZenoVisibility.Visible;
                 switch (dateTimeDomain.Type)
                 {
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_DATE:
+                    case alrinorDateDomainType.alrinorDateDomain:
                         // The mapping reads inverted: coded dates hide DateVisibility and coded
                         // times hide TimeVisibility.
-                        DateVisibility = ZenoVisibility.Hidden;
+                        DateVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:d}";
                         break;
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_TIME:
-                        TimeVisibility = ZenoVisibility.Hidden;
+                    case alrinorDateDomainType.alrinorTimeDomain:
+                        TimeVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:t}";
                         break;
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_DATETIME:
-                        DateVisibility = TimeVisibility = ZenoVisibility.Hidden;
+                    case alrinorDateDomainType.alrinorDateTimeDomain:
+                        DateVisibility = TimeVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:g}";
                         break;
                 }
                 // Read-only fields collapse both controls whatever the domain type.
                 if(!field.IsEditable())
                 {
-                    TimeVisibility = DateVisibility = ZenoVisibility.Collapsed;
+                    TimeVisibility = DateVisibility = ZenoVisibility.Gone;
                 }
             }
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;

@@ -7,8 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using CommonViewForms;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -143,7 +142,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                            double dblValue;
 	                            // The editor holds an int, so the accepted value is always a whole
 	                            // number even though the symbol stores a double.
-	                            if (res == DialogViewResult.Accepted && double.TryParse(ssevm.Value.ToString(), out dblValue))
+	                            if (res == DialogViewResult.OK && double.TryParse(ssevm.Value.ToString(), out dblValue))
 	                            {
 	                                if (attribute.ID == (int)SymbolSettingItemIDs.Size)
 	                                    polygonSymbol.Size = dblValue;
@@ -188,7 +187,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	            }
 	            m_symblPickerDialog = new SymbolPickerDialogViewModel();
                 //These are the simple fillsymbols that are available to use
-	            var symbolTypes = new[] {alrinorFillSymbolStyle.alrinorFillSymbolStyleColor,
+	            var symbolTypes = new[] {alrinorFillSymbolStyle.alrinorFillSymbolStyleSolid,
 	                alrinorFillSymbolStyle.alrinorFillSymbolStyleL,
 	                alrinorFillSymbolStyle.alrinorFillSymbolStyleDiagonalCross,
 	                alrinorFillSymbolStyle.alrinorFillSymbolStyleForwardDiagonal,
@@ -250,7 +249,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	        try
 	        {
 	            //Set the new symbol as the one selected in the dialog.
-	            if (result == DialogViewResult.Accepted)
+	            if (result == DialogViewResult.OK)
 	            {
 	                // The chosen style is cast back from the int stored in the grid item;
 	                // ChosenSymbol is only set when a grid item is tapped, so this depends on

@@ -12,9 +12,6 @@ using ALRINOR.Zeno.Utilities;
 using System.Xml.XPath;
 using System.ComponentModel;
 using Android.Text;
-using ALRINOR.Zeno.Core;
-using Android.Text.Format;
-using DALSurvey.Survey;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -33,7 +30,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		}
 
 		/// <summary>
-		/// Selects which branch of MoveTrackedPosition handles the tracked object once a move ends.
+		/// Selects which branch of OnTrackingStopped handles the tracked object once a move ends.
 		/// </summary>
 		internal enum TrackingContext
 		{
@@ -51,7 +48,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// <summary>
 			/// Positions are collected in a feature
 			/// </summary>
-			Digitizer
+			Digitizer,
+
+			Map,
+
+			None
 		}
 
 		internal partial class FeatureItem 
@@ -363,7 +364,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		/// and the finally block always clears the tracking state and resumes updates, even if an
 		/// error occurs.
 		/// </summary>
-		private async void MoveTrackedPosition()
+		public async void OnTrackingStopped()
 		{
 			try
 			{
@@ -414,7 +415,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                     // item is skipped. Polygon indexes wrap around. For
                                                     // example, with 5 points, index -1 becomes 4 and
                                                     // index 5 becomes 0.
-                                                    if (geometry.GeometryType == alrinorGeometryType.alrinorPolyline)
+                                                    if (geometry.GeometryType == alrinorGeometryType.alrinorGeometryPolyline)
                                                     {
                                                         continue;
                                                     }
@@ -525,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorPoint))
+                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -549,7 +550,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
-                                        case alrinorGeometryType.alrinorPoint:
+                                        case alrinorGeometryType.alrinorGeometryPoint:
                                             IPoint pt = (IPoint)shape;
                                             if (m_bObjMoved)
                                             {
@@ -562,8 +563,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                 SelectedNode.Vertex.Shape = positionForMatchingNode;
                                             }
                                             break;
-                                        case alrinorGeometryType.alrinorPolygon:
-                                        case alrinorGeometryType.alrinorPolyline:
+                                        case alrinorGeometryType.alrinorGeometryPolygon:
+                                        case alrinorGeometryType.alrinorGeometryPolyline:
                                             IPointCollection pointCollection = (IPointCollection)shape;
                                             IPoint vertex = pointCollection.Point[index];
                                             if (m_bObjMoved)

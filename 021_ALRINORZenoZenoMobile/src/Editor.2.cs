@@ -4,7 +4,6 @@ using System.Json;
 using System.Linq;
 using System.Threading.Tasks;
 
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.DataSources;
@@ -16,17 +15,12 @@ using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Survey;
 using ALRINOR.Zeno.SurveyDevices;
-using ALRINOR.Zeno.SurveyDevices.Constants;
-using ALRINOR.Zeno.SurveyDevices.PCL;
 using ALRINOR.Zeno.SurveyEngines;
-using ALRINOR.Zeno.SurveySystems;
-using ALRINOR.Zeno.SurveySystems.PCL;
 using ALRINOR.Zeno.Utilities;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Messenger;
 using SQLite.Net;
-using SwipeListViewItem = ALRINOR.Zeno.Framework.SwipeListViewItem;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -301,11 +295,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // the active node.
                             if ((m_ftManager.ActiveNode == null) || (m_ftManager.ActiveNode.FindFeature(ftObj) < 0))
                                 m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuActivateFeature, ftObj, OnActivateFeatureMenuSelected, true));
-                            var ftType = ftObj == null? alrinorGeometryType.None: ftObj.ObjectClass.GetShapeType();
+                            var ftType = ftObj == null? alrinorGeometryType.alrinorGeometryUnknown: ftObj.ObjectClass.GetShapeType();
                             // "Finalize" applies only to pinned line or area features, since a
                             // point has nothing to close.
                             if ((m_ftManager.FindPinnedFeatures(ftObj) != null) &&
-                                ((ftType == alrinorGeometryType.Line) || (ftType == alrinorGeometryType.Area)))
+                                ((ftType == alrinorGeometryType.alrinorGeometryPolyline) || (ftType == alrinorGeometryType.alrinorGeometryPolygon)))
                                     m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuFinalizeFeature, ftObj, OnFinalizeFeatureMenuSelected, true));
                             m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuCloneFeature, ftObj, OnCloneFeatureMenuSelected, ftFeature != null));
                         }
@@ -440,7 +434,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (idx >= 0)
                                     selFeature = cast<IFeatureObject>.obj(featureItems[idx].Feature);
                             }
-                            var bPoint = ftLyr.FeatureClass.ShapeType == alrinorGeometryType.Point;
+                            var bPoint = ftLyr.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryPoint;
                             var fcItem = new FeatureClassSelectionItem
                             {
                                 Name = strName,
@@ -480,9 +474,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             try
                             {
-                                if (dlgRes == DialogViewResult.Negative)
+                                if (dlgRes == DialogViewResult.Cancel)
                                     bret = false;
-                                else if (dlgRes == DialogViewResult.Positive)
+                                else if (dlgRes == DialogViewResult.OK)
                                 {
                                     var newNode = new FeatureNode(this);
                                     foreach (FeatureClassSelectionItem item in ftSelectionViewModel.FeatureClassItems)
@@ -533,7 +527,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void AddFeatureClass(DialogViewResult result)
         {
-            if (result == DialogViewResult.Negative)
+            if (result == DialogViewResult.Cancel)
                 return;
             try
             {

@@ -65,11 +65,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         switch (lyrFtItem.FeatureClass.ShapeType)
                         {
-                            case alrinorGeometryType.alrinorGeometryTypePoint:
+                            case alrinorGeometryType.alrinorGeometryPoint:
                                 newItem = new FeatureItem(this, lyr);
                                 break;
-                            case alrinorGeometryType.alrinorGeometryTypePolyline:
-                            case alrinorGeometryType.alrinorGeometryTypePolygon:
+                            case alrinorGeometryType.alrinorGeometryPolyline:
+                            case alrinorGeometryType.alrinorGeometryPolygon:
                                 // Lines and polygons picked from a pinned entry reuse that
                                 // existing feature item, so the position is added to an open
                                 // feature instead of starting a new one.
@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // catch below.
                             int nIndex = node.FindFeature(SelectedItem.Feature);
                             node.FeatureItems.RemoveAt(nIndex);  //remove the previously selected items
-                            if ((null != (SelectedItem.Feature)) && (SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryTypePoint))
+                            if ((null != (SelectedItem.Feature)) && (SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryPoint))
                             {
                                 //remove the preview for polyline or polygon if any. 
                                 SelectedItem.UpdateFeaturePreview(null, VertexState.Inactive);  
@@ -185,7 +185,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Point layers, and layers with no pinned features, get a single entry. It is
                     // skipped for the verification layer and for any layer already on the selected
                     // node.
-                    if ((null == pinIndices) || (lyrFt.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryTypePoint))
+                    if ((null == pinIndices) || (lyrFt.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryPoint))
                     {
                         if ((!object.ReferenceEquals(lyrFt,m_PointVerificationLayer)) && (null == SelectedNode.FeatureItems.Find(x => object.ReferenceEquals(x.Layer,lyr))))
                         {
@@ -452,11 +452,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (null != ptNewPos)
                     {
                         var ft = ((null == item.Feature) ? null : ALRINOR.Zeno.AppCore.AppUtilities.GetShape(item.Feature));
-                        if (null == ft || ft.GeometryType == alrinorGeometryType.alrinorGeometryTypePoint)
+                        if (null == ft || ft.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                         {
                             continue;
                         }
-                        if (ft.GeometryType == alrinorGeometryType.alrinorGeometryTypePolygon)
+                        if (ft.GeometryType == alrinorGeometryType.alrinorGeometryPolygon)
                         {
                             if (null != item.PolygonPreview)
                             {
@@ -575,7 +575,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             var node = m_ftManager.NewNode;
                             ptNew = new PointClass();
-                            line.ComputePointAtDistance((i + 1) * dbDistanceInterval, 0, alrinorSegmentExtensionType.alrinorExtendTangentAtTo, null, ptNew);
+                            line.ComputePointAtDistance((i + 1) * dbDistanceInterval, 0, alrinorSegmentExtensionType.alrinorExtendTangentAtEnd, null, ptNew);
                             double dbSDEasting;
                             double dbSDNorthing;
                             double dbSDHeight;
@@ -642,9 +642,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The same notification is added twice, first as a long toast and then as
                         // a persistent entry; its Lifetime is changed in between.
                         Notification nfn = new Notification(Strings.UpdateFeatureTitle, sMsg);
-                        nfn.Lifetime = NotificationLifetime.ShowLong;
+                        nfn.Lifetime = NotificationLifetime.Long;
                         NotificationManager.GetInstance().Add(nfn);
-                        nfn.Lifetime = NotificationLifetime.Persistent;
+                        nfn.Lifetime = NotificationLifetime.Permanent;
                         NotificationManager.GetInstance().Add(nfn);
                         return;
                     }
@@ -673,7 +673,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return (false);
             }
-            return (m_toolDigitizePoints.State == ToolState.eToolEnabled);
+            return (m_toolDigitizePoints.State == ToolState.Enabled);
         }
 
         private bool IsStakeoutViewVisible()

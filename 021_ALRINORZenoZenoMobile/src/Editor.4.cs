@@ -102,11 +102,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 if (measurementtype == MeasurementType.ReceiverHeight)
                                 {
-                                    dHeight = reading.ConvertTo(MeasurementUnit.Meter);
+                                    dHeight = reading.ConvertTo(MeasurementUnit.Meters);
                                 }
                                 else if (measurementtype == MeasurementType.Depth)
                                 {
-                                    dHeight = -1 * reading.ConvertTo(MeasurementUnit.Meter);
+                                    dHeight = -1 * reading.ConvertTo(MeasurementUnit.Meters);
                                 }
                             }
                             if (reading.Definition.UsedAsAttribute)
@@ -164,7 +164,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // The offsets are rotated into map axes only when a compass with at
                             // least low accuracy is available. Otherwise they are applied
                             // unrotated in device axes.
-                            if (headingProvider != null && headingProvider.Accuracy >= ALRINOR.Zeno.SensorAccuracy.Low)
+                            if (headingProvider != null && headingProvider.Accuracy >= ALRINOR.Zeno.SensorAccuracy.AccuracyLow)
                             {
                                 double dHeading = headingProvider.Value;
                                 double dXY = arrAntennaOffsets[1], dYX = arrAntennaOffsets[0];
@@ -234,7 +234,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // FindFeature's index is used unchecked. A negative result makes RemoveAt throw.
                 node.FeatureItems.RemoveAt(index);
 
-                if (SelectedItem.Feature != null && SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.Point)
+                if (SelectedItem.Feature != null && SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryPoint)
                 {
                     SelectedItem.UpdateFeaturePreview(null, VertexState.Inactive);
                 }
@@ -332,7 +332,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.Point)
+                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
@@ -344,15 +344,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             switch (autoAccuracyField.AccuracyType)
                             {
-                                case alrinorAutoAccuracyFieldType.StdDevZ:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D:
                                     arrStdDev[0] = (double)value;
                                     break;
 
-                                case alrinorAutoAccuracyFieldType.StdDev2D:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D:
                                     arrStdDev[1] = (double)value;
                                     break;
 
-                                case alrinorAutoAccuracyFieldType.StdDev3D:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D:
                                     arrStdDev[2] = (double)value;
                                     break;
 
@@ -388,16 +388,16 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseY = pt.Y;
 
                 IGeometry geometry = AppUtilities.GetShape(ftObj, null, null);
-                alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.Invalid : geometry.GeometryType;
+                alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.alrinorGeometryUnknown : geometry.GeometryType;
                 switch (eGeometryType)
                 {
-                    case alrinorGeometryType.Point:
+                    case alrinorGeometryType.alrinorGeometryPoint:
                         IPoint ptVertexCoord = (IPoint)geometry;
                         iVertexIndex = (dBaseX == ptVertexCoord.X && dBaseY == ptVertexCoord.Y) ? 0 : -1;
                         break;
 
-                    case alrinorGeometryType.PolyLine:
-                    case alrinorGeometryType.Polygon:
+                    case alrinorGeometryType.alrinorGeometryPolyline:
+                    case alrinorGeometryType.alrinorGeometryPolygon:
                         IPointCollection geometryBase = (IPointCollection)geometry;
                         // The loop stops as soon as iVertexIndex becomes non-negative, so the
                         // first matching vertex wins.
@@ -530,7 +530,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 while (null != (ft = fc.NextFeature()) && iFeatures < 2)
                 {
                     ++iFeatures;
-                    if (ft.Shape.GeometryType == alrinorGeometryType.Point && ptVerificationLayer == GetLayer(map, ft))
+                    if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
                     {
                         ftSelected = ft;
                     }
@@ -573,7 +573,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IFeatureCursor fc = null;
             try
             {
-                fc = (IFeatureCursor)map.SearchObjects(pt, dSearchDistance, alrinorGeometryHitType.Vertex);
+                fc = (IFeatureCursor)map.SearchObjects(pt, dSearchDistance, alrinorGeometryHitType.alrinorGeometryHitTypeVertex);
             }
             catch (Exception ex)
             {
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     ILayer ptVerificationLayer = m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
-                        if (ft.Shape.GeometryType == alrinorGeometryType.Point && ptVerificationLayer == GetLayer(map, ft))
+                        if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
                         {
                             break;
                         }
@@ -629,7 +629,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             List<IObject> lstSnappedFtObjs = null;
             try
             {
-                IObjectCursor snappedObjs = m_snapEnvironment.SnapObjects(pt, dSnapDistance, alrinorGeometryHitType.Vertex);
+                IObjectCursor snappedObjs = m_snapEnvironment.SnapObjects(pt, dSnapDistance, alrinorGeometryHitType.alrinorGeometryHitTypeVertex);
                 if (snappedObjs != null)
                 {
                     IObject snappedObj;

@@ -20,14 +20,11 @@ using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GeoDatabase;
-using ALRINOR.Zeno.IO;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.MapRenderEngine;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Survey;
-using ALRINOR.Zeno.SurveyDevices.Geo;
-using ZenoLabelAttribute = ALRINOR.Zeno.UIControls.ZenoLabelAttribute;
 using ALRINOR.Zeno.UIControls;
 
 using Resources = ALRINOR.Zeno.SurveyEngines.Strings;
@@ -190,7 +187,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // Right is the "Yes" button because Yes is passed as the right hand
                         // caption.
-                        if (eResult != DialogViewResult.Right) // "Yes"
+                        if (eResult != DialogViewResult.OK) // "Yes"
                         {
                             return;
                         }

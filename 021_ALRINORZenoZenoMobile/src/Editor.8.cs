@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.IO;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.GeoDatabase;
@@ -23,8 +24,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             /// The same holds for a desktop object.
             /// The active node index can be negative; in this case, the last shape node is active.
             /// </summary>
-            public void ActivateFeature(IObject ftObj, int nActiveIndex)
+            public async Task ActivateFeature(IObject ftObj, int nActiveIndex = -1)
             {
+            await Task.Run(() => {
                 IMap map = null;
                 try
                 {
@@ -61,7 +63,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         switch (geoNew.GeometryType)
                         {
-                            case alrinorGeometryType.geomTypePoint:
+                            case alrinorGeometryType.alrinorGeometryPoint:
                                 IPoint pt = (IPoint)geoNew;
                                 // An existing node at the same point is reused, so features that
                                 // touch there share one node and one pin.
@@ -100,8 +102,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 fnActive = fn;
                                 break;
 
-                            case alrinorGeometryType.geomTypePolygon:
-                            case alrinorGeometryType.geomTypePolyline:
+                            case alrinorGeometryType.alrinorGeometryPolygon:
+                            case alrinorGeometryType.alrinorGeometryPolyline:
                                 var ptc = cast<IPointCollection>.obj(geoNew);
 
                                 // When no index is given, the last vertex becomes active. A vertex
@@ -146,6 +148,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ((IMapGraphics)map).ResumeUpdates();
                     }
                 }
+            });
             }
 
             #endregion
@@ -264,7 +267,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // item's Nodes. That index must stay in step with the shape's point
                             // order.
                             var geo = AppUtilities.GetShape(m_lstItems[0].Feature);
-                            if (geo.GeometryType == alrinorGeometryType.geomTypePoint)
+                            if (geo.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 pt = (ALRINOR.Zeno.Geometry.IPoint)geo;
                             }
@@ -645,7 +648,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Items of point layers are replaced by a fresh FeatureItem for the same layer
                     // and feature before the position is added. Other items are reused as they
                     // are.
-                    if (ft.GetShapeTypeFromLayer() == alrinorGeometryType.geomTypePoint)
+                    if (ft.GetShapeTypeFromLayer() == alrinorGeometryType.alrinorGeometryPoint)
                     {
                         m_lstItems[n] = new FeatureItem(m_edt, ft.Layer, ft.Feature);
                     }
@@ -725,7 +728,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // A missing height is taken from the measurement, or 0 when that is NaN too.
                     // The point type becomes 3D, or orthometric 3D when the datum has a geoid.
                     ptShape.Z = double.IsNaN(pt.Z) ? 0d : pt.Z;
-                    ptShape.Type |= ptShape.SpatialReference.Datum.Geoid == null ? alrinorPointType.pt3D : alrinorPointType.pt3DOrthometric;
+                    ptShape.Type |= ptShape.SpatialReference.Datum.Geoid == null ? alrinorPointType.alrinorPointTypeEllipsoidalHeight : alrinorPointType.alrinorPointTypeOrthometricHeight;
                 }
 
                 // assign offsets to all point variation features
@@ -912,7 +915,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     for (int n = 0; n < m_lstItems.Count() && bRet; n++)
                     {
-                        bRet = AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.geomTypePoint;
+                        bRet = AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
                     }
                 }
                 catch (System.Exception ex)

@@ -164,45 +164,45 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IField fld = new AutoOffsetFieldClass();
                     fld.Name = "dX";
                     fld.AliasName = Strings.OffsetFieldDeltaX;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaEasting;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                     flds.AddField(fld);
 
                     fld = new AutoOffsetFieldClass();
                     fld.Name = "dY";
                     fld.AliasName = Strings.OffsetFieldDeltaY;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaNorthing;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                     flds.AddField(fld);
 
                     fld = new AutoOffsetFieldClass();
                     fld.Name = "dZ";
                     fld.AliasName = Strings.OffsetFieldDeltaZ;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaHeight;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                     flds.AddField(fld);
 
                     fld = new AutoAccuracyFieldClass();
                     fld.Name = "StdDevHgt";
                     fld.AliasName = Strings.StdDevFieldHgt;
-                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevHeight;
+                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                     flds.AddField(fld);
 
                     fld = new AutoAccuracyFieldClass();
                     fld.Name = "StdDevPos";
                     fld.AliasName = Strings.StdDevFieldPos;
-                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevPosition;
+                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                     flds.AddField(fld);
 
                     fld = new AutoDateFieldClass();
                     fld.Name = "Date";
                     fld.AliasName = Strings.ModDateField;
-                    ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorObjectModEventModified;
+                    ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
                     flds.AddField(fld);
 
                     fld = new FieldClass();
                     fld.Name = "Image";
                     fld.AliasName = Strings.Picture;
-                    fld.Type = alrinorFieldType.alrinorFldTypeText;
+                    fld.Type = alrinorFieldType.alrinorFieldTypeString;
                     IContentDomain domain = new ContentDomainClass();
-                    domain.Type = alrinorContentDomainType.alrinorPhotoDomain;
+                    domain.Type = alrinorContentDomainType.alrinorContentTypeImage;
                     fld.Domain = (IDomain)domain;
                     flds.AddField(fld);
 
@@ -211,7 +211,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     feaLyr.Name = Strings.PointVerificationLayerName;
                     IWorkspaceFactory wsFtr = new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
-                        ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.ProjectFolder), null);
+                        ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
                     // The point verification layer is a shapefile in the project folder, named
                     // after the layer, with the auto-filled offset, accuracy, date and photo
                     // fields defined above. SetOffsets later fills the dX, dY and dZ fields by
@@ -250,13 +250,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                         double dUnit = unit == null ? 1.0 : 1.0 / unit.ConversionFactor;
                         switch (fldAutoOffset.OffsetType)
                         {
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaEasting:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetX:
                                 ftObj.SetValue(i, Math.Round(dX * dUnit, 3));
                                 break;
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaNorthing:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetY:
                                 ftObj.SetValue(i, Math.Round(dY * dUnit, 3));
                                 break;
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaHeight:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetZ:
                                 ftObj.SetValue(i, Math.Round(dZ * dUnit, 3));
                                 break;
                         }
@@ -429,7 +429,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 IVirtualCadLayer vlyr = Layer as IVirtualCadLayer;
                 if (vlyr != null)
                     return AppUtilities.GetShapeType(vlyr.ObjectClass);
-                return alrinorGeometryType.alrinorGeometryNull;
+                return alrinorGeometryType.alrinorGeometryUnknown;
             }
 
             public IGraphicObject FeaturePreview
@@ -624,22 +624,22 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         // mismatch rather than written.
                                         ftObj.SetValue(idx, Convert.ToInt16(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeShort:
+                                    case alrinorFieldType.alrinorFieldTypeShort:
                                         ftObj.SetValue(idx, Convert.ToInt32(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeLong:
+                                    case alrinorFieldType.alrinorFieldTypeLong:
                                         ftObj.SetValue(idx, Convert.ToInt64(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeFloat:
+                                    case alrinorFieldType.alrinorFieldTypeFloat:
                                         ftObj.SetValue(idx, Convert.ToSingle(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeDouble:
+                                    case alrinorFieldType.alrinorFieldTypeDouble:
                                         ftObj.SetValue(idx, Convert.ToDouble(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeDate:
+                                    case alrinorFieldType.alrinorFieldTypeDate:
                                         ftObj.SetValue(idx, Convert.ToDateTime(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeText:
+                                    case alrinorFieldType.alrinorFieldTypeString:
                                         {
                                             string sValue = Convert.ToString(rdg.Value);
                                             double dVal;
@@ -648,7 +648,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             // value parses as a double. Otherwise the raw string
                                             // is stored. For example, 1.23456 in Meters becomes
                                             // "1.235 m".
-                                            bool b = rdg.Definition.MeasurementType != MeasurementType.None;
+                                            bool b = rdg.Definition.MeasurementType != MeasurementType.Unknown;
                                             if (b &= double.TryParse(sValue, out dVal))
                                             {
                                                 switch (rdg.Definition.MeasurementUnit)

@@ -124,7 +124,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							(this.m_nActiveIndex < (this.m_lstNodes.Count - 1)))
 							this.m_nActiveIndex++;
 						break;
-					case alrinorGeometryType.alrinorGeometryRectangle:
+					case alrinorGeometryType.alrinorGeometryEnvelope:
 						return;
 				}
 				if (ftFeature != null)
@@ -765,7 +765,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						pt.Z = 0;
 						pt.Type |= (pt.SpatialReference.Datum.Geoid == null) ?
-							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometric;
+							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometricHeight;
 					}
 				}
 				else

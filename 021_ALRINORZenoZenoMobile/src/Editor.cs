@@ -6,17 +6,13 @@ namespace ALRINOR.Zeno.ZenoMobile
     using System.Threading.Tasks;
     using log4net;
     using SystemUtilities;
-    using ServiceProxy;
-    using DeviceService;
     using Framework;
     using Geometry;
     using Utilities;
     using Map;
-    using MapEngine;
     using SpatialReferences;
     using GeoDatabase;
     using DataSources;
-    using SurveySystems;
     using SurveyDevices;
     using SurveyEngines;
     using Measuring;
@@ -62,11 +58,6 @@ namespace ALRINOR.Zeno.ZenoMobile
 		private IPoint m_ptTrackingStart;
 		private IGraphicObject m_gObjTracked;
 
-	    private enum TrackingContext
-		{
-	        Vertex,
-	        Map
-		}
 		private TrackingContext m_eTrackingContext = TrackingContext.Vertex;
 
 		private FeatureNode m_SelectedNode;
@@ -535,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     // Parameters[0] is read as the dialog result and Parameters[1]
                                     // as the layer for the new FeatureItem. A missing array counts
                                     // as a cancel.
-                                    if (Parameters == null || (DialogViewResult)Parameters[0] == DialogViewResult.eCancel)
+                                    if (Parameters == null || (DialogViewResult)Parameters[0] == DialogViewResult.Cancel)
                                         ftNewNode = null;
                                     else
                                         ftNewNode.FeatureItems.Add(new FeatureItem(this, cast<ILayer>.obj(Parameters[1]), null));

@@ -57,8 +57,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 IsButtonClickable = false;
                 IsButtonVisible = false;
-                RadioButtonVisibility = ZenoVisibility.Collapsed;
-                Visibility = ZenoVisibility.Collapsed;
+                RadioButtonVisibility = ZenoVisibility.Gone;
+                Visibility = ZenoVisibility.Gone;
                 NotifyIsActiveChangedProperty = true;
             }
             
@@ -216,14 +216,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                         int index = Items.IndexOf(item) + 1;
                         foreach (LayerItem layer in ((ProjectItem)item).Layers)
                         {
-                            if (layer.Visibility == ZenoVisibility.Collapsed)
+                            if (layer.Visibility == ZenoVisibility.Gone)
                             {
                                 layer.Visibility = ZenoVisibility.Visible;
                                 Items.Insert(index, layer);
                             }
                             else
                             {
-                                layer.Visibility = ZenoVisibility.Collapsed;
+                                layer.Visibility = ZenoVisibility.Gone;
                                 Items.Remove(layer);
                             }
                         }
@@ -390,7 +390,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     // The path is the project's base path plus layer name plus ".shp", so a layer
                     // is only found when its file carries its exact name.
-                    featureLayers.Add(item.Project.GetPath(ProjectPathType.BasePath) +
+                    featureLayers.Add(item.Project.GetPath(ProjectPathType.Root) +
                                       item.Layer.Name + ".shp");
                 }
 

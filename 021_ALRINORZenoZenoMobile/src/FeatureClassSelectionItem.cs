@@ -79,7 +79,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (result == DialogViewResult.AcceptButtonClicked)
+                if (result == DialogViewResult.OK)
                 {
                     // For "Roads (1)" the '(' is at 6, so lastIndex is 5 and Name becomes "Roads";
                     // without a '(' lastIndex is -2 and the name is kept.

@@ -6,7 +6,6 @@ using MvvmCross.Plugins.Messenger;
 using System.Collections.Generic;
 using log4net;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.AppCore.FileUtils;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -57,7 +56,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 object[] param = (object[])message.Parameters;
                 if (message.Id == MvxNotificationMessage.MessageId.NewFeatureLayerCreated &&
-                    (DialogViewResult)param[0] == DialogViewResult.AcceptButtonClicked)
+                    (DialogViewResult)param[0] == DialogViewResult.OK)
                 {
                     ILayer layer = (ILayer)param[1];
                     var newLayer = cast<IFeatureLayer>.obj(layer);

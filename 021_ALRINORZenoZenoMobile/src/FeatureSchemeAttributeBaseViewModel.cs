@@ -6,11 +6,10 @@ using System.Windows.Input;
 using System.Reflection;
 using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.Utilities;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;
-using Strings = ALRINOR.Zeno.ZenoMobile.Resources.Strings;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ALRINOR.Zeno.ZenoMobile 
 {
@@ -287,8 +286,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Behaviour options are shown only for automatic fields, or while no type is
                 // selected.
                 DataBehaviourVisibility = m_selectedDataType == null
-                                              ? ZenoVisibility.Show
-                                              : (m_selectedDataType.Value == FeatureAttributeType.Auto ? ZenoVisibility.Show : ZenoVisibility.Hide);
+                                              ? ZenoVisibility.Visible
+                                              : (m_selectedDataType.Value == FeatureAttributeType.Auto ? ZenoVisibility.Visible : ZenoVisibility.Invisible);
 
                 RaisePropertyChanged(() => SelectedDataType);
 				RaisePropertyChanged(() => IsButtonVisible);
@@ -365,8 +364,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The area or length values are only written when a shape is assigned.
                         // Every feature is reassigned its own shape and saved so that the new
                         // column gets filled for existing rows.
-                        case alrinorAutoFieldType.FIELD_SHAPE_AREA:
-                        case alrinorAutoFieldType.FIELD_SHAPE_LENGTH:
+                        case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
+                        case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
                             var featureClass = m_featureClass as IFeatureClass;
                             IFeatureCursor featureCursor = featureClass.Search(null, true);
                             IFeatureObject featureObject;
@@ -380,7 +379,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // value. For example, stored values 3, "7" and 5 give a StartValue of 8.
                         // Strings that fail to parse count as 0, and null values are skipped. A
                         // new column keeps the start value from the dialog.
-                        case alrinorAutoFieldType.FIELD_AUTONUMBER:
+                        case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
                             if (isEditMode)
                             {
                                 double max = 0;
@@ -625,7 +624,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                 }
                 
-                DataTypesVisibility = ZenoVisibility.Show;
+                DataTypesVisibility = ZenoVisibility.Visible;
 
 				// A new column may use any type supported for the requested type. An existing
 				// column may only be converted to compatible types.
@@ -638,7 +637,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // list is empty.
                     if (DataTypes.Count > 0)
                     {
-                        DataTypesVisibility = ZenoVisibility.Hide;
+                        DataTypesVisibility = ZenoVisibility.Invisible;
                     }
 
                     // only initialize Auto attribute when AutoFieldTypes is availale else use the specified type as default
@@ -676,7 +675,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             var autoField = m_storedFeatureField as IAutoField;
             // This sets the backing field directly, so no change notification is raised. The
             // SelectedDataType setter later overwrites this value.
-            m_dataBehaviourVisibility = autoField == null ? ZenoVisibility.Hide : ZenoVisibility.Show;
+            m_dataBehaviourVisibility = autoField == null ? ZenoVisibility.Invisible : ZenoVisibility.Visible;
         }
 
         protected virtual void OnViewModelFinished()

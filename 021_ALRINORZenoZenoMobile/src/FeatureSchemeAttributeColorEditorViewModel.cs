@@ -49,7 +49,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         try
         {
-          if (o != DialogViewResult.Apply)
+          if (o != DialogViewResult.OK)
             return;
           // The picker's colour is copied through its ARGB value into the field's own colour type.
           Color drawingColor = Color.FromArgb(ClrPickerDialog.Color.ToArgb());

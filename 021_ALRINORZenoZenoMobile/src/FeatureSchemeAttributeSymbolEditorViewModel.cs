@@ -25,6 +25,12 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
     }
 
+    public override bool Save()
+    {
+      // The chosen symbol is written to the field as soon as the picker is applied.
+      return true;
+    }
+
     public override void Load()
     {
       this.m_selectedSymbol = this.m_field.Symbol;
@@ -35,7 +41,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         try
         {
-          if (o != DialogViewResult.Apply)
+          if (o != DialogViewResult.OK)
             return;
           // The picked item's SymbolStyle holds the domain index it was built from, so the chosen
           // symbol is looked up by that index. It is applied immediately on Apply.

@@ -61,7 +61,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (OnClosed != null)
                 {
-                    OnClosed(DialogViewResult.AcceptButtonClicked);
+                    OnClosed(DialogViewResult.OK);
                 }
             }
             catch (Exception ex)
@@ -76,7 +76,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (OnClosed != null)
                 {
-                    OnClosed(DialogViewResult.CancelButtonPressed);
+                    OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception ex)

@@ -64,7 +64,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 object[] param = (object[])message.Parameters;
                 if (message.Id == MvxNotificationMessage.MessageId.NewFeatureLayerCreated &&
-                    (DialogViewResult)param[0] == DialogViewResult.AcceptButtonClicked)
+                    (DialogViewResult)param[0] == DialogViewResult.OK)
                 {
                     ILayer layer = (ILayer)param[1];
                     var newLayer = cast<IFeatureLayer>.obj(layer);

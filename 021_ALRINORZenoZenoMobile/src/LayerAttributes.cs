@@ -15,7 +15,6 @@ using ALRINOR.Zeno.GeoDatabase;
 using log4net;
 using MvvmCross.Binding.Attributes;
 using MvvmCross.Core.ViewModels;
-using ALRINOR.Zeno.SurveySystems;
 using System.Drawing;
 using ALRINOR.Zeno.Framework;
 using Color = System.Drawing.Color;
@@ -226,7 +225,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public ZenoVisibility RadioButtonVisibility
         {
-            get { return ZenoVisibility.Collapsed; }
+            get { return ZenoVisibility.Gone; }
             set { }
         }
 
@@ -389,7 +388,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (result == DialogViewResult.Accepted)
+                            if (result == DialogViewResult.OK)
                             {
                                 // Only the table changes here; the rows are rebuilt from the table
                                 // by Refresh before the project is saved.

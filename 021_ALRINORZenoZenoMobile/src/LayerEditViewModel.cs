@@ -6,7 +6,6 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Map;
 using MvvmCross.Core.ViewModels;
 using System.Reflection;
-using ALRINOR.Zeno.AppCore.FileUtils;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -48,12 +47,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                     Close(this);
                     // OnClosed is raised without a null check, so a handler must be attached
                     // before Apply or Cancel runs.
-                    OnClosed(DialogViewResult.AcceptButtonClicked);
+                    OnClosed(DialogViewResult.OK);
                 }
             });
             OkCancelMenubarViewModel.Cancel = new MvxCommand(() =>
             {
-                OnClosed(DialogViewResult.CancelButtonPressed);
+                OnClosed(DialogViewResult.Cancel);
             });
         }
 

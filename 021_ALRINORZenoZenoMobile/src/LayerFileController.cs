@@ -196,7 +196,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         private void DiffSpatialRefInfoDialog_OnClosed(DialogViewResult result)
         {
-            if (result == DialogViewResult.Save)
+            if (result == DialogViewResult.OK)
             {
                 MvxBundle parameterBundle = new MvxBundle();
                 string spatialRef = "";
@@ -263,7 +263,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     object[] arrParams = message.Parameters as object[];
                     // Parameter layout: [0] the dialog result, [1] the spatial reference, [2] the
                     // datum transformation.
-                    if ((DialogViewResult)arrParams[0] == DialogViewResult.Save)
+                    if ((DialogViewResult)arrParams[0] == DialogViewResult.OK)
                     {
                         if (message.Id == MvxNotificationMessage.MessageId.DatumSelection)
                         {

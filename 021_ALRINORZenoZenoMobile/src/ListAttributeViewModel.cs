@@ -33,9 +33,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     var viewModel = new MultipleSelectionListDialogViewModel
                     {
-                        Mode = listDomain.Type == ALRINOR.Zeno.GeoDatabase.alrinorListDomainType.ALRINOR_DT_CODED
-                        ? ALRINOR.Zeno.SurveyEngines.MultipleSelectionListDialogViewModel.SelectionMode.SingleSelect
-                        : ALRINOR.Zeno.SurveyEngines.MultipleSelectionListDialogViewModel.SelectionMode.MultipleSelect
+                        Mode = listDomain.Type == ALRINOR.Zeno.GeoDatabase.alrinorListDomainType.alrinorListDomainSingleSelect
+                        ? ALRINOR.Zeno.SurveyEngines.MultipleSelectionListDialogViewModel.SelectionMode.SingleSelection
+                        : ALRINOR.Zeno.SurveyEngines.MultipleSelectionListDialogViewModel.SelectionMode.MultiSelection
                     };
                     // The dialog gets a copy of the array but the same item objects, so it flips
                     // IsSelected on the shared items.

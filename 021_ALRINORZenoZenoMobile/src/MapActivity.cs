@@ -15,17 +15,14 @@ using Device.Service;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.GNSS.Beacon;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.MapRenderEngine;
-using ALRINOR.Zeno.ProjectDataSource;
 using ALRINOR.Zeno.SurveyDevices;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.Zeno.Utilities.Compass;
 using ALRINOR.Zeno.ZenoMobile.Tools;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
@@ -78,7 +75,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					var compassAccuracy = m_Compass.Accuracy;
 					// The calibration dialog is told Medium is the minimum acceptable accuracy,
 					// but it is only shown automatically when accuracy is Unknown.
-					m_CompassCalibrationViewModel.MinimalAccuracy = SensorAccuracy.Medium;
+					m_CompassCalibrationViewModel.MinimalAccuracy = SensorAccuracy.AccuracyMedium;
 					
 					if (compassAccuracy == SensorAccuracy.Unknown)
 					{
@@ -135,7 +132,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						(nf as INotificationMessageEvents).NotificationClicked += this.OnCompassNotificationClicked;
 					}
 				}
-				else if (m_eCompassAccuracy == SensorAccuracy.Unknown && eCompassAccuracy > SensorAccuracy.Low)
+				else if (m_eCompassAccuracy == SensorAccuracy.Unknown && eCompassAccuracy > SensorAccuracy.AccuracyLow)
 				{
 					INotificationManager nfmgr = Framework.NotificationManager.GetInstance();
 					if (nfmgr.Find(10013) != null)
@@ -593,7 +590,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (pm.NumProjects == 0)
                         try
                         {
-                            pm.CreateProject(Strings.DefaultProjectName, StorageType.Local, CoordUtil.GetGeographicCoordinateSystemForWGS84(), null, null);
+                            pm.CreateProject(Strings.DefaultProjectName, StorageType.Internal, CoordUtil.GetGeographicCoordinateSystemForWGS84(), null, null);
                         }
                         catch (SystemUtilities.FileOperationOutOfMemoryException ex)
                         {

@@ -10,7 +10,6 @@ using MvvmCross.Droid.Views;
 using Android.Content;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
-using ALRINOR.Zeno.ZenoMobileUI.ViewModels;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 

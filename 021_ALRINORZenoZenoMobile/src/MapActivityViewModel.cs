@@ -1,4 +1,3 @@
-using ALRINOR.System.Utilities;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;

@@ -141,7 +141,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             get
             {
-                var vis = ZenoVisibility.Collapsed;
+                var vis = ZenoVisibility.Gone;
 
                 if(null != m_featureObject)
                 {
@@ -218,7 +218,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
 
 					if(null == m_currentPosition) {
-						ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Hidden;
+						ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Invisible;
 					}
 
 					UpdateActiveSegment();
@@ -255,7 +255,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
 				if (null == m_target) {
-					ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Hidden;
+					ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Invisible;
 				}
 
                 RaisePropertyChanged(() => Target);
@@ -527,7 +527,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				Target = null;
 				CurrentPosition = null;
                 FeatureObject = null;
-				ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Hidden;
+				ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Invisible;
 			
                 if (m_app is ISurveySystemContainer){
 					OnSurveySystemDeactivated(((ISurveySystemContainer)m_app).GetSurveySystemByClsid(GNSSSurveySystem.Clsid));
@@ -567,7 +567,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 				m_featureEditor = m_app.Editor as IFeatureEditor;
 				
-				ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Hidden;
+				ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Invisible;
 		
 				((IFeatureEditorEvents)m_featureEditor).OnStreamingStarted += delegate
 				{
@@ -816,7 +816,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                            ALRINOR.Zeno.Utilities.CoordUtil.SamePosition(m_featureEditor.ActivePosition, newPos) == false)
                         {
                             if(m_featureEditor.PositionUsageType == PositionUsageType.StakeOutPosition && 
-                               m_featureEditor.PositionActivationType == PositionActivationType.AutoActivation)
+                               m_featureEditor.PositionActivationType == PositionActivationType.Automatic)
 							{
                                 m_featureEditor.ActivateFeature(m_featureObject, newPos, true);
 							}
@@ -886,7 +886,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             m_PtOnLine = m_PtOnLine ?? new Point();
 							double distAlong;
 							double distToSegment;
-	                        activeLayer.ComputePointPerpendicular(ptCurrent, alrinorSegmentExtensionType.alrinorExtendBoth, out distAlong,
+	                        activeLayer.ComputePointPerpendicular(ptCurrent, alrinorSegmentExtensionType.alrinorExtendAtBothEnds, out distAlong,
                                                                   out distToSegment, m_PtOnLine);
 
 	                        // The perpendicular foot is computed on the segment extended both
@@ -1028,7 +1028,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						m_perpendicularPoint = m_perpendicularPoint ?? new Point();
 						double dist, distToSegment;
 						lock(m_geometrySync) {
-							curve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendBoth, out dist,
+							curve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendAtBothEnds, out dist,
 	                                                        out distToSegment, m_perpendicularPoint);
 						}
                         var segColl = (ISegmentCollection)line;
@@ -1125,7 +1125,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								double curPosToTargetDirection;
 								double distPerpendicularToTarget;
 								double distCurrentToPerpendicular;
-								featureCurve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendBoth, out tempVal,
+								featureCurve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendAtBothEnds, out tempVal,
 	                                                                   out tempVal, m_perpendicularPoint);
 	                            
 								PerpendicularPoint.ComputeDirectionAndDistance(Target, out targetPosDirection, out distPerpendicularToTarget);
@@ -1263,7 +1263,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						}
 						else
 						{
-							ArrowZVisibility = ZenoVisibility.Hidden;
+							ArrowZVisibility = ZenoVisibility.Invisible;
 						}
 	                }
                 }

@@ -102,7 +102,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // hidden rather than filled.
                         if ((pjSR as IGeographicCoordinateSystem).Datum.Code == 6326)
                         {
-                            ProjectedCoordinateSystemVisibility = ZenoVisibility.Collapsed;
+                            ProjectedCoordinateSystemVisibility = ZenoVisibility.Gone;
                         }
                         else
                         {

@@ -8,10 +8,8 @@ using System.Windows.Input;
 using log4net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Gui.Core;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
-using ALRINOR.Zeno.SurveySystems;
 using ALRINOR.Zeno.Utilities;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
@@ -71,7 +69,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         public ProjectAddEditViewModelBase()
         {
             IsStorageEditable = true;
-            BaseOnProjectVisibility = ZenoVisibility.Collapsed;
+            BaseOnProjectVisibility = ZenoVisibility.Gone;
 
             //Create Commands for MVVM property binding
             SelectMemoryLocationCommand = new MvxCommand(() =>
@@ -112,7 +110,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     try
                     {
-                        Close(DialogViewResult.Negative);
+                        Close(DialogViewResult.Cancel);
                     }
                     catch(Exception e)
                     {
@@ -125,7 +123,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     try
                     {
-                        Close(DialogViewResult.Positive);
+                        Close(DialogViewResult.OK);
                     }
                     catch (Exception e)
                     {
@@ -418,7 +416,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // IDatumTransformation]. A missing or short array throws and is logged by the
                     // catch.
                     object[] values = message.Parameters as object[];
-                    if ((DialogViewResult)values[0] == DialogViewResult.Positive) // User has clicked Accept button
+                    if ((DialogViewResult)values[0] == DialogViewResult.OK) // User has clicked Accept button
                     {
                         // Assigned through the property so CoordinateSystemName updates. A failed
                         // 'as' cast stores null, which shows Unknown.

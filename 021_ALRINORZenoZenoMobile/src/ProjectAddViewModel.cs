@@ -5,7 +5,6 @@ using System.Windows.Input;
 using log4net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Gui.Core;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;
@@ -253,7 +252,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             // A positive result closes only after a successful save. A failed save leaves the
             // dialog open showing the validation message.
-            if (result == DialogViewResult.Positive)
+            if (result == DialogViewResult.OK)
             {
                 //Save and close Dialog if it was successful
                 if (Save())

@@ -6,7 +6,6 @@ using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.MapGraphics;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.GeoDatabase;
@@ -53,7 +52,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 // Bytes converted to megabytes and rounded to two places, e.g. 5,767,168 bytes
                 // gives 5.5.
-                UsedMemory = Math.Round(((float)(MemoryManager.Instance.UsedMemory(m_project.GetPath(ProjectPathType.ProjectDir)) / 1024f / 1024f)),2);
+                UsedMemory = Math.Round(((float)(MemoryManager.Instance.UsedMemory(m_project.GetPath(ProjectPathType.Root)) / 1024f / 1024f)),2);
             }
         }
 
@@ -303,7 +302,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // cancel button becomes an OK that closes it.
                             dlgProgressIndicator.Title = Strings.ProjectLayers;
                             dlgProgressIndicator.AfterProgressInfo = m_taskTracker.Message;
-                            dlgProgressIndicator.ProgressBarVisibilty = ZenoVisibility.Hidden;
+                            dlgProgressIndicator.ProgressBarVisibilty = ZenoVisibility.Invisible;
                             dlgProgressIndicator.AcceptCancelMenubarViewModel.CancelButtonText = Strings.OK;
 
                             dlgProgressIndicator.OnCancelButtonClick += (object sender, EventArgs args) =>

@@ -7,7 +7,6 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.SystemUtilities;
 using log4net;
 using SystemUtilities = ALRINOR.SystemUtilities;
-using ZENO.ObjectRelationalMapping.Repository;
 using System.Reflection;
 using File = System.IO.File;
 
@@ -111,6 +110,25 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             if ( m_progressToken != null )
                 m_progressToken.Cancel();
+        }
+
+        /// <summary>
+        /// Archives each project as "name.zip" into the chosen folder; the events report when the
+        /// last one is done.
+        /// </summary>
+        public virtual void OnFolderSelected(string path)
+        {
+            m_progressToken = new ProgressCancellationToken();
+            m_progressToken.ProgressChanged += delegate { InvokeOnFolderSelectedProgress(m_progressToken); };
+            m_failedProjects.Clear();
+            m_projectsToProcess = m_projects.Count;
+            foreach (IProject project in m_projects)
+            {
+                project.OnArchived += OnArchived;
+                project.OnArchivedError += OnArchivedError;
+                project.OnArchivedCanceled += OnArchivedCanceled;
+                project.Archive(Path.Combine(path, project.Name + ".zip"), m_progressToken);
+            }
         }
 
         public string ProgressInfoTitle

@@ -15,7 +15,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             IsButtonClickable = true;
             IsButtonVisible = true;
-            RadioButtonVisibility = ZenoVisibility.Hidden;
+            RadioButtonVisibility = ZenoVisibility.Invisible;
             NotifyIsActiveChangedProperty = true;
         }
 

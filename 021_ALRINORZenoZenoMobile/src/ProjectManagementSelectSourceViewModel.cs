@@ -73,7 +73,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 //USB-Storage
-                if (SysUtil.IsExternalStorageAvailable(ExternalStorageKind.UsbStorage))
+                if (SysUtil.IsExternalStorageAvailable(ExternalStorageKind.Usb))
                 {
                     m_items.Add(new SelectableListViewItem
                     {
@@ -206,7 +206,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     case DataSource.UsbStorage:
                         MvxBundle mvxbundle3 = new MvxBundle();
                         mvxbundle3.Data.Add("IDataTransferController", typeof(ProjectAddFileController).ToString());
-                        string folderPath2 = SysUtil.GetExternalStoragePath(ExternalStorageKind.UsbStorage);
+                        string folderPath2 = SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb);
                         if (!string.IsNullOrWhiteSpace(folderPath2))
                         {
                             mvxbundle3.Data.Add("RootDir", folderPath2);

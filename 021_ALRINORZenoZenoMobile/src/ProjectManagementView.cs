@@ -171,7 +171,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 {
                                     Title = Strings.OpenProject,
                                     Message = Strings.ProjectVersionMismatchMsg,
-                                    OkVisibility = ZenoVisibility.Hidden,
+                                    OkVisibility = ZenoVisibility.Invisible,
                                     CancelButtonText = ALRINOR.Zeno.SurveyEngines.Strings.Ok
                                 };
                                 ALRINOR.Zeno.Framework.MvxExtensions.ShowDialogViewModel(null, inputDialogVM);

@@ -40,7 +40,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     try
                     {
-                        if (result == DialogViewResult.Ok)
+                        if (result == DialogViewResult.OK)
                         {
                             var project = (ViewModel as ProjectSelectViewModel).SelectedProject;
                             // An incompatible project is refused with a message and the method
@@ -51,7 +51,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 {
                                     Title = Strings.OpenProject,
                                     Message = Strings.ProjectVersionMismatchMsg,
-                                    OkVisibility = ZenoVisibility.Hidden,
+                                    OkVisibility = ZenoVisibility.Invisible,
                                     CancelButtonText = ALRINOR.Zeno.SurveyEngines.Strings.Ok
                                 };
                                 ALRINOR.Zeno.Framework.MvxExtensions.ShowDialogViewModel(null, inputDialogVM);

@@ -54,7 +54,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         this.Subtitle = string.Format(SurveyEngines.Strings.ConnectedTo, m_CurrentSystem.Device.Name);
                     }
-                    else if (btPort != null && m_CurrentSystem.Device.Port.IsOpen && btPort.ConnectionType == BluetoothConnectionType.Server)
+                    else if (btPort != null && m_CurrentSystem.Device.Port.IsOpen && btPort.ConnectionType == BluetoothConnectionType.Incoming)
                     {
                         //*Hack* For some reason the port (client) sometimes can't aquire OnConnected message from the seropod
                         this.Subtitle = string.Format(Zeno.SurveyEngines.Strings.WaitingForConnect, m_CurrentSystem.Device.Name);

@@ -127,7 +127,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private void StreamingDialog_OnClosed(ALRINOR.Zeno.Framework.DialogViewResult result)
         {
             //OK
-            if (result == DialogViewResult.Ok)
+            if (result == DialogViewResult.OK)
             {
                 m_Settings.Save();
             }

@@ -5,9 +5,7 @@ namespace ALRINOR.Zeno.ZenoMobile
     using ALRINOR.Zeno.Framework;
     using ALRINOR.Zeno.GNSS;
     using ALRINOR.Zeno.Disto;
-    using ALRINOR.Zeno.Video;
 
-    using ALRINOR.Zeno.ZenoMobile.Sync;
     using ALRINOR.Zeno.Map;
     using ALRINOR.Zeno.GeoDatabase;   
 

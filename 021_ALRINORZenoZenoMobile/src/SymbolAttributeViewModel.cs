@@ -1,7 +1,6 @@
 using Android.Graphics;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;
-using ALRINOR.Zeno.ZenoMobile.PCL.Controls;
 using MvvmCross.Core.ViewModels;
 using System;
 using System.Windows.Input;
@@ -52,7 +51,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (o == ALRINOR.Zeno.Framework.DialogViewResult.Ok)
+                            if (o == ALRINOR.Zeno.Framework.DialogViewResult.OK)
                             {
                                 // SymbolStyle holds the loop index the symbol was listed under, so
                                 // it maps back to the same domain entry.

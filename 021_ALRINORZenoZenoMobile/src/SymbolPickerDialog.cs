@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Android.Graphics;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 using ALRINOR.Zeno.SurveyEngines;
 using MvvmCross.Core.ViewModels;
 
@@ -189,7 +189,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // Subscribers are notified before the dialog closes, so they can still read
             // ChosenSymbol while it is open.
             if (OnClosed != null)
-                OnClosed(DialogViewResult.Accepted);
+                OnClosed(DialogViewResult.OK);
             // Close runs even when nobody is subscribed to OnClosed.
             this.Close(this);
         }
@@ -254,7 +254,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             // Handlers run before the dialog closes, the same order as for OK.
             if (OnClosed != null)
-                OnClosed(DialogViewResult.Canceled);
+                OnClosed(DialogViewResult.Cancel);
             this.Close(this);
         }
     }

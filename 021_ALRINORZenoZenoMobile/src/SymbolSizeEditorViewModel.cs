@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 using ALRINOR.Zeno.SurveyEngines;
 using MvvmCross.Core.ViewModels;
 
@@ -70,7 +70,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // Handlers are called before Close, so they can still read Value while the dialog is
             // open.
             if (OnClosed != null)
-                OnClosed(DialogViewResult.Accepted);
+                OnClosed(DialogViewResult.OK);
             this.Close(this);
         }
 
@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             // Cancel reports Canceled, and Size keeps its last value.
             if (OnClosed != null)
-                OnClosed(DialogViewResult.Canceled);
+                OnClosed(DialogViewResult.Cancel);
             this.Close(this);
         }
 

@@ -429,12 +429,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     m_menuSDFolder.Item.SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                     {
-                        ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SDCard));
+                        ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SdCard));
                         return false;
                     }));
                     m_menuUSBFolder.Item.SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                     {
-                        ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.USB));
+                        ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
                         return false;
                     }));
                     m_menuDownloadFolder.Item.SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
@@ -457,12 +457,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 }));
                                 m_menuSDFolder.Item.SubMenu.Add("KML").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportKmlToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SDCard));
+                                    ExportKmlToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SdCard));
                                     return false;
                                 }));
                                 m_menuUSBFolder.Item.SubMenu.Add("KML").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportKmlToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.USB));
+                                    ExportKmlToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
                                     return false;
                                 }));
                                 m_menuDownloadFolder.Item.SubMenu.Add("KML").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
@@ -479,12 +479,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 }));
                                 m_menuSDFolder.Item.SubMenu.Add("ASCII").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportAsciiToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SDCard));
+                                    ExportAsciiToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SdCard));
                                     return false;
                                 }));
                                 m_menuUSBFolder.Item.SubMenu.Add("ASCII").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportAsciiToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.USB));
+                                    ExportAsciiToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
                                     return false;
                                 }));
                                 m_menuDownloadFolder.Item.SubMenu.Add("ASCII").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
@@ -501,12 +501,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 }));
                                 m_menuSDFolder.Item.SubMenu.Add("Shapefile").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SDCard));
+                                    ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.SdCard));
                                     return false;
                                 }));
                                 m_menuUSBFolder.Item.SubMenu.Add("Shapefile").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
                                 {
-                                    ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.USB));
+                                    ExportShapeToFolder(SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
                                     return false;
                                 }));
                                 m_menuDownloadFolder.Item.SubMenu.Add("Shapefile").SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener((item) =>
@@ -573,8 +573,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // SD card and USB targets are shown only if that storage is present when the action
             // mode starts. They are not rechecked while the mode stays open.
-            m_menuSDFolder.Item.SetVisible(SysUtil.IsExternalStorageAvailable(ExternalStorageKind.SDCard));
-            m_menuUSBFolder.Item.SetVisible(SysUtil.IsExternalStorageAvailable(ExternalStorageKind.USB));
+            m_menuSDFolder.Item.SetVisible(SysUtil.IsExternalStorageAvailable(ExternalStorageKind.SdCard));
+            m_menuUSBFolder.Item.SetVisible(SysUtil.IsExternalStorageAvailable(ExternalStorageKind.Usb));
         }
         #endregion
 
@@ -620,7 +620,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(LayerFileExportController).ToString());
-            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Archive));
+            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Root));
             // The suffix uses local time in the form "_yyyyMMdd_HHmmss.shp", so repeated exports
             // from the same project get distinct archive names down to the second.
             bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
@@ -641,7 +641,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(LayerFileCloudStorageExportController).ToString());
-            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Archive));
+            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Root));
             bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
             LayerFileExportController.AddToBundle(bundle, ViewModel.SelectedLayers);
             // The callback may run off the UI thread after authentication, so finishing the action

@@ -365,7 +365,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     try
                     {
-                        if (result == DialogViewResult.Success)
+                        if (result == DialogViewResult.OK)
                         {
                             foreach (ITreeNode node in deleteList)
                             {

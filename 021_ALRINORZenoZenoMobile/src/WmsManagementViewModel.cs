@@ -126,7 +126,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (result == DialogViewResult.DialogAccepted)
+                            if (result == DialogViewResult.OK)
                             {
                                 var vm = new WmsItemViewModel(wmsService);
                                 vm.ButtonClickCommand = new MvxCommand(() => { ShowSettingsDialog(vm); });
@@ -171,7 +171,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (result == DialogViewResult.DialogAccepted)
+                            if (result == DialogViewResult.OK)
                             {
                                 ISystemSettings settings = ZenoApp.GetInstance().SystemSettings;
                                 var wmsSettings = settings.Get(WebMapServerSettings.Name) as WebMapServerSettings;
@@ -221,7 +221,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         try
                         {
-                            if (result == DialogViewResult.DialogAccepted)
+                            if (result == DialogViewResult.OK)
                             {
 
                                 var item = SelectedItems[0];
@@ -274,7 +274,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var content = (object[])message.Parameters;
                 if (message.Id == MvxNotificationMessage.MessageId.WebMapLayersSelected_Result)
                 {
-                    if ((DialogViewResult)content[0] == DialogViewResult.DialogAccepted)
+                    if ((DialogViewResult)content[0] == DialogViewResult.OK)
                     {
                         var layers = (List<IWebMapLayer>)content[1];
                         IMap map = ZenoApp.GetInstance().Map;
@@ -437,7 +437,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             var prg = AppUtilities.ShowProgressDialog(this);
             prg.ShowMenuBar = true;
             prg.Title = Strings.ConnectingServerMsgTitle;
-            prg.Type = ProgressIndicatorDialogViewModel.IndicatorType.Spinner;
+            prg.Type = ProgressIndicatorDialogViewModel.IndicatorType.Circle;
             prg.OnCancelButtonClick += (object sender, EventArgs e) =>
             {
                 try
@@ -475,7 +475,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     ConfirmationDialogViewModel confDlgVm = new ConfirmationDialogViewModel();
                     confDlgVm.Title = Strings.WebMapService;
-                    confDlgVm.OkVisibility = ZenoVisibility.Hidden;
+                    confDlgVm.OkVisibility = ZenoVisibility.Invisible;
                     confDlgVm.CancelButtonText = Strings.OK;
                     confDlgVm.Message = Strings.MsgWebServiceNotSupported;
                     MvxExtensions.ShowDialogViewModel(null, confDlgVm);
@@ -499,7 +499,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 ConfirmationDialogViewModel confDlgVm = new ConfirmationDialogViewModel();
                 confDlgVm.Title = Strings.WebMapService;
-                confDlgVm.OkVisibility = ZenoVisibility.Hidden;
+                confDlgVm.OkVisibility = ZenoVisibility.Invisible;
                 confDlgVm.CancelButtonText = Strings.OK;
                 switch (connectStatus)
                 {
@@ -556,7 +556,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     try
                     {
-                        if (result == DialogViewResult.DialogAccepted)
+                        if (result == DialogViewResult.OK)
                         {
                             // overwriting the IWebService instance in the settings file. The WmsViewModel's instance points to the same chunk of memory.
                             SaveSettings(vm.Service);

@@ -13,7 +13,6 @@ using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.System.Helpers;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -51,7 +50,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 () =>
                 {
                     Close(this);
-                    OnClosed(DialogViewResult.Apply);
+                    OnClosed(DialogViewResult.OK);
                 });
             OkCancelMenubarViewModel.Cancel = new MvxCommand(
                 () =>

@@ -29,7 +29,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             IProject project = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             var wkspFactory = new ShapefileWorkspaceFactoryClass();
-            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.PatRootDataLocation), null);
+            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -56,17 +56,17 @@ namespace ALRINOR.Zeno.ZenoMobile
         private IDateTimeDomain CreateDateTimeDomain(String strKind)
         {
             IDateTimeDomain domain = new DateTimeDomainClass();
-            alrinorDateDomainType type = alrinorDateDomainType.alrinorDateDomainTypeDateAndTime;
+            alrinorDateDomainType type = alrinorDateDomainType.alrinorDateTimeDomain;
             switch (strKind)
             {
                 case "Date":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeDate;
+                    type = alrinorDateDomainType.alrinorDateDomain;
                     break;
                 case "Time":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeTime;
+                    type = alrinorDateDomainType.alrinorTimeDomain;
                     break;
                 case "DateAndTime":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeDateAndTime;
+                    type = alrinorDateDomainType.alrinorDateTimeDomain;
                     break;
             }
 
@@ -360,7 +360,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 case "Photo":
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     contDomain = new ContentDomainClass();
-                                    contDomain.Type = alrinorContentDomainType.alrinorContentDomainPhoto;
+                                    contDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
                                     fld.Domain = contDomain;
                                     break;
                                 case "Date":
@@ -389,11 +389,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     // domain, and the last field read decides it.
                                     if (strKindValue == "MultiSelect")
                                     {
-                                        listDomain.Type = alrinorListDomainType.alrinorListDomainTypeMultiSelectEnumeration;
+                                        listDomain.Type = alrinorListDomainType.alrinorListDomainMultiSelect;
                                     }
                                     else
                                     {
-                                        listDomain.Type = alrinorListDomainType.alrinorListDomainTypeSingleSelectEnumeration;
+                                        listDomain.Type = alrinorListDomainType.alrinorListDomainSingleSelect;
                                     }
 
                                     fld.Domain = listDomain;
@@ -414,17 +414,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case "Offset":
                                             IAutoOffsetField offsetFld = (IAutoOffsetField)fld;
                                             // An unknown Kind leaves the offset as North/South.
-                                            alrinorAutoOffsetFieldType lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeNorthSouth;
+                                            alrinorAutoOffsetFieldType lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                                             switch (strKindValue)
                                             {
                                                 case "Height":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeHeight;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                                                     break;
                                                 case "East/West":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeEastWest;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                                                     break;
                                                 case "North/South":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeNorthSouth;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                                                     break;
                                             }
 
@@ -433,17 +433,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case "Accuracy":
                                             IAutoAccuracyField accFld = (IAutoAccuracyField)fld;
                                             // An unknown Kind leaves the accuracy as 2D.
-                                            alrinorAutoAccuracyFieldType accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType2d;
+                                            alrinorAutoAccuracyFieldType accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                                             switch (strKindValue)
                                             {
                                                 case "2D Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType2d;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                                                     break;
                                                 case "3D Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType3d;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D;
                                                     break;
                                                 case "Height Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldTypeHeight;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                                                     break;
                                             }
 
@@ -458,12 +458,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             break;
                                         case "Creation Date":
                                             IAutoDateField dateFld2 = (IAutoDateField)fld;
-                                            dateFld2.EventType = alrinorObjectModificationEvent.alrinorObjectCreationEvent;
+                                            dateFld2.EventType = alrinorObjectModificationEvent.alrinorOnObjectCreated;
                                             fld.Domain = CreateDateTimeDomain(strKindValue);
                                             break;
                                         case "Modification Date":
                                             IAutoDateField dateFld = (IAutoDateField)fld;
-                                            dateFld.EventType = alrinorObjectModificationEvent.alrinorObjectUpdateEvent;
+                                            dateFld.EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
                                             fld.Domain = CreateDateTimeDomain(strKindValue);
                                             break;
                                         default:
@@ -542,13 +542,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                 switch (xmlReader.Value)
                 {
                     case "Point":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePoint;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPoint;
                         break;
                     case "Polyline":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePolyLine;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPolyline;
                         break;
                     case "Polygon":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePolygon;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPolygon;
                         break;
                     default:
                         throw new Exception("Dataset Geometry Type not supported.");
@@ -653,20 +653,20 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                             switch (dataset.eShapeType)
                             {
-                                case alrinorGeometryType.alrinorGeometryTypePoint:
+                                case alrinorGeometryType.alrinorGeometryPoint:
                                     symbol = new SimplePointSymbolClass()
                                     {
                                         Color = color,
                                         Size = iSize
                                     };
                                     break;
-                                case alrinorGeometryType.alrinorGeometryTypePolyLine:
+                                case alrinorGeometryType.alrinorGeometryPolyline:
                                     symbol = new SimpleLineSymbolClass();
                                     ((ISimpleLineSymbol)symbol).Color = color;
                                     ((ISimpleLineSymbol)symbol).Width = iSize;
                                     break;
 
-                                case alrinorGeometryType.alrinorGeometryTypePolygon:
+                                case alrinorGeometryType.alrinorGeometryPolygon:
                                     symbol = new SimpleFillSymbolClass();
                                     ((ISimpleFillSymbol)symbol).Color = color;
                                     break;
@@ -701,7 +701,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 int i = 0;
                 string strTempName = dataset.strSystemName;
-                string strPath = ((ZenoMobileApp)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.PatRootDataLocation);
+                string strPath = ((ZenoMobileApp)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root);
                 // The pattern also matches sidecar files and longer names that share this prefix,
                 // so any existing file starting with the name forces a suffix. The suffix grows
                 // "name.1", "name.2" and so on until no file starts with the candidate.

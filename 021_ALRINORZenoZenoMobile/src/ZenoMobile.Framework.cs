@@ -364,7 +364,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				DatumTransformation = obj as ALRINOR.Zeno.SpatialReferences.IDatumTransformation;
 				if (DatumTransformation != null)
 				{
-					DatumTransformation.HeightKind = ALRINOR.Zeno.SpatialReferences.alrinorHeightKind.ALRINOR_ORTHOMETRIC_HEIGHT;
+					DatumTransformation.HeightKind = ALRINOR.Zeno.SpatialReferences.alrinorHeightKind.alrinorHeightKindOrthometric;
 				}
 
 				// read the layers
@@ -414,7 +414,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					m_MapCenter = new ALRINOR.Zeno.Geometry.PointClass();
 					m_MapCenter.SpatialReference = ALRINOR.Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84();
-					m_MapCenter.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.ALRINOR_POINT_GEOGRAPHIC_PLANAR, exy[0], exy[1], double.NaN);
+					m_MapCenter.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, exy[0], exy[1], double.NaN);
 				}
 			}
 
@@ -427,7 +427,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				m_dMapScale = Project.INITIAL_SCALE;
 				m_MapCenter = new ALRINOR.Zeno.Geometry.PointClass();
 				m_MapCenter.SpatialReference = ALRINOR.Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84();
-				m_MapCenter.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.ALRINOR_POINT_GEOGRAPHIC_PLANAR, -20, 25, 0); // Atlantic Ocean
+				m_MapCenter.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, -20, 25, 0); // Atlantic Ocean
 			}
 			#endregion
 		}
@@ -438,7 +438,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			private void InvokeOnStarted()
 			{
-				m_eState = Framework.TaskState.STARTED;
+				m_eState = Framework.TaskState.Started;
 				if (OnStarted != null)
 				{
 					try
@@ -454,7 +454,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 			private void InvokeOnAborted()
 			{
-				m_eState = Framework.TaskState.ABORTED;
+				m_eState = Framework.TaskState.Aborted;
 				if (OnAborted != null)
 				{
 					try
@@ -486,7 +486,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 			private void InvokeOnFinished(bool bSucceeded, string strMsg)
 			{
-				m_eState = Framework.TaskState.FINISHED;
+				m_eState = Framework.TaskState.Finished;
 				if (OnFinished != null)
 				{
 					try
@@ -560,7 +560,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 						lyrs = prjSettings.Layers;
 					}
-					m_eState = Framework.TaskState.RUNNING;
+					m_eState = Framework.TaskState.Running;
 					foreach (var lyr in lyrs)
 					{
 						Map.IFeatureLayer fl = lyr as Map.IFeatureLayer;
@@ -573,7 +573,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						// compute step size for triggering progress events
 						double dStepSize = 100.0 / lstLayers.Count();
-						for (int i = 0; i < lstLayers.Count && State != Framework.TaskState.ABORTED; i++)
+						for (int i = 0; i < lstLayers.Count && State != Framework.TaskState.Aborted; i++)
 						{
 							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, lstLayers[i].Name));
 
@@ -587,7 +587,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 									m_gds.Project(spatialRef[1], datumTrf[1]);
 							}
 						}
-						if (State == Framework.TaskState.ABORTED)
+						if (State == Framework.TaskState.Aborted)
 						{
 							throw new Exception(Strings.LayerProjectionAborted);
 						}
@@ -619,7 +619,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								tr.Abort();
 							}
 						}
-						if (State == Framework.TaskState.ABORTED)
+						if (State == Framework.TaskState.Aborted)
 						{
 							InvokeOnAborted();
 						}
@@ -698,7 +698,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// </summary>
 			public void Abort(object obj)
 			{
-				m_eState = Framework.TaskState.ABORTED;
+				m_eState = Framework.TaskState.Aborted;
 				GeoDatabase.ITransaction tr = m_gds as GeoDatabase.ITransaction;
 				if (tr != null && tr.IsInTransaction())
 				{
@@ -882,7 +882,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							var fc = fl.FeatureClass;
 							if (fc == null && lyr as Map.IShapefileLayer != null)
 							{
-								fc = ((GeoDatabase.IFeatureWorkspace)((GeoDatabase.IWorkspaceFactory)new DataSources.ShapefileWorkspaceFactoryClass()).OpenWorkspace(GetPath(Framework.ProjectPathType.ptPath), null)).OpenFeatureClass(lyr.Name);
+								fc = ((GeoDatabase.IFeatureWorkspace)((GeoDatabase.IWorkspaceFactory)new DataSources.ShapefileWorkspaceFactoryClass()).OpenWorkspace(GetPath(Framework.ProjectPathType.Root), null)).OpenFeatureClass(lyr.Name);
 							}
 							if (fc != null)
 							{
@@ -964,7 +964,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                // create the storage system
 	                if (m_storageSystem == null)
 	                {
-	                    string strDB = GetPath(Framework.ProjectPathType.ptPath) + PROJECT_DATABASE;
+	                    string strDB = GetPath(Framework.ProjectPathType.Root) + PROJECT_DATABASE;
 	                    if (System.IO.File.Exists(strDB))
 	                    {
 	                        m_storageSystem = new GeoDatabase.StorageSystem(new SQLite.Net.Platform.XamarinAndroid.SQLitePlatformAndroid(), strDB, SQLite.Net.Interop.SQLiteOpenFlags.ReadWrite);
@@ -1099,7 +1099,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				ProjectSettings.MapScale = dScale;
 				ProjectSettings.MapRotation = dRotation;
-				pt.Project(SpatialReferences.alrinorPointType.ALRINOR_POINT_GEOGRAPHIC_PLANAR, Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84(), DatumTransformation, ProjectSettings.MapCenter);
+				pt.Project(SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84(), DatumTransformation, ProjectSettings.MapCenter);
 			}
 			catch (Exception e)
 			{
@@ -1147,7 +1147,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					prjSettings.Load(fs);
 
 					// Adjust layers paths for layers whose path is not what was saved in the saving session => project has been moved, copied or its name got changed 
-					string strProjectPath = GetPath(Framework.ProjectPathType.ptPath);
+					string strProjectPath = GetPath(Framework.ProjectPathType.Root);
 					if (!strProjectPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) strProjectPath += System.IO.Path.DirectorySeparatorChar;
 
 					var lyrsToRemove = new List<int>();
@@ -1398,15 +1398,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 			switch (ePathType)
 			{
-				case Framework.ProjectPathType.ptPath:
+				case Framework.ProjectPathType.Root:
 					break;
-				case Framework.ProjectPathType.ptImage:
+				case Framework.ProjectPathType.Images:
 					strPath += IMAGE_FOLDER;
 					break;
-				case Framework.ProjectPathType.ptVideo:
+				case Framework.ProjectPathType.Videos:
 					strPath += VIDEO_FOLDER;
 					break;
-				case Framework.ProjectPathType.ptObservation:
+				case Framework.ProjectPathType.Observations:
 					strPath += OBERVATIONS_FOLDER;
 					break;
 				default:
@@ -1449,7 +1449,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         transaction.ThrowIfCancellationRequested();
 
-                        string strDest = GetPath(Framework.ProjectPathType.ptPath) + CRDSYS_FOLDER;
+                        string strDest = GetPath(Framework.ProjectPathType.Root) + CRDSYS_FOLDER;
 
                         // Export grids and geoids to 'CrdSys' folder, to include them later in the archive.
                         // Check Geoid
@@ -1514,9 +1514,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                             item.EndsWith(".prj", StringComparison.InvariantCultureIgnoreCase);
 
                         List<AppCore.CompressionEngine.CompressionDirectory> dirs = new List<AppCore.CompressionEngine.CompressionDirectory>();
-                        dirs.Add(new AppCore.CompressionEngine.CompressionDirectory(Name, System.IO.Directory.GetFiles(cleanedProject.GetPath(Framework.ProjectPathType.ptPath)).Where(fileFilter).ToArray()));
-                        dirs.Add(new AppCore.CompressionEngine.CompressionDirectory(Name, System.IO.Directory.GetFiles(GetPath(Framework.ProjectPathType.ptPath), "*", System.IO.SearchOption.TopDirectoryOnly).Where(item => !fileFilter(item)).ToArray()));
-                        foreach (var item in System.IO.Directory.GetDirectories(GetPath(Framework.ProjectPathType.ptPath), "*", System.IO.SearchOption.TopDirectoryOnly).SelectMany(item => System.IO.Directory.GetFiles(item, "*", System.IO.SearchOption.AllDirectories)).
+                        dirs.Add(new AppCore.CompressionEngine.CompressionDirectory(Name, System.IO.Directory.GetFiles(cleanedProject.GetPath(Framework.ProjectPathType.Root)).Where(fileFilter).ToArray()));
+                        dirs.Add(new AppCore.CompressionEngine.CompressionDirectory(Name, System.IO.Directory.GetFiles(GetPath(Framework.ProjectPathType.Root), "*", System.IO.SearchOption.TopDirectoryOnly).Where(item => !fileFilter(item)).ToArray()));
+                        foreach (var item in System.IO.Directory.GetDirectories(GetPath(Framework.ProjectPathType.Root), "*", System.IO.SearchOption.TopDirectoryOnly).SelectMany(item => System.IO.Directory.GetFiles(item, "*", System.IO.SearchOption.AllDirectories)).
                             GroupBy(item => Name + "/" + new System.IO.FileInfo(item).Directory.Name + "/"))
                         {
                             dirs.Add(new AppCore.CompressionEngine.CompressionDirectory(item.Key, item.ToArray()));

@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             // Add throws if a key is already present in the bundle.
             bundle.Data.Add(LicenseImportExportViewModel.BundleParameters.ProductType, ProductType.ZenoMobile.ToString());
-            bundle.Data.Add(MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile.ToString());
+            bundle.Data.Add(MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString());
             bundle.Data.Add(MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, Product.Info(ProductType.ZenoMobile).Version);
         }
     }

@@ -7,7 +7,6 @@ namespace ALRINOR.Zeno.ZenoMobile
 {
     using Android.App;
     using Android.Content.PM;
-    using Android.Hardware.Usb;
     using Android.OS;
     using Android.Support.V4.View;
     using Android.Util;

@@ -54,13 +54,13 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 		private void OnDeviceDisconnected()
 		{
 			if (OnStateChanged != null)
-				OnStateChanged(ToolState.DISABLED);
+				OnStateChanged(ToolState.Disabled);
 		}
 
 		private void OnDeviceConnected()
 		{
 			if (OnStateChanged != null)
-				OnStateChanged(ToolState.ENABLED);
+				OnStateChanged(ToolState.Enabled);
 		}
 
 		private void OnDeviceChanged(ISurveyDevice NewDevice)
@@ -78,11 +78,11 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 			{
 				// Any failure reading the device (no engine, no device) leaves the tool disabled
 				// instead of throwing to the toolbar.
-				ToolState iState = ToolState.DISABLED;
+				ToolState iState = ToolState.Disabled;
 				try
 				{
 					if (m_surveySystem.Engine.Device.IsConnected())
-						iState = ToolState.ENABLED;
+						iState = ToolState.Enabled;
 				}
 				catch
 				{

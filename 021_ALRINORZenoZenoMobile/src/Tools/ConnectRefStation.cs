@@ -36,7 +36,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 
 		private IGNSSCorrectionDataProviderEvents m_CorrectionDataProviderEvents;
 
-		private ToolState m_eState = ToolState.DISABLED;
+		private ToolState m_eState = ToolState.Disabled;
 
 		#endregion
 
@@ -63,12 +63,12 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 		{
 			// Device events map straight to a state, so a device disconnect also clears SELECTED
 			// even if the correction link is still reported open.
-			InvokeOnStateChanged(ToolState.DISABLED);
+			InvokeOnStateChanged(ToolState.Disabled);
 		}
 
 		private void OnDeviceConnected()
 		{
-			InvokeOnStateChanged(ToolState.ENABLED);
+			InvokeOnStateChanged(ToolState.Enabled);
 		}
 
 		private void OnDeviceChanged(ISurveyDevice NewDevice)
@@ -78,7 +78,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 
 		private void OnCorrectionProviderConnected()
 		{
-			InvokeOnStateChanged(ToolState.SELECTED);
+			InvokeOnStateChanged(ToolState.Pressed);
 		}
 
 		private void OnCorrectionProviderDisconnected()
@@ -87,7 +87,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 			{
 				// Falls back to ENABLED or DISABLED by device state, since losing corrections does
 				// not mean losing the receiver.
-				InvokeOnStateChanged(m_surveySystem.Engine.Device.IsConnected() ? ToolState.ENABLED : ToolState.DISABLED);
+				InvokeOnStateChanged(m_surveySystem.Engine.Device.IsConnected() ? ToolState.Enabled : ToolState.Disabled);
 			}
 			catch(Exception exp)
 			{
@@ -168,7 +168,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 				m_CorrectionDataProviderEvents.OnConnectedToCorrectionProvider += new GNSSCorrectionDataProviderEvents.OnConnectedEventHandler(OnCorrectionProviderConnected);
 				m_CorrectionDataProviderEvents.OnDisconnectedFromCorrectionProvider += new GNSSCorrectionDataProviderEvents.OnDisconnectedEventHandler(OnCorrectionProviderDisconnected);
 
-				InvokeOnStateChanged(m_surveySystem.Engine.Device.IsConnected() ? ToolState.ENABLED : ToolState.DISABLED);
+				InvokeOnStateChanged(m_surveySystem.Engine.Device.IsConnected() ? ToolState.Enabled : ToolState.Disabled);
 			}
 			catch(Exception exp)
 			{
@@ -185,11 +185,11 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 				// Only ENABLED and SELECTED toggle; a disabled tool ignores clicks.
 				switch (eToolState)
 				{
-					case ToolState.ENABLED:
-						eToolState = ToolState.SELECTED;
+					case ToolState.Enabled:
+						eToolState = ToolState.Pressed;
 						break;
-					case ToolState.SELECTED:
-						eToolState = ToolState.ENABLED;
+					case ToolState.Pressed:
+						eToolState = ToolState.Enabled;
 						break;
 					default:
 						return;
@@ -210,12 +210,12 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 						// The captured target state decides the action, and the live IsConnected
 						// check stops a second Connect or Disconnect when the link is already in
 						// that state.
-						if (eToolState == ToolState.SELECTED)
+						if (eToolState == ToolState.Pressed)
 						{
 							if (!bConnected)
 								objConnectionToCorrectionProvider.Connect();
 						}
-						else if (eToolState == ToolState.ENABLED)
+						else if (eToolState == ToolState.Enabled)
 						{
 							if (bConnected)
 								objConnectionToCorrectionProvider.Disconnect();

@@ -33,7 +33,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 		/// <summary>
 		/// Starts ENABLED because digitizing does not depend on a receiver being connected.
 		/// </summary>
-		private ToolState m_eToolState = ToolState.ENABLED;
+		private ToolState m_eToolState = ToolState.Enabled;
 
 		#endregion
 
@@ -76,7 +76,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 			{
 				try
 				{
-					m_eToolState = ToolState.DISABLED;
+					m_eToolState = ToolState.Disabled;
 					// OnStateChanged is raised without a null check; with no subscriber the
 					// exception is caught and logged, and the state field is already updated.
 					OnStateChanged(m_eToolState);
@@ -90,7 +90,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 			{
 				try
 				{
-					m_eToolState = ToolState.ENABLED;
+					m_eToolState = ToolState.Enabled;
 					OnStateChanged(m_eToolState);
 				}
 				catch (Exception exp)
@@ -107,15 +107,15 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 				IZenoMobileApplication objApp = (IZenoMobileApplication)m_app;
 				// Entering digitizing keeps the active survey system so leaving can restore it;
 				// the saved reference is cleared after restoring.
-				if (m_eToolState == ToolState.ENABLED)
+				if (m_eToolState == ToolState.Enabled)
 				{
-					m_eToolState = ToolState.SELECTED;
+					m_eToolState = ToolState.Pressed;
 					m_surveySystem = objApp.SurveySystem;
 					objApp.SurveySystem = ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(DigitizerSystem.Clsid);
 				}
 				else
 				{
-					m_eToolState = ToolState.ENABLED;
+					m_eToolState = ToolState.Enabled;
 					// Leaving restores whatever system was active on entry, which may be null if
 					// digitizing was never entered through this tool.
 					objApp.SurveySystem = m_surveySystem;

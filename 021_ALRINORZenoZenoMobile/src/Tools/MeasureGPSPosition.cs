@@ -17,7 +17,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 	using ALRINOR.Zeno.GNSS;
 	using ALRINOR.Zeno.Disto;
 
-	using Strings = ALRINOR.Zeno.ZenoMobile.Resources.ZenoMobile_AndroidStrings;
+	using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 	/// <summary>
 	/// This class takes a GPS position.
@@ -200,7 +200,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 								break;
 							}
 
-						case SurveySystemType.Disto:
+						case SurveySystemType.DistoTPS:
 							{
 								// For Disto the tool is usable only until setup completes; the two
 								// handlers below keep that rule in step with later setups.

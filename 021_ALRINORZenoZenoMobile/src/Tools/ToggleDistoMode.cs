@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                     // Snap tolerance is 15 density-independent pixels turned into physical pixels,
                     // so a 3.0-density screen snaps within 45 px. Only vertices are snap targets.
                     m_snapEnvironment.SnapObjects(pt, 15f * Android.Content.Res.Resources.System.DisplayMetrics.Density,
-                        alrinorGeometryHitType.alrinorGeometryPartVertex);
+                        alrinorGeometryHitType.alrinorGeometryHitTypeVertex);
                 }
                 catch (Exception e)
                 {
@@ -106,16 +106,16 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 // No licence, an expired licence or the Lite edition always makes the tool
                 // Inactive, whatever the view model state is.
                 if (m_licInfo == null || m_licInfo.IsExpired() || m_licInfo.Edition == EditionType.Lite)
-                    return ToolState.Inactive;
+                    return ToolState.Disabled;
                 // While measuring mode is off, the tool can only be switched on when position
                 // streaming is off.
                 if (m_ViewModel == null || !m_ViewModel.IsActive)
                 {
-                    if (!m_posSettings.Streaming.IsActive) return ToolState.Active;
-                    return ToolState.Inactive;
+                    if (!m_posSettings.Streaming.IsActive) return ToolState.Enabled;
+                    return ToolState.Disabled;
                 }
                 // Checked means the view model is active and the licence allows the tool.
-                return ToolState.Checked;
+                return ToolState.Pressed;
             }
         }
 
@@ -142,8 +142,8 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                         {
                             // Streaming on disables the tool and streaming off enables it,
                             // matching the streaming rule in State.
-                            OnStateChanged(((PositionSettings.StreamingSettings)prop.PropertySet).IsActive ? ToolState.Inactive :
-                                ToolState.Active);
+                            OnStateChanged(((PositionSettings.StreamingSettings)prop.PropertySet).IsActive ? ToolState.Disabled :
+                                ToolState.Enabled);
                         }
                     }
                 }
@@ -420,7 +420,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 obj.Symbol = new SimpleFillSymbolClass
                 {
                     OutlineWidth = outlineWidth,
-                    Style = alrinorFillSymbolStyle.alrinorSFSCircle,
+                    Style = alrinorFillSymbolStyle.alrinorFillSymbolStyleCircles,
                     Color = new RgbColorClass
                     {
                         Red = 0xff,
@@ -686,7 +686,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 v2d = point.ToPoint();
                 // Projects into the map's spatial reference using its datum transformation,
                 // writing the result into v2d.
-                point.Project(alrinorPointType.alrinorMapPoint, m_appZeno.Map.SpatialReference,
+                point.Project(alrinorPointType.alrinorPointTypeProjected, m_appZeno.Map.SpatialReference,
                     m_appZeno.Map.DatumTransformation, v2d);
             }
             else

@@ -29,7 +29,6 @@ using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
 using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 using AppUtilities = ALRINOR.Zeno.ZenoMobile.AppUtilities;
 using ALRINOR.SystemUtilities;
-using Android.OS.Storage;
 
 using ALRINOR.Zeno.Disto;
 using ALRINOR.Zeno.GNSS;
@@ -470,7 +469,7 @@ namespace ALRINOR.Zeno
 
             if (SystemInfo.IsZeno20()) {
                 MyWorldUpdateManager updateMgr = new MyWorldUpdateManager();
-                updateMgr.ComponentName = UpdateCode.ZenoMobile;
+                updateMgr.ComponentName = UpdateCode.ZenoMobile_Android;
                 updateMgr.CurrentVersion = version;
                 // When UpdateEquipmentId has just assigned an id, it is still reported here as 0,
                 // because id was read before that call.
@@ -695,7 +694,7 @@ namespace ALRINOR.Zeno
             newProject.SetInitialMapCenter(initialCenter, initialScale,initialAngle);
 
             IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenWorkspace(
-                newProject.GetPath(ProjectPathType.RootPath), null);
+                newProject.GetPath(ProjectPathType.Root), null);
             foreach (ILayer layer in baseProject.Layers) {
                 ILayer newLayer = ((layer as IClone) == null) ? null : ((layer as IClone).Clone() as ILayer);
                 if (newLayer != null) {
@@ -1035,7 +1034,7 @@ namespace ALRINOR.Zeno
                     Directory.CreateDirectory(path);
                 }
 
-                FileOperation.MoveDirectory((prj as Project).GetPath(ProjectPathType.RootPath), path);
+                FileOperation.MoveDirectory((prj as Project).GetPath(ProjectPathType.Root), path);
                 m_lstProjects.Remove(prj as Project);
 
                 (prj as Project).Path = path;
@@ -1117,7 +1116,7 @@ namespace ALRINOR.Zeno
                     ModificationDate = archive.ModificationDate
                 };
 
-                string strGeoidModelPath = prj.GetPath(ProjectPathType.RootPath) + "CrdSys/";
+                string strGeoidModelPath = prj.GetPath(ProjectPathType.Root) + "CrdSys/";
                 progressTransaction.ThrowIfCancellationRequested();
                 // Geoid (.gem) and grid (.csc) files shipped in the archive's CrdSys folder are
                 // moved to the shared profile folders. Files that already exist there are left as

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Json;
@@ -378,7 +379,7 @@ namespace ALRINOR.Zeno.Map
                 // px, so the hit box is 150 px on each side. The y offsets are swapped (+ for pt1)
                 // because screen Y grows downward.
                 float density = (int)(50 * Android.Content.Res.Resources.System.DisplayMetrics.Density / 2);
-                filter.SpatialRelation = alrinorSpatialRelation.alrinorSpatialRelationIntersects;
+                filter.SpatialRelation = alrinorSpatialRelation.alrinorSpatialRelIntersects;
 
 
                 IPoint pt1 = ToMapPoint((int)(x - density), (int)(y + density));
@@ -549,10 +550,10 @@ namespace ALRINOR.Zeno.Map
                 {
                     alrinorScalarReferenceType u = (alrinorScalarReferenceType)(ZenoApp.GetInstance().SystemSettings.Get(UnitSettings.Name) as UnitSettings).UnitOfLength.Code;
                     Units unit;
-                    if (u == alrinorScalarReferenceType.alrinorScalarReferenceTypeUSSurveyFoot || u == alrinorScalarReferenceType.alrinorScalarReferenceTypeUSSurveyYard)
-                        unit = Units.Feet;
+                    if (u == alrinorScalarReferenceType.alrinorUnitUSSurveyFeet || u == alrinorScalarReferenceType.alrinorScalarReferenceTypeUSSurveyYard)
+                        unit = Units.Feets;
                     else 
-                        unit = Units.Meter;
+                        unit = Units.Meters;
 
                     m_scaleBar.Unit = unit;
                 }
