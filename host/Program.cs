@@ -1,0 +1,70 @@
+// The start: does Android's part for the app. It creates the [Application] class through its
+// (IntPtr, JniHandleOwnership) constructor, calls OnCreate, starts the MainLauncher activity through
+// the Android stand-in and runs the main-thread loop until standard input closes, printing each
+// activity and view model as it opens. Everything else goes to the log (zeno-data/zenomobile.log).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+
+static class Program
+{
+	static int Main()
+	{
+		var log = Path.Combine(DataRoot.Path, "zenomobile.log");
+		Directory.CreateDirectory(DataRoot.Path);
+		var layout = new log4net.Layout.PatternLayout("%date %-5level %logger - %message%newline%exception");
+		layout.ActivateOptions();
+		var file = new log4net.Appender.FileAppender { File = log, AppendToFile = true, Layout = layout };
+		file.ActivateOptions();
+		log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(Assembly.GetEntryAssembly()), file);
+		Console.WriteLine("data folder: " + DataRoot.Path);
+		Console.WriteLine("log: " + log);
+
+		Assembly app = Assembly.Load("ZenoMobile");
+		Type appType = app.GetTypes().Single(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
+		Type launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+
+		Looper.PrepareMainLooper();
+		var application = (Application)Activator.CreateInstance(appType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+			null, new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);
+		application.RegisterActivityLifecycleCallbacks(new Printer());
+		Console.WriteLine("application: " + appType.FullName);
+		application.OnCreate();
+
+		new Handler(Looper.MainLooper).Post(() =>
+		{
+			var intent = new Intent(application, launcher);
+			intent.AddFlags(ActivityFlags.NewTask);
+			application.StartActivity(intent);
+		});
+		new Thread(() =>
+		{
+			while (Console.In.Read() >= 0) { }
+			Looper.MainLooper.Quit();
+		}) { IsBackground = true }.Start();
+		Looper.Loop();
+		return 0;
+	}
+
+	/// <summary>Prints each activity, and its view model, as it opens.</summary>
+	class Printer : Java.Lang.Object, Application.IActivityLifecycleCallbacks
+	{
+		public void OnActivityCreated(Activity activity, Bundle savedInstanceState) { }
+		public void OnActivityStarted(Activity activity)
+		{
+			object vm = activity.GetType().GetProperty("ViewModel")?.GetValue(activity);
+			Console.WriteLine("activity: " + activity.GetType().FullName + (vm != null ? "  view model: " + vm.GetType().FullName : ""));
+		}
+		public void OnActivityResumed(Activity activity) { }
+		public void OnActivityPaused(Activity activity) { }
+		public void OnActivityStopped(Activity activity) { }
+		public void OnActivitySaveInstanceState(Activity activity, Bundle outState) { }
+		public void OnActivityDestroyed(Activity activity) { }
+	}
+}
