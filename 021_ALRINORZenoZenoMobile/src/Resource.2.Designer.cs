@@ -567,6 +567,89 @@ namespace ALRINOR.Zeno.ZenoMobile
 			private Layout()
 			{
 			}
+			public const int AccountInfoView = 2130903223;
+			public const int ActivatableListItem = 2130903224;
+			public const int ActivatableSettingsListItem = 2130903225;
+			public const int ActiveFeaturesView = 2130903226;
+			public const int AddProjectView = 2130903227;
+			public const int AttributesDateTime = 2130903228;
+			public const int AttributesImage = 2130903229;
+			public const int AttributesList = 2130903230;
+			public const int AttributesNumbers = 2130903231;
+			public const int AttributesTexts = 2130903232;
+			public const int AutomatedAttributeAccuracyView = 2130903233;
+			public const int AutomatedAttributeAutoNumberView = 2130903234;
+			public const int AutomatedAttributeCreateDateView = 2130903235;
+			public const int AutomatedAttributeEditDateView = 2130903236;
+			public const int AutomatedAttributeOffsetView = 2130903237;
+			public const int AutomatedAttributeShapeAreaView = 2130903238;
+			public const int AutomatedAttributeShapeLengthAndPerimeterView = 2130903239;
+			public const int CheckableListItem = 2130903240;
+			public const int ColorPickerView = 2130903241;
+			public const int DiaLog_Basic = 2130903242;
+			public const int DiaLog_ProjectManagementSelectSourceBase = 2130903243;
+			public const int DiaLog_SymbolPicker = 2130903244;
+			public const int DiaLog_SymbolSizeEditor = 2130903245;
+			public const int DrawerListHeader = 2130903246;
+			public const int DrawerListRow = 2130903247;
+			public const int FeatureMultiSelectionView = 2130903248;
+			public const int FeatureSchemeAttributeAutomatedEditor = 2130903249;
+			public const int FeatureSchemeAttributeBaseEditor = 2130903250;
+			public const int FeatureSchemeAttributeDateTimeEditor = 2130903251;
+			public const int FeatureSchemeAttributeEditor = 2130903252;
+			public const int FeatureSchemeAttributeImageEditor = 2130903253;
+			public const int FeatureSchemeAttributeListEditor = 2130903254;
+			public const int FeatureSchemeAttributeNumberEditor = 2130903255;
+			public const int FeatureSchemeAttributeTextEditor = 2130903256;
+			public const int ImportButtonView = 2130903257;
+			public const int LayerAttributesView = 2130903258;
+			public const int LayerSettingsView = 2130903259;
+			public const int Layout_DatumTransformButton = 2130903260;
+			public const int Layout_ManageProjectForm = 2130903261;
+			public const int Layout_ProjectFormInfo = 2130903262;
+			public const int Layout_ProjectManagementSelectSource = 2130903263;
+			public const int Layout_ProjectManagerView = 2130903264;
+			public const int Layout_ProjectSelect = 2130903265;
+			public const int Layout_Symbology = 2130903266;
+			public const int Layout_WmsConnection = 2130903267;
+			public const int MainView = 2130903268;
+			public const int ManageSurveyView = 2130903269;
+			public const int MapView = 2130903270;
+			public const int MessageDlgView = 2130903271;
+			public const int NavigableListItem = 2130903272;
+			public const int Navigation = 2130903273;
+			public const int OkCancelButtonsView = 2130903274;
+			public const int PositionUsagePicker = 2130903275;
+			public const int PositionUsage_TypeDialog = 2130903276;
+			public const int ProjectInfoView = 2130903277;
+			public const int RTKAutoConnectItemView = 2130903278;
+			public const int SelectableListItem = 2130903279;
+			public const int SettingsGroupItem = 2130903280;
+			public const int SettingsListItemRTK = 2130903281;
+			public const int StaticImageSettingsListItem = 2130903282;
+			public const int ViewEditAttributes = 2130903283;
+			public const int ViewFeatureSchemeAttributeView = 2130903284;
+			public const int dialog_wms_service_edit = 2130903285;
+			public const int feature_class_creation_view = 2130903286;
+			public const int layer_edit_view = 2130903287;
+			public const int layer_from_project_view = 2130903288;
+			public const int layer_info_view = 2130903289;
+			public const int list_item_layer_from_project = 2130903290;
+			public const int list_item_project_layer = 2130903291;
+			public const int point_info_header = 2130903292;
+			public const int point_info_view = 2130903293;
+			public const int project_archive_data_directory_item = 2130903294;
+			public const int project_archive_data_item = 2130903295;
+			public const int rowFeatureEditAttributesColor = 2130903296;
+			public const int rowFeatureEditAttributesDateTime = 2130903297;
+			public const int rowFeatureEditAttributesImage = 2130903298;
+			public const int rowFeatureEditAttributesList = 2130903299;
+			public const int rowFeatureEditAttributesNumberEditor = 2130903300;
+			public const int rowFeatureEditAttributesSymbol = 2130903301;
+			public const int rowFeatureEditAttributesTextEditor = 2130903302;
+			public const int view_settings = 2130903303;
+			public const int view_wms_layer_list = 2130903304;
+			public const int view_wms_manage = 2130903305;
 		}
 		
 		public partial class Raw
@@ -634,6 +717,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 			private Raw()
 			{
 			}
+			public const int active_vertex = 2131034130;
+			public const int target_pin = 2131034131;
+			public const int vertex = 2131034132;
 		}
 		
 		public partial class String

@@ -27,6 +27,14 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			
 			private Animation() {
 			}
+			
+			public const int slide_in_left = 2130968580;
+			
+			public const int slide_in_right = 2130968581;
+			
+			public const int slide_out_left = 2130968582;
+			
+			public const int slide_out_right = 2130968583;
 		}
 		
 		public partial class Attribute {
@@ -897,6 +905,36 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			
 			private Drawable() {
 			}
+			public const int CenterOnGPS = 2130837780;
+			public const int Digitize = 2130837781;
+			public const int HexagonLogo = 2130837782;
+			public const int PointSymCross = 2130837783;
+			public const int PointSymPlus = 2130837784;
+			public const int PointSymRombo = 2130837785;
+			public const int PointSymSquare = 2130837786;
+			public const int PointSymTarget = 2130837787;
+			public const int PointSymTriangle = 2130837788;
+			public const int Projects = 2130837789;
+			public const int RefStation = 2130837790;
+			public const int Trash = 2130837791;
+			public const int actionbar_done = 2130837792;
+			public const int arrow = 2130837793;
+			public const int delete = 2130837794;
+			public const int folder = 2130837795;
+			public const int globe = 2130837796;
+			public const int help = 2130837797;
+			public const int ic_create_feature_class = 2130837798;
+			public const int ic_delete_blue_material = 2130837799;
+			public const int ic_file_type_project = 2130837800;
+			public const int icon = 2130837801;
+			public const int info = 2130837802;
+			public const int layer_remove = 2130837803;
+			public const int layer_rename = 2130837804;
+			public const int map = 2130837805;
+			public const int measuremode_icon = 2130837806;
+			public const int pencil = 2130837807;
+			public const int plus = 2130837808;
+			public const int wmsfeed = 2130837809;
 		}
 		
 		public partial class Id {
@@ -1629,6 +1667,68 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			
 			private Id() {
 			}
+			
+			public const int ActionBar = 2131100009;
+			
+			public const int ContextSpecificView = 2131100010;
+			
+			public const int DialogCustomFrame = 2131100011;
+			
+			public const int ListContainer = 2131100012;
+			
+			public const int MapRelative = 2131100013;
+			
+			public const int MapView = 2131100014;
+			
+			public const int PlaceHolderView = 2131100015;
+			
+			public const int SetPositionUsageDialogViewFrame = 2131100016;
+			
+			public const int View = 2131100017;
+			
+			public const int attributeImage = 2131100018;
+			
+			public const int clrPicker = 2131100019;
+			
+			public const int drawerMenu = 2131100020;
+			
+			public const int heightDifferenceImage = 2131100021;
+			
+			public const int horDifferenceImage = 2131100022;
+			
+			public const int imgLogo = 2131100023;
+			
+			public const int imgView_symbol = 2131100024;
+			
+			public const int ivNavDrawer = 2131100025;
+			
+			public const int layer_info_listView = 2131100026;
+			
+			public const int layout = 2131100027;
+			
+			public const int lvwLayerFromProject = 2131100028;
+			
+			public const int mainInnerLayout = 2131100029;
+			
+			public const int navigationView = 2131100030;
+			
+			public const int pnlNewColor = 2131100031;
+			
+			public const int project_listview = 2131100032;
+			
+			public const int rlyt_extreme_map = 2131100033;
+			
+			public const int scaleBar = 2131100034;
+			
+			public const int settingsButton = 2131100035;
+			
+			public const int txtDescription = 2131100036;
+			
+			public const int txtItem = 2131100037;
+			
+			public const int txtvQuickInfo = 2131100038;
+			
+			public const int vertDifferenceImage = 2131100039;
 		}
 	}
 }
