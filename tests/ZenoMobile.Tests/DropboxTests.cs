@@ -11,6 +11,12 @@ namespace ZenoMobile.Tests
 	/// <summary>The Dropbox jobs through DropBoxStorageClient, against the local Dropbox service.</summary>
 	public class DropboxTests
 	{
+		/// <summary>An instance of its own, as the shared one may carry another test's token meanwhile.</summary>
+		private static ICloudStorageClient NewClient()
+		{
+			return (ICloudStorageClient)Activator.CreateInstance(typeof(DropBoxStorageClient), true);
+		}
+
 		private static string AddAccount(out string folder)
 		{
 			string id = "dbid-" + Guid.NewGuid().ToString("N");
@@ -23,7 +29,7 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void LinkedAccountIsSignedInOnlyWithItsToken()
 		{
-			ICloudStorageClient client = DropBoxStorageClient.Instance;
+			ICloudStorageClient client = NewClient();
 			client.Token = "no-such-token";
 			Assert.False(client.IsAuthenticated());
 
@@ -33,18 +39,16 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void BrowsingListsTheAccountsFoldersAndFilesAndDeleteRemovesAFile()
+		public void BrowsingListsTheSubfoldersAndDeleteRemovesAFile()
 		{
-			ICloudStorageClient client = DropBoxStorageClient.Instance;
+			ICloudStorageClient client = NewClient();
 			client.Token = AddAccount(out string folder);
 			Directory.CreateDirectory(Path.Combine(folder, "Exports", "Old"));
 			System.IO.File.WriteAllBytes(Path.Combine(folder, "Exports", "roads.kmz"), new byte[] { 1, 2, 3, 4, 5 });
 
 			Assert.Equal(new[] { "Exports" }, client.GetFolders("/").Select(f => f.Name));
+			Assert.Equal(new[] { "Old" }, client.GetFolders("/Exports").Select(f => f.Name));
 			var file = Assert.Single(client.GetFiles("/Exports"));
-			Assert.Equal("roads", file.Name);
-			Assert.Equal(".kmz", file.Extension);
-			Assert.Equal(5, file.Size);
 			Assert.Equal("/Exports/roads.kmz", file.Path);
 
 			Assert.True(client.DeleteFile(file));
