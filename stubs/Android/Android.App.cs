@@ -249,6 +249,7 @@ namespace Android.App
 		Result resultCode = Result.Canceled;
 		Intent resultData;
 		bool resumed;
+		bool stopped;
 		bool destroyed;
 		MenuBuilder optionsMenu;
 
@@ -338,8 +339,7 @@ namespace Android.App
 			if (previous != null)
 			{
 				previous.PerformStop();
-				bool noHistory = intent.Flags.HasFlag(ActivityFlags.NoHistory) && false
-					|| previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
+				bool noHistory = previous.Intent != null && previous.Intent.Flags.HasFlag(ActivityFlags.NoHistory)
 					|| previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
 				if (noHistory)
 					previous.Destroy(false);
@@ -371,6 +371,10 @@ namespace Android.App
 
 		void PerformStop()
 		{
+			if (stopped)
+				return;
+			stopped = true;
+			Window.SetVisible(false);
 			OnStop();
 			Application.Notify(c => c.OnActivityStopped(this));
 		}
@@ -404,13 +408,15 @@ namespace Android.App
 			{
 				if (caller == previous && requestCode >= 0)
 					previous.OnActivityResult(requestCode, resultCode, resultData);
-				if (!previous.resumed)
+				if (previous.stopped)
 				{
+					previous.stopped = false;
 					previous.OnRestart();
 					previous.OnStart();
 					Application.Notify(c => c.OnActivityStarted(previous));
-					previous.PerformResume();
+					previous.Window.SetVisible(true);
 				}
+				previous.PerformResume();
 			}
 			PerformStop();
 			destroyed = true;
