@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.SystemUtilities;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+using Notification = ALRINOR.Zeno.Framework.Notification;
+using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+
+namespace ZenoMobile.Tests
+{
+	public class FrameworkTests
+	{
+		static FrameworkTests()
+		{
+			lock (typeof(Mvx))
+			{
+				if (MvxSingleton<IMvxMainThreadDispatcher>.Instance == null)
+					new MvxAndroidMainThreadDispatcher();
+				if (!Mvx.CanResolve<IMvxViewModelLoader>())
+					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+				if (!Mvx.CanResolve<IMvxMessenger>())
+					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
+				if (!Mvx.CanResolve<INotificationManager>())
+					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
+			}
+		}
+
+		static string NewFolder()
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "zeno-framework-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// ---- licences: the native library refuses every key, and the start-up gate stays closed
+
+		[Fact]
+		public void MadeUpLicenceKeyIsRefusedAndTheStartUpGateStaysClosed()
+		{
+			var manager = LicenseManager.GetInstance();
+			Assert.False(manager.AddLicense("ZM-1234-5678-9ABC"));
+			Assert.Null(manager.GetInfoFromKey("ZM-1234-5678-9ABC"));
+			Assert.Null(manager.QueryLicense(ProductType.ZenoMobile));
+			// MapActivity opens the licence overview when this is false
+			Assert.False(AppUtilities.IsProductValidLicensed(ProductType.Stakeout));
+			Assert.False(AppUtilities.IsProductValidLicensed(ProductType.ZenoMobile));
+		}
+
+		[Fact]
+		public void LicenceFileWithKeysAddsNoneAndStillReportsTheEnd()
+		{
+			var controller = new LicenseFileSelectionController { ProductType = ProductType.ZenoMobile };
+			IEnumerable<ILicenseAddInfo> finished = null;
+			bool added = false;
+			controller.OnLicensesAddFinished += list => finished = list;
+			LicenseManager.GetInstance().OnLicenseAdded += product => added = true;
+			controller.AddLicense("Key: AAAA-BBBB-CCCC\nKey: DDDD-EEEE-FFFF\n");
+			Assert.NotNull(finished);
+			Assert.Empty(finished);
+			Assert.False(added);
+		}
+
+		[Fact]
+		public void EveryProductHasReleaseInformationAndAddedProductsNoMaintenanceCovers()
+		{
+			Assert.Equal(new DateTime(2018, 2, 16), Product.Info(ProductType.ZenoMobile).ReleaseDate);
+			foreach (ProductType product in Enum.GetValues(typeof(ProductType)).Cast<ProductType>().Where(p => p > ProductType.ZenoMobile))
+				Assert.Equal(DateTime.MaxValue, Product.Info(product).ReleaseDate);
+			Assert.Throws<IndexOutOfRangeException>(() => Product.Info(ProductType.Unknown));
+		}
+
+		// ---- notifications
+
+		[Fact]
+		public void PostedNotificationReachesTheNotificationsViewModel()
+		{
+			var viewModel = new NotificationManagerViewModel();
+			var notification = new Notification("Storage low", "12 MB left");
+			NotificationManager.GetInstance().Add(notification);
+			Assert.Contains(notification, viewModel.Notifications);
+
+			var replacement = new Notification(notification.ID, "Storage low", "8 MB left");
+			NotificationManager.GetInstance().Update(replacement);
+			Assert.Contains(replacement, viewModel.Notifications);
+			Assert.DoesNotContain(notification, viewModel.Notifications);
+
+			NotificationManager.GetInstance().Remove(replacement);
+			Assert.DoesNotContain(replacement, viewModel.Notifications);
+		}
+
+		[Fact]
+		public void ShortAndLongMessagesAreToastsAndNotKept()
+		{
+			var manager = NotificationManager.GetInstance();
+			int count = manager.Count;
+			manager.ShowLong("invalid product key!");
+			manager.ShowShort("Value received");
+			Assert.Equal(count, manager.Count);
+			Assert.Contains("invalid product key!", Android.Widget.Toast.Shown);
+			Assert.Contains("Value received", Android.Widget.Toast.Shown);
+			Assert.NotEqual(new Notification().ID, new Notification().ID);
+		}
+
+		// ---- settings
+
+		[Fact]
+		public void SettingsSavedToTheirFileLoadBack()
+		{
+			var file = Path.Combine(NewFolder(), "Settings", "ZenoMobileSettings.cfg");
+			var settings = new SystemSettingsManager { File = file };
+			settings.Load();
+			var limits = ((PositionSettings)settings.Get(PositionSettings.Name)).Limits;
+			limits.AccuracyLimit2D = 0.05;
+			limits.IsActive = true;
+			((SurveySettings)settings.Get(SurveySettings.Name)).OccupationTime = 17;
+			settings.Save();
+
+			var loaded = new SystemSettingsManager { File = file };
+			loaded.Load();
+			var loadedLimits = ((PositionSettings)loaded.Get(PositionSettings.Name)).Limits;
+			Assert.Equal(0.05, loadedLimits.AccuracyLimit2D);
+			Assert.True(loadedLimits.IsActive);
+			Assert.Equal(17, ((SurveySettings)loaded.Get(SurveySettings.Name)).OccupationTime);
+			Assert.NotNull(loaded.Get(UnitSettings.Name));
+		}
+
+		// ---- SystemUtilities
+
+		[Fact]
+		public void StoragesLiveUnderTheDataRoot()
+		{
+			string root = Android.Content.DataRoot.Path;
+			Assert.Equal(root + Path.DirectorySeparatorChar, MemoryManager.Instance.GetPath(StorageType.Internal));
+			Assert.Equal(root + Path.DirectorySeparatorChar, SysUtil.ApplicationDataFolder);
+			Assert.StartsWith(root, MemoryManager.Instance.GetPath(StorageType.Temporary));
+			Assert.Equal(Path.Combine(root, "usbStorage"), SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
+			Assert.Equal(Directory.Exists(Path.Combine(root, "extSdCard")), MemoryManager.Instance.IsExternalStorageAvailable);
+		}
+
+		[Fact]
+		public void MovedFolderKeepsItsFilesAndBluetoothAddressesConvertBothWays()
+		{
+			var dir = NewFolder();
+			Directory.CreateDirectory(Path.Combine(dir, "Project", "Shapes"));
+			File.WriteAllText(Path.Combine(dir, "Project", "Shapes", "a.shp"), "12345");
+			FileOperation.MoveDirectory(Path.Combine(dir, "Project"), Path.Combine(dir, "Moved", "Project"));
+			Assert.False(Directory.Exists(Path.Combine(dir, "Project")));
+			Assert.Equal("12345", File.ReadAllText(Path.Combine(dir, "Moved", "Project", "Shapes", "a.shp")));
+			Assert.Equal(5, MemoryManager.Instance.UsedMemory(Path.Combine(dir, "Moved")));
+
+			Assert.Equal(0x001122AABBCCL, SysUtil.ConvertBluetoothAddressToLong("00:11:22:AA:BB:CC"));
+			Assert.Equal("00:11:22:AA:BB:CC", SysUtil.ConvertBluetoothAddressToString(0x001122AABBCCL));
+			Assert.Equal("1.5 MB", 1572864L.ToPrettySize(2));
+			Assert.Equal("512 B", 512L.ToPrettySize(2));
+		}
+
+		// ---- dialogs
+
+		[Fact]
+		public void DialogCreatedThroughTheExtensionsHandsItsResultToTheCaller()
+		{
+			var results = new List<DialogViewResult>();
+			var dialog = MvxExtensions.ShowDialogViewModel<SelectionListDialogViewModel>(result => results.Add(result), null);
+			Assert.NotNull(dialog);
+			dialog.Apply.Execute(null);
+			dialog.Cancel.Execute(null);
+			Assert.Equal(new[] { DialogViewResult.OK, DialogViewResult.Cancel }, results);
+		}
+	}
+}
