@@ -14,6 +14,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
+using AppResource = ALRINOR.Zeno.AppCore.Resource;
 using Notification = ALRINOR.Zeno.Framework.Notification;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
 
@@ -26,7 +27,7 @@ namespace ZenoMobile.Tests
 			lock (typeof(Mvx))
 			{
 				if (MvxSingleton<IMvxMainThreadDispatcher>.Instance == null)
-					new MvxAndroidMainThreadDispatcher();
+					new MvxAndroidViewDispatcher(new MvxAndroidViewPresenterEx());
 				if (!Mvx.CanResolve<IMvxViewModelLoader>())
 					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
 				if (!Mvx.CanResolve<IMvxMessenger>())
@@ -133,6 +134,61 @@ namespace ZenoMobile.Tests
 			Assert.True(loadedLimits.IsActive);
 			Assert.Equal(17, ((SurveySettings)loaded.Get(SurveySettings.Name)).OccupationTime);
 			Assert.NotNull(loaded.Get(UnitSettings.Name));
+		}
+
+		// ---- views and their layouts
+
+		sealed class TopActivity : MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity
+		{
+			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+		}
+
+		sealed class RecordingHost : IFragmentHost
+		{
+			public readonly List<MvxViewModelRequest> Requests = new List<MvxViewModelRequest>();
+			public bool Show(MvxViewModelRequest request) { Requests.Add(request); return true; }
+		}
+
+		[Fact]
+		public void ShownViewModelReachesTheAppsPresenterWithItsParameters()
+		{
+			var presenter = new MvxAndroidViewPresenterEx();
+			var host = new RecordingHost();
+			presenter.Register(nameof(IMultiSelectionViewModel), host);
+			new MvxAndroidViewDispatcher(presenter);
+			Assert.True(MvxExtensions.ShowViewModel<LicenseListViewModel>(new Dictionary<string, string> { { "ProductType", "ZenoMobile" } }));
+			var request = Assert.Single(host.Requests);
+			Assert.Equal(typeof(LicenseListViewModel), request.ViewModelType);
+			Assert.Equal("ZenoMobile", request.ParameterValues["ProductType"]);
+		}
+
+		[Fact]
+		public void DialogViewModelOpensInItsDialogFragmentOverTheTopActivity()
+		{
+			var top = new TopActivity();
+			Mvx.RegisterSingleton<MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity>(top);
+			if (!Mvx.CanResolve<MvvmCross.Core.Views.IMvxViewsContainer>())
+				Mvx.RegisterSingleton<MvvmCross.Core.Views.IMvxViewsContainer>(new MvvmCross.Core.Views.MvxViewsContainer());
+			Mvx.Resolve<MvvmCross.Core.Views.IMvxViewsContainer>().Add(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+			var viewModel = new SelectionListDialogViewModel();
+			viewModel.ShowDialogViewModel(viewModel);
+			var dialog = (SelectionListDialogView)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView));
+			Assert.Same(viewModel, dialog.ViewModel);
+		}
+
+		[Fact]
+		public void LayoutsHoldTheViewsTheirCodeLooksUp()
+		{
+			var inflater = Android.Views.LayoutInflater.From(Android.App.Application.Context);
+			foreach (var field in typeof(AppResource.Layout).GetFields().Where(f => File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "layout", f.Name + ".xml"))))
+				Assert.NotNull(inflater.Inflate((int)field.GetValue(null), null));
+			var tip = inflater.Inflate(AppResource.Layout.fragment_tooltip, null);
+			Assert.IsType<Android.Widget.TextView>(tip.FindViewById(AppResource.Id.txtToolTipText));
+			Assert.IsType<Android.Widget.ImageView>(tip.FindViewById(AppResource.Id.imgToolTipCloseCross));
+			var decimalEdit = inflater.Inflate(AppResource.Layout.validatable_edittext_decimal, null);
+			Assert.IsType<EditTextDecimal>(decimalEdit.FindViewById(AppResource.Id.textToValidate));
+			Assert.IsType<MvvmCross.Binding.Droid.Views.MvxListView>(inflater.Inflate(AppResource.Layout.datalist_view, null).FindViewById(AppResource.Id.lvDataSources));
+			Assert.IsType<Android.Webkit.WebView>(inflater.Inflate(AppResource.Layout.web_browser_view, null).FindViewById(AppResource.Id.webbrowser));
 		}
 
 		// ---- SystemUtilities
