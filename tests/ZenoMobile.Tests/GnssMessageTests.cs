@@ -11,7 +11,7 @@ namespace ZenoMobile.Tests
 	public class GnssMessageTests
 	{
 		// A receiver frame: 28-byte header, payload, CRC32 (0xEDB88320, start 0) over both.
-		static byte[] Frame(ushort id, byte[] payload, ushort week = 2200, uint ms = 345600000)
+		internal static byte[] Frame(ushort id, byte[] payload, ushort week = 2200, uint ms = 345600000)
 		{
 			var ms1 = new MemoryStream();
 			var w = new BinaryWriter(ms1);
@@ -33,7 +33,7 @@ namespace ZenoMobile.Tests
 		}
 
 		// Payload of the given values, then zeros up to size (the parser must land on the CRC).
-		static byte[] P(int size, params object[] values)
+		internal static byte[] P(int size, params object[] values)
 		{
 			var ms1 = new MemoryStream();
 			var w = new BinaryWriter(ms1);
