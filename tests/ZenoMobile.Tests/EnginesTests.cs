@@ -192,6 +192,14 @@ namespace ZenoMobile.Tests
 			}
 		}
 
+		[Fact]
+		public void EngineStringsComeFromTheirResources()
+		{
+			Assert.Equal("Antenna selection success: {0}", ALRINOR.Zeno.Localization.Strings.AntennaSelectionSuccess);
+			Assert.Equal("Base station", ALRINOR.Zeno.SurveyEngines.Strings.BaseStation);
+			Assert.False(string.IsNullOrEmpty(ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
+		}
+
 		private sealed class TaskCompletionSourceBool
 		{
 			private readonly ManualResetEventSlim m_event = new ManualResetEventSlim();
