@@ -31,11 +31,18 @@ namespace ALRINOR.Zeno.Framework
 
     #region Dialogs
 
+    /// <summary>
+    /// Event handlers for dialog events
+    /// </summary>
     public abstract class DialogEvents
     {
         protected DialogEvents()
         { }
 
+        /// <summary>
+        /// Event handler for the OnClosed event
+        /// </summary>
+        /// <param name="result">the button the dialog was closed with</param>
         public delegate void OnClosedEventHandler(DialogViewResult result);
     }
 
@@ -64,12 +71,21 @@ namespace ALRINOR.Zeno.Framework
 
     #region Application
 
+    /// <summary>
+    /// This class defines the event handlers for application events
+    /// </summary>
     public abstract class ApplicationEvents
     {
         protected ApplicationEvents()
         { }
 
+        /// <summary>
+        /// Event handler for application initialized event
+        /// </summary>
         public delegate void OnInitializedEventHandler();
+        /// <summary>
+        /// Event handler for application terminating event
+        /// </summary>
         public delegate void OnShutdownEventHandler();
 
     }
@@ -130,11 +146,21 @@ namespace ALRINOR.Zeno.Framework
 
     #region Menu
 
+    /// <summary>
+    /// Event handlers for context menu events
+    /// </summary>
     public abstract class ContextMenuEvents
     {
         protected ContextMenuEvents()
         { }
+        /// <summary>
+        /// Event handler for the OnMenuClosed event
+        /// </summary>
         public delegate void OnMenuClosedEventHandler(IContextMenu menu);
+        /// <summary>
+        /// Event handler for the OnMenuExecuted event
+        /// </summary>
+        /// <param name="menuItem">the menu item that was executed</param>
         public delegate void OnMenuExecutedEventHandler(IContextMenuItem menuItem);
     }
     #endregion Menu
@@ -305,12 +331,16 @@ namespace ALRINOR.Zeno.Framework
         public delegate void OnFilesSelectionStartedEventHandler();
     }
 
+    /// <summary>
+    /// This class defines the event handlers for cloud storage file selection controller events
+    /// </summary>
     public abstract class CloudStorageFileSelectionControllerEvents
     {
         protected CloudStorageFileSelectionControllerEvents() 
         { }
         /// <summary>
         /// Gets called when file or directory is selected
+        /// Event handler for the OnDataItemAddedFinished event
         /// </summary>
         public delegate void EventHandler(ISelectableItemViewModel item);
     }
@@ -948,12 +978,12 @@ namespace ALRINOR.Zeno.Framework
                     SpatialReferences.IScalarReferenceFactory fac = new SpatialReferences.ScalarReferenceFactoryClass();
                     switch (UnitOfLength.Code)
                     {
-                        case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                        case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
-                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareFeetType);
+                        case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                        case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
+                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareFeet);
                             break;
                         default:
-                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareMetersType);
+                            val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareMeters);
                             break;
                     }
                 }
@@ -962,7 +992,7 @@ namespace ALRINOR.Zeno.Framework
             set
             {
                 // Only square units are accepted, and null is refused as well.
-                if (!(value is SpatialReferences.IScalarReferenceSquare))
+                if (!(value != null && value.TryCast<SpatialReferences.IScalarReferenceSquare>()))
                 {
                     throw new Java.Security.InvalidParameterException();
                 }
@@ -998,7 +1028,7 @@ namespace ALRINOR.Zeno.Framework
                     {
                         SpatialReferences.IScalarReferenceFactory fac = new SpatialReferences.ScalarReferenceFactoryClass();
                         // The meters default is returned without being stored.
-                        val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceMetersType);
+                        val = fac.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitMeters);
                     }
                 }
                 return (SpatialReferences.IScalarReference)val;
@@ -1006,7 +1036,7 @@ namespace ALRINOR.Zeno.Framework
             set
             {
                 // Only linear units are accepted, and null is refused as well.
-                if (!(value is SpatialReferences.IScalarReferenceLinear))
+                if (!(value != null && value.TryCast<SpatialReferences.IScalarReferenceLinear>()))
                 {
                     throw new Java.Security.InvalidParameterException();
                 }
@@ -1020,12 +1050,12 @@ namespace ALRINOR.Zeno.Framework
                 // after setting the distance unit we handle dependencies to the other unit types
                 switch (m_unitOfLength.Code)
                 {
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorMetersCode:
-                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareMetersType);
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitMeters:
+                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareMeters);
                         break;
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
-                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareFeetType);
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
+                        UnitOfArea = aFact.GetScalarReferenceByType((int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitSquareFeet);
                         break;
                 }
             }
@@ -1044,8 +1074,8 @@ namespace ALRINOR.Zeno.Framework
                 // returns null.
                 switch (eType)
                 {
-                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceLinearType: aRetVal = UnitOfLength; break;
-                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareType: aRetVal = UnitOfArea; break;
+                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefLength: aRetVal = UnitOfLength; break;
+                    case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefAreas: aRetVal = UnitOfArea; break;
                 }
             }
             catch (Exception ex)
@@ -1060,8 +1090,8 @@ namespace ALRINOR.Zeno.Framework
             // Other types are ignored. Units of the wrong kind throw from the property setters.
             switch (eType)
             {
-                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceLinearType: UnitOfLength = Unit; break;
-                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarReferenceSquareType: UnitOfArea = Unit; break;
+                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefLength: UnitOfLength = Unit; break;
+                case SpatialReferences.alrinorScalarReferenceBaseType.alrinorScalarRefAreas: UnitOfArea = Unit; break;
             }
         }
 
@@ -1085,8 +1115,8 @@ namespace ALRINOR.Zeno.Framework
                 // abbreviation.
                 switch (m_unitOfLength.Code)
                 {
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorFeetCode:
-                    case (int)SpatialReferences.alrinorScalarReferenceCodes.alrinorSurveyFootCode:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet:
+                    case (int)SpatialReferences.alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
                         bAutoFormat = false;
                         dFactCM = 1;
                         dVal /= m_unitOfLength.ConversionFactor;
