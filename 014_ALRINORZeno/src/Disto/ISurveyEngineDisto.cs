@@ -1,4 +1,3 @@
-using ALRINOR.Zeno.Common;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.SurveyComputations;

@@ -2,9 +2,7 @@ namespace ALRINOR.Zeno.GNSS
 {
     using System;
     using ALRINOR.Zeno.Framework;
-    using ALRINOR.Zeno.ExchangeTypes;
     using ALRINOR.Zeno.SurveyEngines;
-    using ALRINOR.Zeno.ConfigurationManager;
     using ALRINOR.Zeno.GNSS.Devices;
 
     ///<summary>

@@ -11,7 +11,6 @@ using Android.OS;
 
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS.Realtime;
-using ALRINOR.Zeno.GNSS.Formats;
 using ALRINOR.Zeno.SurveyEngines;
 
 using MvvmCross.Core.ViewModels;

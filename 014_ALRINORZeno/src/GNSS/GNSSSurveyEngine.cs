@@ -5,7 +5,6 @@ namespace ALRINOR.Zeno.GNSS
     using System.Reflection;
     using System.Globalization;
     using ALRINOR.Zeno.AppCore;
-    using ALRINOR.Zeno.ExchangeTypes;
     using ALRINOR.Zeno.SpatialReferences;
     using ALRINOR.Zeno.GNSS.Realtime;
     using ALRINOR.Zeno.GNSS.Devices;
@@ -14,7 +13,6 @@ namespace ALRINOR.Zeno.GNSS
    
     using log4net;
     using System.Runtime.InteropServices;
-    using ALRINOR.System.DeviceService;
 
     /// <summary>
     /// This is the entry class for GPS survey engine.

@@ -10,7 +10,6 @@ using ALRINOR.Zeno.GNSS;
 using log4net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.SurveyEngines;
-using ALRINOR.Zeno.Shared.Contexts;
 using System.Threading.Tasks;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -122,9 +121,9 @@ namespace ALRINOR.Zeno.GNSS
             var list = new List<ILicenseAddInfo>();
             // Licences are applied only when the active positioning device implements
             // INovatelLicense. Any other device yields no result entries.
-            if ( ((DeviceCore.IPositioningEngine)GNSSMeasurementEngine.Device) is INovatelLicense)
+            if ( GNSSMeasurementEngine.Device is INovatelLicense)
             {
-                var device = ((DeviceCore.IPositioningEngine)GNSSMeasurementEngine.Device) as INovatelLicense;
+                var device = GNSSMeasurementEngine.Device as INovatelLicense;
                 // handle std format
                 if (licenseText != null)
                 {

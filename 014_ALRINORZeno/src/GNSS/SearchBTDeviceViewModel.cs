@@ -11,7 +11,6 @@ namespace ALRINOR.Zeno.GNSS
 
     using ALRINOR.Zeno.Framework;
     using ALRINOR.Zeno.GNSS.Realtime;
-    using ALRINOR.Zeno.GNSS.Formats;
 
     using MvvmCross.Core.ViewModels;
     using MvvmCross.Plugins.Messenger;

@@ -8,7 +8,6 @@ using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.SurveyComputations;
 using ALRINOR.Zeno.SurveyDevices;
-using ALRINOR.Zeno.SurveyDevices.PCL;
 using ALRINOR.Zeno.Ports;
 using System.Linq;
 using ALRINOR.Zeno.SurveyEngines;

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.OS;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Export;
 using ALRINOR.Zeno.SurveyEngines;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins;

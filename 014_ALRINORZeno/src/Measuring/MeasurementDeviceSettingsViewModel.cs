@@ -6,7 +6,6 @@ using log4net;
 using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.SurveyComputations;
-using ALRINOR.Zeno.SurveyDevices.PCL;
 using ALRINOR.Zeno.SurveyDevices;
 
 namespace ALRINOR.Zeno.Measuring

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using ALRINOR.Zeno.Ports;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.DeviceCore;
 using ALRINOR.Zeno.GNSS.Devices;
 using ALRINOR.Zeno.SurveyEngines;
 using log4net;

@@ -1,7 +1,6 @@
 using System;
 using ALRINOR.Zeno.Ports;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.DeviceCore;
 using ALRINOR.Zeno.GNSS.Devices;
 using log4net;
 using System.Reflection;

@@ -7,7 +7,6 @@ using ALRINOR.Zeno;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.GNSS.SmartAntenna;
 using ALRINOR.Zeno.Ports;
 
 using Android.App;

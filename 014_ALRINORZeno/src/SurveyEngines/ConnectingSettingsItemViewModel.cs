@@ -1,7 +1,7 @@
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.SurveyEngineEvents;
+using static ALRINOR.Zeno.SurveyEngineEvents;
 using System;
 using System.Reflection;
 using log4net;

@@ -13,9 +13,7 @@ using Android.Widget;
 using Log4NetAdapter = log4net.LogManager;
 using log4net;
 using MvvmCross.Binding.BindingContext;
-using ALRINOR.Zeno.Droid.Framework.Binding;
 using MvvmCross.Binding.Droid.Views;
-using ALRINOR.Zeno.Utilities.Binding;
 using MvvmCross.Droid.FullFragging.Fragments;
 using System.Linq.Expressions;
 
@@ -23,13 +21,9 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.SurveyDevices;
 using ALRINOR.Zeno.SurveyComputations;
-using ALRINOR.Zeno.Droid.Framework.Extensions;
 
-using Alrinor;
 
 using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
-using StringsKeys = ALRINOR.Zeno.SurveyEngines.StringsKeys;
-using ALRINOR.Zeno.Framework.Binding;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Windows.Input;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.IO;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.Zeno.AppCore;

@@ -1,4 +1,3 @@
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.Disto;
 using ALRINOR.Zeno.Framework;
 using MvvmCross.Core.ViewModels;
@@ -219,7 +218,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 if (SelectedDeviceSetup == null)
                     return false;
 
-                DistoSettings settings = DistoMeasurementEngine.Settings;
+                Disto.DistoSettings settings = DistoMeasurementEngine.Settings;
                 settings.General.SetupType = SelectedDeviceSetup.SetupType;
                 settings.Save();
             }

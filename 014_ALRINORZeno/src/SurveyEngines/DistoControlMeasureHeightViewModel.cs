@@ -1,4 +1,3 @@
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.Disto;
 using ALRINOR.Zeno.Framework;
 using MvvmCross.Core.ViewModels;
@@ -93,7 +92,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             // The height is saved only when moving forward. Going back discards the edited value.
             if (eType == PageNavigationType.Forward)
             {
-                DistoSettings settings = DistoMeasurementEngine.Settings;
+                Disto.DistoSettings settings = DistoMeasurementEngine.Settings;
 
                 settings.General.InstrumentHeight = Height;
                 settings.Save();

@@ -13,7 +13,7 @@ namespace ALRINOR.Zeno.SurveyEngines
     {
         #region Private members
 
-        private readonly DistoSettings  m_settings;
+        private readonly Disto.DistoSettings  m_settings;
         
         private OkCancelMenubarViewModel m_acceptCancelMenubarViewModel;
         private string m_unit;

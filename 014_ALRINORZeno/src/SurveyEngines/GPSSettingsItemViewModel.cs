@@ -1,6 +1,5 @@
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.SensorArray;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {

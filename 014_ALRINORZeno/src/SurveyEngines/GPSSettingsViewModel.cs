@@ -1,17 +1,14 @@
-using ALRINOR.Zeno.SensorArray;
 using System;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using System.Reflection;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.GNSS.Service;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.SpatialReferences;
 using System.Collections.Generic;
 using System.Globalization;
-using ALRINOR.Zeno.GNSS.Magellan;
 #if MAGELLAN
 using ALRINOR.Zeno.GNSS.Magellan.Realtime;
 using ALRINOR.Zeno.GNSS.SmartRover;

@@ -1,7 +1,6 @@
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Devices;
-using ALRINOR.Zeno.GNSS.SmartAntenna;
 using ALRINOR.Zeno.Ports;
 
 namespace ALRINOR.Zeno.SurveyEngines

@@ -1,4 +1,3 @@
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS;

@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using ALRINOR.Zeno.Droid.Framework.Binding;
 using ALRINOR.Zeno.Framework;
 using Log4NetAdapter = log4net.LogManager;
 using MvvmCross.Platform;

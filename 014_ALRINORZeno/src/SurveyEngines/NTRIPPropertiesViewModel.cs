@@ -1,4 +1,3 @@
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;

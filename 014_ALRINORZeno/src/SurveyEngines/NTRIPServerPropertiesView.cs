@@ -9,7 +9,6 @@ using Android.Widget;
 using Log4NetAdapter = log4net.LogManager;
 using log4net;
 using MvvmCross.Binding.BindingContext;
-using ALRINOR.Zeno.Droid.Framework.Binding;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Binding.Droid.BindingContext;
 

@@ -5,7 +5,6 @@ using ALRINOR.Zeno.Framework;
 using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.ServiceLocation;
 using System.Windows.Input;
 
 namespace ALRINOR.Zeno.SurveyEngines

@@ -1,6 +1,5 @@
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.Measuring;
-using ALRINOR.Zeno.Serialization;
 using ALRINOR.Zeno.Framework;
 
 namespace ALRINOR.Zeno.Framework
