@@ -159,7 +159,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_featureField.Length = length;
             m_featureField.Type = fieldType;
             // check if we need a new dateTime domain
-            IDateTimeDomain dateTimeDomain = m_featureField.Domain != null && m_featureField.Domain is IDateTimeDomain ? m_featureField.Domain as IDateTimeDomain : new DateTimeDomainClass();
+            IDateTimeDomain dateTimeDomain = m_featureField.Domain != null && m_featureField.Domain is IDateTimeDomain ? cast<IDateTimeDomain>.obj(m_featureField.Domain) : new DateTimeDomainClass();
             // Throws if no format is selected; the Apply command catches and logs it, and the
             // dialog stays open.
             dateTimeDomain.Type = TimeFormatViewModel.SelectedFormat.Value;

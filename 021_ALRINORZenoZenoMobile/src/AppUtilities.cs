@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           // Rich text, URL, video and audio content has no editor, so null is returned. Any other
           // content type falls back to a text editor.
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeDocument:
             case alrinorContentDomainType.alrinorContentTypeUrl:
@@ -561,7 +561,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           case alrinorDomainType.alrinorDomainTypeDateTime:
             return FeatureAttributeType.DateTime;
           case alrinorDomainType.alrinorDomainTypeContent:
-            var contentDomain = field.Domain as IContentDomain;
+            var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
               case alrinorContentDomainType.alrinorContentTypeDocument:
@@ -1299,8 +1299,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeImage
-            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeVideo)
+          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeImage
+            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeVideo)
           {
             indices.Add(i);
           }
@@ -1314,7 +1314,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           var field = table.Fields.GetField(index);
           string path = "";
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeImage:
               path = project.GetPath(ProjectPathType.Images);

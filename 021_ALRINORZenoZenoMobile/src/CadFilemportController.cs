@@ -72,7 +72,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     foreach (string file in m_lstImportedFiles)
                     {
                         string strLayerName = Path.GetFileNameWithoutExtension(file);
-                        ICadLayer cadLayer = m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName) as ICadLayer;
+                        ICadLayer cadLayer = cast<ICadLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
                         if (cadLayer != null)
                         {
                             m_app.Map.RemoveLayer(cadLayer);
@@ -152,9 +152,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // A geographic system picked by the user is wrapped in a Mercator
                         // projection before it is assigned to the drawings, in the same way as the
                         // project default offered in the dialog.
-                        if (m_spatialRefSelected as IGeographicCoordinateSystem != null)
+                        if (cast<IGeographicCoordinateSystem>.obj(m_spatialRefSelected) != null)
                         {
-                            m_spatialRefSelected = CreateProjectedCoordinateSystem(m_spatialRefSelected as IGeographicCoordinateSystem);
+                            m_spatialRefSelected = CreateProjectedCoordinateSystem(cast<IGeographicCoordinateSystem>.obj(m_spatialRefSelected));
                         }
                     }
                     m_datumTrFSelected = parameters[2] as IDatumTransformation;
@@ -242,9 +242,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             ISpatialReferenceFactory spatialReferenceFactory = new SpatialReferenceFactoryClass();
             // A geographic project system is offered as a Mercator projection on it, matching what
             // OnNotificationMessage applies to a geographic choice.
-            if (project.SpatialReference as IGeographicCoordinateSystem != null)
+            if (cast<IGeographicCoordinateSystem>.obj(project.SpatialReference) != null)
             {
-                sr = spatialReferenceFactory.SaveSpatialReferenceToString(CreateProjectedCoordinateSystem(project.SpatialReference as IGeographicCoordinateSystem));
+                sr = spatialReferenceFactory.SaveSpatialReferenceToString(CreateProjectedCoordinateSystem(cast<IGeographicCoordinateSystem>.obj(project.SpatialReference)));
             }
             else
             {

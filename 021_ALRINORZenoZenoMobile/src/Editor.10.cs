@@ -97,7 +97,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // still replaced.
                                 double xEpsilon = double.MaxValue;
                                 double yEpsilon = double.MaxValue;
-								IPoint ptNodeVertex = ftNode.Vertex.Shape as IPoint;
+								IPoint ptNodeVertex = cast<IPoint>.obj(ftNode.Vertex.Shape);
 								// A tolerance of zero turns off the coordinate comparison, so
 								// bUpdatePosition stays true.
 								if (ptNodeVertex != null && SurveyData.Params.UpdatingVertexToleranceForMap != 0)
@@ -160,21 +160,21 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// </summary>
 			private IObjectClass	GetObjectClass()
 			{
-				IFeatureLayer ftLayer = Layer as IFeatureLayer;
+				IFeatureLayer ftLayer = cast<IFeatureLayer>.obj(Layer);
 				if (ftLayer != null)
 				{
 					return (IObjectClass)ftLayer.FeatureClass;
 				}
 				else
 				{
-					ICadLayer cadLayer = Layer as ICadLayer;
+					ICadLayer cadLayer = cast<ICadLayer>.obj(Layer);
 					if (cadLayer != null)
 					{
 						return cadLayer.ObjectClass;
 					}
 					else
 					{
-						IVirtualCadLayer vCadLayer = Layer as IVirtualCadLayer;
+						IVirtualCadLayer vCadLayer = cast<IVirtualCadLayer>.obj(Layer);
 						if (vCadLayer != null)
 						{
 							return vCadLayer.ObjectClass;
@@ -190,24 +190,24 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// </summary>
 			private ISpatialReference GetSpatialReferenceFromLayer()
 			{
-				IFeatureLayer ftLayer = Layer as IFeatureLayer;
+				IFeatureLayer ftLayer = cast<IFeatureLayer>.obj(Layer);
 				if (ftLayer != null)
 				{
-					return (ftLayer.FeatureClass as IGeoDataset).SpatialReference;
+					return (cast<IGeoDataset>.obj(ftLayer.FeatureClass)).SpatialReference;
 				}
 				else
 				{
-					ICadLayer cadLayer = Layer as ICadLayer;
+					ICadLayer cadLayer = cast<ICadLayer>.obj(Layer);
 					if (cadLayer != null)
 					{
-						return (cadLayer.Workspace as IGeoDataset).SpatialReference;
+						return (cast<IGeoDataset>.obj(cadLayer.Workspace)).SpatialReference;
 					}
 					else
 					{
-						IVirtualCadLayer vCadLayer = Layer as IVirtualCadLayer;
+						IVirtualCadLayer vCadLayer = cast<IVirtualCadLayer>.obj(Layer);
 						if (vCadLayer != null)
 						{
-							return (vCadLayer.Workspace as IGeoDataset).SpatialReference;
+							return (cast<IGeoDataset>.obj(vCadLayer.Workspace)).SpatialReference;
 						}
 					}
 				}
@@ -393,8 +393,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     for (int iItem = 0; iItem < lstItems.Count && bAddPosition; iItem++)
                                     {
                                         FeatureItem item = lstItems[iItem];
-                                        IGeometry geometry = AppUtilities.GetShape(item.Feature, null, null);
-                                        IPointCollection pts = geometry as IPointCollection;
+                                        IGeometry geometry = AppCore.AppUtilities.GetShape(item.Feature, null, null);
+                                        IPointCollection pts = cast<IPointCollection>.obj(geometry);
                                         // A position that equals the active vertex, or the next
                                         // vertex in the insert direction, is not added again. This
                                         // stops duplicate consecutive vertices.
@@ -526,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
+                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -546,7 +546,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     IPositionQuality posQuality = (IPositionQuality)positionForMatchingNode;
                                     SelectedNode.SetAccuracy(posQuality.StdDevZ, posQuality.StdDev2D, posQuality.StdDev3D);
 
-                                    IGeometry shape = AppUtilities.GetShape(item.Feature, null, null);
+                                    IGeometry shape = AppCore.AppUtilities.GetShape(item.Feature, null, null);
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
@@ -626,7 +626,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             m_app.Project.StorageSystem.UpdateSurveyPointLink(item.Feature, index, linkedSurveyPointId);
                                         }
 
-                                        AppUtilities.SetShape(item.Feature, shape);
+                                        AppCore.AppUtilities.SetShape(item.Feature, shape);
                                         item.Feature.Save();
                                     }
                                 }

@@ -94,17 +94,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                         foreach (FeatureItem item in m_lstItems)
                         {
                             IPositionQuality qty = null;
-                            IGeometry shp = AppUtilities.GetShape(item.Feature);
+                            IGeometry shp = AppCore.AppUtilities.GetShape(item.Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
-                                qty = shp as IPositionQuality;
+                                qty = cast<IPositionQuality>.obj(shp);
                             }
                             else
                             {
                                 // The vertex index is the node's position in this item's node
                                 // list. It is assumed to match the vertex order in the shape's
                                 // point collection.
-                                qty = ((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)) as IPositionQuality;
+                                qty = cast<IPositionQuality>.obj(((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)));
                             }
                             if (qty != null)
                             {
@@ -239,7 +239,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
-                    IAutoOffsetField fldAutoOffset = fld as IAutoOffsetField;
+                    IAutoOffsetField fldAutoOffset = cast<IAutoOffsetField>.obj(fld);
                     if (fldAutoOffset != null)
                     {
                         IScalarReference unit = fld.Unit;
@@ -339,9 +339,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (Feature != null)
                         {
-                            IGeometry shp = AppUtilities.GetShape(Feature);
+                            IGeometry shp = AppCore.AppUtilities.GetShape(Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
-                                pt = shp as IPoint;
+                                pt = cast<IPoint>.obj(shp);
                             else
                                 pt = ((IPointCollection)shp).get_Point(m_nActiveIndex);
                         }
@@ -388,7 +388,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             public bool IsVerifiedPointFeature()
             {
-                return m_PointVerificationLayer != null && m_PointVerificationLayer == Layer as IFeatureLayer;
+                return m_PointVerificationLayer != null && m_PointVerificationLayer == cast<IFeatureLayer>.obj(Layer);
             }
 
             public List<FeatureNode> Nodes
@@ -409,7 +409,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             /// </summary>
             public IObject CreateObject()
             {
-                IFeatureLayer flyr = Layer as IFeatureLayer;
+                IFeatureLayer flyr = cast<IFeatureLayer>.obj(Layer);
                 if (flyr == null)
                     throw new Exception("CreateObject supported on feature layer only!");
                 IFeatureObject fto = flyr.FeatureClass.CreateFeature();
@@ -420,15 +420,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             public alrinorGeometryType GetShapeTypeFromLayer()
             {
-                IFeatureLayer flyr = Layer as IFeatureLayer;
+                IFeatureLayer flyr = cast<IFeatureLayer>.obj(Layer);
                 if (flyr != null)
                     return flyr.FeatureClass.ShapeType;
-                ICadLayer clyr = Layer as ICadLayer;
+                ICadLayer clyr = cast<ICadLayer>.obj(Layer);
                 if (clyr != null)
-                    return AppUtilities.GetShapeType(clyr.ObjectClass);
-                IVirtualCadLayer vlyr = Layer as IVirtualCadLayer;
+                    return AppCore.AppUtilities.GetShapeType(clyr.ObjectClass);
+                IVirtualCadLayer vlyr = cast<IVirtualCadLayer>.obj(Layer);
                 if (vlyr != null)
-                    return AppUtilities.GetShapeType(vlyr.ObjectClass);
+                    return AppCore.AppUtilities.GetShapeType(vlyr.ObjectClass);
                 return alrinorGeometryType.alrinorGeometryUnknown;
             }
 
@@ -500,7 +500,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     alias = Encoding.Unicode.GetString(bytes, 0, nUniSize);
                     foreach (var lyr in lyrs)
                     {
-                        IFeatureLayer fly = lyr as IFeatureLayer;
+                        IFeatureLayer fly = cast<IFeatureLayer>.obj(lyr);
                         // The layer is matched on the dataset name of its feature class, the same
                         // value Save wrote, and not on the layer's display name.
                         if (fly != null && ((IDataset)fly.FeatureClass).Name == alias)
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The survey point link for the active vertex is removed before the geometry
                 // changes, while m_nActiveIndex still points at that vertex.
                 m_edt.m_app.Project.StorageSystem.RemoveSurveyPointLink(Feature, m_nActiveIndex, true);
-                if (AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
+                if (AppCore.AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     Nodes.Clear();
                     Feature.Delete();
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = AppUtilities.GetShape(Feature) as IPointCollection;
+                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppUtilities.SetShape(Feature, ptCol);
+                        AppCore.AppUtilities.SetShape(Feature, ptCol);
                         Feature.Save();
                     }
                 }

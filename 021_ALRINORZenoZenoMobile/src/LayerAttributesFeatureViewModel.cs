@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (layer as IFeatureLayer).FeatureClass as ITable;
+            return (cast<IFeatureLayer>.obj(layer)).FeatureClass as ITable;
         }
 
         protected override void Initialize(IMvxBundle parameters)

@@ -253,7 +253,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// persist the spatial reference
 				try
 				{
-					ALRINOR.Zeno.StmUtil.SaveObject(stm, SpatialReference as ALRINOR.Zeno.IPersistStream);
+					ALRINOR.Zeno.StmUtil.SaveObject(stm, cast<ALRINOR.Zeno.IPersistStream>.obj(SpatialReference));
 				}
 				catch (Exception e)
 				{
@@ -265,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// persist the transformation
 				try
 				{
-					ALRINOR.Zeno.StmUtil.SaveObject(stm, DatumTransformation as ALRINOR.Zeno.IPersistStream);
+					ALRINOR.Zeno.StmUtil.SaveObject(stm, cast<ALRINOR.Zeno.IPersistStream>.obj(DatumTransformation));
 				}
 				catch (Exception e)
 				{
@@ -282,7 +282,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					try
 					{
-						ALRINOR.Zeno.StmUtil.SaveObject(stm, lyr as ALRINOR.Zeno.IPersistStream);
+						ALRINOR.Zeno.StmUtil.SaveObject(stm, cast<ALRINOR.Zeno.IPersistStream>.obj(lyr));
 					}
 					catch (Exception e)
 					{
@@ -523,12 +523,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 						arr[2] as SpatialReferences.IDatumTransformation,
 						null
 					};
-					if ((spatialRef[0] as SpatialReferences.IGeographicCoordinateSystem) != null && spatialRef[0].Datum.Code == 6326) // WGS84
+					if ((cast<SpatialReferences.IGeographicCoordinateSystem>.obj(spatialRef[0])) != null && spatialRef[0].Datum.Code == 6326) // WGS84
 					{
 						// use the specified transformation.
 						datumTrf[0] = prj.DatumTransformation;
 					}
-					else if ((prj.SpatialReference as SpatialReferences.IGeographicCoordinateSystem) == null || prj.SpatialReference.Datum.Code != 6326) // WGS84
+					else if ((cast<SpatialReferences.IGeographicCoordinateSystem>.obj(prj.SpatialReference)) == null || prj.SpatialReference.Datum.Code != 6326) // WGS84
 					{
 						datumTrf[1] = datumTrf[0];
 						spatialRef[1] = spatialRef[0];
@@ -563,7 +563,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					m_eState = Framework.TaskState.Running;
 					foreach (var lyr in lyrs)
 					{
-						Map.IFeatureLayer fl = lyr as Map.IFeatureLayer;
+						Map.IFeatureLayer fl = cast<Map.IFeatureLayer>.obj(lyr);
 						if (fl != null)
 						{
 							lstLayers.Add(fl);
@@ -577,7 +577,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, lstLayers[i].Name));
 
-							m_gds = lstLayers[i].FeatureClass as GeoDatabase.IGeoDataset;
+							m_gds = cast<GeoDatabase.IGeoDataset>.obj(lstLayers[i].FeatureClass);
 
 							if (m_gds != null)
 							{
@@ -699,7 +699,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			public void Abort(object obj)
 			{
 				m_eState = Framework.TaskState.Aborted;
-				GeoDatabase.ITransaction tr = m_gds as GeoDatabase.ITransaction;
+				GeoDatabase.ITransaction tr = cast<GeoDatabase.ITransaction>.obj(m_gds);
 				if (tr != null && tr.IsInTransaction())
 				{
 					tr.Abort();
@@ -864,10 +864,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// delete cad drawing workspace.
 				try
 				{
-					var cad = lyr as Map.ICadDrawingLayer;
+					var cad = cast<Map.ICadDrawingLayer>.obj(lyr);
 					if (cad != null)
 					{
-						var dataset = cad.Workspace as GeoDatabase.IDataset;
+						var dataset = cast<GeoDatabase.IDataset>.obj(cad.Workspace);
 						if (dataset != null)
 						{
 							dataset.Delete();
@@ -875,12 +875,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 					}
 					else
 					{
-						var fl = lyr as Map.IFeatureLayer;
+						var fl = cast<Map.IFeatureLayer>.obj(lyr);
 						if (fl != null)
 						{
 							// delete shapefile
 							var fc = fl.FeatureClass;
-							if (fc == null && lyr as Map.IShapefileLayer != null)
+							if (fc == null && cast<Map.IShapefileLayer>.obj(lyr) != null)
 							{
 								fc = ((GeoDatabase.IFeatureWorkspace)((GeoDatabase.IWorkspaceFactory)new DataSources.ShapefileWorkspaceFactoryClass()).OpenWorkspace(GetPath(Framework.ProjectPathType.Root), null)).OpenFeatureClass(lyr.Name);
 							}
@@ -905,7 +905,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								}
 
 								// delete feature class
-								var dataset = fc as GeoDatabase.IDataset;
+								var dataset = cast<GeoDatabase.IDataset>.obj(fc);
 								if (dataset != null)
 								{
 									dataset.Delete();
@@ -933,14 +933,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// union the extents of all layers
 				foreach (Map.ILayer lyr in Layers)
 				{
-					var fl = lyr as Map.IFeatureLayer;
+					var fl = cast<Map.IFeatureLayer>.obj(lyr);
 					if (fl != null)
 					{
 						env.Union(((GeoDatabase.IGeoDataset)fl.FeatureClass).Extent);
 					}
 					else
 					{
-						var cad = lyr as Map.ICadDrawingLayer;
+						var cad = cast<Map.ICadDrawingLayer>.obj(lyr);
 						if (cad != null)
 						{
 							env.Union(((GeoDatabase.IGeoDataset)cad.Workspace).Extent);
@@ -1156,7 +1156,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						Map.ILayer lyr = prjSettings.Layers[i];
 
 						// adjust data source by replacing it with this project's directory path
-						Map.IDataLayer dl = lyr as Map.IDataLayer;
+						Map.IDataLayer dl = cast<Map.IDataLayer>.obj(lyr);
 						if (dl != null)
 						{
 							string strLayerPath = dl.DataSource;
@@ -1174,11 +1174,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 							}
 						}
 
-						Map.IFeatureLayer fl = lyr as Map.IFeatureLayer;
+						Map.IFeatureLayer fl = cast<Map.IFeatureLayer>.obj(lyr);
 						if (fl != null)
 						{
 							// if layer is not a valid GeoDataset, ignore it
-							if (!(fl.FeatureClass as GeoDatabase.IGeoDataset != null))
+							if (!(cast<GeoDatabase.IGeoDataset>.obj(fl.FeatureClass) != null))
 							{
 								lyrsToRemove.Add(i); // the layer is not associated with a FeatureClass
 							}
@@ -1282,10 +1282,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						foreach (var lyr in lyrs)
 						{
-							var fl = lyr as Map.IFeatureLayer;
+							var fl = cast<Map.IFeatureLayer>.obj(lyr);
 							if (fl != null)
 							{
-								var ds = fl.FeatureClass as GeoDatabase.IDataset;
+								var ds = cast<GeoDatabase.IDataset>.obj(fl.FeatureClass);
 								if (ds != null)
 								{
 									ds.Close();
@@ -1454,10 +1454,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // Export grids and geoids to 'CrdSys' folder, to include them later in the archive.
                         // Check Geoid
                         SpatialReferences.IGeoid geoid = null;
-                        SpatialReferences.IGeographicCoordinateSystem gcs = SpatialReference as SpatialReferences.IGeographicCoordinateSystem;
+                        SpatialReferences.IGeographicCoordinateSystem gcs = cast<SpatialReferences.IGeographicCoordinateSystem>.obj(SpatialReference);
                         if (gcs == null)
                         {
-                            SpatialReferences.IProjectedCoordinateSystem pcs = SpatialReference as SpatialReferences.IProjectedCoordinateSystem;
+                            SpatialReferences.IProjectedCoordinateSystem pcs = cast<SpatialReferences.IProjectedCoordinateSystem>.obj(SpatialReference);
                             if (pcs != null)
                             {
                                 gcs = pcs.GeographicCoordinateSystem;
@@ -1476,7 +1476,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
 
                         // check transformation grid
-                        var gridXform = DatumTransformation as SpatialReferences.IGridBasedTransformation;
+                        var gridXform = cast<SpatialReferences.IGridBasedTransformation>.obj(DatumTransformation);
                         if (gridXform != null && gridXform.Model != null)
                         {
                             if (!System.IO.Directory.Exists(strDest))

@@ -214,7 +214,7 @@ namespace ALRINOR.Zeno
                 dScale = map.Right;
             }
             //project unit might not be 'm', a convert is necessary
-            IGeographicCoordinateSystem geoSys = cast<IGeographicCoordinateSystem>.obj((ext as IGeometry).SpatialReference);
+            IGeographicCoordinateSystem geoSys = cast<IGeographicCoordinateSystem>.obj((cast<IGeometry>.obj(ext)).SpatialReference);
             if (geoSys != null) {
                 // For a geographic system the extent is in angular units. It is converted by type
                 // 501 and multiplied by an earth radius of 6378 km to get an arc length in metres.
@@ -681,10 +681,10 @@ namespace ALRINOR.Zeno
             // The spatial reference and the transformation are cloned so that editing the new
             // project cannot change the base project's objects.
             ISpatialReference spatialRef = baseProject.SpatialReference == null ? null :
-                ((ISpatialReference)(baseProject.SpatialReference as IClone).Clone());
+                ((ISpatialReference)(cast<IClone>.obj(baseProject.SpatialReference)).Clone());
 
             IDatumTransformation datumTrf = baseProject.DatumTransformation == null ? null :
-                    ((IDatumTransformation)(baseProject.DatumTransformation as IClone).Clone());
+                    ((IDatumTransformation)(cast<IClone>.obj(baseProject.DatumTransformation)).Clone());
 
             newProject.SetSpatialReference(spatialRef, datumTrf);
 
@@ -696,7 +696,7 @@ namespace ALRINOR.Zeno
             IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenWorkspace(
                 newProject.GetPath(ProjectPathType.Root), null);
             foreach (ILayer layer in baseProject.Layers) {
-                ILayer newLayer = ((layer as IClone) == null) ? null : ((layer as IClone).Clone() as ILayer);
+                ILayer newLayer = ((cast<IClone>.obj(layer)) == null) ? null : ((cast<IClone>.obj(layer)).Clone() as ILayer);
                 if (newLayer != null) {
                     IFeatureLayer featureLayer = cast<IFeatureLayer>.obj(newLayer);
                     if (featureLayer != null && featureLayer.FeatureClass != null) {
