@@ -12,6 +12,7 @@ using System.Linq;
 using System.IO;
 using Android.Provider;
 using Path = System.IO.Path;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
