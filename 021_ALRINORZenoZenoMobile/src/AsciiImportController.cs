@@ -57,7 +57,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // decides the geometry type, so a bad file throws here.
                 var asciiImportHelper = new AsciiFeatureTypeIdentifier(file, progressToken, this);
                 var layer = asciiImportHelper.GenerateFeatureLayer();
-                shapefileLayers.Add(layer);
+                shapefileLayers.Add(cast<ILayer>.obj(layer));
                 return shapefileLayers;
             }
             catch (Framework.TransactionCanceledException)
@@ -89,7 +89,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             feature.Shape.SpatialReference = SpatialReference;
             // Attributes are written by field position, so the array must hold at least NumFields
             // entries in the same order as the feature class fields.
-            for (int index = 0; index < featureClass.Fields.NumFields; index++)
+            for (int index = 0; index < ((ITable)featureClass).Fields.NumFields; index++)
             {
                 feature.SetValue(index, attributes[index]);
             }
@@ -272,7 +272,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var featureLayer = new Map.ShapefileLayerClass();
                 featureLayer.FeatureClass = featureClass;
                 featureLayer.Name = featureClassName;
-                return featureLayer;
+                return (IFeatureLayer)featureLayer;
             }
 
             private string GetTableName()
@@ -280,7 +280,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The workspace proposes a name from the file name, then a number is appended
                 // until no file in the folder starts with it; for example with parcels.shp present
                 // the name becomes parcels1.
-                string featureClassName = (ImportInstance as AsciiImportController).m_workSpace.GenerateTableName(Path.GetFileNameWithoutExtension(FilePath));
+                string featureClassName = ((IWorkspaceValidator)(ImportInstance as AsciiImportController).m_workSpace).GenerateTableName(Path.GetFileNameWithoutExtension(FilePath));
                 string cloneDataName = featureClassName;
                 int i = 1;
                 string path = (ImportInstance as AsciiImportController).m_activeProject.GetPath(Framework.ProjectPathType.Root);

@@ -75,7 +75,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ICadLayer cadLayer = cast<ICadLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
                         if (cadLayer != null)
                         {
-                            m_app.Map.RemoveLayer(cadLayer);
+                            m_app.Map.RemoveLayer(cast<ILayer>.obj(cadLayer));
                         }
                         File.Delete(file);
                     }
@@ -172,7 +172,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     IMap map = m_app.Map;
                     m_lstImportedFiles = new List<string>();
-                    IWorkspaceFactory workspaceFactory = new AutoCADWorkspaceFactoryClass();
+                    IWorkspaceFactory workspaceFactory = (IWorkspaceFactory)(new AutoCADWorkspaceFactoryClass());
                     string[] arrSelectedFiles = m_arrSelectedFiles;
                     int i = 0;
                     while (i < arrSelectedFiles.Length)
@@ -206,8 +206,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         currentLayer.Workspace = (ICadWorkspace)workspace;
                         // The layer takes the file name without extension; CleanUp finds layers
                         // again by this name, so the two must stay derived the same way.
-                        currentLayer.Name = Path.GetFileNameWithoutExtension(fName);
-                        map.AddLayer(currentLayer);
+                        ((ILayer)currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
+                        map.AddLayer(cast<ILayer>.obj(currentLayer));
                         // Called once per imported file, so the progress report of 100, the
                         // finished event and disposal of the subscription token run for every
                         // file, not only after the last one.

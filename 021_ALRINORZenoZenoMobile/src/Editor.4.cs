@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ftObj.ObjectClass.Fields;
+                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -515,7 +515,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return;
             }
-            ILayer ptVerificationLayer = m_PointVerificationLayer;
+            ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
 
             // A search distance of 0 finds only features that have a vertex exactly at pt.
             var fc = SearchFeatures(map, pt, 0.0);
@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (fc != null && m_PointVerificationLayer != null)
                 {
-                    ILayer ptVerificationLayer = m_PointVerificationLayer;
+                    ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
                         if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))

@@ -703,7 +703,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             }
                                         }
 
-                                        IGeometry geoPreview = ptCol;
+                                        IGeometry geoPreview = (IGeometry)ptCol;
 
                                         feature.Shape = geoPreview;
 

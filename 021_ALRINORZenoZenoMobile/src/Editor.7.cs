@@ -330,7 +330,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
-				geometry.SpatialReference = featureClass.SpatialReference;
+				geometry.SpatialReference = ((IGeoDatasetEdit)featureClass).SpatialReference;
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						}
 						if (featureNode == null) {
 							featureNode = new FeatureNode(this.m_edt);
-							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, ftObj.ObjectClass.Layer, ftObj));
+							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, cast<ILayer>.obj(cast<IVirtualCadLayer>.obj(ftObj.ObjectClass).Layer), ftObj));
 							if (nActiveIndex >= 0) {
 								featureNode.Vertex = nActiveIndex;
 								featureNode.FeatureItems[0].ActiveIndex = nActiveIndex;

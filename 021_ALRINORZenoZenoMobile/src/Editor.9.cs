@@ -161,37 +161,37 @@ namespace ALRINOR.Zeno.ZenoMobile
                     geomDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
                     IFields flds = new FieldsClass();
 
-                    IField fld = new AutoOffsetFieldClass();
+                    IField fld = (IField)(new AutoOffsetFieldClass());
                     fld.Name = "dX";
                     fld.AliasName = Strings.OffsetFieldDeltaX;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                     flds.AddField(fld);
 
-                    fld = new AutoOffsetFieldClass();
+                    fld = (IField)(new AutoOffsetFieldClass());
                     fld.Name = "dY";
                     fld.AliasName = Strings.OffsetFieldDeltaY;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                     flds.AddField(fld);
 
-                    fld = new AutoOffsetFieldClass();
+                    fld = (IField)(new AutoOffsetFieldClass());
                     fld.Name = "dZ";
                     fld.AliasName = Strings.OffsetFieldDeltaZ;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                     flds.AddField(fld);
 
-                    fld = new AutoAccuracyFieldClass();
+                    fld = (IField)(new AutoAccuracyFieldClass());
                     fld.Name = "StdDevHgt";
                     fld.AliasName = Strings.StdDevFieldHgt;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                     flds.AddField(fld);
 
-                    fld = new AutoAccuracyFieldClass();
+                    fld = (IField)(new AutoAccuracyFieldClass());
                     fld.Name = "StdDevPos";
                     fld.AliasName = Strings.StdDevFieldPos;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                     flds.AddField(fld);
 
-                    fld = new AutoDateFieldClass();
+                    fld = (IField)(new AutoDateFieldClass());
                     fld.Name = "Date";
                     fld.AliasName = Strings.ModDateField;
                     ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
@@ -208,8 +208,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     lyrPV = new PointVerificationLayerClass();
                     IFeatureLayer feaLyr = (IFeatureLayer)lyrPV;
-                    feaLyr.Name = Strings.PointVerificationLayerName;
-                    IWorkspaceFactory wsFtr = new ShapefileWorkspaceFactoryClass();
+                    cast<ILayer>.obj(feaLyr).Name = Strings.PointVerificationLayerName;
+                    IWorkspaceFactory wsFtr = (IWorkspaceFactory)(new ShapefileWorkspaceFactoryClass());
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
                         ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
                     // The point verification layer is a shapefile in the project folder, named
@@ -222,7 +222,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     clrRed.SetARGB(0xff, 0xff, 0x00, 0x00);
                     sym.Size = 12;
                     sym.Color = clrRed;
-                    feaLyr.Symbol = sym;
+                    feaLyr.Symbol = (ISymbol)sym;
                 }
                 catch (Exception x)
                 {
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ftObj.ObjectClass.Fields;
+                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppCore.AppUtilities.SetShape(Feature, ptCol);
+                        AppCore.AppUtilities.SetShape(Feature, cast<IGeometry>.obj(ptCol));
                         Feature.Save();
                     }
                 }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ftObj.ObjectClass.Fields;
+                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;

@@ -379,7 +379,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							ptc.UpdatePoint(0, pt0);
 							ptc.UpdatePoint(1, pt1);
-							sgo.Shape = ptc;
+							sgo.Shape = (IGeometry)ptc;
 						}
 					}
 					else

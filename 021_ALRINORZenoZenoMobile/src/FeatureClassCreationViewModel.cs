@@ -151,7 +151,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (value == "")
                         DatabaseName = "";
                     else
-                        DatabaseName = m_featureWksp.GenerateTableName(value);
+                        DatabaseName = ((IWorkspaceValidator)m_featureWksp).GenerateTableName(value);
 
                     m_manuallyTyped = false;
                 }
@@ -216,7 +216,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             try
             {
                 // Without a workspace the name counts as invalid.
-                IsDatabaseNameValid = m_featureWksp != null ? m_featureWksp.IsTableNameValid(DatabaseName) : false;
+                IsDatabaseNameValid = m_featureWksp != null ? ((IWorkspaceValidator)m_featureWksp).IsTableNameValid(DatabaseName) : false;
                 if (!IsDatabaseNameValid)
                 {
                     DatabaseNameValidationMessage = Strings.ValidationDatabaseNameNotValid;
@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 Field.Type = alrinorFieldType.alrinorFieldTypeHyperLink;
                 IContentDomain Domain = new ContentDomainClass();
                 Domain.Type = alrinorContentDomainType.alrinorContentTypeImage;
-                Field.Domain = Domain;
+                Field.Domain = (IDomain)Domain;
                 fields.AddField(Field);
 
                 switch ((alrinorGeometryType)(m_itemGeometryType.Value))
@@ -505,7 +505,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Uses the database name as the table name and the alias as the layer name.
                 m_featureCls = m_featureWksp.CreateFeatureClass(m_strDbName, geoDef, fields);
 
-                m_layer = new ShapefileLayerClass();
+                m_layer = (ILayer)(new ShapefileLayerClass());
                 ((IFeatureLayer)m_layer).FeatureClass = m_featureCls;
                 m_layer.Name = m_strAliasName;
                 int[,] positions = AppUtilities.GetFeatureLayerPositions(m_map);

@@ -316,7 +316,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IFeatureLayer srcFl = (IFeatureLayer)SelectedLayers.First(x => x.Name == lyr.Name).Layer;
             // The symbol is cloned so the new layer does not share the source project's symbol
             // object.
-            newFl.Symbol = (ISymbol)srcFl.Symbol.Clone();
+            newFl.Symbol = (ISymbol)(cast<IClone>.obj((ISymbol)srcFl.Symbol).Clone());
 
             ITable nt = (ITable)newFl.FeatureClass;
 
@@ -329,7 +329,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             for (int i = 0; i < nFields; i++)
             {
                 var sField = sFields.GetField(i);
-                nt.UpdateField(i, (IField)sField.Clone());
+                nt.UpdateField(i, cast<IField>.obj(cast<IClone>.obj((IField)sField).Clone()));
 
                 // autonumber field -> startValue from 1
                 IAutoNumberField auNumberField = cast<IAutoNumberField>.obj(sField);
@@ -342,7 +342,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
 
             ((IZenoMobileApp)ZenoApp.GetInstance())
-                .Map.LayerModified(newFl);
+                .Map.LayerModified(cast<ILayer>.obj(newFl));
         }
         /// <summary>
         /// Map event handlers catch and log so a failed copy does not break the map's add loop.

@@ -571,7 +571,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if(!parameters.Data[BundleParameters.LAYER_INDEX].Contains(","))
                 {
                     m_featureClassIndex = int.Parse(parameters.Data[BundleParameters.LAYER_INDEX]);
-                    m_featureClass = AppUtilities.GetFeatureLayer(m_featureClassIndex).FeatureClass;
+                    m_featureClass = (ITable)(AppUtilities.GetFeatureLayer(m_featureClassIndex).FeatureClass);
                 }
                 else
                 {

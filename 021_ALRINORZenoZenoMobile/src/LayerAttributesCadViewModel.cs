@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // must not be opened through this view model.
                 ICadLayer typedLayer = cast<ICadLayer>.obj(layerGroup.GetLayer(subLayerIndex));
 
-                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }
             catch (Exception ex)
             {

@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // which pass "layer,sublayer".
                 this.LayerIndexValue = int.Parse(parameters.Data[this.LayerIndex]);
                 IFeatureLayer typedLayer = AppUtilities.GetFeatureLayer(this.LayerIndexValue);
-                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }
             catch (Exception ex)
             {

@@ -462,7 +462,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] names = new string[cadLayers.Length];
                 for (var i = 0; i < names.Length; i++)
                 {
-                    names[i] = ((ICadDrawingLayer)cadLayers[i]).Workspace.Name;
+                    names[i] = ((IWorkspace)((ICadDrawingLayer)cadLayers[i]).Workspace).Name;
                 }
                 directories.Add(new CompressionDirectory(project.Name, names));
 

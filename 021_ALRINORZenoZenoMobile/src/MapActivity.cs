@@ -583,7 +583,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					m_app.Project.Open();
                 else
                 {
-                    IProjectManagement pm = m_app;
+                    IProjectManagement pm = (IProjectManagement)m_app;
                     // A default local WGS84 project is created only when none exist; an
                     // out-of-memory file error there is logged at debug level and startup
                     // continues.

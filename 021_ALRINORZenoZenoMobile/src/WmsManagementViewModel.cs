@@ -280,7 +280,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         IMap map = ZenoApp.GetInstance().Map;
                         for(int i=0; i < layers.Count; i++)
                         { 
-                          AddLayerToMap(map, layers[i]);
+                          AddLayerToMap(map, cast<ILayer>.obj(layers[i]));
                         }
                         Close(this);
                         // AutoClose is set after Close, so it tells the view the screen was closed

@@ -575,7 +575,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						double dStepSize = 100.0 / lstLayers.Count();
 						for (int i = 0; i < lstLayers.Count && State != Framework.TaskState.Aborted; i++)
 						{
-							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, lstLayers[i].Name));
+							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, cast<ILayer>.obj(lstLayers[i]).Name));
 
 							m_gds = cast<GeoDatabase.IGeoDataset>.obj(lstLayers[i].FeatureClass);
 
@@ -1465,7 +1465,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
                         if (gcs != null) geoid = gcs.Datum.Geoid;
 
-                        if (geoid != null && !geoid.IsEqual(Zeno.Utilities.CoordUtil.GetDefaultGeoid(SpatialReference)) &&
+                        if (geoid != null && !((IClone)geoid).IsEqual(cast<IClone>.obj(Zeno.Utilities.CoordUtil.GetDefaultGeoid(SpatialReference))) &&
                             geoid.Type == SpatialReferences.alrinorGeoidModelType.ALRINOR_INTERNAL_GEOID_MODEL)
                         {
                             if (!System.IO.Directory.Exists(strDest))

@@ -27,7 +27,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             public ReferencePointTracker(IGraphicObject obj, IMapView mapView)
             {
                 Object = obj;
-                m_snapEnvironment = mapView;
+                m_snapEnvironment = (ISnappingEnvironment)mapView;
             }
 
             protected virtual void OnOnTrackingStoppedEvent(IGraphicObject e)
@@ -200,7 +200,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             var imagePoint = new ImagePointSymbolClass() { Image = m_ViewModel.ReferenceStationImage, XOffset = -15, YOffset = -22 };
             m_referenceStation = new SimpleGraphicObjectClass();
             m_referenceStation.ZIndex = int.MaxValue;
-            m_referenceStation.Symbol = imagePoint;
+            m_referenceStation.Symbol = (ISymbol)imagePoint;
             imagePoint.XOffset = -15;
             imagePoint.YOffset = -22;
 
@@ -233,7 +233,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             var pointY = (int)(m_screenDimensions.Y / 2 + borderProp * 0.75 * Math.Sin(azimuth));
 
             referenceStationEndPoint.Shape = m_appZeno.Map.ToMapPoint(pointX, pointY);
-            referenceStationEndPoint.Symbol = imagePoint;
+            referenceStationEndPoint.Symbol = (ISymbol)imagePoint;
             m_snapperEndPoint = referenceStationEndPoint;
             m_snapperEndPoint.ZIndex = int.MaxValue;
             // The line joins the station to the end point, so the station's Shape must already be
@@ -417,7 +417,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             };
             if (symbol == null)
             {
-                obj.Symbol = new SimpleFillSymbolClass
+                obj.Symbol = (ISymbol)new SimpleFillSymbolClass
                 {
                     OutlineWidth = outlineWidth,
                     Style = alrinorFillSymbolStyle.alrinorFillSymbolStyleCircles,
@@ -459,7 +459,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 }
             };
             lineContainer.Shape = polyline;
-            lineContainer.Symbol = symbol;
+            lineContainer.Symbol = (ISymbol)symbol;
             lineContainer.ZIndex = int.MaxValue;
             return lineContainer;
         }
@@ -679,7 +679,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                     (IGNSSPositioningSystem)(manager.GetSurveySystemByClsid(GNSSSurveySystem.Clsid).Engine.Device);
                 // Cloned so that adding the antenna height does not change the caller's position
                 // object.
-                point = (IGNSSPosition)point.Clone();
+                point = (IGNSSPosition)(cast<IClone>.obj((IGNSSPosition)point).Clone());
                 // The stored height includes the antenna height of the GNSS device.
                 point.Height += gnssPositioningSystem.AntennaHeight;
                 m_ViewModel.GNSSPosition = point;

@@ -674,7 +674,7 @@ namespace ALRINOR.Zeno
         /// </summary>
         private void SetupProject(Project newProject, IProject baseProject) {
             if (baseProject == null) {
-                newProject.AddLayer(new OpenStreetMapLayerClass());
+                newProject.AddLayer(cast<ILayer>.obj(new OpenStreetMapLayerClass()));
                 return;
             }
 
@@ -714,10 +714,10 @@ namespace ALRINOR.Zeno
                         featureLayer.FeatureClass = workspace.CreateFeatureClass(
                             baseFeatureClassExt.Name,
                             geoDef,
-                            baseFeatureClass.Fields);
+                            ((ITable)baseFeatureClass).Fields);
 
                         //always reset auto value to one
-                        IFields fields = featureLayer.FeatureClass.Fields;
+                        IFields fields = ((ITable)featureLayer.FeatureClass).Fields;
                         for (int i = 0; i < fields.NumFields; i++) {
                             IAutoNumberField autoField = cast<IAutoNumberField>.obj(fields.GetField(i));
                             if (autoField != null) {

@@ -310,10 +310,10 @@ namespace ALRINOR.Zeno.Map
                         double dX, dY, dZ;
                         pt.GetCoordinates(out dX, out dY, out dZ, out ePointType);
                         double dSdX, dSdY, dSdZ;
-                        pt.GetStandardDeviations(out dSdX, out dSdY, out dSdZ);
+                        ((IPositionQuality)pt).GetStandardDeviations(out dSdX, out dSdY, out dSdZ);
 
                         trackedPoint.SetCoordinates(ePointType, dX, dY, dZ);
-                        trackedPoint.SetStandardDeviations(dSdX, dSdY, dSdZ);
+                        ((IPositionQuality)trackedPoint).SetStandardDeviations(dSdX, dSdY, dSdZ);
 
                         // Assigning the shape back, rather than only mutating trackedPoint, is
                         // what hands the change to the graphic object.
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.Map
                 if (m_mapDisplay == null || m_mapRenderEngine == null)
                 {
                     m_mapRenderEngine = new MapRenderEngineClass();
-                    m_mapDisplay = m_mapRenderEngine;
+                    m_mapDisplay = (IMapDisplay)m_mapRenderEngine;
                 }
 
 
@@ -821,11 +821,11 @@ namespace ALRINOR.Zeno.Map
             {
                 IFeatureClass fc = workspace.OpenFeatureClass(System.IO.Path.GetFileNameWithoutExtension(file));
 
-                IFeatureLayer fl = new ShapefileLayerClass();
+                IFeatureLayer fl = (IFeatureLayer)(new ShapefileLayerClass());
 
                 fl.FeatureClass = fc;
 
-                AddLayer(fl);
+                AddLayer(cast<ILayer>.obj(fl));
             }
 
 
@@ -1377,55 +1377,55 @@ namespace ALRINOR.Zeno.Map
 
         public void AddObject(IGraphicObject Obj)
         {
-            m_mapRenderEngine.AddObject(Obj);
+            ((IGraphicObjectContainer)m_mapRenderEngine).AddObject(Obj);
         }
 
         public IGraphicObject GetObject(int nIndex)
         {
-            return m_mapRenderEngine.GetObject(nIndex);
+            return ((IGraphicObjectContainer)m_mapRenderEngine).GetObject(nIndex);
         }
 
         public IGraphicObject GetObjectById(int nId)
         {
-            return m_mapRenderEngine.GetObjectById(nId);
+            return ((IGraphicObjectContainer)m_mapRenderEngine).GetObjectById(nId);
         }
 
         public void InsertObject(int nIndex, IGraphicObject Obj)
         {
-            m_mapRenderEngine.InsertObject(nIndex, Obj);
+            ((IGraphicObjectContainer)m_mapRenderEngine).InsertObject(nIndex, Obj);
         }
 
         public void MoveObject(IGraphicObject Obj, int nTgtIndex)
         {
-            m_mapRenderEngine.MoveObject(Obj, nTgtIndex);
+            ((IGraphicObjectContainer)m_mapRenderEngine).MoveObject(Obj, nTgtIndex);
         }
 
         public int NumObjects
         {
             get
             {
-                return m_mapRenderEngine.NumObjects;
+                return ((IGraphicObjectContainer)m_mapRenderEngine).NumObjects;
             }
         }
 
         public void RemoveAllObjects()
         {
-            m_mapRenderEngine.RemoveAllObjects();
+            ((IGraphicObjectContainer)m_mapRenderEngine).RemoveAllObjects();
         }
 
         public void RemoveObjectById(int nId)
         {
-            m_mapRenderEngine.RemoveObjectById(nId);
+            ((IGraphicObjectContainer)m_mapRenderEngine).RemoveObjectById(nId);
         }
 
         public void RemoveObjectAtIndex(int nIndex)
         {
-            m_mapRenderEngine.RemoveObjectAtIndex(nIndex);
+            ((IGraphicObjectContainer)m_mapRenderEngine).RemoveObjectAtIndex(nIndex);
         }
 
         public void RemoveObject(IGraphicObject Obj)
         {
-            m_mapRenderEngine.RemoveObject(Obj);
+            ((IGraphicObjectContainer)m_mapRenderEngine).RemoveObject(Obj);
         }
 
         public void SuspendUpdates()
@@ -2110,22 +2110,22 @@ namespace ALRINOR.Zeno.Map
 
         public void Clear()
         {
-            m_mapRenderEngine.Clear();
+            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).Clear();
         }
 
         public void SetSymbols(ISymbol FloatingSymbol, ISymbol SnappedSymbol)
         {
-            m_mapRenderEngine.SetSymbols(FloatingSymbol, SnappedSymbol);
+            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).SetSymbols(FloatingSymbol, SnappedSymbol);
         }
 
         public void GetSymbols(out ISymbol FloatingSymbol, out ISymbol SnappedSymbol)
         {
-            m_mapRenderEngine.GetSymbols(out FloatingSymbol, out SnappedSymbol);
+            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).GetSymbols(out FloatingSymbol, out SnappedSymbol);
         }
 
         public IObjectCursor SnapObjects(IPoint Pt, double dSnapRadiusInPixels, alrinorGeometryHitType eHitType)
         {
-            return m_mapRenderEngine.SnapObjects(Pt, dSnapRadiusInPixels, eHitType);
+            return cast<ISnappingEnvironment>.obj(m_mapRenderEngine).SnapObjects(Pt, dSnapRadiusInPixels, eHitType);
         }
 
         public event MapGraphicEvents.OnSingleTapEventHandler OnSingleTap;
