@@ -554,7 +554,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         // GetAttributeViewModel, which returns null for them.
         switch (field.Domain.Type)
         {
-          case alrinorDomainType.alrinorDomainTypeNumeric:
+          case alrinorDomainType.alrinorDomainTypeList:
             return FeatureAttributeType.List;
           case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           }
           lstTypes.Add(FeatureAttributeType.Auto);
         }
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeNumeric)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeList)
         {
           lstTypes.Add(FeatureAttributeType.Text);
           lstTypes.Add(FeatureAttributeType.List);

@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_activeProject = ((ZenoMobileApp)Framework.ZenoApp.GetInstance()).Project;
             var project = ((Framework.IZenoMobileApplication)Framework.ZenoApp.GetInstance()).Project;
             var factory = new DataSources.ShapefileWorkspaceFactoryClass();
-            m_workSpace = (GeoDatabase.IFeatureWorkspace)factory.OpenWorkspace(project.GetPath(Framework.ProjectPathType.Root), null);
+            m_workSpace = ((IWorkspaceFactory)(GeoDatabase.IFeatureWorkspace)factory).OpenWorkspace(project.GetPath(Framework.ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 featureClass = this.CreateFeatureClass(featureClassName);
 
                 var featureLayer = new Map.ShapefileLayerClass();
-                featureLayer.FeatureClass = featureClass;
+                ((IFeatureLayer)featureLayer).FeatureClass = featureClass;
                 featureLayer.Name = featureClassName;
                 return (IFeatureLayer)featureLayer;
             }

@@ -500,7 +500,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							m_ftManager.Save();
 
 							this.SelectedNode = m_ftManager.ActiveNode;
-							this.PositionActivationType = PositionActivationType.PositionActivationAdd;
+							this.PositionActivationType = PositionActivationType.Manual;
 							InvokeOnActivePositionChanged();
 						}
 						break;

@@ -684,7 +684,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private bool IsFeaturePreviewVisible()
         {
-            if (PositionUsageType.eUsageGIS != PositionSettings.PositionUsage)
+            if (PositionUsageType.NewPosition != PositionSettings.PositionUsage)
             {
                 return (false);
             }

@@ -219,7 +219,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 										}
 										this.Save();
 									}
-									this.m_edt.PositionActivationType = PositionActivationType.Node;
+									this.m_edt.PositionActivationType = PositionActivationType.Manual;
 									this.m_edt.InvokeOnActiveFeaturesChanged();
 								}
 							}

@@ -281,8 +281,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                ISymbol pinImageSymbol = null;
 	                switch (PositionSettings.PositionUsage)
 	                {
-	                    case PositionUsageType.eTopo:
-	                        if (m_symActivePin[(int) PositionUsageType.eTopo] == null)
+	                    case PositionUsageType.NewPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.NewPosition] == null)
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbol();
@@ -293,13 +293,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                            // offset.
 	                            symImage.YOffset = -44d*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.eTopo] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.NewPosition] = symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.eTopo];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.NewPosition];
 	                        break;
 
-	                    case PositionUsageType.ePersistentlyStake:
-	                        if (m_symActivePin[(int) PositionUsageType.ePersistentlyStake] == null)
+	                    case PositionUsageType.ResetPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.ResetPosition] == null)
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbol();
@@ -307,13 +307,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                                "Icons/map_pin_active_reset.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.ePersistentlyStake] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.ResetPosition] = symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.ePersistentlyStake];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.ResetPosition];
 	                        break;
 
-	                    case PositionUsageType.eVerify:
-	                        if (m_symActivePin[(int) PositionUsageType.eVerify] == null)
+	                    case PositionUsageType.VerifyPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.VerifyPosition] == null)
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbol();
@@ -321,9 +321,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                                "Icons/map_pin_active_verify.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.eVerify] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.VerifyPosition] = symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.eVerify];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.VerifyPosition];
 	                        break;
 	                }
 

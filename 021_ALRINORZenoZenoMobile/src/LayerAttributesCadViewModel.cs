@@ -38,7 +38,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (cast<ICadLayer>.obj(layer)).ObjectClass as ITable;
+            return cast<ITable>.obj((cast<ICadLayer>.obj(layer)).ObjectClass);
         }
     }
 }

@@ -1729,6 +1729,9 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			public const int txtvQuickInfo = 2131100038;
 			
 			public const int vertDifferenceImage = 2131100039;
+			public const int northArrow = 2131100040;
+
+			public const int upperToolbar = 2131100041;
 		}
 	}
 }

@@ -236,7 +236,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 								break;
 							}
 
-						case SurveySystemType.Video:
+						case SurveySystemType.Digitizer:
 							{
 								this.m_eToolState = ToolState.Disabled;
 								break;

@@ -443,8 +443,8 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             var lineContainer = new SimpleGraphicObjectClass();
 
             var polyline = new PolylineClass();
-            polyline.AddPoint(startPoint);
-            polyline.AddPoint(endPoint);
+            ((IPointCollection)polyline).AddPoint(startPoint);
+            ((IPointCollection)polyline).AddPoint(endPoint);
 
             var symbol = new SimpleLineSymbolClass
             {
@@ -714,8 +714,8 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             // A fresh polyline is built from the current station and end point each time, so the
             // line always joins the two latest shapes.
             var polyline = new PolylineClass();
-            polyline.AddPoint((IPoint)m_referenceStation.Shape);
-            polyline.AddPoint((IPoint)m_snapperEndPoint.Shape);
+            ((IPointCollection)polyline).AddPoint((IPoint)m_referenceStation.Shape);
+            ((IPointCollection)polyline).AddPoint((IPoint)m_snapperEndPoint.Shape);
             m_snapperLineContainer.Shape = polyline;
         }
         #endregion

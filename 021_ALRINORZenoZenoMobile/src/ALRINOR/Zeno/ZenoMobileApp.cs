@@ -693,10 +693,10 @@ namespace ALRINOR.Zeno
             (baseProject as Project).GetInitialMapCenter(out initialCenter, out initialScale, out initialAngle);
             newProject.SetInitialMapCenter(initialCenter, initialScale,initialAngle);
 
-            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenWorkspace(
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ((IWorkspaceFactory)ShapefileWorkspaceFactoryClass()).OpenWorkspace(
                 newProject.GetPath(ProjectPathType.Root), null);
             foreach (ILayer layer in baseProject.Layers) {
-                ILayer newLayer = ((cast<IClone>.obj(layer)) == null) ? null : ((cast<IClone>.obj(layer)).Clone() as ILayer);
+                ILayer newLayer = ((cast<IClone>.obj(layer)) == null) ? null : (cast<ILayer>.obj((cast<IClone>.obj(layer)).Clone()));
                 if (newLayer != null) {
                     IFeatureLayer featureLayer = cast<IFeatureLayer>.obj(newLayer);
                     if (featureLayer != null && featureLayer.FeatureClass != null) {

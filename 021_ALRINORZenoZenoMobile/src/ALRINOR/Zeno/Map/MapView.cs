@@ -211,7 +211,7 @@ namespace ALRINOR.Zeno.Map
                 {
                     if (m_viewUpperToolbar == null)
                     {
-                        m_viewUpperToolbar = ((View)((ZenoMobileApp)ZenoApp.GetInstance()).ActiveView).FindViewById(Resource.Id.upperToolbar);
+                        m_viewUpperToolbar = ((View)((ZenoMobileApp)ZenoApp.GetInstance()).ActiveView).FindViewById(ZenoMobile.Resource.Id.upperToolbar);
                     }
 
                     // The upper toolbar counts as occupying space only while it holds tools. Any
@@ -544,7 +544,7 @@ namespace ALRINOR.Zeno.Map
                 }
 
 
-                m_scaleBar = (Parent as RelativeLayout).FindViewById(Resource.Id.scaleBar) as IScaleBarView;
+                m_scaleBar = (Parent as RelativeLayout).FindViewById(ZenoMobile.Resource.Id.scaleBar) as IScaleBarView;
                
                 try
                 {
@@ -563,7 +563,7 @@ namespace ALRINOR.Zeno.Map
                 }
 
 
-                m_northArrow = (Parent as RelativeLayout).FindViewById(Resource.Id.northArrow) as INorthArrowView;
+                m_northArrow = (Parent as RelativeLayout).FindViewById(ZenoMobile.Resource.Id.northArrow) as INorthArrowView;
                 // This subscribes again on each surface creation and is not removed in
                 // SurfaceDestroyed, so repeated creations add more handlers.
                 m_northArrow.OnClicked += OnNorthArrowClicked;
