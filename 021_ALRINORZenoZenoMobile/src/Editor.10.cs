@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							// passes reuse that graphic, so it is added only once.
 							if (ftNode.Vertex == null)
 							{
-								ftNode.Vertex = new SimpleGraphicObject();
+								ftNode.Vertex = new SimpleGraphicObjectClass();
 
 								ftNode.Vertex.Shape = ptVertex;
 								ftNode.Vertex.ZIndex = iImageIndex;
@@ -110,7 +110,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 									ptNodeVertex.GetCoordinates(out xNodeVertex, out yNodeVertex, out zNodeVertex, out ptTypeVertex);
 
 
-                                    var alrinorSu = ((IGeoDataset)Layer).SpatialReference as AlrinorSpatialReference;
+                                    var alrinorSu = cast<IGeographicCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
                                     if (alrinorSu != null)
                                     {
                                         // Both corners are projected and subtracted to give the

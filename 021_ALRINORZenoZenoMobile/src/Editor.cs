@@ -192,9 +192,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 	    {
 	        if (m_symLine == null)
 	        {
-	            var symLine = new SimpleLineSymbol();
+	            var symLine = new SimpleLineSymbolClass();
 
-	            IRgbColor red = new RgbColor();
+	            IRgbColor red = new RgbColorClass();
 	            // Full opacity, ARGB order: alpha comes first.
 	            red.SetARGB(255, 0, 255, 255);
 	            symLine.Color = red;
@@ -210,9 +210,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symActiveLine == null)
 			{
-                var symLine = new SimpleLineSymbol();
+                var symLine = new SimpleLineSymbolClass();
 
-                IRgbColor red = new RgbColor();
+                IRgbColor red = new RgbColorClass();
                 // Same width and outline as the normal line symbol, so only the color
                 // distinguishes the active line.
                 red.SetARGB(255, 25, 225, 0);
@@ -229,9 +229,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symFill == null)
 			{
-                var symFill = new SimpleFillSymbol();
+                var symFill = new SimpleFillSymbolClass();
 
-				IRgbColor red = new RgbColor();
+				IRgbColor red = new RgbColorClass();
 				// Alpha 128 makes the fill roughly half transparent, so the map stays visible
 				// under polygons.
 				red.SetARGB(128, 0, 255, 255);
@@ -285,7 +285,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        if (m_symActivePin[(int) PositionUsageType.NewPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
+	                            var symImage = new ImagePointSymbolClass();
 	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active,
 	                                "Icons/map_pin_active_new.png");
 	                            // The negative Y offset, scaled by m_dSymbolScaleFactor, shifts
@@ -302,7 +302,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        if (m_symActivePin[(int) PositionUsageType.ResetPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
+	                            var symImage = new ImagePointSymbolClass();
 	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_reset,
 	                                "Icons/map_pin_active_reset.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
@@ -316,7 +316,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        if (m_symActivePin[(int) PositionUsageType.VerifyPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
+	                            var symImage = new ImagePointSymbolClass();
 	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_verify,
 	                                "Icons/map_pin_active_verify.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
@@ -333,7 +333,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symInactivePin == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
+	                    var symImage = new ImagePointSymbolClass();
 	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_inactive,
 	                        "Icons/map_pin_inactive.png");
 
@@ -353,7 +353,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
+	                    var symImage = new ImagePointSymbolClass();
 	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex, "Icons/map_vertex.png");
 	                    m_symVertex = symImage;
 	                }
@@ -363,7 +363,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symActiveVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
+	                    var symImage = new ImagePointSymbolClass();
 	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex_active,
 	                        "Icons/map_vertex_active.png");
 	                    m_symActiveVertex = symImage;
@@ -374,7 +374,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symMovingVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
+	                    var symImage = new ImagePointSymbolClass();
 	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_move_vertex,
 	                        "Icons/editor_move_vertex.png");
 	                    m_symMovingVertex = symImage;
@@ -388,7 +388,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symDigitizeVertex == null)
 			{
-                var symImage = new ImagePointSymbol();
+                var symImage = new ImagePointSymbolClass();
                 symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_digitize_point, "Icons/editor_digitize_point.png");
                 // Both offsets scale with m_dSymbolScaleFactor, so the digitizer image stays at
                 // the same position relative to the point on any screen density.

@@ -575,7 +575,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						double dStepSize = 100.0 / lstLayers.Count();
 						for (int i = 0; i < lstLayers.Count && State != Framework.TaskState.Aborted; i++)
 						{
-							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, cast<ILayer>.obj(lstLayers[i]).Name));
+							InvokeOnProgress(i * dStepSize, string.Format("{0}: {1}", Strings.Layer, cast<Map.ILayer>.obj(lstLayers[i]).Name));
 
 							m_gds = cast<GeoDatabase.IGeoDataset>.obj(lstLayers[i].FeatureClass);
 

@@ -693,7 +693,7 @@ namespace ALRINOR.Zeno
             (baseProject as Project).GetInitialMapCenter(out initialCenter, out initialScale, out initialAngle);
             newProject.SetInitialMapCenter(initialCenter, initialScale,initialAngle);
 
-            IFeatureWorkspace workspace = (IFeatureWorkspace)new ((IWorkspaceFactory)ShapefileWorkspaceFactoryClass()).OpenWorkspace(
+            IFeatureWorkspace workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(
                 newProject.GetPath(ProjectPathType.Root), null);
             foreach (ILayer layer in baseProject.Layers) {
                 ILayer newLayer = ((cast<IClone>.obj(layer)) == null) ? null : (cast<ILayer>.obj((cast<IClone>.obj(layer)).Clone()));
