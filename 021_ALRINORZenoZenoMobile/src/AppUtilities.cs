@@ -408,9 +408,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       // An index equal to the layer count, or -1, appends the layer instead.
       if (nPos >= 0 && nPos < map.NumLayers)
-        map.InsertLayer(nPos, layer);
+        map.InsertLayer(nPos, cast<ILayer>.obj(layer));
       else
-        map.AddLayer(layer);
+        map.AddLayer(cast<ILayer>.obj(layer));
     }
 
     public static int GetFeatureClassIndex(IFeatureClass feature)
@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           // Rich text, URL, video and audio content has no editor, so null is returned. Any other
           // content type falls back to a text editor.
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeDocument:
             case alrinorContentDomainType.alrinorContentTypeUrl:
@@ -554,14 +554,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         // GetAttributeViewModel, which returns null for them.
         switch (field.Domain.Type)
         {
-          case alrinorDomainType.alrinorDomainTypeNumeric:
+          case alrinorDomainType.alrinorDomainTypeList:
             return FeatureAttributeType.List;
           case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
           case alrinorDomainType.alrinorDomainTypeDateTime:
             return FeatureAttributeType.DateTime;
           case alrinorDomainType.alrinorDomainTypeContent:
-            var contentDomain = field.Domain as IContentDomain;
+            var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
               case alrinorContentDomainType.alrinorContentTypeDocument:
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           }
           lstTypes.Add(FeatureAttributeType.Auto);
         }
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeNumeric)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeList)
         {
           lstTypes.Add(FeatureAttributeType.Text);
           lstTypes.Add(FeatureAttributeType.List);
@@ -900,6 +900,17 @@ namespace ALRINOR.Zeno.ZenoMobile
         default:
           return "not defined";
       }
+    }
+
+    /// <summary>
+    /// Carries geographic coordinates forward into metres: the angles in radians times an earth
+    /// radius of 6378 km, as ZenoMobileApp measures a geographic extent.
+    /// </summary>
+    public static void Forward(this IGeographicCoordinateSystem geoSys, double x, double y, out double dX, out double dY)
+    {
+      IScalarReference radians = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitRadians);
+      dX = (6378 * 1000) * geoSys.XYUnit.Convert(x, radians);
+      dY = (6378 * 1000) * geoSys.XYUnit.Convert(y, radians);
     }
 
     /// <summary>
@@ -1168,15 +1179,15 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = ftLayerOrig.Name;
+            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ftClassNew.Fields;
-          ITable table = ftClassNew;
+          IFields fields = ((ITable)ftClassNew).Fields;
+          ITable table = (ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
           for (int i = 0; i < fields.NumFields; i++)
@@ -1299,8 +1310,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeImage
-            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeVideo)
+          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeImage
+            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeVideo)
           {
             indices.Add(i);
           }
@@ -1314,7 +1325,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           var field = table.Fields.GetField(index);
           string path = "";
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeImage:
               path = project.GetPath(ProjectPathType.Images);

@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -221,7 +221,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             if (!m_bModifyNewPoint)
             {
-                IFeatureObject feature = ftObj as IFeatureObject;
+                IFeatureObject feature = cast<IFeatureObject>.obj(ftObj);
                 if (feature != null)
                 {
                     DeleteActiveVertex(feature);
@@ -332,9 +332,9 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
+                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ftObj.ObjectClass.Fields;
+                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseX = pt.X;
                 double dBaseY = pt.Y;
 
-                IGeometry geometry = AppUtilities.GetShape(ftObj, null, null);
+                IGeometry geometry = AppCore.AppUtilities.GetShape(ftObj, null, null);
                 alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.alrinorGeometryUnknown : geometry.GeometryType;
                 switch (eGeometryType)
                 {
@@ -515,7 +515,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return;
             }
-            ILayer ptVerificationLayer = m_PointVerificationLayer;
+            ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
 
             // A search distance of 0 finds only features that have a vertex exactly at pt.
             var fc = SearchFeatures(map, pt, 0.0);
@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (fc != null && m_PointVerificationLayer != null)
                 {
-                    ILayer ptVerificationLayer = m_PointVerificationLayer;
+                    ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
                         if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
@@ -1013,7 +1013,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // async void: exceptions after the await are caught here, because callers cannot
                 // observe them. The index -1 is passed through as given.
                 await m_ftManager.ActivateFeature(ftObj, -1);
-                PositionActivationType = PositionActivationType.ByUser;
+                PositionActivationType = PositionActivationType.Manual;
 
                 InvokeOnActivePositionChanged();
             }

@@ -52,7 +52,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             get
             {
-				return null != m_featureObject && null == cast<IPoint>.obj(AppUtilities.GetShape(m_featureObject));
+				return null != m_featureObject && null == cast<IPoint>.obj(AppCore.AppUtilities.GetShape(m_featureObject));
             }
         }
 
@@ -145,7 +145,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 if(null != m_featureObject)
                 {
-                    if(!trycast<IPoint>.obj(AppUtilities.GetShape(m_featureObject)))
+                    if(!trycast<IPoint>.obj(AppCore.AppUtilities.GetShape(m_featureObject)))
                     {
                         vis = ZenoVisibility.Visible;
                     }
@@ -204,7 +204,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         // The same point object is reused and filled by Project. Anyone who holds
                         // a CurrentPosition reference will see it change in place.
-                        m_currentPosition = m_currentPosition ?? new Point();
+                        m_currentPosition = m_currentPosition ?? new PointClass();
 
 						lock(m_geometrySync)
 	                    {
@@ -243,13 +243,13 @@ namespace ALRINOR.Zeno.ZenoMobile
             set
             {
                 lock(m_geometrySync) {
-                    m_target = null == value ? null : (IPoint)value.Clone();
+                    m_target = (IPoint)(null == value ? null : cast<IClone>.obj((IPoint)value).Clone());
     
                     if (null != m_target && m_target.SpatialReference != m_app.Map.SpatialReference)
                     {
                         // The second clone keeps Project from altering the first copy. Either way,
                         // the caller's instance is never projected.
-                        m_target = (IPoint)m_target.Clone();
+                        m_target = (IPoint)(cast<IClone>.obj((IPoint)m_target).Clone());
                         m_target.Project(m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     }
                 }
@@ -841,11 +841,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 			var features = ((IFeatureEditor)m_app.Editor).ActiveFeatures;
 			if (null != features)
 			{
-				feature = features.FirstOrDefault(item => trycast<IPolyline>.obj(AppUtilities.GetShape(item)) ||
-                                                          trycast<IPolygon>.obj(AppUtilities.GetShape(item)));
+				feature = features.FirstOrDefault(item => trycast<IPolyline>.obj(AppCore.AppUtilities.GetShape(item)) ||
+                                                          trycast<IPolygon>.obj(AppCore.AppUtilities.GetShape(item)));
 				if (null == feature)
 				{
-					feature = features.FirstOrDefault(item => trycast<IPoint>.obj(AppUtilities.GetShape(item)));
+					feature = features.FirstOrDefault(item => trycast<IPoint>.obj(AppCore.AppUtilities.GetShape(item)));
 				}
 			}
 
@@ -883,7 +883,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        ptCurrent.ComputeDirectionAndDistance(ptTarget, out dirTest, out distTest);
 
                             //Extend the line to draw segment from target computer position with angle
-                            m_PtOnLine = m_PtOnLine ?? new Point();
+                            m_PtOnLine = m_PtOnLine ?? new PointClass();
 							double distAlong;
 							double distToSegment;
 	                        activeLayer.ComputePointPerpendicular(ptCurrent, alrinorSegmentExtensionType.alrinorExtendAtBothEnds, out distAlong,
@@ -966,7 +966,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IGeometry shape = AppUtilities.GetShape(feature, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
+                    IGeometry shape = AppCore.AppUtilities.GetShape(feature, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     switch (shape.GeometryType)
                     {
                         case alrinorGeometryType.alrinorGeometryPoint:
@@ -1021,11 +1021,11 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (LineModeEnabled && null != m_featureObject)
                 {
-                    var line = AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
+                    var line = AppCore.AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     ICurve curve = cast<ICurve>.obj(line);
                     if (null != curve && null != CurrentPosition)
                     {
-						m_perpendicularPoint = m_perpendicularPoint ?? new Point();
+						m_perpendicularPoint = m_perpendicularPoint ?? new PointClass();
 						double dist, distToSegment;
 						lock(m_geometrySync) {
 							curve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendAtBothEnds, out dist,
@@ -1109,11 +1109,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // current time.
                         m_lastworked = DateTime.MaxValue;
 
-						m_perpendicularPoint = m_perpendicularPoint ?? new Point();
+						m_perpendicularPoint = m_perpendicularPoint ?? new PointClass();
 
                         var featureCurve = m_featureObject == null
                             ? null
-                            : cast<ICurve>.obj(AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference,
+                            : cast<ICurve>.obj(AppCore.AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference,
 								m_app.Map.DatumTransformation));
                         if (featureCurve != null)
                         {
