@@ -176,7 +176,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // The Dropbox list opens through the authentication helper, which receives
                         // the bundle to pass on.
-                        AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(this, bundle);
+                        AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(this, bundle);
                         break;
                 }
                 if (OnClosed != null)

@@ -6,12 +6,6 @@ using System;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
-    public interface IAutoFieldViewModel
-    {
-        AutoFieldUiType Type { get; }
-        IField Save();
-    }
-
     /// <summary>
     /// Base for auto field editors; T is the concrete auto field class created when the given field
     /// is not one already.

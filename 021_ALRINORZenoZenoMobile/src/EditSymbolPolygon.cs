@@ -7,8 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using CommonViewForms;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

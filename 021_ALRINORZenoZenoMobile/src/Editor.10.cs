@@ -51,7 +51,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// <summary>
 			/// Positions are collected in a feature
 			/// </summary>
-			Digitizer
+			Digitizer,
+
+			Map,
+
+			None
 		}
 
 		internal partial class FeatureItem 
@@ -363,6 +367,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 		/// and the finally block always clears the tracking state and resumes updates, even if an
 		/// error occurs.
 		/// </summary>
+		public void OnTrackingStopped()
+		{
+			MoveTrackedPosition();
+		}
+
 		private async void MoveTrackedPosition()
 		{
 			try
@@ -392,7 +401,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     for (int iItem = 0; iItem < lstItems.Count && bAddPosition; iItem++)
                                     {
                                         FeatureItem item = lstItems[iItem];
-                                        IGeometry geometry = AppUtilities.GetShape(item.Feature, null, null);
+                                        IGeometry geometry = AppCore.AppUtilities.GetShape(item.Feature, null, null);
                                         IPointCollection pts = geometry as IPointCollection;
                                         // A position that equals the active vertex, or the next
                                         // vertex in the insert direction, is not added again. This
@@ -525,7 +534,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorPoint))
+                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -545,7 +554,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     IPositionQuality posQuality = (IPositionQuality)positionForMatchingNode;
                                     SelectedNode.SetAccuracy(posQuality.StdDevZ, posQuality.StdDev2D, posQuality.StdDev3D);
 
-                                    IGeometry shape = AppUtilities.GetShape(item.Feature, null, null);
+                                    IGeometry shape = AppCore.AppUtilities.GetShape(item.Feature, null, null);
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
@@ -625,7 +634,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             m_app.Project.StorageSystem.UpdateSurveyPointLink(item.Feature, index, linkedSurveyPointId);
                                         }
 
-                                        AppUtilities.SetShape(item.Feature, shape);
+                                        AppCore.AppUtilities.SetShape(item.Feature, shape);
                                         item.Feature.Save();
                                     }
                                 }

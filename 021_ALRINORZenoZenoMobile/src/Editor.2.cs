@@ -265,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             lstFeatures[0].SelectFeature();
                             m_ftSelector.AddItems(lstTags);
-                            m_ftSelector.Show(pt);
+                            m_ftSelector.Show(pt, 0);
                         }
                     }
                     catch (Exception ex)

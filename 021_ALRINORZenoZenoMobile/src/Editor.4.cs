@@ -332,7 +332,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.Point)
+                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.Point)
                 {
                     IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseX = pt.X;
                 double dBaseY = pt.Y;
 
-                IGeometry geometry = AppUtilities.GetShape(ftObj, null, null);
+                IGeometry geometry = AppCore.AppUtilities.GetShape(ftObj, null, null);
                 alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.Invalid : geometry.GeometryType;
                 switch (eGeometryType)
                 {

@@ -495,7 +495,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 				ftNode.UpdateFeaturePreview(this.m_edt.Application.SurveySystem, true);
 			}
 
-			public async Task ActivateFeature(IObject ftObj, int nActiveIndex = -1) {
+			private async Task ActivatePinnedFeature(IObject ftObj, int nActiveIndex = -1) {
 				await Task.Run(delegate {
 					FeatureNode featureNode = null;
 					FeatureNode node = this.ActiveNode;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.IO;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.GeoDatabase;
@@ -23,12 +24,12 @@ namespace ALRINOR.Zeno.ZenoMobile
             /// The same holds for a desktop object.
             /// The active node index can be negative; in this case, the last shape node is active.
             /// </summary>
-            public void ActivateFeature(IObject ftObj, int nActiveIndex)
+            public async Task ActivateFeature(IObject ftObj, int nActiveIndex = -1)
             {
                 IMap map = null;
                 try
                 {
-                    IGeometry geoNew = AppUtilities.GetShape(ftObj);
+                    IGeometry geoNew = AppCore.AppUtilities.GetShape(ftObj);
                     if (ftObj == null || geoNew == null)
                         return;
 
@@ -45,7 +46,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (nActiveIndex < 0)
                         {
-                            var ptc = cast<IPointCollection>.obj(AppUtilities.GetShape(ft.Feature));
+                            var ptc = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(ft.Feature));
                             nActiveIndex = ptc == null ? 0 : ptc.NumPoints - 1;
                         }
                         ft.ActiveIndex = nActiveIndex;
@@ -263,7 +264,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // polygon, the position is the vertex at this node's index in that
                             // item's Nodes. That index must stay in step with the shape's point
                             // order.
-                            var geo = AppUtilities.GetShape(m_lstItems[0].Feature);
+                            var geo = AppCore.AppUtilities.GetShape(m_lstItems[0].Feature);
                             if (geo.GeometryType == alrinorGeometryType.geomTypePoint)
                             {
                                 pt = (ALRINOR.Zeno.Geometry.IPoint)geo;
@@ -740,7 +741,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // stops a second verification feature from being created below.
                         layer = null;
 
-                        AppUtilities.SetShape(ftObj, ptShape);
+                        AppCore.AppUtilities.SetShape(ftObj, ptShape);
                     }
 
                     ((IRow)ftObj).Save();
@@ -912,7 +913,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     for (int n = 0; n < m_lstItems.Count() && bRet; n++)
                     {
-                        bRet = AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.geomTypePoint;
+                        bRet = AppCore.AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.geomTypePoint;
                     }
                 }
                 catch (System.Exception ex)

@@ -42,7 +42,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// A point feature gets a new object on every call, so this.Feature is
 						// replaced rather than extended, and the active index is always 0.
 						this.Feature = ftFeature = this.CreateObject();
-						AppUtilities.SetShape(ftFeature, pt);
+						AppCore.AppUtilities.SetShape(ftFeature, pt);
 						this.m_lstNodes.Add(ftNode);
 						this.m_nActiveIndex = 0;
 						break;
@@ -51,7 +51,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						if (this.Feature == null)
 							this.Feature = this.CreateObject();
 						ftFeature = this.Feature;
-						IPointCollection ptcollShape = cast<IPointCollection>.obj(AppUtilities.GetShape(ftFeature, null, null));
+						IPointCollection ptcollShape = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(ftFeature, null, null));
 						if (ptcollShape == null)
 						{
 							// A feature without a shape gets an empty polyline or polygon in the
@@ -61,7 +61,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								(IPointCollection)new PolylineClass() : (IPointCollection)new PolygonClass();
 							IGeometry geom = ptcollShape as IGeometry;
 							geom.SpatialReference = this.GetSpatialReferenceFromLayer();
-							AppUtilities.SetShape(ftFeature, geom);
+							AppCore.AppUtilities.SetShape(ftFeature, geom);
 						}
 
 						// The first vertex of an empty shape becomes the active one. The part
@@ -116,7 +116,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							ptcollShape.InsertPoint(nActNdx, pt);
 							this.m_lstNodes.Insert(nActNdx, ftNode);
 						}
-						AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
+						AppCore.AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
 						// After an insert-after, the active index moves onto the new vertex. With
 						// InsertBefore it stays put and so already points at the new vertex. It
 						// never moves past the last node.
@@ -164,12 +164,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 				pt = ManageHeightValue(pt);
 
-				IGeometry geom = AppUtilities.GetShape(ftFeature, null, null);
+				IGeometry geom = AppCore.AppUtilities.GetShape(ftFeature, null, null);
 				alrinorGeometryType eType = geom.GeometryType;
 				switch (eType)
 				{
 					case alrinorGeometryType.alrinorGeometryPoint:
-						AppUtilities.SetShape(ftFeature, pt);
+						AppCore.AppUtilities.SetShape(ftFeature, pt);
 						break;
 					case alrinorGeometryType.alrinorGeometryPolyline:
 					case alrinorGeometryType.alrinorGeometryPolygon:
@@ -199,7 +199,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								throw new Exception("Could not update active vertex. Active index is invalid.");
 							ptcollShape.UpdatePoint(this.m_nActiveIndex, pt);
 						}
-						AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
+						AppCore.AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
 						break;
 				}
 				if (ftFeature != null)
@@ -243,7 +243,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					// it unchanged, and ClearSelection must run first to refresh it.
 					if (this.m_gobjSelection == null)
 					{
-						IGeometry geom = AppUtilities.GetShape(this.Feature, null, null);
+						IGeometry geom = AppCore.AppUtilities.GetShape(this.Feature, null, null);
 						alrinorGeometryType eType = geom.GeometryType;
 						var soSel = new SimpleGraphicObjectClass();
 						soSel.Shape = geom;
@@ -316,7 +316,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					int nActiveIndex = this.ActiveIndex;
 					int nPart, nStart, nEnd;
-					IGeometry shape = AppUtilities.GetShape(this.Feature, null, null);
+					IGeometry shape = AppCore.AppUtilities.GetShape(this.Feature, null, null);
 					FeatureNode ftSelNode = Editor.m_ftManager.ActiveNode;
 
 					IPointCollection ptcShape = shape as IPointCollection;
@@ -413,9 +413,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				try
 				{
-					List<int> lstIDs = CompareGeometries(AppUtilities.GetShape(
+					List<int> lstIDs = CompareGeometries(AppCore.AppUtilities.GetShape(
 						 this.Feature, null, null) as IPointCollection,
-						 AppUtilities.GetShape(obj, null, null) as IPointCollection);
+						 AppCore.AppUtilities.GetShape(obj, null, null) as IPointCollection);
 					int nSelPosNdx = -1;
 					if (this.Feature != null)
 					{
@@ -475,7 +475,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 try
                 {
                     m_map.SuspendUpdates();
-                    IGeometry ftShape = AppUtilities.GetShape(this.Feature, null, null);
+                    IGeometry ftShape = AppCore.AppUtilities.GetShape(this.Feature, null, null);
                     IPointCollection ptcShape = cast<IPointCollection>.obj(ftShape);
                     int nNumPoints = (ptcShape == null) ? 0 : ptcShape.NumPoints;
                     // An empty shape draws nothing. Returning here still runs the finally block,

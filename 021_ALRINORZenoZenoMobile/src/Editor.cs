@@ -6,17 +6,13 @@ namespace ALRINOR.Zeno.ZenoMobile
     using System.Threading.Tasks;
     using log4net;
     using SystemUtilities;
-    using ServiceProxy;
-    using DeviceService;
     using Framework;
     using Geometry;
     using Utilities;
     using Map;
-    using MapEngine;
     using SpatialReferences;
     using GeoDatabase;
     using DataSources;
-    using SurveySystems;
     using SurveyDevices;
     using SurveyEngines;
     using Measuring;
@@ -62,11 +58,6 @@ namespace ALRINOR.Zeno.ZenoMobile
 		private IPoint m_ptTrackingStart;
 		private IGraphicObject m_gObjTracked;
 
-	    private enum TrackingContext
-		{
-	        Vertex,
-	        Map
-		}
 		private TrackingContext m_eTrackingContext = TrackingContext.Vertex;
 
 		private FeatureNode m_SelectedNode;

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using ALRINOR.System.Utilities;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.CompressionEngine;
+using static ALRINOR.Zeno.AppCore.CompressionEngine;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;

@@ -1,5 +1,5 @@
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.CompressionEngine;
+using static ALRINOR.Zeno.AppCore.CompressionEngine;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;

@@ -52,7 +52,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             get
             {
-				return null != m_featureObject && null == cast<IPoint>.obj(AppUtilities.GetShape(m_featureObject));
+				return null != m_featureObject && null == cast<IPoint>.obj(AppCore.AppUtilities.GetShape(m_featureObject));
             }
         }
 
@@ -145,7 +145,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 if(null != m_featureObject)
                 {
-                    if(!trycast<IPoint>.obj(AppUtilities.GetShape(m_featureObject)))
+                    if(!trycast<IPoint>.obj(AppCore.AppUtilities.GetShape(m_featureObject)))
                     {
                         vis = ZenoVisibility.Visible;
                     }
@@ -841,11 +841,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 			var features = ((IFeatureEditor)m_app.Editor).ActiveFeatures;
 			if (null != features)
 			{
-				feature = features.FirstOrDefault(item => trycast<IPolyline>.obj(AppUtilities.GetShape(item)) ||
-                                                          trycast<IPolygon>.obj(AppUtilities.GetShape(item)));
+				feature = features.FirstOrDefault(item => trycast<IPolyline>.obj(AppCore.AppUtilities.GetShape(item)) ||
+                                                          trycast<IPolygon>.obj(AppCore.AppUtilities.GetShape(item)));
 				if (null == feature)
 				{
-					feature = features.FirstOrDefault(item => trycast<IPoint>.obj(AppUtilities.GetShape(item)));
+					feature = features.FirstOrDefault(item => trycast<IPoint>.obj(AppCore.AppUtilities.GetShape(item)));
 				}
 			}
 
@@ -966,7 +966,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IGeometry shape = AppUtilities.GetShape(feature, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
+                    IGeometry shape = AppCore.AppUtilities.GetShape(feature, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     switch (shape.GeometryType)
                     {
                         case alrinorGeometryType.alrinorGeometryPoint:
@@ -1021,7 +1021,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (LineModeEnabled && null != m_featureObject)
                 {
-                    var line = AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
+                    var line = AppCore.AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     ICurve curve = cast<ICurve>.obj(line);
                     if (null != curve && null != CurrentPosition)
                     {
@@ -1113,7 +1113,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         var featureCurve = m_featureObject == null
                             ? null
-                            : cast<ICurve>.obj(AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference,
+                            : cast<ICurve>.obj(AppCore.AppUtilities.GetShape(m_featureObject, m_app.Map.SpatialReference,
 								m_app.Map.DatumTransformation));
                         if (featureCurve != null)
                         {

@@ -178,7 +178,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // so the list screen can create the handler for adding a project from a
                         // file.
                         mvxbundle1.Data.Add("IDataTransferController", typeof(ProjectAddFileController).ToString());
-                        AppUtilities.AuthenticateDropBox<ProjectArchiveDropBoxListViewModel>(this, mvxbundle1);
+                        AppCore.AppUtilities.AuthenticateDropBox<ProjectArchiveDropBoxListViewModel>(this, mvxbundle1);
                         break;
 
                     //Download-Folder

@@ -696,7 +696,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 bundle.Data.Add("IFolderSelectionController", typeof(AsciiExportCloudStorage).ToString());
 
                 InsertLayers(bundle);
-                AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
+                AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
                     null,
                     bundle,
                     () => IsEditModeEnabled = false,
@@ -743,7 +743,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 bundle.Data.Add("IFolderSelectionController", typeof(KmlExportControllerCloudStorage).ToString());
 
                 InsertLayers(bundle);
-                AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
+                AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
                     null,
                     bundle,
                     () => IsEditModeEnabled = false,
@@ -800,7 +800,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 ProjectExportController.AddToBundle(bundle, SelectedItems.Select(item => item.Project));
                 // Here the selection is cleared only in the callback, so it stays in place until
                 // the cloud authentication flow calls back.
-                AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
+                AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
                     this,
                     bundle,
                     () =>

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Android.Graphics;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 using ALRINOR.Zeno.SurveyEngines;
 using MvvmCross.Core.ViewModels;
 

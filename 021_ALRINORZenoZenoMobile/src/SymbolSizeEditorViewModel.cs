@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Framework.DialogEvents;
+using static ALRINOR.Zeno.Framework.DialogEvents;
 using ALRINOR.Zeno.SurveyEngines;
 using MvvmCross.Core.ViewModels;
 

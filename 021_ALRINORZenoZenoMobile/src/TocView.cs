@@ -646,7 +646,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             LayerFileExportController.AddToBundle(bundle, ViewModel.SelectedLayers);
             // The callback may run off the UI thread after authentication, so finishing the action
             // mode is marshalled to the main thread.
-            AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
+            AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
             {
                 MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
                 {
@@ -668,7 +668,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(AsciiExportCloudStorage).ToString());
             LayerExportControllerBase.BundleParameters.AddToBundle(bundle, ViewModel.SelectedLayers);
-            AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
+            AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
             {
                 MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
                 {
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(KmlExportControllerCloudStorage).ToString());
             LayerExportControllerBase.BundleParameters.AddToBundle(bundle, ViewModel.SelectedLayers);
-            AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
+            AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle, (() =>
             {
                 MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
                 {

@@ -434,7 +434,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 return;
             }
             var wmsConnection = (IWebServiceConnection)vm.Service;
-            var prg = AppUtilities.ShowProgressDialog(this);
+            var prg = AppCore.AppUtilities.ShowProgressDialog(this);
             prg.ShowMenuBar = true;
             prg.Title = Strings.ConnectingServerMsgTitle;
             prg.Type = ProgressIndicatorDialogViewModel.IndicatorType.Spinner;
