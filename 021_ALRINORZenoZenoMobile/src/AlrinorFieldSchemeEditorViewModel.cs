@@ -139,13 +139,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                         length = 8;
                         fieldType = alrinorFieldType.alrinorFieldTypeDouble;
                         break;
-                    case alrinorFieldType.alrinorFieldTypeDateTime:
+                    case alrinorFieldType.alrinorFieldTypeDate:
                         length = 8;
-                        fieldType = alrinorFieldType.alrinorFieldTypeDateTime;
+                        fieldType = alrinorFieldType.alrinorFieldTypeDate;
                         break;
-                    case alrinorFieldType.alrinorFieldTypeSingle:
+                    case alrinorFieldType.alrinorFieldTypeFloat:
                         length = m_featureField.Length;
-                        fieldType = alrinorFieldType.alrinorFieldTypeSingle;
+                        fieldType = alrinorFieldType.alrinorFieldTypeFloat;
                         break;
                     default:
                         return false;
@@ -490,7 +490,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 return false;
 
             // check if the current type is text, than we can not convert it
-            if (m_featureField != null && (m_featureField.Type < alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type > alrinorFieldType.alrinorFieldTypeDouble))
+            if (m_featureField != null && (m_featureField.Type < alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type > alrinorFieldType.alrinorFieldTypeDouble))
             {
                 return false;
             }
@@ -502,7 +502,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             INumericDomain numericDomain = new NumericDomainClass();
             // Integer types always store 0 decimals regardless of the selector.
-            numericDomain.NumberOfDecimals = fieldTypeChoice == alrinorFieldType.alrinorFieldTypeSingle || fieldTypeChoice == alrinorFieldType.alrinorFieldTypeDouble ? NumberOfDecimals : 0;
+            numericDomain.NumberOfDecimals = fieldTypeChoice == alrinorFieldType.alrinorFieldTypeFloat || fieldTypeChoice == alrinorFieldType.alrinorFieldTypeDouble ? NumberOfDecimals : 0;
             numericDomain.MinValue = MinValue;
             numericDomain.MaxValue = MaxValue;
 
@@ -528,7 +528,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             DefaultValue = (double?)m_featureField.DefaultValue;
 
             // hide the decimalplaces selector if this is not float
-            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShortInteger || m_featureField.Type == alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
+            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
         }
 
         private bool Validate(double? min, double? max)

@@ -303,21 +303,21 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       try
       {
-        var eGeomType = shp == null ? ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomInvalid : shp.GeometryType;
-        if (eGeomType != ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint)
+        var eGeomType = shp == null ? ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryUnknown : shp.GeometryType;
+        if (eGeomType != ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint)
         {
           var ptSet = cast<ALRINOR.Zeno.Geometry.IPointCollection>.obj(shp);
           var numPoints = ptSet == null ? 0 : ptSet.NumPoints;
           // Lines need more than two points and polygons at least three. A missing or
           // non-collection shape counts as having zero points.
           if (numPoints == 0
-            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString && numPoints <= 2)
-            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon && numPoints < 3))
+            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline && numPoints <= 2)
+            || (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon && numPoints < 3))
           {
             isFinalizable = false;
 
             // disable also in case of duplicated line
-            if (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString)
+            if (eGeomType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline)
             {
               var ptFirst = ptSet.get_Point(0);
               var ptSecond = ptSet.get_Point(1);
@@ -351,9 +351,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             var nTypeIndex = -1;
             switch (ftLayer.FeatureClass.ShapeType)
             {
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint: nTypeIndex = 0; break;
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString: nTypeIndex = 1; break;
-              case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon: nTypeIndex = 2; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint: nTypeIndex = 0; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline: nTypeIndex = 1; break;
+              case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon: nTypeIndex = 2; break;
             }
             if (nTypeIndex >= 0)
             {
@@ -384,15 +384,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       switch (eShapeType)
       {
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint:
           nIndex = arrLayerPos[0, 1] < 0 ? -1 : arrLayerPos[0, 1] + 1;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline:
           nIndex = arrLayerPos[1, 1] < 0 ? -1 : arrLayerPos[1, 1] + 1;
           if (nIndex < 0)
             nIndex = arrLayerPos[0, 0];
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon:
           nIndex = arrLayerPos[2, 1] < 0 ? -1 : arrLayerPos[2, 1] + 1;
           if (nIndex < 0)
             nIndex = arrLayerPos[1, 0];
@@ -438,13 +438,13 @@ namespace ALRINOR.Zeno.ZenoMobile
       string strTypeName = Strings.Unknown;
       switch (eGeometryType)
       {
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPoint:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPoint:
           strTypeName = Strings.Point;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomLineString:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolyline:
           strTypeName = Strings.Polyline;
           break;
-        case ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon:
+        case ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon:
           strTypeName = Strings.Polygon;
           break;
       }
@@ -517,7 +517,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             case alrinorFieldType.alrinorFieldTypeString:
               return new TextAttributeViewModel(field, feature, tableIndex);
 
-            case alrinorFieldType.alrinorFieldTypeDateTime:
+            case alrinorFieldType.alrinorFieldTypeDate:
               return new DateTimeAttributeViewModel(field,feature,tableIndex);
 
             case alrinorFieldType.alrinorFieldTypeBlob:
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           return FeatureAttributeType.Number;
         case alrinorFieldType.alrinorFieldTypeString:
           return FeatureAttributeType.Text;
-        case alrinorFieldType.alrinorFieldTypeDateTime:
+        case alrinorFieldType.alrinorFieldTypeDate:
           return FeatureAttributeType.DateTime;
         case alrinorFieldType.alrinorFieldTypeBlob:
         default:
@@ -680,7 +680,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           switch (featureField.Type)
           {
-            case alrinorFieldType.alrinorFieldTypeDateTime:
+            case alrinorFieldType.alrinorFieldTypeDate:
               lstTypes.Add(FeatureAttributeType.DateTime);
               break;
             case alrinorFieldType.alrinorFieldTypeString:
@@ -719,7 +719,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           case alrinorFieldType.alrinorFieldTypeString:
             lstTypes.AddRange(new[] { FeatureAttributeType.Text, FeatureAttributeType.Photo, FeatureAttributeType.List, FeatureAttributeType.DateTime, FeatureAttributeType.Auto });
             break;
-          case alrinorFieldType.alrinorFieldTypeDateTime:
+          case alrinorFieldType.alrinorFieldTypeDate:
             lstTypes.Add(FeatureAttributeType.DateTime);
             break;
         }
@@ -854,7 +854,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           return Strings.AlrinorDomainNumeric;
         case alrinorFieldType.alrinorFieldTypeString:
           return Strings.AlrinorFieldTypeString;
-        case alrinorFieldType.alrinorFieldTypeDateTime:
+        case alrinorFieldType.alrinorFieldTypeDate:
           return Strings.AlrinorFieldTypeDate;
         case alrinorFieldType.alrinorFieldTypeBlob:
           return Strings.AlrinorFieldTypeBlob;
@@ -1067,7 +1067,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           case alrinorAutoFieldType.alrinorAutoFieldLength:
             {
               // Length on a polygon is shown as a perimeter.
-              if (shapeType == ALRINOR.Zeno.Geometry.alrinorGeometryType.GeomPolygon)
+              if (shapeType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon)
               {
                 type = AutoFieldUiType.ShapePerimeter;
               }
@@ -1148,12 +1148,12 @@ namespace ALRINOR.Zeno.ZenoMobile
         SQLite.Net.SQLiteConnection sPDB = null;
         // The file name is appended straight to the GeoDb path, so that path is expected to end
         // with a separator.
-        string strGDB = basedOnProject.GetPath(ProjectPathType.GeoDb) + @"gdb.zmsys";
+        string strGDB = basedOnProject.GetPath(ProjectPathType.Root) + @"gdb.zmsys";
 
         if (File.Exists(strGDB))
         {
           // The copy overwrites any file already at the destination.
-          File.Copy(strGDB, projectCopy.GetPath(ProjectPathType.GeoDb) + @"gdb.zmsys", true);
+          File.Copy(strGDB, projectCopy.GetPath(ProjectPathType.Root) + @"gdb.zmsys", true);
           sPDB = projectCopy.StorageSystem;
         }
         (projectCopy).Open();
@@ -1320,10 +1320,10 @@ namespace ALRINOR.Zeno.ZenoMobile
           switch ((field.Domain as IContentDomain).Type)
           {
             case alrinorContentDomainType.alrinorImage:
-              path = project.GetPath(ProjectPathType.Photo);
+              path = project.GetPath(ProjectPathType.Images);
               break;
             case alrinorContentDomainType.alrinorVideo:
-              path = project.GetPath(ProjectPathType.Video);
+              path = project.GetPath(ProjectPathType.Videos);
               break;
             default:
               continue;
@@ -1347,7 +1347,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       var dirs = new List<CompressionEngine.CompressionDirectory>();
       // Paths are grouped by their directory so that each directory becomes one compression entry.
       var groups = GetContentDomainPaths(layer, project).GroupBy(Path.GetDirectoryName);
-      int length = project.GetPath(ProjectPathType.GeoDb).Length;
+      int length = project.GetPath(ProjectPathType.Root).Length;
       foreach (var group in groups)
       {
         

@@ -212,7 +212,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // An already opened project with the same full path is reused; otherwise
                         // it is opened from disk.
-                        IProject project = projects.FirstOrDefault((IProject item) => {return item.GetPath(ProjectPathType.FullPath) == exportInfo.ProjectRoot;});
+                        IProject project = projects.FirstOrDefault((IProject item) => {return item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot;});
                         DateTime _timestamp = DateTime.Now;
                         if (project == null)
                         {

@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_activeProject = ((ZenoMobileApp)Framework.ZenoApp.GetInstance()).Project;
             var project = ((Framework.IZenoMobileApplication)Framework.ZenoApp.GetInstance()).Project;
             var factory = new DataSources.ShapefileWorkspaceFactoryClass();
-            m_workSpace = (GeoDatabase.IFeatureWorkspace)factory.OpenWorkspace(project.GetPath(Framework.ProjectPathType.SHAPEFILE_FEATURE_CLASSES_PATH), null);
+            m_workSpace = (GeoDatabase.IFeatureWorkspace)factory.OpenWorkspace(project.GetPath(Framework.ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -243,15 +243,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // and Y, so the most specific test runs first.
                 if (IsSupportedByPolygonType(HeaderLine, Seperator, ReadStream))
                 {
-                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorPolygonGeometryType;
+                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorGeometryPolygon;
                 }
                 else if (IsSupportedByLineType(HeaderLine, Seperator, ReadStream))
                 {
-                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorPolylineGeometryType;
+                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorGeometryPolyline;
                 }
                 else if (IsSupportedByPointType(HeaderLine, Seperator))
                 {
-                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorPointGeometryType;
+                    FeatureGeometryType = Geometry.alrinorGeometryType.alrinorGeometryPoint;
                 }
                 else
                 {
@@ -283,7 +283,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string featureClassName = (ImportInstance as AsciiImportController).m_workSpace.GenerateTableName(Path.GetFileNameWithoutExtension(FilePath));
                 string cloneDataName = featureClassName;
                 int i = 1;
-                string path = (ImportInstance as AsciiImportController).m_activeProject.GetPath(Framework.ProjectPathType.SHAPEFILE_FEATURE_CLASSES_PATH);
+                string path = (ImportInstance as AsciiImportController).m_activeProject.GetPath(Framework.ProjectPathType.Root);
                 // The match is a prefix wildcard, so an existing parcels12 also blocks parcels1
                 // and pushes the counter further.
                 while (Directory.GetFiles(path, cloneDataName + "*").Any())
@@ -439,7 +439,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         Geometry.IPoint point = ShapeFileImportBase.ConvertVectorToPoint(x, y, z, ImportInstance.SpatialReference);
 
-                        if (FeatureGeometryType == Geometry.alrinorGeometryType.alrinorPointGeometryType)
+                        if (FeatureGeometryType == Geometry.alrinorGeometryType.alrinorGeometryPoint)
                         {
                             geometry = point;
                             // The class is created lazily on the first save so the HasZ choice
@@ -459,7 +459,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     (ImportInstance as AsciiImportController).SaveFeature(asciiFeatureClass, geometry, attributeValues);
                                 }
 
-                                if (FeatureGeometryType == Geometry.alrinorGeometryType.alrinorPolylineGeometryType)
+                                if (FeatureGeometryType == Geometry.alrinorGeometryType.alrinorGeometryPolyline)
                                 {
                                     geometry = new Geometry.PolylineClass();
                                 }
@@ -478,7 +478,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 // The last line or polygon group has no following FID change, so it is saved after
                 // the loop.
-                if (FeatureGeometryType != Geometry.alrinorGeometryType.alrinorPointGeometryType)
+                if (FeatureGeometryType != Geometry.alrinorGeometryType.alrinorGeometryPoint)
                 {
                     asciiFeatureClass = asciiFeatureClass ?? (ImportInstance as AsciiImportController).m_workSpace.CreateFeatureClass(tableName, geometryDef, allFields);
                     (ImportInstance as AsciiImportController).SaveFeature(asciiFeatureClass, geometry, attributeValues);

@@ -38,23 +38,23 @@ namespace ALRINOR.Zeno.ZenoMobile
             var culture = System.Globalization.CultureInfo.CurrentUICulture;
             switch (m_fld.Type)
             {
-                case alrinorFieldType.Short:
+                case alrinorFieldType.alrinorFieldTypeShort:
                     strMinVal = objMinVal != null ? Convert.ToInt16(objMinVal).ToString(culture) : Int16.MinValue.ToString(culture);
                     strMaxVal = objMaxVal != null ? Convert.ToUInt16(objMaxVal).ToString(culture) : UInt16.MaxValue.ToString(culture);
                     break;
-                case alrinorFieldType.Int:
+                case alrinorFieldType.alrinorFieldTypeInteger:
                     strMinVal = objMinVal != null ? Convert.ToInt32(objMinVal).ToString(culture) : Int32.MinValue.ToString(culture);
                     strMaxVal = objMaxVal != null ? Convert.ToUInt32(objMaxVal).ToString(culture) : UInt32.MaxValue.ToString(culture);
                     break;
-                case alrinorFieldType.Long:
+                case alrinorFieldType.alrinorFieldTypeLong:
                     strMinVal = objMinVal != null ? Convert.ToInt64(objMinVal).ToString(culture) : Int64.MinValue.ToString(culture);
                     strMaxVal = objMaxVal != null ? Convert.ToUInt64(objMaxVal).ToString(culture) : UInt64.MaxValue.ToString(culture);
                     break;
-                case alrinorFieldType.Float:
+                case alrinorFieldType.alrinorFieldTypeFloat:
                     strMinVal = objMinVal != null ? Convert.ToSingle(objMinVal).ToString(culture) : Single.MinValue.ToString(culture);
                     strMaxVal = objMaxVal != null ? Convert.ToSingle(objMaxVal).ToString(culture) : Single.MaxValue.ToString(culture);
                     break;
-                case alrinorFieldType.Double:
+                case alrinorFieldType.alrinorFieldTypeDouble:
                     strMinVal = objMinVal != null ? Convert.ToDouble(objMinVal).ToString(culture) : Double.MinValue.ToString(culture);
                     strMaxVal = objMaxVal != null ? Convert.ToDouble(objMaxVal).ToString(culture) : Double.MaxValue.ToString(culture);
                     break;
@@ -92,7 +92,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     switch (m_fld.Type)
                     {
-                        case alrinorFieldType.Text:
+                        case alrinorFieldType.alrinorFieldTypeString:
                             string strVal = objValueToValidate is string ? (string)objValueToValidate : objValueToValidate.ToString();
                             if (string.IsNullOrEmpty(strVal) && m_fld.IsRequired())
                             {
@@ -107,7 +107,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 return false;
                             }
                             break;
-                        case alrinorFieldType.Float:
+                        case alrinorFieldType.alrinorFieldTypeFloat:
                             // A string is parsed with the current culture, so the decimal
                             // separator must match the device locale.
                             var sVal = objValueToValidate is string ? float.Parse((string)objValueToValidate) : Convert.ToSingle( objValueToValidate);
@@ -121,10 +121,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (Single.IsInfinity(sVal) || Single.IsNegativeInfinity(sVal))
                                 throw new Exception();
                             break;
-                        case alrinorFieldType.Short:
-                        case alrinorFieldType.Int:
-                        case alrinorFieldType.Long:
-                        case alrinorFieldType.Double:
+                        case alrinorFieldType.alrinorFieldTypeShort:
+                        case alrinorFieldType.alrinorFieldTypeInteger:
+                        case alrinorFieldType.alrinorFieldTypeLong:
+                        case alrinorFieldType.alrinorFieldTypeDouble:
                             // All numeric types except Float are parsed as double first, so
                             // fractional input still reaches the integer range checks below.
                             var dVal = objValueToValidate is string ? Double.Parse((string)objValueToValidate) : Convert.ToDouble(objValueToValidate);
@@ -139,19 +139,19 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // Short while -40000 fails.
                             switch (m_fld.Type)
                             {
-                                case alrinorFieldType.Short:
+                                case alrinorFieldType.alrinorFieldTypeShort:
                                     if (dVal >= 0)
                                         Convert.ChangeType(objValueToValidate, typeof(ushort));
                                     else
                                         Convert.ChangeType(objValueToValidate, typeof(Int16));
                                     break;
-                                case alrinorFieldType.Int:
+                                case alrinorFieldType.alrinorFieldTypeInteger:
                                     if (dVal >= 0)
                                         Convert.ChangeType(objValueToValidate, typeof(uint));
                                     else
                                         Convert.ChangeType(objValueToValidate, typeof(int));
                                     break;
-                                case alrinorFieldType.Long:
+                                case alrinorFieldType.alrinorFieldTypeLong:
                                     if (dVal >= 0)
                                         Convert.ChangeType(objValueToValidate, typeof(ulong));
                                     else
@@ -187,9 +187,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                             var objMaxVal = numDom.MaxValue;
                             // An integer domain with no bounds is limited by digit count, so the
                             // message reports the maximum number of digits instead of a range.
-                            if (objMinVal == null && objMaxVal == null && (fldType == alrinorFieldType.Short
-                                || fldType == alrinorFieldType.Int
-                                || fldType == alrinorFieldType.Long)
+                            if (objMinVal == null && objMaxVal == null && (fldType == alrinorFieldType.alrinorFieldTypeShort
+                                || fldType == alrinorFieldType.alrinorFieldTypeInteger
+                                || fldType == alrinorFieldType.alrinorFieldTypeLong)
                                 )
                             {
                                 Message = string.Format(Strings.ValidationTextMaxCharacters, numDom.NumberOfDigits);

@@ -159,7 +159,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     m_datumTrFSelected = parameters[2] as IDatumTransformation;
                     HashSet<string> setfiles = new HashSet<string>();
-                    string strProjectPath = m_app.Project.GetPath(ProjectPathType.MapFolder);
+                    string strProjectPath = m_app.Project.GetPath(ProjectPathType.Root);
                     // Ensures a trailing separator, because target paths below are built by plain
                     // string concatenation with the file name.
                     if (!strProjectPath.EndsWith(Path.DirectorySeparatorChar.ToString()))

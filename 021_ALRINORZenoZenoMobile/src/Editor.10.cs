@@ -423,7 +423,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                     // item is skipped. Polygon indexes wrap around. For
                                                     // example, with 5 points, index -1 becomes 4 and
                                                     // index 5 becomes 0.
-                                                    if (geometry.GeometryType == alrinorGeometryType.alrinorPolyline)
+                                                    if (geometry.GeometryType == alrinorGeometryType.alrinorGeometryPolyline)
                                                     {
                                                         continue;
                                                     }
@@ -534,7 +534,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorPoint))
+                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -558,7 +558,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
-                                        case alrinorGeometryType.alrinorPoint:
+                                        case alrinorGeometryType.alrinorGeometryPoint:
                                             IPoint pt = (IPoint)shape;
                                             if (m_bObjMoved)
                                             {
@@ -571,8 +571,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                 SelectedNode.Vertex.Shape = positionForMatchingNode;
                                             }
                                             break;
-                                        case alrinorGeometryType.alrinorPolygon:
-                                        case alrinorGeometryType.alrinorPolyline:
+                                        case alrinorGeometryType.alrinorGeometryPolygon:
+                                        case alrinorGeometryType.alrinorGeometryPolyline:
                                             IPointCollection pointCollection = (IPointCollection)shape;
                                             IPoint vertex = pointCollection.Point[index];
                                             if (m_bObjMoved)

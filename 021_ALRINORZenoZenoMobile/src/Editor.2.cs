@@ -301,11 +301,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // the active node.
                             if ((m_ftManager.ActiveNode == null) || (m_ftManager.ActiveNode.FindFeature(ftObj) < 0))
                                 m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuActivateFeature, ftObj, OnActivateFeatureMenuSelected, true));
-                            var ftType = ftObj == null? alrinorGeometryType.None: ftObj.ObjectClass.GetShapeType();
+                            var ftType = ftObj == null? alrinorGeometryType.alrinorGeometryUnknown: ftObj.ObjectClass.GetShapeType();
                             // "Finalize" applies only to pinned line or area features, since a
                             // point has nothing to close.
                             if ((m_ftManager.FindPinnedFeatures(ftObj) != null) &&
-                                ((ftType == alrinorGeometryType.Line) || (ftType == alrinorGeometryType.Area)))
+                                ((ftType == alrinorGeometryType.alrinorGeometryPolyline) || (ftType == alrinorGeometryType.alrinorGeometryPolygon)))
                                     m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuFinalizeFeature, ftObj, OnFinalizeFeatureMenuSelected, true));
                             m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuCloneFeature, ftObj, OnCloneFeatureMenuSelected, ftFeature != null));
                         }
@@ -440,7 +440,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (idx >= 0)
                                     selFeature = cast<IFeatureObject>.obj(featureItems[idx].Feature);
                             }
-                            var bPoint = ftLyr.FeatureClass.ShapeType == alrinorGeometryType.Point;
+                            var bPoint = ftLyr.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryPoint;
                             var fcItem = new FeatureClassSelectionItem
                             {
                                 Name = strName,

@@ -65,11 +65,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         switch (lyrFtItem.FeatureClass.ShapeType)
                         {
-                            case alrinorGeometryType.alrinorGeometryTypePoint:
+                            case alrinorGeometryType.alrinorGeometryPoint:
                                 newItem = new FeatureItem(this, lyr);
                                 break;
-                            case alrinorGeometryType.alrinorGeometryTypePolyline:
-                            case alrinorGeometryType.alrinorGeometryTypePolygon:
+                            case alrinorGeometryType.alrinorGeometryPolyline:
+                            case alrinorGeometryType.alrinorGeometryPolygon:
                                 // Lines and polygons picked from a pinned entry reuse that
                                 // existing feature item, so the position is added to an open
                                 // feature instead of starting a new one.
@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // catch below.
                             int nIndex = node.FindFeature(SelectedItem.Feature);
                             node.FeatureItems.RemoveAt(nIndex);  //remove the previously selected items
-                            if ((null != (SelectedItem.Feature)) && (SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryTypePoint))
+                            if ((null != (SelectedItem.Feature)) && (SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryPoint))
                             {
                                 //remove the preview for polyline or polygon if any. 
                                 SelectedItem.UpdateFeaturePreview(null, VertexState.Inactive);  
@@ -185,7 +185,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Point layers, and layers with no pinned features, get a single entry. It is
                     // skipped for the verification layer and for any layer already on the selected
                     // node.
-                    if ((null == pinIndices) || (lyrFt.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryTypePoint))
+                    if ((null == pinIndices) || (lyrFt.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryPoint))
                     {
                         if ((!object.ReferenceEquals(lyrFt,m_PointVerificationLayer)) && (null == SelectedNode.FeatureItems.Find(x => object.ReferenceEquals(x.Layer,lyr))))
                         {
@@ -452,11 +452,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (null != ptNewPos)
                     {
                         var ft = ((null == item.Feature) ? null : ALRINOR.Zeno.AppCore.AppUtilities.GetShape(item.Feature));
-                        if (null == ft || ft.GeometryType == alrinorGeometryType.alrinorGeometryTypePoint)
+                        if (null == ft || ft.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                         {
                             continue;
                         }
-                        if (ft.GeometryType == alrinorGeometryType.alrinorGeometryTypePolygon)
+                        if (ft.GeometryType == alrinorGeometryType.alrinorGeometryPolygon)
                         {
                             if (null != item.PolygonPreview)
                             {

@@ -234,7 +234,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // FindFeature's index is used unchecked. A negative result makes RemoveAt throw.
                 node.FeatureItems.RemoveAt(index);
 
-                if (SelectedItem.Feature != null && SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.Point)
+                if (SelectedItem.Feature != null && SelectedItem.GetShapeTypeFromLayer() != alrinorGeometryType.alrinorGeometryPoint)
                 {
                     SelectedItem.UpdateFeaturePreview(null, VertexState.Inactive);
                 }
@@ -332,7 +332,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.Point)
+                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
@@ -388,16 +388,16 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseY = pt.Y;
 
                 IGeometry geometry = AppCore.AppUtilities.GetShape(ftObj, null, null);
-                alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.Invalid : geometry.GeometryType;
+                alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.alrinorGeometryUnknown : geometry.GeometryType;
                 switch (eGeometryType)
                 {
-                    case alrinorGeometryType.Point:
+                    case alrinorGeometryType.alrinorGeometryPoint:
                         IPoint ptVertexCoord = (IPoint)geometry;
                         iVertexIndex = (dBaseX == ptVertexCoord.X && dBaseY == ptVertexCoord.Y) ? 0 : -1;
                         break;
 
-                    case alrinorGeometryType.PolyLine:
-                    case alrinorGeometryType.Polygon:
+                    case alrinorGeometryType.alrinorGeometryPolyline:
+                    case alrinorGeometryType.alrinorGeometryPolygon:
                         IPointCollection geometryBase = (IPointCollection)geometry;
                         // The loop stops as soon as iVertexIndex becomes non-negative, so the
                         // first matching vertex wins.
@@ -530,7 +530,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 while (null != (ft = fc.NextFeature()) && iFeatures < 2)
                 {
                     ++iFeatures;
-                    if (ft.Shape.GeometryType == alrinorGeometryType.Point && ptVerificationLayer == GetLayer(map, ft))
+                    if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
                     {
                         ftSelected = ft;
                     }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     ILayer ptVerificationLayer = m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
-                        if (ft.Shape.GeometryType == alrinorGeometryType.Point && ptVerificationLayer == GetLayer(map, ft))
+                        if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
                         {
                             break;
                         }

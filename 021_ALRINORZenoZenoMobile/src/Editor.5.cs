@@ -219,7 +219,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 {
                                     ILayer ly = map.GetLayer(i);
                                     IFeatureLayer ftLayer = cast<IFeatureLayer>.obj(ly);
-                                    if (ftLayer != null && ftLayer.FeatureClass.ShapeType == alrinorGeometryType.GeometryPolygon)
+                                    if (ftLayer != null && ftLayer.FeatureClass.ShapeType == alrinorGeometryType.alrinorGeometryPolygon)
                                     {
                                         IFeatureObject ftObj;
                                         IFeatureCursor ftCursor = ftLayer.Search(ftFilter, true);

@@ -57,7 +57,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 				try {
 					IProject project = this.m_edt.Application.Project;
 					project.Save();
-					string path = project.GetPath(ProjectPathType.ProjectFolder);
+					string path = project.GetPath(ProjectPathType.Root);
 					using (FileStream fileStream = File.Create(path + Path.DirectorySeparatorChar + FILE)) {
 						// Nodes are collected by ID so a node shared by several features is
 						// written only once. Pinned nodes without features are added directly;
@@ -139,7 +139,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					delegate {
 						try {
 							this.Clear();
-							string text = this.m_edt.Application.Project.GetPath(ProjectPathType.ProjectFolder) + Path.DirectorySeparatorChar + FILE;
+							string text = this.m_edt.Application.Project.GetPath(ProjectPathType.Root) + Path.DirectorySeparatorChar + FILE;
 							if (File.Exists(text)) {
 								using (FileStream fileStream = File.Open(text, FileMode.Open, FileAccess.Read)) {
 									byte[] array = new byte[8];
@@ -290,7 +290,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						FeatureNode node = pinnedNodes[i];
 						for (int j = 0; j < node.FeatureItems.Count() && flag; j++) {
 							FeatureItem featureItem = node.FeatureItems[j];
-							if (featureItem.Nodes != null && featureItem.Feature != null && featureItem.Feature.GetShape(null, null).GeometryType != alrinorGeometryType.goPoint) {
+							if (featureItem.Nodes != null && featureItem.Feature != null && featureItem.Feature.GetShape(null, null).GeometryType != alrinorGeometryType.alrinorGeometryPoint) {
 								int activeIndex = featureItem.ActiveIndex;
 								if (activeIndex >= 0 && activeIndex < featureItem.Nodes.Count()) {
 									flag = (node != featureItem.Nodes[activeIndex]);
@@ -317,13 +317,13 @@ namespace ALRINOR.Zeno.ZenoMobile {
 				IGeometry geometry;
 				IFeatureClass featureClass = (IFeatureClass)ftObj.ObjectClass;
 				switch (featureClass.ShapeType) {
-					case alrinorGeometryType.goPoint:
+					case alrinorGeometryType.alrinorGeometryPoint:
 						geometry = new PointClass();
 						break;
-					case alrinorGeometryType.goPolygon:
+					case alrinorGeometryType.alrinorGeometryPolygon:
 						geometry = new PolygonClass();
 						break;
-					case alrinorGeometryType.goPolyline:
+					case alrinorGeometryType.alrinorGeometryPolyline:
 						geometry = new PolylineClass();
 						break;
 					default:
@@ -349,8 +349,8 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							FeatureItem featureItem = featureItems2[j];
 							IObject ftObj = featureItem.Feature;
 							IGeometry geometry = (ftObj == null) ? null : ftObj.GetShape(null, null);
-							switch ((geometry != null) ? geometry.GeometryType : alrinorGeometryType.goUndefined) {
-								case alrinorGeometryType.goPoint: {
+							switch ((geometry != null) ? geometry.GeometryType : alrinorGeometryType.alrinorGeometryUnknown) {
+								case alrinorGeometryType.alrinorGeometryPoint: {
 									IPoint iPoint = (IPoint)geometry;
 									// Coordinates are compared for exact equality, so vertices
 									// only a tiny distance apart are not merged.
@@ -360,8 +360,8 @@ namespace ALRINOR.Zeno.ZenoMobile {
 									}
 									break;
 								}
-								case alrinorGeometryType.goPolyline:
-								case alrinorGeometryType.goPolygon: {
+								case alrinorGeometryType.alrinorGeometryPolyline:
+								case alrinorGeometryType.alrinorGeometryPolygon: {
 									IPointCollection pointCollection = (IPointCollection)geometry;
 									for (int k = 0; k < pointCollection.NumPoints; k++) {
 										IPoint vCoord2 = pointCollection.get_Point(k);
@@ -467,7 +467,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						List<FeatureItem> featureItems = this.m_lstPinnedNodes[j].FeatureItems;
 						for (int k = 0; k < featureItems.Count && flag2; k++) {
 							IObject feature = featureItems[k].Feature;
-							if (feature.ObjectClass.GetShapeType() != alrinorGeometryType.goPoint) {
+							if (feature.ObjectClass.GetShapeType() != alrinorGeometryType.alrinorGeometryPoint) {
 								// A pin is kept only if one of its non-point features is not
 								// shared with ftNode and is not new. Pins whose features are all
 								// points are always removed.

@@ -62,7 +62,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         switch (geoNew.GeometryType)
                         {
-                            case alrinorGeometryType.geomTypePoint:
+                            case alrinorGeometryType.alrinorGeometryPoint:
                                 IPoint pt = (IPoint)geoNew;
                                 // An existing node at the same point is reused, so features that
                                 // touch there share one node and one pin.
@@ -101,8 +101,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 fnActive = fn;
                                 break;
 
-                            case alrinorGeometryType.geomTypePolygon:
-                            case alrinorGeometryType.geomTypePolyline:
+                            case alrinorGeometryType.alrinorGeometryPolygon:
+                            case alrinorGeometryType.alrinorGeometryPolyline:
                                 var ptc = cast<IPointCollection>.obj(geoNew);
 
                                 // When no index is given, the last vertex becomes active. A vertex
@@ -265,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // item's Nodes. That index must stay in step with the shape's point
                             // order.
                             var geo = AppCore.AppUtilities.GetShape(m_lstItems[0].Feature);
-                            if (geo.GeometryType == alrinorGeometryType.geomTypePoint)
+                            if (geo.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 pt = (ALRINOR.Zeno.Geometry.IPoint)geo;
                             }
@@ -646,7 +646,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Items of point layers are replaced by a fresh FeatureItem for the same layer
                     // and feature before the position is added. Other items are reused as they
                     // are.
-                    if (ft.GetShapeTypeFromLayer() == alrinorGeometryType.geomTypePoint)
+                    if (ft.GetShapeTypeFromLayer() == alrinorGeometryType.alrinorGeometryPoint)
                     {
                         m_lstItems[n] = new FeatureItem(m_edt, ft.Layer, ft.Feature);
                     }
@@ -913,7 +913,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     for (int n = 0; n < m_lstItems.Count() && bRet; n++)
                     {
-                        bRet = AppCore.AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.geomTypePoint;
+                        bRet = AppCore.AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
                     }
                 }
                 catch (System.Exception ex)

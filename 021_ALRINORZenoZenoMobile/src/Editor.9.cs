@@ -200,7 +200,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     fld = new FieldClass();
                     fld.Name = "Image";
                     fld.AliasName = Strings.Picture;
-                    fld.Type = alrinorFieldType.alrinorFldTypeText;
+                    fld.Type = alrinorFieldType.alrinorFieldTypeString;
                     IContentDomain domain = new ContentDomainClass();
                     domain.Type = alrinorContentDomainType.alrinorPhotoDomain;
                     fld.Domain = (IDomain)domain;
@@ -211,7 +211,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     feaLyr.Name = Strings.PointVerificationLayerName;
                     IWorkspaceFactory wsFtr = new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
-                        ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.ProjectFolder), null);
+                        ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
                     // The point verification layer is a shapefile in the project folder, named
                     // after the layer, with the auto-filled offset, accuracy, date and photo
                     // fields defined above. SetOffsets later fills the dX, dY and dZ fields by
@@ -429,7 +429,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 IVirtualCadLayer vlyr = Layer as IVirtualCadLayer;
                 if (vlyr != null)
                     return AppCore.AppUtilities.GetShapeType(vlyr.ObjectClass);
-                return alrinorGeometryType.alrinorGeometryNull;
+                return alrinorGeometryType.alrinorGeometryUnknown;
             }
 
             public IGraphicObject FeaturePreview
@@ -618,28 +618,28 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 int idx = flds.GetFieldIndex(fld.Name);
                                 switch (fld.Type)
                                 {
-                                    case alrinorFieldType.alrinorFldTypeBool:
+                                    case alrinorFieldType.alrinorFieldTypeBool:
                                         // Booleans are stored as Int16 and short fields as Int32.
                                         // A field type not listed here throws and is reported as a
                                         // mismatch rather than written.
                                         ftObj.SetValue(idx, Convert.ToInt16(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeShort:
+                                    case alrinorFieldType.alrinorFieldTypeShort:
                                         ftObj.SetValue(idx, Convert.ToInt32(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeLong:
+                                    case alrinorFieldType.alrinorFieldTypeLong:
                                         ftObj.SetValue(idx, Convert.ToInt64(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeFloat:
+                                    case alrinorFieldType.alrinorFieldTypeFloat:
                                         ftObj.SetValue(idx, Convert.ToSingle(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeDouble:
+                                    case alrinorFieldType.alrinorFieldTypeDouble:
                                         ftObj.SetValue(idx, Convert.ToDouble(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeDate:
+                                    case alrinorFieldType.alrinorFieldTypeDate:
                                         ftObj.SetValue(idx, Convert.ToDateTime(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFldTypeText:
+                                    case alrinorFieldType.alrinorFieldTypeString:
                                         {
                                             string sValue = Convert.ToString(rdg.Value);
                                             double dVal;

@@ -124,7 +124,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							(this.m_nActiveIndex < (this.m_lstNodes.Count - 1)))
 							this.m_nActiveIndex++;
 						break;
-					case alrinorGeometryType.alrinorGeometryRectangle:
+					case alrinorGeometryType.alrinorGeometryEnvelope:
 						return;
 				}
 				if (ftFeature != null)

@@ -70,9 +70,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             try
             {
                 m_lstGeoTypes = new ObservableCollection<ListItem>();
-                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Point, Value = alrinorGeometryType.alrinorGeometryTypePoint });
-                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Polyline, Value = alrinorGeometryType.alrinorGeometryTypePolyline });
-                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Polygon, Value = alrinorGeometryType.alrinorGeometryTypePolygon });
+                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Point, Value = alrinorGeometryType.alrinorGeometryPoint });
+                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Polyline, Value = alrinorGeometryType.alrinorGeometryPolyline });
+                m_lstGeoTypes.Add(new ListItem { DisplayText = Strings.Polygon, Value = alrinorGeometryType.alrinorGeometryPolygon });
                 // Point is the default selection unless the bundle names another type.
                 m_itemGeometryType = m_lstGeoTypes[0];
 
@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Opens the active project folder as a shapefile workspace; if this throws,
                 // m_featureWksp stays null and later validation reports the name as invalid.
                 m_featureWksp = (IFeatureWorkspace)workspaceFactory.OpenWorkspace(zenoMobApp.
-                    Project.GetPath(ProjectPathType.ActiveProject), null);
+                    Project.GetPath(ProjectPathType.Root), null);
                 m_map = zenoMobApp.Map;
 
                 m_messenger = Mvx.Resolve<IMvxMessenger>();
@@ -478,7 +478,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 switch ((alrinorGeometryType)(m_itemGeometryType.Value))
                 {
-                    case alrinorGeometryType.alrinorGeometryTypePoint:
+                    case alrinorGeometryType.alrinorGeometryPoint:
                         IAutoAccuracyField autofield = new AutoAccuracyFieldClass();
                         autofield.AccuracyType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldTypeStandardDev2d;
                         Field = (IField)autofield;
@@ -486,14 +486,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                         Field.AliasName = Strings.AutoFieldAccuracy;
                         fields.AddField(Field);
                         break;
-                    case alrinorGeometryType.alrinorGeometryTypePolyline:
+                    case alrinorGeometryType.alrinorGeometryPolyline:
                         IAutoShapeLengthField autoLengthfield = new AutoShapeLengthFieldClass();
                         Field = (IField)autoLengthfield;
                         Field.Name = "Length";
                         Field.AliasName = Strings.AutoFieldShapeLength;
                         fields.AddField(Field);
                         break;
-                    case alrinorGeometryType.alrinorGeometryTypePolygon:
+                    case alrinorGeometryType.alrinorGeometryPolygon:
                         IAutoShapeAreaField autoAreafield = new AutoShapeAreaFieldClass();
                         Field = (IField)autoAreafield;
                         Field.Name = "Area";

@@ -390,7 +390,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     // The path is the project's base path plus layer name plus ".shp", so a layer
                     // is only found when its file carries its exact name.
-                    featureLayers.Add(item.Project.GetPath(ProjectPathType.BasePath) +
+                    featureLayers.Add(item.Project.GetPath(ProjectPathType.Root) +
                                       item.Layer.Name + ".shp");
                 }
 

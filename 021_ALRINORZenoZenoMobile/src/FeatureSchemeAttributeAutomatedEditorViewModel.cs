@@ -35,16 +35,16 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         switch (shapeType)
         {
-          case alrinorGeometryType.alrinorPointGeometry:
+          case alrinorGeometryType.alrinorGeometryPoint:
             autoFieldTypes.Add(AutoFieldUiType.Offset);
             autoFieldTypes.Add(AutoFieldUiType.Accuracy);
             autoFieldTypes.Add(AutoFieldUiType.AutoNumber);
             break;
-          case alrinorGeometryType.alrinorPolylineGeometry:
+          case alrinorGeometryType.alrinorGeometryPolyline:
             autoFieldTypes.Add(AutoFieldUiType.ShapeLength);
             autoFieldTypes.Add(AutoFieldUiType.AutoNumber);
             break;
-          case alrinorGeometryType.alrinorPolygonGeometry:
+          case alrinorGeometryType.alrinorGeometryPolygon:
             autoFieldTypes.Add(AutoFieldUiType.ShapeArea);
             autoFieldTypes.Add(AutoFieldUiType.AutoNumber);
             autoFieldTypes.Add(AutoFieldUiType.ShapePerimeter);

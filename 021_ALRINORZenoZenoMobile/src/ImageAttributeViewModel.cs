@@ -38,7 +38,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // a blank name yields null rather than the bare folder.
             get => string.IsNullOrWhiteSpace(ImageName)
                 ? null
-                : Project.GetPath(ProjectPathType.Picture) + ImageName;
+                : Project.GetPath(ProjectPathType.Images) + ImageName;
         }
 
         public IProject Project

@@ -142,7 +142,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					exportProgress.ThrowIfCancellationRequested();
 
 					var project = ZenoApp.GetInstance().Projects.FirstOrDefault(
-						item => item.GetPath(ProjectPathType.RootPath) == exportInfo.ProjectRoot);
+						item => item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot);
 
 					if (Directory.Exists(tmpFolder))
 						Directory.Delete(tmpFolder, true);
@@ -230,13 +230,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 											switch (fo.Shape.GeometryType)
 											{
-												case alrinorGeometryType.alrinorGeometryTypePoint:
+												case alrinorGeometryType.alrinorGeometryPoint:
 													AddPointFeature(placemark, (IPoint)fo.Shape);
 													break;
-												case alrinorGeometryType.alrinorGeometryTypePolyline:
+												case alrinorGeometryType.alrinorGeometryPolyline:
 													AddPolyLineFeature(placemark, fo.Shape);
 													break;
-												case alrinorGeometryType.alrinorGeometryTypePolygon:
+												case alrinorGeometryType.alrinorGeometryPolygon:
 													AddPolygonFeature(placemark, fo.Shape);
 													break;
 												default:
@@ -555,7 +555,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						SKBitmap img = null;
 						try
 						{
-							img = SKBitmap.Decode(prj.GetPath(ProjectPathType.MediaPath) + value);
+							img = SKBitmap.Decode(prj.GetPath(ProjectPathType.Images) + value);
 						}
 						catch (Exception ex)
 						{
@@ -583,17 +583,17 @@ namespace ALRINOR.Zeno.ZenoMobile
 			switch (type)
 			{
 				case "short":
-					return alrinorFieldType.FieldTypeSmallInteger;
+					return alrinorFieldType.alrinorFieldTypeShort;
 				case "int":
-					return alrinorFieldType.FieldTypeInteger;
+					return alrinorFieldType.alrinorFieldTypeInteger;
 				case "float":
-					return alrinorFieldType.FieldTypeSingle;
+					return alrinorFieldType.alrinorFieldTypeFloat;
 				case "double":
-					return alrinorFieldType.FieldTypeDouble;
+					return alrinorFieldType.alrinorFieldTypeDouble;
 				case "string":
-					return alrinorFieldType.FieldTypeString;
+					return alrinorFieldType.alrinorFieldTypeString;
 				default:
-					return alrinorFieldType.FieldTypeString;
+					return alrinorFieldType.alrinorFieldTypeString;
 			}
 		}
 
@@ -601,18 +601,18 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			switch (type)
 			{
-				case alrinorFieldType.FieldTypeSmallInteger:
+				case alrinorFieldType.alrinorFieldTypeShort:
 					return "short";
-				case alrinorFieldType.FieldTypeFixed:
-				case alrinorFieldType.FieldTypeInteger:
+				case alrinorFieldType.alrinorFieldTypeFixed:
+				case alrinorFieldType.alrinorFieldTypeInteger:
 					return "int";
-				case alrinorFieldType.FieldTypeSingle:
+				case alrinorFieldType.alrinorFieldTypeFloat:
 					return "float";
-				case alrinorFieldType.FieldTypeDouble:
+				case alrinorFieldType.alrinorFieldTypeDouble:
 					return "double";
-				case alrinorFieldType.FieldTypeString:
-				case alrinorFieldType.FieldTypeMedia:
-				case alrinorFieldType.FieldTypeBlob:
+				case alrinorFieldType.alrinorFieldTypeString:
+				case alrinorFieldType.alrinorFieldTypeMedia:
+				case alrinorFieldType.alrinorFieldTypeBlob:
 					return "string";
 				default:
 					throw new ArgumentOutOfRangeException("type", type, null);

@@ -42,7 +42,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             m_activeProject = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             IWorkspaceFactory factory = new ShapefileWorkspaceFactoryClass();
-            m_workSpace = (IFeatureWorkspace) factory.OpenWorkspace(m_activeProject.GetPath(ProjectPathType.ExchangePath), null);
+            m_workSpace = (IFeatureWorkspace) factory.OpenWorkspace(m_activeProject.GetPath(ProjectPathType.Root), null);
             m_featureLayers = new Dictionary<string, IFeatureLayer>();
             m_styles = new Dictionary<string, SharpKml.Dom.Style>();
             m_schemas = new Dictionary<string, SharpKml.Dom.Schema>();        
@@ -87,13 +87,13 @@ namespace ALRINOR.Zeno.ZenoMobile
             IFeatureObject newFeature = featureClass.CreateFeature();
             switch (featureClass.ShapeType)
             {
-                case alrinorGeometryType.Point:
+                case alrinorGeometryType.alrinorGeometryPoint:
                     if (geometry is Point)
                     {
                         newFeature.Shape = ConvertVector(((Point) geometry).Coordinate);
                     }
                     break;
-                case alrinorGeometryType.MultiPolyLine:
+                case alrinorGeometryType.alrinorGeometryPolyline:
                     if (geometry is LineString)
                     {
                         newFeature.Shape = ConvertLineString((LineString) geometry);
@@ -123,7 +123,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         return;
                     }
                     break;
-                case alrinorGeometryType.MultiPolygon:
+                case alrinorGeometryType.alrinorGeometryPolygon:
                     if (geometry is SharpKml.Dom.Polygon)
                     {
                         newFeature.Shape = ConvertPolygon((SharpKml.Dom.Polygon) geometry);
@@ -178,15 +178,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             if (geom is Point)
             {
-                geometryType = alrinorGeometryType.Point;
+                geometryType = alrinorGeometryType.alrinorGeometryPoint;
             }
             else if (geom is SharpKml.Dom.Polygon)
             {
-                geometryType = alrinorGeometryType.MultiPolygon;
+                geometryType = alrinorGeometryType.alrinorGeometryPolygon;
             }
             else if (geom is LineString)
             {
-                geometryType = alrinorGeometryType.MultiPolyLine;
+                geometryType = alrinorGeometryType.alrinorGeometryPolyline;
             }
             else
             {
@@ -271,48 +271,48 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var field = feature.Table.Fields.GetField(fieldIndex);
                 switch (field.Type)
                 {
-                    case alrinorFieldType.Int16:
+                    case alrinorFieldType.alrinorFieldTypeShort:
                         short shrt;
                         if (short.TryParse(simpleData.Text, out shrt))
                         {
                             feature.SetValue(fieldIndex, shrt);
                         }
                         break;
-                    case alrinorFieldType.Int32:
+                    case alrinorFieldType.alrinorFieldTypeInteger:
                         int inter;
                         if (int.TryParse(simpleData.Text, out inter))
                         {
                             feature.SetValue(fieldIndex, inter);
                         }
                         break;
-                    case alrinorFieldType.Int64:
+                    case alrinorFieldType.alrinorFieldTypeLong:
                         long lng;
                         if (long.TryParse(simpleData.Text, out lng))
                         {
                             feature.SetValue(fieldIndex, lng);
                         }
                         break;
-                    case alrinorFieldType.Single:
+                    case alrinorFieldType.alrinorFieldTypeFloat:
                         float fl;
                         if (float.TryParse(simpleData.Text, out fl))
                         {
                             feature.SetValue(fieldIndex, fl);
                         }
                         break;
-                    case alrinorFieldType.Double:
+                    case alrinorFieldType.alrinorFieldTypeDouble:
                         double dbl;
                         if (double.TryParse(simpleData.Text, out dbl))
                         {
                             feature.SetValue(fieldIndex, dbl);
                         }
                         break;
-                    case alrinorFieldType.String:
+                    case alrinorFieldType.alrinorFieldTypeString:
                         if (!string.IsNullOrWhiteSpace(simpleData.Text))
                         {
                             feature.SetValue(fieldIndex, simpleData.Text);
                         }
                         break;
-                    case alrinorFieldType.Date:
+                    case alrinorFieldType.alrinorFieldTypeDate:
                         DateTime dt;
                         if (DateTime.TryParse(simpleData.Text, out dt))
                         {
@@ -435,18 +435,18 @@ namespace ALRINOR.Zeno.ZenoMobile
             switch (type)
             {
                 case "short":
-                    return alrinorFieldType.Int16;
+                    return alrinorFieldType.alrinorFieldTypeShort;
                 case "int":
-                    return alrinorFieldType.Int32;
+                    return alrinorFieldType.alrinorFieldTypeInteger;
                 case "float":
-                    return alrinorFieldType.Single;
+                    return alrinorFieldType.alrinorFieldTypeFloat;
                 case "double":
-                    return alrinorFieldType.Double;
+                    return alrinorFieldType.alrinorFieldTypeDouble;
                 case "string":
-                    return alrinorFieldType.String;
+                    return alrinorFieldType.alrinorFieldTypeString;
             }
 
-            return alrinorFieldType.String;
+            return alrinorFieldType.alrinorFieldTypeString;
         }
 
         private IFields AddFields(Schema schema, FieldsClass addInto = null)

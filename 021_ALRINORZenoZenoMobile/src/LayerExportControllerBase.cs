@@ -32,7 +32,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 project = project ?? ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
 
                 ExportInfo info = new ExportInfo();
-                info.ProjectRoot = project.GetPath(ProjectPathType.FullPath);
+                info.ProjectRoot = project.GetPath(ProjectPathType.Root);
                 info.LayerNames = new List<string>();
                 info.LayerNames.AddRange(layers.Select((ILayer item) => {return item.Name;}));
 

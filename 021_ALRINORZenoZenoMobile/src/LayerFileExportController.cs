@@ -326,12 +326,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 
                         // extract all the temporary file path of the .shp files from the Sdf
-                        var tmpFiles = Directory.GetFiles(tmpProject.GetPath(ProjectPathType.Data))
+                        var tmpFiles = Directory.GetFiles(tmpProject.GetPath(ProjectPathType.Root))
                             .Where(fileFilter).GroupBy(Path.GetFileNameWithoutExtension).ToDictionary(item => item.Key, item => item.ToArray());
 
 
                         // extract the rest of the files from the Data folder (for floatlayers)
-                        var tmpSdfFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Data))
+                        var tmpSdfFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Root))
                             .Where(item => !fileFilter(item) && ftclassnames.Contains(Path.GetFileNameWithoutExtension(item)))
                             .GroupBy(Path.GetFileNameWithoutExtension).ToDictionary(item => item.Key, item => item.ToList());
 
@@ -449,13 +449,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var cadLayers = m_layers.Where(layer => ((ComObjectRoot)layer).TryCast<ICadDrawingLayer>()).ToArray();
                 var project = ((IZenoMobileApp)ZenoApp.GetInstance()).Project;
 
-                var projFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Data));
+                var projFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Root));
 
                 Func<string, bool> fileFilter = item => item.EndsWith(LayerFileController.EXT_CAD[0], StringComparison.InvariantCultureIgnoreCase)
                                                          || item.EndsWith(LayerFileController.EXT_CAD[1], StringComparison.InvariantCultureIgnoreCase);
 
 
-                var tmpFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Data))
+                var tmpFiles = Directory.GetFiles(project.GetPath(ProjectPathType.Root))
                     .Where(fileFilter).GroupBy(Path.GetFileNameWithoutExtension).ToDictionary(item => item.Key, item => item.ToArray());
 
                 List<CompressionDirectory> directories = new List<CompressionDirectory>();

@@ -30,43 +30,43 @@ namespace ALRINOR.Zeno.ZenoMobile
             string friendlyName = null;
             switch (type)
             {
-                case Geometry.alrinorGeometryType.Unknown:
+                case Geometry.alrinorGeometryType.alrinorGeometryUnknown:
                     friendlyName = Strings.Unknown;
                     break;
 
-                case Geometry.alrinorGeometryType.Point:
+                case Geometry.alrinorGeometryType.alrinorGeometryPoint:
                     friendlyName = Strings.Point;
                     break;
 
-                case Geometry.alrinorGeometryType.MultiPoint:
+                case Geometry.alrinorGeometryType.alrinorGeometryMultipoint:
                     friendlyName = Strings.MultiPoint;
                     break;
 
-                case Geometry.alrinorGeometryType.Polyline:
+                case Geometry.alrinorGeometryType.alrinorGeometryPolyline:
                     friendlyName = Strings.Polyline;
                     break;
 
-                case Geometry.alrinorGeometryType.Polygon:
+                case Geometry.alrinorGeometryType.alrinorGeometryPolygon:
                     friendlyName = Strings.Polygon;
                     break;
 
-                case Geometry.alrinorGeometryType.Envelope:
+                case Geometry.alrinorGeometryType.alrinorGeometryEnvelope:
                     friendlyName = Strings.Envelope;
                     break;
 
-                case Geometry.alrinorGeometryType.Path:
+                case Geometry.alrinorGeometryType.alrinorGeometryPath:
                     friendlyName = Strings.Path;
                     break;
 
-                case Geometry.alrinorGeometryType.Ring:
+                case Geometry.alrinorGeometryType.alrinorGeometryRing:
                     friendlyName = Strings.Ring;
                     break;
 
-                case Geometry.alrinorGeometryType.AlrinorLine:
+                case Geometry.alrinorGeometryType.alrinorGeometryStraightLine:
                     friendlyName = Strings.StraightLine;
                     break;
 
-                case Geometry.alrinorGeometryType.AlrinorArc:
+                case Geometry.alrinorGeometryType.alrinorGeometryCircularArc:
                     friendlyName = Strings.CircularArc;
                     break;
             }
@@ -135,9 +135,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // The current shape type marks its entry active so the dialog opens
                             // with it preselected.
                             int intOriginValue = (int)((m_layer as ICompositeLayer).GetLayer(m_subLayerIndex) as ICadLayer).ShapeType;
-                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.Point, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.Point), IsActive = ((int)Geometry.alrinorGeometryType.Point == intOriginValue)});
-                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.Polyline, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.Polyline), IsActive = ((int)Geometry.alrinorGeometryType.Polyline == intOriginValue) });
-                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.Polygon, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.Polygon), IsActive = ((int)Geometry.alrinorGeometryType.Polygon == intOriginValue) });
+                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPoint, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPoint), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPoint == intOriginValue)});
+                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolyline, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolyline), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolyline == intOriginValue) });
+                            items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolygon, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolygon), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolygon == intOriginValue) });
                         }
 
                         // setup message box

@@ -40,9 +40,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // 8.
                 NumberOfDecimals = nDomain.NumberOfDecimals;
             }
-            else if (type == alrinorFieldType.alrinorFieldTypeInt16 ||
-                        type == alrinorFieldType.alrinorFieldTypeInt32 ||
-                        type == alrinorFieldType.alrinorFieldTypeInt64)
+            else if (type == alrinorFieldType.alrinorFieldTypeShort ||
+                        type == alrinorFieldType.alrinorFieldTypeInteger ||
+                        type == alrinorFieldType.alrinorFieldTypeLong)
             {
                 NumberOfDecimals = 0;
             }
@@ -79,11 +79,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     // Nullable casts truncate toward zero, e.g. 2.7 stores as 2 in an integer
                     // field.
-                    case alrinorFieldType.alrinorFieldTypeInt16:
+                    case alrinorFieldType.alrinorFieldTypeShort:
                         return (short?)value;
-                    case alrinorFieldType.alrinorFieldTypeInt32:
+                    case alrinorFieldType.alrinorFieldTypeInteger:
                         return (int?)value;
-                    case alrinorFieldType.alrinorFieldTypeInt64:
+                    case alrinorFieldType.alrinorFieldTypeLong:
                         return (long?)value;
                     case alrinorFieldType.alrinorFieldTypeFloat:
                         return (float?)value;

@@ -53,7 +53,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 // Bytes converted to megabytes and rounded to two places, e.g. 5,767,168 bytes
                 // gives 5.5.
-                UsedMemory = Math.Round(((float)(MemoryManager.Instance.UsedMemory(m_project.GetPath(ProjectPathType.ProjectDir)) / 1024f / 1024f)),2);
+                UsedMemory = Math.Round(((float)(MemoryManager.Instance.UsedMemory(m_project.GetPath(ProjectPathType.Root)) / 1024f / 1024f)),2);
             }
         }
 

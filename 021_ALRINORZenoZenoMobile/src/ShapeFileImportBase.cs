@@ -28,7 +28,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IField field = new FieldClass();
             field.Name = "Picture";
             field.AliasName = Strings.Picture;
-            field.Type = alrinorFieldType.alrinorFieldTypeTextLong;
+            field.Type = alrinorFieldType.alrinorFieldTypeString;
             IContentDomain contentDomain = new ContentDomainClass();
             contentDomain.Type = alrinorContentDomainType.alrinorAcceptAll;
             field.Domain = contentDomain;
@@ -50,7 +50,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     AliasName = strField,
                     Name = (this is AsciiImportController) ? ((AsciiImportController)this).
                         Workspace.GenerateFieldName(strField) : strField,
-                    Type = alrinorFieldType.alrinorFieldTypeTextLong
+                    Type = alrinorFieldType.alrinorFieldTypeString
                 };
 
                 // Duplicate names, including names already in addInto, are skipped, so the first

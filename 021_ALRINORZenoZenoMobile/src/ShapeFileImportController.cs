@@ -409,7 +409,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			try
 			{
 				IWorkspaceFactory factory = new ShapefileWorkspaceFactoryClass();
-				string folderPath = m_app.Project.GetPath(ProjectPathType.alrinorPathTypeLayersDir);
+				string folderPath = m_app.Project.GetPath(ProjectPathType.Root);
 				IFeatureWorkspace ws = (IFeatureWorkspace)factory.OpenWorkspace(folderPath, null);
 
 				ISpatialReference cloMetricSpatialRef = CoordUtil.GetGeographicCoordinateSystemForWGS84();
@@ -512,7 +512,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// get all layers
 				IWorkspaceFactory workspaceFactory = new ShapefileWorkspaceFactoryClass();
 				var originalWorkspace = (IFeatureWorkspace)workspaceFactory.OpenWorkspace(
-					m_app.Project.GetPath(ProjectPathType.alrinorPathTypeLayersDir), null);
+					m_app.Project.GetPath(ProjectPathType.Root), null);
 
 				IMap map = m_app.Map;
 

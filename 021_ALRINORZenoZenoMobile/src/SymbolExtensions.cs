@@ -407,8 +407,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             switch (sObject.Shape.GeometryType)
             {
-                case alrinorGeometryType.alrinorGeometryTypePoint:
-                case alrinorGeometryType.alrinorGeometryTypeMultipoint:
+                case alrinorGeometryType.alrinorGeometryPoint:
+                case alrinorGeometryType.alrinorGeometryMultipoint:
 
                     // Casts assume the symbol kind matches the geometry type. A mismatch throws
                     // InvalidCastException, which the public caller logs before returning null.
@@ -420,7 +420,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     
                     break;
 
-                case alrinorGeometryType.alrinorGeometryTypePolyLine:
+                case alrinorGeometryType.alrinorGeometryPolyline:
                     var lSymbol = (ISimpleLineSymbol)sObject.Symbol;
                     var lPoints = (IPointCollection)sObject.Shape;
 
@@ -428,7 +428,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     DrawSimpleGraphicObjectPointCollectionForMode(canvasToAddTo, new SKColor(lSymbol.Color.Red, lSymbol.Color.Green, lSymbol.Color.Blue, lSymbol.Color.Alpha), lPoints, SKPointMode.Lines, null, lSymbol.Pattern);
                     break;
 
-                case alrinorGeometryType.alrinorGeometryTypePolygon:
+                case alrinorGeometryType.alrinorGeometryPolygon:
                     var fSymbol = (ISimpleFillSymbol)sObject.Symbol;
                     var fPoints = (IPointCollection)sObject.Shape;
 

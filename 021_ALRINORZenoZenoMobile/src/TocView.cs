@@ -620,7 +620,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(LayerFileExportController).ToString());
-            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Archive));
+            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Root));
             // The suffix uses local time in the form "_yyyyMMdd_HHmmss.shp", so repeated exports
             // from the same project get distinct archive names down to the second.
             bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
@@ -641,7 +641,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             IMvxBundle bundle = new MvxBundle();
             bundle.Data.Add("IFolderSelectionController", typeof(LayerFileCloudStorageExportController).ToString());
-            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Archive));
+            bundle.Data.Add("ProjectPath", ((IZenoMobileApplication)(ZenoApp.GetInstance())).Project.GetPath(ProjectPathType.Root));
             bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
             LayerFileExportController.AddToBundle(bundle, ViewModel.SelectedLayers);
             // The callback may run off the UI thread after authentication, so finishing the action

@@ -29,7 +29,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             IProject project = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             var wkspFactory = new ShapefileWorkspaceFactoryClass();
-            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.PatRootDataLocation), null);
+            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     break;
 
                                 case "Number":
-                                    fld.Type = alrinorFieldType.alrinorFieldTypeNumber;
+                                    fld.Type = alrinorFieldType.alrinorFieldTypeDouble;
 
                                     if (strDomainValue != string.Empty)
                                     {
@@ -542,13 +542,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                 switch (xmlReader.Value)
                 {
                     case "Point":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePoint;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPoint;
                         break;
                     case "Polyline":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePolyLine;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPolyline;
                         break;
                     case "Polygon":
-                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryTypePolygon;
+                        dataset.eShapeType = alrinorGeometryType.alrinorGeometryPolygon;
                         break;
                     default:
                         throw new Exception("Dataset Geometry Type not supported.");
@@ -653,20 +653,20 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                             switch (dataset.eShapeType)
                             {
-                                case alrinorGeometryType.alrinorGeometryTypePoint:
+                                case alrinorGeometryType.alrinorGeometryPoint:
                                     symbol = new SimplePointSymbolClass()
                                     {
                                         Color = color,
                                         Size = iSize
                                     };
                                     break;
-                                case alrinorGeometryType.alrinorGeometryTypePolyLine:
+                                case alrinorGeometryType.alrinorGeometryPolyline:
                                     symbol = new SimpleLineSymbolClass();
                                     ((ISimpleLineSymbol)symbol).Color = color;
                                     ((ISimpleLineSymbol)symbol).Width = iSize;
                                     break;
 
-                                case alrinorGeometryType.alrinorGeometryTypePolygon:
+                                case alrinorGeometryType.alrinorGeometryPolygon:
                                     symbol = new SimpleFillSymbolClass();
                                     ((ISimpleFillSymbol)symbol).Color = color;
                                     break;
@@ -701,7 +701,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 int i = 0;
                 string strTempName = dataset.strSystemName;
-                string strPath = ((ZenoMobileApp)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.PatRootDataLocation);
+                string strPath = ((ZenoMobileApp)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root);
                 // The pattern also matches sidecar files and longer names that share this prefix,
                 // so any existing file starting with the name forces a suffix. The suffix grows
                 // "name.1", "name.2" and so on until no file starts with the candidate.

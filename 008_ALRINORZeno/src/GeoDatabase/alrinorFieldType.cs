@@ -21,6 +21,10 @@ namespace ALRINOR.Zeno.GeoDatabase
 		alrinorFieldTypeDate = 6,
 		alrinorFieldTypeBlob = 7,
 		alrinorFieldTypeObject = 8,
+		alrinorFieldTypeBool = 9,
+		alrinorFieldTypeHyperLink = 10,
+		alrinorFieldTypeFixed = 11,
+		alrinorFieldTypeMedia = 12,
 		/// <summary>
 		/// Unknown sits at 99, apart from the others, so new types can go after 8.
 		/// </summary>
