@@ -12,16 +12,13 @@ using Android.OS;
 using Android.Widget;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.UserInterface;
 using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.Map;
-using ALRINOR.Zeno.Mobile;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Utilities;
-using ALRINOR.Zeno.ZenoMobile.Fields;
 using log4net;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views;
@@ -912,13 +909,13 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case PositionUsageType.NewPoint:
+        case PositionUsageType.NewPosition:
           return Strings.PosUsageOptionNewPoint;
-        case PositionUsageType.ResetLtp:
+        case PositionUsageType.ResetPosition:
           return Strings.PosUsageOptionReset;
-        case PositionUsageType.VerifyLtp:
+        case PositionUsageType.VerifyPosition:
           return Strings.PosUsageOptionVerify;
-        case PositionUsageType.ImproveLtp:
+        case PositionUsageType.ImprovePosition:
           return Strings.PosUsageOptionImprove;
         default:
           return "not defined";

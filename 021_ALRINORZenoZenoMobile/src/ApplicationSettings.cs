@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.SystemUtilities;
-using ALRINOR.Zeno.ZenoMobile.Localization;
-using ALRINOR.Zeno.AppCore.Localization;
 using System.Reflection;
 
 

@@ -5,7 +5,6 @@ using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.UIControls;
-using ALRINOR.Zeno.SurveySystems;
 using ALRINOR.Zeno.SpatialReferences;
 using LayerExportInfo = ALRINOR.Zeno.ZenoMobile.LayerExportControllerBase.ExportInfo;
 

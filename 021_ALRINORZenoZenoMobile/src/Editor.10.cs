@@ -12,9 +12,6 @@ using ALRINOR.Zeno.Utilities;
 using System.Xml.XPath;
 using System.ComponentModel;
 using Android.Text;
-using ALRINOR.Zeno.Core;
-using Android.Text.Format;
-using DALSurvey.Survey;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -84,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							// passes reuse that graphic, so it is added only once.
 							if (ftNode.Vertex == null)
 							{
-								ftNode.Vertex = new SimpleGraphicObject();
+								ftNode.Vertex = new SimpleGraphicObjectClass();
 
 								ftNode.Vertex.Shape = ptVertex;
 								ftNode.Vertex.ZIndex = iImageIndex;

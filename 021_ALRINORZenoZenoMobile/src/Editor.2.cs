@@ -4,7 +4,6 @@ using System.Json;
 using System.Linq;
 using System.Threading.Tasks;
 
-using ALRINOR.System.Log4Net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.DataSources;
@@ -16,17 +15,12 @@ using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Survey;
 using ALRINOR.Zeno.SurveyDevices;
-using ALRINOR.Zeno.SurveyDevices.Constants;
-using ALRINOR.Zeno.SurveyDevices.PCL;
 using ALRINOR.Zeno.SurveyEngines;
-using ALRINOR.Zeno.SurveySystems;
-using ALRINOR.Zeno.SurveySystems.PCL;
 using ALRINOR.Zeno.Utilities;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Messenger;
 using SQLite.Net;
-using SwipeListViewItem = ALRINOR.Zeno.Framework.SwipeListViewItem;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

@@ -20,14 +20,11 @@ using ALRINOR.Zeno.DataExchange;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GeoDatabase;
-using ALRINOR.Zeno.IO;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.MapRenderEngine;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Survey;
-using ALRINOR.Zeno.SurveyDevices.Geo;
-using ZenoLabelAttribute = ALRINOR.Zeno.UIControls.ZenoLabelAttribute;
 using ALRINOR.Zeno.UIControls;
 
 using Resources = ALRINOR.Zeno.SurveyEngines.Strings;

@@ -192,16 +192,16 @@ namespace ALRINOR.Zeno.ZenoMobile
 	    {
 	        if (m_symLine == null)
 	        {
-	            var symLine = new SimpleLineSymbol();
+	            var symLine = new SimpleLineSymbolClass();
 
-	            IRgbColor red = new RgbColor();
+	            IRgbColor red = new RgbColorClass();
 	            // Full opacity, ARGB order: alpha comes first.
 	            red.SetARGB(255, 0, 255, 255);
 	            symLine.Color = red;
 	            symLine.Width = 7;
 	            symLine.OutlineWidth = 8;
 
-	            m_symLine = symLine;
+	            m_symLine = (ISymbol)symLine;
 	        }
 	        return m_symLine;
 	    }
@@ -210,9 +210,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symActiveLine == null)
 			{
-                var symLine = new SimpleLineSymbol();
+                var symLine = new SimpleLineSymbolClass();
 
-                IRgbColor red = new RgbColor();
+                IRgbColor red = new RgbColorClass();
                 // Same width and outline as the normal line symbol, so only the color
                 // distinguishes the active line.
                 red.SetARGB(255, 25, 225, 0);
@@ -220,7 +220,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 symLine.Width = 7;
                 symLine.OutlineWidth = 8;
 
-                m_symActiveLine = symLine;
+                m_symActiveLine = (ISymbol)symLine;
 			}
 			return m_symActiveLine;
 		}
@@ -229,14 +229,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symFill == null)
 			{
-                var symFill = new SimpleFillSymbol();
+                var symFill = new SimpleFillSymbolClass();
 
-				IRgbColor red = new RgbColor();
+				IRgbColor red = new RgbColorClass();
 				// Alpha 128 makes the fill roughly half transparent, so the map stays visible
 				// under polygons.
 				red.SetARGB(128, 0, 255, 255);
 				symFill.Color = red;
-				m_symFill = symFill;
+				m_symFill = (ISymbol)symFill;
 			}
 			return m_symFill;
 		}
@@ -281,49 +281,49 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                ISymbol pinImageSymbol = null;
 	                switch (PositionSettings.PositionUsage)
 	                {
-	                    case PositionUsageType.eTopo:
-	                        if (m_symActivePin[(int) PositionUsageType.eTopo] == null)
+	                    case PositionUsageType.NewPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.NewPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active,
+	                            var symImage = new ImagePointSymbolClass();
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active,
 	                                "Icons/map_pin_active_new.png");
 	                            // The negative Y offset, scaled by m_dSymbolScaleFactor, shifts
 	                            // the pin image relative to the point. The inactive pin gets no
 	                            // offset.
 	                            symImage.YOffset = -44d*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.eTopo] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.NewPosition] = (ISymbol)symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.eTopo];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.NewPosition];
 	                        break;
 
-	                    case PositionUsageType.ePersistentlyStake:
-	                        if (m_symActivePin[(int) PositionUsageType.ePersistentlyStake] == null)
+	                    case PositionUsageType.ResetPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.ResetPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_reset,
+	                            var symImage = new ImagePointSymbolClass();
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active_reset,
 	                                "Icons/map_pin_active_reset.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.ePersistentlyStake] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.ResetPosition] = (ISymbol)symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.ePersistentlyStake];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.ResetPosition];
 	                        break;
 
-	                    case PositionUsageType.eVerify:
-	                        if (m_symActivePin[(int) PositionUsageType.eVerify] == null)
+	                    case PositionUsageType.VerifyPosition:
+	                        if (m_symActivePin[(int) PositionUsageType.VerifyPosition] == null)
 	                        {
 	                            /* IImageSymbol */
-	                            var symImage = new ImagePointSymbol();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_verify,
+	                            var symImage = new ImagePointSymbolClass();
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active_verify,
 	                                "Icons/map_pin_active_verify.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.eVerify] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.VerifyPosition] = (ISymbol)symImage;
 	                        }
-	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.eVerify];
+	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.VerifyPosition];
 	                        break;
 	                }
 
@@ -333,11 +333,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symInactivePin == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_inactive,
+	                    var symImage = new ImagePointSymbolClass();
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_inactive,
 	                        "Icons/map_pin_inactive.png");
 
-	                    m_symInactivePin = symImage;
+	                    m_symInactivePin = (ISymbol)symImage;
 	                }
 	                return m_symInactivePin;
 	        }
@@ -353,9 +353,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex, "Icons/map_vertex.png");
-	                    m_symVertex = symImage;
+	                    var symImage = new ImagePointSymbolClass();
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_vertex, "Icons/map_vertex.png");
+	                    m_symVertex = (ISymbol)symImage;
 	                }
 	                return m_symVertex;
 
@@ -363,10 +363,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symActiveVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex_active,
+	                    var symImage = new ImagePointSymbolClass();
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_vertex_active,
 	                        "Icons/map_vertex_active.png");
-	                    m_symActiveVertex = symImage;
+	                    m_symActiveVertex = (ISymbol)symImage;
 	                }
 	                return m_symActiveVertex;
 
@@ -374,10 +374,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                if (m_symMovingVertex == null)
 	                {
 	                    /* IImageSymbol */
-	                    var symImage = new ImagePointSymbol();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_move_vertex,
+	                    var symImage = new ImagePointSymbolClass();
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.editor_move_vertex,
 	                        "Icons/editor_move_vertex.png");
-	                    m_symMovingVertex = symImage;
+	                    m_symMovingVertex = (ISymbol)symImage;
 	                }
 	                return m_symMovingVertex;
 	        }
@@ -388,14 +388,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			if (m_symDigitizeVertex == null)
 			{
-                var symImage = new ImagePointSymbol();
-                symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_digitize_point, "Icons/editor_digitize_point.png");
+                var symImage = new ImagePointSymbolClass();
+                symImage.Image = SysUtil.GetImageFile(Resource.Drawable.editor_digitize_point, "Icons/editor_digitize_point.png");
                 // Both offsets scale with m_dSymbolScaleFactor, so the digitizer image stays at
                 // the same position relative to the point on any screen density.
                 symImage.XOffset = -28*m_dSymbolScaleFactor;
                 symImage.YOffset = -36*m_dSymbolScaleFactor;
 				
-                m_symDigitizeVertex = symImage;
+                m_symDigitizeVertex = (ISymbol)symImage;
 			}
 			return m_symDigitizeVertex;
 		}
@@ -506,7 +506,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						new MvxBundle(new Dictionary<string, string>()
 						{
 						    { "AliasName",  "Point" }, 
-						    { "GeometryType", ((int)GeometryType.Point).ToString() } 
+						    { "GeometryType", ((int)alrinorGeometryType.alrinorGeometryPoint).ToString() } 
 						}), 
 						null, 
 						new MvxRequestedBy(MvxRequestedByType.Other));
@@ -526,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     // Parameters[0] is read as the dialog result and Parameters[1]
                                     // as the layer for the new FeatureItem. A missing array counts
                                     // as a cancel.
-                                    if (Parameters == null || (DialogViewResult)Parameters[0] == DialogViewResult.eCancel)
+                                    if (Parameters == null || (DialogViewResult)Parameters[0] == DialogViewResult.Cancel)
                                         ftNewNode = null;
                                     else
                                         ftNewNode.FeatureItems.Add(new FeatureItem(this, cast<ILayer>.obj(Parameters[1]), null));

@@ -6,7 +6,6 @@ using MvvmCross.Plugins.Messenger;
 using System.Collections.Generic;
 using log4net;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.AppCore.FileUtils;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

@@ -6,11 +6,9 @@ using System.Windows.Input;
 using System.Reflection;
 using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.AppCore.Utilities;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;
-using Strings = ALRINOR.Zeno.ZenoMobile.Resources.Strings;
 
 namespace ALRINOR.Zeno.ZenoMobile 
 {

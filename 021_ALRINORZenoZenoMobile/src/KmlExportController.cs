@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using ALRINOR.System.Utilities;
 using ALRINOR.Zeno.AppCore;
 using static ALRINOR.Zeno.AppCore.CompressionEngine;
 using ALRINOR.Zeno.Framework;

@@ -1,7 +1,5 @@
 using System.IO;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Models;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Interfaces;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

@@ -1,12 +1,7 @@
 using System.IO;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Utils;
 using MvvmCross.Core.ViewModels;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Helpers;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.ViewModels;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.CloudStorage;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Models;
-using ALRINOR.Zeno.ZenoMobile.PCL.Core.Interfaces;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

@@ -15,7 +15,6 @@ using ALRINOR.Zeno.GeoDatabase;
 using log4net;
 using MvvmCross.Binding.Attributes;
 using MvvmCross.Core.ViewModels;
-using ALRINOR.Zeno.SurveySystems;
 using System.Drawing;
 using ALRINOR.Zeno.Framework;
 using Color = System.Drawing.Color;

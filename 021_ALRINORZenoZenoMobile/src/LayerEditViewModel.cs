@@ -6,7 +6,6 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Map;
 using MvvmCross.Core.ViewModels;
 using System.Reflection;
-using ALRINOR.Zeno.AppCore.FileUtils;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

@@ -1,6 +1,5 @@
 using ALRINOR.Zeno.CloudStorage;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.SdfEngine;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform.Core;
 using System.IO;

@@ -1,7 +1,6 @@
 using log4net;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Map;
-using ALRINOR.Zeno.SurveyDevices.PCL;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Core.Views;

@@ -204,7 +204,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         // The same point object is reused and filled by Project. Anyone who holds
                         // a CurrentPosition reference will see it change in place.
-                        m_currentPosition = m_currentPosition ?? new Point();
+                        m_currentPosition = m_currentPosition ?? new PointClass();
 
 						lock(m_geometrySync)
 	                    {
@@ -883,7 +883,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        ptCurrent.ComputeDirectionAndDistance(ptTarget, out dirTest, out distTest);
 
                             //Extend the line to draw segment from target computer position with angle
-                            m_PtOnLine = m_PtOnLine ?? new Point();
+                            m_PtOnLine = m_PtOnLine ?? new PointClass();
 							double distAlong;
 							double distToSegment;
 	                        activeLayer.ComputePointPerpendicular(ptCurrent, alrinorSegmentExtensionType.alrinorExtendBoth, out distAlong,
@@ -1025,7 +1025,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     ICurve curve = cast<ICurve>.obj(line);
                     if (null != curve && null != CurrentPosition)
                     {
-						m_perpendicularPoint = m_perpendicularPoint ?? new Point();
+						m_perpendicularPoint = m_perpendicularPoint ?? new PointClass();
 						double dist, distToSegment;
 						lock(m_geometrySync) {
 							curve.ComputePointPerpendicular(CurrentPosition, alrinorSegmentExtensionType.alrinorExtendBoth, out dist,
@@ -1109,7 +1109,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // current time.
                         m_lastworked = DateTime.MaxValue;
 
-						m_perpendicularPoint = m_perpendicularPoint ?? new Point();
+						m_perpendicularPoint = m_perpendicularPoint ?? new PointClass();
 
                         var featureCurve = m_featureObject == null
                             ? null

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using log4net;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Gui.Core;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;

@@ -8,7 +8,6 @@ using ALRINOR.Zeno.Framework;
 
 using Android.Graphics;
 
-using ALRINOR.Zeno.SurveyEngines.CrossSection;
 using ALRINOR.Zeno.SurveyDevices;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform;

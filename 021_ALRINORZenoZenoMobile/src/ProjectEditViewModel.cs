@@ -6,7 +6,6 @@ using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.MapGraphics;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.GeoDatabase;

@@ -7,7 +7,6 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.SystemUtilities;
 using log4net;
 using SystemUtilities = ALRINOR.SystemUtilities;
-using ZENO.ObjectRelationalMapping.Repository;
 using System.Reflection;
 using File = System.IO.File;
 

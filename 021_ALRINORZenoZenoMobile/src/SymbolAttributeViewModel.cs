@@ -1,7 +1,6 @@
 using Android.Graphics;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;
-using ALRINOR.Zeno.ZenoMobile.PCL.Controls;
 using MvvmCross.Core.ViewModels;
 using System;
 using System.Windows.Input;

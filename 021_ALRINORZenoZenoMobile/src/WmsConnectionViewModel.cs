@@ -7,8 +7,6 @@ using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Utilities;
 using MvvmCross.Core.ViewModels;
-using static ALRINOR.Zeno.AppCore.LoggerProvider;
-using static ALRINOR.Zeno.AppCore.PoorMansMixins;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

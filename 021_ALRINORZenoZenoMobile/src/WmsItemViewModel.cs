@@ -4,7 +4,6 @@ using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.Geometry;
-using ALRINOR.Zeno.Tracing;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.Zeno.Framework;
 

@@ -12,8 +12,6 @@ using ALRINOR.Zeno.Utilities;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Platform;
-using static ALRINOR.Zeno.AppCore.LoggerProvider;
-using static ALRINOR.Zeno.AppCore.PoorMansMixins;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

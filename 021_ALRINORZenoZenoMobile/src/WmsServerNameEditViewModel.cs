@@ -13,7 +13,6 @@ using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.System.Helpers;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
