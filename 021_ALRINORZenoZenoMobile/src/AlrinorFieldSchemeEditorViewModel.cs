@@ -159,11 +159,11 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_featureField.Length = length;
             m_featureField.Type = fieldType;
             // check if we need a new dateTime domain
-            IDateTimeDomain dateTimeDomain = m_featureField.Domain != null && m_featureField.Domain is IDateTimeDomain ? m_featureField.Domain as IDateTimeDomain : new DateTimeDomainClass();
+            IDateTimeDomain dateTimeDomain = m_featureField.Domain != null && trycast<IDateTimeDomain>.obj(m_featureField.Domain) ? cast<IDateTimeDomain>.obj(m_featureField.Domain) : new DateTimeDomainClass();
             // Throws if no format is selected; the Apply command catches and logs it, and the
             // dialog stays open.
             dateTimeDomain.Type = TimeFormatViewModel.SelectedFormat.Value;
-            m_featureField.Domain = dateTimeDomain;
+            m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)dateTimeDomain;
             return true;
         }
 
@@ -271,7 +271,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_featureField.Type = alrinorFieldType.alrinorFieldTypeString;
 
             IListDomain listDomain = new ListDomainClass();
-            m_featureField.Domain = listDomain;
+            m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
             listDomain.Type = IsMultiSelect ? alrinorListDomainType.alrinorListDomainTypeMultiSelect : alrinorListDomainType.alrinorListDomainTypeSingleSelect;
             foreach (var item in m_listItems)
@@ -282,7 +282,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     continue;
                 listDomain.AddItem(item.Text, item.Text);
             }
-            m_featureField.Domain = listDomain;
+            m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
             m_featureField.DefaultValue = DefaultValue;
 
             return true;
@@ -506,7 +506,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             numericDomain.MinValue = MinValue;
             numericDomain.MaxValue = MaxValue;
 
-            m_featureField.Domain = numericDomain;
+            m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)numericDomain;
             m_featureField.DefaultValue = DefaultValue;
 
             return true;
@@ -574,7 +574,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // The field was just replaced, so this always creates a new ContentDomainClass.
             IContentDomain listDomain = m_featureField.Domain != null && m_featureField.Domain is IContentDomain ? (IContentDomain)m_featureField.Domain : new ContentDomainClass();
             listDomain.Type = alrinorContentDomainType.alrinorContentDomainImage;
-            m_featureField.Domain = listDomain;
+            m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
             return true;
         }

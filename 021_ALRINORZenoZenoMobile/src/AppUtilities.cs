@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           // Rich text, URL, video and audio content has no editor, so null is returned. Any other
           // content type falls back to a text editor.
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorRichText:
             case alrinorContentDomainType.alrinorUrl:
@@ -561,7 +561,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           case alrinorDomainType.alrinorDateTime:
             return FeatureAttributeType.DateTime;
           case alrinorDomainType.alrinorContent:
-            var contentDomain = field.Domain as IContentDomain;
+            var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
               case alrinorContentDomainType.alrinorRichText:
@@ -1176,7 +1176,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
           IFields fields = ftClassNew.Fields;
-          ITable table = ftClassNew;
+          ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
           for (int i = 0; i < fields.NumFields; i++)
@@ -1299,8 +1299,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorImage
-            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorVideo)
+          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorImage
+            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorVideo)
           {
             indices.Add(i);
           }
@@ -1314,7 +1314,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           var field = table.Fields.GetField(index);
           string path = "";
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorImage:
               path = project.GetPath(ProjectPathType.Images);

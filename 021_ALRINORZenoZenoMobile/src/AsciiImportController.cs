@@ -272,7 +272,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var featureLayer = new Map.ShapefileLayerClass();
                 featureLayer.FeatureClass = featureClass;
                 featureLayer.Name = featureClassName;
-                return featureLayer;
+                return (global::ALRINOR.Zeno.Map.IFeatureLayer)featureLayer;
             }
 
             private string GetTableName()

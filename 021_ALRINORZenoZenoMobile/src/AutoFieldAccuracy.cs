@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             UnitTypeViewModel = new UnitSelectionViewModel(UnitSelectionViewModel.UnitType.Linear);
             UnitTypeViewModel.Load(Field);
 
-            var autofield = Field as IAutoAccuracyField;
+            var autofield = cast<IAutoAccuracyField>.obj(Field);
             // For an existing accuracy field the stored type replaces the default; an unlisted
             // type leaves SelectedFormat null and Save would then throw.
             if(autofield != null)

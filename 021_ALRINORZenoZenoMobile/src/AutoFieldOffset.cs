@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             UnitTypeViewModel = new UnitSelectionViewModel(UnitSelectionViewModel.UnitType.Linear);
             UnitTypeViewModel.Load(Field);
 
-            var autofield = Field as IAutoOffsetField;
+            var autofield = cast<IAutoOffsetField>.obj(Field);
             // For an existing offset field the stored type replaces the default; a type missing
             // from the list leaves SelectedType null and Save would then throw.
             if (autofield != null)

@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         public AutoFieldViewModelBase(IField fld)
         {
             // An existing auto field is edited in place, so Save returns that same object.
-            if ((m_AutoField = fld as IAutoField) != null)
+            if ((m_AutoField = cast<IAutoField>.obj(fld)) != null)
             {
                 m_Field = (IField)m_AutoField;
                 return;

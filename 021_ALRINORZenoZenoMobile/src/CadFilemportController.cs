@@ -152,9 +152,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // A geographic system picked by the user is wrapped in a Mercator
                         // projection before it is assigned to the drawings, in the same way as the
                         // project default offered in the dialog.
-                        if (m_spatialRefSelected as IGeographicCoordinateSystem != null)
+                        if (cast<IGeographicCoordinateSystem>.obj(m_spatialRefSelected) != null)
                         {
-                            m_spatialRefSelected = CreateProjectedCoordinateSystem(m_spatialRefSelected as IGeographicCoordinateSystem);
+                            m_spatialRefSelected = CreateProjectedCoordinateSystem(cast<IGeographicCoordinateSystem>.obj(m_spatialRefSelected));
                         }
                     }
                     m_datumTrFSelected = parameters[2] as IDatumTransformation;
@@ -172,7 +172,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     IMap map = m_app.Map;
                     m_lstImportedFiles = new List<string>();
-                    IWorkspaceFactory workspaceFactory = new AutoCADWorkspaceFactoryClass();
+                    IWorkspaceFactory workspaceFactory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new AutoCADWorkspaceFactoryClass();
                     string[] arrSelectedFiles = m_arrSelectedFiles;
                     int i = 0;
                     while (i < arrSelectedFiles.Length)
@@ -242,9 +242,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             ISpatialReferenceFactory spatialReferenceFactory = new SpatialReferenceFactoryClass();
             // A geographic project system is offered as a Mercator projection on it, matching what
             // OnNotificationMessage applies to a geographic choice.
-            if (project.SpatialReference as IGeographicCoordinateSystem != null)
+            if (cast<IGeographicCoordinateSystem>.obj(project.SpatialReference) != null)
             {
-                sr = spatialReferenceFactory.SaveSpatialReferenceToString(CreateProjectedCoordinateSystem(project.SpatialReference as IGeographicCoordinateSystem));
+                sr = spatialReferenceFactory.SaveSpatialReferenceToString(CreateProjectedCoordinateSystem(cast<IGeographicCoordinateSystem>.obj(project.SpatialReference)));
             }
             else
             {

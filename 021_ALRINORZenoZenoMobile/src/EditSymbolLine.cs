@@ -256,7 +256,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					// Here SymbolStyle is the pattern value itself, not a list index as in the
 					// base picker.
 					this.lineSymbol.Pattern = m_symblPickerDialog.ChosenSymbol.SymbolStyle;
-					this.Symbol = lineSymbol;
+					this.Symbol = (global::ALRINOR.Zeno.Map.ISymbol)lineSymbol;
 					UpdateSymbolOfAttribute();
                 }
             }

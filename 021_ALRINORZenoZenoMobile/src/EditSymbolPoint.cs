@@ -381,7 +381,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         pointSymbol.Style = temp;
                         pointSymbol.OutlineColor = new RgbColorClass() { Alpha = System.Drawing.Color.Black.A, Red = System.Drawing.Color.Black.R, Green = System.Drawing.Color.Black.G, Blue = System.Drawing.Color.Black.B };
-                        Symbol = pointSymbol;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)pointSymbol;
 
                         m_symbolMonochromeImage = null;
                     }
@@ -405,7 +405,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
 
                         pointSymbol.Style = temp;
-                        Symbol = pointSymbol;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)pointSymbol;
 
                         m_symbolMonochromeImage = null;
                     }
@@ -454,7 +454,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // Clearing pointSymbol makes later pickers take the icon branches.
                         pointSymbol = null;
-                        Symbol = m_symbolMonochromeImage;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)m_symbolMonochromeImage;
                         
                     }
 

@@ -257,7 +257,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                // that.
 	                polygonSymbol.Style = (alrinorFillSymbolStyle) m_symblPickerDialog.ChosenSymbol.SymbolStyle;
 	                // Symbol is reassigned so the base class picks up the changed style.
-	                Symbol = polygonSymbol;
+	                Symbol = (global::ALRINOR.Zeno.Map.ISymbol)polygonSymbol;
 	                UpdateSymbolOfAttribute();
 	            }
 	        }

@@ -97,7 +97,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // still replaced.
                                 double xEpsilon = double.MaxValue;
                                 double yEpsilon = double.MaxValue;
-								IPoint ptNodeVertex = ftNode.Vertex.Shape as IPoint;
+								IPoint ptNodeVertex = cast<IPoint>.obj(ftNode.Vertex.Shape);
 								// A tolerance of zero turns off the coordinate comparison, so
 								// bUpdatePosition stays true.
 								if (ptNodeVertex != null && SurveyData.Params.UpdatingVertexToleranceForMap != 0)
@@ -160,21 +160,21 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// </summary>
 			private IObjectClass	GetObjectClass()
 			{
-				IFeatureLayer ftLayer = Layer as IFeatureLayer;
+				IFeatureLayer ftLayer = cast<IFeatureLayer>.obj(Layer);
 				if (ftLayer != null)
 				{
 					return (IObjectClass)ftLayer.FeatureClass;
 				}
 				else
 				{
-					ICadLayer cadLayer = Layer as ICadLayer;
+					ICadLayer cadLayer = cast<ICadLayer>.obj(Layer);
 					if (cadLayer != null)
 					{
 						return cadLayer.ObjectClass;
 					}
 					else
 					{
-						IVirtualCadLayer vCadLayer = Layer as IVirtualCadLayer;
+						IVirtualCadLayer vCadLayer = cast<IVirtualCadLayer>.obj(Layer);
 						if (vCadLayer != null)
 						{
 							return vCadLayer.ObjectClass;
@@ -190,24 +190,24 @@ namespace ALRINOR.Zeno.ZenoMobile
 			/// </summary>
 			private ISpatialReference GetSpatialReferenceFromLayer()
 			{
-				IFeatureLayer ftLayer = Layer as IFeatureLayer;
+				IFeatureLayer ftLayer = cast<IFeatureLayer>.obj(Layer);
 				if (ftLayer != null)
 				{
-					return (ftLayer.FeatureClass as IGeoDataset).SpatialReference;
+					return (cast<IGeoDataset>.obj(ftLayer.FeatureClass)).SpatialReference;
 				}
 				else
 				{
-					ICadLayer cadLayer = Layer as ICadLayer;
+					ICadLayer cadLayer = cast<ICadLayer>.obj(Layer);
 					if (cadLayer != null)
 					{
-						return (cadLayer.Workspace as IGeoDataset).SpatialReference;
+						return (cast<IGeoDataset>.obj(cadLayer.Workspace)).SpatialReference;
 					}
 					else
 					{
-						IVirtualCadLayer vCadLayer = Layer as IVirtualCadLayer;
+						IVirtualCadLayer vCadLayer = cast<IVirtualCadLayer>.obj(Layer);
 						if (vCadLayer != null)
 						{
-							return (vCadLayer.Workspace as IGeoDataset).SpatialReference;
+							return (cast<IGeoDataset>.obj(vCadLayer.Workspace)).SpatialReference;
 						}
 					}
 				}
@@ -399,7 +399,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     {
                                         FeatureItem item = lstItems[iItem];
                                         IGeometry geometry = AppCore.AppUtilities.GetShape(item.Feature, null, null);
-                                        IPointCollection pts = geometry as IPointCollection;
+                                        IPointCollection pts = cast<IPointCollection>.obj(geometry);
                                         // A position that equals the active vertex, or the next
                                         // vertex in the insert direction, is not added again. This
                                         // stops duplicate consecutive vertices.

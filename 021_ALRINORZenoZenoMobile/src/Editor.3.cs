@@ -44,7 +44,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (value is IFeatureLayer)
                     {
                         lyrFt = value as IFeatureLayer;
-                        lyr = lyrFt as ILayer;
+                        lyr = cast<ILayer>.obj(lyrFt);
                     }
                     else if (typeof(Int32[]) == value.GetType())
                     {
@@ -60,7 +60,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     FeatureItem newItem = null;
 
-                    IFeatureLayer lyrFtItem = lyr as IFeatureLayer;
+                    IFeatureLayer lyrFtItem = cast<IFeatureLayer>.obj(lyr);
                     if (null != lyrFtItem)
                     {
                         switch (lyrFtItem.FeatureClass.ShapeType)
@@ -123,7 +123,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             newItem.AddPosition(pt, SelectedNode, SelectedNode.GetLinkedSurveyPoint()); 
                             // The vertex is removed from the feature that was selected before,
                             // because its position now belongs to newItem.
-                            DeleteActiveVertex(SelectedItem.Feature as IFeatureObject);
+                            DeleteActiveVertex(cast<IFeatureObject>.obj(SelectedItem.Feature));
 
                             if (nPinIndices != null)
                             {
@@ -176,7 +176,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             for (int i = m_map.NumLayers - 1; i >= 0; i--)
             {
                 var lyr = m_map.GetLayer(i);
-                var lyrFt = lyr as IFeatureLayer;
+                var lyrFt = cast<IFeatureLayer>.obj(lyr);
 
                 if (null != lyrFt)
                 {
@@ -216,7 +216,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         for (int j = 0; j < pinIndices.Count(); j++)
                         {
                             //Do not list the features already linked with the surveypoint, if any
-                            var ft = (m_ftManager.PinnedNodes[pinIndices[j][0]].FeatureItems[pinIndices[j][1]].Feature) as IFeatureObject;
+                            var ft = cast<IFeatureObject>.obj((m_ftManager.PinnedNodes[pinIndices[j][0]].FeatureItems[pinIndices[j][1]].Feature));
                             // Features with ObjId -1 are left out of the list, as are features
                             // already on the selected node.
                             if (null != ft && ft.ObjId != -1)
@@ -464,15 +464,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // regardless of where the active index sits in the feature.
                                 nPreviewVertexIndex = 1;
                                 preview = item.PolygonPreview;
-                                pptCol = preview.Shape as IPointCollection;
+                                pptCol = cast<IPointCollection>.obj(preview.Shape);
                             }
                         }
                         else
                         {
-                            preview = item.FeaturePreview as ISimpleGraphicObject;
+                            preview = cast<ISimpleGraphicObject>.obj(item.FeaturePreview);
                             if (null != preview)
                             {
-                                pptCol = preview.Shape as IPointCollection;
+                                pptCol = cast<IPointCollection>.obj(preview.Shape);
                                 // The line preview holds the live point only when it has one more
                                 // vertex than the stored shape; then that vertex sits before or
                                 // after the active index depending on InsertBefore. Example:
@@ -654,7 +654,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         //Fix for SET-3655 after calling SetMetaDataValues(), the shape object is updated in the row object but is not reflected in the actual row cache defined in the row object that is updated during the save of the row object.
                         //As a result, after meta data values are set, the point shape object is restored back to old shape object when row is saved.
                         ALRINOR.Zeno.AppCore.AppUtilities.SetShape(item.Feature, ALRINOR.Zeno.AppCore.AppUtilities.GetShape(item.Feature));
-                        (item.Feature as IRow).Save();
+                        (cast<IRow>.obj(item.Feature)).Save();
                     }
                     ClearMeasuredValues();
                     InvokeOnActivePositionChanged();
@@ -773,7 +773,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The scan stops as soon as the pin itself is hit.
                 while ((null != (obj = objCursor.NextObject())) && (false == bSelPin))
                 {
-                    var vtx = obj as ISimpleGraphicObject;
+                    var vtx = cast<ISimpleGraphicObject>.obj(obj);
                     if (null != vtx)
                     {
                         if (vtx == pin || vtx == active)

@@ -221,7 +221,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             if (!m_bModifyNewPoint)
             {
-                IFeatureObject feature = ftObj as IFeatureObject;
+                IFeatureObject feature = cast<IFeatureObject>.obj(ftObj);
                 if (feature != null)
                 {
                     DeleteActiveVertex(feature);
@@ -515,7 +515,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return;
             }
-            ILayer ptVerificationLayer = m_PointVerificationLayer;
+            ILayer ptVerificationLayer = (global::ALRINOR.Zeno.Map.ILayer)m_PointVerificationLayer;
 
             // A search distance of 0 finds only features that have a vertex exactly at pt.
             var fc = SearchFeatures(map, pt, 0.0);
@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (fc != null && m_PointVerificationLayer != null)
                 {
-                    ILayer ptVerificationLayer = m_PointVerificationLayer;
+                    ILayer ptVerificationLayer = (global::ALRINOR.Zeno.Map.ILayer)m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
                         if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))

@@ -230,7 +230,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 var ftItems = ftHistory[iNode].FeatureItems;
                                 for (int iItem = 0; iItem < ftItems.Count && bSinglePoints; iItem++)
                                 {
-                                    var ftItem = ftItems[iItem].Feature as IFeatureObject;
+                                    var ftItem = cast<IFeatureObject>.obj(ftItems[iItem].Feature);
                                     if (ftItem != null)
                                     {
                                         // FindFeature returns a negative index when the feature is
@@ -639,7 +639,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         int iActiveIndex = ftItem.Nodes.FindIndex(x => x == SelectedNode);
 
                                         //  Vertex must belong to the feature item
-                                        var feature = ftItem.FeaturePreview as ISimpleGraphicObject;
+                                        var feature = cast<ISimpleGraphicObject>.obj(ftItem.FeaturePreview);
                                         // Items the selected node is not a vertex of are left
                                         // unchanged.
                                         if (iActiveIndex < 0 || feature == null)
@@ -703,7 +703,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             }
                                         }
 
-                                        IGeometry geoPreview = ptCol;
+                                        IGeometry geoPreview = (global::ALRINOR.Zeno.Geometry.IGeometry)ptCol;
 
                                         feature.Shape = geoPreview;
 

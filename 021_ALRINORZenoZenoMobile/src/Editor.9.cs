@@ -97,7 +97,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             IGeometry shp = AppCore.AppUtilities.GetShape(item.Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
-                                qty = shp as IPositionQuality;
+                                qty = cast<IPositionQuality>.obj(shp);
                             }
                             else
                             {
@@ -161,37 +161,37 @@ namespace ALRINOR.Zeno.ZenoMobile
                     geomDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
                     IFields flds = new FieldsClass();
 
-                    IField fld = new AutoOffsetFieldClass();
+                    IField fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dX";
                     fld.AliasName = Strings.OffsetFieldDeltaX;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaEasting;
                     flds.AddField(fld);
 
-                    fld = new AutoOffsetFieldClass();
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dY";
                     fld.AliasName = Strings.OffsetFieldDeltaY;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaNorthing;
                     flds.AddField(fld);
 
-                    fld = new AutoOffsetFieldClass();
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dZ";
                     fld.AliasName = Strings.OffsetFieldDeltaZ;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaHeight;
                     flds.AddField(fld);
 
-                    fld = new AutoAccuracyFieldClass();
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevHgt";
                     fld.AliasName = Strings.StdDevFieldHgt;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevHeight;
                     flds.AddField(fld);
 
-                    fld = new AutoAccuracyFieldClass();
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevPos";
                     fld.AliasName = Strings.StdDevFieldPos;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevPosition;
                     flds.AddField(fld);
 
-                    fld = new AutoDateFieldClass();
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoDateFieldClass();
                     fld.Name = "Date";
                     fld.AliasName = Strings.ModDateField;
                     ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorObjectModEventModified;
@@ -209,7 +209,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     lyrPV = new PointVerificationLayerClass();
                     IFeatureLayer feaLyr = (IFeatureLayer)lyrPV;
                     feaLyr.Name = Strings.PointVerificationLayerName;
-                    IWorkspaceFactory wsFtr = new ShapefileWorkspaceFactoryClass();
+                    IWorkspaceFactory wsFtr = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
                         ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
                     // The point verification layer is a shapefile in the project folder, named
@@ -222,7 +222,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     clrRed.SetARGB(0xff, 0xff, 0x00, 0x00);
                     sym.Size = 12;
                     sym.Color = clrRed;
-                    feaLyr.Symbol = sym;
+                    feaLyr.Symbol = (global::ALRINOR.Zeno.Map.ISymbol)sym;
                 }
                 catch (Exception x)
                 {
@@ -239,7 +239,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
-                    IAutoOffsetField fldAutoOffset = fld as IAutoOffsetField;
+                    IAutoOffsetField fldAutoOffset = cast<IAutoOffsetField>.obj(fld);
                     if (fldAutoOffset != null)
                     {
                         IScalarReference unit = fld.Unit;
@@ -341,7 +341,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             IGeometry shp = AppCore.AppUtilities.GetShape(Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
-                                pt = shp as IPoint;
+                                pt = cast<IPoint>.obj(shp);
                             else
                                 pt = ((IPointCollection)shp).get_Point(m_nActiveIndex);
                         }
@@ -388,7 +388,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             public bool IsVerifiedPointFeature()
             {
-                return m_PointVerificationLayer != null && m_PointVerificationLayer == Layer as IFeatureLayer;
+                return m_PointVerificationLayer != null && m_PointVerificationLayer == cast<IFeatureLayer>.obj(Layer);
             }
 
             public List<FeatureNode> Nodes
@@ -409,7 +409,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             /// </summary>
             public IObject CreateObject()
             {
-                IFeatureLayer flyr = Layer as IFeatureLayer;
+                IFeatureLayer flyr = cast<IFeatureLayer>.obj(Layer);
                 if (flyr == null)
                     throw new Exception("CreateObject supported on feature layer only!");
                 IFeatureObject fto = flyr.FeatureClass.CreateFeature();
@@ -420,13 +420,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             public alrinorGeometryType GetShapeTypeFromLayer()
             {
-                IFeatureLayer flyr = Layer as IFeatureLayer;
+                IFeatureLayer flyr = cast<IFeatureLayer>.obj(Layer);
                 if (flyr != null)
                     return flyr.FeatureClass.ShapeType;
-                ICadLayer clyr = Layer as ICadLayer;
+                ICadLayer clyr = cast<ICadLayer>.obj(Layer);
                 if (clyr != null)
                     return AppCore.AppUtilities.GetShapeType(clyr.ObjectClass);
-                IVirtualCadLayer vlyr = Layer as IVirtualCadLayer;
+                IVirtualCadLayer vlyr = cast<IVirtualCadLayer>.obj(Layer);
                 if (vlyr != null)
                     return AppCore.AppUtilities.GetShapeType(vlyr.ObjectClass);
                 return alrinorGeometryType.alrinorGeometryUnknown;
@@ -500,7 +500,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     alias = Encoding.Unicode.GetString(bytes, 0, nUniSize);
                     foreach (var lyr in lyrs)
                     {
-                        IFeatureLayer fly = lyr as IFeatureLayer;
+                        IFeatureLayer fly = cast<IFeatureLayer>.obj(lyr);
                         // The layer is matched on the dataset name of its feature class, the same
                         // value Save wrote, and not on the layer's display name.
                         if (fly != null && ((IDataset)fly.FeatureClass).Name == alias)
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = AppCore.AppUtilities.GetShape(Feature) as IPointCollection;
+                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed

@@ -59,7 +59,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							// null.
 							ptcollShape = (eType == alrinorGeometryType.alrinorGeometryPolyline) ?
 								(IPointCollection)new PolylineClass() : (IPointCollection)new PolygonClass();
-							IGeometry geom = ptcollShape as IGeometry;
+							IGeometry geom = cast<IGeometry>.obj(ptcollShape);
 							geom.SpatialReference = this.GetSpatialReferenceFromLayer();
 							AppCore.AppUtilities.SetShape(ftFeature, geom);
 						}
@@ -90,7 +90,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// For parts of 3 and 4 points and active index 5, the part is 1, start 3
 						// and end 6.
 						int nPartIndex, nStartPt, nEndPt;
-						GetGeometryPartInfo(ptcollShape as IGeometry,
+						GetGeometryPartInfo(cast<IGeometry>.obj(ptcollShape),
 							this.m_nActiveIndex, out nPartIndex, out nStartPt, out nEndPt);
 						// When the active vertex is the last of its part, the point is appended to
 						// that part rather than inserted by global index, so it stays in the same
@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						if (this.m_nActiveIndex >= nEndPt)
 						{
 							int nActNdx = this.m_nActiveIndex + 1;
-							((ptcollShape as IGeometryCollection).get_Geometry(nPartIndex) as IPointCollection).AddPoint(pt);
+							((cast<IGeometryCollection>.obj(ptcollShape))cast<IPointCollection>.obj(.get_Geometry(nPartIndex))).AddPoint(pt);
 							if (nActNdx >= this.m_lstNodes.Count())
 								this.m_lstNodes.Add(ftNode);
 							else
@@ -116,7 +116,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							ptcollShape.InsertPoint(nActNdx, pt);
 							this.m_lstNodes.Insert(nActNdx, ftNode);
 						}
-						AppCore.AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
+						AppCore.AppUtilities.SetShape(ftFeature, cast<IGeometry>.obj(ptcollShape));
 						// After an insert-after, the active index moves onto the new vertex. With
 						// InsertBefore it stays put and so already points at the new vertex. It
 						// never moves past the last node.
@@ -199,7 +199,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								throw new Exception("Could not update active vertex. Active index is invalid.");
 							ptcollShape.UpdatePoint(this.m_nActiveIndex, pt);
 						}
-						AppCore.AppUtilities.SetShape(ftFeature, ptcollShape as IGeometry);
+						AppCore.AppUtilities.SetShape(ftFeature, cast<IGeometry>.obj(ptcollShape));
 						break;
 				}
 				if (ftFeature != null)
@@ -319,8 +319,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 					IGeometry shape = AppCore.AppUtilities.GetShape(this.Feature, null, null);
 					FeatureNode ftSelNode = Editor.m_ftManager.ActiveNode;
 
-					IPointCollection ptcShape = shape as IPointCollection;
-					IPointCollection ptcShapePreview = shapePreview as IPointCollection;
+					IPointCollection ptcShape = cast<IPointCollection>.obj(shape);
+					IPointCollection ptcShapePreview = cast<IPointCollection>.obj(shapePreview);
 
 					int nNumGeoms = GetGeometryPartInfo(shape, nActiveIndex, out nPart, out nStart, out nEnd);
 					int nOtherPtIndex = nActiveIndex;
@@ -371,15 +371,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						IPoint pt0 = ptcShapePreview.get_Point(nActiveIndex);
 						IPoint pt1 = ptcShapePreview.get_Point(nOtherPtIndex);
-						ISimpleGraphicObject sgo = this.m_gobjInsertionLine as ISimpleGraphicObject;
-						IPointCollection ptc = sgo.Shape as IPointCollection;
+						ISimpleGraphicObject sgo = cast<ISimpleGraphicObject>.obj(this.m_gobjInsertionLine);
+						IPointCollection ptc = cast<IPointCollection>.obj(sgo.Shape);
 						// Only reassigning the shape when an end point changed avoids needless
 						// redraws. The check compares references, not coordinates.
 						if ((pt0 != ptc.get_Point(0)) || (pt1 != ptc.get_Point(1)))
 						{
 							ptc.UpdatePoint(0, pt0);
 							ptc.UpdatePoint(1, pt1);
-							sgo.Shape = ptc;
+							sgo.Shape = (global::ALRINOR.Zeno.Geometry.IGeometry)ptc;
 						}
 					}
 					else
@@ -389,7 +389,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						IPoint ptOther = ptcShapePreview.get_Point(nOtherPtIndex);
 						ISimpleGraphicObject sgo = new SimpleGraphicObjectClass();
 						geom.SpatialReference = shape.SpatialReference;
-						IPointCollection ptc = geom as IPointCollection;
+						IPointCollection ptc = cast<IPointCollection>.obj(geom);
 						ptc.AddPoint(ptActive);
 						ptc.AddPoint(ptOther);
 						sgo.Shape = geom;
@@ -415,7 +415,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					List<int> lstIDs = CompareGeometries(AppCore.AppUtilities.GetShape(
 						 this.Feature, null, null) as IPointCollection,
-						 AppCore.AppUtilities.GetShape(obj, null, null) as IPointCollection);
+						 cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(obj, null, null)));
 					int nSelPosNdx = -1;
 					if (this.Feature != null)
 					{
@@ -517,7 +517,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             if ((ptCurrentPos != null) && this.IsFeaturePreviewVisible())
                                 if ((this.m_nActiveIndex == nEnd) && (!this.InsertBefore))
-                                    ((ptcPreview as IGeometryCollection).get_Geometry(nPart) as IPointCollection).AddPoint(ptCurrentPos);
+                                    ((cast<IGeometryCollection>.obj(ptcPreview))cast<IPointCollection>.obj(.get_Geometry(nPart))).AddPoint(ptCurrentPos);
                                 else
                                     ptcPreview.InsertPoint((this.InsertBefore ? this.m_nActiveIndex :
                                         this.m_nActiveIndex + 1), ptCurrentPos);
@@ -566,7 +566,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     if (this.m_gobjPolygonPreview != null)
                                     {
                                         shapePoly = this.m_gobjPolygonPreview.Shape as IGeometry;
-                                        IPointCollection ptcShapePoly = shapePoly as IPointCollection;
+                                        IPointCollection ptcShapePoly = cast<IPointCollection>.obj(shapePoly);
                                         // The cached preview always holds three points in this
                                         // order: active vertex, live position, neighbouring
                                         // vertex.
@@ -578,7 +578,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     {
                                         shapePoly = bPointIsLine ? (IGeometry)new PolylineClass() : (IGeometry)new PolygonClass();
                                         shapePoly.SpatialReference = geomPreview.SpatialReference;
-                                        IPointCollection ptcShapePoly = shapePoly as IPointCollection;
+                                        IPointCollection ptcShapePoly = cast<IPointCollection>.obj(shapePoly);
                                         ptcShapePoly.AddPoint(ptcShape.get_Point(this.m_nActiveIndex));
                                         ptcShapePoly.AddPoint(ptCurrentPos);
                                         ptcShapePoly.AddPoint(ptcShape.get_Point(nOtherPt));
@@ -595,7 +595,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     this.UpdateActiveSegment(geomPreview);
                     if (this.m_gobjFeaturePreview != null)
                     {
-                        (this.m_gobjFeaturePreview as ISimpleGraphicObject).Shape = geomPreview;
+                        (cast<ISimpleGraphicObject>.obj(this.m_gobjFeaturePreview)).Shape = geomPreview;
                         this.UpdateVertexPreview(ptcShape);
                     }
                     else

@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 Field.Type = alrinorFieldType.alrinorFieldTypeHyperLink;
                 IContentDomain Domain = new ContentDomainClass();
                 Domain.Type = alrinorContentDomainType.alrinorContentDomainTypePicture;
-                Field.Domain = Domain;
+                Field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)Domain;
                 fields.AddField(Field);
 
                 switch ((alrinorGeometryType)(m_itemGeometryType.Value))
@@ -505,7 +505,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Uses the database name as the table name and the alias as the layer name.
                 m_featureCls = m_featureWksp.CreateFeatureClass(m_strDbName, geoDef, fields);
 
-                m_layer = new ShapefileLayerClass();
+                m_layer = (global::ALRINOR.Zeno.Map.ILayer)new ShapefileLayerClass();
                 ((IFeatureLayer)m_layer).FeatureClass = m_featureCls;
                 m_layer.Name = m_strAliasName;
                 int[,] positions = AppUtilities.GetFeatureLayerPositions(m_map);

@@ -154,7 +154,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (m_manuallyTyped == false && m_featureClass is IDataset)
                 {
 	                DatabaseName = value == string.Empty ? string.Empty : 
-                        ((m_featureClass as IDataset).Workspace as IWorkspaceValidator).GenerateFieldName(value);
+                        ((cast<IDataset>.obj(m_featureClass))cast<IWorkspaceValidator>.obj(.Workspace)).GenerateFieldName(value);
                     m_manuallyTyped = false;
                 }
             }
@@ -355,7 +355,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     m_featureClass.UpdateField(m_fieldIndex, m_storedFeatureField);
                 }
 
-                var autoField = m_storedFeatureField as IAutoField;
+                var autoField = cast<IAutoField>.obj(m_storedFeatureField);
                 if (autoField != null)
                 {
                     switch (autoField.Type)
@@ -365,7 +365,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // column gets filled for existing rows.
                         case alrinorAutoFieldType.FIELD_SHAPE_AREA:
                         case alrinorAutoFieldType.FIELD_SHAPE_LENGTH:
-                            var featureClass = m_featureClass as IFeatureClass;
+                            var featureClass = cast<IFeatureClass>.obj(m_featureClass);
                             IFeatureCursor featureCursor = featureClass.Search(null, true);
                             IFeatureObject featureObject;
                             while ((featureObject = featureCursor.NextFeature()) != null)
@@ -382,7 +382,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (isEditMode)
                             {
                                 double max = 0;
-                                IFeatureCursor rowCursor = (m_featureClass as IFeatureClass).Search(null, true);
+                                IFeatureCursor rowCursor = (cast<IFeatureClass>.obj(m_featureClass)).Search(null, true);
                                 IFeatureObject row;
                                 while ((row = rowCursor.NextFeature()) != null)
                                 {
@@ -404,7 +404,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         }
                                     }
                                 }
-                                (autoField as IAutoNumberField).StartValue = System.Convert.ToInt32(max) + 1;
+                                (cast<IAutoNumberField>.obj(autoField)).StartValue = System.Convert.ToInt32(max) + 1;
                             }
                             break;
                     }
@@ -458,10 +458,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return true;
                 }
 
-                var dataSet = m_featureClass as IDataset;
+                var dataSet = cast<IDataset>.obj(m_featureClass);
                 // Once a column exists its name cannot be changed. Any name that differs from the
                 // stored one is marked invalid when IsDatabaseNameChangeable is false.
-                if (dataSet == null || !(dataSet.Workspace as IWorkspaceValidator).IsFieldNameValid(DatabaseName) || !IsDatabaseNameChangeable)
+                if (dataSet == null || !(cast<IWorkspaceValidator>.obj(dataSet.Workspace)).IsFieldNameValid(DatabaseName) || !IsDatabaseNameChangeable)
                 {
                     IsDatabaseNameValid = false;
                     DatabaseNameValidationMessage = Strings.ValidationDatabaseNameNotValid;
@@ -536,7 +536,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 case FeatureAttributeType.Auto:
                     // The automated editor needs the geometry type to decide which computed fields
                     // it offers. This assumes m_featureClass is an IFeatureClass.
-                    dialogViewModel = new FeatureSchemeAttributeAutomatedEditorViewModel(m_storedFeatureField, (m_featureClass as IFeatureClass).ShapeType);
+                    dialogViewModel = new FeatureSchemeAttributeAutomatedEditorViewModel(m_storedFeatureField, (cast<IFeatureClass>.obj(m_featureClass)).ShapeType);
                     break;
 
                 case FeatureAttributeType.Invalid:
@@ -570,7 +570,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if(!parameters.Data[BundleParameters.LAYER_INDEX].Contains(","))
                 {
                     m_featureClassIndex = int.Parse(parameters.Data[BundleParameters.LAYER_INDEX]);
-                    m_featureClass = AppUtilities.GetFeatureLayer(m_featureClassIndex).FeatureClass;
+                    m_featureClass = (global::ALRINOR.Zeno.GeoDatabase.ITable)AppUtilities.GetFeatureLayer(m_featureClassIndex).FeatureClass;
                 }
                 else
                 {
@@ -671,7 +671,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 IsHeritable = field2.IsHeritable();
             }
             
-            var autoField = m_storedFeatureField as IAutoField;
+            var autoField = cast<IAutoField>.obj(m_storedFeatureField);
             // This sets the backing field directly, so no change notification is raised. The
             // SelectedDataType setter later overwrites this value.
             m_dataBehaviourVisibility = autoField == null ? ZenoVisibility.Hide : ZenoVisibility.Show;

@@ -41,7 +41,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         public KmlImportController()
         {
             m_activeProject = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
-            IWorkspaceFactory factory = new ShapefileWorkspaceFactoryClass();
+            IWorkspaceFactory factory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
             m_workSpace = (IFeatureWorkspace) factory.OpenWorkspace(m_activeProject.GetPath(ProjectPathType.Root), null);
             m_featureLayers = new Dictionary<string, IFeatureLayer>();
             m_styles = new Dictionary<string, SharpKml.Dom.Style>();
@@ -236,7 +236,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 IGeometryDefinition geoDef = new GeometryDefinitionClass {GeometryType = geometryType, SpatialReference = SpatialReference};
                 // Altitude is not stored in the layer, even though points carry Z.
                 geoDef.HasZ = false;
-                layer = new ShapefileLayerClass();
+                layer = (global::ALRINOR.Zeno.Map.IFeatureLayer)new ShapefileLayerClass();
                 layer.Name = layerName;
                 layer.FeatureClass = m_workSpace.CreateFeatureClass(((IWorkspaceValidator) m_workSpace).GenerateTableName(layerName), geoDef, fields);
 

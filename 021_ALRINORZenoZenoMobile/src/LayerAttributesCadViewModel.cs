@@ -20,10 +20,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                 int subLayerIndex = int.Parse(strIndex[1]);
 
                 IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
-                ICompositeLayer layerGroup = zenoApp.Map.GetLayer(layerIndex) as ICompositeLayer;
+                ICompositeLayer layerGroup = cast<ICompositeLayer>.obj(zenoApp.Map.GetLayer(layerIndex));
                 // The sub-layer index counts only real layers of the composite, so virtual layers
                 // must not be opened through this view model.
-                ICadLayer typedLayer = layerGroup.GetLayer(subLayerIndex) as ICadLayer;
+                ICadLayer typedLayer = cast<ICadLayer>.obj(layerGroup.GetLayer(subLayerIndex));
 
                 this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
             }
@@ -38,7 +38,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (layer as ICadLayer).ObjectClass as ITable;
+            return (cast<ICadLayer>.obj(layer))cast<ITable>.obj(.ObjectClass);
         }
     }
 }

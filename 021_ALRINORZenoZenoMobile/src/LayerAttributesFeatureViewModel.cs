@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (layer as IFeatureLayer).FeatureClass as ITable;
+            return (cast<IFeatureLayer>.obj(layer))cast<ITable>.obj(.FeatureClass);
         }
 
         protected override void Initialize(IMvxBundle parameters)

@@ -19,18 +19,18 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
                 this.m_layerIndex = int.Parse(strIndex[0]);
                 IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
-                ICadDrawingLayer parentLayer = zenoApp.Map.GetLayer(m_layerIndex) as ICadDrawingLayer;
+                ICadDrawingLayer parentLayer = cast<ICadDrawingLayer>.obj(zenoApp.Map.GetLayer(m_layerIndex));
                 this.m_subLayerIndex = int.Parse(strIndex[1]);
                 // The incoming sub-layer index counts real layers first and virtual layers after
                 // them, so subtracting the real count gives the position in the virtual list.
                 // Example: 3 real layers and index 4 gives virtual index 1.
-                this.m_subLayerIndex -= (parentLayer as ICompositeLayer).NumLayers;
+                this.m_subLayerIndex -= (cast<ICompositeLayer>.obj(parentLayer)).NumLayers;
 
                 // The order of this list must match the order used when the combined index was
                 // built, or the wrong virtual layer is opened.
                 System.Collections.Generic.List<ILayer> lstVirtualLayers = LayerSettingsCadDrawingViewModel.GetVirtualLayers(parentLayer);
 
-                IVirtualCadLayer virtualLayer = lstVirtualLayers[m_subLayerIndex] as IVirtualCadLayer;
+                IVirtualCadLayer virtualLayer = cast<IVirtualCadLayer>.obj(lstVirtualLayers[m_subLayerIndex]);
                 this.AttributesTable = this.GetLayerAttributesTable(virtualLayer);
             }
             catch (Exception ex)
@@ -41,7 +41,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (layer as IVirtualCadLayer).ObjectClass as ITable;
+            return (cast<IVirtualCadLayer>.obj(layer))cast<ITable>.obj(.ObjectClass);
         }
     }
 }

@@ -436,7 +436,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // Assumes a spatial edit session is active. The dataset is first given the selected
             // spatial reference so that Project starts from it.
             ISpatialReference LatLongSpatialRef = CoordUtil.GetGeographicCoordinateSystemForWGS84();
-            IGeoDataset geoDataset = featureClass;
+            IGeoDataset geoDataset = (global::ALRINOR.Zeno.GeoDatabase.IGeoDataset)featureClass;
 
             ((IGeoDatasetEdit)geoDataset).SpatialReference = m_spatialRefSelected;
 

@@ -96,7 +96,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // If the drawing is not an ICompositeLayer the loop throws, the error is logged
                 // and an empty list is returned.
-                ICompositeLayer compCADLayer = cadLayer as ICompositeLayer;
+                ICompositeLayer compCADLayer = cast<ICompositeLayer>.obj(cadLayer);
                 // loop through layers
                 for (int i = 0; i < compCADLayer.NumLayers; i++)
                 {

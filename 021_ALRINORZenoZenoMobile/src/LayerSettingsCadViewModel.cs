@@ -87,8 +87,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 m_layerIndex = int.Parse(layerIndexes[0]);
                 m_subLayerIndex = int.Parse(layerIndexes[1]);
                 m_layer = map.GetLayer(m_layerIndex);
-                ICompositeLayer layerGroup = m_layer as ICompositeLayer;
-                m_typedLayer = layerGroup.GetLayer(m_subLayerIndex) as ICadLayer;
+                ICompositeLayer layerGroup = cast<ICompositeLayer>.obj(m_layer);
+                m_typedLayer = cast<ICadLayer>.obj(layerGroup.GetLayer(m_subLayerIndex));
 
                 // common items
                 this.Items.Insert(0, new SelectableListViewItem() { ID = (int)SettingItemIDs.Symbology, Image = "Symbology", Name = Strings.Symbology, Description = Strings.Symbology });
@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             // The current shape type marks its entry active so the dialog opens
                             // with it preselected.
-                            int intOriginValue = (int)((m_layer as ICompositeLayer).GetLayer(m_subLayerIndex) as ICadLayer).ShapeType;
+                            int intOriginValue = (int)((cast<ICompositeLayer>.obj(m_layer))cast<ICadLayer>.obj(.GetLayer(m_subLayerIndex))).ShapeType;
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPoint, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPoint), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPoint == intOriginValue)});
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolyline, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolyline), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolyline == intOriginValue) });
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolygon, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolygon), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolygon == intOriginValue) });
@@ -151,7 +151,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (res == DialogViewResult.OK)
                                 {
                                     // selected geometry is stored internally in ID
-                                    ICadLayer typedLayer = (m_layer as ICompositeLayer).GetLayer(m_subLayerIndex) as ICadLayer;
+                                    ICadLayer typedLayer = (cast<ICompositeLayer>.obj(m_layer))cast<ICadLayer>.obj(.GetLayer(m_subLayerIndex));
                                     // The item ID holds the geometry enum value as an int, so it
                                     // casts straight back.
                                     typedLayer.ShapeType = (Geometry.alrinorGeometryType)msgBox.SelectedItem.ID;

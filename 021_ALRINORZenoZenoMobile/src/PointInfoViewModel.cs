@@ -100,7 +100,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The project system is geographic here; datum code 6326 is WGS84, which
                         // would duplicate the always-shown WGS84 block, so the project section is
                         // hidden rather than filled.
-                        if ((pjSR as IGeographicCoordinateSystem).Datum.Code == 6326)
+                        if ((cast<IGeographicCoordinateSystem>.obj(pjSR)).Datum.Code == 6326)
                         {
                             ProjectedCoordinateSystemVisibility = ZenoVisibility.Collapsed;
                         }

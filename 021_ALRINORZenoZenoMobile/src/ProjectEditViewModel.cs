@@ -203,7 +203,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 foreach (ILayer layer in m_project.Layers)
                                 {
                                     IFeatureLayer fl;
-                                    if ((fl = layer as IFeatureLayer) != null && fl.FeatureClass.GetNumberOfFeatures(null) > 0)
+                                    if ((fl = cast<IFeatureLayer>.obj(layer)) != null && fl.FeatureClass.GetNumberOfFeatures(null) > 0)
                                     {
                                         bHasVectorLayers = true;
                                         break;

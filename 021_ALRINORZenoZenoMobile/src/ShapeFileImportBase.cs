@@ -31,7 +31,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             field.Type = alrinorFieldType.alrinorFieldTypeString;
             IContentDomain contentDomain = new ContentDomainClass();
             contentDomain.Type = alrinorContentDomainType.alrinorAcceptAll;
-            field.Domain = contentDomain;
+            field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contentDomain;
             flds.AddField(field);
         }
 

@@ -408,7 +408,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			var strErr = Strings.LayerProjectionFailed;
 			try
 			{
-				IWorkspaceFactory factory = new ShapefileWorkspaceFactoryClass();
+				IWorkspaceFactory factory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
 				string folderPath = m_app.Project.GetPath(ProjectPathType.Root);
 				IFeatureWorkspace ws = (IFeatureWorkspace)factory.OpenWorkspace(folderPath, null);
 
@@ -510,7 +510,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				var layers = m_lstTotalCopyPaths.Where(item => item.Value.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase))
 						.Select(item => Path.GetFileNameWithoutExtension(item.Value)).Distinct().ToArray();
 				// get all layers
-				IWorkspaceFactory workspaceFactory = new ShapefileWorkspaceFactoryClass();
+				IWorkspaceFactory workspaceFactory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
 				var originalWorkspace = (IFeatureWorkspace)workspaceFactory.OpenWorkspace(
 					m_app.Project.GetPath(ProjectPathType.Root), null);
 
@@ -520,7 +520,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					var featClass = originalWorkspace.OpenFeatureClass(layer);
 					((IGeoDatasetEdit)featClass).SpatialReference = m_app.Project.SpatialReference;
-					ILayer shpLayer = new ShapefileLayerClass();
+					ILayer shpLayer = (global::ALRINOR.Zeno.Map.ILayer)new ShapefileLayerClass();
 					((IFeatureLayer)shpLayer).FeatureClass = featClass;
 
 					// Positions are recomputed for every layer because each insert shifts the ones

@@ -230,7 +230,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // Only CAD drawing layers get an expand command, which toggles their
                             // sublayers in the list.
                             tntvm.ExpandCommand = new MvxCommand<string>(OnExpandFeatureClicked);
-                            LayerSettingsCadDrawingViewModel.GetRealLayers((layer as ICadDrawingLayer)).Select(x => (new NodeViewModel(x))).ToList();
+                            LayerSettingsCadDrawingViewModel.GetRealLayers((cast<ICadDrawingLayer>.obj(layer))).Select(x => (new NodeViewModel(x))).ToList();
                         }
                         newChildren.Add(tntvm);
                     }
@@ -245,7 +245,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     ILayer layer = AppUtilities.GetLayer(m_iCustomLayerIndex);
                     if (layer.TryCast<ICadDrawingLayer>())
                     {
-                        children = LayerSettingsCadDrawingViewModel.GetAllLayersFromGroupLayer((layer as ICadDrawingLayer)).Select(x => (new NodeViewModel(x))).ToList();
+                        children = LayerSettingsCadDrawingViewModel.GetAllLayersFromGroupLayer((cast<ICadDrawingLayer>.obj(layer))).Select(x => (new NodeViewModel(x))).ToList();
                     }
                     Children = new List<ITreeNode>(children);
                 }

@@ -268,29 +268,29 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 switch (strAutoValue)
                                 {
                                     case "Area":
-                                        fld = new AutoShapeAreaFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeAreaFieldClass();
                                         break;
                                     case "Length":
-                                        fld = new AutoShapeLengthFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeLengthFieldClass();
                                         break;
                                     case "Offset":
-                                        fld = new AutoOffsetFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoOffsetFieldClass();
                                         break;
                                     case "Accuracy":
-                                        fld = new AutoAccuracyFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoAccuracyFieldClass();
                                         break;
                                     case "Perimeter":
                                         // Perimeter uses the same length field class as Length.
-                                        fld = new AutoShapeLengthFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeLengthFieldClass();
                                         break;
                                     case "Auto Number":
-                                        fld = new AutoNumberFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoNumberFieldClass();
                                         break;
                                     case "Creation Date":
-                                        fld = new AutoDateFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoDateFieldClass();
                                         break;
                                     case "Modification Date":
-                                        fld = new AutoDateFieldClass();
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoDateFieldClass();
                                         break;
                                     default:
                                         throw new Exception("Auto field type not supported.");
@@ -349,7 +349,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             throw new Exception("Range domain not found.");
                                         }
 
-                                        fld.Domain = rangeDomain;
+                                        fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)rangeDomain;
                                     }
 
                                     if (strDefaultValue != string.Empty)
@@ -361,7 +361,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     contDomain = new ContentDomainClass();
                                     contDomain.Type = alrinorContentDomainType.alrinorContentDomainPhoto;
-                                    fld.Domain = contDomain;
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contDomain;
                                     break;
                                 case "Date":
                                     // Dates are stored as text of a fixed length, and the date
@@ -370,7 +370,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     // An unknown or absent Kind falls back to date and time, which
                                     // is the default in CreateDateTimeDomain.
-                                    fld.Domain = CreateDateTimeDomain(strKindValue);
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                     break;
                                 case "List":
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
@@ -396,7 +396,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         listDomain.Type = alrinorListDomainType.alrinorListDomainTypeSingleSelectEnumeration;
                                     }
 
-                                    fld.Domain = listDomain;
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
                                     if (strDefaultValue != string.Empty)
                                     {
@@ -454,17 +454,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             // whole numbers.
                                             INumericDomain numDomain = new NumericDomainClass();
                                             numDomain.NumberOfDecimals = 0;
-                                            fld.Domain = numDomain;
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)numDomain;
                                             break;
                                         case "Creation Date":
                                             IAutoDateField dateFld2 = (IAutoDateField)fld;
                                             dateFld2.EventType = alrinorObjectModificationEvent.alrinorObjectCreationEvent;
-                                            fld.Domain = CreateDateTimeDomain(strKindValue);
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         case "Modification Date":
                                             IAutoDateField dateFld = (IAutoDateField)fld;
                                             dateFld.EventType = alrinorObjectModificationEvent.alrinorObjectUpdateEvent;
-                                            fld.Domain = CreateDateTimeDomain(strKindValue);
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         default:
                                             throw new Exception("Auto field type not supported.");
@@ -654,20 +654,20 @@ namespace ALRINOR.Zeno.ZenoMobile
                             switch (dataset.eShapeType)
                             {
                                 case alrinorGeometryType.alrinorGeometryPoint:
-                                    symbol = new SimplePointSymbolClass()
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimplePointSymbolClass()
                                     {
                                         Color = color,
                                         Size = iSize
                                     };
                                     break;
                                 case alrinorGeometryType.alrinorGeometryPolyline:
-                                    symbol = new SimpleLineSymbolClass();
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimpleLineSymbolClass();
                                     ((ISimpleLineSymbol)symbol).Color = color;
                                     ((ISimpleLineSymbol)symbol).Width = iSize;
                                     break;
 
                                 case alrinorGeometryType.alrinorGeometryPolygon:
-                                    symbol = new SimpleFillSymbolClass();
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimpleFillSymbolClass();
                                     ((ISimpleFillSymbol)symbol).Color = color;
                                     break;
                             }
@@ -714,7 +714,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 IFeatureClass fc = m_wksp.CreateFeatureClass(dataset.strSystemName, geomDef, dataset.flds);
-                ILayer layer = new ShapefileLayerClass();
+                ILayer layer = (global::ALRINOR.Zeno.Map.ILayer)new ShapefileLayerClass();
                 IFeatureLayer featureLayer = (IFeatureLayer)layer;
                 layer.Name = strLayerName;
                 featureLayer.Symbol = symbol;
