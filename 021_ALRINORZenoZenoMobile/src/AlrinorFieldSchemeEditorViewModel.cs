@@ -273,7 +273,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IListDomain listDomain = new ListDomainClass();
             m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
-            listDomain.Type = IsMultiSelect ? alrinorListDomainType.alrinorListDomainTypeMultiSelect : alrinorListDomainType.alrinorListDomainTypeSingleSelect;
+            listDomain.Type = IsMultiSelect ? alrinorListDomainType.alrinorListDomainMultiSelect : alrinorListDomainType.alrinorListDomainSingleSelect;
             foreach (var item in m_listItems)
             {
                 // Blank rows, including the trailing temporary one, are not stored. Each item uses
@@ -308,7 +308,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // refresh items will add the ending empty item
                 RefreshItems();
 
-                IsMultiSelect = listDomain.Type == alrinorListDomainType.alrinorListDomainTypeMultiSelect;
+                IsMultiSelect = listDomain.Type == alrinorListDomainType.alrinorListDomainMultiSelect;
 
                 // get the offered Values
                 string[] items = DefaultValue != null ? ((string)DefaultValue).Split(';') : null;
@@ -573,7 +573,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // The field was just replaced, so this always creates a new ContentDomainClass.
             IContentDomain listDomain = m_featureField.Domain != null && m_featureField.Domain is IContentDomain ? (IContentDomain)m_featureField.Domain : new ContentDomainClass();
-            listDomain.Type = alrinorContentDomainType.alrinorContentDomainImage;
+            listDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
             m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
             return true;

@@ -475,13 +475,13 @@ namespace ALRINOR.Zeno.ZenoMobile
           // content type falls back to a text editor.
           switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
-            case alrinorContentDomainType.alrinorRichText:
-            case alrinorContentDomainType.alrinorUrl:
-            case alrinorContentDomainType.alrinorVideo:
-            case alrinorContentDomainType.alrinorAudio:
+            case alrinorContentDomainType.alrinorContentTypeRichText:
+            case alrinorContentDomainType.alrinorContentTypeUrl:
+            case alrinorContentDomainType.alrinorContentTypeVideo:
+            case alrinorContentDomainType.alrinorContentTypeAudio:
               return null;
 
-            case alrinorContentDomainType.alrinorImage:
+            case alrinorContentDomainType.alrinorContentTypeImage:
               return new ImageAttributeViewModel(field, feature, tableIndex);
             default:
               return new TextAttributeViewModel(field, feature, tableIndex);
@@ -556,20 +556,20 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           case alrinorDomainType.alrinorRange:
             return FeatureAttributeType.List;
-          case alrinorDomainType.alrinorNumeric:
+          case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
-          case alrinorDomainType.alrinorDateTime:
+          case alrinorDomainType.alrinorDomainTypeDateTime:
             return FeatureAttributeType.DateTime;
-          case alrinorDomainType.alrinorContent:
+          case alrinorDomainType.alrinorDomainTypeContent:
             var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
-              case alrinorContentDomainType.alrinorRichText:
-              case alrinorContentDomainType.alrinorUrl:
-              case alrinorContentDomainType.alrinorVideo:
-              case alrinorContentDomainType.alrinorAudio:
+              case alrinorContentDomainType.alrinorContentTypeRichText:
+              case alrinorContentDomainType.alrinorContentTypeUrl:
+              case alrinorContentDomainType.alrinorContentTypeVideo:
+              case alrinorContentDomainType.alrinorContentTypeAudio:
                 return FeatureAttributeType.Invalid;
-              case alrinorContentDomainType.alrinorImage:
+              case alrinorContentDomainType.alrinorContentTypeImage:
                 return FeatureAttributeType.Photo;
               default:
                 throw new ArgumentOutOfRangeException();
@@ -639,14 +639,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         lstTypes.Add(FeatureAttributeType.Auto);
         switch (field.Type)
         {
-          case alrinorAutoFieldType.alrinorAutoFieldLength:
-          case alrinorAutoFieldType.alrinorAutoFieldArea:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
           case alrinorAutoFieldType.alrinorAutoFieldAccuracy:
-          case alrinorAutoFieldType.alrinorAutoFieldAutonumber:
-          case alrinorAutoFieldType.alrinorAutoOffsetField:
+          case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
+          case alrinorAutoFieldType.alrinorAutoFieldOffset:
             { lstTypes.Add(FeatureAttributeType.Number); }
             break;
-          case alrinorAutoFieldType.alrinorAutoFieldDateOfEvent:
+          case alrinorAutoFieldType.alrinorAutoFieldDate:
             lstTypes.Add(FeatureAttributeType.DateTime);
             if (field.SupportsDataType(alrinorFieldType.alrinorFieldTypeString))
               lstTypes.Add(FeatureAttributeType.Text);
@@ -671,9 +671,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       if (featureField.Domain != null)
       {
-        if (featureField.Domain.Type == alrinorDomainType.alrinorContent)
+        if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeContent)
           lstTypes.AddRange(new[] { FeatureAttributeType.Text, FeatureAttributeType.Photo });
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorDateTime)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeDateTime)
         {
           switch (featureField.Type)
           {
@@ -731,15 +731,15 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorContentDomainType.alrinorUrl:
+        case alrinorContentDomainType.alrinorContentTypeUrl:
           return Strings.AlrinorContentTypeUrl;
-        case alrinorContentDomainType.alrinorImage:
+        case alrinorContentDomainType.alrinorContentTypeImage:
           return Strings.AlrinorContentTypeImage;
-        case alrinorContentDomainType.alrinorVideo:
+        case alrinorContentDomainType.alrinorContentTypeVideo:
           return Strings.AlrinorContentTypeVideo;
-        case alrinorContentDomainType.alrinorAudio:
+        case alrinorContentDomainType.alrinorContentTypeAudio:
           return Strings.AlrinorContentTypeAudio;
-        case alrinorContentDomainType.alrinorRichText:
+        case alrinorContentDomainType.alrinorContentTypeRichText:
           return Strings.AlrinorContentTypeDocument;
         default:
           return "not defined";
@@ -750,21 +750,21 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearMeter:
+        case alrinorScalarReferenceType.alrinorUnitMeters:
           return Strings.AlrinorUnitMeters;
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearUSSFoot:
+        case alrinorScalarReferenceType.alrinorUnitUSSurveyFeet:
           return Strings.AlrinorUnitUSSurveyFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceLinearInternationalFoot:
+        case alrinorScalarReferenceType.alrinorUnitInternationalFeet:
           return Strings.AlrinorUnitInternationalFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularRadian:
+        case alrinorScalarReferenceType.alrinorUnitRadians:
           return Strings.AlrinorUnitRadians;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAreaUSSFoot:
+        case alrinorScalarReferenceType.alrinorUnitSquareFeet:
           return Strings.AlrinorUnitSquareFeet;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAreaSquareMeter:
+        case alrinorScalarReferenceType.alrinorUnitSquareMeters:
           return Strings.AlrinorUnitSquareMeters;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularDegree:
+        case alrinorScalarReferenceType.alrinorUnitDegrees:
           return Strings.AlrinorUnitDegrees;
-        case alrinorScalarReferenceType.alrinorScalarReferenceAngularGrad:
+        case alrinorScalarReferenceType.alrinorUnitGrads:
           return Strings.AlrinorUnitGrads;
         default:
           return "not defined";
@@ -775,11 +775,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (eType)
       {
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetX:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetX:
           return Strings.AlrinorOffsetFieldTypeX;
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetY:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetY:
           return Strings.AlrinorOffsetFieldTypeY;
-        case alrinorAutoOffsetFieldType.alrinorAutoOFfsetZ:
+        case alrinorAutoOffsetFieldType.alrinorAutoOffsetZ:
           return Strings.AlrinorOffsetFieldTypeZ;
         default:
           throw new ArgumentOutOfRangeException("offset", eType, null);
@@ -790,11 +790,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (accuracy)
       {
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField1D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D:
           return Strings.AlrinorAccuracyFieldType1D;
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField2D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D:
           return Strings.AlrinorAccuracyFieldType2D;
-        case alrinorAutoAccuracyFieldType.alrinorAutoAccuracyField3D:
+        case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D:
           return Strings.AlrinorAccuracyFieldType3D;
         default:
           throw new ArgumentOutOfRangeException("accuracy", accuracy, null);
@@ -830,11 +830,11 @@ namespace ALRINOR.Zeno.ZenoMobile
     {
       switch (type)
       {
-        case alrinorDateDomainType.alrinorDateUIDateCurrent:
+        case alrinorDateDomainType.alrinorDateDomain:
           return DateTime.Now.ToString("d");
-        case alrinorDateDomainType.alrinorDateUITimeCurrent:
+        case alrinorDateDomainType.alrinorTimeDomain:
           return DateTime.Now.ToString("t");
-        case alrinorDateDomainType.alrinorDateUIDateTimeCurrent:
+        case alrinorDateDomainType.alrinorDateTimeDomain:
           return DateTime.Now.ToString("g");
       }
       return null;
@@ -1051,7 +1051,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         switch (autoField.Type)
         {
-          case alrinorAutoFieldType.alrinorAutoOffsetField:
+          case alrinorAutoFieldType.alrinorAutoFieldOffset:
             {
               type = AutoFieldUiType.Offset;
               break;
@@ -1061,7 +1061,7 @@ namespace ALRINOR.Zeno.ZenoMobile
               type = AutoFieldUiType.Accuracy;
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldLength:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
             {
               // Length on a polygon is shown as a perimeter.
               if (shapeType == ALRINOR.Zeno.Geometry.alrinorGeometryType.alrinorGeometryPolygon)
@@ -1074,12 +1074,12 @@ namespace ALRINOR.Zeno.ZenoMobile
               }
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldArea:
+          case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
             {
               type = AutoFieldUiType.ShapeArea;
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldDateOfEvent:
+          case alrinorAutoFieldType.alrinorAutoFieldDate:
             {
               type = AutoFieldUiType.CreationDate;
               switch (autoField.EventType)
@@ -1101,7 +1101,7 @@ namespace ALRINOR.Zeno.ZenoMobile
               }
               break;
             }
-          case alrinorAutoFieldType.alrinorAutoFieldAutonumber:
+          case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
             {
               type = AutoFieldUiType.AutoNumber;
               break;
@@ -1168,14 +1168,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = ftLayerOrig.Name;
+            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ftClassNew.Fields;
+          IFields fields = ((ITable)ftClassNew).Fields;
           ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
@@ -1299,8 +1299,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorImage
-            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorVideo)
+          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeImage
+            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeVideo)
           {
             indices.Add(i);
           }
@@ -1316,10 +1316,10 @@ namespace ALRINOR.Zeno.ZenoMobile
           string path = "";
           switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
-            case alrinorContentDomainType.alrinorImage:
+            case alrinorContentDomainType.alrinorContentTypeImage:
               path = project.GetPath(ProjectPathType.Images);
               break;
-            case alrinorContentDomainType.alrinorVideo:
+            case alrinorContentDomainType.alrinorContentTypeVideo:
               path = project.GetPath(ProjectPathType.Videos);
               break;
             default:

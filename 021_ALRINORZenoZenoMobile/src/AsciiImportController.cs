@@ -89,7 +89,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             feature.Shape.SpatialReference = SpatialReference;
             // Attributes are written by field position, so the array must hold at least NumFields
             // entries in the same order as the feature class fields.
-            for (int index = 0; index < featureClass.Fields.NumFields; index++)
+            for (int index = 0; index < ((GeoDatabase.ITable)featureClass).Fields.NumFields; index++)
             {
                 feature.SetValue(index, attributes[index]);
             }

@@ -16,9 +16,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             : base(field)
         {
             m_offsetTypes = new ObservableCollection<TypeSelectionItem<alrinorAutoOffsetFieldType>>();
-            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorOffsetNorthFieldType, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorOffsetNorthFieldType)));
-            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorOffsetEastFieldType, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorOffsetEastFieldType)));
-            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorOffsetHeightFieldType, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorOffsetHeightFieldType)));
+            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorAutoOffsetY, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorAutoOffsetY)));
+            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorAutoOffsetX, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorAutoOffsetX)));
+            m_offsetTypes.Add(new TypeSelectionItem<alrinorAutoOffsetFieldType>(alrinorAutoOffsetFieldType.alrinorAutoOffsetZ, AppUtilities.ToUIString(alrinorAutoOffsetFieldType.alrinorAutoOffsetZ)));
             // East is the default when the field is not yet an offset field.
             SelectedType = m_offsetTypes[1];
 

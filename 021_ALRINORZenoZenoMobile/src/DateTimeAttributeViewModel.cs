@@ -139,17 +139,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                 DateVisibility = TimeVisibility = ZenoVisibility.Visible;
                 switch (dateTimeDomain.Type)
                 {
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_DATE:
+                    case alrinorDateDomainType.alrinorDateDomain:
                         // The mapping reads inverted: coded dates hide DateVisibility and coded
                         // times hide TimeVisibility.
                         DateVisibility = ZenoVisibility.Hidden;
                         PreviewDateFormat = "{0:d}";
                         break;
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_TIME:
+                    case alrinorDateDomainType.alrinorTimeDomain:
                         TimeVisibility = ZenoVisibility.Hidden;
                         PreviewDateFormat = "{0:t}";
                         break;
-                    case alrinorDateDomainType.ALRINOR_DT_CODED_DATETIME:
+                    case alrinorDateDomainType.alrinorDateTimeDomain:
                         DateVisibility = TimeVisibility = ZenoVisibility.Hidden;
                         PreviewDateFormat = "{0:g}";
                         break;

@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ftObj.ObjectClass.Fields;
+                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -344,15 +344,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             switch (autoAccuracyField.AccuracyType)
                             {
-                                case alrinorAutoAccuracyFieldType.StdDevZ:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D:
                                     arrStdDev[0] = (double)value;
                                     break;
 
-                                case alrinorAutoAccuracyFieldType.StdDev2D:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D:
                                     arrStdDev[1] = (double)value;
                                     break;
 
-                                case alrinorAutoAccuracyFieldType.StdDev3D:
+                                case alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D:
                                     arrStdDev[2] = (double)value;
                                     break;
 

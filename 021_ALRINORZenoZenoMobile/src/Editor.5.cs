@@ -170,7 +170,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         accuracy.StdDevZ = stdDev[0];
                     }
                     ftObjNew.Shape = ftGeom;
-                    for (int i = 0; i < ftClass.Fields.NumFields; i++)
+                    for (int i = 0; i < ((ITable)ftClass).Fields.NumFields; i++)
                     {
                         ftObjNew.SetValue(i, ftObj.GetValue(i));
                     }

@@ -164,31 +164,31 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IField fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dX";
                     fld.AliasName = Strings.OffsetFieldDeltaX;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaEasting;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                     flds.AddField(fld);
 
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dY";
                     fld.AliasName = Strings.OffsetFieldDeltaY;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaNorthing;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                     flds.AddField(fld);
 
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dZ";
                     fld.AliasName = Strings.OffsetFieldDeltaZ;
-                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorOffsetDeltaHeight;
+                    ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                     flds.AddField(fld);
 
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevHgt";
                     fld.AliasName = Strings.StdDevFieldHgt;
-                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevHeight;
+                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                     flds.AddField(fld);
 
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevPos";
                     fld.AliasName = Strings.StdDevFieldPos;
-                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorStdDevPosition;
+                    ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                     flds.AddField(fld);
 
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoDateFieldClass();
@@ -202,7 +202,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     fld.AliasName = Strings.Picture;
                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                     IContentDomain domain = new ContentDomainClass();
-                    domain.Type = alrinorContentDomainType.alrinorPhotoDomain;
+                    domain.Type = alrinorContentDomainType.alrinorContentTypeImage;
                     fld.Domain = (IDomain)domain;
                     flds.AddField(fld);
 
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ftObj.ObjectClass.Fields;
+                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -250,13 +250,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                         double dUnit = unit == null ? 1.0 : 1.0 / unit.ConversionFactor;
                         switch (fldAutoOffset.OffsetType)
                         {
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaEasting:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetX:
                                 ftObj.SetValue(i, Math.Round(dX * dUnit, 3));
                                 break;
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaNorthing:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetY:
                                 ftObj.SetValue(i, Math.Round(dY * dUnit, 3));
                                 break;
-                            case alrinorAutoOffsetFieldType.alrinorOffsetDeltaHeight:
+                            case alrinorAutoOffsetFieldType.alrinorAutoOffsetZ:
                                 ftObj.SetValue(i, Math.Round(dZ * dUnit, 3));
                                 break;
                         }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ftObj.ObjectClass.Fields;
+                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;

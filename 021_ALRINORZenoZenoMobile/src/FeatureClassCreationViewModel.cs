@@ -472,7 +472,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 Field.AliasName = Strings.Picture;
                 Field.Type = alrinorFieldType.alrinorFieldTypeHyperLink;
                 IContentDomain Domain = new ContentDomainClass();
-                Domain.Type = alrinorContentDomainType.alrinorContentDomainTypePicture;
+                Domain.Type = alrinorContentDomainType.alrinorContentTypeImage;
                 Field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)Domain;
                 fields.AddField(Field);
 
@@ -480,7 +480,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     case alrinorGeometryType.alrinorGeometryPoint:
                         IAutoAccuracyField autofield = new AutoAccuracyFieldClass();
-                        autofield.AccuracyType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldTypeStandardDev2d;
+                        autofield.AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                         Field = (IField)autofield;
                         Field.Name = "Accuracy";
                         Field.AliasName = Strings.AutoFieldAccuracy;

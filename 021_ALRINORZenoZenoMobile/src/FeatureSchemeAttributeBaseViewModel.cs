@@ -363,8 +363,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The area or length values are only written when a shape is assigned.
                         // Every feature is reassigned its own shape and saved so that the new
                         // column gets filled for existing rows.
-                        case alrinorAutoFieldType.FIELD_SHAPE_AREA:
-                        case alrinorAutoFieldType.FIELD_SHAPE_LENGTH:
+                        case alrinorAutoFieldType.alrinorAutoFieldShapeArea:
+                        case alrinorAutoFieldType.alrinorAutoFieldShapeLength:
                             var featureClass = cast<IFeatureClass>.obj(m_featureClass);
                             IFeatureCursor featureCursor = featureClass.Search(null, true);
                             IFeatureObject featureObject;
@@ -378,7 +378,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // value. For example, stored values 3, "7" and 5 give a StartValue of 8.
                         // Strings that fail to parse count as 0, and null values are skipped. A
                         // new column keeps the start value from the dialog.
-                        case alrinorAutoFieldType.FIELD_AUTONUMBER:
+                        case alrinorAutoFieldType.alrinorAutoFieldAutoNumber:
                             if (isEditMode)
                             {
                                 double max = 0;

@@ -243,13 +243,13 @@ namespace ALRINOR.Zeno.ZenoMobile
             set
             {
                 lock(m_geometrySync) {
-                    m_target = null == value ? null : (IPoint)value.Clone();
+                    m_target = null == value ? null : (IPoint)((IClone)value).Clone();
     
                     if (null != m_target && m_target.SpatialReference != m_app.Map.SpatialReference)
                     {
                         // The second clone keeps Project from altering the first copy. Either way,
                         // the caller's instance is never projected.
-                        m_target = (IPoint)m_target.Clone();
+                        m_target = (IPoint)((IClone)m_target).Clone();
                         m_target.Project(m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     }
                 }

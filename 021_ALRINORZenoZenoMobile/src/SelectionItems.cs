@@ -18,14 +18,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             m_dateFormats = new ObservableCollection<TypeSelectionItem<alrinorDateDomainType>>();
 
-            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorDateDomainType_HoursMinutes,
-              AppUtilities.ToUIString(alrinorDateDomainType.alrinorDateDomainType_HoursMinutes)));
+            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorTimeDomain,
+              AppUtilities.ToUIString(alrinorDateDomainType.alrinorTimeDomain)));
 
-            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorDateDomainType_Date,
-               AppUtilities.ToUIString(alrinorDateDomainType.alrinorDateDomainType_Date)));
+            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorDateDomain,
+               AppUtilities.ToUIString(alrinorDateDomainType.alrinorDateDomain)));
 
-            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorDateDomainType_DateHoursMinutes,
-             AppUtilities.ToUIString(alrinorDateDomainType.alrinorDateDomainType_DateHoursMinutes)));
+            m_dateFormats.Add(new TypeSelectionItem<alrinorDateDomainType>(alrinorDateDomainType.alrinorDateTimeDomain,
+             AppUtilities.ToUIString(alrinorDateDomainType.alrinorDateTimeDomain)));
 
             // Index 2 is the third entry added above, the date with hours and minutes.
             SelectedFormat = m_dateFormats[2];
@@ -109,23 +109,23 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             if ((type & UnitType.Linear) == UnitType.Linear)
             {
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorLengthMetric,
-                    AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorLengthMetric)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitMeters,
+                    AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitMeters)));
 
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorLengthSurveyorsFeet,
-                 AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorLengthSurveyorsFeet)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitUSSurveyFeet,
+                 AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitUSSurveyFeet)));
 
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorLengthInternationalFeet,
-                    AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorLengthInternationalFeet)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitInternationalFeet,
+                    AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitInternationalFeet)));
             }
 
             if ((type & UnitType.Area) == UnitType.Area)
             {
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorAreaMetric,
-                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorAreaMetric)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitSquareMeters,
+                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitSquareMeters)));
 
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorAreaImperial,
-                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorAreaImperial)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitSquareFeet,
+                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitSquareFeet)));
             }
 
             if ((type & UnitType.Angle) == UnitType.Angle)

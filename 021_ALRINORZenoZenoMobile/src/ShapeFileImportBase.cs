@@ -30,7 +30,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             field.AliasName = Strings.Picture;
             field.Type = alrinorFieldType.alrinorFieldTypeString;
             IContentDomain contentDomain = new ContentDomainClass();
-            contentDomain.Type = alrinorContentDomainType.alrinorAcceptAll;
+            contentDomain.Type = alrinorContentDomainType.alrinorContentTypeAcceptAll;
             field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contentDomain;
             flds.AddField(field);
         }

@@ -56,17 +56,17 @@ namespace ALRINOR.Zeno.ZenoMobile
         private IDateTimeDomain CreateDateTimeDomain(String strKind)
         {
             IDateTimeDomain domain = new DateTimeDomainClass();
-            alrinorDateDomainType type = alrinorDateDomainType.alrinorDateDomainTypeDateAndTime;
+            alrinorDateDomainType type = alrinorDateDomainType.alrinorDateTimeDomain;
             switch (strKind)
             {
                 case "Date":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeDate;
+                    type = alrinorDateDomainType.alrinorDateDomain;
                     break;
                 case "Time":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeTime;
+                    type = alrinorDateDomainType.alrinorTimeDomain;
                     break;
                 case "DateAndTime":
-                    type = alrinorDateDomainType.alrinorDateDomainTypeDateAndTime;
+                    type = alrinorDateDomainType.alrinorDateTimeDomain;
                     break;
             }
 
@@ -360,7 +360,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 case "Photo":
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     contDomain = new ContentDomainClass();
-                                    contDomain.Type = alrinorContentDomainType.alrinorContentDomainPhoto;
+                                    contDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
                                     fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contDomain;
                                     break;
                                 case "Date":
@@ -389,11 +389,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     // domain, and the last field read decides it.
                                     if (strKindValue == "MultiSelect")
                                     {
-                                        listDomain.Type = alrinorListDomainType.alrinorListDomainTypeMultiSelectEnumeration;
+                                        listDomain.Type = alrinorListDomainType.alrinorListDomainMultiSelect;
                                     }
                                     else
                                     {
-                                        listDomain.Type = alrinorListDomainType.alrinorListDomainTypeSingleSelectEnumeration;
+                                        listDomain.Type = alrinorListDomainType.alrinorListDomainSingleSelect;
                                     }
 
                                     fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
@@ -414,17 +414,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case "Offset":
                                             IAutoOffsetField offsetFld = (IAutoOffsetField)fld;
                                             // An unknown Kind leaves the offset as North/South.
-                                            alrinorAutoOffsetFieldType lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeNorthSouth;
+                                            alrinorAutoOffsetFieldType lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                                             switch (strKindValue)
                                             {
                                                 case "Height":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeHeight;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                                                     break;
                                                 case "East/West":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeEastWest;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                                                     break;
                                                 case "North/South":
-                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetFieldTypeNorthSouth;
+                                                    lafieldType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                                                     break;
                                             }
 
@@ -433,17 +433,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case "Accuracy":
                                             IAutoAccuracyField accFld = (IAutoAccuracyField)fld;
                                             // An unknown Kind leaves the accuracy as 2D.
-                                            alrinorAutoAccuracyFieldType accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType2d;
+                                            alrinorAutoAccuracyFieldType accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                                             switch (strKindValue)
                                             {
                                                 case "2D Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType2d;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                                                     break;
                                                 case "3D Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldType3d;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D;
                                                     break;
                                                 case "Height Accuracy":
-                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAutoAccuracyFieldTypeHeight;
+                                                    accFieldType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                                                     break;
                                             }
 

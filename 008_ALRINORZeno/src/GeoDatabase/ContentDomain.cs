@@ -22,6 +22,8 @@ namespace ALRINOR.Zeno.GeoDatabase
 		alrinorContentTypeVideo = 2,
 		alrinorContentTypeAudio = 4,
 		alrinorContentTypeDocument = 8,
+		alrinorContentTypeRichText = 16,
+		alrinorContentTypeAcceptAll = 32,
 	}
 
 	/// <summary>
