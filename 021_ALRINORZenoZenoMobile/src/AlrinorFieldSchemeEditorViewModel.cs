@@ -37,7 +37,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 try
                 {
                     if (Save())
-                        InvokeOnClosed(DialogViewResult.Ok);
+                        InvokeOnClosed(DialogViewResult.OK);
                 }
                 catch (Exception e)
                 {

@@ -90,10 +90,10 @@ namespace ALRINOR.Zeno.ZenoMobile
       string strAntenna = Strings.Unknown;
       switch (eSensorType)
       {
-        case GNSSSensorType.GnssSensorGG02Plus:
+        case GNSSSensorType.GG02plus:
           strAntenna = "GG02 Plus";
           break;
-        case GNSSSensorType.GnssSensorGG03:
+        case GNSSSensorType.GG03:
           strAntenna = "GG03";
           break;
       }
@@ -475,7 +475,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           // content type falls back to a text editor.
           switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
-            case alrinorContentDomainType.alrinorContentTypeRichText:
+            case alrinorContentDomainType.alrinorContentTypeDocument:
             case alrinorContentDomainType.alrinorContentTypeUrl:
             case alrinorContentDomainType.alrinorContentTypeVideo:
             case alrinorContentDomainType.alrinorContentTypeAudio:
@@ -554,7 +554,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         // GetAttributeViewModel, which returns null for them.
         switch (field.Domain.Type)
         {
-          case alrinorDomainType.alrinorRange:
+          case alrinorDomainType.alrinorDomainTypeList:
             return FeatureAttributeType.List;
           case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
@@ -564,7 +564,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
-              case alrinorContentDomainType.alrinorContentTypeRichText:
+              case alrinorContentDomainType.alrinorContentTypeDocument:
               case alrinorContentDomainType.alrinorContentTypeUrl:
               case alrinorContentDomainType.alrinorContentTypeVideo:
               case alrinorContentDomainType.alrinorContentTypeAudio:
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           }
           lstTypes.Add(FeatureAttributeType.Auto);
         }
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorRange)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeNumeric)
         {
           lstTypes.Add(FeatureAttributeType.Text);
           lstTypes.Add(FeatureAttributeType.List);
@@ -739,7 +739,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           return Strings.AlrinorContentTypeVideo;
         case alrinorContentDomainType.alrinorContentTypeAudio:
           return Strings.AlrinorContentTypeAudio;
-        case alrinorContentDomainType.alrinorContentTypeRichText:
+        case alrinorContentDomainType.alrinorContentTypeDocument:
           return Strings.AlrinorContentTypeDocument;
         default:
           return "not defined";
@@ -895,7 +895,7 @@ namespace ALRINOR.Zeno.ZenoMobile
       {
         case StorageType.Internal:
           return Strings.StorageTypeInternal;
-        case StorageType.SdCard:
+        case StorageType.ExternSD:
           return Strings.StorageTypeSdCard;
         default:
           return "not defined";
@@ -1084,14 +1084,14 @@ namespace ALRINOR.Zeno.ZenoMobile
               type = AutoFieldUiType.CreationDate;
               switch (autoField.EventType)
               {
-                case alrinorObjectModificationEvent.alrinorObjModEvtAdd:
+                case alrinorObjectModificationEvent.alrinorOnObjectCreated:
                   {
                     type = AutoFieldUiType.CreationDate;
                     break;
                   }
-                case alrinorObjectModificationEvent.alrinorObjModEvtModify:
+                case alrinorObjectModificationEvent.alrinorOnObjectChanged:
                 case alrinorObjectModificationEvent.alrinorObjModEvtDelete:
-                case alrinorObjectModificationEvent.alrinorObjModEvtMove:
+                case alrinorObjectModificationEvent.alrinorOnGeometryChanged:
                   {
                     type = AutoFieldUiType.ModificationDate;
                     break;
@@ -1168,14 +1168,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
+            progressTransaction.Description = ftLayerOrig.Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ((ITable)ftClassNew).Fields;
+          IFields fields = ftClassNew.Fields;
           ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.

@@ -142,22 +142,22 @@ namespace ALRINOR.Zeno.ZenoMobile
                     case alrinorDateDomainType.alrinorDateDomain:
                         // The mapping reads inverted: coded dates hide DateVisibility and coded
                         // times hide TimeVisibility.
-                        DateVisibility = ZenoVisibility.Hidden;
+                        DateVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:d}";
                         break;
                     case alrinorDateDomainType.alrinorTimeDomain:
-                        TimeVisibility = ZenoVisibility.Hidden;
+                        TimeVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:t}";
                         break;
                     case alrinorDateDomainType.alrinorDateTimeDomain:
-                        DateVisibility = TimeVisibility = ZenoVisibility.Hidden;
+                        DateVisibility = TimeVisibility = ZenoVisibility.Invisible;
                         PreviewDateFormat = "{0:g}";
                         break;
                 }
                 // Read-only fields collapse both controls whatever the domain type.
                 if(!field.IsEditable())
                 {
-                    TimeVisibility = DateVisibility = ZenoVisibility.Collapsed;
+                    TimeVisibility = DateVisibility = ZenoVisibility.Gone;
                 }
             }
         }

@@ -30,7 +30,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		}
 
 		/// <summary>
-		/// Selects which branch of MoveTrackedPosition handles the tracked object once a move ends.
+		/// Selects which branch of OnTrackingStopped handles the tracked object once a move ends.
 		/// </summary>
 		internal enum TrackingContext
 		{
@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							// passes reuse that graphic, so it is added only once.
 							if (ftNode.Vertex == null)
 							{
-								ftNode.Vertex = new SimpleGraphicObjectClass();
+								ftNode.Vertex = new SimpleGraphicObject();
 
 								ftNode.Vertex.Shape = ptVertex;
 								ftNode.Vertex.ZIndex = iImageIndex;
@@ -364,12 +364,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		/// and the finally block always clears the tracking state and resumes updates, even if an
 		/// error occurs.
 		/// </summary>
-		public void OnTrackingStopped()
-		{
-			MoveTrackedPosition();
-		}
-
-		private async void MoveTrackedPosition()
+		public async void OnTrackingStopped()
 		{
 			try
 			{
@@ -388,7 +383,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 bAddPosition = true;
 
-                                IPoint ptTracked = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
+                                IPoint ptTracked = (IPoint)m_gObjTracked.Shape;
                                 if (m_ftManager.ActiveNode != null)
                                 {
                                     double xTracked = ptTracked.X;
@@ -398,7 +393,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     for (int iItem = 0; iItem < lstItems.Count && bAddPosition; iItem++)
                                     {
                                         FeatureItem item = lstItems[iItem];
-                                        IGeometry geometry = AppCore.AppUtilities.GetShape(item.Feature, null, null);
+                                        IGeometry geometry = AppUtilities.GetShape(item.Feature, null, null);
                                         IPointCollection pts = cast<IPointCollection>.obj(geometry);
                                         // A position that equals the active vertex, or the next
                                         // vertex in the insert direction, is not added again. This
@@ -477,7 +472,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// With no node selected, the drop point becomes the new active position.
 						if (this.SelectedNode == null)
 						{
-							ActivatePosition((IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape);
+							ActivatePosition((IPoint)m_gObjTracked.Shape);
 						}
 						else if(this.SelectedNode == m_SelectedNodeBeforeMove)
 						{
@@ -487,7 +482,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							this.SelectedNode.ClearSelection();
 							
-							IPoint ptNew = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
+							IPoint ptNew = (IPoint)m_gObjTracked.Shape;
 							if (this.SelectedNode != null)
 							{
 								this.SelectedNode.RemovePin();
@@ -531,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
+                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -551,7 +546,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     IPositionQuality posQuality = (IPositionQuality)positionForMatchingNode;
                                     SelectedNode.SetAccuracy(posQuality.StdDevZ, posQuality.StdDev2D, posQuality.StdDev3D);
 
-                                    IGeometry shape = AppCore.AppUtilities.GetShape(item.Feature, null, null);
+                                    IGeometry shape = AppUtilities.GetShape(item.Feature, null, null);
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
@@ -631,7 +626,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             m_app.Project.StorageSystem.UpdateSurveyPointLink(item.Feature, index, linkedSurveyPointId);
                                         }
 
-                                        AppCore.AppUtilities.SetShape(item.Feature, shape);
+                                        AppUtilities.SetShape(item.Feature, shape);
                                         item.Feature.Save();
                                     }
                                 }

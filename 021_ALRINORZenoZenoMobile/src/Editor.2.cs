@@ -474,9 +474,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             try
                             {
-                                if (dlgRes == DialogViewResult.Negative)
+                                if (dlgRes == DialogViewResult.Cancel)
                                     bret = false;
-                                else if (dlgRes == DialogViewResult.Positive)
+                                else if (dlgRes == DialogViewResult.OK)
                                 {
                                     var newNode = new FeatureNode(this);
                                     foreach (FeatureClassSelectionItem item in ftSelectionViewModel.FeatureClassItems)
@@ -527,7 +527,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void AddFeatureClass(DialogViewResult result)
         {
-            if (result == DialogViewResult.Negative)
+            if (result == DialogViewResult.Cancel)
                 return;
             try
             {

@@ -575,7 +575,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             var node = m_ftManager.NewNode;
                             ptNew = new PointClass();
-                            line.ComputePointAtDistance((i + 1) * dbDistanceInterval, 0, alrinorSegmentExtensionType.alrinorExtendTangentAtTo, null, ptNew);
+                            line.ComputePointAtDistance((i + 1) * dbDistanceInterval, 0, alrinorSegmentExtensionType.alrinorExtendTangentAtEnd, null, ptNew);
                             double dbSDEasting;
                             double dbSDNorthing;
                             double dbSDHeight;
@@ -642,9 +642,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The same notification is added twice, first as a long toast and then as
                         // a persistent entry; its Lifetime is changed in between.
                         Notification nfn = new Notification(Strings.UpdateFeatureTitle, sMsg);
-                        nfn.Lifetime = NotificationLifetime.ShowLong;
+                        nfn.Lifetime = NotificationLifetime.Long;
                         NotificationManager.GetInstance().Add(nfn);
-                        nfn.Lifetime = NotificationLifetime.Persistent;
+                        nfn.Lifetime = NotificationLifetime.Permanent;
                         NotificationManager.GetInstance().Add(nfn);
                         return;
                     }
@@ -673,7 +673,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return (false);
             }
-            return (m_toolDigitizePoints.State == ToolState.eToolEnabled);
+            return (m_toolDigitizePoints.State == ToolState.Enabled);
         }
 
         private bool IsStakeoutViewVisible()

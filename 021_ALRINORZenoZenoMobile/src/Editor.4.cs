@@ -102,11 +102,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 if (measurementtype == MeasurementType.ReceiverHeight)
                                 {
-                                    dHeight = reading.ConvertTo(MeasurementUnit.Meter);
+                                    dHeight = reading.ConvertTo(MeasurementUnit.Meters);
                                 }
                                 else if (measurementtype == MeasurementType.Depth)
                                 {
-                                    dHeight = -1 * reading.ConvertTo(MeasurementUnit.Meter);
+                                    dHeight = -1 * reading.ConvertTo(MeasurementUnit.Meters);
                                 }
                             }
                             if (reading.Definition.UsedAsAttribute)
@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -164,7 +164,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // The offsets are rotated into map axes only when a compass with at
                             // least low accuracy is available. Otherwise they are applied
                             // unrotated in device axes.
-                            if (headingProvider != null && headingProvider.Accuracy >= ALRINOR.Zeno.SensorAccuracy.Low)
+                            if (headingProvider != null && headingProvider.Accuracy >= ALRINOR.Zeno.SensorAccuracy.AccuracyLow)
                             {
                                 double dHeading = headingProvider.Value;
                                 double dXY = arrAntennaOffsets[1], dYX = arrAntennaOffsets[0];
@@ -332,9 +332,9 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
+                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
+                    IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseX = pt.X;
                 double dBaseY = pt.Y;
 
-                IGeometry geometry = AppCore.AppUtilities.GetShape(ftObj, null, null);
+                IGeometry geometry = AppUtilities.GetShape(ftObj, null, null);
                 alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.alrinorGeometryUnknown : geometry.GeometryType;
                 switch (eGeometryType)
                 {
@@ -573,7 +573,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IFeatureCursor fc = null;
             try
             {
-                fc = (IFeatureCursor)map.SearchObjects(pt, dSearchDistance, alrinorGeometryHitType.Vertex);
+                fc = (IFeatureCursor)map.SearchObjects(pt, dSearchDistance, alrinorGeometryHitType.alrinorGeometryHitTypeVertex);
             }
             catch (Exception ex)
             {
@@ -629,7 +629,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             List<IObject> lstSnappedFtObjs = null;
             try
             {
-                IObjectCursor snappedObjs = m_snapEnvironment.SnapObjects(pt, dSnapDistance, alrinorGeometryHitType.Vertex);
+                IObjectCursor snappedObjs = m_snapEnvironment.SnapObjects(pt, dSnapDistance, alrinorGeometryHitType.alrinorGeometryHitTypeVertex);
                 if (snappedObjs != null)
                 {
                     IObject snappedObj;

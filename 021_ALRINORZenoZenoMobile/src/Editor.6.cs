@@ -187,7 +187,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // Right is the "Yes" button because Yes is passed as the right hand
                         // caption.
-                        if (eResult != DialogViewResult.Right) // "Yes"
+                        if (eResult != DialogViewResult.OK) // "Yes"
                         {
                             return;
                         }

@@ -26,10 +26,11 @@ namespace ALRINOR.Zeno.ZenoMobile
             /// </summary>
             public async Task ActivateFeature(IObject ftObj, int nActiveIndex = -1)
             {
+            await Task.Run(() => {
                 IMap map = null;
                 try
                 {
-                    IGeometry geoNew = AppCore.AppUtilities.GetShape(ftObj);
+                    IGeometry geoNew = AppUtilities.GetShape(ftObj);
                     if (ftObj == null || geoNew == null)
                         return;
 
@@ -46,7 +47,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (nActiveIndex < 0)
                         {
-                            var ptc = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(ft.Feature));
+                            var ptc = cast<IPointCollection>.obj(AppUtilities.GetShape(ft.Feature));
                             nActiveIndex = ptc == null ? 0 : ptc.NumPoints - 1;
                         }
                         ft.ActiveIndex = nActiveIndex;
@@ -147,6 +148,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ((IMapGraphics)map).ResumeUpdates();
                     }
                 }
+            });
             }
 
             #endregion
@@ -264,7 +266,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // polygon, the position is the vertex at this node's index in that
                             // item's Nodes. That index must stay in step with the shape's point
                             // order.
-                            var geo = AppCore.AppUtilities.GetShape(m_lstItems[0].Feature);
+                            var geo = AppUtilities.GetShape(m_lstItems[0].Feature);
                             if (geo.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 pt = (ALRINOR.Zeno.Geometry.IPoint)geo;
@@ -726,7 +728,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // A missing height is taken from the measurement, or 0 when that is NaN too.
                     // The point type becomes 3D, or orthometric 3D when the datum has a geoid.
                     ptShape.Z = double.IsNaN(pt.Z) ? 0d : pt.Z;
-                    ptShape.Type |= ptShape.SpatialReference.Datum.Geoid == null ? alrinorPointType.pt3D : alrinorPointType.pt3DOrthometric;
+                    ptShape.Type |= ptShape.SpatialReference.Datum.Geoid == null ? alrinorPointType.alrinorPointTypeEllipsoidalHeight : alrinorPointType.alrinorPointTypeOrthometricHeight;
                 }
 
                 // assign offsets to all point variation features
@@ -741,7 +743,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // stops a second verification feature from being created below.
                         layer = null;
 
-                        AppCore.AppUtilities.SetShape(ftObj, ptShape);
+                        AppUtilities.SetShape(ftObj, ptShape);
                     }
 
                     ((IRow)ftObj).Save();
@@ -913,7 +915,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     for (int n = 0; n < m_lstItems.Count() && bRet; n++)
                     {
-                        bRet = AppCore.AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
+                        bRet = AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
                     }
                 }
                 catch (System.Exception ex)

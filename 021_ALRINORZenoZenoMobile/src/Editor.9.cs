@@ -94,7 +94,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         foreach (FeatureItem item in m_lstItems)
                         {
                             IPositionQuality qty = null;
-                            IGeometry shp = AppCore.AppUtilities.GetShape(item.Feature);
+                            IGeometry shp = AppUtilities.GetShape(item.Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 qty = cast<IPositionQuality>.obj(shp);
@@ -194,7 +194,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoDateFieldClass();
                     fld.Name = "Date";
                     fld.AliasName = Strings.ModDateField;
-                    ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorObjectModEventModified;
+                    ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
                     flds.AddField(fld);
 
                     fld = new FieldClass();
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
+                IFields flds = ftObj.ObjectClass.Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -339,7 +339,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (Feature != null)
                         {
-                            IGeometry shp = AppCore.AppUtilities.GetShape(Feature);
+                            IGeometry shp = AppUtilities.GetShape(Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                                 pt = cast<IPoint>.obj(shp);
                             else
@@ -425,10 +425,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return flyr.FeatureClass.ShapeType;
                 ICadLayer clyr = cast<ICadLayer>.obj(Layer);
                 if (clyr != null)
-                    return AppCore.AppUtilities.GetShapeType(clyr.ObjectClass);
+                    return AppUtilities.GetShapeType(clyr.ObjectClass);
                 IVirtualCadLayer vlyr = cast<IVirtualCadLayer>.obj(Layer);
                 if (vlyr != null)
-                    return AppCore.AppUtilities.GetShapeType(vlyr.ObjectClass);
+                    return AppUtilities.GetShapeType(vlyr.ObjectClass);
                 return alrinorGeometryType.alrinorGeometryUnknown;
             }
 
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The survey point link for the active vertex is removed before the geometry
                 // changes, while m_nActiveIndex still points at that vertex.
                 m_edt.m_app.Project.StorageSystem.RemoveSurveyPointLink(Feature, m_nActiveIndex, true);
-                if (AppCore.AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
+                if (AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     Nodes.Clear();
                     Feature.Delete();
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
+                    IPointCollection ptCol = AppUtilities.GetShape(Feature) as IPointCollection;
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppCore.AppUtilities.SetShape(Feature, ptCol);
+                        AppUtilities.SetShape(Feature, ptCol);
                         Feature.Save();
                     }
                 }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
+                        IFields flds = ftObj.ObjectClass.Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;
@@ -648,7 +648,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             // value parses as a double. Otherwise the raw string
                                             // is stored. For example, 1.23456 in Meters becomes
                                             // "1.235 m".
-                                            bool b = rdg.Definition.MeasurementType != MeasurementType.None;
+                                            bool b = rdg.Definition.MeasurementType != MeasurementType.Unknown;
                                             if (b &= double.TryParse(sValue, out dVal))
                                             {
                                                 switch (rdg.Definition.MeasurementUnit)

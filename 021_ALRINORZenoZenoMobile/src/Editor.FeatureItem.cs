@@ -765,7 +765,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						pt.Z = 0;
 						pt.Type |= (pt.SpatialReference.Datum.Geoid == null) ?
-							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometric;
+							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometricHeight;
 					}
 				}
 				else

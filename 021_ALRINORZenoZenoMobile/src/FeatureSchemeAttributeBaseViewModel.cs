@@ -9,6 +9,7 @@ using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Map;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ALRINOR.Zeno.ZenoMobile 
 {
@@ -285,8 +286,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Behaviour options are shown only for automatic fields, or while no type is
                 // selected.
                 DataBehaviourVisibility = m_selectedDataType == null
-                                              ? ZenoVisibility.Show
-                                              : (m_selectedDataType.Value == FeatureAttributeType.Auto ? ZenoVisibility.Show : ZenoVisibility.Hide);
+                                              ? ZenoVisibility.Visible
+                                              : (m_selectedDataType.Value == FeatureAttributeType.Auto ? ZenoVisibility.Visible : ZenoVisibility.Invisible);
 
                 RaisePropertyChanged(() => SelectedDataType);
 				RaisePropertyChanged(() => IsButtonVisible);
@@ -623,7 +624,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                 }
                 
-                DataTypesVisibility = ZenoVisibility.Show;
+                DataTypesVisibility = ZenoVisibility.Visible;
 
 				// A new column may use any type supported for the requested type. An existing
 				// column may only be converted to compatible types.
@@ -636,7 +637,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // list is empty.
                     if (DataTypes.Count > 0)
                     {
-                        DataTypesVisibility = ZenoVisibility.Hide;
+                        DataTypesVisibility = ZenoVisibility.Invisible;
                     }
 
                     // only initialize Auto attribute when AutoFieldTypes is availale else use the specified type as default
@@ -674,7 +675,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             var autoField = cast<IAutoField>.obj(m_storedFeatureField);
             // This sets the backing field directly, so no change notification is raised. The
             // SelectedDataType setter later overwrites this value.
-            m_dataBehaviourVisibility = autoField == null ? ZenoVisibility.Hide : ZenoVisibility.Show;
+            m_dataBehaviourVisibility = autoField == null ? ZenoVisibility.Invisible : ZenoVisibility.Visible;
         }
 
         protected virtual void OnViewModelFinished()

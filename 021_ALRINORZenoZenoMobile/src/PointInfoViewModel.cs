@@ -102,7 +102,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // hidden rather than filled.
                         if ((cast<IGeographicCoordinateSystem>.obj(pjSR)).Datum.Code == 6326)
                         {
-                            ProjectedCoordinateSystemVisibility = ZenoVisibility.Collapsed;
+                            ProjectedCoordinateSystemVisibility = ZenoVisibility.Gone;
                         }
                         else
                         {

@@ -302,7 +302,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // cancel button becomes an OK that closes it.
                             dlgProgressIndicator.Title = Strings.ProjectLayers;
                             dlgProgressIndicator.AfterProgressInfo = m_taskTracker.Message;
-                            dlgProgressIndicator.ProgressBarVisibilty = ZenoVisibility.Hidden;
+                            dlgProgressIndicator.ProgressBarVisibilty = ZenoVisibility.Invisible;
                             dlgProgressIndicator.AcceptCancelMenubarViewModel.CancelButtonText = Strings.OK;
 
                             dlgProgressIndicator.OnCancelButtonClick += (object sender, EventArgs args) =>

@@ -130,11 +130,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             if ((type & UnitType.Angle) == UnitType.Angle)
             {
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorAngleDDMMSS,
-                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorAngleDDMMSS)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitDegrees,
+                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitDegrees)));
 
-                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorAngleDMSDecimals,
-                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorAngleDMSDecimals)));
+                m_unitTypes.Add(new TypeSelectionItem<alrinorScalarReferenceType>(alrinorScalarReferenceType.alrinorUnitDegrees,
+                   AppUtilities.ToUIString(alrinorScalarReferenceType.alrinorUnitDegrees)));
             }
 
             if ((type & UnitType.Temperature) == UnitType.Temperature)

@@ -87,7 +87,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             };
             // The point is marked orthometric only when its datum has a geoid; otherwise it is a
             // plain right-handed point. A null SpatialReference or Datum throws here.
-            point.Type = point.Type | (point.SpatialReference.Datum.Geoid == null ? alrinorPointType.alrinorPointTypeRight : alrinorPointType.alrinorPointTypeRightOrthometric);
+            point.Type = point.Type | (point.SpatialReference.Datum.Geoid == null ? alrinorPointType.alrinorPointTypeProjected : alrinorPointType.alrinorPointTypeProjectedOrthometric);
             return point;
         }
 

@@ -50,7 +50,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 () =>
                 {
                     Close(this);
-                    OnClosed(DialogViewResult.Apply);
+                    OnClosed(DialogViewResult.OK);
                 });
             OkCancelMenubarViewModel.Cancel = new MvxCommand(
                 () =>

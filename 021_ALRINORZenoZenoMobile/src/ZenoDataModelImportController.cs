@@ -458,12 +458,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             break;
                                         case "Creation Date":
                                             IAutoDateField dateFld2 = (IAutoDateField)fld;
-                                            dateFld2.EventType = alrinorObjectModificationEvent.alrinorObjectCreationEvent;
+                                            dateFld2.EventType = alrinorObjectModificationEvent.alrinorOnObjectCreated;
                                             fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         case "Modification Date":
                                             IAutoDateField dateFld = (IAutoDateField)fld;
-                                            dateFld.EventType = alrinorObjectModificationEvent.alrinorObjectUpdateEvent;
+                                            dateFld.EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
                                             fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         default:

@@ -13,8 +13,7 @@
 
 SrToPrj g_srToPrj = nullptr;
 PrjToSr g_prjToSr = nullptr;
-typedef const char* (*PointSymbolFile)(int id, uint32_t argb);
-static PointSymbolFile g_pointSymbolFile = nullptr;
+PointSymbolFile g_pointSymbolFile = nullptr;
 
 EXPORT void RegisterConversionMethods(SrToPrj toPrj, PrjToSr toSr)
 {
@@ -315,7 +314,7 @@ Column ColumnOf(const Field* f)
 	case ftShort: return {'N', 6, 0};
 	case ftInteger: case ftLong: return {'N', 11, 0};
 	case ftFloat: case ftDouble: return {'N', 19, 8};
-	case ftDate: return {'C', 19, 0};
+	case ftDate: return f->length == 8 ? Column{'D', 8, 0} : Column{'C', 19, 0}; // a dBase date (from a .dbf) or date and time
 	case ftString: return {'C', f->length > 0 ? std::min(f->length, 254) : 254, 0};
 	default: return {'C', 254, 0};
 	}
@@ -337,8 +336,13 @@ void WriteValue(DBFHandle d, int row, int col, const Field* f, const Value& v, i
 		DBFWriteDoubleAttribute(d, row, col, v.d);
 		break;
 	case ftDate:
-		DBFWriteStringAttribute(d, row, col, DateText(v.d).c_str());
+	{
+		std::string t = DateText(v.d);
+		if (f->length == 8)
+			t = t.substr(0, 4) + t.substr(5, 2) + t.substr(8, 2);
+		DBFWriteStringAttribute(d, row, col, t.c_str());
 		break;
+	}
 	default:
 		DBFWriteStringAttribute(d, row, col, Encode(v.s, codePage).c_str());
 		break;
@@ -647,6 +651,8 @@ HRESULT FeatureClass::Read()
 		r.shape = FromShp(o, sr, trf);
 		if (o)
 			SHPDestroyObject(o);
+		if (columns == 0 && !r.shape)
+			r.deleted = true; // a .dbf without columns keeps no deletion marks: deleted shapes are null
 		r.values.resize(columns);
 		for (int c = 0; c < columns && i < DBFGetRecordCount(d); c++)
 			r.values[c] = ReadValue(d, i, c, fields->list[c].get(), codePage);
