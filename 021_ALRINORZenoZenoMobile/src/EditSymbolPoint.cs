@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using ALRINOR.Zeno.Framework;
 using static ALRINOR.Zeno.Framework.DialogEvents;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using static ALRINOR.Zeno.Framework.DialogEvents;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {

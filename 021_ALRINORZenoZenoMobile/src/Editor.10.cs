@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							// passes reuse that graphic, so it is added only once.
 							if (ftNode.Vertex == null)
 							{
-								ftNode.Vertex = new SimpleGraphicObject();
+								ftNode.Vertex = new SimpleGraphicObjectClass();
 
 								ftNode.Vertex.Shape = ptVertex;
 								ftNode.Vertex.ZIndex = iImageIndex;
@@ -393,7 +393,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     for (int iItem = 0; iItem < lstItems.Count && bAddPosition; iItem++)
                                     {
                                         FeatureItem item = lstItems[iItem];
-                                        IGeometry geometry = AppUtilities.GetShape(item.Feature, null, null);
+                                        IGeometry geometry = AppCore.AppUtilities.GetShape(item.Feature, null, null);
                                         IPointCollection pts = cast<IPointCollection>.obj(geometry);
                                         // A position that equals the active vertex, or the next
                                         // vertex in the insert direction, is not added again. This
@@ -526,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // features, or when it is the active node of a feature that is not
                                 // a point.
                                 if (isPinNodePointOnly || (item.ActiveNode == SelectedNode &&
-                                    AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
+                                    AppCore.AppUtilities.GetShapeType(item.Feature.ObjectClass) != alrinorGeometryType.alrinorGeometryPoint))
                                 {
                                     bUpdateToPinNodeNeeded = true;
                                 }
@@ -546,7 +546,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     IPositionQuality posQuality = (IPositionQuality)positionForMatchingNode;
                                     SelectedNode.SetAccuracy(posQuality.StdDevZ, posQuality.StdDev2D, posQuality.StdDev3D);
 
-                                    IGeometry shape = AppUtilities.GetShape(item.Feature, null, null);
+                                    IGeometry shape = AppCore.AppUtilities.GetShape(item.Feature, null, null);
                                     alrinorGeometryType type = shape.GeometryType;
                                     switch (type)
                                     {
@@ -626,7 +626,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             m_app.Project.StorageSystem.UpdateSurveyPointLink(item.Feature, index, linkedSurveyPointId);
                                         }
 
-                                        AppUtilities.SetShape(item.Feature, shape);
+                                        AppCore.AppUtilities.SetShape(item.Feature, shape);
                                         item.Feature.Save();
                                     }
                                 }

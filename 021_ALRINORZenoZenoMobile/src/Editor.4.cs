@@ -332,7 +332,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (ftObj != null && AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
+                if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 double dBaseX = pt.X;
                 double dBaseY = pt.Y;
 
-                IGeometry geometry = AppUtilities.GetShape(ftObj, null, null);
+                IGeometry geometry = AppCore.AppUtilities.GetShape(ftObj, null, null);
                 alrinorGeometryType eGeometryType = geometry == null ? alrinorGeometryType.alrinorGeometryUnknown : geometry.GeometryType;
                 switch (eGeometryType)
                 {

@@ -340,7 +340,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 
 			public void MergeNodes(FeatureNode ftNode) {
 				try {
-					IPoint vCoord = ((ISimpleGraphicObject)ftNode.Vertex)cast<IPoint>.obj(.Shape);
+					IPoint vCoord = cast<IPoint>.obj(((ISimpleGraphicObject)ftNode.Vertex).Shape);
 					double x = vCoord.X;
 					double y = vCoord.Y;
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {

@@ -30,7 +30,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 IMap map = null;
                 try
                 {
-                    IGeometry geoNew = AppUtilities.GetShape(ftObj);
+                    IGeometry geoNew = AppCore.AppUtilities.GetShape(ftObj);
                     if (ftObj == null || geoNew == null)
                         return;
 
@@ -47,7 +47,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (nActiveIndex < 0)
                         {
-                            var ptc = cast<IPointCollection>.obj(AppUtilities.GetShape(ft.Feature));
+                            var ptc = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(ft.Feature));
                             nActiveIndex = ptc == null ? 0 : ptc.NumPoints - 1;
                         }
                         ft.ActiveIndex = nActiveIndex;
@@ -266,7 +266,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // polygon, the position is the vertex at this node's index in that
                             // item's Nodes. That index must stay in step with the shape's point
                             // order.
-                            var geo = AppUtilities.GetShape(m_lstItems[0].Feature);
+                            var geo = AppCore.AppUtilities.GetShape(m_lstItems[0].Feature);
                             if (geo.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 pt = (ALRINOR.Zeno.Geometry.IPoint)geo;
@@ -743,7 +743,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // stops a second verification feature from being created below.
                         layer = null;
 
-                        AppUtilities.SetShape(ftObj, ptShape);
+                        AppCore.AppUtilities.SetShape(ftObj, ptShape);
                     }
 
                     ((IRow)ftObj).Save();
@@ -915,7 +915,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     for (int n = 0; n < m_lstItems.Count() && bRet; n++)
                     {
-                        bRet = AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
+                        bRet = AppCore.AppUtilities.GetShape(m_lstItems[n].Feature).GeometryType == alrinorGeometryType.alrinorGeometryPoint;
                     }
                 }
                 catch (System.Exception ex)

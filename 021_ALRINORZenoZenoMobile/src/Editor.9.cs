@@ -94,7 +94,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         foreach (FeatureItem item in m_lstItems)
                         {
                             IPositionQuality qty = null;
-                            IGeometry shp = AppUtilities.GetShape(item.Feature);
+                            IGeometry shp = AppCore.AppUtilities.GetShape(item.Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                             {
                                 qty = cast<IPositionQuality>.obj(shp);
@@ -339,7 +339,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (Feature != null)
                         {
-                            IGeometry shp = AppUtilities.GetShape(Feature);
+                            IGeometry shp = AppCore.AppUtilities.GetShape(Feature);
                             if (shp.GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                                 pt = cast<IPoint>.obj(shp);
                             else
@@ -425,10 +425,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return flyr.FeatureClass.ShapeType;
                 ICadLayer clyr = cast<ICadLayer>.obj(Layer);
                 if (clyr != null)
-                    return AppUtilities.GetShapeType(clyr.ObjectClass);
+                    return AppCore.AppUtilities.GetShapeType(clyr.ObjectClass);
                 IVirtualCadLayer vlyr = cast<IVirtualCadLayer>.obj(Layer);
                 if (vlyr != null)
-                    return AppUtilities.GetShapeType(vlyr.ObjectClass);
+                    return AppCore.AppUtilities.GetShapeType(vlyr.ObjectClass);
                 return alrinorGeometryType.alrinorGeometryUnknown;
             }
 
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The survey point link for the active vertex is removed before the geometry
                 // changes, while m_nActiveIndex still points at that vertex.
                 m_edt.m_app.Project.StorageSystem.RemoveSurveyPointLink(Feature, m_nActiveIndex, true);
-                if (AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
+                if (AppCore.AppUtilities.GetShapeType(Feature.ObjectClass) == alrinorGeometryType.alrinorGeometryPoint)
                 {
                     Nodes.Clear();
                     Feature.Delete();
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = AppUtilities.GetShape(Feature) as IPointCollection;
+                    IPointCollection ptCol = AppCore.AppUtilities.GetShape(Feature) as IPointCollection;
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppUtilities.SetShape(Feature, ptCol);
+                        AppCore.AppUtilities.SetShape(Feature, ptCol);
                         Feature.Save();
                     }
                 }

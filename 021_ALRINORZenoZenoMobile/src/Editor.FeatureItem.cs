@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						if (this.m_nActiveIndex >= nEndPt)
 						{
 							int nActNdx = this.m_nActiveIndex + 1;
-							((cast<IGeometryCollection>.obj(ptcollShape))cast<IPointCollection>.obj(.get_Geometry(nPartIndex))).AddPoint(pt);
+							(cast<IPointCollection>.obj((cast<IGeometryCollection>.obj(ptcollShape)).get_Geometry(nPartIndex))).AddPoint(pt);
 							if (nActNdx >= this.m_lstNodes.Count())
 								this.m_lstNodes.Add(ftNode);
 							else
@@ -517,7 +517,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             if ((ptCurrentPos != null) && this.IsFeaturePreviewVisible())
                                 if ((this.m_nActiveIndex == nEnd) && (!this.InsertBefore))
-                                    ((cast<IGeometryCollection>.obj(ptcPreview))cast<IPointCollection>.obj(.get_Geometry(nPart))).AddPoint(ptCurrentPos);
+                                    (cast<IPointCollection>.obj((cast<IGeometryCollection>.obj(ptcPreview)).get_Geometry(nPart))).AddPoint(ptCurrentPos);
                                 else
                                     ptcPreview.InsertPoint((this.InsertBefore ? this.m_nActiveIndex :
                                         this.m_nActiveIndex + 1), ptCurrentPos);

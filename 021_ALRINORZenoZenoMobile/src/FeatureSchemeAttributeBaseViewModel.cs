@@ -155,7 +155,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (m_manuallyTyped == false && m_featureClass is IDataset)
                 {
 	                DatabaseName = value == string.Empty ? string.Empty : 
-                        ((cast<IDataset>.obj(m_featureClass))cast<IWorkspaceValidator>.obj(.Workspace)).GenerateFieldName(value);
+                        (cast<IWorkspaceValidator>.obj((cast<IDataset>.obj(m_featureClass)).Workspace)).GenerateFieldName(value);
                     m_manuallyTyped = false;
                 }
             }

@@ -38,7 +38,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (cast<ICadLayer>.obj(layer))cast<ITable>.obj(.ObjectClass);
+            return cast<ITable>.obj((cast<ICadLayer>.obj(layer)).ObjectClass);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (cast<IFeatureLayer>.obj(layer))cast<ITable>.obj(.FeatureClass);
+            return cast<ITable>.obj((cast<IFeatureLayer>.obj(layer)).FeatureClass);
         }
 
         protected override void Initialize(IMvxBundle parameters)

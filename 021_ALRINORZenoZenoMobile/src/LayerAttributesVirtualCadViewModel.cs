@@ -41,7 +41,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (cast<IVirtualCadLayer>.obj(layer))cast<ITable>.obj(.ObjectClass);
+            return cast<ITable>.obj((cast<IVirtualCadLayer>.obj(layer)).ObjectClass);
         }
     }
 }

@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         {
                             // The current shape type marks its entry active so the dialog opens
                             // with it preselected.
-                            int intOriginValue = (int)((cast<ICompositeLayer>.obj(m_layer))cast<ICadLayer>.obj(.GetLayer(m_subLayerIndex))).ShapeType;
+                            int intOriginValue = (int)(cast<ICadLayer>.obj((cast<ICompositeLayer>.obj(m_layer)).GetLayer(m_subLayerIndex))).ShapeType;
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPoint, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPoint), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPoint == intOriginValue)});
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolyline, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolyline), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolyline == intOriginValue) });
                             items.Add(new SelectableListViewItem { ID = (int)Geometry.alrinorGeometryType.alrinorGeometryPolygon, Name = GetAlrinorGeometryTypeFriendlyName(Geometry.alrinorGeometryType.alrinorGeometryPolygon), IsActive = ((int)Geometry.alrinorGeometryType.alrinorGeometryPolygon == intOriginValue) });
@@ -151,7 +151,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (res == DialogViewResult.OK)
                                 {
                                     // selected geometry is stored internally in ID
-                                    ICadLayer typedLayer = (cast<ICompositeLayer>.obj(m_layer))cast<ICadLayer>.obj(.GetLayer(m_subLayerIndex));
+                                    ICadLayer typedLayer = cast<ICadLayer>.obj((cast<ICompositeLayer>.obj(m_layer)).GetLayer(m_subLayerIndex));
                                     // The item ID holds the geometry enum value as an int, so it
                                     // casts straight back.
                                     typedLayer.ShapeType = (Geometry.alrinorGeometryType)msgBox.SelectedItem.ID;
