@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using ALRINOR.Zeno.Framework;
 using static ALRINOR.Zeno.Framework.DialogEvents;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;
@@ -12,7 +13,6 @@ using System.Linq;
 using System.IO;
 using Android.Provider;
 using Path = System.IO.Path;
-using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -381,7 +381,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         pointSymbol.Style = temp;
                         pointSymbol.OutlineColor = new RgbColorClass() { Alpha = System.Drawing.Color.Black.A, Red = System.Drawing.Color.Black.R, Green = System.Drawing.Color.Black.G, Blue = System.Drawing.Color.Black.B };
-                        Symbol = (ISymbol)pointSymbol;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)pointSymbol;
 
                         m_symbolMonochromeImage = null;
                     }
@@ -405,7 +405,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
 
                         pointSymbol.Style = temp;
-                        Symbol = (ISymbol)pointSymbol;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)pointSymbol;
 
                         m_symbolMonochromeImage = null;
                     }
@@ -454,7 +454,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // Clearing pointSymbol makes later pickers take the icon branches.
                         pointSymbol = null;
-                        Symbol = (ISymbol)m_symbolMonochromeImage;
+                        Symbol = (global::ALRINOR.Zeno.Map.ISymbol)m_symbolMonochromeImage;
                         
                     }
 

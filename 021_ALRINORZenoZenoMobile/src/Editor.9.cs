@@ -104,7 +104,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // The vertex index is the node's position in this item's node
                                 // list. It is assumed to match the vertex order in the shape's
                                 // point collection.
-                                qty = cast<IPositionQuality>.obj(((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)));
+                                qty = ((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)) as IPositionQuality;
                             }
                             if (qty != null)
                             {
@@ -161,37 +161,37 @@ namespace ALRINOR.Zeno.ZenoMobile
                     geomDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
                     IFields flds = new FieldsClass();
 
-                    IField fld = (IField)(new AutoOffsetFieldClass());
+                    IField fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dX";
                     fld.AliasName = Strings.OffsetFieldDeltaX;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetX;
                     flds.AddField(fld);
 
-                    fld = (IField)(new AutoOffsetFieldClass());
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dY";
                     fld.AliasName = Strings.OffsetFieldDeltaY;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetY;
                     flds.AddField(fld);
 
-                    fld = (IField)(new AutoOffsetFieldClass());
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoOffsetFieldClass();
                     fld.Name = "dZ";
                     fld.AliasName = Strings.OffsetFieldDeltaZ;
                     ((IAutoOffsetField)fld).OffsetType = alrinorAutoOffsetFieldType.alrinorAutoOffsetZ;
                     flds.AddField(fld);
 
-                    fld = (IField)(new AutoAccuracyFieldClass());
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevHgt";
                     fld.AliasName = Strings.StdDevFieldHgt;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D;
                     flds.AddField(fld);
 
-                    fld = (IField)(new AutoAccuracyFieldClass());
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoAccuracyFieldClass();
                     fld.Name = "StdDevPos";
                     fld.AliasName = Strings.StdDevFieldPos;
                     ((IAutoAccuracyField)fld).AccuracyType = alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D;
                     flds.AddField(fld);
 
-                    fld = (IField)(new AutoDateFieldClass());
+                    fld = (global::ALRINOR.Zeno.GeoDatabase.IField)new AutoDateFieldClass();
                     fld.Name = "Date";
                     fld.AliasName = Strings.ModDateField;
                     ((IAutoDateField)fld).EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
@@ -208,8 +208,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     lyrPV = new PointVerificationLayerClass();
                     IFeatureLayer feaLyr = (IFeatureLayer)lyrPV;
-                    cast<ILayer>.obj(feaLyr).Name = Strings.PointVerificationLayerName;
-                    IWorkspaceFactory wsFtr = (IWorkspaceFactory)(new ShapefileWorkspaceFactoryClass());
+                    feaLyr.Name = Strings.PointVerificationLayerName;
+                    IWorkspaceFactory wsFtr = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
                         ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
                     // The point verification layer is a shapefile in the project folder, named
@@ -222,7 +222,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     clrRed.SetARGB(0xff, 0xff, 0x00, 0x00);
                     sym.Size = 12;
                     sym.Color = clrRed;
-                    feaLyr.Symbol = (ISymbol)sym;
+                    feaLyr.Symbol = (global::ALRINOR.Zeno.Map.ISymbol)sym;
                 }
                 catch (Exception x)
                 {
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
+                IFields flds = ftObj.ObjectClass.Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
+                    IPointCollection ptCol = AppCore.AppUtilities.GetShape(Feature) as IPointCollection;
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppCore.AppUtilities.SetShape(Feature, cast<IGeometry>.obj(ptCol));
+                        AppCore.AppUtilities.SetShape(Feature, ptCol);
                         Feature.Save();
                     }
                 }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
+                        IFields flds = ftObj.ObjectClass.Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;
@@ -618,7 +618,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 int idx = flds.GetFieldIndex(fld.Name);
                                 switch (fld.Type)
                                 {
-                                    case alrinorFieldType.alrinorFldTypeBool:
+                                    case alrinorFieldType.alrinorFieldTypeBool:
                                         // Booleans are stored as Int16 and short fields as Int32.
                                         // A field type not listed here throws and is reported as a
                                         // mismatch rather than written.
