@@ -280,7 +280,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         IMap map = ZenoApp.GetInstance().Map;
                         for(int i=0; i < layers.Count; i++)
                         { 
-                          AddLayerToMap(map, layers[i]);
+                          AddLayerToMap(map, cast<ILayer>.obj(layers[i]));
                         }
                         Close(this);
                         // AutoClose is set after Close, so it tells the view the screen was closed
@@ -434,7 +434,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 return;
             }
             var wmsConnection = (IWebServiceConnection)vm.Service;
-            var prg = AppUtilities.ShowProgressDialog(this);
+            var prg = AppCore.AppUtilities.ShowProgressDialog(this);
             prg.ShowMenuBar = true;
             prg.Title = Strings.ConnectingServerMsgTitle;
             prg.Type = ProgressIndicatorDialogViewModel.IndicatorType.Circle;
