@@ -113,6 +113,34 @@ namespace ZenoMobile.Tests
 			Assert.NotEqual(new Notification().ID, new Notification().ID);
 		}
 
+		// ---- progress of long jobs
+
+		[Fact]
+		public void ProgressRunsThroughTheStepsOfItsSectionAndCancelReachesTheChildren()
+		{
+			var parent = new ProgressCancellationToken();
+			var export = new ProgressCancellationToken();
+			var zip = new ProgressCancellationToken();
+			parent.Add(export);
+			parent.Add(zip);
+			export.BeginSection(4);
+			export.End("Exporting", 1);
+			export.End("Exporting", 2);
+			Assert.Equal(75, export.Progress);
+			export.WhenDone("Done");
+			Assert.Equal("Exporting", export.Description);
+			zip.End("ZIP completed!");
+			Assert.Equal(100, zip.Progress);
+			Assert.Equal(87.5f, parent.Progress);
+			Assert.Throws<NotSupportedException>(() => parent.Advance(1));
+
+			bool canceled = false;
+			zip.OnCancelTask += () => canceled = true;
+			parent.Cancel();
+			Assert.True(canceled);
+			Assert.Throws<TransactionCanceledException>(() => zip.ThrowIfCancellationRequested());
+		}
+
 		// ---- settings
 
 		[Fact]

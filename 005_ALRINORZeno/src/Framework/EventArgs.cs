@@ -357,10 +357,91 @@ namespace ALRINOR.Zeno.Framework
 		private float m_progress;
 		private bool m_canceled;
 
+		private int m_nSteps;
+		private int m_nStepsDone;
+
 		public ProgressCancellationToken()
 		{
 			m_subTransactions = new List<IProgressTransaction>();
 		}
+
+		/// <summary>
+		/// A token whose progress runs through the given number of steps.
+		/// </summary>
+		public ProgressCancellationToken(int nSteps)
+			: this()
+		{
+			m_nSteps = nSteps;
+		}
+
+		/// <summary>
+		/// Starts a section of the given number of steps, from zero progress.
+		/// </summary>
+		public void BeginSection(int nSteps)
+		{
+			m_nSteps = nSteps;
+			Clear();
+		}
+
+		/// <summary>
+		/// Names the step that starts now.
+		/// </summary>
+		public void Begin(string strDescription)
+		{
+			Description = strDescription;
+		}
+
+		/// <summary>
+		/// Counts steps as done; the progress is the share of the section's steps done, e.g. 3 of 4 steps give 75.
+		/// </summary>
+		public void Advance(int nSteps)
+		{
+			m_nStepsDone += nSteps;
+			Report(m_nSteps > 0 ? Math.Min(100f, 100f * m_nStepsDone / m_nSteps) : 100f);
+		}
+
+		/// <summary>
+		/// Ends steps with their description.
+		/// </summary>
+		public void End(string strDescription, int nSteps)
+		{
+			Description = strDescription;
+			Advance(nSteps);
+		}
+
+		/// <summary>
+		/// Ends the whole section: all its steps are done.
+		/// </summary>
+		public void End(string strDescription = null)
+		{
+			if (strDescription != null)
+				Description = strDescription;
+			m_nStepsDone = m_nSteps;
+			Report(100);
+		}
+
+		/// <summary>
+		/// Takes the description only once all steps of the section are done.
+		/// </summary>
+		public void WhenDone(string strDescription)
+		{
+			if (m_nStepsDone >= m_nSteps)
+				Description = strDescription;
+		}
+
+		/// <summary>
+		/// Back to no step done.
+		/// </summary>
+		public void Clear()
+		{
+			m_nStepsDone = 0;
+			Report(0);
+		}
+
+		/// <summary>
+		/// Raised when the token is canceled.
+		/// </summary>
+		public event Action OnCancelTask;
 
 		/// <summary>
 		/// Title and description follow whichever child reported last. A child at zero or below
@@ -449,6 +530,7 @@ namespace ALRINOR.Zeno.Framework
 			// The flag is set before the children are told, and it is never reset.
 			m_canceled = true;
             m_subTransactions.ForEach(item => item.Cancel());
+			OnCancelTask?.Invoke();
 		}
 
 		public void ThrowIfCancellationRequested()

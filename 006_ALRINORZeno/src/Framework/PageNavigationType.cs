@@ -18,6 +18,11 @@ namespace ALRINOR.Zeno.Framework
         /// <summary>
         /// 画面から出て行く方法
         /// </summary>
-        Cancel
+        Cancel,
+
+        /// <summary>
+        /// 最後の画面を終える方法
+        /// </summary>
+        Finish
     }
 }
