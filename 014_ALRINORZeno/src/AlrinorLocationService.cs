@@ -556,7 +556,7 @@ namespace ALRINOR.Zeno
                 IPrecisePointPositioning pppSource = m_SurveyDevice as IPrecisePointPositioning;
                 if ((pppSource != null) && pppSource.IsSubscriptionValid())
                 {
-                    strTypeName = strName = AppUtilities.ConvertPPPTypeToString(pppSource.Type);
+                    strTypeName = strName = GNSS.AppUtilities.ConvertPPPTypeToString(pppSource.Type);
                 }
                 else
                 {
@@ -1072,7 +1072,7 @@ namespace ALRINOR.Zeno
                         if (m_lstSupportedSatelliteSystems != null && m_nIndexOfSatSysToDisplay >= 0 && m_nIndexOfSatSysToDisplay < m_lstSupportedSatelliteSystems.Count)
                         {
                             GNSSSystem system = m_lstSupportedSatelliteSystems[m_nIndexOfSatSysToDisplay];
-                            strSatSysText = String.Format("{0}:", AppUtilities.GetSatelliteSystemCharacter(system));
+                            strSatSysText = String.Format("{0}:", GNSS.AppUtilities.GetSatelliteSystemCharacter(system));
                             if (m_arrNumSats[(int)system - 1] > 0)
                             {
                                 strNumTracked_SatSysText = String.Format("{0,2}", m_arrNumSats[(int)system - 1]);
@@ -1231,12 +1231,12 @@ namespace ALRINOR.Zeno
                             nResId = Resource.Drawable.gnss_solution_type_navigated_black;
                             m_ServiceNotification.Icon = Resource.Drawable.gnss_solution_type_navigated_s;
                             break;
-                        case GNSSSolutionType.Code:
+                        case GNSSSolutionType.Navigated:
                             nResId = Resource.Drawable.gnss_solution_type_code_black;
                             m_ServiceNotification.Icon = Resource.Drawable.gnss_solution_type_code_s;
                             break;
-                        case GNSSSolutionType.FixedRTK:
-                        case GNSSSolutionType.FloatRTK:
+                        case GNSSSolutionType.RealTimePhaseFixed:
+                        case GNSSSolutionType.RealTimePhaseFloat:
                             nResId = Resource.Drawable.gnss_solution_type_phase_black;
                             m_ServiceNotification.Icon = Resource.Drawable.gnss_solution_type_phase_s;
                             break;
@@ -1334,16 +1334,16 @@ namespace ALRINOR.Zeno
                 int nResId = 0;
                 switch (eProfileType)
                 {
-                    case RealtimeProfileType.RTKbySBAS:
+                    case RealtimeProfileType.SBAS:
                         nResId = Resource.Drawable.gnss_rtk_sbas;
                         break;
-                    case RealtimeProfileType.RTKbyRadio:
+                    case RealtimeProfileType.Radio:
                         nResId = Resource.Drawable.gnss_rtk_radio;
                         break;
-                    case RealtimeProfileType.RTKbyDialup:
+                    case RealtimeProfileType.DialUp:
                         nResId = Resource.Drawable.gnss_rtk_dialup;
                         break;
-                    case RealtimeProfileType.RTKbyInternet:
+                    case RealtimeProfileType.Internet:
                         nResId = Resource.Drawable.gnss_rtk_internet;
                         break;
                     default:

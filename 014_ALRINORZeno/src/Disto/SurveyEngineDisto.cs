@@ -336,7 +336,7 @@ namespace ALRINOR.Zeno.Disto
 
                 // Registered only for this search and removed after the loop with the same
                 // delegate instance.
-                m_distoSubscriptions.AddSubscription(DistoCommands.Whoareyou, subscription);
+                m_distoSubscriptions.AddSubscription(DistoCommands.Who, subscription);
 
                 while (m_bDistoSearchRunning && m_udpPort.IsOpen)
                 {
@@ -344,7 +344,7 @@ namespace ALRINOR.Zeno.Disto
                     {
                         // One broadcast per round, then a 2000 ms wait while DeviceFound collects
                         // replies.
-                        DistoDevice.Send(DistoCommands.Whoareyou, m_udpPort);
+                        DistoDevice.Send(DistoCommands.Who, m_udpPort);
 
                         System.Threading.Thread.Sleep(DISTO_SEARCHING_TIMEOUT);
 
@@ -367,7 +367,7 @@ namespace ALRINOR.Zeno.Disto
                         log.Error(e.Message, e);
                     }
                 }
-                m_distoSubscriptions.RemoveSubscription(DistoCommands.Whoareyou, subscription);
+                m_distoSubscriptions.RemoveSubscription(DistoCommands.Who, subscription);
                 DisconnectUdp();
             }
             catch (Exception ex)
@@ -797,7 +797,7 @@ namespace ALRINOR.Zeno.Disto
                         CoordUtil.GetGeographicCoordinateSystemForWGS84(),
                         ZenoPosition.Longitude, ZenoPosition.Latitude);
                 }
-                ZenoPoint.Project(alrinorPointType.alrinorGeographicPoint, spatialRef, datumTrf, null);
+                ZenoPoint.Project(alrinorPointType.alrinorPointTypeGeographic, spatialRef, datumTrf, null);
 
 
                 // Subtracted in the projected system, so the offsets are in metres.
@@ -810,7 +810,7 @@ namespace ALRINOR.Zeno.Disto
                 if (spatialRef != m_SurveyEngine.SpatialReference)
                 {
                     // project back to survey project
-                    ZenoPoint.Project(alrinorPointType.alrinorGeographicPoint,
+                    ZenoPoint.Project(alrinorPointType.alrinorPointTypeGeographic,
                         m_SurveyEngine.SpatialReference, m_SurveyEngine.DatumTransformation, null);
                 }
 

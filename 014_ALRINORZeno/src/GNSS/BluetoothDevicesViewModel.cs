@@ -1,3 +1,4 @@
+using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;

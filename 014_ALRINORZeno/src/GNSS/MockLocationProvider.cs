@@ -116,16 +116,16 @@ namespace ALRINOR.Zeno.GNSS
                 int postype = 0;  // position type from GPSFix
                 switch (pos.Type)
                 {
-                    case GNSSSolutionType.Code:
+                    case GNSSSolutionType.Navigated:
                         postype = 1;
                         break;
-                    case GNSSSolutionType.RTKFloat:
+                    case GNSSSolutionType.RealTimePhaseFloat:
                         postype = 2;
                         break;
-                    case GNSSSolutionType.RTKFixed:
+                    case GNSSSolutionType.RealTimePhaseFixed:
                         postype = 4;
                         break;
-                    case GNSSSolutionType.DGPS:
+                    case GNSSSolutionType.RealTimeCode:
                         postype = 5;
                         break;
                 }

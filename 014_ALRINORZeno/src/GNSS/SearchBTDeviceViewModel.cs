@@ -1,5 +1,6 @@
 namespace ALRINOR.Zeno.GNSS
 {
+    using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
     using System;
     using System.Reflection;
     using Android.App;

@@ -42,7 +42,7 @@ namespace ALRINOR.Zeno.Measuring
 				// SingleOrDefault leaves m_CurrentSystem null when no system has this name;
 				// UpdateUI then throws and the catch logs it.
 				m_CurrentSystem = MeasurementSystems.Instance.SupportedSystems.SingleOrDefault<IMeasurementSystem>(s => s.Name == SurveyDevices.Strings.SensorCategoryCableDetectorName);
-				m_DeviceItem = new SelectableListViewItem { RadioButtonVisibility = ZenoVisibility.Hidden, IsButtonVisible = false, Image = "Menu_Points_Light", ButtonClickCommand = new MvxCommand(ShowCapabilities) };
+				m_DeviceItem = new SelectableListViewItem { RadioButtonVisibility = ZenoVisibility.Invisible, IsButtonVisible = false, Image = "Menu_Points_Light", ButtonClickCommand = new MvxCommand(ShowCapabilities) };
 
 				// This first subscription keeps no token, so it can be collected at any time; the
 				// stored one below also refreshes the UI.
@@ -78,7 +78,7 @@ namespace ALRINOR.Zeno.Measuring
 				{
 					m_DeviceItem.Description = String.Format(Strings.ConnectedTo, m_CurrentSystem.Device.Name);
 				}
-				else if ((btPort != null) && m_CurrentSystem.Device.Port.IsOpen && (btPort.ConnectionType == BluetoothConnectionType.Server))
+				else if ((btPort != null) && m_CurrentSystem.Device.Port.IsOpen && (btPort.ConnectionType == BluetoothConnectionType.Incoming))
 				{
 					m_DeviceItem.Description = String.Format(Strings.WaitingForConnect, m_CurrentSystem.Device.Name);
 				}
@@ -111,7 +111,7 @@ namespace ALRINOR.Zeno.Measuring
 		{
 			try
 			{
-				if (result == DialogViewResult.Positive)
+				if (result == DialogViewResult.OK)
 				{
 					// Offsets are stored only on a positive result and only if the device model
 					// supports them.

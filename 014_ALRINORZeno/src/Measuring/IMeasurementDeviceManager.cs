@@ -5,7 +5,7 @@ namespace ALRINOR.Zeno.Measuring
     /// <summary>
     /// Interface for a search engine for MeasurementSystems, usually distanceometers.
     /// </summary>
-    public interface IMeasurementDeviceManager
+    public interface IMeasurementDeviceManager : System.IDisposable
     {
         /// <summary>
         /// Start searching asynchronously for measurement systems.

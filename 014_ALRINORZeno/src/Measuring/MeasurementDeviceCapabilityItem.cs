@@ -16,7 +16,7 @@ namespace ALRINOR.Zeno.Measuring
 		{
 			this.Parent = parent;
 			this.Name = cat.Name;
-			this.RadioButtonVisibility = ZenoVisibility.Hidden;
+			this.RadioButtonVisibility = ZenoVisibility.Invisible;
 			this.ReadingCategory = cat;
 			this.Image = "Open";
 			this.ButtonClickCommand = new MvxCommand(() => {

@@ -156,7 +156,7 @@ namespace ALRINOR.Zeno.Measuring
                 {
                     // Channel -1 is passed as given. The connection is insecure when the sensor
                     // initiates it, otherwise secure.
-                    var port = new BluetoothPort(btDevice.Address, -1, driver.SensorInitiatesConnection() ? BluetoothConnectionType.Insecure : BluetoothConnectionType.Secure);
+                    var port = new BluetoothPort(btDevice.Address, -1, driver.SensorInitiatesConnection() ? BluetoothConnectionType.Incoming : BluetoothConnectionType.Outgoing);
                     if (driver.IsDeviceSupported(btDevice.Name, port))
                     {
                         IMeasurementDevice device;

@@ -22,7 +22,7 @@ namespace ALRINOR.Zeno.Measuring
 		{
 			this.AcceptCancelMenubarViewModel = new OkCancelMenubarViewModel ();
 
-			this.AcceptCancelMenubarViewModel.Apply = new MvxCommand (() => this.InvokeOnClosed (DialogViewResult.Ok));
+			this.AcceptCancelMenubarViewModel.Apply = new MvxCommand (() => this.InvokeOnClosed (DialogViewResult.OK));
 			this.AcceptCancelMenubarViewModel.Cancel = new MvxCommand (() => this.InvokeOnClosed (DialogViewResult.Cancel));
 
 			var us = ZenoApp.GetInstance ().SystemSettings;

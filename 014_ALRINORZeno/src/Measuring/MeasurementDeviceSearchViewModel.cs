@@ -119,7 +119,7 @@ namespace ALRINOR.Zeno.Measuring
 				MeasurementDeviceViewModel vm = toSensor as MeasurementDeviceViewModel;
 				if (vm != null)
 					if (vm.Driver.SensorInitiatesPairing())
-						if ((toSensor.Port as BluetoothPort).ConnectionType == BluetoothConnectionType.Server)
+						if ((toSensor.Port as BluetoothPort).ConnectionType == BluetoothConnectionType.Incoming)
 							BluetoothPort.EnsureDeviceBluetoothDiscoverable();
 
 				IsSearching = false;

@@ -118,7 +118,7 @@ namespace ALRINOR.Zeno.Ports
         public RealtimeDeviceConnectionType Type
         {
             // This is always Serial, whatever the port name or settings.
-            get { return RealtimeDeviceConnectionType.Serial; }
+            get { return RealtimeDeviceConnectionType.ComPort; }
         }
 
         #endregion

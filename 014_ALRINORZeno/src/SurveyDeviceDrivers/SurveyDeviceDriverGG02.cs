@@ -100,10 +100,10 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 			catch { }
 
 			// connection settings like baudrate, parity pins, etc., may be modified in each device!
-			var device = new GNSSNovatelDevice( GNSSSensorType.GG02, GNSSMeasurementEngine.LogfileRequired ? eLogfile : null );
+			var device = new GNSSNovatelDevice( GNSSSensorType.GG02plus, GNSSMeasurementEngine.LogfileRequired ? eLogfile : null );
 			// The port is attached after construction, so each device carries its own connection
 			// settings, as the note above says.
-			device.Port = AppUtilities.GetNewPort();
+			device.Port = GNSS.AppUtilities.GetNewPort();
 			return device;
 		}
 
@@ -115,7 +115,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 			// A new array is built on each read, so a caller that changes it does not affect the
 			// driver.
 			get{ return new IGNSSAntenna[]{ 
-					new GNSSAntenna( GNSSAntennaCode.AT502_GG_LEIAT504_Plus ) }; }
+					new GNSSAntenna( GNSSAntennaCode.GG02plus ) }; }
 		}
 	
 		/// <summary>
@@ -137,9 +137,9 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 			// The out value has to be set on every path. It stays empty unless the queried code
 			// matches, and the return value depends only on that.
 			strAntennaName = "";
-			var device = new GNSSNovatelDevice( GNSSSensorType.GG02 );
+			var device = new GNSSNovatelDevice( GNSSSensorType.GG02plus );
 			var eAnt = device.QueryConnectedAntenna( vtPort );
-			if( GNSSAntennaCode.AT502_GG_LEIAT504_Plus == eAnt )
+			if( GNSSAntennaCode.GG02plus == eAnt )
 				strAntennaName = "GG02 plus";
 			// The name reported here is "GG02 plus", which differs in case from Name ("GG02
 			// Plus").

@@ -103,7 +103,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
            var device = new GNSSNovatelDevice( GNSSSensorType.GG03, GNSSMeasurementEngine.LogfileRequired ? eLogfile : null );
             // The port is attached after construction, so each device keeps its own baud rate and
             // parity settings.
-            device.Port = AppUtilities.GetNewPort();
+            device.Port = GNSS.AppUtilities.GetNewPort();
 			return device;
 		}
 
@@ -115,7 +115,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 			// A fresh array is returned on every read, so changes made by a caller never reach the
 			// driver.
 			get{ return new IGNSSAntenna[]{ 
-					new GNSSAntenna( GNSSAntennaCode.AT502_GG_LEIAT504_Plus_Glonass ) }; }
+					new GNSSAntenna( GNSSAntennaCode.GG03 ) }; }
 		}
 	
 		/// <summary>
@@ -138,7 +138,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
             var device = new GNSSNovatelDevice( GNSSSensorType.GG03 );
 			// Comparing as int gives the same result as comparing the enum values directly.
 			var eAnt = (int)device.QueryConnectedAntenna( vtPort );
-			if( (int)GNSSAntennaCode.AT502_GG_LEIAT504_Plus_Glonass == eAnt) 
+			if( (int)GNSSAntennaCode.GG03 == eAnt) 
 				strAntennaName = "GG03";
 			// This is true only when the antenna reported on the port is the Glonass variant.
 			// Otherwise the name stays empty.

@@ -103,7 +103,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
             var device = new GNSSNovatelDevice( GNSSSensorType.GG04, GNSSMeasurementEngine.LogfileRequired ? eLogfile : null );
             // The port is assigned after construction. Connection settings may then be changed per
             // device without affecting other devices.
-            device.Port = AppUtilities.GetNewPort();
+            device.Port = GNSS.AppUtilities.GetNewPort();
 			return device;
 		}
 
@@ -117,7 +117,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
                 // A new array is created on each access, so callers cannot alter what the driver
                 // reports.
                 return new IGNSSAntenna[]{ 
-					new GNSSAntenna( GNSSAntennaCode.AT502_GG04_LEIAT504_Plus ) };
+					new GNSSAntenna( GNSSAntennaCode.GG04 ) };
             }
         }
 	
@@ -127,8 +127,8 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 		public bool IsAntennaNameValid( String strName )
 		{
 			// A plain case-sensitive "GG04" substring is accepted. The "plus" variants are decided
-			// by AppUtilities.IsGG04PlusAntenna. A null name throws on IndexOf.
-			var bGG04 = ( strName.IndexOf( "GG04" ) >= 0 || AppUtilities.IsGG04PlusAntenna( strName ) );
+			// by GNSS.AppUtilities.IsGG04PlusAntenna. A null name throws on IndexOf.
+			var bGG04 = ( strName.IndexOf( "GG04" ) >= 0 || GNSS.AppUtilities.IsGG04PlusAntenna( strName ) );
 			return bGG04;
 		}
 
@@ -141,7 +141,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
 			var device = new GNSSNovatelDevice( GNSSSensorType.GG04 );
 			// The enum is cast to int on both sides, which matches the enum comparison exactly.
 			var eAnt = (int)device.QueryConnectedAntenna( vtPort );
-			if( (int)GNSSAntennaCode.AT502_GG04_LEIAT504_Plus == eAnt)
+			if( (int)GNSSAntennaCode.GG04 == eAnt)
 				strAntennaName = "GG04";
 			// This is true only when the port reports the GG04 code, and in that case the out name
 			// is "GG04".

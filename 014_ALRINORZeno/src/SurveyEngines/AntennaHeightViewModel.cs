@@ -35,7 +35,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_scalarRefCurrentUnit = ((UnitSettings)l_systemSettings.Get(UnitSettings.Name)).UnitOfLength;
 
                 IScalarReferenceFactory l_factory = new ScalarReferenceFactoryClass();
-                m_scalarRefMeter = l_factory.GetScalarReferenceByType(alrinorScalarType.alrinorScalarTypeMeter);
+                m_scalarRefMeter = l_factory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
 
                 double l_dAntennaHt = ((SurveySettings)l_systemSettings.Get(SurveySettings.Name)).AntennaHeight;
                 m_dAntennaHt = m_scalarRefMeter.Convert(l_dAntennaHt, m_scalarRefCurrentUnit);

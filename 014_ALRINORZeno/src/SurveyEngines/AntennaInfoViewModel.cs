@@ -92,13 +92,13 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // A channel configuration of None means the receiver reports no explicit
                     // channel setup, so the text falls back to the satellite systems the device
                     // supports.
-                    if (config.ChannelConfiguration != GNSS.Devices.GNSSChannelConfig.None)
+                    if (config.ChannelConfiguration != GNSS.Devices.GNSSChannelConfig.Unknown)
                     {
-                       m_strConfiguration = AppUtilities.GetChannelConfigDisplayText(config.ChannelConfiguration);
+                       m_strConfiguration = GNSS.AppUtilities.GetChannelConfigDisplayText(config.ChannelConfiguration);
                     }
                     else 
                     {
-                        m_strConfiguration = AppUtilities.GetAntennaTypeDisplayText(gnssDev.SupportedSatelliteSystems);
+                        m_strConfiguration = GNSS.AppUtilities.GetAntennaTypeDisplayText(gnssDev.SupportedSatelliteSystems);
                     }
                 }
 
@@ -108,15 +108,15 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // Each test is true only when every bit of the antenna type lies inside that mask,
                 // so the narrowest matching class wins; a combination fitting none of the masks
                 // keeps the unknown text.
-                if ((type & GNSSAntennaType.SingleFrequency) == type)
+                if ((type & GNSSAntennaType.L1) == type)
                 {
                     m_strType = Strings.SingleFrequency;
                 }
-                else if ((type & GNSSAntennaType.DualFrequency) == type)
+                else if ((type & GNSSAntennaType.L1L2) == type)
                 {
                     m_strType = Strings.DualFrequency;
                 }
-                else if ((type & GNSSAntennaType.MultiFrequency) == type)
+                else if ((type & GNSSAntennaType.All) == type)
                 {
                     m_strType = Strings.MultiFrequency;
                 }
@@ -256,7 +256,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.Accepted);
+                    this.OnClosed(DialogViewResult.OK);
                 }
             }
             catch (Exception ex)
@@ -271,12 +271,12 @@ namespace ALRINOR.Zeno.SurveyEngines
         /// <summary>Cancel Button Clicked Event Handler.</summary>
         private void OnCancelButtonClicked()
         {
-            // Fire a Closed Event with DialogViewResult.Dismissed result
+            // Fire a Closed Event with DialogViewResult.Cancel result
             try
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.Dismissed);
+                    this.OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception ex)

@@ -119,7 +119,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         // Any connected device is not enough: the embedded antenna is marked
                         // connected only for sensor type RoverSmartAntennaZeno20.
                         if (bInternalAntennaIsConnected &&
-                            device.SensorType == GNSSSensorType.RoverSmartAntennaZeno20)
+                            device.SensorType == GNSSSensorType.Zeno20)
                         {
                             internalAntenna.IsConnected = true;
                         }
@@ -142,7 +142,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     BluetoothAntenna antenna = new BluetoothAntenna()
                     {
                         Name = btDevice.Name,
-                        Channel = AppUtilities.IsGG04PlusAntenna(btDevice.Name) ? 1 : -1,
+                        Channel = GNSS.AppUtilities.IsGG04PlusAntenna(btDevice.Name) ? 1 : -1,
                         Address = SysUtil.ConvertBluetoothAddressToLong(btDevice.Address),
                         Driver = GNSSMeasurementEngine.GetSurveyDeviceDriver(GNSSMeasurementEngine.Device),
                         IsConnected = true
@@ -167,7 +167,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             BluetoothAntenna antenna = new BluetoothAntenna()
                             {
                                 Name = deviceName,
-                                Channel = AppUtilities.IsGG04PlusAntenna(deviceName) ? 1 : -1,
+                                Channel = GNSS.AppUtilities.IsGG04PlusAntenna(deviceName) ? 1 : -1,
                                 Address = SysUtil.ConvertBluetoothAddressToLong(btDevice.Address),
                                 Driver = driver
                             };
@@ -276,7 +276,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                                 BluetoothAntenna antenna = new BluetoothAntenna()
                                 {
                                     Name = strDeviceName,
-                                    Channel = AppUtilities.IsGG04PlusAntenna(strDeviceName) ? 1 : -1,
+                                    Channel = GNSS.AppUtilities.IsGG04PlusAntenna(strDeviceName) ? 1 : -1,
                                     Address = SysUtil.ConvertBluetoothAddressToLong(device.Address),
                                     Driver = driver
                                 };

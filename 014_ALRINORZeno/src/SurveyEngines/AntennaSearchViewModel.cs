@@ -72,7 +72,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 if (surveyDevice.Port is IBluetoothPort && toSensor is BluetoothAntenna)
                 {
                     BluetoothDeviceSelected = true;
-                    surveyDevice.Port = new BluetoothPort(((BluetoothAntenna)toSensor).Address, GNSS.AppUtilities.IsGG04PlusAntenna(toSensor.Name) ? 1 : -1, ALRINOR.Zeno.Ports.BluetoothConnectionType.Device);
+                    surveyDevice.Port = new BluetoothPort(((BluetoothAntenna)toSensor).Address, GNSS.AppUtilities.IsGG04PlusAntenna(toSensor.Name) ? 1 : -1, ALRINOR.Zeno.Ports.BluetoothConnectionType.Outgoing);
                 }
 
                 if (surveyDevice == null)

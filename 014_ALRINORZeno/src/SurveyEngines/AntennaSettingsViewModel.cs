@@ -208,7 +208,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             var eLastUsedAntenna = GNSSMeasurementEngine.Settings.Devices.GNSSSettings.LastUsedAntenna;
 
             //Check for unknown antenna, if so set it to GPSAntenna
-            if (eLastUsedAntenna == GNSSAntennaCode.kUnknown)
+            if (eLastUsedAntenna == GNSSAntennaCode.Unknown)
             {
                eLastUsedAntenna = GNSSAntennaCode.kLEIAS115;
             }
@@ -319,7 +319,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             var eLastUsedAntenna = GNSSMeasurementEngine.Settings.Devices.GNSSSettings.LastUsedAntenna;
 
             //Check for unknown antenna, if so set it to GPSAntenna
-            if (eLastUsedAntenna == GNSSAntennaCode.kUnknown)
+            if (eLastUsedAntenna == GNSSAntennaCode.Unknown)
             {
                eLastUsedAntenna = GNSSAntennaCode.kLEIAS115;
             }
@@ -424,14 +424,14 @@ namespace ALRINOR.Zeno.SurveyEngines
       {
          try
          {
-            if (result == DialogViewResult.kOk)
+            if (result == DialogViewResult.OK)
             {
                GNSS.IGNSSAntenna antenna = m_dlgSelectAntennaType.SelectedItem.Value as GNSS.IGNSSAntenna;
                GNSSSettings gnssSettings = GNSSMeasurementEngine.Settings;
 
                // A selection whose value is not an IGNSSAntenna is stored as kUnknown; that code
                // maps back to kLEIAS115 the next time the list is prepared.
-               gnssSettings.Devices.GNSSSettings.LastUsedAntenna = (antenna == null ? GNSSAntennaCode.kUnknown : antenna.Code);
+               gnssSettings.Devices.GNSSSettings.LastUsedAntenna = (antenna == null ? GNSSAntennaCode.Unknown : antenna.Code);
 
                m_setSelectAntennaType.Description = (antenna == null ? Strings.InfoUnknown : antenna.Name);
 
@@ -450,7 +450,7 @@ namespace ALRINOR.Zeno.SurveyEngines
       {
          try
          {
-            if (result == DialogViewResult.kOk)
+            if (result == DialogViewResult.OK)
             {
                // The reset runs without checking the connection again, so a disconnect after the
                // dialog opened leaves an exception that is only logged.

@@ -55,7 +55,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         public override string Image => m_bIsConnected ? "Bluetooth_Connected" : "Bluetooth";
 
         /// <inheritdoc />
-        public override IVirtualPort Port { get { if (m_port == null) m_port = new BluetoothPort(SysUtil.ConvertBluetoothAddressToString(Address), Channel, BluetoothConnectionType.Client); return m_port; } set { m_port = value; } }
+        public override IVirtualPort Port { get { if (m_port == null) m_port = new BluetoothPort(SysUtil.ConvertBluetoothAddressToString(Address), Channel, BluetoothConnectionType.Outgoing); return m_port; } set { m_port = value; } }
 
         /// <inheritdoc />
         public override ISurveyDeviceDriver Driver { get { return m_driver; } set { m_driver = value; } }

@@ -20,7 +20,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         public event EventHandler<EventArgs> OnClose;
 
         private ICommand m_cancelCommand;
-        private SensorAccuracy m_minimalAccuracy = SensorAccuracy.High;
+        private SensorAccuracy m_minimalAccuracy = SensorAccuracy.AccuracyHigh;
         
         public CompassCalibrationInfoViewModel()
         {

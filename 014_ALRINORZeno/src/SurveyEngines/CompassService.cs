@@ -30,7 +30,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         /// Stays NaN until the first heading has been computed from a pair of sensor readings.
         /// </summary>
         double m_dValue = double.NaN;
-        SensorAccuracy m_eAccuracy = SensorAccuracy.Invalid;
+        SensorAccuracy m_eAccuracy = SensorAccuracy.Unknown;
         readonly float[] m_orientation = new float[3];
 
         readonly float[] m_rotationMatrixR = new float[9];
@@ -184,7 +184,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 // Unreliable or invalid readings reach subscribers as NaN, never as a usable
                 // heading.
-                if (Accuracy == SensorAccuracy.NotReliable || Accuracy == SensorAccuracy.Invalid)
+                if (Accuracy == SensorAccuracy.Unreliable || Accuracy == SensorAccuracy.Unknown)
                     dSensorValue = double.NaN;
 
                 if (OnValueChangedEventHandler != null)
@@ -209,7 +209,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 get 
                 {
                     if (m_compassService == null)
-                        return SensorAccuracy.NotAvailable;
+                        return SensorAccuracy.NotInitialized;
 
                     return m_compassService.Accuracy;
                 }
@@ -379,13 +379,13 @@ namespace ALRINOR.Zeno.SurveyEngines
             switch(androidAccuracy)
             {
                 case SensorStatus.AccuracyHigh:
-                    return SensorAccuracy.High;
+                    return SensorAccuracy.AccuracyHigh;
                 case SensorStatus.AccuracyLow:
-                    return SensorAccuracy.Low;
+                    return SensorAccuracy.AccuracyLow;
                 case SensorStatus.AccuracyMedium:
-                    return SensorAccuracy.Medium;
+                    return SensorAccuracy.AccuracyMedium;
                 case SensorStatus.Unreliable:
-                    return SensorAccuracy.NotReliable;
+                    return SensorAccuracy.Unreliable;
             }
             throw new ArgumentOutOfRangeException("androidAccuracy");
         }
@@ -459,7 +459,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // The first change away from the initial Invalid state stops both listeners
                     // and registers them again after 500 ms. Thread.Sleep blocks the calling
                     // thread for that time.
-                    if (m_eAccuracy == SensorAccuracy.Invalid)
+                    if (m_eAccuracy == SensorAccuracy.Unknown)
                     {
                         Stop();
                         Thread.Sleep(500);

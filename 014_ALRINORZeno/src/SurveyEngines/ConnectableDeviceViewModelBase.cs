@@ -40,7 +40,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     return Strings.Connected;
                 // Shows the waiting text only for an open Bluetooth port in server mode; a client
                 // port that is not connected shows not connected.
-                if (Port is IBluetoothPort && Port.IsOpen && ((IBluetoothPort)Port).ConnectionType == BluetoothConnectionType.Server)
+                if (Port is IBluetoothPort && Port.IsOpen && ((IBluetoothPort)Port).ConnectionType == BluetoothConnectionType.Incoming)
                     return String.Format(Strings.WaitingForConnect, Name);
                 else
                     return Strings.NotConnected;

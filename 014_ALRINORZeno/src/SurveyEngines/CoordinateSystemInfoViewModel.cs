@@ -125,7 +125,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // angle and scale are printed as the projection returns them.
                     IScalarReferenceFactory lfactory = new ScalarReferenceFactoryClass();
                     IScalarReference xyUnit = prjCoordSys.XYUnit;
-                    IScalarReference projectionUnit = lfactory.GetScalarReferenceByType(alrinorScalarType.alrinorScalarTypeDegrees);
+                    IScalarReference projectionUnit = lfactory.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitDegrees);
                     // A projection type with no case here leaves strSpatialRefParams empty, so the
                     // projection block is skipped entirely.
                     switch (prjCoordSys.Projection.Type)
@@ -133,15 +133,15 @@ namespace ALRINOR.Zeno.SurveyEngines
                         // UTM lists zone, hemisphere, central meridian and scale but no false
                         // easting or northing. Any hemisphere value other than North is shown as
                         // South.
-                        case alrinorProjectionType.alrinorUTMProjectionType:
+                        case alrinorProjectionType.alrinorUTMProjection:
                             IUTMProjection utmProj = (IUTMProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeUTM);
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoZoneNumber, utmProj.ZoneNumber);
-                            strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoHemisphere, (utmProj.Hemisphere== alrinorHemisphere.alrinorHemisphereNorth ? Strings.InfoHemisphereNorth : Strings.InfoHemisphereSouth));
+                            strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoHemisphere, (utmProj.Hemisphere== alrinorHemisphere.alrinorNorthernHemisphere ? Strings.InfoHemisphereNorth : Strings.InfoHemisphereSouth));
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoCentralMeridian, utmProj.CentralMeridian.ToString(c_strNumFormat));
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, utmProj.Scale.ToString(c_strNumFormat));
                             break;
-                        case alrinorProjectionType.alrinorMercatorProjectionType:
+                        case alrinorProjectionType.alrinorMercatorProjection:
                         {
                             IMercatorProjection mercatorProj = (IMercatorProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeMercator);
@@ -150,7 +150,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoCentralMeridian, mercatorProj.CentralMeridian.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorObliqueMercatorProjectionType:
+                        case alrinorProjectionType.alrinorObliqueMercatorProjection:
                         {
                             IObliqueMercatorProjection obliqueProj = (IObliqueMercatorProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeObliqueMercator);
@@ -166,7 +166,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, obliqueProj.Scale.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorTransverseMercatorProjectionType:
+                        case alrinorProjectionType.alrinorTransverseMercatorProjection:
                         {
                             ITransverseMercatorProjection transverseMercatorProj = (ITransverseMercatorProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeTM);
@@ -177,7 +177,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, transverseMercatorProj.Scale.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorCassiniSoldnerProjectionType:
+                        case alrinorProjectionType.alrinorCassiniSoldnerProjection:
                         {
                             ICassiniSoldnerProjection cassiniSoldnerProj = (ICassiniSoldnerProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeCassiniSoldner);
@@ -188,12 +188,12 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, cassiniSoldnerProj.Scale.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorStereographicProjectionType:
+                        case alrinorProjectionType.alrinorStereographicProjection:
                         {
                             IStereographicProjection stereographicProj = (IStereographicProjection)prjCoordSys.Projection;
                             // Every stereographic type except the single one is labelled double
                             // stereographic.
-                            string strProjectionType = (stereographicProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorSingleStereographicProjectionType ? Strings.InfoProjectionTypeStereographic : Strings.InfoProjectionTypeDoubleStereographic);
+                            string strProjectionType = (stereographicProj.StereographicProjectionType == alrinorStereographicProjectionType.alrinorStereographicProjectionTypePolar ? Strings.InfoProjectionTypeStereographic : Strings.InfoProjectionTypeDoubleStereographic);
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, strProjectionType);
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoFalseEasting, projectionUnit.Convert(stereographicProj.FalseEasting, xyUnit).ToString(c_strNumFormat));
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoFalseNorthing, projectionUnit.Convert(stereographicProj.FalseNorthing, xyUnit).ToString(c_strNumFormat));
@@ -202,7 +202,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, stereographicProj.Scale.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorRSOProjectionType:
+                        case alrinorProjectionType.alrinorRSOProjection:
                         {
                             IRSOProjection rsoProj = (IRSOProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypeRSO);
@@ -214,11 +214,11 @@ namespace ALRINOR.Zeno.SurveyEngines
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", (rsoProj.ObliqueAxis ? Strings.InfoAngle : Strings.InfoAzimuth), rsoProj.Angle.ToString(c_strNumFormat));
                             // Only alrinorRectifyWithSkew shows as skew; any other rectify type is
                             // shown as azimuth.
-                            strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoRectifyType, (rsoProj.RectifyType == alrinorRectifyProjectionType.alrinorRectifyWithSkew ? Strings.InfoSkew : Strings.InfoAzimuth));
+                            strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoRectifyType, (rsoProj.RectifyType == alrinorRectifyProjectionType.alrinorRectifyTypeSkew ? Strings.InfoSkew : Strings.InfoAzimuth));
                             strSpatialRefParams += string.Format("\r\n    {0}: {1}", Strings.InfoScale, rsoProj.Scale.ToString(c_strNumFormat));
                             break;
                         }
-                        case alrinorProjectionType.alrinorPredefinedProjectionType:
+                        case alrinorProjectionType.alrinorPredefinedProjection:
                         {
                             IPredefinedProjection predefProj = (IPredefinedProjection)prjCoordSys.Projection;
                             strSpatialRefParams = string.Format("\r\n  {0}: \"{1}\"", Strings.InfoProjection, Strings.InfoProjectionTypePredefined);
@@ -227,55 +227,55 @@ namespace ALRINOR.Zeno.SurveyEngines
                             // Strings. A value not listed here shows the localised unknown text.
                             switch(predefProj.PredefinedProjectionType)
                             {
-                                case alrinorPredefinedProjectionType.alrinorSwissProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorSwissProjection:
                                     strPredefinedProjection = "Swiss";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorNewZealandProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorNewZealandProjection:
                                     strPredefinedProjection = "New Zealand";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorMalayanProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorMalayanRsoProjection:
                                     strPredefinedProjection = "Malayan";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorHungarianProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorHungarianProjection:
                                     strPredefinedProjection = "Hungarian";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorBerlinProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorBerlinSoldnerProjection:
                                     strPredefinedProjection = "Berlin";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDutchProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDutchProjection:
                                     strPredefinedProjection = "Dutch";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorFinnishKKJProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorFinnishKKJProjection:
                                     strPredefinedProjection = "Finnish KKJ";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorSwiss95ProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorSwiss95Projection:
                                     strPredefinedProjection = "Swiss95";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKBornholmProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkBornholmProjection:
                                     strPredefinedProjection = "DK Bornholm";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKJylllandProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkJyllandProjection:
                                     strPredefinedProjection = "DK Jylland";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKSjellandProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkSjellandProjection:
                                     strPredefinedProjection = "DK Sjelland";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorSlovakKrovakProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorSlovakKrovakProjection:
                                     strPredefinedProjection = "Slovak Krovak";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorRomaniaStereo70ProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorRomaniaStereo70Projection:
                                     strPredefinedProjection = "Romania Stereo 70";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKBornholmS34ProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkBornholmS34Projection:
                                     strPredefinedProjection = "DK Bornolm S34";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKJylllandS34ProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkJyllandS34Projection:
                                     strPredefinedProjection = "DK Jylland S34";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorDKSjellandS34ProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorDenmarkSjellandS34Projection:
                                     strPredefinedProjection = "DK Sjelland S34";
                                     break;
-                                case alrinorPredefinedProjectionType.alrinorCzechJTSKProjectionType:
+                                case alrinorPredefinedProjectionType.alrinorCzechJTSKProjection:
                                     strPredefinedProjection = "Czech JTSK";
                                     break;
                                 default:
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // shows only the file name of its model dataset, with the directory dropped by
                     // Path.GetFileName. A non-flat geoid without a model throws, and the units
                     // block is then left out.
-                    if (geoid.Type == alrinorGeoidModelType.alrinorGeoidTypeFlatLand)
+                    if (geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset)
                     {
                        strInfo += string.Format("\r\n      {0}: {1}", Strings.InfoAverageGeoidSeparation, geoid.AverageGeoidSeparation.ToString("F3"));
                      }
@@ -369,7 +369,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
         /// <summary>
         /// Handles the Clicked event of the okButton control.
-        /// Closes the dialog and reports DialogViewResult.Yes
+        /// Closes the dialog and reports DialogViewResult.OK
         /// </summary>
         private void OnOkButtonClicked()
         {
@@ -378,7 +378,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.Yes);
+                    this.OnClosed(DialogViewResult.OK);
                 }
             }
             catch (Exception ex)
@@ -390,7 +390,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
         /// <summary>
         /// Handles the Clicked event of the cancel button.
-        /// Closes the dialog and reports DialogViewResult.No
+        /// Closes the dialog and reports DialogViewResult.Cancel
         /// </summary>
         private void OnCancelButtonClicked()
         {
@@ -398,7 +398,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.No);
+                    this.OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception ex)

@@ -100,7 +100,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // Back is hidden once the current set is the root, or above it.
                     if (m_spatialRefSet == null || m_spatialRefSet.ParentSet == null)
                     {
-                        OkVisibility = ZenoVisibility.ZvHidden;
+                        OkVisibility = ZenoVisibility.Invisible;
                     }
                 }
             }
@@ -144,7 +144,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_spatialRefSet = m_spatialRefFactory.GetSpatialReferenceSet("");
                 LoadSpatialReferences();
                 Title = Strings.SelectCoordinateSystem;
-                OkVisibility = ZenoVisibility.ZvHidden;
+                OkVisibility = ZenoVisibility.Invisible;
             }
             catch (Exception ex)
             {
@@ -232,7 +232,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         Image = "Folder_General",
                         IsContainer = true,
                         Value = subSet,
-                        RadioButtonVisibility = ZenoVisibility.ZvHidden,
+                        RadioButtonVisibility = ZenoVisibility.Invisible,
                         IsButtonClickable = false,
                         IsButtonVisible = false
                     });
@@ -248,7 +248,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         m_lstCoordSysItems.Add(new CoordinateSystemItem()
                         {
                             Name = spatialRefName.Name,
-                            ImageVisibility = ZenoVisibility.ZvHidden,
+                            ImageVisibility = ZenoVisibility.Invisible,
                             Image = "Coordinate_System",
                             Value = spatialRefName,
                             IsButtonVisible = false,
@@ -293,7 +293,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_spatialRefSet = itemCoordSys.Value as ISpatialReferenceSet;
                     Title = itemCoordSys.Name;
                     LoadSpatialReferences();
-                    OkVisibility = ZenoVisibility.ZvVisible;
+                    OkVisibility = ZenoVisibility.Visible;
                 }
                 else
                 {
@@ -305,7 +305,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // IName, Open throws, the error is logged and the dialog stays open.
                     if (this.OnClosed != null)
                     {
-                        this.OnClosed(DialogViewResult.Yes);
+                        this.OnClosed(DialogViewResult.OK);
                         SpatialReferenceSelectedMessage msg = new SpatialReferenceSelectedMessage(this);
                         msg.SpatialReference = m_spatialRef;
                         Mvx.Resolve<IMvxMessenger>().Publish(msg);
@@ -329,7 +329,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
         /// <summary>
         /// Handles the Clicked event of the cancel button.
-        /// Closes the dialog and reports DialogViewResult.No
+        /// Closes the dialog and reports DialogViewResult.Cancel
         /// </summary>
         private void OnCancelButtonClicked()
         {
@@ -337,7 +337,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.No);
+                    this.OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception ex)

@@ -11,7 +11,7 @@ namespace ALRINOR.Zeno.SurveyEngines
     /// <summary>
     ///  ViewModel for CutOff Angle Page
     /// </summary>
-    internal class CutOffAngleViewModel : MvxViewModel, IAcceptCancelButtonViewModel
+    internal class CutOffAngleViewModel : MvxViewModel, IDialogViewModel, IDialogEvents, IAcceptCancelButtonViewModel
     {
         /// <summary>The Log utility for debug and exception handling.</summary>
         private static ILog log = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
@@ -106,7 +106,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 GNSSMeasurementEngine.Settings.Save();
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.Accepted);
+                    this.OnClosed(DialogViewResult.OK);
                 }
             }
             catch (Exception ex)
@@ -121,12 +121,12 @@ namespace ALRINOR.Zeno.SurveyEngines
         /// <summary>Cancel Button Clicked Event Handler.</summary>
         private void OnCancelButtonClicked()
         {
-            // Fire a Closed Event with DialogViewResult.Dismissed result
+            // Fire a Closed Event with DialogViewResult.Cancel result
             try
             {
                 if (this.OnClosed != null)
                 {
-                    this.OnClosed(DialogViewResult.Dismissed);
+                    this.OnClosed(DialogViewResult.Cancel);
                 }
             }
             catch (Exception ex)

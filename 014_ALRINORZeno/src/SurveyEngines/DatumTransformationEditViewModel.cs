@@ -105,16 +105,16 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_strCscsModelName = Strings.None;
                 m_lstTransformationTypes = new ObservableCollection<ListItem>
                 {
-                    new ListItem(AlrinorTransformationTypes.eAlrinorBursaWolfType, "Alrinor Bursa-Wolf"),
-                    new ListItem(AlrinorTransformationTypes.eAlrinorMolodensyType, "Alrinor Molodensky-Badekas")
+                    new ListItem(AlrinorTransformationTypes.BursaWolf, "Alrinor Bursa-Wolf"),
+                    new ListItem(AlrinorTransformationTypes.MolodenskyBadekas, "Alrinor Molodensky-Badekas")
                 };
 
                 // The view model starts in create mode. An edit caller has to set
                 // IsCreatingTransformation to false before it assigns DatumTransformation and
                 // SpatialReference.
                 m_bIsCreatingTrans = true;
-                m_visibilityGeoidOptions = ZenoVisibility.Collapsed;
-                m_visibilityMolodenskyParams = ZenoVisibility.Collapsed;
+                m_visibilityGeoidOptions = ZenoVisibility.Gone;
+                m_visibilityMolodenskyParams = ZenoVisibility.Gone;
                 m_spatialRefFactory = new SpatialReferenceFactoryClass();
                 m_lstTransNames = new List<string>();
 
@@ -161,7 +161,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // None is added only when at least one model exists, so the selection list is
                 // empty or starts with None. The display names are bare file names and are not
                 // checked for uniqueness.
-                IGridBasedTransformationModels transModels = m_spatialRefFactory.GetDatumTransformationModels(alrinorGridBasedTransformationModelType.eCscsType);
+                IGridBasedTransformationModels transModels = m_spatialRefFactory.GetDatumTransformationModels(alrinorGridBasedTransformationModelType.alrinorGridBasedTrfTypeCSCS);
                 m_bIsCscsModelAvailable = transModels.Count > 0;
                 if (m_bIsCscsModelAvailable)
                 {
@@ -215,7 +215,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // Throws when the value is null, because the cast unboxes Value. Only the
                 // Molodensky-Badekas type shows the origin fields; every other type hides them.
                 AlrinorTransformationTypes type = (AlrinorTransformationTypes)m_itemSelectedTransMethod.Value;
-                MolodenskyParamsVisibility = ((type == AlrinorTransformationTypes.eAlrinorMolodensyType) ? ZenoVisibility.Visible : ZenoVisibility.Collapsed);
+                MolodenskyParamsVisibility = ((type == AlrinorTransformationTypes.MolodenskyBadekas) ? ZenoVisibility.Visible : ZenoVisibility.Gone);
             }
         }
 
@@ -597,17 +597,17 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // fields keep their previous contents.
                     TransformationName = m_datumTrans.Name;
 
-                    AlrinorTransformationTypes datumTransType = AlrinorTransformationTypes.eAlrinorBursaWolfType;
+                    AlrinorTransformationTypes datumTransType = AlrinorTransformationTypes.BursaWolf;
                     // These are two separate checks, so an object implementing both interfaces is
                     // treated as Molodensky-Badekas. Any other type falls back to Bursa-Wolf and
                     // then fails the cast below.
                     if (m_datumTrans is IBursaWolfTransformation)
                     {
-                        datumTransType = AlrinorTransformationTypes.eAlrinorBursaWolfType;
+                        datumTransType = AlrinorTransformationTypes.BursaWolf;
                     }
                     if (m_datumTrans is IMolodenskyBadekasTransformation)
                     {
-                        datumTransType = AlrinorTransformationTypes.eAlrinorMolodensyType;
+                        datumTransType = AlrinorTransformationTypes.MolodenskyBadekas;
                     }
 
                     //Select the current transformation type in dropdown list.
@@ -629,7 +629,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // Only the stored translations and origins are in meters and are converted for
                     // display. Rotations in seconds and scale in ppm are shown as stored. The
                     // origins stay zero for Bursa-Wolf.
-                    if (datumTransType == AlrinorTransformationTypes.eAlrinorBursaWolfType)
+                    if (datumTransType == AlrinorTransformationTypes.BursaWolf)
                     {
                         //Retrieve IBursaWolfTransformation's paramters.
                         ((IBursaWolfTransformation)m_datumTrans).GetParameters(out xTrans, out yTrans, out zTrans, out xRot, out yRot, out zRot, out scale);
@@ -643,7 +643,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         ZRotation = zRot;
                         Scale = scale;
                     }
-                    else if (datumTransType == AlrinorTransformationTypes.eAlrinorMolodensyType)
+                    else if (datumTransType == AlrinorTransformationTypes.MolodenskyBadekas)
                     {
                         //Retrieve IMolodenskyBadekasTransformation's paramters.
                         ((IMolodenskyBadekasTransformation)m_datumTrans).GetParameters(out x0, out y0, out z0, out xTrans, out yTrans, out zTrans, out xRot, out yRot, out zRot, out scale);
@@ -663,7 +663,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     }
 
                     //Set the CSCS model for viewing
-                    IGridBasedTransformation gridTrans = m_datumTrans as IGridBasedTransformation;
+                    IGridBasedTransformation gridTrans = m_datumTrans != null ? m_datumTrans.QueryInterface<IGridBasedTransformation>() : null;
                     // A transformation that is not grid based, or that has no model, is shown with
                     // CSCS off and the None entry.
                     if (gridTrans != null && gridTrans.Model != null)
@@ -871,15 +871,15 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // never set, this line throws, and with an unknown type m_datumTrans remains
                     // null and the next line throws.
                     AlrinorTransformationTypes trMethod = (AlrinorTransformationTypes)m_itemSelectedTransMethod.Value;
-                    if (trMethod == AlrinorTransformationTypes.eAlrinorBursaWolfType)
+                    if (trMethod == AlrinorTransformationTypes.BursaWolf)
                     {
                         IBursaWolfTransformation bursaWolfTrans = new BursaWolfTransformationClass();
-                        m_datumTrans = bursaWolfTrans;
+                        m_datumTrans = (IDatumTransformation)bursaWolfTrans;
                     }
-                    else if (trMethod == AlrinorTransformationTypes.eAlrinorMolodensyType)
+                    else if (trMethod == AlrinorTransformationTypes.MolodenskyBadekas)
                     {
                         IMolodenskyBadekasTransformation molodenskyTrans = new MolodenskyBadekasTransformationClass();
-                        m_datumTrans = molodenskyTrans;
+                        m_datumTrans = (IDatumTransformation)molodenskyTrans;
                     }
 
                     // Name, dates, datums and direction are set only for a new object. An edited
@@ -890,7 +890,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // This requires SpatialReference to have been set before OK is pressed;
                     // otherwise it throws, and the exception is caught below.
                     m_datumTrans.Datum2 = m_spatialRef.Datum; //the datum of the activce coordsys
-                    m_datumTrans.TransformationDirection = alrinorTransformationDirection.alrinorTransformationDirectionForward;
+                    m_datumTrans.TransformationDirection = alrinorTransformationDirection.alrinorTransformForward;
                 }
 
                 // These are two independent checks rather than an else-if, so an object
@@ -918,7 +918,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 {
                     // The model is looked up by the full dataset path stored in CSCSFile, not by
                     // the display name shown in CSCSModelName.
-                    model = m_spatialRefFactory.GetDatumTransformationModels(alrinorGridBasedTransformationModelType.eCscsType).GetModelByName(m_strCscsFile);
+                    model = m_spatialRefFactory.GetDatumTransformationModels(alrinorGridBasedTransformationModelType.alrinorGridBasedTrfTypeCSCS).GetModelByName(m_strCscsFile);
                 }
 
                 // This is a hard cast, so it assumes every Bursa-Wolf and Molodensky-Badekas
@@ -928,7 +928,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // Assigning null clears any grid model the transformation had before, so turning
                 // CSCS off on an edit removes the model.
                 gridTrans.Model = model;
-                m_datumTrans.HeightKind = alrinorHeightKind.alrinorEllipsoidalHeight;
+                m_datumTrans.HeightKind = alrinorHeightKind.alrinorHeightKindEllipsoidal;
             }
             catch (Exception ex)
             {
@@ -951,7 +951,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             if (OnClosed != null)
             {
-                OnClosed(DialogViewResult.CANCEL);
+                OnClosed(DialogViewResult.Cancel);
             }
             Close(this);
         }

@@ -152,7 +152,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         TransformationItem itemCoordSys = new TransformationItem()
                         {
                             Name = Strings.None,
-                            ImageVisibility = ZenoVisibility.Collapsed,
+                            ImageVisibility = ZenoVisibility.Gone,
                             IsButtonVisible = false,
                             IsButtonClickable = false
                         };
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 Name = datumTransformation.Name,
                 Value = datumTransformation,
-                ImageVisibility = ZenoVisibility.Collapsed,
+                ImageVisibility = ZenoVisibility.Gone,
                 IsButtonVisible = false,
                 IsButtonClickable = true,
                 PropertyImage = "Menu_Points_Light",
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     ConfirmationDialogViewModel infoDlg = new ConfirmationDialogViewModel();
                     infoDlg.Title = Strings.SelectTransformation;
                     infoDlg.Message = Strings.MsgSelectCreateDatumTransformation;
-                    infoDlg.OkVisibility = ZenoVisibility.Collapsed;
+                    infoDlg.OkVisibility = ZenoVisibility.Gone;
                     infoDlg.CancelButtonText = Strings.Ok;
                     this.ShowDialogViewModel(infoDlg);
                     return false;

@@ -118,7 +118,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 return "";
             }
-            if (currentProfile.Type == RealtimeProfileType.CORRECTIONS)
+            if (currentProfile.Type == RealtimeProfileType.SBAS)
             {
                 return Strings.SatelliteBasedCorrections;
             }

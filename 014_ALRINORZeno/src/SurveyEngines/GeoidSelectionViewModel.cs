@@ -95,7 +95,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // Only the field is set here, so every Use* flag starts false. Assigning Type sets
                 // the matching flag.
                 m_eGeoidType = GeoidType.PredefinedModel;
-                m_visibilityGeoidFileName = ZenoVisibility.Collapsed;
+                m_visibilityGeoidFileName = ZenoVisibility.Gone;
                 m_spatialRefFactory = new SpatialReferences.SpatialReferenceFactoryClass();
                 m_scalarRefCurrentUnit =
                     ((UnitSettings) ZenoApp.GetInstance().SystemSettings.Get(UnitSettings.Name)).UnitOfLength;
@@ -417,14 +417,14 @@ namespace ALRINOR.Zeno.SurveyEngines
                 log.Error(ex);
             }
 
-            Close(DialogViewResult.Ok);
+            Close(DialogViewResult.OK);
         }
 
         private void SelectGeoidFileDialog_OnClosed(DialogViewResult result)
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     // Runs before the name is stored. With no models available the flag stays
                     // false even though a name is set.

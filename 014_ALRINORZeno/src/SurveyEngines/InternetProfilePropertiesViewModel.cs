@@ -58,7 +58,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = oInternetConnection.Server.Name,
                     IsButtonVisible = true,
                     IsButtonClickable = true,
-                    RadioButtonVisibility = ZenoVisibility.NotVisible,
+                    RadioButtonVisibility = ZenoVisibility.Invisible,
                     ShowProperties = m_cmdShowNtripProperties
                 };
 

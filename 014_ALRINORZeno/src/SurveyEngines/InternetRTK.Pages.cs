@@ -173,8 +173,8 @@ namespace ALRINOR.Zeno.SurveyEngines
 					var conn = m_rtProfile.Device.SourceConnection as InternetConnection;
 					m_rtCorrectionSet = conn.RealtimeCorrectionSettings;
 
-                    m_setDataFormat.Description = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
-                    m_setNetworkType.Description = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
+                    m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
+                    m_setNetworkType.Description = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
 					// An empty antenna name means the receiver picks it, shown as Automatic. The
 					// dialog and its close handler use the same mapping.
 					m_setRefAntenna.Description = string.IsNullOrEmpty(m_rtCorrectionSet.ReferenceAntennaName) ? Strings.OptionAutomatic : m_rtCorrectionSet.ReferenceAntennaName;
@@ -226,7 +226,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 			{
 				if (m_lstItemsDataFormat == null)
 				{
-					EnumListItem[] items = AppUtilities.GetRTKDataFormatListItems();
+					EnumListItem[] items = GNSS.AppUtilities.GetRTKDataFormatListItems();
 					m_lstItemsDataFormat = new List<SelectableListViewItem>();
 					foreach (EnumListItem item in items)
 					{
@@ -244,7 +244,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 			{
 				if (m_lstItemsNetworkType == null)
 				{
-					EnumListItem[] items = AppUtilities.GetRTKNetworkTypeListItems();
+					EnumListItem[] items = GNSS.AppUtilities.GetRTKNetworkTypeListItems();
 					m_lstItemsNetworkType = new List<SelectableListViewItem>();
 					foreach (EnumListItem item in items)
 					{
@@ -263,7 +263,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				if (m_lstItemsAntennas == null)
 				{
 					m_lstItemsAntennas = new List<SelectableListViewItem>();
-					ListItem[] items = AppUtilities.GetReferenceAntennaList();
+					ListItem[] items = GNSS.AppUtilities.GetReferenceAntennaList();
 					foreach (ListItem item in items)
 					{
 						m_lstItemsAntennas.Add(new SelectableListViewItem() { Name = item.DisplayText, Value = item });
@@ -287,7 +287,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgDataFormat.OnClosed += m_lstDlgDataFormat_OnClosed;
 				}
 
-                EnumListItem selectedItem = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
+                EnumListItem selectedItem = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
 				// Items are matched by enum base value rather than by reference, since the helper
 				// returns a fresh list item for each call.
 				SelectableListViewItem slItem = DataFormatItems.Single(item => ((EnumListItem)item.Value).BaseValue == selectedItem.BaseValue);
@@ -331,7 +331,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					NetworkTypeItems.Remove(m_itemNetTypeAuto);
 				}
 
-				EnumListItem selectedItem = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType);
+				EnumListItem selectedItem = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType);
 				// Single throws when the current type is not in the list, for example Automatic
 				// with a non-PlugAndPlay format. The outer catch then logs it and the dialog is
 				// not shown.
@@ -435,7 +435,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				if (result == DialogViewResult.Standard)
 				{
 					EnumListItem item = (EnumListItem)m_dlgNetworkType.SelectedItem.Value;
-                    m_rtCorrectionSet.NetworkType = AppUtilities.GetRTKNetworkTypeEnumValue(item);
+                    m_rtCorrectionSet.NetworkType = GNSS.AppUtilities.GetRTKNetworkTypeEnumValue(item);
 					m_setNetworkType.Description = item.Name;
 				}
 			}
@@ -455,8 +455,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // Changing the format keeps the dependent settings valid. PlugAndPlay adds the
                     // Automatic choices. Any other format removes them and replaces Automatic
                     // values with concrete ones.
-                    m_rtCorrectionSet.DataFormat = AppUtilities.GetRTKDataFormatEnumValue(item);
-                    m_setDataFormat.Description = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
+                    m_rtCorrectionSet.DataFormat = GNSS.AppUtilities.GetRTKDataFormatEnumValue(item);
+                    m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
 					if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
 					{
 						if (!NetworkTypeItems.Contains(m_itemNetTypeAuto))
@@ -475,7 +475,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 							// Automatic is invalid outside PlugAndPlay, so the type falls back to
 							// NTRIP.
 							m_rtCorrectionSet.NetworkType = RTKNetworkType.NTRIP;
-							m_setNetworkType.Description = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
+							m_setNetworkType.Description = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
 						}
 
 						if (ReferenceAntennaItems.Contains(m_itemRefAntAuto))
@@ -565,7 +565,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Yes)
+                if (result == DialogViewResult.OK)
                 {
                     this.Deactivate(PageNavigationType.Finish);
                     m_wizDlg.Finish.Execute();

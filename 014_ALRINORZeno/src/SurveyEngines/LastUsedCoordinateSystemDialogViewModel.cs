@@ -71,13 +71,13 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_addSources.Add(AppCore.Strings.DownloadFolder, new MvxCommand(ImportFromDownloadFolder));
                 // SD card and USB entries appear only if that storage is present when the dialog
                 // opens. The storage path is looked up again when the command runs.
-                if (SysUtil.IsExternalStorageAvailable(SystemUtilities.ExternalStorageKind.ESK_BlueFLASH))
+                if (SysUtil.IsExternalStorageAvailable(SystemUtilities.ExternalStorageKind.SdCard))
                 {
-                    m_addSources.Add(Strings.StorageTypeSdCard,new MvxCommand(()=> {ImportFromExternalStorage(SysUtil.GetExternalStoragePath(SystemUtilities.ExternalStorageKind.ESK_BlueFLASH)); }));
+                    m_addSources.Add(Strings.StorageTypeSdCard,new MvxCommand(()=> {ImportFromExternalStorage(SysUtil.GetExternalStoragePath(SystemUtilities.ExternalStorageKind.SdCard)); }));
                 }
-                if(SysUtil.IsExternalStorageAvailable(SystemUtilities.ExternalStorageKind.ESK_USBMemory))
+                if(SysUtil.IsExternalStorageAvailable(SystemUtilities.ExternalStorageKind.Usb))
                 {
-                    m_addSources.Add(Strings.StorageTypeUsb,new MvxCommand(()=> {ImportFromExternalStorage(SysUtil.GetExternalStoragePath(SystemUtilities.ExternalStorageKind.ESK_USBMemory)); }));
+                    m_addSources.Add(Strings.StorageTypeUsb,new MvxCommand(()=> {ImportFromExternalStorage(SysUtil.GetExternalStoragePath(SystemUtilities.ExternalStorageKind.Usb)); }));
                 }
 
                 AddDataSources = m_addSources;

@@ -51,7 +51,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         vm.OnClosed += Dialog_OnClosed;
 
         Android.Views.View layout = null;
-        if ( vm.Mode == MultipleSelectionListDialogViewModel.SelectionMode.MultipleSelction )
+        if ( vm.Mode == MultipleSelectionListDialogViewModel.SelectionMode.MultiSelection )
         {
           layout = ( BindingContext as MvxAndroidBindingContext ).BindingInflate(Resource.Layout.multiple_selection_dialog_view, null);
         }

@@ -374,7 +374,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             if (!m_bIsEditMode && m_serverManager.QueryServer(m_dataServer.ID) == null)
             {
                 m_serverManager.AddServer(m_dataServer);
-                var oMessage = new ALRINOR.Zeno.AppCore.MvxNotificationMessage(this, ALRINOR.Zeno.AppCore.MvxNotificationMessage.MessageId.RealtimeDataServerConfigurationChanged);
+                var oMessage = new ALRINOR.Zeno.AppCore.MvxNotificationMessage(this, ALRINOR.Zeno.AppCore.MvxNotificationMessage.MessageId.RealtimeDataServer);
                 oMessage.Parameters = m_dataServer;
                 m_messenger.Publish(oMessage);
             }

@@ -255,7 +255,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try 
 			{
-				if (result == DialogViewResult.Ok) 
+				if (result == DialogViewResult.OK) 
 				{
 					foreach (NTRIPServerItem item in m_lstSelectedItems)
 					{

@@ -28,7 +28,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             // SBAS profiles show a localized generic name instead of their stored name.
             Name = (m_rtkProfile.Type == RealtimeProfileType.SBAS) ? Localization.Strings.SatelliteBasedCorrections : m_rtkProfile.Name;
             Description = m_rtkProfile.Description;
-            Symbol = AppUtilities.GetRealtimeProfileImage(m_rtkProfile);
+            Symbol = GNSS.AppUtilities.GetRealtimeProfileImage(m_rtkProfile);
             Image = GetImage(m_rtkProfile);
             NotifyIsActiveChangedProperty = true;            
             IsLocked = m_rtkProfile.Locked;
@@ -47,7 +47,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 default:
                     return string.Empty;
-                case RealtimeProfileType.IP:
+                case RealtimeProfileType.Internet:
                     return "Rtk_Internet";
                 case RealtimeProfileType.Radio:
                     if (rtProfile.Device is BeaconRadio)
@@ -148,7 +148,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 Type viewModelType = null;
                 switch (m_rtkProfile.Type)
                 {
-                    case RealtimeProfileType.IP:
+                    case RealtimeProfileType.Internet:
                         viewModelType = typeof(InternetProfilePropertiesViewModel);
                         break;
                     case RealtimeProfileType.Radio:
@@ -197,7 +197,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 }
 
                 var view = Activator.CreateInstance(viewType) as MvvmCross.Droid.FullFragging.Fragments.MvxDialogFragment;
-                view.ViewModel = dialogViewModel;
+                view.ViewModel = (MvvmCross.Core.ViewModels.IMvxViewModel)dialogViewModel;
 
                 var currentActivity = MvvmCross.Platform.Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity as Android.App.Activity;
                 view.Show(currentActivity.FragmentManager, "");

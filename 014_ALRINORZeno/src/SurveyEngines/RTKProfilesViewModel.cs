@@ -234,7 +234,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                         // Filtering happens after the active check so a hidden profile can still
                         // be the active one.
-                        if (!isSmartNet || AppUtilities.IsSmartNetProfile(profile))
+                        if (!isSmartNet || GNSS.AppUtilities.IsSmartNetProfile(profile))
                         {
                             m_lstRTKProfileItems.Add(item);
                         }
@@ -254,7 +254,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         /// <param name="message">Notification message.</param>
         private void OnNotificationMessage(MvxNotificationMessage message)
         {
-            if (message.Id == MvxNotificationMessage.MessageId.ProfileCreated)
+            if (message.Id == MvxNotificationMessage.MessageId.RealtimeProfilesCountChanged)
             {
                 // The success toast shows only when the count grew since the wizard opened; the
                 // list reloads in either case.
@@ -303,7 +303,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Accepted)
+                if (result == DialogViewResult.OK)
                 {
                     // Removes by profile ID from the manager; the list itself is rebuilt by
                     // LoadProfiles afterwards.

@@ -174,7 +174,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             // BaseStationID.
             if (OnClosed != null)
             {
-                OnClosed.Invoke(DialogViewResult.Ok);
+                OnClosed.Invoke(DialogViewResult.OK);
             }
             Close(this);
         }

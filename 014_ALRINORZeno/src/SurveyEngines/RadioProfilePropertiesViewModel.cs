@@ -55,7 +55,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = bthConn.Device.Name,
                     IsButtonVisible = true,
                     IsButtonClickable = true,
-                    RadioButtonVisibility = ZenoVisibility.Collapsed,
+                    RadioButtonVisibility = ZenoVisibility.Gone,
                     ShowProperties = m_cmdShowDeviceProperties,
                 };
 
@@ -136,7 +136,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.BluetoothDeviceUpdate)
+                if (message.Id == MvxNotificationMessage.MessageId.BluetoothDeviceSelected)
                 {
                     BluetoothDevice btDevice = message.Parameters as BluetoothDevice;
                     this.m_setBluetoothDevice.Description = btDevice.Name;

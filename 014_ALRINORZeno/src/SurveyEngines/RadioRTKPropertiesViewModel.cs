@@ -55,7 +55,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Name = Strings.RtkDataFormat,
                     IsButtonVisible = true,
                     IsButtonClickable = true,
-                    RadioButtonVisibility = ZenoVisibility.Collapsed,
+                    RadioButtonVisibility = ZenoVisibility.Gone,
                     ShowProperties = m_cmdShowSetDataFormat,
                 };
                 m_setRefAntenna = new SelectableListViewItem()
@@ -64,7 +64,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = Strings.OptionAutomatic,
                     IsButtonVisible = true,
                     IsButtonClickable = true,
-                    RadioButtonVisibility = ZenoVisibility.Collapsed,
+                    RadioButtonVisibility = ZenoVisibility.Gone,
                     ShowProperties = m_cmdShowSetRefAntenna,
                 };
                 m_setBaseStationID = new SelectableListViewItem()
@@ -73,7 +73,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = Strings.Any,
                     IsButtonVisible = true,
                     IsButtonClickable = true,
-                    RadioButtonVisibility = ZenoVisibility.Collapsed,
+                    RadioButtonVisibility = ZenoVisibility.Gone,
                     ShowProperties = m_cmdShowSetBaseStation,
                 };
 
@@ -138,7 +138,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_radioConnection = m_rtProfile.Device.SourceConnection as RadioConnection;
                     m_rtCorrectionSet = m_radioConnection.RealtimeCorrectionSettings;
 
-                    m_setDataFormat.Description = AppUtilities.GetRTKDataFormatListItem(this.m_rtCorrectionSet.DataFormat).Name;
+                    m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(this.m_rtCorrectionSet.DataFormat).Name;
 
                     string refAnt = "";
                     // Only message 1004 allows an automatic reference antenna; an empty name then
@@ -186,7 +186,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 if (m_lstItemsAntennas == null)
                 {
                     m_lstItemsAntennas = new List<SelectableListViewItem>();
-                    foreach (ListItem ant in AppUtilities.GetReferenceAntennaList())
+                    foreach (ListItem ant in GNSS.AppUtilities.GetReferenceAntennaList())
                     {
                         m_lstItemsAntennas.Add(new SelectableListViewItem() { Name = ant.DisplayText, Value = ant });
                     }
@@ -201,7 +201,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (m_lstItemsDataFormat == null)
                 {
-                    EnumListItem[] lstDF = AppUtilities.GetRTKDataFormatListItems();
+                    EnumListItem[] lstDF = GNSS.AppUtilities.GetRTKDataFormatListItems();
                     m_lstItemsDataFormat = new List<SelectableListViewItem>();
                     foreach (EnumListItem lstItem in lstDF)
                     {
@@ -270,7 +270,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_dlgDataFormat.OnClosed += m_lstDlgDataFormat_OnClosed;
                 }
 
-                EnumListItem selItem = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
+                EnumListItem selItem = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
                 // Single throws unless exactly one list entry matches the current format, and the
                 // exception is then logged without showing the dialog.
                 SelectableListViewItem setSelItem = DataFormatItems.Single(item => ((EnumListItem)(item.Value)).BaseValue == selItem.BaseValue);
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     // A null Value is the automatic entry, stored as an empty antenna name.
                     if (m_dlgRefAntenna.SelectedItem.Value != null)
@@ -412,10 +412,10 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     EnumListItem itemDF = (EnumListItem)(m_dlgDataFormat.SelectedItem.Value);
-                    this.m_rtCorrectionSet.DataFormat = AppUtilities.GetRTKDataFormatEnumValue(itemDF);
+                    this.m_rtCorrectionSet.DataFormat = GNSS.AppUtilities.GetRTKDataFormatEnumValue(itemDF);
                     m_setDataFormat.Description = itemDF.Name;
 
                     // A format change can make the automatic entry invalid; leaving 1004 drops it
@@ -455,7 +455,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     SetBaseStationID();
                 }

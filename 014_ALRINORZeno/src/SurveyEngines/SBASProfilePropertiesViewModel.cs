@@ -37,7 +37,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 IPrecisePointPositioning ppp = GNSSMeasurementEngine.Device as IPrecisePointPositioning;
                 if (ppp != null && ppp.IsSubscriptionValid())
                 {
-                    strDesc = AppUtilities.ConvertPPPTypeToString(ppp.Type) ;
+                    strDesc = GNSS.AppUtilities.ConvertPPPTypeToString(ppp.Type) ;
                 }
             }
             catch (Exception ex)

@@ -76,7 +76,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 {
                     IsButtonClickable = true,
                     IsButtonVisible = true,
-                    RadioButtonVisibility = ZenoVisibility.Hidden,
+                    RadioButtonVisibility = ZenoVisibility.Invisible,
                     ButtonClickCommand = ShowCoordinateSystemInfo,
                     Image = "Action_About_Light",
                 };
@@ -86,7 +86,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = Strings.None,
                     IsButtonClickable = true,
                     IsButtonVisible = true,
-                    RadioButtonVisibility = ZenoVisibility.Hidden,
+                    RadioButtonVisibility = ZenoVisibility.Invisible,
                     ButtonClickCommand = SelectGeoidModel,
                     Image = "Menu_Points_Light",
                 };
@@ -96,7 +96,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     Description = Strings.None,
                     IsButtonClickable = true,
                     IsButtonVisible = true,
-                    RadioButtonVisibility = ZenoVisibility.Hidden,
+                    RadioButtonVisibility = ZenoVisibility.Invisible,
                     ButtonClickCommand = EditDatumTransformation,
                     Image = "Menu_Points_Light",
                 };
@@ -169,7 +169,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                         { // Does not have geoid.
                             m_dlgGeoidSelection.Type = GeoidSelectionViewModel.GeoidType.None;
                         }
-                        else if (geoid.Type == alrinorGeoidModelType.alrinorGeoidSeparation)
+                        else if (geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeOffset)
                         { // Constant geoid.
                             m_dlgGeoidSelection.Type = GeoidSelectionViewModel.GeoidType.GeoidSeparation;
                             // The stored separation is in meters and is shown in the current unit
@@ -180,7 +180,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                             m_itemGeoid.Description = GetGeoidSeparationDisplayValue(separation);
                         }
-                        else if (geoid.Type == alrinorGeoidModelType.alrinorGeoidModel && geoid.GeoidModel != null)
+                        else if (geoid.Type == alrinorGeoidModelType.alrinorGeoidModelTypeModel && geoid.GeoidModel != null)
                         { // Geoid with model.
                             // The predefined and custom model cases can only be told apart by
                             // asking the utility. Both have the same geoid type and a model.
@@ -370,7 +370,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     // When m_spatialRef is null, this line throws and the exception is only
                     // logged, so closing with OK then has no effect.
@@ -385,7 +385,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                         case GeoidSelectionViewModel.GeoidType.PredefinedModel: // Use predefined model, clone it for the coordinate system.
                             m_itemGeoid.Description = Strings.PredefinedGeoid;
-                            ((IVerticalDatum)datum).Geoid = (IGeoid)(Zeno.Utilities.CoordUtil.GetDefaultGeoid(Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84()) as IClone).Clone();
+                            ((IVerticalDatum)datum).Geoid = (IGeoid)Zeno.Utilities.CoordUtil.GetDefaultGeoid(Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84()).QueryInterface<IClone>().Clone();
                             break;
 
                         case GeoidSelectionViewModel.GeoidType.CustomModel: // Use custom model, create new model for the coordinate system.
@@ -424,7 +424,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // already has a geoid and is not WGS84 (code 6326).
                     if (m_datumTrans != null)
                     {
-                        m_datumTrans.HeightKind = alrinorHeightKind.alrinorHeightKind_Orthometric;
+                        m_datumTrans.HeightKind = alrinorHeightKind.alrinorHeightKindOrthometric;
                         if (m_datumTrans.Datum2.Geoid != null && m_datumTrans.Datum2.Code != 6326)
                         {
                             ((IVerticalDatum)m_datumTrans.Datum2).Geoid = datum.Geoid;
@@ -446,7 +446,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_dlgEditTransformation = MvvmCross.Platform.Mvx.IocConstruct<DatumTransformationEditViewModel>();
                     m_dlgEditTransformation.OnClosed += (DialogViewResult result) =>
                     {
-                        if (result == DialogViewResult.Ok)
+                        if (result == DialogViewResult.OK)
                         {
                             // After OK, the edited transformation is saved in the set for the
                             // current datum and made its default.
@@ -467,7 +467,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_dlgEditTransformation.IsCreatingTransformation = false;
                     // The editor works on a clone, so a cancelled edit leaves m_datumTrans
                     // unchanged. The clone replaces it only after OK.
-                    m_dlgEditTransformation.DatumTransformation = (IDatumTransformation)(m_datumTrans as IClone).Clone();
+                    m_dlgEditTransformation.DatumTransformation = (IDatumTransformation)m_datumTrans.QueryInterface<IClone>().Clone();
                 }
                 else
                 {
@@ -524,7 +524,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // a clone of the default geoid for the system.
                 IVerticalDatum vDatum = geoSys != null ? (IVerticalDatum)geoSys.Datum : null;
                 if (vDatum != null && geoSys.Datum.Geoid == null)
-                    vDatum.Geoid = (IGeoid)(Zeno.Utilities.CoordUtil.GetDefaultGeoid(spatialRef) as IClone).Clone();
+                    vDatum.Geoid = (IGeoid)Zeno.Utilities.CoordUtil.GetDefaultGeoid(spatialRef).QueryInterface<IClone>().Clone();
 
                 // The geoid is filled in first, so the setter can describe it when it updates the
                 // list rows.
@@ -535,7 +535,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // The default transformation is cloned, so later edits such as the HeightKind
                 // change leave the stored default unchanged.
                 if (dtDefault != null)
-                    datumTransformation = (IDatumTransformation)(dtDefault as IClone).Clone();
+                    datumTransformation = (IDatumTransformation)dtDefault.QueryInterface<IClone>().Clone();
                 this.DatumTransformation = datumTransformation;
             }
             catch (System.Exception ex) { log.Error(ex); }
@@ -546,7 +546,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         private void OnOkButtonClicked()
         {
             if (Validate())
-                Close(DialogViewResult.Ok);
+                Close(DialogViewResult.OK);
         }
 
         private void OnCancelButtonClicked()
@@ -578,7 +578,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-            Zeno.AppCore.MvxNotificationMessage message = new Zeno.AppCore.MvxNotificationMessage(this, Zeno.AppCore.MvxNotificationMessage.MessageId.DialogSpatialReferenceClosed);
+            Zeno.AppCore.MvxNotificationMessage message = new Zeno.AppCore.MvxNotificationMessage(this, Zeno.AppCore.MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed);
                 // The parameter order is result, spatial reference, then datum transformation.
                 // Receivers index into this array by position.
                 message.Parameters = new object[] { m_dlgResult, this.SpatialReference, this.DatumTransformation };
@@ -591,14 +591,14 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (message.Id == Zeno.AppCore.MvxNotificationMessage.MessageId.DialogDatumTransformationSelectionClosed)
+                if (message.Id == Zeno.AppCore.MvxNotificationMessage.MessageId.SelectDatumTransformationViewClosed)
                 {
                     Mvx.Resolve<IMvxMessenger>().Unsubscribe<Zeno.AppCore.MvxNotificationMessage>(m_mvxSubToken);
 
                     object[] msgParameters = message.Parameters as object[];
                     // Index 0 holds the dialog result and index 2 the transformation. A missing
                     // entry or a wrong type throws, and the exception is only logged.
-                    if ((DialogViewResult)msgParameters[0] == DialogViewResult.Ok)
+                    if ((DialogViewResult)msgParameters[0] == DialogViewResult.OK)
                     {
                         DatumTransformation = msgParameters[2] as IDatumTransformation;
                         IDatumTransformationSet dtSet = new SpatialReferenceFactoryClass().GetDatumTransformationSet(this.SpatialReference.Datum);
@@ -662,7 +662,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Ok)
+                if (result == DialogViewResult.OK)
                 {
                     ShowTransformatonEditDialog();
                 }

@@ -69,7 +69,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 IGeoid geoids = sprSys.Datum.Geoid;
                 if (geoids != null)
                 {
-                    if (geoids.Type == alrinorGeoidModelType.alrinorGeoidModelGrid)
+                    if (geoids.Type == alrinorGeoidModelType.alrinorGeoidModelTypeModel)
                     {
                         string strGeoidModelName = geoids.GeoidModel.Dataset;
                         if (!addfilenames.Contains(strGeoidModelName))

@@ -27,7 +27,7 @@ namespace ALRINOR.Zeno.SurveyEngines
       private bool m_bSuccess = false;
       private string m_strBtnText = Strings.Cancel;
       private bool m_bAutoClose = false;
-      private TaskState m_state = TaskState.kInitial;
+      private TaskState m_state = TaskState.Unknown;
       private bool m_bShowWarning = false;
       private bool m_bShowProgress = false;
       private ITaskTracker m_tasker = null;
@@ -60,7 +60,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                {
                   // Setting kFinished before marshalling makes a timeout or abort that fires in
                   // the meantime skip the StopTask call.
-                  m_state = TaskState.kFinished;
+                  m_state = TaskState.Finished;
                   m_strMsg = m_tasker.Message;
                   InvokeOnMainThread(OnFinished);
                }
@@ -75,7 +75,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                try
                {
-                  m_state = TaskState.kAbort;
+                  m_state = TaskState.Aborted;
                   m_strMsg = m_tasker.Message;
                   InvokeOnMainThread(OnAbort);
                }
@@ -90,7 +90,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                try
                {
-                  m_state = TaskState.kStarted;
+                  m_state = TaskState.Started;
                   m_strMsg = m_tasker.Message;
                   InvokeOnMainThread(OnStatusChanged);
                }
@@ -106,7 +106,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                try
                {
-                  m_state = TaskState.kInProgress;
+                  m_state = TaskState.Running;
                   m_strMsg = message;
                   InvokeOnMainThread(OnStatusChanged);
                }
@@ -119,7 +119,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
             IsProgressBarVisible = true;
             IsWarningVisible = false;
-            m_state = TaskState.kStarted;
+            m_state = TaskState.Started;
 
             // Start runs on its own thread so a blocking tracker Start does not hold up
             // construction or the UI.
@@ -207,13 +207,13 @@ namespace ALRINOR.Zeno.SurveyEngines
          try                 
          {
             // StopTask runs on another thread so a slow Stop does not delay the timeout message.
-            if (m_state != TaskState.kFinished)
+            if (m_state != TaskState.Finished)
             {
                var thread = new Thread(StopTask);
                thread.Start();
             }
 
-            m_state = TaskState.kAbort;
+            m_state = TaskState.Aborted;
             m_strMsg = string.Format(Strings.TaskTimedOut, m_tasker.Name);
             InvokeOnMainThread(OnAbort);
          }
@@ -233,10 +233,10 @@ namespace ALRINOR.Zeno.SurveyEngines
          {
             if (OnClosed != null)
             {
-               var result = m_state != TaskState.kFinished ?
-                  DialogViewResult.kCanceled : DialogViewResult.kOk;
+               var result = m_state != TaskState.Finished ?
+                  DialogViewResult.Cancel : DialogViewResult.OK;
 
-               if (result != DialogViewResult.kOk)
+               if (result != DialogViewResult.OK)
                {
                   OnAbort();
                }
@@ -262,10 +262,10 @@ namespace ALRINOR.Zeno.SurveyEngines
       {
          try
          {
-            m_state = TaskState.kAbort;
+            m_state = TaskState.Aborted;
             if (OnClosed != null)
             {
-               OnClosed(DialogViewResult.kCanceled);
+               OnClosed(DialogViewResult.Cancel);
             }
 
             Close(this);
@@ -290,7 +290,7 @@ namespace ALRINOR.Zeno.SurveyEngines
          try
          {
             // incase this event is not from the engine/tracker
-            if (m_state != TaskState.kFinished)
+            if (m_state != TaskState.Finished)
             {
                var thread = new Thread(StopTask);
                thread.Start();

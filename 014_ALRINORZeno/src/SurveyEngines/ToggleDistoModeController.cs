@@ -350,7 +350,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // now activate it
                 log.Debug("wifi usecase 1/2 - new network/ap required");
                 m_hostedNetworkProvider.Stop();
-                m_hostedNetworkProvider.SetEncryption(EncryptionAlgorithm.EncryptionNone, null);
+                m_hostedNetworkProvider.SetEncryption(EncryptionAlgorithm.Open, null);
                 m_hostedNetworkProvider.Start();
 
                 return m_wifiStartingState = WifiMode.ApStarted;

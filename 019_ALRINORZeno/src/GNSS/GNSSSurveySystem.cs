@@ -869,7 +869,7 @@ namespace ALRINOR.Zeno.GNSS
                                 {
 					                // The solution type is provisional and is replaced by the
 					                // logger's result when one comes back.
-					                SurveyPoint spt = CreateSurveyPoint(GNSSSolutionType.NormalStandAloneNAV) as SurveyPoint;
+					                SurveyPoint spt = CreateSurveyPoint(GNSSSolutionType.Navigated) as SurveyPoint;
 					                IGNSSPosition gnssPosAcquired;
 					                StopPointOccupation(spt, out gnssPosAcquired);
 					                if (gnssPosAcquired == null)
@@ -950,7 +950,7 @@ namespace ALRINOR.Zeno.GNSS
                                         // notified through OnPointMeasured.
                                         if (m_app.SurveySystem.Equals(this))
                                         {
-                                            var spt = CreateSurveyPoint(GNSSSolutionType.NormalStandAloneNAV) as SurveyPoint;
+                                            var spt = CreateSurveyPoint(GNSSSolutionType.Navigated) as SurveyPoint;
                                             IGNSSPosition gnssPosAcquired;
                                             StopPointOccupation(spt, out gnssPosAcquired);
 
