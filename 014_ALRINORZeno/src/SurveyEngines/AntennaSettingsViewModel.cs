@@ -65,7 +65,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             var unitSettings = (UnitSettings)m_systemSettings.Get(UnitSettings.Name);
             m_scalarRefCurrentUnit = unitSettings.UnitOfLength;
             IScalarReferenceFactory scalFac = new ScalarReferenceFactoryClass();
-            m_scalarRefMeter = scalFac.GetScalarReferenceByType(scalarRefType.kScalarRefTypeMeter);
+            m_scalarRefMeter = scalFac.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
 
             //---------------------------------------------------
             // Cut Off Angle

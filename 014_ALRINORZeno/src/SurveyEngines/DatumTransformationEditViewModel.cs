@@ -154,7 +154,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_strUnitLengthInBrackets = "(" + m_scalarRefCurrentUnit.Abbreviation + ")";
 
                 IScalarReferenceFactory scalarFact = new ScalarReferenceFactoryClass();
-                m_scalarRefMeter = scalarFact.GetScalarReferenceByType(eUnitOfLengthType.eMeter);
+                m_scalarRefMeter = scalarFact.GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
 
                 //Initialize the CSCS model items, to provide the selection.
                 m_lstCscsModels = new List<SelectableListViewItem>();
@@ -886,7 +886,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // transformation keeps its existing values, and its Datum2 is never changed.
                     m_datumTrans.Name = m_strTransName;
                     m_datumTrans.Created = DateTime.Now;
-                    m_datumTrans.Datum1 = m_spatialRefFactory.GetDatumByType(eTransformationDatumType.eDatumWgs84);
+                    m_datumTrans.Datum1 = m_spatialRefFactory.GetDatumByType((int)alrinorDatumType.alrinorDatumWGS1984);
                     // This requires SpatialReference to have been set before OK is pressed;
                     // otherwise it throws, and the exception is caught below.
                     m_datumTrans.Datum2 = m_spatialRef.Datum; //the datum of the activce coordsys

@@ -39,7 +39,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
             // Only single selection is allowed; the selection controller reads just the first
             // selected path.
-            SupportedSelections &= ~SelectionModeActions.Multiple;
+            SupportedSelections &= ~(SelectionModeActions.DeleteMultiSelect | SelectionModeActions.AddMultiSelect);
         }
 
         #endregion

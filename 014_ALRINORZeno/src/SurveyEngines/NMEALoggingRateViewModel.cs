@@ -81,8 +81,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                 li.Value = (double)1.0;
                 m_lstLoggingRates.Add(li);
 
-                if (item.MessageType == GNSSNMEAMessageType.GPGSA ||
-                    item.MessageType == GNSSNMEAMessageType.GPVTG ||
+                if (item.MessageType == GNSSNMEAMessageType.GSA ||
+                    item.MessageType == GNSSNMEAMessageType.VTG ||
                     item.MessageType == GNSSNMEAMessageType.GPGSOF ||
                     item.MessageType == GNSSNMEAMessageType.PMGNPOS)
                 {

@@ -70,7 +70,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         ScrollView layout = FindViewById<ScrollView>(Resource.Id.svContainer);
         // 10 dp in pixels, truncated; at a factor of 1.5 this gives 15. Padding goes on the left,
         // right and bottom, none on top.
-        int iSpacingPx = (int)( Common.DPToPixels * 10 );
+        int iSpacingPx = (int)( Resources.DisplayMetrics.Density * 10 );
         layout.SetPadding ( iSpacingPx, 0, iSpacingPx, iSpacingPx );
       }
       catch ( Exception exc )
