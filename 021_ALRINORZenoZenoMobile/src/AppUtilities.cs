@@ -473,7 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           // Rich text, URL, video and audio content has no editor, so null is returned. Any other
           // content type falls back to a text editor.
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeDocument:
             case alrinorContentDomainType.alrinorContentTypeUrl:
@@ -554,14 +554,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         // GetAttributeViewModel, which returns null for them.
         switch (field.Domain.Type)
         {
-          case alrinorDomainType.alrinorDomainTypeNumeric:
+          case alrinorDomainType.alrinorDomainTypeList:
             return FeatureAttributeType.List;
           case alrinorDomainType.alrinorDomainTypeNumeric:
             return FeatureAttributeType.Number;
           case alrinorDomainType.alrinorDomainTypeDateTime:
             return FeatureAttributeType.DateTime;
           case alrinorDomainType.alrinorDomainTypeContent:
-            var contentDomain = field.Domain as IContentDomain;
+            var contentDomain = cast<IContentDomain>.obj(field.Domain);
             switch (contentDomain.Type)
             {
               case alrinorContentDomainType.alrinorContentTypeDocument:
@@ -1176,7 +1176,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
           IFields fields = ftClassNew.Fields;
-          ITable table = ftClassNew;
+          ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
           for (int i = 0; i < fields.NumFields; i++)
@@ -1299,8 +1299,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         if (field.Domain != null
           && ((ComObjectRoot)field.Domain).TryCast<IContentDomain>())
         {
-          if ((field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeImage
-            || (field.Domain as IContentDomain).Type == alrinorContentDomainType.alrinorContentTypeVideo)
+          if ((cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeImage
+            || (cast<IContentDomain>.obj(field.Domain)).Type == alrinorContentDomainType.alrinorContentTypeVideo)
           {
             indices.Add(i);
           }
@@ -1314,7 +1314,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           var field = table.Fields.GetField(index);
           string path = "";
-          switch ((field.Domain as IContentDomain).Type)
+          switch ((cast<IContentDomain>.obj(field.Domain)).Type)
           {
             case alrinorContentDomainType.alrinorContentTypeImage:
               path = project.GetPath(ProjectPathType.Images);

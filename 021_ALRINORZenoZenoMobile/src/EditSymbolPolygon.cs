@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using static ALRINOR.Zeno.Framework.DialogEvents;
+using SymbolSettingItemIDs = ALRINOR.Zeno.ZenoMobile.EditSymbologyBaseViewModel.SymbolSettingItemIDs;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
@@ -256,7 +257,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                // that.
 	                polygonSymbol.Style = (alrinorFillSymbolStyle) m_symblPickerDialog.ChosenSymbol.SymbolStyle;
 	                // Symbol is reassigned so the base class picks up the changed style.
-	                Symbol = polygonSymbol;
+	                Symbol = (global::ALRINOR.Zeno.Map.ISymbol)polygonSymbol;
 	                UpdateSymbolOfAttribute();
 	            }
 	        }

@@ -219,7 +219,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 										}
 										this.Save();
 									}
-									this.m_edt.PositionActivationType = PositionActivationType.Node;
+									this.m_edt.PositionActivationType = PositionActivationType.Manual;
 									this.m_edt.InvokeOnActiveFeaturesChanged();
 								}
 							}
@@ -330,7 +330,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
-				geometry.SpatialReference = featureClass.SpatialReference;
+				geometry.SpatialReference = ((IGeoDatasetEdit)featureClass).SpatialReference;
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);
@@ -340,7 +340,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 
 			public void MergeNodes(FeatureNode ftNode) {
 				try {
-					IPoint vCoord = ((ISimpleGraphicObject)ftNode.Vertex).Shape as IPoint;
+					IPoint vCoord = cast<IPoint>.obj(((ISimpleGraphicObject)ftNode.Vertex).Shape);
 					double x = vCoord.X;
 					double y = vCoord.Y;
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {
@@ -540,7 +540,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						}
 						if (featureNode == null) {
 							featureNode = new FeatureNode(this.m_edt);
-							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, ftObj.ObjectClass.Layer, ftObj));
+							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, cast<ILayer>.obj(cast<IVirtualCadLayer>.obj(ftObj.ObjectClass).Layer), ftObj));
 							if (nActiveIndex >= 0) {
 								featureNode.Vertex = nActiveIndex;
 								featureNode.FeatureItems[0].ActiveIndex = nActiveIndex;

@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public override ITable GetLayerAttributesTable(ILayer layer)
         {
-            return (layer as IFeatureLayer).FeatureClass as ITable;
+            return cast<ITable>.obj((cast<IFeatureLayer>.obj(layer)).FeatureClass);
         }
 
         protected override void Initialize(IMvxBundle parameters)
@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // which pass "layer,sublayer".
                 this.LayerIndexValue = int.Parse(parameters.Data[this.LayerIndex]);
                 IFeatureLayer typedLayer = AppUtilities.GetFeatureLayer(this.LayerIndexValue);
-                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }
             catch (Exception ex)
             {

@@ -30,8 +30,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             field.AliasName = Strings.Picture;
             field.Type = alrinorFieldType.alrinorFieldTypeString;
             IContentDomain contentDomain = new ContentDomainClass();
-            contentDomain.Type = alrinorContentDomainType.alrinorAcceptAll;
-            field.Domain = contentDomain;
+            contentDomain.Type = alrinorContentDomainType.alrinorContentTypeAcceptAll;
+            field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contentDomain;
             flds.AddField(field);
         }
 
