@@ -1,5 +1,6 @@
 namespace ALRINOR.Zeno.GNSS
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
     using System;
     using System.Reflection;
@@ -69,7 +70,7 @@ namespace ALRINOR.Zeno.GNSS
             // type goes straight to Close.
             try
             {
-                if (eType == PageNavigationType.Forward)
+                if (eType == PageNavigationType.Next)
                 {
                     //Cancel scanning
                     StopScan();

@@ -10,6 +10,7 @@ using System.Windows.Input;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// Wizard page for choosing between pole and tripod. Its Wizard property returns the sub-wizard
     /// of the current choice, so the pages that follow this one change with the selection.
@@ -213,7 +214,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             if (m_selectedDeviceSetup.Selectable == false)
                 return false;
 
-            if (eType == PageNavigationType.Forward)
+            if (eType == PageNavigationType.Next)
             {
                 if (SelectedDeviceSetup == null)
                     return false;

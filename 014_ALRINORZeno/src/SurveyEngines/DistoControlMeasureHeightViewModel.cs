@@ -5,6 +5,7 @@ using System.Reflection;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// Wizard page for the instrument height. The height is loaded from the Disto general settings
     /// and written back to them.
@@ -90,7 +91,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         public bool Deactivate(PageNavigationType eType)
         {
             // The height is saved only when moving forward. Going back discards the edited value.
-            if (eType == PageNavigationType.Forward)
+            if (eType == PageNavigationType.Next)
             {
                 Disto.DistoSettings settings = DistoMeasurementEngine.Settings;
 

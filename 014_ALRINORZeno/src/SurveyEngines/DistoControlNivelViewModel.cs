@@ -3,6 +3,7 @@ using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// Levelling page with no state. Activate does nothing and Deactivate always lets the user
     /// leave in either direction, so nothing is saved here.

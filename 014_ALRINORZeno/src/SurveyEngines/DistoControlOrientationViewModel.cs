@@ -3,6 +3,7 @@ using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// Orientation page of the tripod sub-wizard. It never blocks navigation.
     /// </summary>
@@ -63,7 +64,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             // Forward navigation saves the GNSS engine settings, not the Disto settings that the
             // other setup pages write. Going back saves nothing, and both paths return true.
-            if (eType == PageNavigationType.Forward)
+            if (eType == PageNavigationType.Next)
             {
                 GNSSMeasurementEngine.Settings.Save();
                 return true;

@@ -25,6 +25,7 @@ using Android.Util;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	// *************************************************************************************************
 	// Class: InternetRTKPropertiesViewModel
 	// *************************************************************************************************

@@ -248,7 +248,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             // OK closes only when validation passes; on failure the dialog stays open and the
             // error has already been raised.
-            if (this.Deactivate(ALRINOR.Zeno.Framework.PageNavigationType.Forward))
+            if (this.Deactivate(ALRINOR.Zeno.Framework.PageNavigationType.Next))
             {
                 if (this.OnClosed != null)
                 {
@@ -319,7 +319,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Forward)
+                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Next)
                 {
                     return TrySave();
                 }

@@ -14,6 +14,7 @@ using ALRINOR.Zeno.GNSS.Realtime;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	/// <summary>
 	/// Lists correction servers for a profile wizard page. A tap picks the active server, and a
 	/// long press starts multi-select for deleting several servers.

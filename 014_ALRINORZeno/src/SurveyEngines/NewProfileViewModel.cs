@@ -10,6 +10,7 @@ using ALRINOR.Zeno.GNSS.Realtime;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	/// <summary>
 	/// View model class for handling new or existing profiles.
 	/// </summary>

@@ -10,6 +10,7 @@ using ALRINOR.Zeno.SurveyDevices;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// This is the view model for the general properties of a RTK Profile in the wizard
     /// </summary>
@@ -48,7 +49,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 {
                     // Forward deactivation with the status flag already cleared saves, activates
                     // and closes the profile before the wizard finishes.
-                    this.Deactivate(PageNavigationType.Forward);
+                    this.Deactivate(PageNavigationType.Next);
                     m_wizDlg.Finish.Execute();
                 }
             }
@@ -68,7 +69,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (result == ALRINOR.Zeno.Framework.DialogViewResult.Cancel)
                 {
-                    this.Deactivate(PageNavigationType.Forward);
+                    this.Deactivate(PageNavigationType.Next);
                     m_wizDlg.Finish.Execute();
                 }
                 else
@@ -127,7 +128,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             // backwards is never blocked.
             try
             {
-                if (eType == PageNavigationType.Forward)
+                if (eType == PageNavigationType.Next)
                 {
                     // Show status view
                     if (m_bShowStatusPage == true)

@@ -64,7 +64,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 // Forward navigation requires a mountpoint and writes it to the connection; the
                 // check reads Mountpoint, which is the same field being written.
-                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Forward)
+                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Next)
                 {
                     if (string.IsNullOrEmpty(Mountpoint))
                     {
@@ -77,7 +77,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // profile's connection.
                     m_internetConn.MountpointID = m_strMountpoint;
                 }
-                else if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Backward || eType == ALRINOR.Zeno.Framework.PageNavigationType.Default)
+                else if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Previous || eType == ALRINOR.Zeno.Framework.PageNavigationType.Default)
                 {
                     // Leaving backward or by default clears the cached list, so the next visit
                     // downloads it again, in case the server settings were changed on an earlier

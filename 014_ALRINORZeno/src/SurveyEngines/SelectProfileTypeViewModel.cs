@@ -9,6 +9,7 @@ using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	/// <summary>
 	/// View model class for selecting a realtime profile type.
 	/// </summary>

@@ -9,6 +9,7 @@ using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+    using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
     /// <summary>
     /// Runs a wizard that can nest sub-wizards. m_lstWizardInfo holds every open wizard with its
     /// parent index, and m_stkPageInfo holds the pages visited, for Back.
@@ -298,7 +299,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                 // The page can veto leaving (RadioRTKDetailsViewModel returns false while its
                 // status dialog is shown).
-                if (m_wizPageCurrent.Deactivate(PageNavigationType.Forward) == false)
+                if (m_wizPageCurrent.Deactivate(PageNavigationType.Next) == false)
                     return;
 
                 PageInfo nextPageInfo = null;
@@ -365,7 +366,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 if (pageInfo == null)
                     return;
 
-                if (m_wizPageCurrent.Deactivate(PageNavigationType.Backward) == false)
+                if (m_wizPageCurrent.Deactivate(PageNavigationType.Previous) == false)
                     return;
 
                 PageInfo prevPageInfo = GetPreviousPage();
