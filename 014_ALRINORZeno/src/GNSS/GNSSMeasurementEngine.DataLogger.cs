@@ -2,19 +2,12 @@ namespace ALRINOR.Zeno.GNSS
 {
 	internal static partial class GNSSMeasurementEngine
 	{
-		private static GNSSDataLogger m_dataLogger;
-
 		/// <summary>
-		/// The raw-data logger of the receiver's observations, made on first use.
+		/// The engine logs raw data with the GNSS data logger.
 		/// </summary>
-		internal static GNSSDataLogger DataLogger
+		static partial void CreateDataLogger(ref IGNSSRawDataLogging dataLogger)
 		{
-			get
-			{
-				if (m_dataLogger == null)
-					m_dataLogger = new GNSSDataLogger();
-				return m_dataLogger;
-			}
+			dataLogger = new GNSSDataLogger();
 		}
 	}
 }

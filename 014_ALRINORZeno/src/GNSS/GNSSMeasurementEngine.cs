@@ -111,6 +111,24 @@ namespace ALRINOR.Zeno.GNSS
 			}
 		}
 
+		private static IGNSSRawDataLogging m_dataLogger;
+
+		/// <summary>
+		/// The raw-data logger of the receiver's observations, made on first use by the logger's
+		/// part of the engine (GNSSMeasurementEngine.DataLogger.cs).
+		/// </summary>
+		internal static IGNSSRawDataLogging DataLogger
+		{
+			get
+			{
+				if (m_dataLogger == null)
+					CreateDataLogger(ref m_dataLogger);
+				return m_dataLogger;
+			}
+		}
+
+		static partial void CreateDataLogger(ref IGNSSRawDataLogging dataLogger);
+
 		internal static RealtimeProfileManager ProfileManager
 		{
 			get

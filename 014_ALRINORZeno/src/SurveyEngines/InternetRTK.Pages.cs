@@ -116,7 +116,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				{
 					Name = Strings.OptionAutomatic,
                     Image = "Menu_Points_Light",
-					Value = new EnumListItem((int)RTKNetworkType.Automatic, Strings.OptionAutomatic)
+					Value = new EnumListItem((int)RTKNetworkType.Auto, Strings.OptionAutomatic)
 				};
 
                 // add items to collection
@@ -322,7 +322,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				// The Automatic network type is offered only with PlugAndPlay. The entry is added
 				// or removed each time the dialog opens, because the format may have changed since
 				// the list was last built.
-				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 				{
 					if (!NetworkTypeItems.Contains(m_itemNetTypeAuto))
 						NetworkTypeItems.Insert(0, m_itemNetTypeAuto);
@@ -362,7 +362,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgRefAntenna.OnClosed += m_lstDlgRefAntenna_OnClosed;
 				}
 
-				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 				{
 					if (!ReferenceAntennaItems.Contains(m_itemRefAntAuto))
 						ReferenceAntennaItems.Insert(0, m_itemRefAntAuto);
@@ -405,7 +405,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					// The Automatic entry has a null Value and maps back to an empty name. The
 					// other entries store the list item's ToString().
@@ -433,7 +433,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					EnumListItem item = (EnumListItem)m_dlgNetworkType.SelectedItem.Value;
                     m_rtCorrectionSet.NetworkType = GNSS.AppUtilities.GetRTKNetworkTypeEnumValue(item);
@@ -450,7 +450,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					EnumListItem item = (EnumListItem)m_dlgDataFormat.SelectedItem.Value;
                     // Changing the format keeps the dependent settings valid. PlugAndPlay adds the
@@ -458,7 +458,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // values with concrete ones.
                     m_rtCorrectionSet.DataFormat = GNSS.AppUtilities.GetRTKDataFormatEnumValue(item);
                     m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
-					if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+					if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 					{
 						if (!NetworkTypeItems.Contains(m_itemNetTypeAuto))
 							NetworkTypeItems.Insert(0, m_itemNetTypeAuto);
@@ -471,11 +471,11 @@ namespace ALRINOR.Zeno.SurveyEngines
 						if (NetworkTypeItems.Contains(m_itemNetTypeAuto))
 							NetworkTypeItems.Remove(m_itemNetTypeAuto);
 
-						if (m_rtCorrectionSet.NetworkType == RTKNetworkType.Automatic)
+						if (m_rtCorrectionSet.NetworkType == RTKNetworkType.Auto)
 						{
 							// Automatic is invalid outside PlugAndPlay, so the type falls back to
 							// NTRIP.
-							m_rtCorrectionSet.NetworkType = RTKNetworkType.NTRIP;
+							m_rtCorrectionSet.NetworkType = RTKNetworkType.SingleBase;
 							m_setNetworkType.Description = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
 						}
 
@@ -542,7 +542,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_bShowStatusPage = false;
                 // Ignore is taken as a failed connection. The user is asked whether to save
                 // anyway, and the page stays open until the answer arrives.
-                if (result == DialogViewResult.Ignore)
+                if (result == DialogViewResult.Cancel)
                 {
                     ConfirmationDialogViewModel vmDlg = new ConfirmationDialogViewModel();
                     vmDlg.Title = Strings.SaveProfile;

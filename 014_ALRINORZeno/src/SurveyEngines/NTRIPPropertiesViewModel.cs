@@ -41,7 +41,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // is preselected.
                 foreach (NTRIPServerItem itemDataServer in Items)
                 {
-                    if (itemDataServer.Value.ID == dataServer.ID)
+                    if (((RealtimeDataServer)itemDataServer.Value).ID == dataServer.ID)
                     {
                         SelectDataServer(itemDataServer);
                         break;

@@ -239,7 +239,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgConfirmDelete.Message = Strings.ConfirmDeleteServer;
 					m_dlgConfirmDelete.OnClosed += new DialogEvents.OnClosedEventHandler (DlgConfirmDelete_OnClosed);
 				}
-				this.ShowDialogViewModel(m_dlgConfirmDelete);
+				this.ShowDialogViewModel((IMvxViewModel)m_dlgConfirmDelete);
 			}
 			catch (Exception ex) 
 			{

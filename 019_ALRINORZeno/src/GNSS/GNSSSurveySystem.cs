@@ -197,7 +197,7 @@ namespace ALRINOR.Zeno.GNSS
 
 					// A user pan or zoom suspends auto-pan. It resumes once the position is back
 					// inside the view, so the map does not fight the user.
-					if (extent.Contains(pt))
+					if (((IRelationalOperator)extent).Contains(pt))
 					{
 						if (m_bAutoPanSuspended)
 							m_bAutoPanSuspended = false;
@@ -230,7 +230,7 @@ namespace ALRINOR.Zeno.GNSS
 					{
 						IImageSymbol img = new ImagePointSymbolClass();
 						img.Image = m_strGPSMarkerImageFile;
-						m_symGPSMarker = img;
+						m_symGPSMarker = (ISymbol)img;
 					}
 					m_spGPSMarker.Symbol = m_symGPSMarker;
 					m_spGPSMarker.Shape = pt;
@@ -430,7 +430,7 @@ namespace ALRINOR.Zeno.GNSS
 				if (!m_gnssObsLogging.IsLogging())
 				{
 					var now = DateTime.Now;
-					string path = m_app.Project.GetPath(ProjectPathType.RawData);
+					string path = m_app.Project.GetPath(ProjectPathType.Observations);
 					// Makes sure the project's raw-data folder exists before the logger writes
 					// into it.
 					if(!Directory.Exists(path))
@@ -821,7 +821,7 @@ namespace ALRINOR.Zeno.GNSS
 
 				
 				IEnumerable<IObject> aboveSRrequirements;
-				if (!m_editor.ValidateRequiredAttributes(new[] { alrinorGeometryType.Point }, out aboveSRrequirements))
+				if (!m_editor.ValidateRequiredAttributes(new[] { alrinorGeometryType.alrinorGeometryPoint }, out aboveSRrequirements))
 				{
 					ZenoApp.ShowInfo(StringResources.MeasurePositionTitle, StringResources.MsgProvideValueForRequiredAttributes);
 					return;
@@ -878,7 +878,7 @@ namespace ALRINOR.Zeno.GNSS
 					                }
 					                else
 					                {
-						                spt.PositionType = gnssPosAcquired.Type;
+						                spt.PositionType = (PositionType)gnssPosAcquired.Type;
 						                IGNSSPositionQuality gpq = gnssPosAcquired as IGNSSPositionQuality;
 						                spt.SetAccuracy(gpq.StdDevPos2D, gpq.StdDevHeight);
                                         spt.SetCoordinates(gnssPosAcquired.Longitude, gnssPosAcquired.Latitude, gnssPosAcquired.Height);
@@ -921,7 +921,7 @@ namespace ALRINOR.Zeno.GNSS
                         Max = numPtsToMeasure,
                         Title = StringResources.MeasurePositionTitle,
                         AcceptCancelMenubarViewModel = { IsOkVisible = false },
-                        Type = ProgressIndicatorDialogViewModel.IndicatorType.Determinate
+                        Type = ProgressIndicatorDialogViewModel.IndicatorType.Bar
                     };
 
                     m_lstPtsToAverage = new List<IGNSSPosition>();
@@ -966,7 +966,7 @@ namespace ALRINOR.Zeno.GNSS
                                             }
                                             else
                                             {
-                                                spt.PositionType = gnssPosAcquired.Type;
+                                                spt.PositionType = (PositionType)gnssPosAcquired.Type;
                                                 IGNSSPositionQuality gpq = gnssPosAcquired as IGNSSPositionQuality;
                                                 spt.SetAccuracy(gpq.StdDevPos2D, gpq.StdDevHeight);
                                                 spt.SetCoordinates(gnssPosAcquired.Longitude, gnssPosAcquired.Latitude, gnssPosAcquired.Height);
