@@ -490,7 +490,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 return false;
 
             // check if the current type is text, than we can not convert it
-            if (m_featureField != null && (m_featureField.Type < alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type > alrinorFieldType.alrinorFieldTypeDouble))
+            if (m_featureField != null && (m_featureField.Type < alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type > alrinorFieldType.alrinorFieldTypeDouble))
             {
                 return false;
             }
@@ -528,7 +528,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             DefaultValue = (double?)m_featureField.DefaultValue;
 
             // hide the decimalplaces selector if this is not float
-            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeByte || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
+            DecimalControlVisibility = m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeShort || m_featureField.Type == alrinorFieldType.alrinorFieldTypeInteger ? ZenoVisibility.Gone : ZenoVisibility.Visible;
         }
 
         private bool Validate(double? min, double? max)

@@ -313,7 +313,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuActivateFeature, ftObj, OnActivateFeatureMenuSelected, true));
                                 else
                                 {
-                                    m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuDeletePoint, ftObj, OnDeleteVertexMenuSelected, ftFeature != null));
+                                    m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuDeletePoint, ftObj, RemoveActiveFeature, ftFeature != null));
                                     m_ctxMenu.AddItem(new ContextMenuItem(string.Format(Strings.MenuNotA, strNameOfFeature), ftObj, OnNotAMenuSelected, ftFeature != null));
                                 }
                                 m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuFinalizeFeature, ftObj, OnFinalizeFeatureMenuSelected, true));

@@ -356,7 +356,6 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     arrStdDev[2] = (double)value;
                                     break;
 
-                                case alrinorAutoAccuracyFieldType.Unknown:
                                 default:
                                     break;
                             }

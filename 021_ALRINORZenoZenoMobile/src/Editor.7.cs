@@ -186,7 +186,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 										fileStream.Read(array, 0, 2);
 										num2 += BitConverter.ToUInt16(array, 0);
 										try {
-											FeatureItem featureItem = new FeatureItem(this.m_edt);
+											FeatureItem featureItem = new FeatureItem(this.m_edt, null);
 											// Items link themselves to the nodes in the dictionary
 											// while loading. The result is not kept here, so the
 											// pinned nodes reach their items only through those
@@ -330,7 +330,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
-				geometry.SpatialReference = ((IGeoDatasetEdit)featureClass).SpatialReference;
+				geometry.SpatialReference = ((IGeoDataset)featureClass).SpatialReference;
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);
@@ -501,7 +501,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					FeatureNode node = this.ActiveNode;
 					if (ftObj == null) {
 						node = (featureNode = new FeatureNode(this.m_edt));
-						featureNode.FeatureItems.Add(new FeatureItem(this.m_edt));
+						featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, null));
 						this.m_lstPinnedNodes.Add(featureNode);
 					} else {
 						// Looks up the pinned node that already holds this feature, so the
@@ -529,10 +529,10 @@ namespace ALRINOR.Zeno.ZenoMobile {
 									featureItem.ActiveIndex = ((featureItem.Nodes.Count == 0) ? (-1) : 0);
 									// By default the first vertex is made active. The node is
 									// marked inactive when the feature has no vertices.
-									featureNode.Vertex = 0;
+									featureNode.VertexIndex = 0;
 									featureNode.VertexState = ((featureItem.ActiveIndex >= 0) ? VertexState.Active : VertexState.Inactive);
 									if (nActiveIndex >= 0) {
-										featureNode.Vertex = nActiveIndex;
+										featureNode.VertexIndex = nActiveIndex;
 										featureItem.ActiveIndex = nActiveIndex;
 									}
 								}
@@ -540,9 +540,9 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						}
 						if (featureNode == null) {
 							featureNode = new FeatureNode(this.m_edt);
-							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, cast<ILayer>.obj(cast<IVirtualCadLayer>.obj(ftObj.ObjectClass).Layer), ftObj));
+							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, Editor.GetLayer(this.m_edt.Map, ftObj), ftObj));
 							if (nActiveIndex >= 0) {
-								featureNode.Vertex = nActiveIndex;
+								featureNode.VertexIndex = nActiveIndex;
 								featureNode.FeatureItems[0].ActiveIndex = nActiveIndex;
 							}
 							this.m_lstPinnedNodes.Add(featureNode);

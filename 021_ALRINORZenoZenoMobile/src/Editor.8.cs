@@ -307,6 +307,22 @@ namespace ALRINOR.Zeno.ZenoMobile
             public VertexState VertexState
             {
                 get { return m_eVertexState; }
+                set { m_eVertexState = value; }
+            }
+
+            /// <summary>
+            /// Index of the node's active vertex in its features.
+            /// </summary>
+            public int VertexIndex { get; set; }
+
+            /// <summary>
+            /// A new node (with an ID of its own) holding the same feature items.
+            /// </summary>
+            public FeatureNode Clone()
+            {
+                var node = new FeatureNode(m_edt);
+                node.FeatureItems.AddRange(FeatureItems);
+                return node;
             }
 
             public ALRINOR.Zeno.Map.ISimpleGraphicObject Pin

@@ -281,6 +281,14 @@ namespace ALRINOR.Zeno.ZenoMobile
             IGraphicObject m_gobjFeaturePreview;
             ISimpleGraphicObject m_gobjPolygonPreview;
 
+            /// <summary>
+            /// The pinned node that holds this item, if any.
+            /// </summary>
+            public FeatureNode Node
+            {
+                get { return m_ftManager.PinnedNodes.Find(x => x.FeatureItems.Contains(this)); }
+            }
+
             public FeatureItem(Editor edt, ILayer lyr, IObject ftObj = null)
             {
                 m_edt = edt;
@@ -618,13 +626,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 int idx = flds.GetFieldIndex(fld.Name);
                                 switch (fld.Type)
                                 {
-                                    case alrinorFieldType.alrinorFldTypeBool:
+                                    case alrinorFieldType.alrinorFieldTypeShort:
                                         // Booleans are stored as Int16 and short fields as Int32.
                                         // A field type not listed here throws and is reported as a
                                         // mismatch rather than written.
                                         ftObj.SetValue(idx, Convert.ToInt16(rdg.Value));
                                         break;
-                                    case alrinorFieldType.alrinorFieldTypeShort:
+                                    case alrinorFieldType.alrinorFieldTypeInteger:
                                         ftObj.SetValue(idx, Convert.ToInt32(rdg.Value));
                                         break;
                                     case alrinorFieldType.alrinorFieldTypeLong:

@@ -511,7 +511,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     else
                     {
                         int nPart, nStart, nEnd;
-                        this.GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
+                        FeatureItem.GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
 
                         if (ftShape.GeometryType == alrinorGeometryType.alrinorGeometryPolyline)
                         {
@@ -765,14 +765,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						pt.Z = 0;
 						pt.Type |= (pt.SpatialReference.Datum.Geoid == null) ?
-							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometricHeight;
+							alrinorPointType.alrinorPointTypeEllipsoidalHeight : alrinorPointType.alrinorPointTypeOrthometricHeight;
 					}
 				}
 				else
 				{
 					pt = (IPoint)((IClone)pt).Clone();						//no altitude in graphic layers for now..!
 					pt.Z = Double.NaN;
-					pt.Type &= ~alrinorPointType.alrinorPointTypeVertical;
+					pt.Type &= ~(alrinorPointType.alrinorPointTypeOrthometricHeight | alrinorPointType.alrinorPointTypeEllipsoidalHeight);
 				}
 				return pt;
 			}

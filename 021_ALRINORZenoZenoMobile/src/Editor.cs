@@ -201,7 +201,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 	            symLine.Width = 7;
 	            symLine.OutlineWidth = 8;
 
-	            m_symLine = symLine;
+	            m_symLine = (ISymbol)symLine;
 	        }
 	        return m_symLine;
 	    }
@@ -220,7 +220,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 symLine.Width = 7;
                 symLine.OutlineWidth = 8;
 
-                m_symActiveLine = symLine;
+                m_symActiveLine = (ISymbol)symLine;
 			}
 			return m_symActiveLine;
 		}
@@ -236,7 +236,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// under polygons.
 				red.SetARGB(128, 0, 255, 255);
 				symFill.Color = red;
-				m_symFill = symFill;
+				m_symFill = (ISymbol)symFill;
 			}
 			return m_symFill;
 		}
@@ -286,14 +286,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbolClass();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active,
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active,
 	                                "Icons/map_pin_active_new.png");
 	                            // The negative Y offset, scaled by m_dSymbolScaleFactor, shifts
 	                            // the pin image relative to the point. The inactive pin gets no
 	                            // offset.
 	                            symImage.YOffset = -44d*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.NewPosition] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.NewPosition] = (ISymbol)symImage;
 	                        }
 	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.NewPosition];
 	                        break;
@@ -303,11 +303,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbolClass();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_reset,
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active_reset,
 	                                "Icons/map_pin_active_reset.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.ResetPosition] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.ResetPosition] = (ISymbol)symImage;
 	                        }
 	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.ResetPosition];
 	                        break;
@@ -317,11 +317,11 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                        {
 	                            /* IImageSymbol */
 	                            var symImage = new ImagePointSymbolClass();
-	                            symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_active_verify,
+	                            symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_active_verify,
 	                                "Icons/map_pin_active_verify.png");
 	                            symImage.YOffset = -44*m_dSymbolScaleFactor;
 
-	                            m_symActivePin[(int) PositionUsageType.VerifyPosition] = symImage;
+	                            m_symActivePin[(int) PositionUsageType.VerifyPosition] = (ISymbol)symImage;
 	                        }
 	                        pinImageSymbol = m_symActivePin[(int) PositionUsageType.VerifyPosition];
 	                        break;
@@ -334,10 +334,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                {
 	                    /* IImageSymbol */
 	                    var symImage = new ImagePointSymbolClass();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_pin_inactive,
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_pin_inactive,
 	                        "Icons/map_pin_inactive.png");
 
-	                    m_symInactivePin = symImage;
+	                    m_symInactivePin = (ISymbol)symImage;
 	                }
 	                return m_symInactivePin;
 	        }
@@ -354,8 +354,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                {
 	                    /* IImageSymbol */
 	                    var symImage = new ImagePointSymbolClass();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex, "Icons/map_vertex.png");
-	                    m_symVertex = symImage;
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_vertex, "Icons/map_vertex.png");
+	                    m_symVertex = (ISymbol)symImage;
 	                }
 	                return m_symVertex;
 
@@ -364,9 +364,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                {
 	                    /* IImageSymbol */
 	                    var symImage = new ImagePointSymbolClass();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.map_vertex_active,
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.map_vertex_active,
 	                        "Icons/map_vertex_active.png");
-	                    m_symActiveVertex = symImage;
+	                    m_symActiveVertex = (ISymbol)symImage;
 	                }
 	                return m_symActiveVertex;
 
@@ -375,9 +375,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 	                {
 	                    /* IImageSymbol */
 	                    var symImage = new ImagePointSymbolClass();
-	                    symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_move_vertex,
+	                    symImage.Image = SysUtil.GetImageFile(Resource.Drawable.editor_move_vertex,
 	                        "Icons/editor_move_vertex.png");
-	                    m_symMovingVertex = symImage;
+	                    m_symMovingVertex = (ISymbol)symImage;
 	                }
 	                return m_symMovingVertex;
 	        }
@@ -389,13 +389,13 @@ namespace ALRINOR.Zeno.ZenoMobile
 			if (m_symDigitizeVertex == null)
 			{
                 var symImage = new ImagePointSymbolClass();
-                symImage.Image = SysUtil.GetImageFile(global::ZenoMobile.Resource.Drawable.editor_digitize_point, "Icons/editor_digitize_point.png");
+                symImage.Image = SysUtil.GetImageFile(Resource.Drawable.editor_digitize_point, "Icons/editor_digitize_point.png");
                 // Both offsets scale with m_dSymbolScaleFactor, so the digitizer image stays at
                 // the same position relative to the point on any screen density.
                 symImage.XOffset = -28*m_dSymbolScaleFactor;
                 symImage.YOffset = -36*m_dSymbolScaleFactor;
 				
-                m_symDigitizeVertex = symImage;
+                m_symDigitizeVertex = (ISymbol)symImage;
 			}
 			return m_symDigitizeVertex;
 		}
@@ -506,7 +506,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						new MvxBundle(new Dictionary<string, string>()
 						{
 						    { "AliasName",  "Point" }, 
-						    { "GeometryType", ((int)GeometryType.Point).ToString() } 
+						    { "GeometryType", ((int)alrinorGeometryType.alrinorGeometryPoint).ToString() } 
 						}), 
 						null, 
 						new MvxRequestedBy(MvxRequestedByType.Other));

@@ -935,6 +935,17 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			public const int pencil = 2130837807;
 			public const int plus = 2130837808;
 			public const int wmsfeed = 2130837809;
+			public const int map_pin_active = 2130837810;
+
+			public const int map_pin_active_reset = 2130837811;
+
+			public const int map_pin_active_verify = 2130837812;
+
+			public const int map_pin_inactive = 2130837813;
+
+			public const int map_vertex = 2130837814;
+
+			public const int map_vertex_active = 2130837815;
 		}
 		
 		public partial class Id {
