@@ -316,7 +316,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IFeatureLayer srcFl = (IFeatureLayer)SelectedLayers.First(x => x.Name == lyr.Name).Layer;
             // The symbol is cloned so the new layer does not share the source project's symbol
             // object.
-            newFl.Symbol = (ISymbol)(cast<IClone>.obj((ISymbol)srcFl.Symbol).Clone());
+            newFl.Symbol = (ISymbol)cast<IClone>.obj(srcFl.Symbol).Clone();
 
             ITable nt = (ITable)newFl.FeatureClass;
 
@@ -329,7 +329,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             for (int i = 0; i < nFields; i++)
             {
                 var sField = sFields.GetField(i);
-                nt.UpdateField(i, cast<IField>.obj(cast<IClone>.obj((IField)sField).Clone()));
+                nt.UpdateField(i, (IField)cast<IClone>.obj(sField).Clone());
 
                 // autonumber field -> startValue from 1
                 IAutoNumberField auNumberField = cast<IAutoNumberField>.obj(sField);

@@ -243,13 +243,13 @@ namespace ALRINOR.Zeno.ZenoMobile
             set
             {
                 lock(m_geometrySync) {
-                    m_target = (IPoint)(null == value ? null : cast<IClone>.obj((IPoint)value).Clone());
+                    m_target = null == value ? null : (IPoint)cast<IClone>.obj(value).Clone();
     
                     if (null != m_target && m_target.SpatialReference != m_app.Map.SpatialReference)
                     {
                         // The second clone keeps Project from altering the first copy. Either way,
                         // the caller's instance is never projected.
-                        m_target = (IPoint)(cast<IClone>.obj((IPoint)m_target).Clone());
+                        m_target = (IPoint)cast<IClone>.obj(m_target).Clone();
                         m_target.Project(m_app.Map.SpatialReference, m_app.Map.DatumTransformation);
                     }
                 }

@@ -91,7 +91,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         m_lstProjCoordInfo.Add(new PointInfoTemplate() { Title = Zeno.ZenoMobile.Strings.Easting + ":", Value = (string)conv.Convert(ptActvVertex, typeof(string), "X:3", CultureInfo.CurrentCulture) });
                         m_lstProjCoordInfo.Add(new PointInfoTemplate() { Title = Zeno.ZenoMobile.Strings.Northing + ":", Value = (string)conv.Convert(ptActvVertex, typeof(string), "Y:3", CultureInfo.CurrentCulture) });
                         m_lstProjCoordInfo.Add(new PointInfoTemplate() { Title = Zeno.ZenoMobile.Strings.Height + ":", Value = zValue });
-                        (cast<IClone>.obj((IPoint)ptActvVertex).Clone()).Project(defGeoSR, transformation);
+                        ((IPoint)cast<IClone>.obj(ptActvVertex).Clone()).Project(defGeoSR, transformation);
                         ProjectedCoordinateTitle = pjSR.Name;
                         ProjectedCoordinateSystemVisibility = ZenoVisibility.Visible;
                     }
@@ -119,7 +119,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     // Projection works on a clone so the feature's active vertex keeps its project
                     // coordinates; projecting it in place would move the edited point into WGS84.
-                    var clonePt = cast<IClone>.obj((IPoint)ptActvVertex).Clone();
+                    var clonePt = (IPoint)cast<IClone>.obj(ptActvVertex).Clone();
                     clonePt.Project(defGeoSR, transformation);
                     /******geographic coordinates*********/
                     m_lstGeoCoordInfo.Clear();

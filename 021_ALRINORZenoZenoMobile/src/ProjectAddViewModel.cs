@@ -74,7 +74,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 });
 
             DatumTransformation = null;
-            SpatialReference = (ISpatialReference)(cast<IClone>.obj((ISpatialReference)CoordUtil.GetGeographicCoordinateSystemForWGS84()).Clone());
+            SpatialReference = (ISpatialReference)((ISpatialReference)cast<IClone>.obj(CoordUtil.GetGeographicCoordinateSystemForWGS84()).Clone());
         }
 
         protected override void InitFromBundle (IMvxBundle parameters)
