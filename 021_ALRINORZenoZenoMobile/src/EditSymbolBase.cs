@@ -197,7 +197,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						m_symblPickerDialog.SymbolsAvailable.Add(new SymbolPickerGridViewWrapper()
 			                {
 								SymbolStyle = i,
-								ShowableSymbol = CustomSymbolSelectionValues[i].GetImage(),
+								ShowableSymbol = CustomSymbolSelectionValues[i].GetImage(false),
 			                    IsSelected = false
 			                });
 			        }

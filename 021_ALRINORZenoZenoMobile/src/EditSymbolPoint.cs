@@ -104,7 +104,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     SelectableListViewItem outerColor = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterColor, Image = string.Format("#{0:X8}", pointSymbol.OutlineColor.ARGB), Name = Strings.BorderColor, Description = Strings.SymbolColor };
                     // Value stays unclamped, so it can be negative when OutlineSize is smaller
                     // than Size.
-                    SelectableListViewItem outerSize = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterSize, Image = "text:" + (Math.Max(0, pointSymbol.OutlineSize - pointSymbol.Size)).ToString(), Name = Strings.BorderSize, Description = Strings.SymbolSize, Value = pointSymbol.OutlineSize - pointSymbol.Size };
+                    SelectableListViewItem outerSize = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterWidth, Image = "text:" + (Math.Max(0, pointSymbol.OutlineSize - pointSymbol.Size)).ToString(), Name = Strings.BorderSize, Description = Strings.SymbolSize, Value = pointSymbol.OutlineSize - pointSymbol.Size };
                     attributeList.Add(outerColor);
                     attributeList.Add(outerSize);
                 }
@@ -174,7 +174,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                       // The icon file has the color baked in, so it is rewritten
                                       // after each color change.
                                       if (m_symbolMonochromeImage != null)
-                                          SaveMonochromeImageToFile(m_symbolMonochromeImage, m_symbolMonochromeImage.GetImage(true));
+                                          SaveMonochromeImageToFile(m_symbolMonochromeImage, cast<ISymbol>.obj(m_symbolMonochromeImage).GetImage(true));
 
                                       // Updates the swatch of the edited row first, then the
                                       // Symbol row, which sits at index 0 in both layouts.
@@ -238,7 +238,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                          // Icons store a scale where 30 equals 1.0, so an entered
                                          // 45 becomes 1.5.
                                          m_symbolMonochromeImage.Scale = result / 30;
-                                         SaveMonochromeImageToFile(m_symbolMonochromeImage, m_symbolMonochromeImage.GetImage(true));
+                                         SaveMonochromeImageToFile(m_symbolMonochromeImage, cast<ISymbol>.obj(m_symbolMonochromeImage).GetImage(true));
                                      }
 
                                      this.UpdateSymbolOfAttribute("text:" + result);
@@ -277,7 +277,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 IColor outlineColor = new RgbColorClass();
-                outlineColor.SetARGB(System.Drawing.Color.Black.A, System.Drawing.Color.Black.R, System.Drawing.Color.Black.G, System.Drawing.Color.Black.B);
+                cast<IRgbColor>.obj(outlineColor).SetARGB(System.Drawing.Color.Black.A, System.Drawing.Color.Black.R, System.Drawing.Color.Black.G, System.Drawing.Color.Black.B);
 
                 // A temporary circle is built from the icon's color and size so the circle
                 // previews match the current look; the icon stays the active symbol until a choice
@@ -327,7 +327,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (!SymbolExtensions.PointSymbolResourceList.ContainsKey(strImgNameToShow))
                     {
                         m_symUnknownPointSymbol = m_symbolMonochromeImage;
-                        m_bmpUnknownPointSymbol = m_symUnknownPointSymbol.GetImage(false);
+                        m_bmpUnknownPointSymbol = cast<ISymbol>.obj(m_symUnknownPointSymbol).GetImage(false);
                     }
                 }
 
@@ -394,7 +394,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         pointSymbol.OutlineSize = pointSymbol.OutlineSize < pointSymbol.Size ? pointSymbol.OutlineSize + pointSymbol.Size : pointSymbol.OutlineSize;
 
                         var outerColor = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterColor, Image = string.Format("#{0:X8}", pointSymbol.OutlineColor.ARGB), Name = Strings.OuterColor, Description = Strings.SymbolColor };
-                        var outerSize = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterSize, Image = "text:" + (pointSymbol.OutlineSize - pointSymbol.Size).ToString(), Name = Strings.OuterSize, Description = Strings.SymbolSize, Value = pointSymbol.OutlineSize - pointSymbol.Size };
+                        var outerSize = new SelectableListViewItem() { ID = (int)SymbolSettingItemIDs.OuterWidth, Image = "text:" + (pointSymbol.OutlineSize - pointSymbol.Size).ToString(), Name = Strings.OuterSize, Description = Strings.SymbolSize, Value = pointSymbol.OutlineSize - pointSymbol.Size };
 
                         // Adds the outline rows only when they are not already there, so choosing
                         // the outlined style twice does not duplicate them.
