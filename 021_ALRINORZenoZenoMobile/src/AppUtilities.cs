@@ -1101,7 +1101,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     break;
                   }
                 case alrinorObjectModificationEvent.alrinorOnObjectChanged:
-                case alrinorObjectModificationEvent.alrinorObjModEvtDelete:
+                case alrinorObjectModificationEvent.alrinorOnAttributesChanged:
                 case alrinorObjectModificationEvent.alrinorOnGeometryChanged:
                   {
                     type = AutoFieldUiType.ModificationDate;
@@ -1172,7 +1172,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         && (layerNames == null || layerNames.Contains(layer.Name))).ToArray();
         // Total feature count across all selected layers, used as the denominator for progress. If
         // it is 0 the loop body never runs, so no division by zero is reported.
-        int nAmount = layers.Sum((item) => ((IFeatureLayer)item).FeatureClass.GetNumberOfFeatures());
+        int nAmount = layers.Sum((item) => ((IFeatureLayer)item).FeatureClass.GetNumberOfFeatures(null));
         float nFeatureCounter = 0;
         
         foreach (IFeatureLayer ftLayerOrig in layers)
@@ -1209,7 +1209,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           {
             long sum = 0;
             
-            var ftCursor = ftLayerOrig.FeatureClass.Search(); // select all
+            var ftCursor = ftLayerOrig.FeatureClass.Search(null, false); // select all
             // ftFeatureCopy holds the source feature being read, not the copy.
             while ((ftFeatureCopy = ftCursor.NextFeature()) != null)
             {
@@ -1299,7 +1299,7 @@ namespace ALRINOR.Zeno.ZenoMobile
     public static List<string> GetContentDomainPaths(IFeatureLayer layer, IProject project)
     {
       var paths = new List<string>();
-      var cursor = layer.FeatureClass.Search();
+      var cursor = layer.FeatureClass.Search(null, false);
       var table = (ITable)layer.FeatureClass;
       var indices = new List<int>();
       for (int i = 0; i < table.Fields.NumFields; i++)

@@ -257,7 +257,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
 
             // Data values are written as given, with no conversion to the field type.
-            foreach (Data data in extendedData.Data)
+            foreach (SharpKml.Dom.Data data in extendedData.Data)
             {
                 var fieldIndex = feature.Table.Fields.GetFieldIndex(data.Name);
                 feature.SetValue(fieldIndex, data.Value);

@@ -15,7 +15,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The index parameter is "layerIndex,subLayerIndex"; a missing comma makes
                 // strIndex[1] throw, which is caught and logged, leaving AttributesTable unset.
-                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                string[] strIndex = parameters.Data[LayerAttributesBaseViewModel.LayerIndex].Split(',');
                 int layerIndex = int.Parse(strIndex[0]);
                 int subLayerIndex = int.Parse(strIndex[1]);
 

@@ -23,7 +23,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The index parameter here is a single top-level layer index, unlike the CAD views
                 // which pass "layer,sublayer".
-                this.LayerIndexValue = int.Parse(parameters.Data[this.LayerIndex]);
+                this.LayerIndexValue = int.Parse(parameters.Data[LayerAttributesBaseViewModel.LayerIndex]);
                 IFeatureLayer typedLayer = AppUtilities.GetFeatureLayer(this.LayerIndexValue);
                 this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }

@@ -16,7 +16,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                string[] strIndex = parameters.Data[LayerAttributesBaseViewModel.LayerIndex].Split(',');
                 this.m_layerIndex = int.Parse(strIndex[0]);
                 IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
                 ICadDrawingLayer parentLayer = cast<ICadDrawingLayer>.obj(zenoApp.Map.GetLayer(m_layerIndex));

@@ -344,7 +344,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 										// start of the last measurement.
 										this.m_dtMeasButtonPressed = DateTime.Now;
 
-										IZenoMobileApplication app = ZenoMobileApp.GetInstance() as IZenoMobileApplication;
+										IZenoMobileApplication app = ZenoApp.GetInstance() as IZenoMobileApplication;
 										IGNSSSurveySystem surveySystem = app?.SurveySystem as IGNSSSurveySystem;
 										if (surveySystem != null)
 										{
@@ -385,7 +385,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							
 							ITool tool = null;
-							IZenoMobileApplication app = ZenoMobileApp.GetInstance() as IZenoMobileApplication;
+							IZenoMobileApplication app = ZenoApp.GetInstance() as IZenoMobileApplication;
 							foreach (IToolBar toolBar in app.ToolBars)
 							{
 								if ((tool = toolBar.FindTool(ConnectRefStation.GUID)) != null)

@@ -946,6 +946,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			public const int map_vertex = 2130837814;
 
 			public const int map_vertex_active = 2130837815;
+			public const int ic_zeno_Layers = 2130837816;
 		}
 		
 		public partial class Id {

@@ -43,7 +43,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     //symbol chooser dialogs
                     m_symDomain = (ISymbolDomain)m_field.Domain;
-                    SymbolPickerDialogViewModel m_symblPickerDialog = new SymbolPickerDialogViewModel(SymbolPickerDialogViewModel.ConstructorType.Attribute);
+                    SymbolPickerDialogViewModel m_symblPickerDialog = new SymbolPickerDialogViewModel();
 
                     // The handler is attached before the dialog opens, so closing it can never be
                     // missed.

@@ -340,7 +340,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     break;
 
                                 case "Number":
-                                    fld.Type = alrinorFieldType.alrinorFieldTypeNumber;
+                                    fld.Type = alrinorFieldType.alrinorFieldTypeDouble;
 
                                     if (strDomainValue != string.Empty)
                                     {

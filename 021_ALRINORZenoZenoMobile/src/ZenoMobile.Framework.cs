@@ -1466,7 +1466,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         if (gcs != null) geoid = gcs.Datum.Geoid;
 
                         if (geoid != null && !((IClone)geoid).IsEqual(cast<IClone>.obj(Zeno.Utilities.CoordUtil.GetDefaultGeoid(SpatialReference))) &&
-                            geoid.Type == SpatialReferences.alrinorGeoidModelType.ALRINOR_INTERNAL_GEOID_MODEL)
+                            geoid.Type == SpatialReferences.alrinorGeoidModelType.alrinorGeoidModelTypeModel)
                         {
                             if (!System.IO.Directory.Exists(strDest))
                             {
@@ -1500,7 +1500,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         info.ModificationDate = ModificationDate;
                         m_dtLastArchiveGenerated = DateTime.Now;
 
-                        cleanedProject = AppUtilities.CreateCleanedProject(this, SystemUtilities.StorageType.PUBLIC_STORAGE, null, cleanedProjectTransaction);
+                        cleanedProject = AppUtilities.CreateCleanedProject(this, SystemUtilities.StorageType.Temporary, null, cleanedProjectTransaction);
 
                         // Zip all files and folders part of the project together
                         Func<string, bool> fileFilter = item =>
