@@ -408,9 +408,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       // An index equal to the layer count, or -1, appends the layer instead.
       if (nPos >= 0 && nPos < map.NumLayers)
-        map.InsertLayer(nPos, cast<ILayer>.obj(layer));
+        map.InsertLayer(nPos, layer);
       else
-        map.AddLayer(cast<ILayer>.obj(layer));
+        map.AddLayer(layer);
     }
 
     public static int GetFeatureClassIndex(IFeatureClass feature)
@@ -690,7 +690,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           }
           lstTypes.Add(FeatureAttributeType.Auto);
         }
-        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeList)
+        else if (featureField.Domain.Type == alrinorDomainType.alrinorDomainTypeNumeric)
         {
           lstTypes.Add(FeatureAttributeType.Text);
           lstTypes.Add(FeatureAttributeType.List);
@@ -900,17 +900,6 @@ namespace ALRINOR.Zeno.ZenoMobile
         default:
           return "not defined";
       }
-    }
-
-    /// <summary>
-    /// Carries geographic coordinates forward into metres: the angles in radians times an earth
-    /// radius of 6378 km, as ZenoMobileApp measures a geographic extent.
-    /// </summary>
-    public static void Forward(this IGeographicCoordinateSystem geoSys, double x, double y, out double dX, out double dY)
-    {
-      IScalarReference radians = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitRadians);
-      dX = (6378 * 1000) * geoSys.XYUnit.Convert(x, radians);
-      dY = (6378 * 1000) * geoSys.XYUnit.Convert(y, radians);
     }
 
     /// <summary>
@@ -1179,15 +1168,15 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
+            progressTransaction.Description = ftLayerOrig.Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ((ITable)ftClassNew).Fields;
-          ITable table = (ITable)ftClassNew;
+          IFields fields = ftClassNew.Fields;
+          ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
           for (int i = 0; i < fields.NumFields; i++)

@@ -72,10 +72,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     foreach (string file in m_lstImportedFiles)
                     {
                         string strLayerName = Path.GetFileNameWithoutExtension(file);
-                        ICadLayer cadLayer = cast<ICadLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
+                        ICadLayer cadLayer = m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName) as ICadLayer;
                         if (cadLayer != null)
                         {
-                            m_app.Map.RemoveLayer(cast<ILayer>.obj(cadLayer));
+                            m_app.Map.RemoveLayer(cadLayer);
                         }
                         File.Delete(file);
                     }
@@ -172,7 +172,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     IMap map = m_app.Map;
                     m_lstImportedFiles = new List<string>();
-                    IWorkspaceFactory workspaceFactory = (IWorkspaceFactory)(new AutoCADWorkspaceFactoryClass());
+                    IWorkspaceFactory workspaceFactory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new AutoCADWorkspaceFactoryClass();
                     string[] arrSelectedFiles = m_arrSelectedFiles;
                     int i = 0;
                     while (i < arrSelectedFiles.Length)
@@ -206,8 +206,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         currentLayer.Workspace = (ICadWorkspace)workspace;
                         // The layer takes the file name without extension; CleanUp finds layers
                         // again by this name, so the two must stay derived the same way.
-                        ((ILayer)currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
-                        map.AddLayer(cast<ILayer>.obj(currentLayer));
+                        currentLayer.Name = Path.GetFileNameWithoutExtension(fName);
+                        map.AddLayer(currentLayer);
                         // Called once per imported file, so the progress report of 100, the
                         // finished event and disposal of the subscription token run for every
                         // file, not only after the last one.

@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
+                    IFields fields = ftObj.ObjectClass.Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -514,7 +514,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return;
             }
-            ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
+            ILayer ptVerificationLayer = (global::ALRINOR.Zeno.Map.ILayer)m_PointVerificationLayer;
 
             // A search distance of 0 finds only features that have a vertex exactly at pt.
             var fc = SearchFeatures(map, pt, 0.0);
@@ -601,7 +601,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (fc != null && m_PointVerificationLayer != null)
                 {
-                    ILayer ptVerificationLayer = (ILayer)m_PointVerificationLayer;
+                    ILayer ptVerificationLayer = (global::ALRINOR.Zeno.Map.ILayer)m_PointVerificationLayer;
                     while (null != (ft = fc.NextFeature()))
                     {
                         if (ft.Shape.GeometryType == alrinorGeometryType.alrinorGeometryPoint && ptVerificationLayer == GetLayer(map, ft))
@@ -1012,7 +1012,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // async void: exceptions after the await are caught here, because callers cannot
                 // observe them. The index -1 is passed through as given.
                 await m_ftManager.ActivateFeature(ftObj, -1);
-                PositionActivationType = PositionActivationType.Manual;
+                PositionActivationType = PositionActivationType.ByUser;
 
                 InvokeOnActivePositionChanged();
             }

@@ -379,7 +379,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							ptc.UpdatePoint(0, pt0);
 							ptc.UpdatePoint(1, pt1);
-							sgo.Shape = (IGeometry)ptc;
+							sgo.Shape = (global::ALRINOR.Zeno.Geometry.IGeometry)ptc;
 						}
 					}
 					else
@@ -413,8 +413,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				try
 				{
-					List<int> lstIDs = CompareGeometries(cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(
-						 this.Feature, null, null)),
+					List<int> lstIDs = CompareGeometries(AppCore.AppUtilities.GetShape(
+						 this.Feature, null, null) as IPointCollection,
 						 cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(obj, null, null)));
 					int nSelPosNdx = -1;
 					if (this.Feature != null)

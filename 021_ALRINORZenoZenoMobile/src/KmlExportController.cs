@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				case alrinorFieldType.alrinorFieldTypeShort:
 					return "short";
-				case alrinorFieldType.FieldTypeFixed:
+				case alrinorFieldType.alrinorFieldTypeFixed:
 				case alrinorFieldType.alrinorFieldTypeInteger:
 					return "int";
 				case alrinorFieldType.alrinorFieldTypeFloat:
@@ -610,7 +610,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				case alrinorFieldType.alrinorFieldTypeDouble:
 					return "double";
 				case alrinorFieldType.alrinorFieldTypeString:
-				case alrinorFieldType.FieldTypeMedia:
+				case alrinorFieldType.alrinorFieldTypeMedia:
 				case alrinorFieldType.alrinorFieldTypeBlob:
 					return "string";
 				default:

@@ -30,8 +30,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             field.AliasName = Strings.Picture;
             field.Type = alrinorFieldType.alrinorFieldTypeString;
             IContentDomain contentDomain = new ContentDomainClass();
-            contentDomain.Type = alrinorContentDomainType.alrinorAcceptAll;
-            field.Domain = (IDomain)contentDomain;
+            contentDomain.Type = alrinorContentDomainType.alrinorContentTypeAcceptAll;
+            field.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contentDomain;
             flds.AddField(field);
         }
 
@@ -48,8 +48,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var f = new FieldClass
                 {
                     AliasName = strField,
-                    Name = (this is AsciiImportController) ? ((IWorkspaceValidator)((AsciiImportController)this).
-                        Workspace).GenerateFieldName(strField) : strField,
+                    Name = (this is AsciiImportController) ? ((AsciiImportController)this).
+                        Workspace.GenerateFieldName(strField) : strField,
                     Type = alrinorFieldType.alrinorFieldTypeString
                 };
 

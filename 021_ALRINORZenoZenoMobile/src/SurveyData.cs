@@ -1,18 +1,23 @@
 namespace ALRINOR.Zeno.ZenoMobile
 {
-    /// <summary>
-    /// Survey parameters the editor reads.
-    /// </summary>
-    internal static class SurveyData
-    {
-        public static readonly SurveyParameters Params = new SurveyParameters();
-    }
+	/// <summary>
+	/// The survey parameters the editor reads while positions are measured.
+	/// </summary>
+	public static class SurveyData
+	{
+		private static readonly SurveyParameters s_params = new SurveyParameters();
 
-    internal class SurveyParameters
-    {
-        /// <summary>
-        /// Map distance a vertex must move before its graphic is moved; zero turns the test off.
-        /// </summary>
-        public decimal UpdatingVertexToleranceForMap { get; set; }
-    }
+		public static SurveyParameters Params
+		{
+			get { return s_params; }
+		}
+
+		public class SurveyParameters
+		{
+			/// <summary>
+			/// The distance in map units a measured vertex must move before the map is updated; zero updates it always.
+			/// </summary>
+			public double UpdatingVertexToleranceForMap { get; set; }
+		}
+	}
 }

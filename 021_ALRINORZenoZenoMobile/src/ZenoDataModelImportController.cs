@@ -29,7 +29,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             IProject project = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             var wkspFactory = new ShapefileWorkspaceFactoryClass();
-            m_wksp = (IFeatureWorkspace)((IWorkspaceFactory)wkspFactory).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
+            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -268,29 +268,29 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 switch (strAutoValue)
                                 {
                                     case "Area":
-                                        fld = (IField2)(new AutoShapeAreaFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeAreaFieldClass();
                                         break;
                                     case "Length":
-                                        fld = (IField2)(new AutoShapeLengthFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeLengthFieldClass();
                                         break;
                                     case "Offset":
-                                        fld = (IField2)(new AutoOffsetFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoOffsetFieldClass();
                                         break;
                                     case "Accuracy":
-                                        fld = (IField2)(new AutoAccuracyFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoAccuracyFieldClass();
                                         break;
                                     case "Perimeter":
                                         // Perimeter uses the same length field class as Length.
-                                        fld = (IField2)(new AutoShapeLengthFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoShapeLengthFieldClass();
                                         break;
                                     case "Auto Number":
-                                        fld = (IField2)(new AutoNumberFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoNumberFieldClass();
                                         break;
                                     case "Creation Date":
-                                        fld = (IField2)(new AutoDateFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoDateFieldClass();
                                         break;
                                     case "Modification Date":
-                                        fld = (IField2)(new AutoDateFieldClass());
+                                        fld = (global::ALRINOR.Zeno.GeoDatabase.IField2)new AutoDateFieldClass();
                                         break;
                                     default:
                                         throw new Exception("Auto field type not supported.");
@@ -349,7 +349,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             throw new Exception("Range domain not found.");
                                         }
 
-                                        fld.Domain = (IDomain)rangeDomain;
+                                        fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)rangeDomain;
                                     }
 
                                     if (strDefaultValue != string.Empty)
@@ -361,7 +361,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     contDomain = new ContentDomainClass();
                                     contDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
-                                    fld.Domain = (IDomain)contDomain;
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)contDomain;
                                     break;
                                 case "Date":
                                     // Dates are stored as text of a fixed length, and the date
@@ -370,7 +370,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
                                     // An unknown or absent Kind falls back to date and time, which
                                     // is the default in CreateDateTimeDomain.
-                                    fld.Domain = (IDomain)CreateDateTimeDomain(strKindValue);
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                     break;
                                 case "List":
                                     fld.Type = alrinorFieldType.alrinorFieldTypeString;
@@ -396,7 +396,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         listDomain.Type = alrinorListDomainType.alrinorListDomainSingleSelect;
                                     }
 
-                                    fld.Domain = (IDomain)listDomain;
+                                    fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 
                                     if (strDefaultValue != string.Empty)
                                     {
@@ -454,17 +454,17 @@ namespace ALRINOR.Zeno.ZenoMobile
                                             // whole numbers.
                                             INumericDomain numDomain = new NumericDomainClass();
                                             numDomain.NumberOfDecimals = 0;
-                                            fld.Domain = (IDomain)numDomain;
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)numDomain;
                                             break;
                                         case "Creation Date":
                                             IAutoDateField dateFld2 = (IAutoDateField)fld;
                                             dateFld2.EventType = alrinorObjectModificationEvent.alrinorOnObjectCreated;
-                                            fld.Domain = (IDomain)CreateDateTimeDomain(strKindValue);
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         case "Modification Date":
                                             IAutoDateField dateFld = (IAutoDateField)fld;
                                             dateFld.EventType = alrinorObjectModificationEvent.alrinorOnObjectChanged;
-                                            fld.Domain = (IDomain)CreateDateTimeDomain(strKindValue);
+                                            fld.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)CreateDateTimeDomain(strKindValue);
                                             break;
                                         default:
                                             throw new Exception("Auto field type not supported.");
@@ -654,20 +654,20 @@ namespace ALRINOR.Zeno.ZenoMobile
                             switch (dataset.eShapeType)
                             {
                                 case alrinorGeometryType.alrinorGeometryPoint:
-                                    symbol = (ISymbol)new SimplePointSymbolClass()
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimplePointSymbolClass()
                                     {
                                         Color = color,
                                         Size = iSize
                                     };
                                     break;
                                 case alrinorGeometryType.alrinorGeometryPolyline:
-                                    symbol = (ISymbol)(new SimpleLineSymbolClass());
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimpleLineSymbolClass();
                                     ((ISimpleLineSymbol)symbol).Color = color;
                                     ((ISimpleLineSymbol)symbol).Width = iSize;
                                     break;
 
                                 case alrinorGeometryType.alrinorGeometryPolygon:
-                                    symbol = (ISymbol)(new SimpleFillSymbolClass());
+                                    symbol = (global::ALRINOR.Zeno.Map.ISymbol)new SimpleFillSymbolClass();
                                     ((ISimpleFillSymbol)symbol).Color = color;
                                     break;
                             }
@@ -714,7 +714,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 IFeatureClass fc = m_wksp.CreateFeatureClass(dataset.strSystemName, geomDef, dataset.flds);
-                ILayer layer = (ILayer)(new ShapefileLayerClass());
+                ILayer layer = (global::ALRINOR.Zeno.Map.ILayer)new ShapefileLayerClass();
                 IFeatureLayer featureLayer = (IFeatureLayer)layer;
                 layer.Name = strLayerName;
                 featureLayer.Symbol = symbol;
