@@ -281,6 +281,14 @@ namespace ALRINOR.Zeno.ZenoMobile
             IGraphicObject m_gobjFeaturePreview;
             ISimpleGraphicObject m_gobjPolygonPreview;
 
+            /// <summary>
+            /// The pinned node that holds this item, if any.
+            /// </summary>
+            public FeatureNode Node
+            {
+                get { return m_ftManager.PinnedNodes.Find(x => x.FeatureItems.Contains(this)); }
+            }
+
             public FeatureItem(Editor edt, ILayer lyr, IObject ftObj = null)
             {
                 m_edt = edt;

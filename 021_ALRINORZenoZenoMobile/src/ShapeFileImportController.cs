@@ -581,6 +581,91 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 
 		#region IFileSelectionController Members
+		/// <summary>
+		/// Copies the chosen shapefiles (and the shapefiles inside chosen zip files) with their
+		/// sibling files into the project. Layers in the project's coordinate system are added at
+		/// once; for the others, or when a .prj is missing, the user confirms the coordinate system
+		/// first and the layers are reprojected.
+		/// </summary>
+		public void OnFilesSelected(string[] layerFilePathes)
+		{
+			try
+			{
+				m_lstShpFilesSameCoordSys = new List<string>();
+				m_lstShpFilesToCreatePrj = new List<string>();
+				m_lstShpFilesToReproject = new List<string>();
+				m_bFoundShpWithoutPrj = false;
+				m_spatialRefProject = m_app.Project.SpatialReference;
+				m_datumTransProject = m_app.Project.DatumTransformation;
+				m_cloneProjSpatialRef = cast<IClone>.obj(m_spatialRefProject);
+				m_cloneProjDatumTrans = cast<IClone>.obj(m_datumTransProject);
+
+				var lstSources = new List<string>();
+				foreach (string file in layerFilePathes.Where(IsProcessingFile))
+				{
+					if (file.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
+					{
+						string strDir = Android.App.Application.Context.CacheDir.AbsolutePath + m_strDirSep + Path.GetFileNameWithoutExtension(file) + m_strDirSep;
+						new CompressionEngine(m_progressToken).DecompressToDirectory(file, strDir, true);
+						lstSources.AddRange(Directory.GetFiles(strDir, "*", SearchOption.AllDirectories).Where(IsUncompressedProcessingFile));
+					}
+					else if (file.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase))
+					{
+						lstSources.AddRange(GetFilesToDelete(file).Where(File.Exists));
+					}
+				}
+
+				string workSpaceDir = m_app.Project.GetPath(ProjectPathType.Root);
+				m_lstTotalCopyPaths = GetLayerCopyPaths(lstSources.Distinct().ToArray(), workSpaceDir);
+				CopyFiles(m_lstTotalCopyPaths);
+
+				foreach (string shpFile in m_lstTotalCopyPaths.Select(item => item.Value).Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase)))
+				{
+					string prjFile = Path.ChangeExtension(shpFile, c_strExtPrj);
+					if (!File.Exists(prjFile))
+					{
+						m_bFoundShpWithoutPrj = true;
+						m_lstShpFilesToCreatePrj.Add(shpFile);
+						m_lstShpFilesToReproject.Add(shpFile);
+						continue;
+					}
+					ISpatialReference spatialRef = CoordUtil.ConvertWktToAlrinorSpatialReference(prjFile);
+					if (spatialRef != null && m_cloneProjSpatialRef != null && m_cloneProjSpatialRef.IsEqual(cast<IClone>.obj(spatialRef)))
+					{
+						m_lstShpFilesSameCoordSys.Add(shpFile);
+					}
+					else
+					{
+						m_spatialRefSelected = spatialRef ?? m_spatialRefSelected;
+						m_lstShpFilesToReproject.Add(shpFile);
+					}
+				}
+
+				if (m_lstShpFilesToReproject.Count == 0)
+				{
+					SortedInsertIntoMap();
+					return;
+				}
+				m_spatialRefSelected = m_spatialRefSelected ?? m_spatialRefProject;
+				IDialogViewModel oViewModel = new ConfirmationDialogViewModel();
+				((IDialogEvents)oViewModel).OnClosed += DiffSpatialRefInfoDialog_OnClosed;
+				oViewModel.Title = Strings.Info;
+				oViewModel.Message = m_bFoundShpWithoutPrj ? Strings.MsgNoCoordinateSystemInfo : Strings.MsgDifferentSpatialRef;
+				MvxExtensions.ShowDialogViewModel(null, (MvxViewModel)oViewModel);
+			}
+			catch (TransactionCanceledException)
+			{
+				CleanUp();
+				InvokeOnFilesSelectionCanceled();
+			}
+			catch (Exception e)
+			{
+				log.Error(null, e);
+				InvokeOnFileSelectedError(Strings.MsgFileNotSupported);
+				CleanUp();
+			}
+		}
+
 		public void OnDataItemAdded(IFile file, ISelectableItemViewModel item)
 		{
 		}
