@@ -408,9 +408,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       // An index equal to the layer count, or -1, appends the layer instead.
       if (nPos >= 0 && nPos < map.NumLayers)
-        map.InsertLayer(nPos, layer);
+        map.InsertLayer(nPos, cast<ILayer>.obj(layer));
       else
-        map.AddLayer(layer);
+        map.AddLayer(cast<ILayer>.obj(layer));
     }
 
     public static int GetFeatureClassIndex(IFeatureClass feature)
@@ -1179,14 +1179,14 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = ftLayerOrig.Name;
+            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ftClassNew.Fields;
+          IFields fields = ((ITable)ftClassNew).Fields;
           ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.

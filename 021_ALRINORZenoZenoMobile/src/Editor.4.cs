@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return ((IFeatureObject)x.Feature).ObjectClass.Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = ftObj.ObjectClass.Fields;
+                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -1012,7 +1012,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // async void: exceptions after the await are caught here, because callers cannot
                 // observe them. The index -1 is passed through as given.
                 await m_ftManager.ActivateFeature(ftObj, -1);
-                PositionActivationType = PositionActivationType.ByUser;
+                PositionActivationType = PositionActivationType.Manual;
 
                 InvokeOnActivePositionChanged();
             }

@@ -104,7 +104,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // The vertex index is the node's position in this item's node
                                 // list. It is assumed to match the vertex order in the shape's
                                 // point collection.
-                                qty = ((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)) as IPositionQuality;
+                                qty = cast<IPositionQuality>.obj(((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)));
                             }
                             if (qty != null)
                             {
@@ -208,7 +208,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     lyrPV = new PointVerificationLayerClass();
                     IFeatureLayer feaLyr = (IFeatureLayer)lyrPV;
-                    feaLyr.Name = Strings.PointVerificationLayerName;
+                    cast<ILayer>.obj(feaLyr).Name = Strings.PointVerificationLayerName;
                     IWorkspaceFactory wsFtr = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
                         ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ftObj.ObjectClass.Fields;
+                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -556,7 +556,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = AppCore.AppUtilities.GetShape(Feature) as IPointCollection;
+                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed
@@ -599,7 +599,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppCore.AppUtilities.SetShape(Feature, ptCol);
+                        AppCore.AppUtilities.SetShape(Feature, cast<IGeometry>.obj(ptCol));
                         Feature.Save();
                     }
                 }
@@ -613,7 +613,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ftObj.ObjectClass.Fields;
+                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;

@@ -413,8 +413,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				try
 				{
-					List<int> lstIDs = CompareGeometries(AppCore.AppUtilities.GetShape(
-						 this.Feature, null, null) as IPointCollection,
+					List<int> lstIDs = CompareGeometries(cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(
+						 this.Feature, null, null)),
 						 cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(obj, null, null)));
 					int nSelPosNdx = -1;
 					if (this.Feature != null)

@@ -237,7 +237,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Altitude is not stored in the layer, even though points carry Z.
                 geoDef.HasZ = false;
                 layer = (global::ALRINOR.Zeno.Map.IFeatureLayer)new ShapefileLayerClass();
-                layer.Name = layerName;
+                cast<ILayer>.obj(layer).Name = layerName;
                 layer.FeatureClass = m_workSpace.CreateFeatureClass(((IWorkspaceValidator) m_workSpace).GenerateTableName(layerName), geoDef, fields);
 
                 m_featureLayers.Add(layerName, layer);

@@ -31,7 +31,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 System.Collections.Generic.List<ILayer> lstVirtualLayers = LayerSettingsCadDrawingViewModel.GetVirtualLayers(parentLayer);
 
                 IVirtualCadLayer virtualLayer = cast<IVirtualCadLayer>.obj(lstVirtualLayers[m_subLayerIndex]);
-                this.AttributesTable = this.GetLayerAttributesTable(virtualLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(virtualLayer));
             }
             catch (Exception ex)
             {
