@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using Android.Graphics;
 using Android.Widget;
+using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
@@ -161,7 +162,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 // The Disto survey system is selected on every toggle, before the view model is
                 // switched.
                 m_appZeno.SurveySystem =
-                    m_app.GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid);
+                    ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid);
 
                 if (this.m_ViewModel == null)
                 {
@@ -264,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             // m_project must be non-null.
             m_appZeno.SurveySystem = null;
 
-            var gnss = m_app.GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
+            var gnss = ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
             if (gnss != null)
             {
                 gnss.OnPointMeasured -= GnssPointMeasured;
@@ -281,7 +282,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
         {
             m_ViewModel.Enable();
             m_appZeno.Map.OnLongPress += OnMapLongPress;
-            var gnss = m_app.GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
+            var gnss = ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
             if (gnss != null)
             {
                 gnss.OnPointMeasured += GnssPointMeasured;
