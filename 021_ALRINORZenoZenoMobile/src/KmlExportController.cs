@@ -140,7 +140,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 					exportProgress.ThrowIfCancellationRequested();
 
-					var project = ZenoApp.GetInstance().Projects.FirstOrDefault(
+					var project = ((IProjectManagement)ZenoApp.GetInstance()).Projects.FirstOrDefault(
 						item => item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot);
 
 					if (Directory.Exists(tmpFolder))

@@ -217,7 +217,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 parameterBundle.Data.Add("DatumTransformation", datumTransformation);
                 parameterBundle.Data.Add("SpatialReference", spatialRef);
-                parameterBundle.ShowViewModel<SpatialReferenceViewModel>();
+                MvxExtensions.ShowViewModel<SpatialReferenceViewModel>(parameterBundle);
             }
             else
             {
@@ -254,7 +254,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.DatumSelection)
+                if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                 {
                     // Unsubscribing on the first selection message keeps a later dialog from
                     // triggering this import again.
@@ -265,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // datum transformation.
                     if ((DialogViewResult)arrParams[0] == DialogViewResult.OK)
                     {
-                        if (message.Id == MvxNotificationMessage.MessageId.DatumSelection)
+                        if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                         {
                             m_spatialRefSelected = arrParams[1] as ISpatialReference;
                         }
@@ -539,6 +539,68 @@ namespace ALRINOR.Zeno.ZenoMobile
                 });
 
                 task.Start();
+            }
+        }
+
+        /// <summary>
+        /// Shapefiles (also inside zip files) go through the shapefile import, CAD drawings through
+        /// the CAD import, the other layer files are read here.
+        /// </summary>
+        private void DoImport(string[] layerFilePaths)
+        {
+            m_layerFilePaths = layerFilePaths;
+            m_progressToken = new ProgressCancellationToken();
+            m_progressToken.ProgressChanged += OnImportProgress;
+
+            string[] arrShapeFiles = layerFilePaths.Where(item => item.EndsWith(c_strExtShp, StringComparison.CurrentCultureIgnoreCase)
+                || item.EndsWith(".zip", StringComparison.CurrentCultureIgnoreCase)).ToArray();
+            if (arrShapeFiles.Length > 0)
+            {
+                var shapeFileImport = new ShapeFileImportController(m_progressToken);
+                m_importController = shapeFileImport;
+                shapeFileImport.OnFilesSelected(arrShapeFiles);
+            }
+
+            string[] arrCadFiles = layerFilePaths.Where(item => EXT_CAD.Any(ext => item.EndsWith(ext, StringComparison.CurrentCultureIgnoreCase))).ToArray();
+            if (arrCadFiles.Length > 0)
+            {
+                var cadImport = new CadFilemportController(m_progressToken);
+                m_importController = m_importController ?? cadImport;
+                cadImport.OnFilesSelected(arrCadFiles);
+            }
+
+            ImportNonShapeFileLayers();
+        }
+
+        private void ImportKmlFiles(string[] files)
+        {
+            ImportLayers(files.Where(item => item.EndsWith(EXT_KML, StringComparison.CurrentCultureIgnoreCase)), new KmlImportController());
+        }
+
+        private void ImportAsciiFiles(string[] files)
+        {
+            ImportLayers(files.Where(item => EXT_ASCII.Any(ext => item.EndsWith(ext, StringComparison.CurrentCultureIgnoreCase))), new AsciiImportController());
+        }
+
+        private void ImportZenoDataModels(string[] files)
+        {
+            ImportLayers(files.Where(item => item.EndsWith(EXT_ZDM, StringComparison.CurrentCultureIgnoreCase)), new ZenoDataModelImportController());
+        }
+
+        /// <summary>
+        /// Each file is read into feature layers that are kept for the reprojection and the sorted
+        /// insertion into the map that follow.
+        /// </summary>
+        private void ImportLayers(IEnumerable<string> files, ShapeFileImportBase importer)
+        {
+            foreach (string file in files)
+            {
+                foreach (ILayer layer in importer.LoadLayers(file, CreateImportProgressToken(file)))
+                {
+                    IFeatureLayer featureLayer = cast<IFeatureLayer>.obj(layer);
+                    if (featureLayer != null)
+                        m_featureLayerToProject.Add(featureLayer);
+                }
             }
         }
 

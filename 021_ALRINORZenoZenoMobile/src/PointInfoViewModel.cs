@@ -72,7 +72,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IZenoMobileApplication app = ZenoApp.GetInstance() as IZenoMobileApplication;
                     ISpatialReference pjSR = app.Project.SpatialReference;
                     IDatumTransformation transformation = app.Project.DatumTransformation;
-                    FormatCoordinateValueConverter conv = new FormatCoordinateValueConverter();
+                    AppCore.FormatCoordinateValueConverter conv = new AppCore.FormatCoordinateValueConverter();
                     IPoint ptActvVertex = value.ActiveVertex;
                     ISpatialReference defGeoSR = CoordUtil.GetGeographicCoordinateSystemForWGS84();
                     // Height is formatted once from the unprojected vertex and reused in every

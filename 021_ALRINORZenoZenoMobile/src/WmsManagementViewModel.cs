@@ -68,7 +68,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     else
                     {
-                        IMap map = ZenoApp.GetInstance().Map;
+                        IMap map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                         int n = map.NumLayers;
               
                         // The built-in services skip connecting and layer picking. OpenStreetMap
@@ -272,12 +272,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // List<IWebMapLayer>]. A different shape throws here, and the exception is only
                 // logged.
                 var content = (object[])message.Parameters;
-                if (message.Id == MvxNotificationMessage.MessageId.WebMapLayersSelected_Result)
+                if (message.Id == MvxNotificationMessage.MessageId.WebMapLayerSelected)
                 {
                     if ((DialogViewResult)content[0] == DialogViewResult.OK)
                     {
                         var layers = (List<IWebMapLayer>)content[1];
-                        IMap map = ZenoApp.GetInstance().Map;
+                        IMap map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                         for(int i=0; i < layers.Count; i++)
                         { 
                           AddLayerToMap(map, cast<ILayer>.obj(layers[i]));
@@ -410,7 +410,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
             if (lyrDesc != null)
             {
-                var map = ZenoApp.GetInstance().Map;
+                var map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                 // The coordinate systems are one semicolon-separated string: "A;B" is checked as
                 // "A", then "B". The first code the map supports ends the search.
                 string[] wms = lyrDesc.SupportedCoordinateSystems.Split(';');
