@@ -222,16 +222,16 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // data, which is then zipped again.
                         if (project != null)
                         {
-                            IEnumerable<ILayer> nelist = project.LayerManager.Where((ILayer item) => {return exportInfo.LayerNames.Contains(item.Name) && ((ALRINOR.Zeno.ComObjectRoot)item).TryCast<IFeatureLayer>();});
+                            IEnumerable<ILayer> nelist = project.Layers.Where((ILayer item) => {return exportInfo.LayerNames.Contains(item.Name) && ((ALRINOR.Zeno.ComObjectRoot)item).TryCast<IFeatureLayer>();});
 
-                            dataToWrite = AppCore.CSVInterop.ExportUtilities.CreateExportData(project, nelist.Select((ILayer layer) => {return (IFeatureLayer)layer;}), ((ALRINOR.Zeno.Framework.IZenoMobileApplication)ZenoApp.GetInstance()).ValueConventionMgr);
+                            dataToWrite = AppCore.CSVInterop.ExportUtilities.CreateExportData(project, nelist.Select((ILayer layer) => {return (IFeatureLayer)layer;}), ZenoApp.GetInstance().SystemSettings);
                         }
 
                         prepareToken.End(Strings.ExportingLayers, 1);
                     
                         prepareToken.WhenDone(Strings.ExportingLayers);
                         // Zips are written once per export entry, not once after the loop.
-                        CommonExportUtilities.CreateZipFiles(path, ((ALRINOR.Zeno.Framework.IZenoMobileApplication)ZenoApp.GetInstance()).ValueConventionMgr, dataToWrite);
+                        CommonExportUtilities.CreateZipFiles(path, ZenoApp.GetInstance().SystemSettings, dataToWrite);
 
                     }
                     zipCancelToken.End("ZIP completed!");
