@@ -13,7 +13,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         protected override void AddBundleData(MvxBundle bundle)
         {
             // Add throws if a key is already present in the bundle.
-            bundle.Data.Add(LicenseImportExportViewModel.BundleParameters.ProductType, ProductType.ZenoMobile.ToString());
+            bundle.Data.Add(LicenseOverviewViewModel.BundleParameters.ProductType, ProductType.ZenoMobile.ToString());
             bundle.Data.Add(MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString());
             bundle.Data.Add(MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, Product.Info(ProductType.ZenoMobile).Version);
         }
