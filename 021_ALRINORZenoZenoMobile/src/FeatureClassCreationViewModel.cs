@@ -47,7 +47,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private int m_nLayerIndex = -1;
         private IMvxMessenger m_messenger = null;
         private IFeatureClass m_featureCls = null;
-        private ListItem m_itemGeometryType = null;
+        private ListItem m_itemGeometryType;
         private bool m_bIsAliasNameValid = true;
         private bool m_bIsDatabaseNameValid = true;
 
