@@ -192,6 +192,17 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 this.m_ViewModel = null;
             }
         }
+        /// <summary>
+        /// Creates the view model on the first toggle, shows its reference station icon and
+        /// follows its changes.
+        /// </summary>
+        private void InitTool()
+        {
+            m_ViewModel = new ToggleDistoModeViewModel();
+            InitReferenceStationIcon();
+            ListenToViewModelPropertyChangedEvents();
+        }
+
         private void InitReferenceStationIcon()
         {
             // The station graphic is created once and reused across toggles.
