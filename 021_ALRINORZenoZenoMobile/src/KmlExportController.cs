@@ -140,7 +140,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 					exportProgress.ThrowIfCancellationRequested();
 
-					var project = ZenoApp.GetInstance().Projects.FirstOrDefault(
+					var project = ((IProjectManagement)ZenoApp.GetInstance()).Projects.FirstOrDefault(
 						item => item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot);
 
 					if (Directory.Exists(tmpFolder))
@@ -543,7 +543,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					var filename = value is string ? (string)value : null;
 					var contetnDomainType = cast<IContentDomain>.obj(field.Domain);
-					if (contetnDomainType == null || contetnDomainType.Type != alrinorContentDomainType.ContentDomainTypeMedia ||
+					if (contetnDomainType == null || contetnDomainType.Type != alrinorContentDomainType.alrinorContentTypeImage ||
 					    string.IsNullOrWhiteSpace(filename))
 						simpleData.Text = value != null ? value.ToString() : "";
 					else

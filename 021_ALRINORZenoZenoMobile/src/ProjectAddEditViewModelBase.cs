@@ -406,7 +406,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.SpatialReferenceSelected)
+                if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                 {
                     // The subscription is dropped as soon as a selection message arrives, whatever
                     // the result, so each dialog opening gets at most one answer.
@@ -522,7 +522,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (MemoryManager.Instance.IsExternalStorageAvailable)
                 {
                     log.Debug ("external storage available:");
-                    locations.Add(new MemoryLocation(StorageType.SDCard));
+                    locations.Add(new MemoryLocation(StorageType.ExternSD));
                 }
                 log.Debug ("internal storage available:");
                 locations.Add(new MemoryLocation(StorageType.Internal));

@@ -225,7 +225,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             if ( File.Exists( path ) )
             {
                 dataItem.Description = Strings.ProjectItemLoadingAdditionalInformation;
-                var zenoArchive = ZenoApp.GetInstance().ReadArchive( path );
+                var zenoArchive = ((IProjectManagement)ZenoApp.GetInstance()).ReadArchive( path );
                 SetArchiveInfo( zenoArchive, dataItem );
             }
         }
@@ -251,7 +251,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 m_progressToken = new ProgressCancellationToken();
                 var projectHelper = new ProjectHelper(ProgressCancellationTokenManager.Add(m_progressToken));
                 m_progressToken.Title = ProgressInfoTitle;
-                m_progressToken.OnProgress += progress => InvokeOnSelectionProgress(m_progressToken);
+                m_progressToken.ProgressChanged += progress => InvokeOnSelectionProgress(m_progressToken);
                 m_progressToken.OnCancelTask += InvokeOnFilesSelectionCanceled;
                 try
                 {
