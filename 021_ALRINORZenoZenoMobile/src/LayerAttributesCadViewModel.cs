@@ -15,7 +15,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The index parameter is "layerIndex,subLayerIndex"; a missing comma makes
                 // strIndex[1] throw, which is caught and logged, leaving AttributesTable unset.
-                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                string[] strIndex = parameters.Data[LayerIndex].Split(',');
                 int layerIndex = int.Parse(strIndex[0]);
                 int subLayerIndex = int.Parse(strIndex[1]);
 
@@ -25,7 +25,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // must not be opened through this view model.
                 ICadLayer typedLayer = cast<ICadLayer>.obj(layerGroup.GetLayer(subLayerIndex));
 
-                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }
             catch (Exception ex)
             {

@@ -23,9 +23,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The index parameter here is a single top-level layer index, unlike the CAD views
                 // which pass "layer,sublayer".
-                this.LayerIndexValue = int.Parse(parameters.Data[this.LayerIndex]);
+                this.LayerIndexValue = int.Parse(parameters.Data[LayerIndex]);
                 IFeatureLayer typedLayer = AppUtilities.GetFeatureLayer(this.LayerIndexValue);
-                this.AttributesTable = this.GetLayerAttributesTable(typedLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(typedLayer));
             }
             catch (Exception ex)
             {

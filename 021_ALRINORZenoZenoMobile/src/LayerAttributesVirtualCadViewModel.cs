@@ -16,7 +16,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                string[] strIndex = parameters.Data[this.LayerIndex].Split(',');
+                string[] strIndex = parameters.Data[LayerIndex].Split(',');
                 this.m_layerIndex = int.Parse(strIndex[0]);
                 IZenoMobileApplication zenoApp = ZenoApp.GetInstance() as IZenoMobileApplication;
                 ICadDrawingLayer parentLayer = cast<ICadDrawingLayer>.obj(zenoApp.Map.GetLayer(m_layerIndex));
@@ -31,7 +31,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 System.Collections.Generic.List<ILayer> lstVirtualLayers = LayerSettingsCadDrawingViewModel.GetVirtualLayers(parentLayer);
 
                 IVirtualCadLayer virtualLayer = cast<IVirtualCadLayer>.obj(lstVirtualLayers[m_subLayerIndex]);
-                this.AttributesTable = this.GetLayerAttributesTable(virtualLayer);
+                this.AttributesTable = this.GetLayerAttributesTable(cast<ILayer>.obj(virtualLayer));
             }
             catch (Exception ex)
             {

@@ -452,7 +452,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         lock(ViewModel.m_geometrySync)
                         {
-                            ViewModel.ReferencePoint.Move(-1 * (m_rcView.Width - rcView.Width) / 2, (m_rcView.Height - rcView.Height) / 2);
+                            ((ITransform)ViewModel.ReferencePoint).Move(-1 * (m_rcView.Width - rcView.Width) / 2, (m_rcView.Height - rcView.Height) / 2);
                         }
                     }
                     else

@@ -74,7 +74,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 });
 
             DatumTransformation = null;
-            SpatialReference = (ISpatialReference)CoordUtil.GetGeographicCoordinateSystemForWGS84().Clone();
+            SpatialReference = (ISpatialReference)((IClone)CoordUtil.GetGeographicCoordinateSystemForWGS84()).Clone();
         }
 
         protected override void InitFromBundle (IMvxBundle parameters)

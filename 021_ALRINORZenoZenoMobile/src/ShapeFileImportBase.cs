@@ -48,8 +48,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var f = new FieldClass
                 {
                     AliasName = strField,
-                    Name = (this is AsciiImportController) ? ((AsciiImportController)this).
-                        Workspace.GenerateFieldName(strField) : strField,
+                    Name = (this is AsciiImportController) ? cast<IWorkspaceValidator>.obj(((AsciiImportController)this).
+                        Workspace).GenerateFieldName(strField) : strField,
                     Type = alrinorFieldType.alrinorFieldTypeString
                 };
 

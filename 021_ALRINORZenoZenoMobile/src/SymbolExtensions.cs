@@ -92,7 +92,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// <param name="symbol"></param> 
         /// <param name="redraw">if image should be redraw (no cache)</param>
         /// <returns></returns>
-        public static Android.Graphics.Bitmap GetImage(this ISymbol symbol, bool redraw)
+        public static Android.Graphics.Bitmap GetImage(this ISymbol symbol, bool redraw = false)
         {
             Android.Graphics.Bitmap bmp = null;
 
@@ -142,7 +142,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // Keeps the text before the first underscore and appends ".png", e.g.
                         // "a/PointSymCross_2" gives "PointSymCross.png", which matches a key in
                         // PointSymbolResourceList.
-                        var resrourceImage = Path.GetFileName(monoImgSymbol.Image.Remove(removeIndex, monoImgSymbol.Image.Length - removeIndex) + ".png");
+                        var resrourceImage = System.IO.Path.GetFileName(monoImgSymbol.Image.Remove(removeIndex, monoImgSymbol.Image.Length - removeIndex) + ".png");
                         // Monochrome symbols are recolored from the embedded resource on every
                         // call, replacing the decoded file bitmap.
                         bmp = GetPointBitmapFromResource(resrourceImage, monoImgSymbol.Color);
@@ -244,7 +244,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             return circleBitmap;
         }
 
-        public static Android.Graphics.Bitmap GetBitmapFromLinePattern(int pattern, IColor color, IColor strokeColor, double size, double strokeSize)
+        public static Android.Graphics.Bitmap GetBitmapFromLinePattern(this int pattern, IColor color, IColor strokeColor, double size, double strokeSize)
         {
             // Wider than tall, 64 x 40 dp, e.g. density 2.0 gives 128 x 80 px.
             int nWidth = (int)(64 * Resources.System.DisplayMetrics.Density);
@@ -270,7 +270,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             return bitmap;
         }
 
-        public static Android.Graphics.Bitmap GetBitmapFromRectangleResource(alrinorFillSymbolStyle style, IColor color, IColor strokeColor, int borderSize)
+        public static Android.Graphics.Bitmap GetBitmapFromRectangleResource(this alrinorFillSymbolStyle style, IColor color, IColor strokeColor, int borderSize)
         {
             // 80 x 60 dp preview rectangle converted to pixels.
             int nWidth = AppUtilities.DpToPx(80);

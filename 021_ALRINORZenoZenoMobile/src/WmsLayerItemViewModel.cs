@@ -40,7 +40,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             set
             {
                 m_webMapLayer = value;
-                Name = m_webMapLayer.Name;
+                Name = cast<ILayer>.obj(m_webMapLayer).Name;
                 var description = m_webMapLayer.LayerDescription;
                 // A description is shown only when it adds something beyond the title; when Name
                 // equals Title it stays unset.

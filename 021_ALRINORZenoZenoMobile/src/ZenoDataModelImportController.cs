@@ -29,7 +29,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             IProject project = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             var wkspFactory = new ShapefileWorkspaceFactoryClass();
-            m_wksp = (IFeatureWorkspace)wkspFactory.OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
+            m_wksp = (IFeatureWorkspace)((IWorkspaceFactory)wkspFactory).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
         }
 
         /// <summary>
