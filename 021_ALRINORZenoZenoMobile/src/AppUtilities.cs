@@ -408,9 +408,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 
       // An index equal to the layer count, or -1, appends the layer instead.
       if (nPos >= 0 && nPos < map.NumLayers)
-        map.InsertLayer(nPos, layer);
+        map.InsertLayer(nPos, cast<ILayer>.obj(layer));
       else
-        map.AddLayer(layer);
+        map.AddLayer(cast<ILayer>.obj(layer));
     }
 
     public static int GetFeatureClassIndex(IFeatureClass feature)
@@ -1090,7 +1090,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     break;
                   }
                 case alrinorObjectModificationEvent.alrinorOnObjectChanged:
-                case alrinorObjectModificationEvent.alrinorObjModEvtDelete:
+                case alrinorObjectModificationEvent.alrinorOnObjectDeleted:
                 case alrinorObjectModificationEvent.alrinorOnGeometryChanged:
                   {
                     type = AutoFieldUiType.ModificationDate;
@@ -1161,21 +1161,21 @@ namespace ALRINOR.Zeno.ZenoMobile
         && (layerNames == null || layerNames.Contains(layer.Name))).ToArray();
         // Total feature count across all selected layers, used as the denominator for progress. If
         // it is 0 the loop body never runs, so no division by zero is reported.
-        int nAmount = layers.Sum((item) => ((IFeatureLayer)item).FeatureClass.GetNumberOfFeatures());
+        int nAmount = layers.Sum((item) => ((IFeatureLayer)item).FeatureClass.GetNumberOfFeatures(null));
         float nFeatureCounter = 0;
         
         foreach (IFeatureLayer ftLayerOrig in layers)
         {
           if (progressTransaction != null)
           {
-            progressTransaction.Description = ftLayerOrig.Name;
+            progressTransaction.Description = cast<ILayer>.obj(ftLayerOrig).Name;
             progressTransaction.ThrowIfCancellationRequested();
           }
           // The target layer is matched by name; a layer in the source with no namesake in the
           // copy makes this cast or dereference throw.
-          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == ftLayerOrig.Name)).FeatureClass;
+          IFeatureClass ftClassNew = ((IFeatureLayer)projectCopy.Layers.FirstOrDefault(item => item.Name == cast<ILayer>.obj(ftLayerOrig).Name)).FeatureClass;
           IFeatureObject ftFeatureCopy;
-          IFields fields = ftClassNew.Fields;
+          IFields fields = ((ITable)ftClassNew).Fields;
           ITable table = (global::ALRINOR.Zeno.GeoDatabase.ITable)ftClassNew;
           // Auto fields in the new class are replaced by plain fields of the same type, domain and
           // length, so the values copied below are stored as given rather than regenerated.
@@ -1198,7 +1198,7 @@ namespace ALRINOR.Zeno.ZenoMobile
           {
             long sum = 0;
             
-            var ftCursor = ftLayerOrig.FeatureClass.Search(); // select all
+            var ftCursor = ftLayerOrig.FeatureClass.Search(null, false); // select all
             // ftFeatureCopy holds the source feature being read, not the copy.
             while ((ftFeatureCopy = ftCursor.NextFeature()) != null)
             {
@@ -1288,7 +1288,7 @@ namespace ALRINOR.Zeno.ZenoMobile
     public static List<string> GetContentDomainPaths(IFeatureLayer layer, IProject project)
     {
       var paths = new List<string>();
-      var cursor = layer.FeatureClass.Search();
+      var cursor = layer.FeatureClass.Search(null, false);
       var table = (ITable)layer.FeatureClass;
       var indices = new List<int>();
       for (int i = 0; i < table.Fields.NumFields; i++)

@@ -25,5 +25,6 @@ namespace ALRINOR.Zeno.GeoDatabase
 		/// <para>Fires when the object attributes have changed.</para>
 		/// </summary>
 		alrinorOnAttributesChanged = 3,
+		alrinorOnObjectDeleted = 4,
 	}
 }
