@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_activeProject = ((ZenoMobileApp)Framework.ZenoApp.GetInstance()).Project;
             var project = ((Framework.IZenoMobileApplication)Framework.ZenoApp.GetInstance()).Project;
             var factory = new DataSources.ShapefileWorkspaceFactoryClass();
-            m_workSpace = (GeoDatabase.IFeatureWorkspace)factory.OpenWorkspace(project.GetPath(Framework.ProjectPathType.Root), null);
+            m_workSpace = (GeoDatabase.IFeatureWorkspace)cast<GeoDatabase.IWorkspaceFactory>.obj(factory).OpenWorkspace(project.GetPath(Framework.ProjectPathType.Root), null);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // decides the geometry type, so a bad file throws here.
                 var asciiImportHelper = new AsciiFeatureTypeIdentifier(file, progressToken, this);
                 var layer = asciiImportHelper.GenerateFeatureLayer();
-                shapefileLayers.Add(layer);
+                shapefileLayers.Add(cast<Map.ILayer>.obj(layer));
                 return shapefileLayers;
             }
             catch (Framework.TransactionCanceledException)
@@ -270,8 +270,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 featureClass = this.CreateFeatureClass(featureClassName);
 
                 var featureLayer = new Map.ShapefileLayerClass();
-                featureLayer.FeatureClass = featureClass;
-                featureLayer.Name = featureClassName;
+                cast<Map.IFeatureLayer>.obj(featureLayer).FeatureClass = featureClass;
+                cast<Map.ILayer>.obj(featureLayer).Name = featureClassName;
                 return (global::ALRINOR.Zeno.Map.IFeatureLayer)featureLayer;
             }
 
@@ -280,7 +280,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The workspace proposes a name from the file name, then a number is appended
                 // until no file in the folder starts with it; for example with parcels.shp present
                 // the name becomes parcels1.
-                string featureClassName = (ImportInstance as AsciiImportController).m_workSpace.GenerateTableName(Path.GetFileNameWithoutExtension(FilePath));
+                string featureClassName = cast<GeoDatabase.IWorkspaceValidator>.obj((ImportInstance as AsciiImportController).m_workSpace).GenerateTableName(Path.GetFileNameWithoutExtension(FilePath));
                 string cloneDataName = featureClassName;
                 int i = 1;
                 string path = (ImportInstance as AsciiImportController).m_activeProject.GetPath(Framework.ProjectPathType.Root);

@@ -16,9 +16,9 @@ namespace ALRINOR.Zeno.ZenoMobile
             : base(field)
         {
             m_accuracyFormats = new ObservableCollection<TypeSelectionItem<alrinorAutoAccuracyFieldType>>();
-            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorStandardAutoAccuracyFieldType, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorStandardAutoAccuracyFieldType)));
-            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorCE95AutoAccuracyFieldType, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorCE95AutoAccuracyFieldType)));
-            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorMinMaxAutoAccuracyFieldType, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorMinMaxAutoAccuracyFieldType)));
+            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType1D)));
+            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType2D)));
+            m_accuracyFormats.Add(new TypeSelectionItem<alrinorAutoAccuracyFieldType>(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D, AppUtilities.ToUIString(alrinorAutoAccuracyFieldType.alrinorAccuracyFieldType3D)));
             // CE95 is the default when the field is not yet an accuracy field.
             SelectedFormat = m_accuracyFormats[1];
 

@@ -75,7 +75,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ICadLayer cadLayer = m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName) as ICadLayer;
                         if (cadLayer != null)
                         {
-                            m_app.Map.RemoveLayer(cadLayer);
+                            m_app.Map.RemoveLayer(cast<ILayer>.obj(cadLayer));
                         }
                         File.Delete(file);
                     }
@@ -206,8 +206,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         currentLayer.Workspace = (ICadWorkspace)workspace;
                         // The layer takes the file name without extension; CleanUp finds layers
                         // again by this name, so the two must stay derived the same way.
-                        currentLayer.Name = Path.GetFileNameWithoutExtension(fName);
-                        map.AddLayer(currentLayer);
+                        cast<ILayer>.obj(currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
+                        map.AddLayer(cast<ILayer>.obj(currentLayer));
                         // Called once per imported file, so the progress report of 100, the
                         // finished event and disposal of the subscription token run for every
                         // file, not only after the last one.

@@ -383,7 +383,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 bAddPosition = true;
 
-                                IPoint ptTracked = (IPoint)m_gObjTracked.Shape;
+                                IPoint ptTracked = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
                                 if (m_ftManager.ActiveNode != null)
                                 {
                                     double xTracked = ptTracked.X;
@@ -472,7 +472,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// With no node selected, the drop point becomes the new active position.
 						if (this.SelectedNode == null)
 						{
-							ActivatePosition((IPoint)m_gObjTracked.Shape);
+							ActivatePosition((IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape);
 						}
 						else if(this.SelectedNode == m_SelectedNodeBeforeMove)
 						{
@@ -482,7 +482,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							this.SelectedNode.ClearSelection();
 							
-							IPoint ptNew = (IPoint)m_gObjTracked.Shape;
+							IPoint ptNew = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
 							if (this.SelectedNode != null)
 							{
 								this.SelectedNode.RemovePin();

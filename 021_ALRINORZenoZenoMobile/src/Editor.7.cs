@@ -330,7 +330,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
-				geometry.SpatialReference = featureClass.SpatialReference;
+				geometry.SpatialReference = cast<IGeoDataset>.obj(featureClass).SpatialReference;
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);

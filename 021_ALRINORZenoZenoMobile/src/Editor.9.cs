@@ -208,7 +208,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     lyrPV = new PointVerificationLayerClass();
                     IFeatureLayer feaLyr = (IFeatureLayer)lyrPV;
-                    feaLyr.Name = Strings.PointVerificationLayerName;
+                    cast<ILayer>.obj(feaLyr).Name = Strings.PointVerificationLayerName;
                     IWorkspaceFactory wsFtr = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
                     IFeatureWorkspace feaWs = (IFeatureWorkspace)wsFtr.OpenWorkspace(
                         ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.GetPath(ProjectPathType.Root), null);
@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = ftObj.ObjectClass.Fields;
+                IFields flds = cast<ITable>.obj(ftObj.ObjectClass).Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -591,7 +591,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             if (m_nActiveIndex > 0)
                                 m_nActiveIndex--;
                         }
-                        AppCore.AppUtilities.SetShape(Feature, ptCol);
+                        AppCore.AppUtilities.SetShape(Feature, cast<IGeometry>.obj(ptCol));
                         Feature.Save();
                     }
                 }
@@ -605,7 +605,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = ftObj.ObjectClass.Fields;
+                        IFields flds = cast<ITable>.obj(ftObj.ObjectClass).Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;

@@ -151,7 +151,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (value == "")
                         DatabaseName = "";
                     else
-                        DatabaseName = m_featureWksp.GenerateTableName(value);
+                        DatabaseName = cast<IWorkspaceValidator>.obj(m_featureWksp).GenerateTableName(value);
 
                     m_manuallyTyped = false;
                 }
@@ -216,7 +216,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             try
             {
                 // Without a workspace the name counts as invalid.
-                IsDatabaseNameValid = m_featureWksp != null ? m_featureWksp.IsTableNameValid(DatabaseName) : false;
+                IsDatabaseNameValid = m_featureWksp != null ? cast<IWorkspaceValidator>.obj(m_featureWksp).IsTableNameValid(DatabaseName) : false;
                 if (!IsDatabaseNameValid)
                 {
                     DatabaseNameValidationMessage = Strings.ValidationDatabaseNameNotValid;

@@ -267,7 +267,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 Items = new ObservableCollection<SelectableListViewItem>();
                 // A project that fails to load is logged and skipped so the others still appear.
-                foreach (IProject project in ZenoApp.GetInstance().Projects)
+                foreach (IProject project in ((IProjectManagement)ZenoApp.GetInstance()).Projects)
                 {
                     try
                     {
@@ -291,7 +291,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         private void AddProjectItem(IProject project)
         {
-            IProject activeProject = ZenoApp.GetInstance().Project;
+            IProject activeProject = ((IZenoMobileApplication)ZenoApp.GetInstance()).Project;
             ProjectItem projectItem = new ProjectItem();
             projectItem.Project = project;
             projectItem.IsButtonVisible = false;
@@ -342,7 +342,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
 
             ((IZenoMobileApp)ZenoApp.GetInstance())
-                .Map.LayerModified(newFl);
+                .Map.LayerModified(cast<ILayer>.obj(newFl));
         }
         /// <summary>
         /// Map event handlers catch and log so a failed copy does not break the map's add loop.

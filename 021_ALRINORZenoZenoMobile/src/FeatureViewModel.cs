@@ -35,7 +35,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 List<IObject> activeFeatures = null;
                 try
                 {
-                    activeFeatures = new List<IObject>(ZenoApp.GetInstance().Editor.ActiveFeatures);
+                    activeFeatures = new List<IObject>(((IZenoMobileApplication)ZenoApp.GetInstance()).Editor.ActiveFeatures);
                 }
                 catch (Exception e)
                 {
@@ -68,7 +68,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The editor must hold this feature before the edit screen opens, since no bundle
                 // carries the feature to it.
-                ZenoApp.GetInstance().Editor.DEBUG_FeatureObject = Feature;
+                ((IZenoMobileApplication)ZenoApp.GetInstance()).Editor.DEBUG_FeatureObject = Feature;
                 ShowViewModel<EditAttributesViewModel>();
             }
             catch (Exception e)
@@ -81,7 +81,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                ZenoApp.GetInstance().Editor.RemoveActiveFeature(Feature);
+                ((IZenoMobileApplication)ZenoApp.GetInstance()).Editor.RemoveActiveFeature(Feature);
             }
             catch (Exception e)
             {
@@ -93,7 +93,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                ZenoApp.GetInstance().Editor.ShowContextMenu(Feature);
+                ((IZenoMobileApplication)ZenoApp.GetInstance()).Editor.ShowContextMenu(Feature);
             }
             catch (Exception e)
             {

@@ -140,7 +140,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 					exportProgress.ThrowIfCancellationRequested();
 
-					var project = ZenoApp.GetInstance().Projects.FirstOrDefault(
+					var project = ((IProjectManagement)ZenoApp.GetInstance()).Projects.FirstOrDefault(
 						item => item.GetPath(ProjectPathType.Root) == exportInfo.ProjectRoot);
 
 					if (Directory.Exists(tmpFolder))
@@ -168,7 +168,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							                  ? project.Name
 							                  : (layers.Length > 1
 								                  ? project.Name
-								                  : Regex.Replace(layers[0].Name, "[\\\\/:*?\"<>|]+", "_",
+								                  : Regex.Replace(cast<ILayer>.obj(layers[0]).Name, "[\\\\/:*?\"<>|]+", "_",
 									                  RegexOptions.Compiled))) + ".kml";
 						if (!Directory.Exists(Path.GetDirectoryName(outputFileOfKml)))
 							Directory.CreateDirectory(Path.GetDirectoryName(outputFileOfKml));
@@ -186,7 +186,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							foreach (var layer in layers)
 							{
 								using (var layerWStream =
-									new FileStream(tmpFolder + Regex.Replace(layer.Name, "[\\\\/:*?\"<>|]+", "_",
+									new FileStream(tmpFolder + Regex.Replace(cast<ILayer>.obj(layer).Name, "[\\\\/:*?\"<>|]+", "_",
 										RegexOptions.Compiled),
 										FileMode.OpenOrCreate))
 								{
@@ -205,7 +205,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 										// create layer folder
 										var folder = new Folder();
 										//generally characters <>|?:\ are not allowed in file paths
-										folder.Name = Regex.Replace(layer.Name, "[\\\\/:*?\"<>|]+", "_", RegexOptions.Compiled);
+										folder.Name = Regex.Replace(cast<ILayer>.obj(layer).Name, "[\\\\/:*?\"<>|]+", "_", RegexOptions.Compiled);
 										folders.Add(folder);
 
 										//get features one-by-one
@@ -224,7 +224,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 											var placemark = new Placemark();
 											//point to layer style, named as layer
-											placemark.StyleUrl = new Uri("#" + LAYER_STYLE_ID + layer.Name, UriKind.Relative);
+											placemark.StyleUrl = new Uri("#" + LAYER_STYLE_ID + cast<ILayer>.obj(layer).Name, UriKind.Relative);
 											AddAttributes(project, placemark, schema, fo);
 
 											switch (fo.Shape.GeometryType)
@@ -261,9 +261,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 									{
 										//if any error occours within processing layer-datasets, remove it from result file but continue with the rest
 										log.Error(ex);
-										errors.Add(layer);
+										errors.Add(cast<ILayer>.obj(layer));
 										m_NotificationManager.ShowLong(string.Format(Strings.LayerMessageExportFailed,
-											Regex.Replace(layer.Name, "[\\\\/:*?\"<>|]+", "_", RegexOptions.Compiled)));
+											Regex.Replace(cast<ILayer>.obj(layer).Name, "[\\\\/:*?\"<>|]+", "_", RegexOptions.Compiled)));
 										progressSum = (100 / layers.Length) * (layers.GetPosition(layer) + 1);
 										exportProgress.Report(progressSum);
 									}
@@ -318,7 +318,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							                                                         : (layers.Length > 1
 								                                                         ? project.Name
 								                                                         : Regex.Replace(
-									                                                         layers[0].Name,
+									                                                         cast<ILayer>.obj(layers[0]).Name,
 									                                                         "[\\\\/:*?\"<>|]+",
 									                                                         "_", RegexOptions.Compiled))) +
 						                                                         "_" +
@@ -497,7 +497,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			//<Schema id="LAYER_SCHEMA_ID">
 			//  <SimpleField name="FID" type="int"><displayName>The FID field</displayName></SimpleField>
 			//</Schema>
-			schema.Id = LAYER_SCHEMA_ID + layer.Name;
+			schema.Id = LAYER_SCHEMA_ID + cast<ILayer>.obj(layer).Name;
 			for (var i = 0; i < ((ITable)layer.FeatureClass).Fields.NumFields; i++)
 			{
 				var field = ((ITable)layer.FeatureClass).Fields.GetField(i);
@@ -622,7 +622,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			var style = new Style();
 
-			style.Id = LAYER_STYLE_ID + layer.Name;
+			style.Id = LAYER_STYLE_ID + cast<ILayer>.obj(layer).Name;
 			var symbol = layer.Symbol;
 			if (((ComObjectRoot)symbol).TryCast<ISimplePointSymbol>())
 			{

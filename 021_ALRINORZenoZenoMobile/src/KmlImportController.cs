@@ -237,7 +237,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Altitude is not stored in the layer, even though points carry Z.
                 geoDef.HasZ = false;
                 layer = (global::ALRINOR.Zeno.Map.IFeatureLayer)new ShapefileLayerClass();
-                layer.Name = layerName;
+                cast<ILayer>.obj(layer).Name = layerName;
                 layer.FeatureClass = m_workSpace.CreateFeatureClass(((IWorkspaceValidator) m_workSpace).GenerateTableName(layerName), geoDef, fields);
 
                 m_featureLayers.Add(layerName, layer);
@@ -257,7 +257,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
 
             // Data values are written as given, with no conversion to the field type.
-            foreach (Data data in extendedData.Data)
+            foreach (SharpKml.Dom.Data data in extendedData.Data)
             {
                 var fieldIndex = feature.Table.Fields.GetFieldIndex(data.Name);
                 feature.SetValue(fieldIndex, data.Value);
@@ -656,7 +656,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     reprojectWork.Report(-1);
                     // Features are stored in WGS84 while parsing and are only converted to the
                     // project's coordinate system at this point.
-                    layer.Value.FeatureClass.Project(m_activeProject.SpatialReference, m_activeProject.DatumTransformation);
+                    cast<IGeoDataset>.obj(layer.Value.FeatureClass).Project(m_activeProject.SpatialReference, m_activeProject.DatumTransformation);
                 }
 
                 reprojectWork.Report(100);

@@ -397,7 +397,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     item.DeleteCommand.Execute(null);
                                 }
                                 Refresh();
-                                ZenoApp.GetInstance().Project.Save();
+                                ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.Save();
                             }
                         }
                         catch (Exception e)
@@ -593,7 +593,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     AttributesTable.MoveField(m_SelectedItem.Field.Name, Items.IndexOf(m_SelectedItem));
 
                     // Save Project
-                    ZenoApp.GetInstance().Project.Save();
+                    ((IZenoMobileApplication)ZenoApp.GetInstance()).Project.Save();
                 }
             }
             catch (Exception e)

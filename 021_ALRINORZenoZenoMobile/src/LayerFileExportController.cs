@@ -307,7 +307,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         // get the Feature Class Names for export
                         string[] layersList = featurelayers.Select(item => item.Name).ToArray();
-                        string[] ftclassnames = featurelayers.Select(item => ((IFeatureLayer)item).FeatureClass.Name).ToArray();
+                        string[] ftclassnames = featurelayers.Select(item => cast<IDataset>.obj(((IFeatureLayer)item).FeatureClass).Name).ToArray();
                         var project = ((IZenoMobileApp)ZenoApp.GetInstance()).Project;
 
                         // The timestamp is set before the temporary project is built, so the next
@@ -359,7 +359,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                // Called before anything is added for this layer, so a failure here
                                // skips the layer completely instead of leaving part of it in the
                                // list.
-                               var myAdditionalFiles = AppUtilities.GetContentDomainCompressDirectories((IFeatureLayer)featurelayers.First(item => ((IFeatureLayer)item).FeatureClass.Name == files.Key), project, project.Name);
+                               var myAdditionalFiles = AppUtilities.GetContentDomainCompressDirectories((IFeatureLayer)featurelayers.First(item => cast<IDataset>.obj(((IFeatureLayer)item).FeatureClass).Name == files.Key), project, project.Name);
                                
 
                                 directories.Add(new CompressionDirectory(project.Name, files.Value));
@@ -462,7 +462,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] names = new string[cadLayers.Length];
                 for (var i = 0; i < names.Length; i++)
                 {
-                    names[i] = ((ICadDrawingLayer)cadLayers[i]).Workspace.Name;
+                    names[i] = cast<IDataset>.obj(((ICadDrawingLayer)cadLayers[i]).Workspace).Name;
                 }
                 directories.Add(new CompressionDirectory(project.Name, names));
 

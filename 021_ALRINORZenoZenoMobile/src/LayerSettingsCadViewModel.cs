@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     break;
 
                 case SettingItemIDs.Attributes:
-                    LayerAttributes.ShowLayerAttributesViewForLayer(m_typedLayer, m_lvlIndexes);
+                    LayerAttributes.ShowLayerAttributesViewForLayer(cast<ILayer>.obj(m_typedLayer), m_lvlIndexes);
                     break;
 
                 case SettingItemIDs.ShapeType:

@@ -225,7 +225,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             if ( File.Exists( path ) )
             {
                 dataItem.Description = Strings.ProjectItemLoadingAdditionalInformation;
-                var zenoArchive = ZenoApp.GetInstance().ReadArchive( path );
+                var zenoArchive = ((IProjectManagement)ZenoApp.GetInstance()).ReadArchive( path );
                 SetArchiveInfo( zenoArchive, dataItem );
             }
         }

@@ -88,7 +88,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 reader.ReadEndElement();
                 // A project is found again by name and storage together; entries with no current
                 // match are dropped silently.
-                var project = ZenoApp.GetInstance().Projects.FirstOrDefault(item => item.Name == name &&
+                var project = ((IProjectManagement)ZenoApp.GetInstance()).Projects.FirstOrDefault(item => item.Name == name &&
                     item.StorageLocation == storage);
                 if (project != null)
                     m_projects.Add(project);

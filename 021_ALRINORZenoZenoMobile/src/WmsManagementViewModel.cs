@@ -68,7 +68,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     else
                     {
-                        IMap map = ZenoApp.GetInstance().Map;
+                        IMap map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                         int n = map.NumLayers;
               
                         // The built-in services skip connecting and layer picking. OpenStreetMap
@@ -277,10 +277,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if ((DialogViewResult)content[0] == DialogViewResult.OK)
                     {
                         var layers = (List<IWebMapLayer>)content[1];
-                        IMap map = ZenoApp.GetInstance().Map;
+                        IMap map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                         for(int i=0; i < layers.Count; i++)
                         { 
-                          AddLayerToMap(map, layers[i]);
+                          AddLayerToMap(map, cast<ILayer>.obj(layers[i]));
                         }
                         Close(this);
                         // AutoClose is set after Close, so it tells the view the screen was closed
@@ -410,7 +410,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
             if (lyrDesc != null)
             {
-                var map = ZenoApp.GetInstance().Map;
+                var map = ((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
                 // The coordinate systems are one semicolon-separated string: "A;B" is checked as
                 // "A", then "B". The first code the map supports ends the search.
                 string[] wms = lyrDesc.SupportedCoordinateSystems.Split(';');
