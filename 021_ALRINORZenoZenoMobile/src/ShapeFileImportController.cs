@@ -447,16 +447,16 @@ namespace ALRINOR.Zeno.ZenoMobile
 					// A WGS84 geographic project with a layer on another datum uses the user's
 					// chosen transformation; the project transformation covers the cases where
 					// either side is already WGS84.
-					if (isProjGeographic && iProjDatum == (int)alrinorDatumCode.WGS_1984
-						&& iDatumFeatureClass != (int)alrinorDatumCode.WGS_1984)
+					if (isProjGeographic && iProjDatum == (int)alrinorDatumType.alrinorDatumWGS1984
+						&& iDatumFeatureClass != (int)alrinorDatumType.alrinorDatumWGS1984)
 					{
 						geoDataset.Project(m_spatialRefProject, m_datumTransSelected);
 					}
-					else if (isProjGeographic && iProjDatum == (int)alrinorDatumCode.WGS_1984)
+					else if (isProjGeographic && iProjDatum == (int)alrinorDatumType.alrinorDatumWGS1984)
 					{
 						geoDataset.Project(m_spatialRefProject, m_datumTransProject);
 					}
-					else if (isSelectedGeographic && iDatumFeatureClass == (int)alrinorDatumCode.WGS_1984)
+					else if (isSelectedGeographic && iDatumFeatureClass == (int)alrinorDatumType.alrinorDatumWGS1984)
 					{
 						geoDataset.Project(m_spatialRefProject, m_datumTransProject);
 					}
