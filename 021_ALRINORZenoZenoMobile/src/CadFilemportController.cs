@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.OnSpatialReferenceSelected)
+                if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
                 {
                     // Unsubscribes at once so that a later notification cannot start a second
                     // import with the same selection.
@@ -146,7 +146,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         InvokeOnFilesSelectionCanceled();
                     }
-                    if (message.Id == MvxNotificationMessage.MessageId.OnSpatialReferenceSelected)
+                    if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
                     {
                         m_spatialRefSelected = parameters[1] as ISpatialReference;
                         // A geographic system picked by the user is wrapped in a Mercator

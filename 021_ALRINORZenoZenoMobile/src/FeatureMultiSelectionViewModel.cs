@@ -55,7 +55,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             try
             {
                 object[] param = (object[])message.Parameters;
-                if (message.Id == MvxNotificationMessage.MessageId.NewFeatureLayerCreated &&
+                if (message.Id == MvxNotificationMessage.MessageId.DialogShowFeatureLayerCreationView &&
                     (DialogViewResult)param[0] == DialogViewResult.OK)
                 {
                     ILayer layer = (ILayer)param[1];

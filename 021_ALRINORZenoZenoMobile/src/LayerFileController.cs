@@ -217,7 +217,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 parameterBundle.Data.Add("DatumTransformation", datumTransformation);
                 parameterBundle.Data.Add("SpatialReference", spatialRef);
-                parameterBundle.ShowViewModel<SpatialReferenceViewModel>();
+                MvxExtensions.ShowViewModel<SpatialReferenceViewModel>(parameterBundle);
             }
             else
             {
@@ -254,7 +254,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.DatumSelection)
+                if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
                 {
                     // Unsubscribing on the first selection message keeps a later dialog from
                     // triggering this import again.
@@ -265,7 +265,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // datum transformation.
                     if ((DialogViewResult)arrParams[0] == DialogViewResult.OK)
                     {
-                        if (message.Id == MvxNotificationMessage.MessageId.DatumSelection)
+                        if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
                         {
                             m_spatialRefSelected = arrParams[1] as ISpatialReference;
                         }
@@ -539,6 +539,127 @@ namespace ALRINOR.Zeno.ZenoMobile
                 });
 
                 task.Start();
+            }
+        }
+
+        /// <summary>
+        /// Unpacks the picked archives, hands shapefiles and CAD drawings to their controllers one
+        /// after the other, and then imports the KML, ASCII and data model files.
+        /// </summary>
+        private void DoImport(string[] layerFilePaths)
+        {
+            m_progressToken = new ProgressCancellationToken();
+            m_progressToken.Title = Strings.ImportingLayers;
+            m_progressToken.ProgressChanged += OnImportProgress;
+            try
+            {
+                var files = new List<string>();
+                foreach (var path in layerFilePaths)
+                {
+                    if (path.EndsWith(".zip", StringComparison.CurrentCultureIgnoreCase))
+                    {
+                        var folder = AppUtilities.GetCacheFolder() + Path.GetFileNameWithoutExtension(path) + Path.DirectorySeparatorChar;
+                        new CompressionEngine(CreateImportProgressToken(path)).DecompressToDirectory(path, folder, true);
+                        files.AddRange(Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Where(IsVisibleNonZipFile));
+                    }
+                    else
+                    {
+                        files.Add(path);
+                    }
+                }
+
+                var shapeFiles = files.Where(item => m_shapeFileEndings.Any(ending => item.EndsWith(ending, StringComparison.CurrentCultureIgnoreCase))).ToArray();
+                var cadFiles = files.Where(item => EXT_CAD.Any(ending => item.EndsWith(ending, StringComparison.CurrentCultureIgnoreCase))).ToArray();
+                m_layerFilePaths = files.Except(shapeFiles).Except(cadFiles).Where(IsVisibleNonZipFile).ToArray();
+
+                // Each step starts the next one once its controller reports that it has finished.
+                Action importOthers = () =>
+                {
+                    if (m_layerFilePaths.Length > 0)
+                        ImportNonShapeFileLayers();
+                    else
+                        InvokeOnSelectionFinished();
+                };
+                Action importCad = () =>
+                {
+                    if (cadFiles.Length == 0)
+                    {
+                        importOthers();
+                        return;
+                    }
+                    var cadController = new CadFilemportController(CreateImportProgressToken(cadFiles[0]));
+                    m_importController = cadController;
+                    cadController.OnFilesSelectionError += InvokeOnFileSelectedError;
+                    cadController.OnFilesSelectionCanceled += InvokeOnSelectionCanceled;
+                    cadController.OnFilesSelectionFinished += () => importOthers();
+                    cadController.OnFilesSelected(cadFiles);
+                };
+                if (shapeFiles.Length == 0)
+                {
+                    importCad();
+                    return;
+                }
+                var shapeController = new ShapeFileImportController(CreateImportProgressToken(shapeFiles[0]));
+                m_importController = shapeController;
+                shapeController.OnFilesSelectionError += InvokeOnFileSelectedError;
+                shapeController.OnFilesSelectionCanceled += InvokeOnSelectionCanceled;
+                shapeController.OnFilesSelectionFinished += () => importCad();
+                shapeController.OnFilesSelected(shapeFiles);
+            }
+            catch (TransactionCanceledException)
+            {
+                InvokeOnSelectionCanceled();
+                InvokeOnSelectionFinished();
+            }
+            catch (Exception exp)
+            {
+                log.Error(null, exp);
+                InvokeOnFileSelectedError(Strings.MsgFileNotSupported);
+                InvokeOnSelectionFinished();
+            }
+        }
+
+        /// <summary>
+        /// KML layers come out of their controller in the project's coordinate system and go
+        /// straight into the map.
+        /// </summary>
+        private void ImportKmlFiles(string[] files)
+        {
+            foreach (var file in files.Where(item => item.EndsWith(EXT_KML, StringComparison.CurrentCultureIgnoreCase)))
+            {
+                var controller = new KmlImportController();
+                foreach (var layer in controller.LoadLayers(file, CreateImportProgressToken(file)))
+                    AppUtilities.InsertLayer(cast<IFeatureLayer>.obj(layer), m_app.Map);
+            }
+        }
+
+        /// <summary>
+        /// ASCII files carry no coordinate system: their layers are made in the one the user
+        /// selected and are reprojected with the others before they go into the map.
+        /// </summary>
+        private void ImportAsciiFiles(string[] files)
+        {
+            foreach (var file in files.Where(item => EXT_ASCII.Any(ending => item.EndsWith(ending, StringComparison.CurrentCultureIgnoreCase))))
+            {
+                var token = CreateImportProgressToken(file);
+                var controller = new AsciiImportController(token);
+                controller.SpatialReference = m_spatialRefSelected;
+                controller.Transformation = m_datumTransSelected;
+                foreach (var layer in controller.LoadLayers(file, token))
+                    m_featureLayerToProject.Add(cast<IFeatureLayer>.obj(layer));
+            }
+        }
+
+        /// <summary>
+        /// A data model makes empty layers in the project's coordinate system.
+        /// </summary>
+        private void ImportZenoDataModels(string[] files)
+        {
+            foreach (var file in files.Where(item => item.EndsWith(EXT_ZDM, StringComparison.CurrentCultureIgnoreCase)))
+            {
+                var controller = new ZenoDataModelImportController();
+                foreach (var layer in controller.LoadLayers(file, CreateImportProgressToken(file)))
+                    AppUtilities.InsertLayer(cast<IFeatureLayer>.obj(layer), m_app.Map);
             }
         }
 

@@ -406,7 +406,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.SpatialReferenceSelected)
+                if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
                 {
                     // The subscription is dropped as soon as a selection message arrives, whatever
                     // the result, so each dialog opening gets at most one answer.

@@ -581,6 +581,92 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 
 		#region IFileSelectionController Members
+		/// <summary>
+		/// Copies the picked shapefiles, with the files that belong to them, into the project
+		/// folder. Layers in the project's coordinate system go straight into the map; for the
+		/// others the user first confirms the coordinate system they are in, and they are then
+		/// reprojected.
+		/// </summary>
+		public void OnFilesSelected(string[] layerFilePathes)
+		{
+			try
+			{
+				m_spatialRefProject = m_app.Project.SpatialReference;
+				m_datumTransProject = m_app.Project.DatumTransformation;
+				m_cloneProjSpatialRef = (IClone)m_spatialRefProject;
+				m_cloneProjDatumTrans = m_datumTransProject != null ? (IClone)m_datumTransProject : null;
+				m_spatialRefSelected = null;
+				m_datumTransSelected = null;
+				m_bFoundShpWithoutPrj = false;
+				m_lstShpFilesToCreatePrj = new List<string>();
+				m_lstShpFilesToReproject = new List<string>();
+				m_lstShpFilesSameCoordSys = new List<string>();
+
+				// A picked .shp brings the files of the same name next to it.
+				var files = layerFilePathes.Where(IsUncompressedProcessingFile)
+					.Concat(layerFilePathes.Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase))
+						.SelectMany(shp => m_shapeFileEndings.Select(ending => Path.ChangeExtension(shp, ending)).Where(File.Exists)))
+					.Distinct().ToArray();
+
+				string workSpaceDir = m_app.Project.GetPath(ProjectPathType.Root);
+				if (!workSpaceDir.EndsWith(m_strDirSep))
+					workSpaceDir += m_strDirSep;
+				m_lstTotalCopyPaths = GetLayerCopyPaths(files, workSpaceDir);
+				m_progressToken.Title = Strings.ImportingLayers;
+				CopyFiles(m_lstTotalCopyPaths);
+
+				IWorkspaceFactory factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+				IFeatureWorkspace ws = (IFeatureWorkspace)factory.OpenWorkspace(workSpaceDir, null);
+				foreach (var shpFile in m_lstTotalCopyPaths.Select(item => item.Value).Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase)))
+				{
+					m_progressToken.ThrowIfCancellationRequested();
+					if (!File.Exists(Path.ChangeExtension(shpFile, c_strExtPrj)))
+					{
+						m_bFoundShpWithoutPrj = true;
+						m_lstShpFilesToCreatePrj.Add(shpFile);
+						m_lstShpFilesToReproject.Add(shpFile);
+						continue;
+					}
+					var spatialRef = ((IGeoDataset)ws.OpenFeatureClass(Path.GetFileNameWithoutExtension(shpFile))).SpatialReference;
+					if (spatialRef != null && ((IClone)spatialRef).IsEqual(m_cloneProjSpatialRef))
+					{
+						m_lstShpFilesSameCoordSys.Add(shpFile);
+					}
+					else
+					{
+						m_spatialRefSelected = spatialRef;
+						m_lstShpFilesToReproject.Add(shpFile);
+					}
+				}
+
+				if (m_lstShpFilesToReproject.Count == 0)
+				{
+					SortedInsertIntoMap();
+					return;
+				}
+
+				// The dialog's answer goes on in DiffSpatialRefInfoDialog_OnClosed.
+				IDialogViewModel infoViewModel = new ConfirmationDialogViewModel();
+				infoViewModel.OnClosed += DiffSpatialRefInfoDialog_OnClosed;
+				infoViewModel.Title = Strings.Info;
+				infoViewModel.Message = m_bFoundShpWithoutPrj ? Strings.MsgNoCoordinateSystemInfo : Strings.MsgDifferentSpatialRef;
+				MvxExtensions.ShowDialogViewModel(null, (MvxViewModel)infoViewModel);
+			}
+			catch (TransactionCanceledException)
+			{
+				log.Debug("operation canceled");
+				CleanUp();
+				InvokeOnFilesSelectionCanceled();
+			}
+			catch (Exception exception)
+			{
+				log.Error(null, exception);
+				InvokeOnFileSelectedError(Strings.MsgFileNotSupported);
+				CleanUp();
+				OnSelectionFinished();
+			}
+		}
+
 		public void OnDataItemAdded(IFile file, ISelectableItemViewModel item)
 		{
 		}

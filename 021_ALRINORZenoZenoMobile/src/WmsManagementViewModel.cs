@@ -272,7 +272,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // List<IWebMapLayer>]. A different shape throws here, and the exception is only
                 // logged.
                 var content = (object[])message.Parameters;
-                if (message.Id == MvxNotificationMessage.MessageId.WebMapLayersSelected_Result)
+                if (message.Id == MvxNotificationMessage.MessageId.ShowingDialog)
                 {
                     if ((DialogViewResult)content[0] == DialogViewResult.OK)
                     {
