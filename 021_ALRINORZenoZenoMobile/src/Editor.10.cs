@@ -110,7 +110,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 									ptNodeVertex.GetCoordinates(out xNodeVertex, out yNodeVertex, out zNodeVertex, out ptTypeVertex);
 
 
-                                    var alrinorSu = ((IGeoDataset)Layer).SpatialReference as AlrinorSpatialReference;
+                                    var alrinorSu = cast<IGeographicCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
                                     if (alrinorSu != null)
                                     {
                                         // Both corners are projected and subtracted to give the
@@ -500,7 +500,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							m_ftManager.Save();
 
 							this.SelectedNode = m_ftManager.ActiveNode;
-							this.PositionActivationType = PositionActivationType.PositionActivationAdd;
+							this.PositionActivationType = PositionActivationType.Manual;
 							InvokeOnActivePositionChanged();
 						}
 						break;

@@ -219,7 +219,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 										}
 										this.Save();
 									}
-									this.m_edt.PositionActivationType = PositionActivationType.Node;
+									this.m_edt.PositionActivationType = PositionActivationType.Manual;
 									this.m_edt.InvokeOnActiveFeaturesChanged();
 								}
 							}
@@ -330,7 +330,11 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
+<<<<<<< HEAD
 				geometry.SpatialReference = cast<IGeoDataset>.obj(featureClass).SpatialReference;
+=======
+				geometry.SpatialReference = ((IGeoDatasetEdit)featureClass).SpatialReference;
+>>>>>>> main
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);
@@ -540,7 +544,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						}
 						if (featureNode == null) {
 							featureNode = new FeatureNode(this.m_edt);
-							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, ftObj.ObjectClass.Layer, ftObj));
+							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, cast<ILayer>.obj(cast<IVirtualCadLayer>.obj(ftObj.ObjectClass).Layer), ftObj));
 							if (nActiveIndex >= 0) {
 								featureNode.Vertex = nActiveIndex;
 								featureNode.FeatureItems[0].ActiveIndex = nActiveIndex;
