@@ -330,11 +330,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						throw new NotSupportedException();
 				}
 				IFeatureObject iFeatureObject = featureClass.CreateFeature();
-<<<<<<< HEAD
 				geometry.SpatialReference = cast<IGeoDataset>.obj(featureClass).SpatialReference;
-=======
-				geometry.SpatialReference = ((IGeoDatasetEdit)featureClass).SpatialReference;
->>>>>>> main
 				iFeatureObject.Shape = geometry;
 				Editor.TransferValues(ftObj, iFeatureObject);
 				FeatureNode featureNode = new FeatureNode(this.m_edt);

@@ -462,11 +462,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] names = new string[cadLayers.Length];
                 for (var i = 0; i < names.Length; i++)
                 {
-<<<<<<< HEAD
-                    names[i] = cast<IDataset>.obj(((ICadDrawingLayer)cadLayers[i]).Workspace).Name;
-=======
                     names[i] = ((IWorkspace)((ICadDrawingLayer)cadLayers[i]).Workspace).Name;
->>>>>>> main
                 }
                 directories.Add(new CompressionDirectory(project.Name, names));
 

@@ -80,11 +80,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             Title = Strings.Features,
             Description = featureClass.GetNumberOfFeatures((IQueryFilter) null).ToString()
           });
-<<<<<<< HEAD
           IEnvelope extent = cast<IGeoDataset>.obj(featureClass).Extent;
-=======
-          IEnvelope extent = cast<MapRenderEngine.IMapDisplay>.obj(featureClass).Extent;
->>>>>>> main
           // Top and left both come from the upper-left corner, bottom from lower-left and right
           // from upper-right, so each side is taken from one corner coordinate.
           this.m_strExtTop = extent.UpperLeft.Y.ToString("F6");

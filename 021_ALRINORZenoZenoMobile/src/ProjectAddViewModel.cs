@@ -74,11 +74,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 });
 
             DatumTransformation = null;
-<<<<<<< HEAD
             SpatialReference = (ISpatialReference)((IClone)CoordUtil.GetGeographicCoordinateSystemForWGS84()).Clone();
-=======
-            SpatialReference = (ISpatialReference)(cast<IClone>.obj((ISpatialReference)CoordUtil.GetGeographicCoordinateSystemForWGS84()).Clone());
->>>>>>> main
         }
 
         protected override void InitFromBundle (IMvxBundle parameters)
