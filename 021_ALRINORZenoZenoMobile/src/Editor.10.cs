@@ -75,7 +75,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 						for (int iPoint = 0; iPoint < m_lstNodes.Count; iPoint++)
 						{
-							IPoint ptVertex = pts.Point[iPoint];
+							IPoint ptVertex = pts.get_Point(iPoint);
 							FeatureNode ftNode = m_lstNodes[iPoint];
 							// The first pass creates the graphic and adds it to the map. Later
 							// passes reuse that graphic, so it is added only once.
@@ -401,7 +401,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         if (pts != null && pts.NumPoints != 0)
                                         {
                                             int iNextPointIndex = item.ActiveIndex;
-                                            IPoint nextPoint = pts.Point[iNextPointIndex];
+                                            IPoint nextPoint = pts.get_Point(iNextPointIndex);
                                             if (xTracked == nextPoint.X && yTracked == nextPoint.Y)
                                             {
                                                 bAddPosition = false;
@@ -428,7 +428,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                         iNextPointIndex = 0;
                                                     }
                                                 }
-                                                nextPoint = pts.Point[iNextPointIndex];
+                                                nextPoint = pts.get_Point(iNextPointIndex);
                                                 if (xTracked == nextPoint.X && yTracked == nextPoint.Y)
                                                 {
                                                     bAddPosition = false;
@@ -472,7 +472,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// With no node selected, the drop point becomes the new active position.
 						if (this.SelectedNode == null)
 						{
-							ActivatePosition((IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape);
+							ActivatePosition((IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape, false);
 						}
 						else if(this.SelectedNode == m_SelectedNodeBeforeMove)
 						{
@@ -566,7 +566,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case alrinorGeometryType.alrinorGeometryPolygon:
                                         case alrinorGeometryType.alrinorGeometryPolyline:
                                             IPointCollection pointCollection = (IPointCollection)shape;
-                                            IPoint vertex = pointCollection.Point[index];
+                                            IPoint vertex = pointCollection.get_Point(index);
                                             if (m_bObjMoved)
                                             {
                                                 vertex.SetCoordinates(vertex.Type, x, y, z);

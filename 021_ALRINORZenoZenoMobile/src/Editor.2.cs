@@ -313,7 +313,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuActivateFeature, ftObj, OnActivateFeatureMenuSelected, true));
                                 else
                                 {
-                                    m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuDeletePoint, ftObj, OnDeleteVertexMenuSelected, ftFeature != null));
+                                    m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuDeletePoint, ftObj, DeleteVertex, ftFeature != null));
                                     m_ctxMenu.AddItem(new ContextMenuItem(string.Format(Strings.MenuNotA, strNameOfFeature), ftObj, OnNotAMenuSelected, ftFeature != null));
                                 }
                                 m_ctxMenu.AddItem(new ContextMenuItem(Strings.MenuFinalizeFeature, ftObj, OnFinalizeFeatureMenuSelected, true));
@@ -411,7 +411,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     var featureItems = nodeCount == 0 ? null : m_ftManager.PinnedNodes[nodeCount - 1].FeatureItems;
                     // Only the Pro edition gets multi-selection; every other edition, or missing
                     // license info, gets single selection.
-                    FeatureSelectionViewModelBase ftSelectionViewModel = (m_licInfo != null) && (m_licInfo.Edition == EditionType.Pro)
+                    FeatureSelectionViewModelBase ftSelectionViewModel = (m_licInfo != null) && (m_licInfo.Edition == EditionType.Professional)
                         ? Mvx.IocConstruct<FeatureMultiSelectionViewModel>()
                         : (FeatureSelectionViewModelBase)Mvx.IocConstruct<FeatureSingleSelectionViewModel>();
                     

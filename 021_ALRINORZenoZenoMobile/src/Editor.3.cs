@@ -157,7 +157,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void SelectFeatureClass(DialogEvents.OnClosedEventHandler handler)
         {
-            if (((null != m_licInfo) && (EditionType.eLicSystemEdition == m_licInfo.Edition)))
+            if (((null != m_licInfo) && (EditionType.Professional == m_licInfo.Edition)))
             {
                 m_fcSelectionViewModel = Mvx.IocConstruct<FeatureMultiSelectionViewModel>();
             }
@@ -561,7 +561,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // When a time interval is set, the received point is stored as is, one
                         // node per call, even if it lies several distance intervals away.
                         ptNew = pt;
-                        node.AddPosition(pt);
+                        node.AddPosition(pt, (pt as Survey.ISurveyPoint) == null ? 0 : ((Survey.ISurveyPoint)pt).Id);
                         m_ftManager.ActiveNode = SelectedNode = node;
                     }
                     else if (bLength)
@@ -581,7 +581,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             double dbSDHeight;
                             ((IPositionQuality)pt).GetStandardDeviations(out dbSDEasting, out dbSDNorthing, out dbSDHeight);
                             ((IPositionQuality)ptNew).SetStandardDeviations(dbSDEasting, dbSDNorthing, dbSDHeight);
-                            node.AddPosition(ptNew);
+                            node.AddPosition(ptNew, 0);
                             m_ftManager.ActiveNode = SelectedNode = node;
                         }
                     }

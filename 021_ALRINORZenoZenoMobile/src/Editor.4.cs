@@ -1013,7 +1013,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // async void: exceptions after the await are caught here, because callers cannot
                 // observe them. The index -1 is passed through as given.
                 await m_ftManager.ActivateFeature(ftObj, -1);
-                PositionActivationType = PositionActivationType.ByUser;
+                PositionActivationType = PositionActivationType.Manual;
 
                 InvokeOnActivePositionChanged();
             }

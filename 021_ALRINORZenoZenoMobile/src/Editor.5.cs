@@ -164,7 +164,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             double.NaN,
                             double.NaN
                         };
-                        this.GetAccuracy(ftObj, stdDev);
+                        GetAccuracy(ftObj, stdDev);
                         accuracy.StdDev3D = stdDev[2];
                         accuracy.StdDev2D = stdDev[1];
                         accuracy.StdDevZ = stdDev[0];

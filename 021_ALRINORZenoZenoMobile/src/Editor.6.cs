@@ -105,7 +105,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     throw new Exception(string.Format(AppCore.Strings.LicenseNotValidMsg, AppCore.AppUtilities.ToUiString(ZenoApp.GetInstance().Product)));
                 }
-                else if (m_licInfo.License != LicenseType.PerpetualFull && m_licInfo.IsExpired())
+                else if (m_licInfo.License != LicenseType.Unlimited && m_licInfo.IsExpired())
                 {
                     throw new Exception(string.Format(AppCore.Strings.LicensedExpiredMsg, AppCore.AppUtilities.ToUiString(ZenoApp.GetInstance().Product)));
                 }
@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // skipped; the streamed handler decides alone whether the point is kept.
                 if (IsInStreamingMode())
                 {
-                    ePosUsageType = PositionUsageType.Store;
+                    ePosUsageType = PositionUsageType.NewPosition;
 
                     if (!OnPositionStreamed(pt))
                     {
@@ -159,14 +159,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Store asks for a node (which may come from the new node prepared by the
                     // manager), while Measurement and Verification always work on the already
                     // active node.
-                    var ftNewNode = (ePosUsageType == PositionUsageType.Store) ? await GetNode(false) : m_ftManager.ActiveNode;
+                    var ftNewNode = (ePosUsageType == PositionUsageType.NewPosition) ? await GetNode(false) : m_ftManager.ActiveNode;
 
                     // For Measurement and Verification an incomplete active node is an error the
                     // user must resolve; for Store only a null node aborts, so a node without pin
                     // or items may still be stored.
                     if (ftNewNode == null || ftNewNode.Pin == null || ftNewNode.FeatureItems.Count == 0)
                     {
-                        if (ePosUsageType != PositionUsageType.Store)
+                        if (ePosUsageType != PositionUsageType.NewPosition)
                         {
                             throw new Exception(Strings.MsgActivatePointOrChangeSettings);
                         }
@@ -197,7 +197,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     // Verification never touches the pin history, so verifying a point keeps all
                     // pins as they are.
-                    if (ePosUsageType != PositionUsageType.Verification)
+                    if (ePosUsageType != PositionUsageType.VerifyPosition)
                     {
                         #region Clear Preview
 
@@ -273,7 +273,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             }
                         #region Measurement
 
-                        case PositionUsageType.Measurement:
+                        case PositionUsageType.ResetPosition:
                             {
                                 // This cast assumes every measured point carries quality values; a
                                 // point without them throws and ends in the catch.
@@ -294,7 +294,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         #region Verification
 
-                        case PositionUsageType.Verification:
+                        case PositionUsageType.VerifyPosition:
                             {
                                 ftNewNode.VerifyPosition(pt);
 
@@ -308,7 +308,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                         #region Storage
 
-                        case PositionUsageType.Store:
+                        case PositionUsageType.NewPosition:
                             {
                                 var fc = pt as ISurveyPoint;
                                 // Points that are not survey points are stored with id 0.
@@ -397,7 +397,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 // The tag appears only for points stored by hand, never while streaming or
                 // digitizing.
-                if (m_bShowTagAutomatically && ePosUsageType == PositionUsageType.Store && !IsInStreamingMode() && !IsInDigitizeMode())
+                if (m_bShowTagAutomatically && ePosUsageType == PositionUsageType.NewPosition && !IsInStreamingMode() && !IsInDigitizeMode())
                 {
                     ShowFeatureTag(new Point(x, y));
                 }
@@ -531,7 +531,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
             }
 
-            PositionActivationType = PositionActivationType.Global;
+            PositionActivationType = PositionActivationType.Manual;
             InvokeOnActivePositionChanged();
         }
 

@@ -186,7 +186,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 										fileStream.Read(array, 0, 2);
 										num2 += BitConverter.ToUInt16(array, 0);
 										try {
-											FeatureItem featureItem = new FeatureItem(this.m_edt);
+											FeatureItem featureItem = new FeatureItem(this.m_edt, null);
 											// Items link themselves to the nodes in the dictionary
 											// while loading. The result is not kept here, so the
 											// pinned nodes reach their items only through those
@@ -501,7 +501,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					FeatureNode node = this.ActiveNode;
 					if (ftObj == null) {
 						node = (featureNode = new FeatureNode(this.m_edt));
-						featureNode.FeatureItems.Add(new FeatureItem(this.m_edt));
+						featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, null));
 						this.m_lstPinnedNodes.Add(featureNode);
 					} else {
 						// Looks up the pinned node that already holds this feature, so the

@@ -104,7 +104,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // The vertex index is the node's position in this item's node
                                 // list. It is assumed to match the vertex order in the shape's
                                 // point collection.
-                                qty = ((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)) as IPositionQuality;
+                                qty = cast<IPositionQuality>.obj(((IPointCollection)shp).get_Point(item.Nodes.FindIndex(x => x == this)));
                             }
                             if (qty != null)
                             {
@@ -548,7 +548,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
                 else
                 {
-                    IPointCollection ptCol = AppCore.AppUtilities.GetShape(Feature) as IPointCollection;
+                    IPointCollection ptCol = cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(Feature));
                     if (ptCol != null && m_nActiveIndex >= 0 && m_nActiveIndex < ptCol.NumPoints)
                     {
                         // A two-point shape cannot lose a point and keep its geometry. The removed

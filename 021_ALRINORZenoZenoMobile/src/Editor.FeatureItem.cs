@@ -413,8 +413,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				try
 				{
-					List<int> lstIDs = CompareGeometries(AppCore.AppUtilities.GetShape(
-						 this.Feature, null, null) as IPointCollection,
+					List<int> lstIDs = CompareGeometries(cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(
+						 this.Feature, null, null)),
 						 cast<IPointCollection>.obj(AppCore.AppUtilities.GetShape(obj, null, null)));
 					int nSelPosNdx = -1;
 					if (this.Feature != null)
@@ -511,7 +511,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     else
                     {
                         int nPart, nStart, nEnd;
-                        this.GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
+                        GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
 
                         if (ftShape.GeometryType == alrinorGeometryType.alrinorGeometryPolyline)
                         {
@@ -765,14 +765,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						pt.Z = 0;
 						pt.Type |= (pt.SpatialReference.Datum.Geoid == null) ?
-							alrinorPointType.alrinorPointTypeReduced : alrinorPointType.alrinorPointTypeOrthometricHeight;
+							alrinorPointType.alrinorPointTypeEllipsoidalHeight : alrinorPointType.alrinorPointTypeOrthometricHeight;
 					}
 				}
 				else
 				{
 					pt = (IPoint)((IClone)pt).Clone();						//no altitude in graphic layers for now..!
 					pt.Z = Double.NaN;
-					pt.Type &= ~alrinorPointType.alrinorPointTypeVertical;
+					pt.Type &= ~(alrinorPointType.alrinorPointTypeOrthometricHeight | alrinorPointType.alrinorPointTypeEllipsoidalHeight);
 				}
 				return pt;
 			}
