@@ -174,7 +174,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                       // The icon file has the color baked in, so it is rewritten
                                       // after each color change.
                                       if (m_symbolMonochromeImage != null)
-                                          SaveMonochromeImageToFile(m_symbolMonochromeImage, m_symbolMonochromeImage.GetImage(true));
+                                          SaveMonochromeImageToFile(m_symbolMonochromeImage, ((ISymbol)m_symbolMonochromeImage).GetImage(true));
 
                                       // Updates the swatch of the edited row first, then the
                                       // Symbol row, which sits at index 0 in both layouts.
@@ -238,7 +238,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                          // Icons store a scale where 30 equals 1.0, so an entered
                                          // 45 becomes 1.5.
                                          m_symbolMonochromeImage.Scale = result / 30;
-                                         SaveMonochromeImageToFile(m_symbolMonochromeImage, m_symbolMonochromeImage.GetImage(true));
+                                         SaveMonochromeImageToFile(m_symbolMonochromeImage, ((ISymbol)m_symbolMonochromeImage).GetImage(true));
                                      }
 
                                      this.UpdateSymbolOfAttribute("text:" + result);
@@ -276,7 +276,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return;
                 }
 
-                IColor outlineColor = new RgbColorClass();
+                IRgbColor outlineColor = new RgbColorClass();
                 outlineColor.SetARGB(System.Drawing.Color.Black.A, System.Drawing.Color.Black.R, System.Drawing.Color.Black.G, System.Drawing.Color.Black.B);
 
                 // A temporary circle is built from the icon's color and size so the circle
@@ -327,7 +327,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     if (!SymbolExtensions.PointSymbolResourceList.ContainsKey(strImgNameToShow))
                     {
                         m_symUnknownPointSymbol = m_symbolMonochromeImage;
-                        m_bmpUnknownPointSymbol = m_symUnknownPointSymbol.GetImage(false);
+                        m_bmpUnknownPointSymbol = ((ISymbol)m_symUnknownPointSymbol).GetImage(false);
                     }
                 }
 

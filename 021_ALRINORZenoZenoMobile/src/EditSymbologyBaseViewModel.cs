@@ -28,7 +28,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 			Size = 2,
 			Width = 3,
 			OuterColor = 4,
-			OuterWidth = 5
+			OuterWidth = 5,
+			OuterSize = 6
 		};
 
 		/// <summary>

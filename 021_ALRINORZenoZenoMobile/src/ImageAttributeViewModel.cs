@@ -57,7 +57,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // missing.
             get => !string.IsNullOrEmpty(ImageName) || !Field.IsRequired()
                 ? ""
-                : ALRINOR.Zeno.AppCore.Strings.RequiredValueHintText;
+                : Strings.RequiredValueHintText;
         }
 
         public string ValidationMessage

@@ -543,7 +543,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				{
 					var filename = value is string ? (string)value : null;
 					var contetnDomainType = cast<IContentDomain>.obj(field.Domain);
-					if (contetnDomainType == null || contetnDomainType.Type != alrinorContentDomainType.ContentDomainTypeMedia ||
+					if (contetnDomainType == null || contetnDomainType.Type != alrinorContentDomainType.alrinorContentTypeImage ||
 					    string.IsNullOrWhiteSpace(filename))
 						simpleData.Text = value != null ? value.ToString() : "";
 					else

@@ -477,7 +477,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             point.Z = v.Altitude != null && !double.IsNaN(v.Altitude.Value) ? v.Altitude.Value : 0;
             point.SpatialReference = SpatialReference;
             // Marks the point as 2D when the datum has no geoid, and as 3D otherwise.
-            point.Type = (alrinorPointType) ((int) point.Type | (((_ISpatialReference) ((_IGeometry)point).SpatialReference).Datum.Geoid == null ? (int) alrinorPointType.Observed2DPoint : (int) alrinorPointType.Observed3DPoint));
+            point.Type = (alrinorPointType) ((int) point.Type | (((_ISpatialReference) ((_IGeometry)point).SpatialReference).Datum.Geoid == null ? (int) alrinorPointType.alrinorPointTypeEllipsoidalHeight : (int) alrinorPointType.alrinorPointTypeOrthometricHeight));
             return point;
         }
 

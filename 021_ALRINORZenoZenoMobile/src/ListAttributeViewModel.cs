@@ -163,7 +163,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             get => Value != null || !Field.IsRequired()
                 ? ""
-                : ALRINOR.Zeno.AppCore.Strings.RequiredValueHintText;
+                : Strings.RequiredValueHintText;
         }
 
         public string ValidationMessage

@@ -522,7 +522,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (MemoryManager.Instance.IsExternalStorageAvailable)
                 {
                     log.Debug ("external storage available:");
-                    locations.Add(new MemoryLocation(StorageType.SDCard));
+                    locations.Add(new MemoryLocation(StorageType.ExternSD));
                 }
                 log.Debug ("internal storage available:");
                 locations.Add(new MemoryLocation(StorageType.Internal));

@@ -251,7 +251,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 m_progressToken = new ProgressCancellationToken();
                 var projectHelper = new ProjectHelper(ProgressCancellationTokenManager.Add(m_progressToken));
                 m_progressToken.Title = ProgressInfoTitle;
-                m_progressToken.OnProgress += progress => InvokeOnSelectionProgress(m_progressToken);
+                m_progressToken.ProgressChanged += progress => InvokeOnSelectionProgress(m_progressToken);
                 m_progressToken.OnCancelTask += InvokeOnFilesSelectionCanceled;
                 try
                 {

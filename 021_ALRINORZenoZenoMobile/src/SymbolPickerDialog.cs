@@ -146,7 +146,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// <summary>
         /// The message string
         /// </summary>
-        private string m_strMsg = ALRINOR.Zeno.UIControls.Strings.SymbolIcon;
+        private string m_strMsg = Strings.SymbolIcon;
 
         /// <summary>
         /// Gets the title of the dialog.

@@ -536,7 +536,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // Delete and rename are shown as icons in the bar. Share opens a nested submenu with
             // one entry per storage target, ordered by the last argument.
             m_menuDelete = menu.Add(Menu.None, 1, 2, Strings.ActionMenuHintRemove);
-            m_menuDelete.SetIcon(global::ALRINOR.Zeno.Framework.Resource.Drawable.action_delete_dark);
+            m_menuDelete.SetIcon(Resource.Drawable.action_delete_dark);
             m_menuDelete.SetShowAsAction(ShowAsAction.Always);
             m_menuDelete.SetOnMenuItemClickListener(new AppCore.MenuItemOnMenuItemClickListener(item =>
             {
