@@ -110,15 +110,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 									ptNodeVertex.GetCoordinates(out xNodeVertex, out yNodeVertex, out zNodeVertex, out ptTypeVertex);
 
 
-                                    var alrinorSu = cast<IGeographicCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
+                                    var alrinorSu = cast<IProjectedCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
                                     if (alrinorSu != null)
                                     {
                                         // Both corners are projected and subtracted to give the
                                         // moved distance in projected units. For example, if
                                         // projected X goes from 100.0 to 100.3, xEpsilon is 0.3,
                                         // and with a tolerance of 0.5 the graphic is not moved.
-                                        alrinorSu.Forward(Math.Max(xVertexCurrent, xNodeVertex), Math.Max(yVertexCurrent, yNodeVertex), out xEpsilon, out yEpsilon);
-                                        alrinorSu.Forward(Math.Min(xVertexCurrent, xNodeVertex), Math.Min(yVertexCurrent, yNodeVertex), out var minX, out var minY);
+                                        Forward(alrinorSu, Math.Max(xVertexCurrent, xNodeVertex), Math.Max(yVertexCurrent, yNodeVertex), out xEpsilon, out yEpsilon);
+                                        Forward(alrinorSu, Math.Min(xVertexCurrent, xNodeVertex), Math.Min(yVertexCurrent, yNodeVertex), out var minX, out var minY);
                                         xEpsilon -= minX;
                                         yEpsilon -= minY;
                                     }
@@ -364,6 +364,19 @@ namespace ALRINOR.Zeno.ZenoMobile
 		/// and the finally block always clears the tracking state and resumes updates, even if an
 		/// error occurs.
 		/// </summary>
+		/// <summary>
+		/// Projects a geographic position into the projected coordinate system.
+		/// </summary>
+		private static void Forward(IProjectedCoordinateSystem crdSys, double x, double y, out double xProjected, out double yProjected)
+		{
+			IPoint pt = new PointClass();
+			pt.SpatialReference = (ISpatialReference)crdSys.GeographicCoordinateSystem;
+			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, x, y);
+			pt.Project(alrinorPointType.alrinorPointTypeProjected, (ISpatialReference)crdSys);
+			xProjected = pt.X;
+			yProjected = pt.Y;
+		}
+
 		public async void OnTrackingStopped()
 		{
 			try

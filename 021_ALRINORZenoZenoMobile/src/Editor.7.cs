@@ -506,7 +506,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					} else {
 						// Looks up the pinned node that already holds this feature, so the
 						// existing item is reused rather than a second copy being pinned.
-						int num = this.FindFeature(ftObj)?.Node?.ID ?? (-1);
+						int num = this.m_lstPinnedNodes.Find((FeatureNode x) => x.FeatureItems.Contains(this.FindFeature(ftObj)))?.ID ?? (-1);
 						if (num >= 0) {
 							FeatureItem featureItem = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == num)?.FeatureItems?.Find((FeatureItem x) => x.Feature != null && x.Feature.ObjectClass.Equals(ftObj.ObjectClass) && x.Feature.ObjId == ftObj.ObjId);
 							if (featureItem != null) {
@@ -523,16 +523,15 @@ namespace ALRINOR.Zeno.ZenoMobile {
 									// The existing node is cloned, and only the chosen item is
 									// kept. The clone is appended as a new pin, so the original
 									// node stays as it was.
-									node = (featureNode = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == num)?.Clone());
+									node = (featureNode = new FeatureNode(this.m_edt));
+									this.m_lstPinnedNodes.Add(featureNode);
 									featureNode.FeatureItems.Clear();
 									featureNode.FeatureItems.Add(featureItem);
 									featureItem.ActiveIndex = ((featureItem.Nodes.Count == 0) ? (-1) : 0);
 									// By default the first vertex is made active. The node is
 									// marked inactive when the feature has no vertices.
-									featureNode.Vertex = 0;
-									featureNode.VertexState = ((featureItem.ActiveIndex >= 0) ? VertexState.Active : VertexState.Inactive);
+									featureNode.SetPin(featureNode.Position, (featureItem.ActiveIndex >= 0) ? VertexState.Active : VertexState.Inactive);
 									if (nActiveIndex >= 0) {
-										featureNode.Vertex = nActiveIndex;
 										featureItem.ActiveIndex = nActiveIndex;
 									}
 								}
@@ -542,7 +541,6 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							featureNode = new FeatureNode(this.m_edt);
 							featureNode.FeatureItems.Add(new FeatureItem(this.m_edt, cast<ILayer>.obj(cast<IVirtualCadLayer>.obj(ftObj.ObjectClass).Layer), ftObj));
 							if (nActiveIndex >= 0) {
-								featureNode.Vertex = nActiveIndex;
 								featureNode.FeatureItems[0].ActiveIndex = nActiveIndex;
 							}
 							this.m_lstPinnedNodes.Add(featureNode);

@@ -35,7 +35,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             Dictionary<Type, LayerAttributesBaseViewModel> Map = MapLayerTypeToViewModel();
             Type type = LayerSettingsFactory.GetLayerType(layer);
             if (Map.ContainsKey(type))
-                Map[type].GetType().ShowViewModel(bundle);
+                MvxExtensions.ShowViewModel(Map[type].GetType(), bundle);
         }
 
         /// <summary>

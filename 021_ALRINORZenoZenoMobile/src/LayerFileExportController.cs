@@ -313,7 +313,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // The timestamp is set before the temporary project is built, so the next
                         // export's one-second wait is measured from this point.
                         m_dtLastArchiveGenerated = DateTime.Now;
-                        tmpProject = AppUtilities.CreateCleanedProject(project, ALRINOR.SystemUtilities.StorageType.Sdf, layersList, tmpProjectCancelToken);
+                        tmpProject = AppUtilities.CreateCleanedProject(project, ALRINOR.SystemUtilities.StorageType.Temporary, layersList, tmpProjectCancelToken);
 
 
                         Func<string, bool> fileFilter = item => item.EndsWith(".shp", StringComparison.InvariantCultureIgnoreCase)

@@ -100,7 +100,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 base.InitFromBundle(parameters);
 
-                StorageType storageSystem = StorageType.LocalJsonStorage;
+                StorageType storageSystem = StorageType.Internal;
 
                 if (parameters.Data.ContainsKey(BundlePrameters.ProjectName) &&
                     parameters.Data.ContainsKey(BundlePrameters.StorageSystem) &&

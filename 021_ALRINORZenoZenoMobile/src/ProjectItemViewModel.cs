@@ -25,8 +25,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 switch (m_project.StorageLocation)
                 {
-                    case StorageType.LocalJsonStorage: return Resource.Drawable.folder;
-                    case StorageType.ExternalJsonStorage: return Resource.Drawable.Projects;
+                    case StorageType.Internal: return Resource.Drawable.folder;
+                    case StorageType.ExternSD: return Resource.Drawable.Projects;
                     // -1 means no icon for storage types other than the two JSON stores.
                     default: return -1;
                 }
