@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
+                if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                 {
                     // Unsubscribes at once so that a later notification cannot start a second
                     // import with the same selection.
@@ -146,7 +146,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         InvokeOnFilesSelectionCanceled();
                     }
-                    if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
+                    if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                     {
                         m_spatialRefSelected = parameters[1] as ISpatialReference;
                         // A geographic system picked by the user is wrapped in a Mercator
@@ -206,7 +206,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         currentLayer.Workspace = (ICadWorkspace)workspace;
                         // The layer takes the file name without extension; CleanUp finds layers
                         // again by this name, so the two must stay derived the same way.
-                        cast<ILayer>.obj(currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
+                        ((ILayer)currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
                         map.AddLayer(cast<ILayer>.obj(currentLayer));
                         // Called once per imported file, so the progress report of 100, the
                         // finished event and disposal of the subscription token run for every

@@ -157,7 +157,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void SelectFeatureClass(DialogEvents.OnClosedEventHandler handler)
         {
-            if (((null != m_licInfo) && (EditionType.Professional == m_licInfo.Edition)))
+            if (((null != m_licInfo) && (EditionType.eLicSystemEdition == m_licInfo.Edition)))
             {
                 m_fcSelectionViewModel = Mvx.IocConstruct<FeatureMultiSelectionViewModel>();
             }
@@ -581,6 +581,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             double dbSDHeight;
                             ((IPositionQuality)pt).GetStandardDeviations(out dbSDEasting, out dbSDNorthing, out dbSDHeight);
                             ((IPositionQuality)ptNew).SetStandardDeviations(dbSDEasting, dbSDNorthing, dbSDHeight);
+                            // Computed points are not survey points, so they are stored with id 0.
                             node.AddPosition(ptNew, 0);
                             m_ftManager.ActiveNode = SelectedNode = node;
                         }

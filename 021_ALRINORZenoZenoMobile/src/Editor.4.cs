@@ -121,7 +121,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         {
                                             x.Feature = x.CreateObject();
                                         }
-                                        return cast<ITable>.obj(((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
+                                        return ((ITable)((IFeatureObject)x.Feature).ObjectClass).Fields.FindFieldByAlias(reading.Definition.AliasName) != null;
                                     }) != null)
                                 {
                                     m_lstSensorMeasurements.Add(reading);
@@ -334,7 +334,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 if (ftObj != null && AppCore.AppUtilities.GetShape(ftObj, null, null).GeometryType == alrinorGeometryType.alrinorGeometryPoint)
                 {
-                    IFields fields = cast<ITable>.obj(ftObj.ObjectClass).Fields;
+                    IFields fields = ((ITable)ftObj.ObjectClass).Fields;
                     int iCount = fields.NumFields;
                     for (int i = 0; i < iCount; ++i)
                     {
@@ -356,7 +356,6 @@ namespace ALRINOR.Zeno.ZenoMobile
                                     arrStdDev[2] = (double)value;
                                     break;
 
-                                case 0:
                                 default:
                                     break;
                             }

@@ -235,7 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             #region private
             void SetOffsets(IObject ftObj, double dX, double dY, double dZ)
             {
-                IFields flds = cast<ITable>.obj(ftObj.ObjectClass).Fields;
+                IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                 for (int i = 0; i < flds.NumFields; ++i)
                 {
                     IField fld = flds.GetField(i);
@@ -280,6 +280,14 @@ namespace ALRINOR.Zeno.ZenoMobile
             IGraphicObject m_gobjInsertionLine;
             IGraphicObject m_gobjFeaturePreview;
             ISimpleGraphicObject m_gobjPolygonPreview;
+
+            /// <summary>
+            /// The pinned node that holds this item, if any.
+            /// </summary>
+            public FeatureNode Node
+            {
+                get { return m_ftManager.PinnedNodes.Find(x => x.FeatureItems.Contains(this)); }
+            }
 
             public FeatureItem(Editor edt, ILayer lyr, IObject ftObj = null)
             {
@@ -605,7 +613,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IObject ftObj = Feature;
                     if (m_edt.m_lstSensorMeasurements != null)
                     {
-                        IFields flds = cast<ITable>.obj(ftObj.ObjectClass).Fields;
+                        IFields flds = ((ITable)ftObj.ObjectClass).Fields;
                         foreach (IReading rdg in m_edt.m_lstSensorMeasurements)
                         {
                             IField fld = null;

@@ -511,7 +511,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     else
                     {
                         int nPart, nStart, nEnd;
-                        GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
+                        FeatureItem.GetGeometryPartInfo(ftShape, this.m_nActiveIndex, out nPart, out nStart, out nEnd);
 
                         if (ftShape.GeometryType == alrinorGeometryType.alrinorGeometryPolyline)
                         {

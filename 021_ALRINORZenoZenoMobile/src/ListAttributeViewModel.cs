@@ -163,7 +163,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             get => Value != null || !Field.IsRequired()
                 ? ""
-                : Strings.RequiredValueHintText;
+                : ALRINOR.Zeno.ZenoMobile.Strings.RequiredValueHintText;
         }
 
         public string ValidationMessage

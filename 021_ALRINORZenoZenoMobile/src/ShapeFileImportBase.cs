@@ -48,7 +48,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 var f = new FieldClass
                 {
                     AliasName = strField,
-                    Name = (this is AsciiImportController) ? cast<IWorkspaceValidator>.obj(((AsciiImportController)this).
+                    Name = (this is AsciiImportController) ? ((IWorkspaceValidator)((AsciiImportController)this).
                         Workspace).GenerateFieldName(strField) : strField,
                     Type = alrinorFieldType.alrinorFieldTypeString
                 };

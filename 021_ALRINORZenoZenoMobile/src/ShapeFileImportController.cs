@@ -582,59 +582,61 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 		#region IFileSelectionController Members
 		/// <summary>
-		/// Copies the picked shapefiles, with the files that belong to them, into the project
-		/// folder. Layers in the project's coordinate system go straight into the map; for the
-		/// others the user first confirms the coordinate system they are in, and they are then
-		/// reprojected.
+		/// Copies the chosen shapefiles (and the shapefiles inside chosen zip files) with their
+		/// sibling files into the project. Layers in the project's coordinate system are added at
+		/// once; for the others, or when a .prj is missing, the user confirms the coordinate system
+		/// first and the layers are reprojected.
 		/// </summary>
 		public void OnFilesSelected(string[] layerFilePathes)
 		{
 			try
 			{
-				m_spatialRefProject = m_app.Project.SpatialReference;
-				m_datumTransProject = m_app.Project.DatumTransformation;
-				m_cloneProjSpatialRef = (IClone)m_spatialRefProject;
-				m_cloneProjDatumTrans = m_datumTransProject != null ? (IClone)m_datumTransProject : null;
-				m_spatialRefSelected = null;
-				m_datumTransSelected = null;
-				m_bFoundShpWithoutPrj = false;
+				m_lstShpFilesSameCoordSys = new List<string>();
 				m_lstShpFilesToCreatePrj = new List<string>();
 				m_lstShpFilesToReproject = new List<string>();
-				m_lstShpFilesSameCoordSys = new List<string>();
+				m_bFoundShpWithoutPrj = false;
+				m_spatialRefProject = m_app.Project.SpatialReference;
+				m_datumTransProject = m_app.Project.DatumTransformation;
+				m_cloneProjSpatialRef = cast<IClone>.obj(m_spatialRefProject);
+				m_cloneProjDatumTrans = cast<IClone>.obj(m_datumTransProject);
 
-				// A picked .shp brings the files of the same name next to it.
-				var files = layerFilePathes.Where(IsUncompressedProcessingFile)
-					.Concat(layerFilePathes.Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase))
-						.SelectMany(shp => m_shapeFileEndings.Select(ending => Path.ChangeExtension(shp, ending)).Where(File.Exists)))
-					.Distinct().ToArray();
+				var lstSources = new List<string>();
+				foreach (string file in layerFilePathes.Where(IsProcessingFile))
+				{
+					if (file.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
+					{
+						string strDir = Android.App.Application.Context.CacheDir.AbsolutePath + m_strDirSep + Path.GetFileNameWithoutExtension(file) + m_strDirSep;
+						new CompressionEngine(m_progressToken).DecompressToDirectory(file, strDir, true);
+						lstSources.AddRange(Directory.GetFiles(strDir, "*", SearchOption.AllDirectories).Where(IsUncompressedProcessingFile));
+					}
+					else if (file.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase))
+					{
+						lstSources.AddRange(GetFilesToDelete(file).Where(File.Exists));
+					}
+				}
 
 				string workSpaceDir = m_app.Project.GetPath(ProjectPathType.Root);
-				if (!workSpaceDir.EndsWith(m_strDirSep))
-					workSpaceDir += m_strDirSep;
-				m_lstTotalCopyPaths = GetLayerCopyPaths(files, workSpaceDir);
-				m_progressToken.Title = Strings.ImportingLayers;
+				m_lstTotalCopyPaths = GetLayerCopyPaths(lstSources.Distinct().ToArray(), workSpaceDir);
 				CopyFiles(m_lstTotalCopyPaths);
 
-				IWorkspaceFactory factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
-				IFeatureWorkspace ws = (IFeatureWorkspace)factory.OpenWorkspace(workSpaceDir, null);
-				foreach (var shpFile in m_lstTotalCopyPaths.Select(item => item.Value).Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase)))
+				foreach (string shpFile in m_lstTotalCopyPaths.Select(item => item.Value).Where(item => item.EndsWith(c_strExtShp, StringComparison.OrdinalIgnoreCase)))
 				{
-					m_progressToken.ThrowIfCancellationRequested();
-					if (!File.Exists(Path.ChangeExtension(shpFile, c_strExtPrj)))
+					string prjFile = Path.ChangeExtension(shpFile, c_strExtPrj);
+					if (!File.Exists(prjFile))
 					{
 						m_bFoundShpWithoutPrj = true;
 						m_lstShpFilesToCreatePrj.Add(shpFile);
 						m_lstShpFilesToReproject.Add(shpFile);
 						continue;
 					}
-					var spatialRef = ((IGeoDataset)ws.OpenFeatureClass(Path.GetFileNameWithoutExtension(shpFile))).SpatialReference;
-					if (spatialRef != null && ((IClone)spatialRef).IsEqual(m_cloneProjSpatialRef))
+					ISpatialReference spatialRef = CoordUtil.ConvertWktToAlrinorSpatialReference(prjFile);
+					if (spatialRef != null && m_cloneProjSpatialRef != null && m_cloneProjSpatialRef.IsEqual(cast<IClone>.obj(spatialRef)))
 					{
 						m_lstShpFilesSameCoordSys.Add(shpFile);
 					}
 					else
 					{
-						m_spatialRefSelected = spatialRef;
+						m_spatialRefSelected = spatialRef ?? m_spatialRefSelected;
 						m_lstShpFilesToReproject.Add(shpFile);
 					}
 				}
@@ -644,26 +646,23 @@ namespace ALRINOR.Zeno.ZenoMobile
 					SortedInsertIntoMap();
 					return;
 				}
-
-				// The dialog's answer goes on in DiffSpatialRefInfoDialog_OnClosed.
-				IDialogViewModel infoViewModel = new ConfirmationDialogViewModel();
-				infoViewModel.OnClosed += DiffSpatialRefInfoDialog_OnClosed;
-				infoViewModel.Title = Strings.Info;
-				infoViewModel.Message = m_bFoundShpWithoutPrj ? Strings.MsgNoCoordinateSystemInfo : Strings.MsgDifferentSpatialRef;
-				MvxExtensions.ShowDialogViewModel(null, (MvxViewModel)infoViewModel);
+				m_spatialRefSelected = m_spatialRefSelected ?? m_spatialRefProject;
+				IDialogViewModel oViewModel = new ConfirmationDialogViewModel();
+				((IDialogEvents)oViewModel).OnClosed += DiffSpatialRefInfoDialog_OnClosed;
+				oViewModel.Title = Strings.Info;
+				oViewModel.Message = m_bFoundShpWithoutPrj ? Strings.MsgNoCoordinateSystemInfo : Strings.MsgDifferentSpatialRef;
+				MvxExtensions.ShowDialogViewModel(null, (MvxViewModel)oViewModel);
 			}
 			catch (TransactionCanceledException)
 			{
-				log.Debug("operation canceled");
 				CleanUp();
 				InvokeOnFilesSelectionCanceled();
 			}
-			catch (Exception exception)
+			catch (Exception e)
 			{
-				log.Error(null, exception);
+				log.Error(null, e);
 				InvokeOnFileSelectedError(Strings.MsgFileNotSupported);
 				CleanUp();
-				OnSelectionFinished();
 			}
 		}
 

@@ -248,7 +248,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             // OK closes only when validation passes; on failure the dialog stays open and the
             // error has already been raised.
-            if (this.Deactivate(ALRINOR.Zeno.Framework.PageNavigationType.Forward))
+            if (this.Deactivate(ALRINOR.Zeno.Framework.PageNavigationType.Next))
             {
                 if (this.OnClosed != null)
                 {
@@ -319,7 +319,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Forward)
+                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Next)
                 {
                     return TrySave();
                 }
@@ -374,7 +374,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             if (!m_bIsEditMode && m_serverManager.QueryServer(m_dataServer.ID) == null)
             {
                 m_serverManager.AddServer(m_dataServer);
-                var oMessage = new ALRINOR.Zeno.AppCore.MvxNotificationMessage(this, ALRINOR.Zeno.AppCore.MvxNotificationMessage.MessageId.RealtimeDataServerConfigurationChanged);
+                var oMessage = new ALRINOR.Zeno.AppCore.MvxNotificationMessage(this, ALRINOR.Zeno.AppCore.MvxNotificationMessage.MessageId.RealtimeDataServer);
                 oMessage.Parameters = m_dataServer;
                 m_messenger.Publish(oMessage);
             }

@@ -14,6 +14,7 @@ using ALRINOR.Zeno.GNSS.Realtime;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	/// <summary>
 	/// Lists correction servers for a profile wizard page. A tap picks the active server, and a
 	/// long press starts multi-select for deleting several servers.
@@ -238,7 +239,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgConfirmDelete.Message = Strings.ConfirmDeleteServer;
 					m_dlgConfirmDelete.OnClosed += new DialogEvents.OnClosedEventHandler (DlgConfirmDelete_OnClosed);
 				}
-				this.ShowDialogViewModel(m_dlgConfirmDelete);
+				this.ShowDialogViewModel((IMvxViewModel)m_dlgConfirmDelete);
 			}
 			catch (Exception ex) 
 			{
@@ -255,7 +256,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try 
 			{
-				if (result == DialogViewResult.Ok) 
+				if (result == DialogViewResult.OK) 
 				{
 					foreach (NTRIPServerItem item in m_lstSelectedItems)
 					{
