@@ -157,7 +157,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void SelectFeatureClass(DialogEvents.OnClosedEventHandler handler)
         {
-            if (((null != m_licInfo) && (EditionType.eLicSystemEdition == m_licInfo.Edition)))
+            if (((null != m_licInfo) && (EditionType.Professional == m_licInfo.Edition)))
             {
                 m_fcSelectionViewModel = Mvx.IocConstruct<FeatureMultiSelectionViewModel>();
             }
