@@ -574,7 +574,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void ImportKmlFiles(string[] files)
         {
-            ImportLayers(files.Where(item => item.EndsWith(EXT_KML, StringComparison.CurrentCultureIgnoreCase)), new KmlImportController());
+            // KML layers leave their controller in the project's coordinate system already.
+            ImportLayers(files.Where(item => item.EndsWith(EXT_KML, StringComparison.CurrentCultureIgnoreCase)), new KmlImportController(), true);
         }
 
         private void ImportAsciiFiles(string[] files)
@@ -584,21 +585,24 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void ImportZenoDataModels(string[] files)
         {
-            ImportLayers(files.Where(item => item.EndsWith(EXT_ZDM, StringComparison.CurrentCultureIgnoreCase)), new ZenoDataModelImportController());
+            ImportLayers(files.Where(item => item.EndsWith(EXT_ZDM, StringComparison.CurrentCultureIgnoreCase)), new ZenoDataModelImportController(), true);
         }
 
         /// <summary>
-        /// Each file is read into feature layers that are kept for the reprojection and the sorted
+        /// Each file is read into feature layers. Layers already in the project's coordinate system
+        /// go straight into the map; the others are kept for the reprojection and the sorted
         /// insertion into the map that follow.
         /// </summary>
-        private void ImportLayers(IEnumerable<string> files, ShapeFileImportBase importer)
+        private void ImportLayers(IEnumerable<string> files, ShapeFileImportBase importer, bool bInProjectSystem = false)
         {
             foreach (string file in files)
             {
                 foreach (ILayer layer in importer.LoadLayers(file, CreateImportProgressToken(file)))
                 {
                     IFeatureLayer featureLayer = cast<IFeatureLayer>.obj(layer);
-                    if (featureLayer != null)
+                    if (featureLayer != null && bInProjectSystem)
+                        AppUtilities.InsertLayer(featureLayer, m_app.Map);
+                    else if (featureLayer != null)
                         m_featureLayerToProject.Add(featureLayer);
                 }
             }
