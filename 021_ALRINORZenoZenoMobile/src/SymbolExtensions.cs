@@ -92,7 +92,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// <param name="symbol"></param> 
         /// <param name="redraw">if image should be redraw (no cache)</param>
         /// <returns></returns>
-        public static Android.Graphics.Bitmap GetImage(this ISymbol symbol, bool redraw)
+        public static Android.Graphics.Bitmap GetImage(this ISymbol symbol, bool redraw = false)
         {
             Android.Graphics.Bitmap bmp = null;
 
