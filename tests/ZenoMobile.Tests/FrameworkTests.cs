@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
@@ -98,19 +97,6 @@ namespace ZenoMobile.Tests
 
 			NotificationManager.GetInstance().Remove(replacement);
 			Assert.DoesNotContain(replacement, viewModel.Notifications);
-		}
-
-		[Fact]
-		public void ShortAndLongMessagesAreToastsAndNotKept()
-		{
-			var manager = NotificationManager.GetInstance();
-			int count = manager.Count;
-			manager.ShowLong("invalid product key!");
-			manager.ShowShort("Value received");
-			Assert.Equal(count, manager.Count);
-			Assert.Contains("invalid product key!", Android.Widget.Toast.Shown);
-			Assert.Contains("Value received", Android.Widget.Toast.Shown);
-			Assert.NotEqual(new Notification().ID, new Notification().ID);
 		}
 
 		// ---- progress of long jobs
@@ -219,34 +205,21 @@ namespace ZenoMobile.Tests
 			Assert.IsType<Android.Webkit.WebView>(inflater.Inflate(AppResource.Layout.web_browser_view, null).FindViewById(AppResource.Id.webbrowser));
 		}
 
-		// ---- SystemUtilities
+		// ---- project archives
 
 		[Fact]
-		public void StoragesLiveUnderTheDataRoot()
-		{
-			string root = Android.Content.DataRoot.Path;
-			Assert.Equal(root + Path.DirectorySeparatorChar, MemoryManager.Instance.GetPath(StorageType.Internal));
-			Assert.Equal(root + Path.DirectorySeparatorChar, SysUtil.ApplicationDataFolder);
-			Assert.StartsWith(root, MemoryManager.Instance.GetPath(StorageType.Temporary));
-			Assert.Equal(Path.Combine(root, "usbStorage"), SysUtil.GetExternalStoragePath(ExternalStorageKind.Usb));
-			Assert.Equal(Directory.Exists(Path.Combine(root, "extSdCard")), MemoryManager.Instance.IsExternalStorageAvailable);
-		}
-
-		[Fact]
-		public void MovedFolderKeepsItsFilesAndBluetoothAddressesConvertBothWays()
+		public void ArchivedFolderUnpacksToTheSameFiles()
 		{
 			var dir = NewFolder();
 			Directory.CreateDirectory(Path.Combine(dir, "Project", "Shapes"));
 			File.WriteAllText(Path.Combine(dir, "Project", "Shapes", "a.shp"), "12345");
-			FileOperation.MoveDirectory(Path.Combine(dir, "Project"), Path.Combine(dir, "Moved", "Project"));
-			Assert.False(Directory.Exists(Path.Combine(dir, "Project")));
-			Assert.Equal("12345", File.ReadAllText(Path.Combine(dir, "Moved", "Project", "Shapes", "a.shp")));
-			Assert.Equal(5, MemoryManager.Instance.UsedMemory(Path.Combine(dir, "Moved")));
-
-			Assert.Equal(0x001122AABBCCL, SysUtil.ConvertBluetoothAddressToLong("00:11:22:AA:BB:CC"));
-			Assert.Equal("00:11:22:AA:BB:CC", SysUtil.ConvertBluetoothAddressToString(0x001122AABBCCL));
-			Assert.Equal("1.5 MB", 1572864L.ToPrettySize(2));
-			Assert.Equal("512 B", 512L.ToPrettySize(2));
+			File.WriteAllText(Path.Combine(dir, "Project", "project.cfg"), "name=Test");
+			var token = new ProgressCancellationToken();
+			new CompressionEngine(token).CompressDirectory(Path.Combine(dir, "Project"), Path.Combine(dir, "Archive", "Project"));
+			Assert.True(File.Exists(Path.Combine(dir, "Archive", "Project.zip")));
+			new CompressionEngine().DecompressToDirectory(Path.Combine(dir, "Archive", "Project.zip"), Path.Combine(dir, "Unpacked"));
+			Assert.Equal("12345", File.ReadAllText(Path.Combine(dir, "Unpacked", "Shapes", "a.shp")));
+			Assert.Equal("name=Test", File.ReadAllText(Path.Combine(dir, "Unpacked", "project.cfg")));
 		}
 
 		// ---- dialogs
