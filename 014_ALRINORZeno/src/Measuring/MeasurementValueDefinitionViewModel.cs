@@ -203,7 +203,7 @@ namespace ALRINOR.Zeno.Measuring
                     // The field is set directly rather than through SelectedType, so loading a
                     // unit does not trigger a Save.
                     m_itemUnitType = m_lstUnitTypes.FirstOrDefault(item => (MeasurementUnit)item.Value == m_readingDef.MeasurementUnit);
-                    if (m_itemUnitType == null || m_itemUnitType.Value == null)
+                    if (m_itemUnitType.Value == null)
                     {
                         m_itemUnitType = m_lstUnitTypes[0]; // default to meter if value not found
                     }

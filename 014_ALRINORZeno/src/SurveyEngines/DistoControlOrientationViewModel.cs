@@ -1,4 +1,5 @@
 using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GNSS;
 using MvvmCross.Core.ViewModels;
 
 namespace ALRINOR.Zeno.SurveyEngines
