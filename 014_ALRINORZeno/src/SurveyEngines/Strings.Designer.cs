@@ -237,6 +237,15 @@ namespace ALRINOR.Zeno.SurveyEngines {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Compass calibration required.
+        /// </summary>
+        public static string CompassCalibrationRequired {
+            get {
+                return ResourceManager.GetString("CompassCalibrationRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Configuration.
         /// </summary>
         public static string Configuration {
@@ -615,11 +624,38 @@ namespace ALRINOR.Zeno.SurveyEngines {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Disto no angles measured.
+        /// </summary>
+        public static string DistoNoAnglesMeasured {
+            get {
+                return ResourceManager.GetString("DistoNoAnglesMeasured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Disto no orientation target.
+        /// </summary>
+        public static string DistoNoOrientationTarget {
+            get {
+                return ResourceManager.GetString("DistoNoOrientationTarget", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Disto orientation title.
         /// </summary>
         public static string DistoOrientationTitle {
             get {
                 return ResourceManager.GetString("DistoOrientationTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Disto reference station not positioned.
+        /// </summary>
+        public static string DistoReferenceStationNotPositioned {
+            get {
+                return ResourceManager.GetString("DistoReferenceStationNotPositioned", resourceCulture);
             }
         }
         
@@ -1304,6 +1340,15 @@ namespace ALRINOR.Zeno.SurveyEngines {
         public static string MsgEnterValidValue {
             get {
                 return ResourceManager.GetString("MsgEnterValidValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed measuring point(s)!.
+        /// </summary>
+        public static string MsgFailedToMeasurePoint {
+            get {
+                return ResourceManager.GetString("MsgFailedToMeasurePoint", resourceCulture);
             }
         }
         
