@@ -5,8 +5,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using ALRINOR.Zeno.Disto;
+using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
+using ALRINOR.Zeno.SurveyComputations;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -243,6 +246,36 @@ namespace ZenoMobile.Tests
 			{
 				Directory.Delete(folder, true);
 			}
+		}
+
+		[Fact]
+		public void DistoEngineTurnsAMeasurementIntoAPoint()
+		{
+			// tripod setup (the default) on a known point: instrument height 1.2 m + 0.018 m
+			SurveyEngineDisto engine = SurveyEngineDisto.GetInstance();
+			IPoint station = new PointClass();
+			station.X = 1000; station.Y = 2000; station.Z = 100;
+			engine.CreateSetupOnKnownPoint(station, 0.0);
+			ITPSSetup setup = engine.Setup;
+			Assert.Equal(engine.InstrumentHeight + 0.018, setup.InstrumentHeight, 9);
+
+			// orientation on a point 100 m north, read at Hz 0.5
+			IPoint north = new PointClass();
+			north.X = 1000; north.Y = 2100; north.Z = 100;
+			ITPSMeasurement orientation = new TPSMeasurementClass();
+			orientation.SetObservations(0.5, Math.PI / 2, 100, alrinorTPSObservationUsageType.alrinorTPSObservationUsageTypeOrientation);
+			orientation.Target.Point = north;
+			setup.Measurements.Add(orientation);
+			setup.ComputeOrientation();
+
+			// a target 50 m east, horizontal
+			ITPSMeasurement target = new TPSMeasurementClass();
+			target.SetObservations(0.5 + Math.PI / 2, Math.PI / 2, 50, alrinorTPSObservationUsageType.alrinorTPSObservationUsageTypeInclude);
+			setup.ComputeTargetPoint(target);
+			IPoint point = target.Target.Point;
+			Assert.Equal(1050, point.X, 6);
+			Assert.Equal(2000, point.Y, 6);
+			Assert.Equal(100 + setup.InstrumentHeight, point.Z, 6);
 		}
 
 		[Fact]
