@@ -77,7 +77,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // profile's connection.
                     m_internetConn.MountpointID = m_strMountpoint;
                 }
-                else if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Previous || eType == ALRINOR.Zeno.Framework.PageNavigationType.Default)
+                else if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Previous || eType == ALRINOR.Zeno.Framework.PageNavigationType.Cancel)
                 {
                     // Leaving backward or by default clears the cached list, so the next visit
                     // downloads it again, in case the server settings were changed on an earlier
