@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using ALRINOR.Zeno;
 using ALRINOR.Zeno.Disto;
+using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
@@ -276,6 +278,27 @@ namespace ZenoMobile.Tests
 			Assert.Equal(1050, point.X, 6);
 			Assert.Equal(2000, point.Y, 6);
 			Assert.Equal(100 + setup.InstrumentHeight, point.Z, 6);
+		}
+
+		[Fact]
+		public void SurveyEngineHoldsPositionsToTheAccuracyLimits()
+		{
+			SystemSettingsManager settings = new SystemSettingsManager();
+			PositionSettings positionSettings = new PositionSettings();
+			positionSettings.Limits = new PositionSettings.LimitSettings { IsActive = true, AccuracyLimit2D = 0.05 };
+			settings.Set(PositionSettings.Name, positionSettings);
+			IQualityGatesInspector inspector = ((IInspectQualityGates)GNSSSurveyEngine.GetInstance()).QualityGatesInspector;
+			inspector.Init(settings);
+
+			GNSSPosition pos = new GNSSPosition();
+			pos.SetStandardDeviations(0.02, 0.02, 0.05);
+			Assert.True(inspector.CheckLimits(pos));
+			pos.SetStandardDeviations(0.05, 0.05, 0.05);
+			Assert.False(inspector.CheckLimits(pos));
+			// an unknown accuracy does not pass a limit, and limits that are off pass everything
+			Assert.False(inspector.CheckLimits(new GNSSPosition()));
+			positionSettings.Limits.IsActive = false;
+			Assert.True(inspector.CheckLimits(new GNSSPosition()));
 		}
 
 		[Fact]

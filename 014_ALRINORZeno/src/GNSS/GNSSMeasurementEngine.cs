@@ -32,6 +32,7 @@ namespace ALRINOR.Zeno.GNSS
 		private static RealtimeDataServerManager m_dataServerManager;
 		private static ISurveyDeviceDriverFactory m_surveyDeviceDriverFactory;
 		private static IRealtimeDevice m_rtConnectedDevice;
+		private static IQualityGatesInspector m_qualityGatesInspector;
 		private static CultureInfo m_currentUICulture = CultureInfo.CurrentUICulture;
 
 		/// <summary>
@@ -66,7 +67,23 @@ namespace ALRINOR.Zeno.GNSS
 
 		internal static IDatumTransformation DatumTransformation { get; set; }
 
-		internal static IQualityGatesInspector QualityGatesInspector { get; set; }
+		/// <summary>
+		/// The check of positions against the accuracy limits; the engine's own one unless another
+		/// is set.
+		/// </summary>
+		internal static IQualityGatesInspector QualityGatesInspector
+		{
+			get
+			{
+				if (m_qualityGatesInspector == null)
+					m_qualityGatesInspector = new QualityGatesInspector();
+				return m_qualityGatesInspector;
+			}
+			set
+			{
+				m_qualityGatesInspector = value;
+			}
+		}
 
 		internal static object StatusBar { get; set; }
 
