@@ -12,6 +12,8 @@ using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.SurveyComputations;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.Measuring;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -299,6 +301,54 @@ namespace ZenoMobile.Tests
 			Assert.False(inspector.CheckLimits(new GNSSPosition()));
 			positionSettings.Limits.IsActive = false;
 			Assert.True(inspector.CheckLimits(new GNSSPosition()));
+		}
+
+		/// <summary>
+		/// The app as far as a survey system reads it at start: its settings and events.
+		/// </summary>
+		private sealed class SurveyApp : IZenoMobileApplication, IApplicationEvents, IZenoMobileApplicationEvents
+		{
+			public SurveyApp()
+			{
+				SystemSettings.Set(SurveySettings.Name, new SurveySettings());
+			}
+			public ProductType Product { get { return ProductType.ZenoMobile; } }
+			public Android.Views.ViewGroup ActiveView { get { return null; } }
+			public ISystemSettings SystemSettings { get; } = new SystemSettingsManager();
+			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
+			public IMap Map { get { return null; } }
+			public IEditor Editor { get { return null; } }
+			public IProject Project { get; set; }
+			public ISurveySystem SurveySystem { get; set; }
+			public IMeasurementSystems MeasurementSystems { get { return null; } }
+			public event ApplicationEvents.OnShutdownEventHandler OnShutdown;
+			public event ApplicationEvents.OnInitializedEventHandler OnInitialized;
+			public event ZenoMobileApplicationEvents.OnProjectChangedEventHandler OnProjectChanged;
+			public event ZenoMobileApplicationEvents.OnSurveySystemActivatedEventHandler OnSurveySystemActivated;
+			public event ZenoMobileApplicationEvents.OnSurveySystemDeactivatedEventHandler OnSurveySystemDeactivated;
+		}
+
+		[Fact]
+		public void GnssSurveySystemStartsItsEngine()
+		{
+			string folder = TempFolder();
+			GNSSMeasurementEngine.SettingsPath = folder;
+			GNSSSurveySystem system = new GNSSSurveySystem();
+			try
+			{
+				system.Startup(new SurveyApp());
+				Assert.Same(GNSSSurveyEngine.GetInstance(), system.Engine);
+				Assert.True(GNSSMeasurementEngine.IsEngineReady());
+				// the engine came up with its built-in SBAS profile as the current one
+				Assert.Equal(RealtimeProfileType.SBAS, GNSSMeasurementEngine.ProfileManager.CurrentProfile.Type);
+			}
+			finally
+			{
+				system.Shutdown();
+				GNSSMeasurementEngine.Shutdown();
+				Directory.Delete(folder, true);
+			}
+			Assert.Null(system.Engine);
 		}
 
 		[Fact]
