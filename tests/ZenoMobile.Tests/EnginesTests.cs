@@ -5,8 +5,15 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.Disto;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
+using ALRINOR.Zeno.SurveyComputations;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.Measuring;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -243,6 +250,105 @@ namespace ZenoMobile.Tests
 			{
 				Directory.Delete(folder, true);
 			}
+		}
+
+		[Fact]
+		public void DistoEngineTurnsAMeasurementIntoAPoint()
+		{
+			// tripod setup (the default) on a known point: instrument height 1.2 m + 0.018 m
+			SurveyEngineDisto engine = SurveyEngineDisto.GetInstance();
+			IPoint station = new PointClass();
+			station.X = 1000; station.Y = 2000; station.Z = 100;
+			engine.CreateSetupOnKnownPoint(station, 0.0);
+			ITPSSetup setup = engine.Setup;
+			Assert.Equal(engine.InstrumentHeight + 0.018, setup.InstrumentHeight, 9);
+
+			// orientation on a point 100 m north, read at Hz 0.5
+			IPoint north = new PointClass();
+			north.X = 1000; north.Y = 2100; north.Z = 100;
+			ITPSMeasurement orientation = new TPSMeasurementClass();
+			orientation.SetObservations(0.5, Math.PI / 2, 100, alrinorTPSObservationUsageType.alrinorTPSObservationUsageTypeOrientation);
+			orientation.Target.Point = north;
+			setup.Measurements.Add(orientation);
+			setup.ComputeOrientation();
+
+			// a target 50 m east, horizontal
+			ITPSMeasurement target = new TPSMeasurementClass();
+			target.SetObservations(0.5 + Math.PI / 2, Math.PI / 2, 50, alrinorTPSObservationUsageType.alrinorTPSObservationUsageTypeInclude);
+			setup.ComputeTargetPoint(target);
+			IPoint point = target.Target.Point;
+			Assert.Equal(1050, point.X, 6);
+			Assert.Equal(2000, point.Y, 6);
+			Assert.Equal(100 + setup.InstrumentHeight, point.Z, 6);
+		}
+
+		[Fact]
+		public void SurveyEngineHoldsPositionsToTheAccuracyLimits()
+		{
+			SystemSettingsManager settings = new SystemSettingsManager();
+			PositionSettings positionSettings = new PositionSettings();
+			positionSettings.Limits = new PositionSettings.LimitSettings { IsActive = true, AccuracyLimit2D = 0.05 };
+			settings.Set(PositionSettings.Name, positionSettings);
+			IQualityGatesInspector inspector = ((IInspectQualityGates)GNSSSurveyEngine.GetInstance()).QualityGatesInspector;
+			inspector.Init(settings);
+
+			GNSSPosition pos = new GNSSPosition();
+			pos.SetStandardDeviations(0.02, 0.02, 0.05);
+			Assert.True(inspector.CheckLimits(pos));
+			pos.SetStandardDeviations(0.05, 0.05, 0.05);
+			Assert.False(inspector.CheckLimits(pos));
+			// an unknown accuracy does not pass a limit, and limits that are off pass everything
+			Assert.False(inspector.CheckLimits(new GNSSPosition()));
+			positionSettings.Limits.IsActive = false;
+			Assert.True(inspector.CheckLimits(new GNSSPosition()));
+		}
+
+		/// <summary>
+		/// The app as far as a survey system reads it at start: its settings and events.
+		/// </summary>
+		private sealed class SurveyApp : IZenoMobileApplication, IApplicationEvents, IZenoMobileApplicationEvents
+		{
+			public SurveyApp()
+			{
+				SystemSettings.Set(SurveySettings.Name, new SurveySettings());
+			}
+			public ProductType Product { get { return ProductType.ZenoMobile; } }
+			public Android.Views.ViewGroup ActiveView { get { return null; } }
+			public ISystemSettings SystemSettings { get; } = new SystemSettingsManager();
+			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
+			public IMap Map { get { return null; } }
+			public IEditor Editor { get { return null; } }
+			public IProject Project { get; set; }
+			public ISurveySystem SurveySystem { get; set; }
+			public IMeasurementSystems MeasurementSystems { get { return null; } }
+			public event ApplicationEvents.OnShutdownEventHandler OnShutdown;
+			public event ApplicationEvents.OnInitializedEventHandler OnInitialized;
+			public event ZenoMobileApplicationEvents.OnProjectChangedEventHandler OnProjectChanged;
+			public event ZenoMobileApplicationEvents.OnSurveySystemActivatedEventHandler OnSurveySystemActivated;
+			public event ZenoMobileApplicationEvents.OnSurveySystemDeactivatedEventHandler OnSurveySystemDeactivated;
+		}
+
+		[Fact]
+		public void GnssSurveySystemStartsItsEngine()
+		{
+			string folder = TempFolder();
+			GNSSMeasurementEngine.SettingsPath = folder;
+			GNSSSurveySystem system = new GNSSSurveySystem();
+			try
+			{
+				system.Startup(new SurveyApp());
+				Assert.Same(GNSSSurveyEngine.GetInstance(), system.Engine);
+				Assert.True(GNSSMeasurementEngine.IsEngineReady());
+				// the engine came up with its built-in SBAS profile as the current one
+				Assert.Equal(RealtimeProfileType.SBAS, GNSSMeasurementEngine.ProfileManager.CurrentProfile.Type);
+			}
+			finally
+			{
+				system.Shutdown();
+				GNSSMeasurementEngine.Shutdown();
+				Directory.Delete(folder, true);
+			}
+			Assert.Null(system.Engine);
 		}
 
 		[Fact]
