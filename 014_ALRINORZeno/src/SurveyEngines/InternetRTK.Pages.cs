@@ -25,6 +25,7 @@ using Android.Util;
 
 namespace ALRINOR.Zeno.SurveyEngines
 {
+	using PageNavigationType = ALRINOR.Zeno.Framework.PageNavigationType;
 	// *************************************************************************************************
 	// Class: InternetRTKPropertiesViewModel
 	// *************************************************************************************************
@@ -115,7 +116,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				{
 					Name = Strings.OptionAutomatic,
                     Image = "Menu_Points_Light",
-					Value = new EnumListItem((int)RTKNetworkType.Automatic, Strings.OptionAutomatic)
+					Value = new EnumListItem((int)RTKNetworkType.Auto, Strings.OptionAutomatic)
 				};
 
                 // add items to collection
@@ -173,8 +174,8 @@ namespace ALRINOR.Zeno.SurveyEngines
 					var conn = m_rtProfile.Device.SourceConnection as InternetConnection;
 					m_rtCorrectionSet = conn.RealtimeCorrectionSettings;
 
-                    m_setDataFormat.Description = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
-                    m_setNetworkType.Description = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
+                    m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
+                    m_setNetworkType.Description = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
 					// An empty antenna name means the receiver picks it, shown as Automatic. The
 					// dialog and its close handler use the same mapping.
 					m_setRefAntenna.Description = string.IsNullOrEmpty(m_rtCorrectionSet.ReferenceAntennaName) ? Strings.OptionAutomatic : m_rtCorrectionSet.ReferenceAntennaName;
@@ -226,7 +227,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 			{
 				if (m_lstItemsDataFormat == null)
 				{
-					EnumListItem[] items = AppUtilities.GetRTKDataFormatListItems();
+					EnumListItem[] items = GNSS.AppUtilities.GetRTKDataFormatListItems();
 					m_lstItemsDataFormat = new List<SelectableListViewItem>();
 					foreach (EnumListItem item in items)
 					{
@@ -244,7 +245,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 			{
 				if (m_lstItemsNetworkType == null)
 				{
-					EnumListItem[] items = AppUtilities.GetRTKNetworkTypeListItems();
+					EnumListItem[] items = GNSS.AppUtilities.GetRTKNetworkTypeListItems();
 					m_lstItemsNetworkType = new List<SelectableListViewItem>();
 					foreach (EnumListItem item in items)
 					{
@@ -263,7 +264,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				if (m_lstItemsAntennas == null)
 				{
 					m_lstItemsAntennas = new List<SelectableListViewItem>();
-					ListItem[] items = AppUtilities.GetReferenceAntennaList();
+					ListItem[] items = GNSS.AppUtilities.GetReferenceAntennaList();
 					foreach (ListItem item in items)
 					{
 						m_lstItemsAntennas.Add(new SelectableListViewItem() { Name = item.DisplayText, Value = item });
@@ -287,7 +288,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgDataFormat.OnClosed += m_lstDlgDataFormat_OnClosed;
 				}
 
-                EnumListItem selectedItem = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
+                EnumListItem selectedItem = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat);
 				// Items are matched by enum base value rather than by reference, since the helper
 				// returns a fresh list item for each call.
 				SelectableListViewItem slItem = DataFormatItems.Single(item => ((EnumListItem)item.Value).BaseValue == selectedItem.BaseValue);
@@ -321,7 +322,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 				// The Automatic network type is offered only with PlugAndPlay. The entry is added
 				// or removed each time the dialog opens, because the format may have changed since
 				// the list was last built.
-				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 				{
 					if (!NetworkTypeItems.Contains(m_itemNetTypeAuto))
 						NetworkTypeItems.Insert(0, m_itemNetTypeAuto);
@@ -331,7 +332,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					NetworkTypeItems.Remove(m_itemNetTypeAuto);
 				}
 
-				EnumListItem selectedItem = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType);
+				EnumListItem selectedItem = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType);
 				// Single throws when the current type is not in the list, for example Automatic
 				// with a non-PlugAndPlay format. The outer catch then logs it and the dialog is
 				// not shown.
@@ -361,7 +362,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 					m_dlgRefAntenna.OnClosed += m_lstDlgRefAntenna_OnClosed;
 				}
 
-				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+				if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 				{
 					if (!ReferenceAntennaItems.Contains(m_itemRefAntAuto))
 						ReferenceAntennaItems.Insert(0, m_itemRefAntAuto);
@@ -404,7 +405,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					// The Automatic entry has a null Value and maps back to an empty name. The
 					// other entries store the list item's ToString().
@@ -432,10 +433,10 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					EnumListItem item = (EnumListItem)m_dlgNetworkType.SelectedItem.Value;
-                    m_rtCorrectionSet.NetworkType = AppUtilities.GetRTKNetworkTypeEnumValue(item);
+                    m_rtCorrectionSet.NetworkType = GNSS.AppUtilities.GetRTKNetworkTypeEnumValue(item);
 					m_setNetworkType.Description = item.Name;
 				}
 			}
@@ -449,15 +450,15 @@ namespace ALRINOR.Zeno.SurveyEngines
 		{
 			try
 			{
-				if (result == DialogViewResult.Standard)
+				if (result == DialogViewResult.OK)
 				{
 					EnumListItem item = (EnumListItem)m_dlgDataFormat.SelectedItem.Value;
                     // Changing the format keeps the dependent settings valid. PlugAndPlay adds the
                     // Automatic choices. Any other format removes them and replaces Automatic
                     // values with concrete ones.
-                    m_rtCorrectionSet.DataFormat = AppUtilities.GetRTKDataFormatEnumValue(item);
-                    m_setDataFormat.Description = AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
-					if (m_rtCorrectionSet.DataFormat == RTKDataFormat.PlugAndPlay)
+                    m_rtCorrectionSet.DataFormat = GNSS.AppUtilities.GetRTKDataFormatEnumValue(item);
+                    m_setDataFormat.Description = GNSS.AppUtilities.GetRTKDataFormatListItem(m_rtCorrectionSet.DataFormat).Name;
+					if (m_rtCorrectionSet.DataFormat == RTKDataFormat.Any)
 					{
 						if (!NetworkTypeItems.Contains(m_itemNetTypeAuto))
 							NetworkTypeItems.Insert(0, m_itemNetTypeAuto);
@@ -470,12 +471,12 @@ namespace ALRINOR.Zeno.SurveyEngines
 						if (NetworkTypeItems.Contains(m_itemNetTypeAuto))
 							NetworkTypeItems.Remove(m_itemNetTypeAuto);
 
-						if (m_rtCorrectionSet.NetworkType == RTKNetworkType.Automatic)
+						if (m_rtCorrectionSet.NetworkType == RTKNetworkType.Auto)
 						{
 							// Automatic is invalid outside PlugAndPlay, so the type falls back to
 							// NTRIP.
-							m_rtCorrectionSet.NetworkType = RTKNetworkType.NTRIP;
-							m_setNetworkType.Description = AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
+							m_rtCorrectionSet.NetworkType = RTKNetworkType.SingleBase;
+							m_setNetworkType.Description = GNSS.AppUtilities.GetRTKNetworkTypeListItem(m_rtCorrectionSet.NetworkType).Name;
 						}
 
 						if (ReferenceAntennaItems.Contains(m_itemRefAntAuto))
@@ -541,7 +542,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_bShowStatusPage = false;
                 // Ignore is taken as a failed connection. The user is asked whether to save
                 // anyway, and the page stays open until the answer arrives.
-                if (result == DialogViewResult.Ignore)
+                if (result == DialogViewResult.Cancel)
                 {
                     ConfirmationDialogViewModel vmDlg = new ConfirmationDialogViewModel();
                     vmDlg.Title = Strings.SaveProfile;
@@ -565,7 +566,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                if (result == DialogViewResult.Yes)
+                if (result == DialogViewResult.OK)
                 {
                     this.Deactivate(PageNavigationType.Finish);
                     m_wizDlg.Finish.Execute();
