@@ -318,7 +318,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 				// the tool must be run again afterwards.
 				if (SystemInfo.IsLocationEnabled() == false)
 				{
-					AppUtilities.AskUserToSwichOnGPS(((View)this.m_app.ActiveView).Context);
+					ZenoMobile.AppUtilities.AskUserToSwichOnGPS(((View)this.m_app.ActiveView).Context);
 					return;
 				}
 
