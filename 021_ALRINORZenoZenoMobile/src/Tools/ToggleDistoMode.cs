@@ -515,7 +515,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                             var smb = (IImageSymbol)m_referenceStation.Symbol;
                             smb.Image = m_ViewModel.ReferenceStationImage;
                             // The symbol is reassigned so the graphic picks up the changed image.
-                            m_referenceStation.Symbol = smb;
+                            m_referenceStation.Symbol = (ISymbol)smb;
                         }
                         break;
                     case "IsReferenceStationOrientated":
