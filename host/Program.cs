@@ -46,6 +46,8 @@ static class Program
 		new Thread(() =>
 		{
 			while (Console.In.Read() >= 0) { }
+			// What is already posted runs first, so a closed input still shows the start.
+			new Instrumentation().WaitForIdleSync();
 			Looper.MainLooper.Quit();
 		}) { IsBackground = true }.Start();
 		Looper.Loop();
