@@ -903,17 +903,6 @@ namespace ALRINOR.Zeno.ZenoMobile
     }
 
     /// <summary>
-    /// Carries geographic coordinates forward into metres: the angles in radians times an earth
-    /// radius of 6378 km, as ZenoMobileApp measures a geographic extent.
-    /// </summary>
-    public static void Forward(this IGeographicCoordinateSystem geoSys, double x, double y, out double dX, out double dY)
-    {
-      IScalarReference radians = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitRadians);
-      dX = (6378 * 1000) * geoSys.XYUnit.Convert(x, radians);
-      dY = (6378 * 1000) * geoSys.XYUnit.Convert(y, radians);
-    }
-
-    /// <summary>
     /// Converts to UI string.
     /// </summary>
     public static String ToUIString(this PositionUsageType type)
