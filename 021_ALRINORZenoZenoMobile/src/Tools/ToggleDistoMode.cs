@@ -193,12 +193,21 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             }
         }
         /// <summary>
-        /// Creates the view model on the first toggle, shows its reference station icon and
-        /// follows its changes.
+        /// Creates the view model on the first toggle, over the Disto survey system's engine and
+        /// a reference station with its map images, shows the station icon and follows its
+        /// changes.
         /// </summary>
         private void InitTool()
         {
-            m_ViewModel = new ToggleDistoModeViewModel();
+            var distoEngine = (ALRINOR.Zeno.Disto.ISurveyEngineDisto)((ISurveySystemContainer)m_app).GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid).Engine;
+            var referenceStation = new ToggleDistoModeController.ReferenceStation()
+            {
+                m_strGreenRefereneStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_green, "Icons/disto_s910_on_map_green.png"),
+                m_strRedGnssReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_red_hand, "Icons/disto_s910_on_map_red_hand.png"),
+                m_strRedReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_red, "Icons/disto_s910_on_map_red.png"),
+                m_strReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_green_handSized, "Icons/disto_s910_on_map_green_handSized.png")
+            };
+            m_ViewModel = new ToggleDistoModeViewModel(distoEngine, referenceStation);
             InitReferenceStationIcon();
             ListenToViewModelPropertyChangedEvents();
         }
