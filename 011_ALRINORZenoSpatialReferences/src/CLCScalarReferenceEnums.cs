@@ -32,6 +32,7 @@ namespace ALRINOR.Zeno.SpatialReferences
         alrinorUnitInternationalFeet = 103,
         alrinorUnitCentimeters = 104,
         alrinorUnitInches = 105,
+        alrinorScalarReferenceTypeUSSurveyYard = 106,
         alrinorUnitRadians = 501,
         alrinorUnitDegrees = 502,
         alrinorUnitGrads = 503,
