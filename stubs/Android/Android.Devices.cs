@@ -13,6 +13,12 @@ using Android.Runtime;
 
 namespace Android.Bluetooth
 {
+	/// <summary>Whether a read of a socket's stream would find data without waiting.</summary>
+	public static class StreamExtensions
+	{
+		public static bool IsDataAvailable(this Stream stream) { return stream.CanSeek && stream.Position < stream.Length; }
+	}
+
 	public enum Bond { None = 10, Bonding = 11, Bonded = 12 }
 
 	public enum ScanMode { None = 20, Connectable = 21, ConnectableDiscoverable = 23 }
