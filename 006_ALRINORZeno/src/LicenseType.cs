@@ -21,6 +21,9 @@ namespace ALRINOR.Zeno
         DEV,
         EURO,
         LEASING,
-        SUBSCRIPTION
+        SUBSCRIPTION,
+        lcInstalled,
+        lcFeatureExpirationDate,
+        lcExpirationDate
     }
 }
