@@ -72,10 +72,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     foreach (string file in m_lstImportedFiles)
                     {
                         string strLayerName = Path.GetFileNameWithoutExtension(file);
-                        ICadLayer cadLayer = m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName) as ICadLayer;
+                        ICadLayer cadLayer = cast<ICadLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
                         if (cadLayer != null)
                         {
-                            m_app.Map.RemoveLayer(cadLayer);
+                            m_app.Map.RemoveLayer(cast<ILayer>.obj(cadLayer));
                         }
                         File.Delete(file);
                     }
@@ -133,7 +133,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                if (message.Id == MvxNotificationMessage.MessageId.OnSpatialReferenceSelected)
+                if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                 {
                     // Unsubscribes at once so that a later notification cannot start a second
                     // import with the same selection.
@@ -146,7 +146,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         InvokeOnFilesSelectionCanceled();
                     }
-                    if (message.Id == MvxNotificationMessage.MessageId.OnSpatialReferenceSelected)
+                    if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                     {
                         m_spatialRefSelected = parameters[1] as ISpatialReference;
                         // A geographic system picked by the user is wrapped in a Mercator
@@ -206,8 +206,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                         currentLayer.Workspace = (ICadWorkspace)workspace;
                         // The layer takes the file name without extension; CleanUp finds layers
                         // again by this name, so the two must stay derived the same way.
-                        currentLayer.Name = Path.GetFileNameWithoutExtension(fName);
-                        map.AddLayer(currentLayer);
+                        ((ILayer)currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
+                        map.AddLayer(cast<ILayer>.obj(currentLayer));
                         // Called once per imported file, so the progress report of 100, the
                         // finished event and disposal of the subscription token run for every
                         // file, not only after the last one.

@@ -75,7 +75,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 						for (int iPoint = 0; iPoint < m_lstNodes.Count; iPoint++)
 						{
-							IPoint ptVertex = pts.Point[iPoint];
+							IPoint ptVertex = pts.get_Point(iPoint);
 							FeatureNode ftNode = m_lstNodes[iPoint];
 							// The first pass creates the graphic and adds it to the map. Later
 							// passes reuse that graphic, so it is added only once.
@@ -110,15 +110,15 @@ namespace ALRINOR.Zeno.ZenoMobile
 									ptNodeVertex.GetCoordinates(out xNodeVertex, out yNodeVertex, out zNodeVertex, out ptTypeVertex);
 
 
-                                    var alrinorSu = cast<IGeographicCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
+                                    var alrinorSu = cast<IProjectedCoordinateSystem>.obj(GetSpatialReferenceFromLayer());
                                     if (alrinorSu != null)
                                     {
                                         // Both corners are projected and subtracted to give the
                                         // moved distance in projected units. For example, if
                                         // projected X goes from 100.0 to 100.3, xEpsilon is 0.3,
                                         // and with a tolerance of 0.5 the graphic is not moved.
-                                        alrinorSu.Forward(Math.Max(xVertexCurrent, xNodeVertex), Math.Max(yVertexCurrent, yNodeVertex), out xEpsilon, out yEpsilon);
-                                        alrinorSu.Forward(Math.Min(xVertexCurrent, xNodeVertex), Math.Min(yVertexCurrent, yNodeVertex), out var minX, out var minY);
+                                        Forward(alrinorSu, Math.Max(xVertexCurrent, xNodeVertex), Math.Max(yVertexCurrent, yNodeVertex), out xEpsilon, out yEpsilon);
+                                        Forward(alrinorSu, Math.Min(xVertexCurrent, xNodeVertex), Math.Min(yVertexCurrent, yNodeVertex), out var minX, out var minY);
                                         xEpsilon -= minX;
                                         yEpsilon -= minY;
                                     }
@@ -364,6 +364,19 @@ namespace ALRINOR.Zeno.ZenoMobile
 		/// and the finally block always clears the tracking state and resumes updates, even if an
 		/// error occurs.
 		/// </summary>
+		/// <summary>
+		/// Projects a geographic position into the projected coordinate system.
+		/// </summary>
+		private static void Forward(IProjectedCoordinateSystem crdSys, double x, double y, out double xProjected, out double yProjected)
+		{
+			IPoint pt = new PointClass();
+			pt.SpatialReference = (ISpatialReference)crdSys.GeographicCoordinateSystem;
+			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, x, y);
+			pt.Project(alrinorPointType.alrinorPointTypeProjected, (ISpatialReference)crdSys);
+			xProjected = pt.X;
+			yProjected = pt.Y;
+		}
+
 		public async void OnTrackingStopped()
 		{
 			try
@@ -383,7 +396,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 bAddPosition = true;
 
-                                IPoint ptTracked = (IPoint)m_gObjTracked.Shape;
+                                IPoint ptTracked = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
                                 if (m_ftManager.ActiveNode != null)
                                 {
                                     double xTracked = ptTracked.X;
@@ -401,7 +414,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         if (pts != null && pts.NumPoints != 0)
                                         {
                                             int iNextPointIndex = item.ActiveIndex;
-                                            IPoint nextPoint = pts.Point[iNextPointIndex];
+                                            IPoint nextPoint = pts.get_Point(iNextPointIndex);
                                             if (xTracked == nextPoint.X && yTracked == nextPoint.Y)
                                             {
                                                 bAddPosition = false;
@@ -428,7 +441,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                                         iNextPointIndex = 0;
                                                     }
                                                 }
-                                                nextPoint = pts.Point[iNextPointIndex];
+                                                nextPoint = pts.get_Point(iNextPointIndex);
                                                 if (xTracked == nextPoint.X && yTracked == nextPoint.Y)
                                                 {
                                                     bAddPosition = false;
@@ -472,7 +485,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// With no node selected, the drop point becomes the new active position.
 						if (this.SelectedNode == null)
 						{
-							ActivatePosition((IPoint)m_gObjTracked.Shape);
+							ActivatePosition((IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape, false);
 						}
 						else if(this.SelectedNode == m_SelectedNodeBeforeMove)
 						{
@@ -482,7 +495,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						{
 							this.SelectedNode.ClearSelection();
 							
-							IPoint ptNew = (IPoint)m_gObjTracked.Shape;
+							IPoint ptNew = (IPoint)cast<ISimpleGraphicObject>.obj(m_gObjTracked).Shape;
 							if (this.SelectedNode != null)
 							{
 								this.SelectedNode.RemovePin();
@@ -566,7 +579,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                         case alrinorGeometryType.alrinorGeometryPolygon:
                                         case alrinorGeometryType.alrinorGeometryPolyline:
                                             IPointCollection pointCollection = (IPointCollection)shape;
-                                            IPoint vertex = pointCollection.Point[index];
+                                            IPoint vertex = pointCollection.get_Point(index);
                                             if (m_bObjMoved)
                                             {
                                                 vertex.SetCoordinates(vertex.Type, x, y, z);

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using Android.Graphics;
 using Android.Widget;
+using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
@@ -161,7 +162,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 // The Disto survey system is selected on every toggle, before the view model is
                 // switched.
                 m_appZeno.SurveySystem =
-                    m_app.GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid);
+                    ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid);
 
                 if (this.m_ViewModel == null)
                 {
@@ -191,6 +192,26 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 this.m_ViewModel = null;
             }
         }
+        /// <summary>
+        /// Creates the view model on the first toggle, over the Disto survey system's engine and
+        /// a reference station with its map images, shows the station icon and follows its
+        /// changes.
+        /// </summary>
+        private void InitTool()
+        {
+            var distoEngine = (ALRINOR.Zeno.Disto.ISurveyEngineDisto)((ISurveySystemContainer)m_app).GetSurveySystemByClsid(ALRINOR.Zeno.Disto.DistoSurveySystem.Clsid).Engine;
+            var referenceStation = new ToggleDistoModeController.ReferenceStation()
+            {
+                m_strGreenRefereneStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_green, "Icons/disto_s910_on_map_green.png"),
+                m_strRedGnssReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_red_hand, "Icons/disto_s910_on_map_red_hand.png"),
+                m_strRedReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_red, "Icons/disto_s910_on_map_red.png"),
+                m_strReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_green_handSized, "Icons/disto_s910_on_map_green_handSized.png")
+            };
+            m_ViewModel = new ToggleDistoModeViewModel(distoEngine, referenceStation);
+            InitReferenceStationIcon();
+            ListenToViewModelPropertyChangedEvents();
+        }
+
         private void InitReferenceStationIcon()
         {
             // The station graphic is created once and reused across toggles.
@@ -264,7 +285,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
             // m_project must be non-null.
             m_appZeno.SurveySystem = null;
 
-            var gnss = m_app.GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
+            var gnss = ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
             if (gnss != null)
             {
                 gnss.OnPointMeasured -= GnssPointMeasured;
@@ -281,7 +302,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
         {
             m_ViewModel.Enable();
             m_appZeno.Map.OnLongPress += OnMapLongPress;
-            var gnss = m_app.GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
+            var gnss = ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(GNSSSurveySystem.Clsid) as IGNSSSurveySystemEvents;
             if (gnss != null)
             {
                 gnss.OnPointMeasured += GnssPointMeasured;
@@ -503,7 +524,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                             var smb = (IImageSymbol)m_referenceStation.Symbol;
                             smb.Image = m_ViewModel.ReferenceStationImage;
                             // The symbol is reassigned so the graphic picks up the changed image.
-                            m_referenceStation.Symbol = smb;
+                            m_referenceStation.Symbol = (ISymbol)smb;
                         }
                         break;
                     case "IsReferenceStationOrientated":
