@@ -13,6 +13,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
+using AppResource = ALRINOR.Zeno.AppCore.Resource;
 using Notification = ALRINOR.Zeno.Framework.Notification;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
 
@@ -151,6 +152,11 @@ namespace ZenoMobile.Tests
 
 		// ---- views and their layouts
 
+		sealed class TopActivity : MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity
+		{
+			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+		}
+
 		sealed class RecordingHost : IFragmentHost
 		{
 			public readonly List<MvxViewModelRequest> Requests = new List<MvxViewModelRequest>();
@@ -168,6 +174,35 @@ namespace ZenoMobile.Tests
 			var request = Assert.Single(host.Requests);
 			Assert.Equal(typeof(LicenseListViewModel), request.ViewModelType);
 			Assert.Equal("ZenoMobile", request.ParameterValues["ProductType"]);
+		}
+
+		[Fact]
+		public void DialogViewModelOpensInItsDialogFragmentOverTheTopActivity()
+		{
+			var top = new TopActivity();
+			Mvx.RegisterSingleton<MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity>(top);
+			if (!Mvx.CanResolve<MvvmCross.Core.Views.IMvxViewsContainer>())
+				Mvx.RegisterSingleton<MvvmCross.Core.Views.IMvxViewsContainer>(new MvvmCross.Core.Views.MvxViewsContainer());
+			Mvx.Resolve<MvvmCross.Core.Views.IMvxViewsContainer>().Add(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+			var viewModel = new SelectionListDialogViewModel();
+			viewModel.ShowDialogViewModel(viewModel);
+			var dialog = (SelectionListDialogView)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView));
+			Assert.Same(viewModel, dialog.ViewModel);
+		}
+
+		[Fact]
+		public void LayoutsHoldTheViewsTheirCodeLooksUp()
+		{
+			var inflater = Android.Views.LayoutInflater.From(Android.App.Application.Context);
+			foreach (var field in typeof(AppResource.Layout).GetFields().Where(f => File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "layout", f.Name + ".xml"))))
+				Assert.NotNull(inflater.Inflate((int)field.GetValue(null), null));
+			var tip = inflater.Inflate(AppResource.Layout.fragment_tooltip, null);
+			Assert.IsType<Android.Widget.TextView>(tip.FindViewById(AppResource.Id.txtToolTipText));
+			Assert.IsType<Android.Widget.ImageView>(tip.FindViewById(AppResource.Id.imgToolTipCloseCross));
+			var decimalEdit = inflater.Inflate(AppResource.Layout.validatable_edittext_decimal, null);
+			Assert.IsType<EditTextDecimal>(decimalEdit.FindViewById(AppResource.Id.textToValidate));
+			Assert.IsType<MvvmCross.Binding.Droid.Views.MvxListView>(inflater.Inflate(AppResource.Layout.datalist_view, null).FindViewById(AppResource.Id.lvDataSources));
+			Assert.IsType<Android.Webkit.WebView>(inflater.Inflate(AppResource.Layout.web_browser_view, null).FindViewById(AppResource.Id.webbrowser));
 		}
 
 		// ---- project archives
