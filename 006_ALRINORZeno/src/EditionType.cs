@@ -12,5 +12,8 @@ namespace ALRINOR.Zeno
         Unknown         = 0,
         Standard        = 1,
         Professional    = 2,
+        Commercial      = 3,
+        F1              = 4,
+        Gps             = 5,
     }
 }
