@@ -6,6 +6,7 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SurveyComputations;
+using ALRINOR.SystemUtilities;
 using log4net;
 using MvvmCross.Core.ViewModels;
 
@@ -24,14 +25,31 @@ namespace ALRINOR.Zeno.SurveyEngines
 		private readonly ToggleDistoModeController m_controller;
 		private readonly ToggleDistoModeController.ReferenceStation m_referenceStation;
 		private readonly ISurveyEngineDisto m_distoEngine;
+		private const uint c_unIconColor = 0xFF000000;
+		private const uint c_unGreen = 0xFF00A000;
+		private const uint c_unRed = 0xFFE00000;
+		private const uint c_unOrange = 0xFFFF8000;
+		private const uint c_unTransparent = 0xFFFFFF;
+
 		private bool m_bIsActive;
 		private SensorAccuracy m_eLastAccuracy = SensorAccuracy.Unknown;
 
-		public ToggleDistoModeViewModel(ISurveyEngineDisto distoEngine, ToggleDistoModeController.ReferenceStation referenceStation)
+		/// <summary>
+		/// Works with the app's Disto engine; the station's images are the reference station icon
+		/// and its green and red variants.
+		/// </summary>
+		public ToggleDistoModeViewModel()
 		{
-			m_distoEngine = distoEngine;
-			m_referenceStation = referenceStation;
-			m_controller = new ToggleDistoModeController(distoEngine, referenceStation);
+			int nIcon = ALRINOR.Zeno.ZenoMobile.Resource.Drawable.RefStation;
+			m_distoEngine = SurveyEngineDisto.GetInstance();
+			m_referenceStation = new ToggleDistoModeController.ReferenceStation()
+			{
+				m_strReferenceStationImage = SysUtil.GetImageFile(nIcon, @"Icons/RefStation.png"),
+				m_strGreenRefereneStationImage = SysUtil.GetImageFile(nIcon, @"Icons/RefStationGreen.png", c_unIconColor, c_unGreen, c_unTransparent),
+				m_strRedReferenceStationImage = SysUtil.GetImageFile(nIcon, @"Icons/RefStationRed.png", c_unIconColor, c_unRed, c_unTransparent),
+				m_strRedGnssReferenceStationImage = SysUtil.GetImageFile(nIcon, @"Icons/RefStationRedGnss.png", c_unIconColor, c_unOrange, c_unTransparent)
+			};
+			m_controller = new ToggleDistoModeController(m_distoEngine, m_referenceStation);
 			m_controller.OnSearchCompleted += Controller_OnSearchCompleted;
 		}
 
