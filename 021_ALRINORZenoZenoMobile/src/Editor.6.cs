@@ -105,7 +105,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     throw new Exception(string.Format(AppCore.Strings.LicenseNotValidMsg, AppCore.AppUtilities.ToUiString(ZenoApp.GetInstance().Product)));
                 }
-                else if (m_licInfo.License != LicenseType.PerpetualFull && m_licInfo.IsExpired())
+                else if (m_licInfo.License != LicenseType.Unlimited && m_licInfo.IsExpired())
                 {
                     throw new Exception(string.Format(AppCore.Strings.LicensedExpiredMsg, AppCore.AppUtilities.ToUiString(ZenoApp.GetInstance().Product)));
                 }
