@@ -15,6 +15,8 @@ namespace ALRINOR.Zeno.SpatialReferences
         alrinorPointTypeGeographic = 4,
         alrinorPointTypeCartesian = 8,
         alrinorPointTypeProjected = 16,
+        alrinorPointTypeControl = 32,
+        alrinorPointTypeConstruction = 64,
         /// <summary>
         /// The composites are exact ORs, for example CartesianEllipsoidal = 8 | 2 = 10 and
         /// ProjectedOrthometric = 16 | 1 = 17.
