@@ -46,11 +46,19 @@ static class Program
 		new Thread(() =>
 		{
 			while (Console.In.Read() >= 0) { }
-			// What is already posted runs first, so a closed input still shows the start.
-			new Instrumentation().WaitForIdleSync();
+			// What is already posted, and what that posts in turn, runs first, so a closed input
+			// still shows the start.
+			var instrumentation = new Instrumentation();
+			for (int i = 0; i < 3; i++)
+			{
+				instrumentation.WaitForIdleSync();
+				Thread.Sleep(500);
+			}
 			Looper.MainLooper.Quit();
 		}) { IsBackground = true }.Start();
 		Looper.Loop();
+		// The app's own threads (location service, device connections) do not end with the loop.
+		System.Environment.Exit(0);
 		return 0;
 	}
 
@@ -60,7 +68,7 @@ static class Program
 		public void OnActivityCreated(Activity activity, Bundle savedInstanceState) { }
 		public void OnActivityStarted(Activity activity)
 		{
-			object vm = activity.GetType().GetProperty("ViewModel")?.GetValue(activity);
+			object vm = (activity as MvvmCross.Core.Views.IMvxView)?.ViewModel;
 			Console.WriteLine("activity: " + activity.GetType().FullName + (vm != null ? "  view model: " + vm.GetType().FullName : ""));
 		}
 		public void OnActivityResumed(Activity activity) { }

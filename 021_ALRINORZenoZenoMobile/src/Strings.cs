@@ -86,7 +86,7 @@ namespace ALRINOR.Zeno.ZenoMobile
     /// <summary>
     /// Defines an application-specific interface to control the current Map
     /// </summary>
-    interface IZenoMobileApp : IZenoMobileApplication
+    interface IZenoMobileApp : IZenoMobileApplication, IProjectManagement, IProjectManagementEvents, ISurveySystemContainer, IApplicationEvents, IZenoMobileApplicationEvents
     {
         /// <summary>
         /// Settable, so the current map activity can be replaced.
