@@ -15,5 +15,6 @@ namespace ALRINOR.Zeno
         Commercial      = 3,
         F1              = 4,
         Gps             = 5,
+        Lite            = 6,
     }
 }

@@ -26,6 +26,7 @@ namespace ALRINOR.Zeno
         SurveyPro,
         SurveyProGNSS,
         Rover,
-        kGNSS
+        kGNSS,
+        ZenoMobileApp
     }
 }

@@ -64,6 +64,15 @@ namespace ALRINOR.Zeno.Geometry
         }
 
         /// <summary>
+        /// Fills the given envelope with the bounds of the geometry.
+        /// </summary>
+        public void GetEnvelope(ref IEnvelope Envelope)
+        {
+            int res = IGeometry_GetEnvelope(m_ip, Envelope.m_ip);
+            if (res < 0) { throw new System.Runtime.InteropServices.COMException("Failed to call method.", res); }
+        }
+
+        /// <summary>
         /// SpatialRef is dereferenced without a null check, so it must not be null; DatumTrf may be
         /// null and is then passed as IntPtr.Zero.
         /// </summary>

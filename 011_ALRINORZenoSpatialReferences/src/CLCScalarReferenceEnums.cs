@@ -36,6 +36,7 @@ namespace ALRINOR.Zeno.SpatialReferences
         alrinorUnitRadians = 501,
         alrinorUnitDegrees = 502,
         alrinorUnitGrads = 503,
+        alrinorTemperatureMetric = 1001,
         alrinorUnitSquareMeters = 2001,
         alrinorUnitSquareFeet = 2002,
     }

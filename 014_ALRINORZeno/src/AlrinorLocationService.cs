@@ -806,7 +806,7 @@ namespace ALRINOR.Zeno
         private void InitializeNotificationControls()
         {
             // Initialize some UI elements
-            UpdatePositionType(GNSSSolutionType.None);
+            UpdatePositionType(GNSSSolutionType.Unknown);
             UpdatePositionAccuracy(Double.NaN);
             UpdateSatellites();
 
@@ -1063,9 +1063,9 @@ namespace ALRINOR.Zeno
                         strNumTracked_SatSysText = "- ";
 
                         // Get total num of sats
-                        if (m_arrNumSats[(int)GNSSConstellationType.Any] > 0)
+                        if (m_arrNumSats[((int)GNSSSystem.All - 1)] > 0)
                         {
-                            strNumTracked_TotalText = String.Format("{0,2}", m_arrNumSats[(int)GNSSConstellationType.Any]);
+                            strNumTracked_TotalText = String.Format("{0,2}", m_arrNumSats[((int)GNSSSystem.All - 1)]);
                         }
 
                         // Get num of sats for active system
@@ -1220,7 +1220,7 @@ namespace ALRINOR.Zeno
 
                     switch (eSolType)
                     {
-                        case GNSSSolutionType.None:
+                        case GNSSSolutionType.Unknown:
                             if (m_SurveyDevice != null && m_SurveyDevice.IsConnected())
                             {
                                 nResId = Resource.Drawable.gnss_solution_type_nopos_black;
@@ -1231,7 +1231,7 @@ namespace ALRINOR.Zeno
                             nResId = Resource.Drawable.gnss_solution_type_navigated_black;
                             m_ServiceNotification.Icon = Resource.Drawable.gnss_solution_type_navigated_s;
                             break;
-                        case GNSSSolutionType.Navigated:
+                        case GNSSSolutionType.RealTimeCode:
                             nResId = Resource.Drawable.gnss_solution_type_code_black;
                             m_ServiceNotification.Icon = Resource.Drawable.gnss_solution_type_code_s;
                             break;
@@ -1252,7 +1252,7 @@ namespace ALRINOR.Zeno
 
                     if (GNSSMeasurementEngine.ProfileManager.CurrentProfile.Device.IsConnected())
                     {
-                        if (eSolType == GNSSSolutionType.None || eSolType == GNSSSolutionType.Navigated)
+                        if (eSolType == GNSSSolutionType.Unknown || eSolType == GNSSSolutionType.Navigated)
                         {
                             UpdateRTKConnectionState(50);
                         }
@@ -1396,7 +1396,7 @@ namespace ALRINOR.Zeno
 
                 if (m_bStartedInForeground)
                 {
-                    m_arrNumSats = new int[(int)GNSSConstellationType.Any + 1];
+                    m_arrNumSats = new int[(int)GNSSSystem.All];
                     m_nIndexOfSatSysToDisplay = 0;
                     m_lstSupportedSatelliteSystems = new List<GNSSSystem>();
                     IGNSSSatelliteInfoSystem satInfoSystem = m_SurveyDevice as IGNSSSatelliteInfoSystem;
@@ -1404,34 +1404,34 @@ namespace ALRINOR.Zeno
                     if ((sys & GNSSSystemFlag.GPS) == GNSSSystemFlag.GPS)
                     {
                         m_lstSupportedSatelliteSystems.Add(GNSSSystem.GPS);
-                        m_arrNumSats[(int)GNSSConstellationType.GPS] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.GPS);
+                        m_arrNumSats[(int)GNSSSystem.GPS - 1] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.GPS);
                     }
 
-                    if ((sys & GNSSSystemFlag.GLONASS) == GNSSSystemFlag.GLONASS)
+                    if ((sys & GNSSSystemFlag.Glonass) == GNSSSystemFlag.Glonass)
                     {
-                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.GLONASS);
-                        m_arrNumSats[(int)GNSSConstellationType.GLONASS] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.GLONASS);
+                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.Glonass);
+                        m_arrNumSats[(int)GNSSSystem.Glonass - 1] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.Glonass);
                     }
 
-                    if ((sys & GNSSSystemFlag.GALILEO) == GNSSSystemFlag.GALILEO)
+                    if ((sys & GNSSSystemFlag.Galileo) == GNSSSystemFlag.Galileo)
                     {
-                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.GALILEO);
-                        m_arrNumSats[(int)GNSSConstellationType.Galileo] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.GALILEO);
+                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.Galileo);
+                        m_arrNumSats[(int)GNSSSystem.Galileo - 1] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.Galileo);
                     }
 
-                    if ((sys & GNSSSystemFlag.BEIDOU) == GNSSSystemFlag.BEIDOU)
+                    if ((sys & GNSSSystemFlag.BeiDou) == GNSSSystemFlag.BeiDou)
                     {
-                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.BEIDOU);
-                        m_arrNumSats[(int)GNSSConstellationType.Beidou] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.BEIDOU);
+                        m_lstSupportedSatelliteSystems.Add(GNSSSystem.BeiDou);
+                        m_arrNumSats[(int)GNSSSystem.BeiDou - 1] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.BeiDou);
                     }
 
                     // Add the SBAS entry at the end of the list since we don't show it
-                    m_lstSupportedSatelliteSystems.Add(GNSSSystem.WAAS);
-                    m_arrNumSats[(int)GNSSConstellationType.SBAS] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.WAAS);
+                    m_lstSupportedSatelliteSystems.Add(GNSSSystem.SBAS);
+                    m_arrNumSats[(int)GNSSSystem.SBAS - 1] = satInfoSystem.QueryNumTrackedSatellites(GNSSSystem.SBAS);
 
                     for (int i = 0; i < m_arrNumSats.Length - 1; i++)
                     {
-                        m_arrNumSats[(int)GNSSConstellationType.Any] += m_arrNumSats[i];
+                        m_arrNumSats[((int)GNSSSystem.All - 1)] += m_arrNumSats[i];
                     }
 
                     m_ServiceNotificationTimer.Start();
@@ -1935,7 +1935,7 @@ namespace ALRINOR.Zeno
             {
                 if (m_bStartedInForeground)
                 {
-                    UpdatePositionType(GNSSSolutionType.None);
+                    UpdatePositionType(GNSSSolutionType.Unknown);
                     UpdatePositionAccuracy(Double.NaN);
                     UpdateSatellites();
 
@@ -2084,10 +2084,10 @@ namespace ALRINOR.Zeno
                 if (m_bStartedInForeground && (m_arrNumSats != null))
                 {
                     int sys = (int)System;
-                    if (sys > 0 && sys <= (int)GNSSConstellationType.Any)
+                    if (sys > 0 && sys <= ((int)GNSSSystem.All - 1))
                     {
                         m_arrNumSats[sys - 1] = nNumSatellites;
-                        m_arrNumSats[(int)GNSSConstellationType.Any] = m_arrNumSats.Take(m_arrNumSats.Length - 1).Where(x => x > 0).Sum();
+                        m_arrNumSats[((int)GNSSSystem.All - 1)] = m_arrNumSats.Take(m_arrNumSats.Length - 1).Where(x => x > 0).Sum();
                         UpdateSatellites();
                         UpdateNotificationView();
                     }

@@ -30,6 +30,23 @@ namespace ALRINOR.Zeno.UIControls
             return Slide(0.0f, 1.0f);
         }
 
+        /// <summary>
+        /// Fades in over fadeDuration, stays shown for showDuration, then fades out again.
+        /// </summary>
+        public static Animation ShowHideAnimation(long fadeDuration, long showDuration)
+        {
+            var fadeIn = new AlphaAnimation(0.0f, 1.0f);
+            fadeIn.Duration = fadeDuration;
+            var fadeOut = new AlphaAnimation(1.0f, 0.0f);
+            fadeOut.StartOffset = fadeDuration + showDuration;
+            fadeOut.Duration = fadeDuration;
+            var animation = new AnimationSet(false);
+            animation.AddAnimation(fadeIn);
+            animation.AddAnimation(fadeOut);
+            animation.FillAfter = true;
+            return animation;
+        }
+
         private static Animation Slide(float fromXDelta, float toXDelta)
         {
             // The deltas are fractions of the screen width, which the tab content fills.

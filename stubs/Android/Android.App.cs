@@ -465,6 +465,14 @@ namespace Android.App
 
 		public virtual void OnBackPressed() { Finish(); }
 
+		/// <summary>Sends the task to the background: the activity is paused and stopped, not finished.</summary>
+		public bool MoveTaskToBack(bool nonRoot)
+		{
+			Log.Info("ActivityManager", "MoveTaskToBack " + GetType().FullName);
+			Looper.PostToMainThread(() => { PerformPause(); PerformStop(); });
+			return true;
+		}
+
 		public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) { return keyCode == Keycode.Back; }
 
 		public virtual bool OnKeyUp([GeneratedEnum] Keycode keyCode, KeyEvent e)

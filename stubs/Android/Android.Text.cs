@@ -114,6 +114,7 @@ namespace Android.Views.Animations
 	{
 		public long Duration { get; set; }
 		public bool FillAfter { get; set; }
+		public long StartOffset { get; set; }
 		public int RepeatCount { get; set; }
 		public IInterpolator Interpolator { get; set; }
 
@@ -160,6 +161,14 @@ namespace Android.Views.Animations
 	public class AlphaAnimation : Animation
 	{
 		public AlphaAnimation(float fromAlpha, float toAlpha) { }
+	}
+
+	public class AnimationSet : Animation
+	{
+		readonly List<Animation> animations = new List<Animation>();
+		public AnimationSet(bool shareInterpolator) { }
+		public void AddAnimation(Animation a) { animations.Add(a); }
+		public IList<Animation> Animations { get { return animations; } }
 	}
 
 	public class TranslateAnimation : Animation

@@ -644,6 +644,7 @@ namespace Android.Views
 		}
 
 		public bool RequestFocus(FocusSearchDirection direction) { return RequestFocus(); }
+		public bool RequestFocusFromTouch() { return RequestFocus(); }
 
 		public void ClearFocus()
 		{

@@ -196,6 +196,7 @@ namespace Java.Lang
 		public StringBuffer(string value) { sb = new global::System.Text.StringBuilder(value); }
 		public StringBuffer Append(string s) { sb.Append(s); return this; }
 		public override string ToString() { return sb.ToString(); }
+		public static implicit operator string(StringBuffer b) { return b?.ToString(); }
 	}
 
 	public sealed class Boolean : Object

@@ -8,7 +8,7 @@ namespace ALRINOR.Zeno.Framework
 {
     /// <summary>
     /// A list screen with an add item in its action bar: the item shows AddButtonToolTip and runs MenuItemClickCommand.
-    /// Without a command the item is left out.
+    /// Without a command a press on the item goes to OnOptionsItemSelected.
     /// </summary>
     public class MvxAddableListActivityEx : ZenoActivity
     {
@@ -27,17 +27,19 @@ namespace ALRINOR.Zeno.Framework
         /// </summary>
         public Func<IMenuItem, bool> MenuItemClickCommand { get; set; }
 
+        /// <summary>
+        /// The add item, once the options menu is created
+        /// </summary>
+        public IMenuItem MenuItem { get; private set; }
+
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             bool bResult = base.OnCreateOptionsMenu(menu);
             try
             {
-                if (MenuItemClickCommand != null)
-                {
-                    IMenuItem item = menu.Add(0, 1, 1, AddButtonToolTip);
-                    item.SetIcon(Resource.Drawable.action_add_dark).SetOnMenuItemClickListener(new MenuItemOnMenuItemClickListener(menuItem =>
-                        MenuItemClickCommand != null && MenuItemClickCommand(menuItem))).SetShowAsAction(ShowAsAction.Always);
-                }
+                MenuItem = menu.Add(0, 1, 1, AddButtonToolTip);
+                MenuItem.SetIcon(Resource.Drawable.action_add_dark).SetOnMenuItemClickListener(new MenuItemOnMenuItemClickListener(menuItem =>
+                    MenuItemClickCommand != null && MenuItemClickCommand(menuItem))).SetShowAsAction(ShowAsAction.Always);
             }
             catch (Exception ex)
             {

@@ -296,7 +296,7 @@ namespace ALRINOR.Zeno.GNSS
                 m_rtProfile.Device.DeviceConnection = btConnection;
                 // Subscribers to the messenger receive the chosen BluetoothDevice as the message
                 // parameters.
-                MvxNotificationMessage msgForward = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.OnNewValueRealtimeBT);
+                MvxNotificationMessage msgForward = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.BluetoothDeviceSelected);
                 msgForward.Parameters = btConnection.Device;
                 m_messenger.Publish<MvxNotificationMessage>(msgForward);
             }

@@ -642,7 +642,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                         //SEND MESSAGE THAT TH EPROFILE HAS BEEN SAVED, SO WE CAN UPDATE PAGES I.E. RTK_DEVICE_PROPERTIES_PAGE
                         var messenger = Mvx.Resolve<IMvxMessenger>();
-                        messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.RTKProfileSaved));
+                        messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.RealtimeProfilesCountChanged));
 
                         // Reached only on the second Finish pass, after the tracker dialog has
                         // closed. Saves first, then makes the profile current, then publishes, so

@@ -166,7 +166,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     profileManager.CurrentProfile = Profile;
                     // Listeners learn of the new current profile only after the manager has been
                     // updated.
-                    Mvx.Resolve<IMvxMessenger>().Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.ProfileChanged));
+                    Mvx.Resolve<IMvxMessenger>().Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.RealtimeProfilesCountChanged));
 
                     return base.Close(this);
                 }
