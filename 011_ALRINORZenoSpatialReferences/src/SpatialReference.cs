@@ -90,6 +90,45 @@ namespace ALRINOR.Zeno.SpatialReferences
 		}
 
         #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Projects the points in arrInXYZ from this spatial reference into SpatialRef; DatumTrf may be null.
+        /// </summary>
+        public void Project(alrinorPointType InPtsType, alrinorPointType OutPtsType, ISpatialReference SpatialRef, IDatumTransformation DatumTrf, double[] arrInXYZ, double[] arrOutXYZ)
+        {
+            int ____hr = 0;
+            IntPtr ____pInArray = IntPtr.Zero;
+            IntPtr ____pOutArray = IntPtr.Zero;
+            try
+            {
+                ____pInArray = SafeArray.Marshal<double>(ref arrInXYZ);
+                ____pOutArray = SafeArray.Marshal<double>(ref arrOutXYZ);
+                ____hr = ISpatialReference_Project(m_ip, (int)InPtsType, (int)OutPtsType, SpatialRef.m_ip, (DatumTrf == null ? IntPtr.Zero : DatumTrf.m_ip), ____pInArray, ____pOutArray);
+                if (____hr >= 0)
+                {
+                    SafeArray.Marshal<double>(ref ____pOutArray, ref arrOutXYZ);
+                }
+            }
+            finally
+            {
+                if (____pInArray != IntPtr.Zero)
+                {
+                    SafeArray.Free(____pInArray);
+                }
+                if (____pOutArray != IntPtr.Zero)
+                {
+                    SafeArray.Free(____pOutArray);
+                }
+            }
+            if (____hr < 0)
+            {
+                throw new COMException("Method call failed", ____hr);
+            }
+        }
+
+        #endregion
 	}
     /// <summary>
     /// This interface provides access to several methods and properties to control (simple, projected, grid or compound) spatial reference.

@@ -180,7 +180,8 @@ namespace ALRINOR.Zeno.GNSS
 		Receiver_VeripostRTK = 215,
 		AlrinorReceiver_VeripostRTK9 = 216,
 		SF3050 = 217,
-		eRTK_42_1_INTICO_V3 = 218
+		eRTK_42_1_INTICO_V3 = 218,
+		kLEIAS115 = 219
 	}
 
 	/// <summary>

@@ -60,6 +60,7 @@ namespace ALRINOR.Zeno.GNSS
 		OEM615 = 138,
 		OEM615Internal = 139,
 		Rover = 140,
-		SR20 = 141
+		SR20 = 141,
+		kGNSSSensorViva = 142
 	}
 }

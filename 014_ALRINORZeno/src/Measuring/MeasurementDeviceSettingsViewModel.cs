@@ -15,6 +15,14 @@ namespace ALRINOR.Zeno.Measuring
 	/// </summary>
 	public class MeasurementDeviceSettingsViewModel : MvxViewModel
 	{
+		/// <summary>
+		/// Key names of parameters when calling ShowViewModel with a bundle
+		/// </summary>
+		public static class BundleParameters
+		{
+			public const string MeasurementSystem = "MeasurementSystem";
+		}
+
 		private IMeasurementSystem m_CurrentSystem;
 		private MeasurementValueDefinitionViewModel m_Detail;
 		private IReadingDefinition m_CurrentReading;
@@ -25,7 +33,7 @@ namespace ALRINOR.Zeno.Measuring
 			{
 				// Guid.Parse throws on a malformed id; SingleOrDefault gives null when no system
 				// matches.
-				var id = Guid.Parse(parameters.Data["MeasurementSystem"]);
+				var id = Guid.Parse(parameters.Data[BundleParameters.MeasurementSystem]);
 				m_CurrentSystem = MeasurementSystems.Instance.SupportedSystems.SingleOrDefault<IMeasurementSystem>(s => s.Id == id);
 
 				this.RaisePropertyChanged(() => Items);

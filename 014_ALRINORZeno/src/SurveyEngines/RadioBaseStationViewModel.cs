@@ -111,7 +111,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     switch (m_radioConnection.RealtimeCorrectionSettings.DataFormat)
                     {
                         // CMR formats accept IDs 0 to 31.
-                        case RTKDataFormat.CMRv2:
+                        case RTKDataFormat.CMR:
                         case RTKDataFormat.CMRPlus:
                         case RTKDataFormat.CMRv3:
                             maxID = 31;

@@ -53,6 +53,17 @@ namespace ALRINOR.Zeno.SurveyEngines
 			m_controller.OnSearchCompleted += Controller_OnSearchCompleted;
 		}
 
+		/// <summary>
+		/// Works with the given Disto engine and reference station images.
+		/// </summary>
+		public ToggleDistoModeViewModel(ISurveyEngineDisto distoEngine, ToggleDistoModeController.ReferenceStation referenceStation)
+		{
+			m_distoEngine = distoEngine;
+			m_referenceStation = referenceStation;
+			m_controller = new ToggleDistoModeController(m_distoEngine, m_referenceStation);
+			m_controller.OnSearchCompleted += Controller_OnSearchCompleted;
+		}
+
 		public bool IsActive
 		{
 			get { return m_bIsActive; }

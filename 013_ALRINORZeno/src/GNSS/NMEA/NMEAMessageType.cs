@@ -21,6 +21,11 @@ namespace ALRINOR.Zeno.GNSS.NMEA
         GST = 9,
         LLQ = 10,
 
-        ZDA = 11
+        ZDA = 11,
+        GAA = 12,
+        GAB = 13,
+        PTNL_AVR = 14,
+        GPGSOF = 15,
+        PMGNPOS = 16
     }
 }

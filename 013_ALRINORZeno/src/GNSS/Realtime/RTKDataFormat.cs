@@ -23,6 +23,12 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         CMRself,
         OMNISTAR,
         RtcmV2Sz,
-        RtcmV23
+        RtcmV23,
+        CMRv3,
+        RTCMv3_Message_1004,
+        RTCMv3_Message_1005,
+        RTCMv3_Message_1006,
+        RTCMv3_Message_1008,
+        RTCMv3_IntelliPos
     }
 }

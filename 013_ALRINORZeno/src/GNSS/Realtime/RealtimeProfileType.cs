@@ -6,6 +6,8 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         SBAS,
         Radio,
         DialUp,
-        Internet
+        Internet,
+        PPPUhf,
+        IBSS
     }
 }
