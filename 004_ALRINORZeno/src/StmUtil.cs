@@ -13,11 +13,14 @@ namespace ALRINOR.Zeno
     {
         public static void SaveObject(IStream stm, IPersistStream obj)
         {
-            Guid clsid;
-            obj.GetClassID(out clsid);
+            // A null object is saved as the null class id, which loads back as null.
+            Guid clsid = Guid.Empty;
+            if (obj != null)
+                obj.GetClassID(out clsid);
             uint ulWritten;
             stm.Write(clsid.ToByteArray(), 16, out ulWritten);
-            obj.Save(stm, true);
+            if (obj != null)
+                obj.Save(stm, true);
         }
 
         /// <summary>
@@ -30,6 +33,9 @@ namespace ALRINOR.Zeno
             uint ulRead;
             stm.Read(arrClsid, 16, out ulRead);
             var clsid = new Guid(arrClsid);
+            obj = null;
+            if (clsid == Guid.Empty)
+                return;
             var type = typeof(StmUtil).Assembly.GetTypes().FirstOrDefault(t => t.Name.EndsWith("Class") && typeof(ComObjectRoot).IsAssignableFrom(t) && t.GetCustomAttribute<GuidAttribute>() != null && new Guid(t.GetCustomAttribute<GuidAttribute>().Value) == clsid);
             if (type == null)
                 throw new COMException("Class not registered: " + clsid + " (" + dllName + ")", unchecked((int)0x80040154));

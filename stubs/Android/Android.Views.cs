@@ -865,6 +865,8 @@ namespace Android.Views
 		{
 			if (child.ParentView != null)
 				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+			if (child.LayoutParameters == null)
+				child.LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 			if (index < 0 || index > children.Count)
 				index = children.Count;
 			children.Insert(index, child);
@@ -1087,10 +1089,26 @@ namespace Android.Views
 				view.Visibility = ViewStates.Gone;
 			else if (visibility == "invisible")
 				view.Visibility = ViewStates.Invisible;
+			if (view.LayoutParameters == null)
+				view.LayoutParameters = new ViewGroup.LayoutParams(LayoutSize(attrs.GetAttributeValue(AndroidNs, "layout_width")), LayoutSize(attrs.GetAttributeValue(AndroidNs, "layout_height")));
 			var text = attrs.GetAttributeValue(AndroidNs, "text");
 			if (text != null && view is Android.Widget.TextView tv)
 				tv.Text = text.StartsWith("@string/") ? Context.Resources.GetString(ResourceNames.IdOf("String", text)) : text;
 			return view;
+		}
+
+		/// <summary>A layout_width/layout_height value in pixels: match_parent, wrap_content, or a size in dp, px or sp
+		/// (a resource reference or a missing value gives wrap_content).</summary>
+		static int LayoutSize(string value)
+		{
+			if (value == "match_parent" || value == "fill_parent")
+				return ViewGroup.LayoutParams.MatchParent;
+			var m = value == null ? null : System.Text.RegularExpressions.Regex.Match(value, @"^(-?[0-9.]+)(dp|dip|px|sp)$");
+			if (m == null || !m.Success)
+				return ViewGroup.LayoutParams.WrapContent;
+			float size = float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+			var unit = m.Groups[2].Value == "px" ? Android.Util.ComplexUnitType.Px : m.Groups[2].Value == "sp" ? Android.Util.ComplexUnitType.Sp : Android.Util.ComplexUnitType.Dip;
+			return (int)Android.Util.TypedValue.ApplyDimension(unit, size, Android.Content.Res.Resources.System.DisplayMetrics);
 		}
 
 		/// <summary>Creates the view a tag names: Android widgets by short name, others by class name
