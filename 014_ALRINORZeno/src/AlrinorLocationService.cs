@@ -1063,9 +1063,9 @@ namespace ALRINOR.Zeno
                         strNumTracked_SatSysText = "- ";
 
                         // Get total num of sats
-                        if (m_arrNumSats[((int)GNSSSystem.All - 1)] > 0)
+                        if (m_arrNumSats[(int)GNSSSystem.All - 1] > 0)
                         {
-                            strNumTracked_TotalText = String.Format("{0,2}", m_arrNumSats[((int)GNSSSystem.All - 1)]);
+                            strNumTracked_TotalText = String.Format("{0,2}", m_arrNumSats[(int)GNSSSystem.All - 1]);
                         }
 
                         // Get num of sats for active system
@@ -1431,7 +1431,7 @@ namespace ALRINOR.Zeno
 
                     for (int i = 0; i < m_arrNumSats.Length - 1; i++)
                     {
-                        m_arrNumSats[((int)GNSSSystem.All - 1)] += m_arrNumSats[i];
+                        m_arrNumSats[(int)GNSSSystem.All - 1] += m_arrNumSats[i];
                     }
 
                     m_ServiceNotificationTimer.Start();
@@ -2084,10 +2084,10 @@ namespace ALRINOR.Zeno
                 if (m_bStartedInForeground && (m_arrNumSats != null))
                 {
                     int sys = (int)System;
-                    if (sys > 0 && sys <= ((int)GNSSSystem.All - 1))
+                    if (sys > 0 && sys <= (int)GNSSSystem.All - 1)
                     {
                         m_arrNumSats[sys - 1] = nNumSatellites;
-                        m_arrNumSats[((int)GNSSSystem.All - 1)] = m_arrNumSats.Take(m_arrNumSats.Length - 1).Where(x => x > 0).Sum();
+                        m_arrNumSats[(int)GNSSSystem.All - 1] = m_arrNumSats.Take(m_arrNumSats.Length - 1).Where(x => x > 0).Sum();
                         UpdateSatellites();
                         UpdateNotificationView();
                     }
