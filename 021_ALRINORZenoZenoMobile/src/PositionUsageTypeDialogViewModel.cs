@@ -33,7 +33,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // constructor throws.
             m_UsageTypes = new ObservableCollection<TypeSelectionItem<PositionUsageType>>()
             {
-                new TypeSelectionItem<PositionUsageType>(PositionUsageType.None, AppUtilities.ToUIString(PositionUsageType.None)),
+                new TypeSelectionItem<PositionUsageType>(PositionUsageType.NewPosition, AppUtilities.ToUIString(PositionUsageType.NewPosition)),
                 new TypeSelectionItem<PositionUsageType>(PositionUsageType.ApplyStream, AppUtilities.ToUIString(PositionUsageType.ApplyStream)),
                 new TypeSelectionItem<PositionUsageType>(PositionUsageType.ApplyAmb, AppUtilities.ToUIString(PositionUsageType.ApplyAmb))
             };

@@ -53,8 +53,8 @@ namespace ZenoMobile.Tests
 			Assert.Null(manager.GetInfoFromKey("ZM-1234-5678-9ABC"));
 			Assert.Null(manager.QueryLicense(ProductType.ZenoMobile));
 			// MapActivity opens the licence overview when this is false
-			Assert.False(AppUtilities.IsProductValidLicensed(ProductType.Stakeout));
-			Assert.False(AppUtilities.IsProductValidLicensed(ProductType.ZenoMobile));
+			Assert.False(ALRINOR.Zeno.AppCore.AppUtilities.IsProductValidLicensed(ProductType.Stakeout));
+			Assert.False(ALRINOR.Zeno.AppCore.AppUtilities.IsProductValidLicensed(ProductType.ZenoMobile));
 		}
 
 		[Fact]

@@ -240,6 +240,15 @@ namespace ALRINOR.Zeno.GNSS
 			}
 			if (profiles.CurrentProfile == null)
 				profiles.CurrentProfile = profiles[0];
+			// The receiver of the last used driver, else the handheld's own, is the engine's device
+			// from the start; connecting it is the user's step.
+			if (m_gnssDevice == null)
+			{
+				Guid driverId = settings.Devices.GNSSSettings.LastUsedDriverID;
+				ISurveyDeviceDriver driver = SurveyDeviceDriverFactory.GetDriverByID(driverId != Guid.Empty ? driverId : AlrinorSurveyDeviceDriverIDs.GNSS.Zeno20);
+				if (driver != null)
+					Device = driver.CreateDevice() as IGNSSDevice;
+			}
 			RealtimeDataServerManager servers = RealtimeDataServerManager;
 
 			m_bEngineReady = true;
