@@ -1,11 +1,5 @@
-using System;
+using System.Diagnostics;
 using System.IO;
-using Android.App;
-using Android.Content;
-using Android.Runtime;
-using ALRINOR.Zeno;
-using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.ZenoMobile;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -15,24 +9,22 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void StartInstallsTheAssetsAndStopsAtTheLicenceOverview()
 		{
-			var app = new ZenoMobileApp(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-			try
+			// the start runs in its own process, as the host starts it, on an empty data folder
+			string data = Directory.CreateTempSubdirectory().FullName;
+			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
+			start.Environment["ZENO_DATA_ROOT"] = data;
+			using (Process host = Process.Start(start))
 			{
-				app.OnCreate();
-				app.StartActivity(new Intent(app, typeof(SplashActivity)).AddFlags(ActivityFlags.NewTask));
-				new Instrumentation().WaitForIdleSync();
+				host.StandardInput.Close();
+				string output = host.StandardOutput.ReadToEnd();
+				Assert.True(host.WaitForExit(60000));
 
 				// no licence is valid, so the map screen hands over to the licence overview
-				Assert.IsType<LicenseOverviewView>(Activity.CurrentActivity);
-				Assert.IsType<MapActivity>(Activity.RunningActivities[Activity.RunningActivities.Count - 2]);
-				Assert.True(Directory.Exists(Path.Combine(DataRoot.Path, "Alrinor Geosystems", "Zeno", "Coordinate Systems")));
+				int map = output.IndexOf("activity: ALRINOR.Zeno.ZenoMobile.MapActivity  view model: ALRINOR.Zeno.ZenoMobile.MapActivityViewModel");
+				int licence = output.IndexOf("activity: ALRINOR.Zeno.Framework.LicenseOverviewView  view model: ALRINOR.Zeno.Framework.LicenseOverviewViewModel");
+				Assert.True(map >= 0 && licence > map, output);
 			}
-			finally
-			{
-				// the location service shuts the GNSS engine down: the engine tests start it anew
-				app.StopService(new Intent(ZenoUtil.GetLocationServiceName()));
-				new Instrumentation().WaitForIdleSync();
-			}
+			Assert.True(Directory.Exists(Path.Combine(data, "Alrinor Geosystems", "Zeno", "Coordinate Systems")));
 		}
 	}
 }
