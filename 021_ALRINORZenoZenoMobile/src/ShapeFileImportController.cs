@@ -311,7 +311,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			try
 			{
-				if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
+				if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
 				{
 					// Unsubscribing first makes the handler act on a single confirmation only.
 					Mvx.Resolve<IMvxMessenger>().Unsubscribe<MvxNotificationMessage>(m_mvxSubToken);
@@ -321,7 +321,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					{
 						ISpatialReference cloSpatialReference = null;
 						// This repeats the outer Id check, so the branch always runs.
-						if (message.Id == MvxNotificationMessage.MessageId.ConfirmSeleceteSaveSpatialRef)
+						if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
 						{
 							cloSpatialReference = parameters[1] as ISpatialReference;
 							m_spatialRefSelected = cloSpatialReference;
