@@ -1,6 +1,5 @@
 namespace ALRINOR.Zeno.Localization {
     using System;
-    using System.Linq;
     using System.Reflection;
     
     
@@ -20,15 +19,13 @@ namespace ALRINOR.Zeno.Localization {
         }
         
         /// <summary>
-        ///   Returns the cached ResourceManager instance used by this class. The build names the
-        ///   embedded .resx after its folder, so the name ending in "Localization.Resources.Strings.Strings" is looked up.
+        ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    Assembly assembly = typeof(Strings).GetTypeInfo().Assembly;
-                    string name = assembly.GetManifestResourceNames().First(n => n.EndsWith("Localization.Resources.Strings.Strings.resources"));
-                    resourceMan = new global::System.Resources.ResourceManager(name.Substring(0, name.Length - ".resources".Length), assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ALRINOR.Zeno.Localization.Resources.Strings.Strings", typeof(Strings).GetTypeInfo().Assembly);
+                    resourceMan = temp;
                 }
                 return resourceMan;
             }
