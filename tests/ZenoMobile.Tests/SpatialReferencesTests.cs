@@ -4,6 +4,7 @@ using ALRINOR.Zeno;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyComputations;
+using ALRINOR.Zeno.Utilities;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -55,6 +56,20 @@ namespace ZenoMobile.Tests
 			((_IGeometry)pt).Project(wgs);
 			Assert.Equal(13.4, pt.X, 9);
 			Assert.Equal(52.5, pt.Y, 9);
+		}
+
+		[Fact]
+		public void ReceiverLongitudeLatitudeHeightProjectsAsAnArray()
+		{
+			// As the NovAtel device projects a GGA position: lon, lat, height in; x, y, z out.
+			double[] arrPointIn = { 13.4, 52.5, 100 };
+			double[] arrResult = new double[3];
+			CoordUtil.GetGeographicCoordinateSystemForWGS84().Project(alrinorPointType.alrinorPointTypeGeographicEllipsoidal,
+				alrinorPointType.alrinorPointTypeProjected | alrinorPointType.alrinorPointTypeEllipsoidalHeight,
+				Utm33N(), null, arrPointIn, arrResult);
+			Assert.Equal(391390.731, arrResult[0], 2);
+			Assert.Equal(5817855.241, arrResult[1], 2);
+			Assert.Equal(100.0, arrResult[2], 6);
 		}
 
 		[Fact]

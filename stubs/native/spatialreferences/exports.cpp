@@ -2,6 +2,8 @@
 // (unit) factories, and the accessors of units, ellipsoids, geoids and models, datums, projections,
 // coordinate systems, datum transformations and their enumerators.
 #include "sr.h"
+#include "spatial.h"
+#include <algorithm>
 #include <cmath>
 
 #define OBJ(T, o) \
@@ -521,6 +523,32 @@ EXPORT HRESULT ISpatialReference_get_Code(void* ip, int32_t* v) { OBJ(SpatialRef
 EXPORT HRESULT ISpatialReference_get_Datum(void* ip, void** v) { OBJ(SpatialRef, s); return OutObject(v, s->GetDatum()); }
 EXPORT HRESULT ISpatialReference_get_XYUnit(void* ip, void** v) { OBJ(SpatialRef, s); return OutObject(v, s->xyUnit); }
 EXPORT HRESULT ISpatialReference_get_ZUnit(void* ip, void** v) { OBJ(SpatialRef, s); return OutObject(v, s->zUnit); }
+
+// The one-dimensional SAFEARRAY the wrappers pass (004 SafeArray.cs): the header, then one bound.
+struct SafeArray1D
+{
+	uint16_t cDims, fFeatures;
+	uint32_t cbElements, cLocks;
+	void* pvData;
+	uint32_t cElements;
+	int32_t lLbound;
+};
+
+// Projects x,y,z triples from this spatial reference into sr (through trf, may be null) the way a
+// point's Project does; the output array holds at least as many values as the input.
+EXPORT HRESULT ISpatialReference_Project(void* ip, int inType, int outType, void* sr, void* trf, SafeArray1D* in, SafeArray1D* out)
+{
+	OBJ(SpatialRef, s);
+	if (!in || !out || in->cbElements != sizeof(double) || out->cbElements != sizeof(double) || out->cElements < in->cElements)
+		return E_INVALIDARG;
+	size_t n = in->cElements / 3;
+	std::vector<double> xyz((const double*)in->pvData, (const double*)in->pvData + 3 * n);
+	std::vector<int> types(n, inType);
+	HRESULT hr = Spatial().project(s, nullptr, As<Object>(sr), As<Object>(trf), outType, xyz.data(), types.data(), n);
+	if (hr == S_OK)
+		std::copy(xyz.begin(), xyz.end(), (double*)out->pvData);
+	return hr;
+}
 
 static HRESULT PutUnit(void* ip, void* unit, bool xy, int band)
 {
