@@ -12,9 +12,25 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 
-static class Program
+public static class Program
 {
 	static int Main()
+	{
+		return Run(true, () =>
+		{
+			while (Console.In.Read() >= 0) { }
+			// What is already posted, and what that posts in turn, runs first, so a closed input
+			// still shows the start.
+			Settle();
+			return 0;
+		});
+	}
+
+	/// <summary>
+	/// Starts the app on the main-thread loop and runs <paramref name="then"/> on a thread of its own;
+	/// when it returns, the loop ends and the process exits with its code.
+	/// </summary>
+	public static int Run(bool print, Func<int> then)
 	{
 		var log = Path.Combine(DataRoot.Path, "zenomobile.log");
 		Directory.CreateDirectory(DataRoot.Path);
@@ -23,8 +39,11 @@ static class Program
 		var file = new log4net.Appender.FileAppender { File = log, AppendToFile = true, Layout = layout };
 		file.ActivateOptions();
 		log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(Assembly.GetEntryAssembly()), file);
-		Console.WriteLine("data folder: " + DataRoot.Path);
-		Console.WriteLine("log: " + log);
+		if (print)
+		{
+			Console.WriteLine("data folder: " + DataRoot.Path);
+			Console.WriteLine("log: " + log);
+		}
 
 		Assembly app = Assembly.Load("ZenoMobile");
 		Type appType = app.GetTypes().Single(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
@@ -33,8 +52,11 @@ static class Program
 		Looper.PrepareMainLooper();
 		var application = (Application)Activator.CreateInstance(appType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
 			null, new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);
-		application.RegisterActivityLifecycleCallbacks(new Printer());
-		Console.WriteLine("application: " + appType.FullName);
+		if (print)
+		{
+			application.RegisterActivityLifecycleCallbacks(new Printer());
+			Console.WriteLine("application: " + appType.FullName);
+		}
 		application.OnCreate();
 
 		new Handler(Looper.MainLooper).Post(() =>
@@ -43,23 +65,27 @@ static class Program
 			intent.AddFlags(ActivityFlags.NewTask);
 			application.StartActivity(intent);
 		});
+		int exit = 1;
 		new Thread(() =>
 		{
-			while (Console.In.Read() >= 0) { }
-			// What is already posted, and what that posts in turn, runs first, so a closed input
-			// still shows the start.
-			var instrumentation = new Instrumentation();
-			for (int i = 0; i < 3; i++)
-			{
-				instrumentation.WaitForIdleSync();
-				Thread.Sleep(500);
-			}
+			exit = then();
 			Looper.MainLooper.Quit();
 		}) { IsBackground = true }.Start();
 		Looper.Loop();
 		// The app's own threads (location service, device connections) do not end with the loop.
-		System.Environment.Exit(0);
-		return 0;
+		System.Environment.Exit(exit);
+		return exit;
+	}
+
+	/// <summary>Waits until the main loop has run what is posted, and what that posts in turn.</summary>
+	public static void Settle()
+	{
+		var instrumentation = new Instrumentation();
+		for (int i = 0; i < 3; i++)
+		{
+			instrumentation.WaitForIdleSync();
+			Thread.Sleep(500);
+		}
 	}
 
 	/// <summary>Prints each activity, and its view model, as it opens.</summary>
