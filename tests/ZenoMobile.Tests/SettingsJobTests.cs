@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
+using MvvmCross.Platform.Droid.Platform;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+using Notification = ALRINOR.Zeno.Framework.Notification;
+using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>
+	/// Settings dialogs (position quality, units), the licence screens behind the closed gate and the
+	/// notifications list, each through its own view model as the settings screen opens it.
+	/// </summary>
+	public class SettingsJobTests
+	{
+		static SettingsJobTests()
+		{
+			lock (typeof(Mvx))
+			{
+				if (MvxSingleton<IMvxMainThreadDispatcher>.Instance == null)
+					new MvxAndroidViewDispatcher(new MvxAndroidViewPresenterEx());
+				if (!Mvx.CanResolve<IMvxViewModelLoader>())
+					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+				if (!Mvx.CanResolve<IMvxMessenger>())
+					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
+				if (!Mvx.CanResolve<INotificationManager>())
+					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
+				if (!Mvx.CanResolve<IMvxViewsContainer>())
+					Mvx.RegisterSingleton<IMvxViewsContainer>(new MvxViewsContainer());
+			}
+		}
+
+		sealed class TopActivity : IMvxAndroidCurrentTopActivity
+		{
+			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+		}
+
+		/// <summary>The app as the settings dialogs read it: its system settings, kept in a file.</summary>
+		sealed class SettingsApp : IApplication
+		{
+			public SettingsApp(string file)
+			{
+				var settings = new SystemSettingsManager { File = file };
+				settings.Load();
+				SystemSettings = settings;
+			}
+			public Action ProductRead;
+			public ProductType Product { get { ProductRead?.Invoke(); return ProductType.ZenoMobile; } }
+			public Android.Views.ViewGroup ActiveView { get { return null; } }
+			public ISystemSettings SystemSettings { get; }
+			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
+		}
+
+		static string SettingsFile()
+		{
+			return Path.Combine(Path.GetTempPath(), "zeno-settings-" + Guid.NewGuid().ToString("N"), "ZenoMobileSettings.cfg");
+		}
+
+		static ISystemSettings Reloaded(string file)
+		{
+			var settings = new SystemSettingsManager { File = file };
+			settings.Load();
+			return settings;
+		}
+
+		/// <summary>The dialog fragment the view model was shown in over a fresh top activity.</summary>
+		static TopActivity ShowDialogsOverNewActivity(Type viewModel, Type view)
+		{
+			var top = new TopActivity();
+			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
+			Mvx.Resolve<IMvxViewsContainer>().Add(viewModel, view);
+			return top;
+		}
+
+		// ---- K2: averaging, accuracy limits, streaming intervals
+
+		[Fact]
+		public void PositionQualityDialogsWriteTheirSettingsOnlyOnOk()
+		{
+			string file = SettingsFile();
+			var app = new SettingsApp(file);
+			ZenoApp.Register(app);
+			var survey = (SurveySettings)app.SystemSettings.Get(SurveySettings.Name);
+			var position = (PositionSettings)app.SystemSettings.Get(PositionSettings.Name);
+			int occupation = survey.OccupationTime;
+
+			// averaging: a period below one is refused and the dialog stays open
+			var averaging = new AveragingDialogViewModel();
+			var closed = new List<DialogViewResult>();
+			string error = null;
+			averaging.OnClosed += closed.Add;
+			averaging.OnValidationError += message => error = message;
+			averaging.Period = 0;
+			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.NotNull(error);
+			Assert.Empty(closed);
+			averaging.Period = occupation + 4;
+			averaging.AcceptCancelMenubarViewModel.Cancel.Execute(null);
+			Assert.Equal(occupation, survey.OccupationTime);
+			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Equal(occupation + 4, survey.OccupationTime);
+			Assert.Equal(new[] { DialogViewResult.Cancel, DialogViewResult.OK }, closed);
+
+			// limits: written on OK; clearing all three switches the limits off
+			var limits = new LimitsDialogViewModel { AccuracyLimit2D = 0.03 };
+			limits.AcceptCancelMenubarViewModel.Cancel.Execute(null);
+			Assert.True(double.IsNaN(position.Limits.AccuracyLimit2D));
+			position.Limits.IsActive = true;
+			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Equal(0.03, position.Limits.AccuracyLimit2D);
+			Assert.True(position.Limits.IsActive);
+			limits.AccuracyLimit2D = double.NaN;
+			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.False(position.Limits.IsActive);
+
+			// streaming: the interval is written on OK; the settings entry switched on saves to the file
+			var streaming = new StreamingDialogViewModel { TimeInterval = 5 };
+			streaming.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Equal(5, position.Streaming.TimeInterval);
+			var entry = new StreamingSettingsItemViewModel(Mvx.Resolve<IMvxMessenger>());
+			Assert.Equal(ALRINOR.Zeno.ZenoMobile.Strings.StreamingIntervalTime, entry.Subtitle);
+			entry.IsActive = true;
+			var saved = (PositionSettings)Reloaded(file).Get(PositionSettings.Name);
+			Assert.True(saved.Streaming.IsActive);
+			Assert.Equal(5, saved.Streaming.TimeInterval);
+		}
+
+		// ---- K3: unit of length
+
+		// PropertySet.Set/Property.GetObjectData (005 Framework/EventArgs.cs) test the unit wrapper with
+		// `is IPersist`/`(IPersistStream)` instead of TryCast/QueryInterface, and the SpatialReferences
+		// stand-in's IPersist_GetClassID fails for a unit: the chosen unit is refused and never saved.
+		[Fact(Skip = "unit of length is refused by PropertySet.Set (EventArgs.cs, outside this group): reported")]
+		public void ChosenUnitOfLengthIsSavedAndShown()
+		{
+			string file = SettingsFile();
+			ZenoApp.Register(new SettingsApp(file));
+			TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+			var entry = new UnitSettingsItemViewModel();
+			string before = entry.Subtitle;
+			entry.SelectedCommand.Execute(null);
+			var dialog = (SelectionListDialogViewModel)((SelectionListDialogView)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView))).ViewModel;
+			Assert.Equal(new[] { 101, 102, 103 }, dialog.Items.Select(item => (int)item.Value));
+			Assert.Equal(101, (int)dialog.SelectedItem.Value);
+
+			dialog.SelectedItem = dialog.Items[1];
+			dialog.Cancel.Execute(null);
+			Assert.Equal(101, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
+			dialog.Apply.Execute(null);
+			Assert.Equal(102, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
+			Assert.NotEqual(before, entry.Subtitle);
+			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
+		}
+
+		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it
+
+		[Fact]
+		public void TypedLicenceKeyIsRefusedAndTheGateOverviewStaysOpen()
+		{
+			ZenoApp.Register(new SettingsApp(SettingsFile()));
+			TopActivity top = ShowDialogsOverNewActivity(typeof(LicenseKeyEditViewModel), typeof(LicenseKeyEditView));
+			// the bundle MapActivity opens the overview with when the product is not licensed
+			var overview = new LicenseOverviewViewModel(NotificationManager.GetInstance());
+			overview.Init(new MvxBundle(new Dictionary<string, string>
+			{
+				{ "LicensedViewModel", typeof(ProjectManagementViewModel).FullName },
+				{ "AllowBackNavigation", false.ToString() },
+				{ "IFileSelectionController", typeof(LicenseFileSelectionController).FullName },
+				{ "ILicenseFileController", typeof(LicenseFileSelectionController).FullName },
+				{ "ProductType", ProductType.Stakeout.ToString() },
+				{ "IUpdateManager", typeof(MyWorldUpdateManager).FullName },
+			}));
+			Assert.False(overview.AllowBackNavigation);
+			// online, key, file, and the current licence
+			Assert.Equal(4, overview.Entries.Count);
+
+			overview.Entries[1].ClickCommand.Execute(null);
+			var keyEdit = (LicenseKeyEditViewModel)((LicenseKeyEditView)top.Activity.FragmentManager.FindFragmentByTag(nameof(LicenseKeyEditView))).ViewModel;
+			var closed = new List<DialogViewResult>();
+			keyEdit.OnClosed += closed.Add;
+			keyEdit.LicenseKey = "ZM-1234-5678-9ABC";
+			keyEdit.OkCancelMenubarViewModel.Apply.Execute(null);
+			Assert.False(keyEdit.IsValid);
+			Assert.Empty(closed);
+			Assert.False(overview.RequestedClose);
+			keyEdit.OkCancelMenubarViewModel.Cancel.Execute(null);
+			Assert.Equal(new[] { DialogViewResult.Cancel }, closed);
+		}
+
+		// ---- L2: the expiry job finds no licence and warns of nothing
+
+		[Fact]
+		public void ExpiryJobWithoutLicenceRaisesNoWarning()
+		{
+			var read = new ManualResetEventSlim();
+			ZenoApp.Register(new SettingsApp(SettingsFile()) { ProductRead = () => read.Set() });
+			var manager = (LicenseManager)LicenseManager.GetInstance();
+			int warnings = 0;
+			manager.OnLicenseExpired += () => Interlocked.Increment(ref warnings);
+			manager.OnLicenseExpiring += days => Interlocked.Increment(ref warnings);
+			manager.OnMaintenanceExpired += () => Interlocked.Increment(ref warnings);
+			manager.OnMaintenanceExpiring += days => Interlocked.Increment(ref warnings);
+			typeof(LicenseManager).GetMethod("StartLicenseExpireJob", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
+			Assert.True(read.Wait(5000));
+			Thread.Sleep(300);
+			Assert.Equal(0, warnings);
+		}
+
+		// ---- N1: the notifications tab and the map's quick-info line
+
+		[Fact]
+		public void NotificationTapRunsItsActionClearEmptiesTheListAndQuickInfoShowsTheNewest()
+		{
+			var map = new MapActivityViewModel();
+			map.Init(new MvxBundle());
+			var list = new NotificationManagerViewModel();
+			var clicked = new List<INotification>();
+			var gnss = new Notification("GNSS connected", "GG04");
+			gnss.NotificationClicked += clicked.Add;
+			NotificationManager.GetInstance().Add(gnss);
+			Assert.Equal("GNSS connected", map.QuickInfo);
+
+			list.ItemClick.Execute(gnss);
+			Assert.Equal(new INotification[] { gnss }, clicked);
+			NotificationManager.GetInstance().Update(new Notification(gnss.ID, "RTK fixed", ""));
+			Assert.Equal("RTK fixed", map.QuickInfo);
+
+			list.ClearNotifications.Execute(null);
+			Assert.Empty(list.Notifications);
+			Assert.Equal(0, NotificationManager.GetInstance().Count);
+		}
+	}
+}
