@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GNSS;
+using ALRINOR.Zeno.GNSS.Realtime;
+using ALRINOR.Zeno.SurveyEngines;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
+using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
+using MvvmCross.Platform.Droid.Platform;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>
+	/// The sensor jobs' screens and controllers: RTK profiles, antenna settings and search, the
+	/// receiver's licences, the location service, the Disto measuring mode and the cable locators.
+	/// </summary>
+	public class SensorJobTests
+	{
+		static SensorJobTests()
+		{
+			lock (typeof(Mvx))
+			{
+				if (!Mvx.CanResolve<IMvxViewModelLoader>())
+					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+				if (!Mvx.CanResolve<IMvxMessenger>())
+					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
+				if (!Mvx.CanResolve<INotificationManager>())
+					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
+				if (!Mvx.CanResolve<IMvxViewsContainer>())
+					Mvx.RegisterSingleton<IMvxViewsContainer>(new MvxViewsContainer());
+			}
+		}
+
+		sealed class TopActivity : IMvxAndroidCurrentTopActivity
+		{
+			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+		}
+
+		/// <summary>Records the requests the app's presenter hands to a fragment host.</summary>
+		sealed class RecordingHost : IFragmentHost
+		{
+			public readonly List<MvxViewModelRequest> Requests = new List<MvxViewModelRequest>();
+			public bool Show(MvxViewModelRequest request) { lock (Requests) Requests.Add(request); return true; }
+		}
+
+		/// <summary>
+		/// A fresh top activity that dialogs open over, with the given view models mapped to their
+		/// dialog views, and a presenter whose requests for the given interface go to a recording host.
+		/// </summary>
+		static TopActivity Screens(RecordingHost host, string hostedInterface, params Type[] dialogs)
+		{
+			var presenter = new MvxAndroidViewPresenterEx();
+			if (host != null)
+				presenter.Register(hostedInterface, host);
+			new MvxAndroidViewDispatcher(presenter);
+			var top = new TopActivity();
+			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
+			for (int i = 0; i < dialogs.Length; i += 2)
+				Mvx.Resolve<IMvxViewsContainer>().Add(dialogs[i], dialogs[i + 1]);
+			return top;
+		}
+
+		static T Dialog<T>(TopActivity top, string tag) where T : class
+		{
+			var fragment = (MvvmCross.Droid.FullFragging.Fragments.MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag);
+			return fragment == null ? null : fragment.ViewModel as T;
+		}
+
+		static string TempFolder()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "sensors-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		static bool WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+				Thread.Sleep(50);
+			return condition();
+		}
+
+		/// <summary>An NTRIP caster on 127.0.0.1 that answers every request with its source table.</summary>
+		static TcpListener SourceTableCaster()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					while (true)
+						using (TcpClient client = listener.AcceptTcpClient())
+						{
+							var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+							while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+							byte[] answer = Encoding.ASCII.GetBytes("SOURCETABLE 200 OK\r\n\r\nSTR;MP1;Here;RTCM 3.2;;2;GPS;Net;DEU;50.0;8.0;1;0;sNTRIP;none;B;N;9600;\r\nSTR;MP2;There;RTCM 3.2;;2;GPS;Net;DEU;51.0;9.0;1;0;sNTRIP;none;B;N;9600;\r\nENDSOURCETABLE\r\n");
+							client.GetStream().Write(answer, 0, answer.Length);
+						}
+				}
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+			return listener;
+		}
+
+		// ---- G6: RTK correction profiles
+
+		[Fact]
+		public void RtkProfileListMakesATappedProfileCurrentAndDeletesOnlyUnlockedOnes()
+		{
+			string folder = TempFolder();
+			GNSSMeasurementEngine.SettingsPath = folder;
+			GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
+			try
+			{
+				TopActivity top = Screens(null, null, typeof(ConfirmationDialogViewModel), typeof(ConfirmationDialogView));
+				RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
+				IRealtimeProfile radio = manager.CreateProfile();
+				radio.Name = "Base 12";
+				radio.Device = new Radio();
+				radio.Device.SourceConnection = new RadioConnection();
+				radio.Save();
+				manager.InsertProfile(0, radio);
+
+				var list = new RTKProfilesViewModel(Mvx.Resolve<IMvxMessenger>(), NotificationManager.GetInstance());
+				SelectableListViewItem sbas = list.Items.Single(item => item.IsLocked), base12 = list.Items.Single(item => !item.IsLocked);
+				list.SelectProfile.Execute(base12);
+				Assert.Same(radio, manager.CurrentProfile);
+				Assert.True(base12.IsActive);
+
+				// long-press on the locked SBAS profile starts no selection; on the radio profile it does
+				list.SelectItems.Execute(sbas);
+				Assert.False(list.SelectionStarted);
+				list.SelectItems.Execute(base12);
+				list.DeleteSelection.Execute(null);
+				Assert.Equal(2, manager.Count);
+				Dialog<ConfirmationDialogViewModel>(top, nameof(ConfirmationDialogView)).Apply.Execute(null);
+				Assert.Equal(1, manager.Count);
+				Assert.Equal(RealtimeProfileType.SBAS, manager[0].Type);
+				Assert.Single(list.Items);
+			}
+			finally
+			{
+				GNSSMeasurementEngine.Shutdown();
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void NewInternetProfileWizardSavesTheServerAndTakesAMountpointFromTheCaster()
+		{
+			string folder = TempFolder();
+			GNSSMeasurementEngine.SettingsPath = folder;
+			GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
+			TcpListener caster = SourceTableCaster();
+			try
+			{
+				var pages = new RecordingHost();
+				TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+				var wizard = new WizardViewModel();
+				Assert.True(WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel));
+				((NewProfileViewModel)wizard.CurrentWizardPage).Name = "Caster";
+				wizard.GoToNext.Execute();
+				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
+				wizard.GoToNext.Execute();
+
+				// no server yet: the wizard asks for one
+				var server = Assert.IsType<NTRIPServerViewModel>(wizard.CurrentWizardPage);
+				server.Name = "Local";
+				server.Address = "127.0.0.1";
+				server.Port = ((IPEndPoint)caster.LocalEndpoint).Port.ToString();
+				wizard.GoToNext.Execute();
+
+				var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
+				wizard.GoToNext.Execute();
+				Assert.Same(mountpoints, wizard.CurrentWizardPage);
+				mountpoints.ShowSourceTable.Execute(null);
+				Assert.True(WaitFor(() => Dialog<SelectionListDialogViewModel>(top, nameof(SelectionListDialogView)) != null));
+				var table = Dialog<SelectionListDialogViewModel>(top, nameof(SelectionListDialogView));
+				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
+				table.SelectItem.Execute(table.Items[1]);
+				Assert.Equal("MP2", mountpoints.Mountpoint);
+				wizard.GoToNext.Execute();
+				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
+				Assert.Equal(new[] { "NewProfileViewModel", "SelectProfileTypeViewModel", "NTRIPServerViewModel", "SelectMountpointViewModel", "InternetRTKDetailsViewModel" },
+					pages.Requests.Select(request => request.ViewModelType.Name));
+				// the new profile carries the saved server and the chosen mountpoint
+				Assert.Equal("Caster", mountpoints.Profile.Name);
+				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;
+				Assert.Equal("MP2", connection.MountpointID);
+				Assert.Equal("Local", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).Name);
+			}
+			finally
+			{
+				caster.Stop();
+				GNSSMeasurementEngine.Shutdown();
+				Directory.Delete(folder, true);
+			}
+		}
+	}
+}
