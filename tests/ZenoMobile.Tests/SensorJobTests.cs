@@ -211,5 +211,38 @@ namespace ZenoMobile.Tests
 				Directory.Delete(folder, true);
 			}
 		}
+
+		// ---- G5: receiver options (NovAtel authorisation codes)
+
+		[Fact]
+		public void ReceiverUpgradeScreenTakesAuthCodesAndAddsNoneWithoutANovatelReceiver()
+		{
+			// the bundle AntennaSettingsViewModel opens the upgrade screen with for a receiver other than Viva
+			var overview = new LicenseOverviewViewModel(NotificationManager.GetInstance());
+			overview.Init(new MvxBundle(new Dictionary<string, string>
+			{
+				{ "IFileSelectionController", typeof(NovatelLicenseController).FullName },
+				{ "ILicenseFileController", typeof(NovatelLicenseController).FullName },
+				{ "ProductType", ProductType.ZenoMobile.ToString() },
+				{ "GetLicenseOnlineEnabled", false.ToString() },
+			}));
+			Assert.Equal(new[] { ALRINOR.Zeno.SurveyEngines.Strings.AuthCodeEnterKeyTitle, ALRINOR.Zeno.SurveyEngines.Strings.AuthCodeBrowseFileTitle }, overview.Entries.Select(entry => entry.Title));
+
+			var controller = new NovatelLicenseController();
+			Assert.True(controller.Validate("ABC123,DEF456,GHI789,JKL012,MNO345,G2LR"));
+			Assert.False(controller.Validate("ABC123,DEF456,GHI789,JKL012,MNO345"));
+			Assert.False(controller.Validate("ABC123,DEF45,GHI789,JKL012,MNO345,G2LR"));
+
+			// a .key file with two codes: nothing is written while no NovAtel receiver is connected
+			string key = Path.Combine(TempFolder(), "receiver.key");
+			File.WriteAllText(key, "AuthCode 1: ABC123,DEF456,GHI789,JKL012,MNO345,G2LR\nAuthCode 2: \"ZZZ999,YYY888,XXX777,WWW666,VVV555,RTK\"\n");
+			var finished = new ManualResetEventSlim();
+			IEnumerable<ILicenseAddInfo> added = null;
+			controller.OnLicensesAddFinished += infos => added = infos;
+			controller.OnFilesSelectionFinished += () => finished.Set();
+			controller.OnFilesSelected(new[] { key });
+			Assert.True(finished.Wait(5000));
+			Assert.Empty(added);
+		}
 	}
 }
