@@ -244,5 +244,40 @@ namespace ZenoMobile.Tests
 			Assert.True(finished.Wait(5000));
 			Assert.Empty(added);
 		}
+
+		// ---- G4: antenna height and elevation cut-off
+
+		[Fact]
+		public void GnssSettingsStoreTheAntennaHeightAndTheCutOffAngle()
+		{
+			string folder = TempFolder(), file = SettingsJobTests.SettingsFile();
+			GNSSMeasurementEngine.SettingsPath = folder;
+			ZenoApp.Register(new SettingsJobTests.SettingsApp(file));
+			TopActivity top = Screens(null, null, typeof(AntennaHeightViewModel), typeof(AntennaHeightView), typeof(CutOffAngleViewModel), typeof(CutOffAngleView));
+			var gnss = new GPSSettingsViewModel();
+			SelectableListViewItem height = (SelectableListViewItem)gnss.Items[1], cutOff = (SelectableListViewItem)gnss.Items[2];
+
+			gnss.ShowSettings.Execute(height);
+			var heightDialog = Dialog<AntennaHeightViewModel>(top, nameof(AntennaHeightView));
+			heightDialog.Height = 1.75;
+			heightDialog.Apply.Execute(null);
+			Assert.Equal(1.75, ((SurveySettings)SettingsJobTests.Reloaded(file).Get(SurveySettings.Name)).AntennaHeight, 9);
+			Assert.Equal(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", height.Description);
+
+			gnss.ShowSettings.Execute(cutOff);
+			var cutOffDialog = Dialog<CutOffAngleViewModel>(top, nameof(CutOffAngleView));
+			cutOffDialog.ProgressValue = 6;
+			cutOffDialog.Cancel.Execute(null);
+			object angle;
+			GNSSMeasurementEngine.Settings.Get(15000, out angle);
+			Assert.NotEqual(12.0, angle);
+			cutOffDialog.ProgressValue = 6;
+			cutOffDialog.Apply.Execute(null);
+			Assert.Equal("12°", cutOff.Description);
+			GNSSMeasurementEngine.SettingsPath = folder;
+			GNSSMeasurementEngine.Settings.Get(15000, out angle);
+			Assert.Equal(12.0, angle);
+			Directory.Delete(folder, true);
+		}
 	}
 }

@@ -50,7 +50,7 @@ namespace ZenoMobile.Tests
 		}
 
 		/// <summary>The app as the settings dialogs read it: its system settings, kept in a file.</summary>
-		sealed class SettingsApp : IApplication
+		internal sealed class SettingsApp : IApplication
 		{
 			public SettingsApp(string file)
 			{
@@ -65,12 +65,12 @@ namespace ZenoMobile.Tests
 			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
 		}
 
-		static string SettingsFile()
+		internal static string SettingsFile()
 		{
 			return Path.Combine(Path.GetTempPath(), "zeno-settings-" + Guid.NewGuid().ToString("N"), "ZenoMobileSettings.cfg");
 		}
 
-		static ISystemSettings Reloaded(string file)
+		internal static ISystemSettings Reloaded(string file)
 		{
 			var settings = new SystemSettingsManager { File = file };
 			settings.Load();
