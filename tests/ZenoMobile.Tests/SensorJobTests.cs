@@ -279,5 +279,30 @@ namespace ZenoMobile.Tests
 			Assert.Equal(12.0, angle);
 			Directory.Delete(folder, true);
 		}
+
+		// ---- G3: find a GNSS antenna
+
+		// discovery results arrive through the main loop, as on the device: the search runs in the app
+		[Fact]
+		public void AntennaSearchWithNothingPairedEndsAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchAntennas));
+
+		public static void SearchAntennas()
+		{
+			if (!GNSSMeasurementEngine.IsEngineReady())
+			{
+				GNSSMeasurementEngine.SettingsPath = TempFolder();
+				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
+			}
+			var search = new AntennaSearchViewModel(NotificationManager.GetInstance());
+			search.Init(new MvxBundle());
+			Assert.True(WaitFor(() => !search.IsSearching));
+			// nothing built in, paired or discovered
+			Assert.Empty(search.Sensors);
+
+			search.SetSearchCommand.Execute(null);
+			Assert.True(search.IsSearching);
+			Assert.True(WaitFor(() => !search.IsSearching));
+			Assert.Empty(search.Sensors);
+		}
 	}
 }
