@@ -304,5 +304,65 @@ namespace ZenoMobile.Tests
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Empty(search.Sensors);
 		}
+
+		// ---- G9: the location service other apps bind to
+
+		sealed class Connection : Java.Lang.Object, Android.Content.IServiceConnection
+		{
+			public readonly ManualResetEventSlim Connected = new ManualResetEventSlim();
+			public Android.OS.IBinder Binder;
+			public void OnServiceConnected(Android.Content.ComponentName name, Android.OS.IBinder service) { Binder = service; Connected.Set(); }
+			public void OnServiceDisconnected(Android.Content.ComponentName name) { }
+		}
+
+		[Fact]
+		public void LocationServiceWithoutLicenceStaysInTheBackgroundAndHasNoFix() => AppProcess.Run(typeof(SensorJobTests), nameof(StartTheLocationService));
+
+		public static void StartTheLocationService()
+		{
+			// the start already started the service: stop it, then start it again while the error stream,
+			// where the platform stand-in reports a service going to the foreground, is read
+			var context = Android.App.Application.Context;
+			Assert.True(context.StopService(new Android.Content.Intent(context, typeof(AlrinorLocationService))));
+			var log = new StringWriter();
+			Console.SetError(TextWriter.Synchronized(log));
+			var connection = new Connection();
+			context.StartService(new Android.Content.Intent(context, typeof(AlrinorLocationService)));
+			Assert.True(context.BindService(new Android.Content.Intent(context, typeof(AlrinorLocationService)), connection, Android.Content.Bind.AutoCreate));
+			Assert.True(connection.Connected.Wait(5000));
+			var service = (AlrinorLocationService.AlrinorLocationServiceStub)connection.Binder;
+
+			// the service owns the GNSS engine; with no receiver connected the position is empty
+			Assert.True(WaitFor(() => log.ToString().Contains("AntennaConnectionThread started")));
+			Assert.True(GNSSMeasurementEngine.IsEngineReady());
+			Com.Alrinor.Zeno.IAlrinorPosition position = null;
+			Assert.True(WaitFor(() => { try { position = service.GetCurrentPosition(); return true; } catch (NullReferenceException) { return false; } }));
+			Assert.Equal(0, position.GetPositionType());
+			Assert.True(double.IsNaN(position.GetX()));
+			Assert.DoesNotContain("in foreground", log.ToString());
+		}
+
+		// ---- G10: the external fix as the device's location
+
+		[Fact]
+		public void ExternalFixReachesTheGpsAndNetworkTestProvidersInDegrees()
+		{
+			var context = Android.App.Application.Context;
+			var provider = new MockLocationProvider(context);
+			var fix = new GNSSPosition();
+			fix.SetCoordinates(GNSSSolutionType.RealTimePhaseFixed, 8.5 * Math.PI / 180, 47.25 * Math.PI / 180, 410, 0);
+			fix.SetStandardDeviations(0.03, 0.04, 0.05);
+			provider.PushLocation(fix);
+
+			var locations = (Android.Locations.LocationManager)context.GetSystemService(Android.Content.Context.LocationService);
+			Android.Locations.Location gps = locations.GetLastKnownLocation(Android.Locations.LocationManager.GpsProvider);
+			Assert.Equal(47.25, gps.Latitude, 9);
+			Assert.Equal(8.5, gps.Longitude, 9);
+			Assert.Equal(410, gps.Altitude, 9);
+			Assert.Equal(0.05f, gps.Accuracy, 5);
+			Assert.Equal(4, gps.Extras.GetInt("postype"));
+			Assert.Same(gps, locations.GetLastKnownLocation(Android.Locations.LocationManager.NetworkProvider));
+			provider.Shutdown();
+		}
 	}
 }
