@@ -221,7 +221,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                     try
                     {
-                        if (m_referenceStation.m_position.SpatialReference is IProjectedCoordinateSystem)
+                        if (m_referenceStation.m_position.SpatialReference != null && m_referenceStation.m_position.SpatialReference.TryCast<IProjectedCoordinateSystem>())
                         {
                             SelectedOrientationPoint.Type = alrinorPointType.alrinorPointTypeControl;
                         }
