@@ -13,6 +13,7 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
+using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SurveyComputations;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;
@@ -407,6 +408,53 @@ namespace ZenoMobile.Tests
 			Assert.Equal(1050, controller.LastTargetMeasurement.X, 6);
 			Assert.Equal(2000, controller.LastTargetMeasurement.Y, 6);
 			Assert.Equal(ToggleDistoModeController.MeasurmentInfo.DuplicateMeasurment, controller.HandleMeasurement(Shot(0.5 + Math.PI / 2, 50), null));
+		}
+
+		// ---- I1, I2: cable locators (in the app: discovery results arrive through the main loop, and
+		// the locator settings file lands in the app's own data folder)
+
+		[Fact]
+		public void LocatorSearchWithNothingPairedEndsAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchLocators));
+
+		public static void SearchLocators()
+		{
+			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
+			var search = new MeasurementDeviceSearchViewModel(NotificationManager.GetInstance(), Mvx.Resolve<IMvxMessenger>());
+			search.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } }));
+			Assert.True(WaitFor(() => !search.IsSearching));
+			Assert.Empty(search.Sensors);
+			search.SetSearchCommand.Execute(null);
+			Assert.True(search.IsSearching);
+			Assert.True(WaitFor(() => !search.IsSearching));
+			Assert.Empty(search.Sensors);
+		}
+
+		[Fact]
+		public void LocatorReadingTakenOffTheAttributesIsSavedWithTheLocator() => AppProcess.Run(typeof(SensorJobTests), nameof(ChooseLocatorReadings));
+
+		public static void ChooseLocatorReadings()
+		{
+			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
+			locators.Device = ALRINOR.Zeno.Measuring.CableDetectors.RadiodetectionCableLocatorDeviceDriver.Instance.CreateDevice();
+			var capabilities = new MeasurementDeviceCapabilitiesViewModel(Mvx.Resolve<IMvxMessenger>());
+			capabilities.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } }));
+			// the frame formats are listed closed; a click opens one and shows its readings
+			Assert.Equal(3, capabilities.Items.Count);
+			var ascii1 = (MeasurementDeviceCapabilityItem)capabilities.Items[0];
+			capabilities.ItemClickedCommand.Execute(ascii1);
+			var depth = (MeasurementDeviceCapabilityItem)capabilities.Items.Single(item => item.Name == "Depth");
+			Assert.Same(ascii1, depth.Parent);
+			// a reading with a measurement type is an attribute unless chosen otherwise
+			Assert.True(depth.IsActive);
+			var before = ascii1.ReadingCategory.SupportedValues.ToDictionary(reading => reading.Name, reading => reading.UsedAsAttribute);
+
+			// taken off the attributes: the locator's settings are saved and load back with the choice
+			depth.IsActive = false;
+			locators.Device = null;
+			locators.Load();
+			IReadingCategory loaded = locators.Device.Model.Capabilities.SupportedCategories.Single(category => category.Name == ascii1.Name);
+			before["Depth"] = false;
+			Assert.Equal(before, loaded.SupportedValues.ToDictionary(reading => reading.Name, reading => reading.UsedAsAttribute));
 		}
 	}
 }
