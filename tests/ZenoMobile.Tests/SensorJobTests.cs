@@ -456,5 +456,22 @@ namespace ZenoMobile.Tests
 			before["Depth"] = false;
 			Assert.Equal(before, loaded.SupportedValues.ToDictionary(reading => reading.Name, reading => reading.UsedAsAttribute));
 		}
+
+		// ---- G7: the reference station tool
+
+		[Fact]
+		public void ReferenceStationToolStaysOffWithoutAConnectedReceiver() => AppProcess.Run(typeof(SensorJobTests), nameof(PressTheReferenceStationTool));
+
+		public static void PressTheReferenceStationTool()
+		{
+			var app = ZenoApp.GetInstance();
+			ITool tool = app.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.ConnectRefStation.GUID)).Single(t => t != null);
+			// the receiver refuses to connect without a licence, so the tool stays off and a press connects nothing
+			Assert.Equal(ToolState.Disabled, tool.State);
+			tool.Execute();
+			Thread.Sleep(200);
+			Assert.Equal(ToolState.Disabled, tool.State);
+			Assert.False(GNSSMeasurementEngine.IsRTKSourceConnected());
+		}
 	}
 }
