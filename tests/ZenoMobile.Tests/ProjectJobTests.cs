@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.DataSources;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using Xunit;
+
+namespace ZenoMobile.Tests
+{
+	public class ProjectJobTests
+	{
+		// the view model as the presenter loads it: IoC construction, Init from the bundle, Start
+		static T Load<T>(Dictionary<string, string> bundle = null) where T : IMvxViewModel =>
+			(T)Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(new MvxViewModelRequest(typeof(T), new MvxBundle(bundle), null, MvxRequestedBy.Unknown), null);
+
+		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
+		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
+
+		static IFeatureWorkspace Workspace(IProject project) =>
+			(IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
+
+		// a point layer "Trees" with an auto number and two trees, added to the open project through the map
+		static IFeatureClass AddTrees(IProject project)
+		{
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
+			geoDef.SpatialReference = project.SpatialReference;
+			IFields fields = new FieldsClass();
+			IField number = (IField)new AutoNumberFieldClass();
+			number.Name = "No";
+			fields.AddField(number);
+			IFeatureClass trees = Workspace(project).CreateFeatureClass("Trees", geoDef, fields);
+			foreach (double x in new[] { 8.5, 8.6 })
+			{
+				var pt = new PointClass();
+				pt.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, x, 47.0);
+				IFeatureObject tree = trees.CreateFeature();
+				tree.Shape = pt;
+				tree.Save();
+			}
+			var layer = (ILayer)new ShapefileLayerClass();
+			((IFeatureLayer)layer).FeatureClass = trees;
+			layer.Name = "Trees";
+			App.Map.AddLayer(layer);
+			return trees;
+		}
+
+		[Fact]
+		public void NewProjectGetsAStreetMapOrTheEmptyLayersOfItsBase() => AppProcess.Run(typeof(ProjectJobTests), nameof(CreateProjects));
+
+		public static void CreateProjects()
+		{
+			IProject basis = Projects.Projects.First();
+			App.Project = basis;
+			AddTrees(basis);
+
+			var add = Load<ProjectAddViewModel>();
+			add.ProjectName = "Plain";
+			add.AcceptCommand.Execute(null);
+			IProject plain = Projects.SearchProject("Plain", ALRINOR.SystemUtilities.StorageType.Internal);
+			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
+			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
+			Assert.Same(basis, App.Project);
+
+			// the folder carries the second it was made in
+			Thread.Sleep(1100);
+			add = Load<ProjectAddViewModel>(new Dictionary<string, string> { { ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, "" } });
+			add.ProjectName = "Copy";
+			add.SelectedBasedOnProject = add.BasedOnProjects.Single(item => item.Project == basis);
+			add.AcceptCommand.Execute(null);
+			IProject copy = App.Project;
+			Assert.Equal("Copy", copy.Name);
+			IFeatureClass trees = Workspace(copy).OpenFeatureClass("Trees");
+			Assert.Equal(0, trees.GetNumberOfFeatures(null));
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPoint, trees.ShapeType);
+			IFeatureObject first = trees.CreateFeature();
+			first.Shape = new PointClass();
+			first.Save();
+			Assert.Equal(1, first.GetValue(0));
+		}
+	}
+}
