@@ -347,7 +347,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					log.Error("Failed to load the spatial reference: " + e);
 					
 				}
-				SpatialReference = obj as ALRINOR.Zeno.SpatialReferences.ISpatialReference;
+				SpatialReference = cast<ALRINOR.Zeno.SpatialReferences.ISpatialReference>.obj(obj);
 
 				// load datum transformation
 				obj = null;
@@ -361,7 +361,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					log.Error("Failed to load the datum transformation: " + e);
 					
 				}
-				DatumTransformation = obj as ALRINOR.Zeno.SpatialReferences.IDatumTransformation;
+				DatumTransformation = cast<ALRINOR.Zeno.SpatialReferences.IDatumTransformation>.obj(obj);
 				if (DatumTransformation != null)
 				{
 					DatumTransformation.HeightKind = ALRINOR.Zeno.SpatialReferences.alrinorHeightKind.alrinorHeightKindOrthometric;
@@ -387,7 +387,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					}
 
 					// add the layer to the map.
-					var lyr = obj as ALRINOR.Zeno.Map.ILayer;
+					var lyr = cast<ALRINOR.Zeno.Map.ILayer>.obj(obj);
 					if (lyr != null)
 					{
 						Layers.Add(lyr);

@@ -10,6 +10,7 @@ using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.ZenoMobile;
+using ALRINOR.SystemUtilities;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Xunit;
@@ -24,6 +25,13 @@ namespace ZenoMobile.Tests
 
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
 		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
+
+		static void WaitFor(System.Func<bool> condition)
+		{
+			for (int i = 0; i < 200 && !condition(); i++)
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
 
 		static IFeatureWorkspace Workspace(IProject project) =>
 			(IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
@@ -66,7 +74,7 @@ namespace ZenoMobile.Tests
 			var add = Load<ProjectAddViewModel>();
 			add.ProjectName = "Plain";
 			add.AcceptCommand.Execute(null);
-			IProject plain = Projects.SearchProject("Plain", ALRINOR.SystemUtilities.StorageType.Internal);
+			IProject plain = Projects.SearchProject("Plain", StorageType.Internal);
 			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
 			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
 			Assert.Same(basis, App.Project);
@@ -86,6 +94,36 @@ namespace ZenoMobile.Tests
 			first.Shape = new PointClass();
 			first.Save();
 			Assert.Equal(1, first.GetValue(0));
+		}
+	
+		[Fact]
+		public void OpeningAProjectClosesTheOldAtItsMapPositionAndPinsTheNewOnTop() => AppProcess.Run(typeof(ProjectJobTests), nameof(OpenProjects));
+
+		public static void OpenProjects()
+		{
+			IProject first = Projects.Projects.First();
+			App.Project = first;
+			IProject second = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null);
+			var centre = new PointClass();
+			centre.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.0);
+			((IMapView)App.Map).SetPositionEx(centre, 5000, 0);
+
+			var list = Load<ProjectManagementViewModel>();
+			list.OpenProjectCommand.Execute(list.Projects.Single(item => item.Project == second));
+			WaitFor(() => App.Project == second);
+
+			Assert.False(first.IsOpen());
+			Assert.True(second.IsOpen());
+			Assert.Equal(1, App.Map.NumLayers);
+			((Project)first).GetInitialMapCenter(out IPoint saved, out double scale, out _);
+			Assert.Equal(5000, scale, 6);
+			Assert.Equal(8.5, saved.X, 6);
+			var settings = (ApplicationSettings)App.SystemSettings.Get(ApplicationSettings.Name);
+			Assert.Equal("Second", settings.LastUsedProject);
+			// reopened, the list pins the last used project above a newer one
+			Thread.Sleep(1100);
+			Projects.CreateProject("Third", StorageType.Internal, first.SpatialReference, null);
+			Assert.Same(second, Load<ProjectManagementViewModel>().Projects.First().Project);
 		}
 	}
 }

@@ -1342,6 +1342,7 @@ namespace ALRINOR.Zeno
                 if (appSettings != null) {
                     appSettings.LastUsedProject = prjNew.Name;
                     appSettings.LastUsedStorageLocation = prjNew.StorageLocation;
+                    appSettings.LastUsedProjectLocation = prjNew.StorageLocation;
                     this.SystemSettings.Save();
                 }
 
