@@ -11,7 +11,9 @@ using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;
+using Android.App;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
 
@@ -25,6 +27,13 @@ namespace ZenoMobile.Tests
 
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
 		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
+
+		// the view model of the screen the app opens next (its view's own layout need not load)
+		static T Opened<T>(T previous = null) where T : class
+		{
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is T shown && shown != previous);
+			return (T)((MvxActivity)Activity.CurrentActivity).DataContext;
+		}
 
 		static void WaitFor(System.Func<bool> condition)
 		{
@@ -124,6 +133,38 @@ namespace ZenoMobile.Tests
 			Thread.Sleep(1100);
 			Projects.CreateProject("Third", StorageType.Internal, first.SpatialReference, null);
 			Assert.Same(second, Load<ProjectManagementViewModel>().Projects.First().Project);
+		}
+	
+		[Fact]
+		public void EditedProjectKeepsItsNameAndMovesToTheCardUnlessItIsOpen() => AppProcess.Run(typeof(ProjectJobTests), nameof(EditProjects));
+
+		public static void EditProjects()
+		{
+			IProject active = Projects.Projects.First();
+			App.Project = active;
+			IProject other = Projects.CreateProject("Other", StorageType.Internal, active.SpatialReference, null);
+			string folder = other.GetPath(ProjectPathType.Root);
+			Directory.CreateDirectory(Path.Combine(Android.Content.DataRoot.Path, "extSdCard"));
+
+			var list = Load<ProjectManagementViewModel>(new Dictionary<string, string> { { ProjectManagementViewModel.PARAM_MANAGE_PROJECTS, "True" } });
+			list.ItemClick.Execute(list.Projects.Single(item => item.Project == active));
+			ProjectEditViewModel edit = Opened<ProjectEditViewModel>();
+			Assert.False(edit.IsStorageEditable);
+			list.ItemClick.Execute(list.Projects.Single(item => item.Project == other));
+			edit = Opened(edit);
+			Assert.True(edit.IsStorageEditable);
+			edit.ProjectName = "Moved";
+			edit.ProjectDescription = "on the card";
+			edit.SelectedMemoryLocation = edit.MemoryLocations.Single(location => location.StorageType == StorageType.ExternSD);
+			edit.AcceptCommand.Execute(null);
+
+			Assert.False(Directory.Exists(folder));
+			Assert.Same(other, Projects.SearchProject("Moved", StorageType.ExternSD));
+			Assert.StartsWith(Path.Combine(Android.Content.DataRoot.Path, "extSdCard"), other.GetPath(ProjectPathType.Root));
+			var stored = new Project(other.GetPath(ProjectPathType.Root), null);
+			Assert.Equal("Moved", stored.Name);
+			Assert.Equal("on the card", stored.Description);
+			Assert.Equal(StorageType.ExternSD, stored.StorageLocation);
 		}
 	}
 }
