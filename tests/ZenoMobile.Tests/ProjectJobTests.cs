@@ -4,15 +4,19 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;
 using Android.App;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
@@ -33,6 +37,14 @@ namespace ZenoMobile.Tests
 		{
 			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is T shown && shown != previous);
 			return (T)((MvxActivity)Activity.CurrentActivity).DataContext;
+		}
+
+		// the dialog the app shows over the top screen
+		static T Dialog<T>() where T : class
+		{
+			System.Func<T> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.Select(f => (f as MvxDialogFragment)?.ViewModel).OfType<T>().LastOrDefault();
+			WaitFor(() => shown() != null);
+			return shown();
 		}
 
 		static void WaitFor(System.Func<bool> condition)
@@ -59,7 +71,7 @@ namespace ZenoMobile.Tests
 			foreach (double x in new[] { 8.5, 8.6 })
 			{
 				var pt = new PointClass();
-				pt.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, x, 47.0);
+				pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, x, 47.0);
 				IFeatureObject tree = trees.CreateFeature();
 				tree.Shape = pt;
 				tree.Save();
@@ -114,7 +126,7 @@ namespace ZenoMobile.Tests
 			App.Project = first;
 			IProject second = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null);
 			var centre = new PointClass();
-			centre.SetCoordinates(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.0);
+			centre.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.0);
 			((IMapView)App.Map).SetPositionEx(centre, 5000, 0);
 
 			var list = Load<ProjectManagementViewModel>();
@@ -165,6 +177,40 @@ namespace ZenoMobile.Tests
 			Assert.Equal("Moved", stored.Name);
 			Assert.Equal("on the card", stored.Description);
 			Assert.Equal(StorageType.ExternSD, stored.StorageLocation);
+		}
+	
+		[Fact]
+		public void NewCoordinateSystemReprojectsTheFeaturesAndReopensTheProject() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReprojectProject));
+
+		public static void ReprojectProject()
+		{
+			IProject project = Projects.Projects.First();
+			App.Project = project;
+			AddTrees(project);
+			ISpatialReferenceFactory factory = new SpatialReferenceFactoryClass();
+			IProjection utm = factory.CreateProjection((int)alrinorProjectionType.alrinorUTMProjection);
+			((IUTMProjection)utm).ZoneNumber = 32;
+			((IUTMProjection)utm).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
+			var utm32 = factory.CreateProjectedCoordinateSystem("UTM 32N", utm, (IGeographicCoordinateSystem)factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326)));
+
+			var edit = Load<ProjectEditViewModel>(new Dictionary<string, string> { { ProjectEditViewModel.BundlePrameters.ProjectName, project.Name },
+				{ ProjectEditViewModel.BundlePrameters.StorageSystem, project.StorageLocation.ToString() }, { ProjectEditViewModel.BundlePrameters.StorageEditable, "False" } });
+			edit.SelectCoordinateSystem.Execute(null);
+			var choice = Opened<SpatialReferenceViewModel>();
+			choice.SpatialReference = (ISpatialReference)utm32;
+			choice.Apply.Execute(null);
+			WaitFor(() => edit.CoordinateSystemName == "UTM 32N");
+			edit.AcceptCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+
+			WaitFor(() => project.SpatialReference.Name == "UTM 32N");
+			Assert.Equal("UTM 32N", App.Map.SpatialReference.Name);
+			Assert.True(project.IsOpen());
+			var stored = new Project(project.GetPath(ProjectPathType.Root), null);
+			Assert.Equal("UTM 32N", stored.SpatialReference.Name);
+			var tree = (IPoint)Workspace(project).OpenFeatureClass("Trees").Search(null, false).NextFeature().Shape;
+			Assert.InRange(tree.X, 400000, 500000);
+			Assert.InRange(tree.Y, 5100000, 5300000);
 		}
 	}
 }
