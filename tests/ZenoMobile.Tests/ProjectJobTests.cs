@@ -40,10 +40,10 @@ namespace ZenoMobile.Tests
 		}
 
 		// the dialog the app shows over the top screen
-		static T Dialog<T>() where T : class
+		static T Dialog<T>(T previous = null) where T : class
 		{
 			System.Func<T> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.Select(f => (f as MvxDialogFragment)?.ViewModel).OfType<T>().LastOrDefault();
-			WaitFor(() => shown() != null);
+			WaitFor(() => shown() != null && shown() != previous);
 			return shown();
 		}
 
@@ -211,6 +211,34 @@ namespace ZenoMobile.Tests
 			var tree = (IPoint)Workspace(project).OpenFeatureClass("Trees").Search(null, false).NextFeature().Shape;
 			Assert.InRange(tree.X, 400000, 500000);
 			Assert.InRange(tree.Y, 5100000, 5300000);
+		}
+	
+		[Fact]
+		public void SelectedProjectIsDeletedOnlyWhenConfirmed() => AppProcess.Run(typeof(ProjectJobTests), nameof(DeleteProjects));
+
+		public static void DeleteProjects()
+		{
+			IProject gone = Projects.CreateProject("Gone", StorageType.Internal, Projects.Projects.First().SpatialReference, null);
+			string folder = gone.GetPath(ProjectPathType.Root);
+			var list = Load<ProjectManagementViewModel>();
+			var other = Load<ProjectManagementViewModel>();
+			list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == gone));
+			Assert.True(list.IsEditModeEnabled);
+
+			list.DeleteSelectedItems.Execute(null);
+			var confirm = Dialog<ConfirmationDialogViewModel>();
+			confirm.Cancel.Execute(null);
+			Assert.True(Directory.Exists(folder));
+			Assert.Contains(list.Projects, item => item.Project == gone);
+
+			list.DeleteSelectedItems.Execute(null);
+			Dialog(confirm).Apply.Execute(null);
+			Assert.False(Directory.Exists(folder));
+			Assert.Null(Projects.SearchProject("Gone", StorageType.Internal));
+			Assert.DoesNotContain(list.Projects, item => item.Project == gone);
+			Assert.False(list.IsEditModeEnabled);
+			// the other open list hears of it
+			WaitFor(() => other.Projects.All(item => item.Project != gone));
 		}
 	}
 }
