@@ -240,5 +240,32 @@ namespace ZenoMobile.Tests
 			// the other open list hears of it
 			WaitFor(() => other.Projects.All(item => item.Project != gone));
 		}
+	
+		[Fact]
+		public void ImportedArchiveGetsAFreeNameAndHandsItsGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchive));
+
+		public static void ImportArchive()
+		{
+			// an archive of the default project, as an export writes it, with a geoid and a grid beside it
+			IProject basis = Projects.Projects.First();
+			string root = Android.Content.DataRoot.Path, gem = Path.Combine(root, "test.gem"), csc = Path.Combine(root, "test.csc"), zip = Path.Combine(root, "site.zip");
+			File.WriteAllText(gem, "geoid");
+			File.WriteAllText(csc, "grid");
+			var header = new ProjectArchive { Name = basis.Name, FileName = zip, CreationDate = basis.CreationDate, ModificationDate = basis.ModificationDate };
+			new CompressionEngine().CompressFiles(new[] { new CompressionEngine.CompressionDirectory(basis.Name, Directory.GetFiles(basis.GetPath(ProjectPathType.Root))),
+				new CompressionEngine.CompressionDirectory(basis.Name + "/CrdSys/", new[] { gem, csc }) }, zip, null, header);
+
+			var controller = new ProjectAddFileController();
+			var finished = new ManualResetEventSlim();
+			controller.OnFilesSelectionFinished += () => finished.Set();
+			controller.OnFilesSelected(new[] { zip });
+			Assert.True(finished.Wait(60000));
+
+			IProject imported = Projects.SearchProject(basis.Name + "1", StorageType.Internal);
+			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(imported.Layers.Single()));
+			Assert.Equal("geoid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGeoidModelPath() + "test.gem"));
+			Assert.Equal("grid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGridBasedTransformationModelPath() + "test.csc"));
+			Assert.False(Directory.Exists(imported.GetPath(ProjectPathType.Root) + "CrdSys"));
+		}
 	}
 }
