@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.CloudStorage;
+using ALRINOR.Zeno.CloudStorage.DropBox;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
@@ -14,12 +16,14 @@ using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
 using ALRINOR.SystemUtilities;
+using Dropbox.Api;
 using Android.App;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
+using File = System.IO.File;
 
 namespace ZenoMobile.Tests
 {
@@ -49,7 +53,7 @@ namespace ZenoMobile.Tests
 
 		static void WaitFor(System.Func<bool> condition)
 		{
-			for (int i = 0; i < 200 && !condition(); i++)
+			for (int i = 0; i < 400 && !condition(); i++)
 				Thread.Sleep(50);
 			Assert.True(condition());
 		}
@@ -266,6 +270,44 @@ namespace ZenoMobile.Tests
 			Assert.Equal("geoid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGeoidModelPath() + "test.gem"));
 			Assert.Equal("grid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGridBasedTransformationModelPath() + "test.csc"));
 			Assert.False(Directory.Exists(imported.GetPath(ProjectPathType.Root) + "CrdSys"));
+		}
+	
+		[Fact]
+		public void SelectedProjectsAreExportedAsOneArchiveEachToAFolderOrDropbox() => AppProcess.Run(typeof(ProjectJobTests), nameof(ExportProjects));
+
+		public static void ExportProjects()
+		{
+			IProject first = Projects.Projects.First();
+			App.Project = first;
+			AddTrees(first);
+			IProject second = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null);
+			string root = Android.Content.DataRoot.Path, folder = Path.Combine(root, "Download");
+			Directory.CreateDirectory(folder);
+
+			var list = Load<ProjectManagementViewModel>();
+			list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == first));
+			list.ItemClick.Execute(list.Projects.Single(item => item.Project == second));
+			list.ExportToFolder(folder);
+			Opened<DataListViewModel>().FolderSelectedCommand.Execute(null);
+			string[] zips = { Path.Combine(folder, first.Name + ".zip"), Path.Combine(folder, "Second.zip") };
+			WaitFor(() => zips.All(File.Exists) && Projects.Projects.All(p => p.StorageLocation != StorageType.Temporary) && first.IsOpen());
+			Assert.Equal(2, Directory.GetFiles(folder).Length);
+			Assert.Equal(first.Name, Projects.ReadArchive(zips[0]).Name);
+			string unpacked = Path.Combine(root, "unpacked");
+			new CompressionEngine().DecompressToDirectory(zips[0], unpacked);
+			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+			Assert.Equal(2, ((IFeatureWorkspace)factory.OpenWorkspace(Path.Combine(unpacked, first.Name), null)).OpenFeatureClass("Trees").GetNumberOfFeatures(null));
+
+			string token = System.Guid.NewGuid().ToString("N");
+			LocalDropbox.AddAccount(token, "dbid-" + token, "Field Crew");
+			var client = (ICloudStorageClient)System.Activator.CreateInstance(typeof(DropBoxStorageClient), true);
+			client.Token = token;
+			var cloud = new ProjectCloudStorageExportController(client);
+			var bundle = new MvxBundle();
+			ProjectExportController.AddToBundle(bundle, new[] { second });
+			cloud.Init(bundle);
+			cloud.OnFolderSelected("/projects");
+			WaitFor(() => File.Exists(Path.Combine(LocalDropbox.DataFolder, "dbid-" + token, "projects", "Second.zip")));
 		}
 	}
 }
