@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.UIControls;
+using ALRINOR.Zeno.ZenoMobile;
+using Xunit;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+
+namespace ZenoMobile.Tests
+{
+	public class AppShellJobTests
+	{
+		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
+
+		static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 200 && !condition(); i++)
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
+
+		static MapActivity MapScreen => Activity.RunningActivities.OfType<MapActivity>().SingleOrDefault();
+
+		static IPoint Geographic(double lon, double lat)
+		{
+			var pt = new PointClass();
+			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, lon, lat);
+			return pt;
+		}
+
+		[Fact]
+		public void RecreatedMapScreenReopensTheActiveProjectWhereItWas() => AppProcess.Run(typeof(AppShellJobTests), nameof(RecreateMapScreen));
+
+		public static void RecreateMapScreen()
+		{
+			// past the licence gate: open the default project as the project list does
+			App.Project = ((IProjectManagement)App).Projects.First();
+			// the map screen on top, as the user sees it before the activity is recreated
+			var instrumentation = new Instrumentation();
+			MapActivity old = MapScreen;
+			instrumentation.RunOnMainSync(() => Activity.CurrentActivity.Finish());
+			WaitFor(() => Activity.CurrentActivity == old);
+			instrumentation.RunOnMainSync(() =>
+			{
+				((IMapView)App.Map).SetPositionEx(Geographic(8.5, 47.0), 5000, 0);
+				((IMapView)App.Map).SetRotation(30, 0);
+				old.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab = 1;
+				old.Finish();
+			});
+			WaitFor(() => MapScreen == null);
+			instrumentation.RunOnMainSync(() => Application.Context.StartActivity(new Intent(Application.Context, typeof(MapActivity)).AddFlags(ActivityFlags.NewTask)));
+			WaitFor(() => MapScreen != null && App.Map != null);
+			instrumentation.WaitForIdleSync();
+			Assert.True(App.Project.IsOpen());
+			var map = (IMapView)App.Map;
+			Assert.Equal(5000, map.Scale, 6);
+			Assert.Equal(30, map.Rotation, 6);
+			Assert.Equal(8.5, map.Position.X, 6);
+			Assert.Equal(App.Project.Layers.Count(), App.Map.NumLayers);
+			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
+		}
+	}
+}
