@@ -1,4 +1,7 @@
 using System;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -65,6 +68,40 @@ namespace ZenoMobile.Tests
 			Assert.Equal(8.5, map.Position.X, 6);
 			Assert.Equal(App.Project.Layers.Count(), App.Map.NumLayers);
 			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
+		}
+	
+		// the start as the host runs it, on the given data folder, until it settles
+		static void Start(string data)
+		{
+			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
+			start.Environment["ZENO_DATA_ROOT"] = data;
+			using (Process host = Process.Start(start))
+			{
+				host.StandardInput.Close();
+				host.StandardOutput.ReadToEnd();
+				Assert.True(host.WaitForExit(60000));
+			}
+		}
+
+		[Fact]
+		public void SecondStartKeepsTheInstalledContentAndTheUsersCoordinateSystems()
+		{
+			string data = Directory.CreateTempSubdirectory().FullName, zeno = Path.Combine(data, "Alrinor Geosystems", "Zeno");
+			string help = Path.Combine(zeno, "Help"), crdSys = Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml");
+			Start(data);
+			Assert.True(File.Exists(Path.Combine(help, "Index.html")));
+			Assert.True(Directory.Exists(Path.Combine(zeno, "Map", "Cache")));
+			Assert.True(File.Exists(crdSys));
+			Assert.True(File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml")));
+			Assert.True(File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
+
+			// the user's own systems and a page of their own stay through the next start
+			File.AppendAllText(crdSys, "<!-- mine -->");
+			File.WriteAllText(Path.Combine(help, "Notes.html"), "mine");
+			Start(data);
+			Assert.EndsWith("<!-- mine -->", File.ReadAllText(crdSys));
+			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));
+			Directory.Delete(data, true);
 		}
 	}
 }
