@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
@@ -13,8 +14,11 @@ using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Droid.FullFragging.Views;
 using Xunit;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
+using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
 
 namespace ZenoMobile.Tests
 {
@@ -102,6 +106,31 @@ namespace ZenoMobile.Tests
 			Assert.EndsWith("<!-- mine -->", File.ReadAllText(crdSys));
 			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));
 			Directory.Delete(data, true);
+		}
+	
+		[Fact]
+		public void CardProjectsComeAndGoWithTheCard() => AppProcess.Run(typeof(AppShellJobTests), nameof(WatchTheCard));
+
+		public static void WatchTheCard()
+		{
+			var projects = (IProjectManagement)App;
+			string card = Path.Combine(DataRoot.Path, "extSdCard"), away = card + ".out";
+			Directory.CreateDirectory(card);
+			IProject onCard = projects.CreateProject("Card", StorageType.ExternSD, projects.Projects.First().SpatialReference, null);
+			App.Project = onCard;
+
+			Directory.Move(card, away);
+			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaUnmounted));
+			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) == null);
+			Assert.False(onCard.IsOpen());
+			Assert.Null(App.Project);
+			Assert.Equal(Strings.ExternalStorageUnmounted, NotificationManager.GetInstance().Find(10008).Title);
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ProjectManagementViewModel);
+
+			Directory.Move(away, card);
+			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaMounted));
+			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) != null);
+			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
 		}
 	}
 }
