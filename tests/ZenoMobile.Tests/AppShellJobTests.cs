@@ -2,18 +2,22 @@ using System;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using Android.App;
 using Android.Content;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Views;
 using Xunit;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
@@ -131,6 +135,52 @@ namespace ZenoMobile.Tests
 			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaMounted));
 			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) != null);
 			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
+		}
+	
+		// points the update check at a server on this machine
+		class LocalUpdates : MyWorldUpdateManager
+		{
+			public static string Url { set { UPDATE_URL = value; } }
+		}
+
+		[Fact]
+		public void UpdateIsOfferedOnlyForANewerReleaseThatIsNotWithheld()
+		{
+			var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			port.Start();
+			string url = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
+			port.Stop();
+			var server = new HttpListener();
+			server.Prefixes.Add(url);
+			server.Start();
+			string reply = null, query = null;
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				while (server.IsListening)
+				{
+					HttpListenerContext context = server.GetContext();
+					query = context.Request.Url.Query;
+					byte[] body = System.Text.Encoding.UTF8.GetBytes(reply);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				}
+			});
+			LocalUpdates.Url = url + "updtst";
+			var manager = new MyWorldUpdateManager();
+			manager.Init(new MvxBundle(new Dictionary<string, string> { { MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, "2.3.1" },
+				{ MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString() } }));
+			Func<string, int, bool> offered = (version, status) =>
+			{
+				reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
+				return manager.IsUpdateAvailable();
+			};
+			Assert.True(offered("2.4.0", 0));
+			Assert.Contains("c=UPDZM_AD&v=2.3.1&", query);
+			Assert.False(offered("2.3.1", 0));
+			Assert.False(offered("2.3.0", 0));
+			Assert.False(offered("2.4.0", 1));
+			server.Close();
+			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
 		}
 	}
 }
