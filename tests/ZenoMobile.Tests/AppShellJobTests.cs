@@ -182,5 +182,26 @@ namespace ZenoMobile.Tests
 			server.Close();
 			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
 		}
+	
+		[Fact]
+		public void KeysZoomTheMapAndTheMeasureKeyWithoutAFixReportsIt() => AppProcess.Run(typeof(AppShellJobTests), nameof(PressKeys));
+
+		public static void PressKeys()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var instrumentation = new Instrumentation();
+			var map = (IMapView)App.Map;
+			instrumentation.RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 5000, 0));
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadUp, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadUp)));
+			Assert.Equal(2500, map.Scale, 6);
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadDown, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadDown)));
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadDown, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadDown)));
+			Assert.Equal(10000, map.Scale, 6);
+
+			// the device's measure key (code 0, scan code 217) with no fix: the failure is shown
+			var measure = new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.Unknown) { ScanCode = 217 };
+			instrumentation.RunOnMainSync(() => Assert.True(MapScreen.OnKeyUp(Android.Views.Keycode.Unknown, measure)));
+			WaitFor(() => Android.Widget.Toast.Shown.Any(text => text.Contains(ALRINOR.Zeno.SurveySystems.Strings.NoPosition)));
+		}
 	}
 }
