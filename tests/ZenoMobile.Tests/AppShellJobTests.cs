@@ -8,6 +8,7 @@ using System.Net;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Views;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
@@ -202,6 +203,32 @@ namespace ZenoMobile.Tests
 			var measure = new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.Unknown) { ScanCode = 217 };
 			instrumentation.RunOnMainSync(() => Assert.True(MapScreen.OnKeyUp(Android.Views.Keycode.Unknown, measure)));
 			WaitFor(() => Android.Widget.Toast.Shown.Any(text => text.Contains(ALRINOR.Zeno.SurveySystems.Strings.NoPosition)));
+		}
+	
+		[Fact]
+		public void DraggingPansTheMapAndTheNorthArrowTurnsItBack() => AppProcess.Run(typeof(AppShellJobTests), nameof(TouchTheMap));
+
+		public static void TouchTheMap()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var instrumentation = new Instrumentation();
+			var map = (MapView)App.Map;
+			instrumentation.RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 5000, 0));
+			Func<MotionEventActions, float, MotionEvent> touch = (action, x) => MotionEvent.Obtain(0, 0, action, x, 300, 0);
+			instrumentation.RunOnMainSync(() =>
+			{
+				map.OnTouchEvent(touch(MotionEventActions.Down, 400));
+				map.OnTouchEvent(touch(MotionEventActions.Move, 500));
+				map.OnTouchEvent(touch(MotionEventActions.Up, 500));
+			});
+			// the drag pans the map sideways and keeps its scale
+			Assert.NotEqual(8.5, map.Position.X, 6);
+			Assert.Equal(47.0, map.Position.Y, 6);
+			Assert.Equal(5000, map.Scale, 6);
+
+			instrumentation.RunOnMainSync(() => map.SetRotation(30, 0));
+			instrumentation.RunOnMainSync(() => MapScreen.FindViewById(Resource.Id.northArrow).PerformClick());
+			WaitFor(() => Math.Abs(map.Rotation) < 1e-9);
 		}
 	}
 }
