@@ -230,5 +230,21 @@ namespace ZenoMobile.Tests
 			instrumentation.RunOnMainSync(() => MapScreen.FindViewById(Resource.Id.northArrow).PerformClick());
 			WaitFor(() => Math.Abs(map.Rotation) < 1e-9);
 		}
+	
+		[Fact]
+		public void CentringOnTheGnssPositionWithoutAReceiverLeavesTheMap() => AppProcess.Run(typeof(AppShellJobTests), nameof(CentreOnGnss));
+
+		public static void CentreOnGnss()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var map = (IMapView)App.Map;
+			new Instrumentation().RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 50000, 0));
+			// the receiver refuses to connect without a licence: the tool is off and finds no fix
+			ITool centre = App.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.CenterMapOnGPS.GUID)).Single(tool => tool != null);
+			Assert.Equal(ToolState.Disabled, centre.State);
+			centre.Execute();
+			Assert.Equal(50000, map.Scale, 6);
+			Assert.Equal(8.5, map.Position.X, 6);
+		}
 	}
 }
