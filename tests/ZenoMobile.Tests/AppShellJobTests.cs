@@ -246,5 +246,26 @@ namespace ZenoMobile.Tests
 			Assert.Equal(50000, map.Scale, 6);
 			Assert.Equal(8.5, map.Position.X, 6);
 		}
+	
+		[Fact]
+		public void SettingsScreenListsItsGroupsWithoutTheLicensedSensorExtras() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenSettings));
+
+		public static void OpenSettings()
+		{
+			// the drawer's "Settings" entry
+			var instrumentation = new Instrumentation();
+			instrumentation.RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
+			var settings = (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+
+			Assert.Equal(new[] { Strings.SettingCatSensor, Strings.SettingCatPosition, Strings.SettingCatAccount, ALRINOR.Zeno.SurveyEngines.Strings.SettingCatSystem },
+				settings.Categories.Select(group => group.Name));
+			Func<int, Type[]> items = group => settings.Categories[group].Items.Select(item => item.GetType()).ToArray();
+			// no ZenoMobile Gps licence: the GNSS receiver only, no cable detectors or other sensors
+			Assert.Equal(new[] { typeof(ALRINOR.Zeno.SurveyEngines.GPSSettingsItemViewModel) }, items(0));
+			Assert.Equal(new[] { typeof(PositionSettingsItemViewModel), typeof(AveragingSettingsItemViewModel), typeof(LimitsSettingsItemViewModel), typeof(StreamingSettingsItemViewModel) }, items(1));
+			Assert.Equal(new[] { typeof(DropboxAccountSettingsItemViewModel) }, items(2));
+			Assert.Equal(new[] { typeof(UnitSettingsItemViewModel), typeof(ZenoMobileLicenseSettingsItemViewModel) }, items(3));
+		}
 	}
 }
