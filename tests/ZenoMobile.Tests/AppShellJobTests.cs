@@ -1,8 +1,6 @@
 using System;
-using Process = System.Diagnostics.Process;
-using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
-using System.IO;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -24,6 +22,8 @@ using Xunit;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
 
 namespace ZenoMobile.Tests
 {
@@ -78,7 +78,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(App.Project.Layers.Count(), App.Map.NumLayers);
 			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
 		}
-	
+
 		// the start as the host runs it, on the given data folder, until it settles
 		static void Start(string data)
 		{
@@ -112,7 +112,7 @@ namespace ZenoMobile.Tests
 			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));
 			Directory.Delete(data, true);
 		}
-	
+
 		[Fact]
 		public void CardProjectsComeAndGoWithTheCard() => AppProcess.Run(typeof(AppShellJobTests), nameof(WatchTheCard));
 
@@ -137,7 +137,7 @@ namespace ZenoMobile.Tests
 			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) != null);
 			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
 		}
-	
+
 		// points the update check at a server on this machine
 		class LocalUpdates : MyWorldUpdateManager
 		{
@@ -183,7 +183,7 @@ namespace ZenoMobile.Tests
 			server.Close();
 			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
 		}
-	
+
 		[Fact]
 		public void KeysZoomTheMapAndTheMeasureKeyWithoutAFixReportsIt() => AppProcess.Run(typeof(AppShellJobTests), nameof(PressKeys));
 
@@ -204,7 +204,7 @@ namespace ZenoMobile.Tests
 			instrumentation.RunOnMainSync(() => Assert.True(MapScreen.OnKeyUp(Android.Views.Keycode.Unknown, measure)));
 			WaitFor(() => Android.Widget.Toast.Shown.Any(text => text.Contains(ALRINOR.Zeno.SurveySystems.Strings.NoPosition)));
 		}
-	
+
 		[Fact]
 		public void DraggingPansTheMapAndTheNorthArrowTurnsItBack() => AppProcess.Run(typeof(AppShellJobTests), nameof(TouchTheMap));
 
@@ -230,7 +230,7 @@ namespace ZenoMobile.Tests
 			instrumentation.RunOnMainSync(() => MapScreen.FindViewById(Resource.Id.northArrow).PerformClick());
 			WaitFor(() => Math.Abs(map.Rotation) < 1e-9);
 		}
-	
+
 		[Fact]
 		public void CentringOnTheGnssPositionWithoutAReceiverLeavesTheMap() => AppProcess.Run(typeof(AppShellJobTests), nameof(CentreOnGnss));
 
@@ -246,7 +246,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(50000, map.Scale, 6);
 			Assert.Equal(8.5, map.Position.X, 6);
 		}
-	
+
 		[Fact]
 		public void SettingsScreenListsItsGroupsWithoutTheLicensedSensorExtras() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenSettings));
 

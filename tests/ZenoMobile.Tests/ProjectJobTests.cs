@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
+using Android.App;
+using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.CloudStorage;
@@ -15,9 +16,7 @@ using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
-using ALRINOR.SystemUtilities;
 using Dropbox.Api;
-using Android.App;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
@@ -120,7 +119,7 @@ namespace ZenoMobile.Tests
 			first.Save();
 			Assert.Equal(1, first.GetValue(0));
 		}
-	
+
 		[Fact]
 		public void OpeningAProjectClosesTheOldAtItsMapPositionAndPinsTheNewOnTop() => AppProcess.Run(typeof(ProjectJobTests), nameof(OpenProjects));
 
@@ -150,7 +149,7 @@ namespace ZenoMobile.Tests
 			Projects.CreateProject("Third", StorageType.Internal, first.SpatialReference, null);
 			Assert.Same(second, Load<ProjectManagementViewModel>().Projects.First().Project);
 		}
-	
+
 		[Fact]
 		public void EditedProjectKeepsItsNameAndMovesToTheCardUnlessItIsOpen() => AppProcess.Run(typeof(ProjectJobTests), nameof(EditProjects));
 
@@ -182,7 +181,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal("on the card", stored.Description);
 			Assert.Equal(StorageType.ExternSD, stored.StorageLocation);
 		}
-	
+
 		[Fact]
 		public void NewCoordinateSystemReprojectsTheFeaturesAndReopensTheProject() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReprojectProject));
 
@@ -216,7 +215,7 @@ namespace ZenoMobile.Tests
 			Assert.InRange(tree.X, 400000, 500000);
 			Assert.InRange(tree.Y, 5100000, 5300000);
 		}
-	
+
 		[Fact]
 		public void SelectedProjectIsDeletedOnlyWhenConfirmed() => AppProcess.Run(typeof(ProjectJobTests), nameof(DeleteProjects));
 
@@ -244,7 +243,7 @@ namespace ZenoMobile.Tests
 			// the other open list hears of it
 			WaitFor(() => other.Projects.All(item => item.Project != gone));
 		}
-	
+
 		[Fact]
 		public void ImportedArchiveGetsAFreeNameAndHandsItsGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchive));
 
@@ -271,7 +270,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal("grid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGridBasedTransformationModelPath() + "test.csc"));
 			Assert.False(Directory.Exists(imported.GetPath(ProjectPathType.Root) + "CrdSys"));
 		}
-	
+
 		[Fact]
 		public void SelectedProjectsAreExportedAsOneArchiveEachToAFolderOrDropbox() => AppProcess.Run(typeof(ProjectJobTests), nameof(ExportProjects));
 
