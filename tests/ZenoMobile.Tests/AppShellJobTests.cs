@@ -221,8 +221,8 @@ namespace ZenoMobile.Tests
 				map.OnTouchEvent(touch(MotionEventActions.Move, 500));
 				map.OnTouchEvent(touch(MotionEventActions.Up, 500));
 			});
-			// the drag pans the map sideways and keeps its scale
-			Assert.NotEqual(8.5, map.Position.X, 6);
+			// the map follows the finger: a drag to the right brings the west into view, at the same scale
+			Assert.True(map.Position.X < 8.5);
 			Assert.Equal(47.0, map.Position.Y, 6);
 			Assert.Equal(5000, map.Scale, 6);
 

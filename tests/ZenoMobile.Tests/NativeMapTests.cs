@@ -55,10 +55,11 @@ namespace ZenoMobile.Tests
 			Assert.Equal(100, x);
 			Assert.Equal(150, y);
 
+			// the scroll distance (previous minus current finger position) moves the point under the finger with it
 			display.Pan(new double[] { 30, -20 });
 			display.FromMapPoint(under, out x, out y);
-			Assert.Equal(130, x);
-			Assert.Equal(130, y);
+			Assert.Equal(70, x);
+			Assert.Equal(170, y);
 		}
 	}
 }

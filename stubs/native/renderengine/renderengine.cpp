@@ -877,7 +877,8 @@ EXPORT HRESULT IMapDisplay_FromMapDistance(void* ip, double d, double* v)
 	return OutValue(v, d / uy);
 }
 
-// The map follows the finger: it moves by the device offset.
+// delta is the previous finger position minus the current one (GestureDetector's scroll
+// distance): the frame moves by it, so the map follows the finger.
 EXPORT HRESULT IMapDisplay_Pan(void* ip, const double* delta)
 {
 	ENGINE(e);
@@ -885,7 +886,7 @@ EXPORT HRESULT IMapDisplay_Pan(void* ip, const double* delta)
 		return E_INVALIDARG;
 	double fx, fy, mx, my;
 	e->FrameCentre(fx, fy);
-	e->ToMap(fx - delta[0], fy - delta[1], mx, my);
+	e->ToMap(fx + delta[0], fy + delta[1], mx, my);
 	e->cx = mx, e->cy = my;
 	e->Changed();
 	return S_OK;
