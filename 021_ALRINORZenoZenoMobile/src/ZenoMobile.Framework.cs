@@ -1494,7 +1494,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ProjectArchive info = new ALRINOR.Zeno.ZenoMobile.ProjectArchive();
                         info.Name = Name;
                         info.FileName = strFilename;
-                        info.OriginalSize = (int)new System.IO.DirectoryInfo(Path).GetFiles(".*", System.IO.SearchOption.AllDirectories).Sum(item => item.Length);
+                        info.OriginalSize = (int)new System.IO.DirectoryInfo(Path).GetFiles("*", System.IO.SearchOption.AllDirectories).Sum(item => item.Length);
                         info.Description = Description;
                         info.CreationDate = CreationDate;
                         info.ModificationDate = ModificationDate;
