@@ -291,7 +291,10 @@ namespace ZenoMobile.Tests
 			string[] zips = { Path.Combine(folder, first.Name + ".zip"), Path.Combine(folder, "Second.zip") };
 			WaitFor(() => zips.All(File.Exists) && Projects.Projects.All(p => p.StorageLocation != StorageType.Temporary) && first.IsOpen());
 			Assert.Equal(2, Directory.GetFiles(folder).Length);
-			Assert.Equal(first.Name, Projects.ReadArchive(zips[0]).Name);
+			var header = Projects.ReadArchive(zips[0]);
+			Assert.Equal(first.Name, header.Name);
+			// the import checks the free space against the size of the project's files
+			Assert.True(header.OriginalSize > 0);
 			string unpacked = Path.Combine(root, "unpacked");
 			new CompressionEngine().DecompressToDirectory(zips[0], unpacked);
 			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
