@@ -275,7 +275,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             Editor m_edt;
             IMapGraphics m_map;
             int m_nActiveIndex;
-            List<FeatureNode> m_lstNodes;
+            List<FeatureNode> m_lstNodes = new List<FeatureNode>();
             IGraphicObject m_gobjSelection;
             IGraphicObject m_gobjInsertionLine;
             IGraphicObject m_gobjFeaturePreview;
