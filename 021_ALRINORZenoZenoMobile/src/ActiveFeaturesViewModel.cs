@@ -26,6 +26,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public ActiveFeaturesViewModel()
         {
+            m_app = (IZenoMobileApplication)ZenoApp.GetInstance();
+            m_featureEditor = m_app.Editor as IFeatureEditor;
+            m_UnitSettings = (UnitSettings)m_app.SystemSettings.Get(UnitSettings.Name);
+            ((IPropertySetEvents)m_UnitSettings).OnPropertyChanged += OnPropertyChangedHandler;
             // Failures while adding a feature are logged and swallowed so the command never throws
             // into the UI.
             AddFeature = new MvxCommand(() =>

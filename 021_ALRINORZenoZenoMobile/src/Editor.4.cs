@@ -221,6 +221,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             if (!m_bModifyNewPoint)
             {
+                SelectedNode = m_ftManager.ActiveNode;
                 IFeatureObject feature = cast<IFeatureObject>.obj(ftObj);
                 if (feature != null)
                 {

@@ -189,8 +189,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // Only length and area units are converted; any other unit code returns null and
                 // the value stays in the field's unit.
-                if (Field.Unit.Code == unitSettings.UnitOfLength.Code) return unitSettings.UnitOfLength;
-                if (Field.Unit.Code == unitSettings.UnitOfArea.Code) return unitSettings.UnitOfArea;
+                if (Field.Unit.Base.Code == unitSettings.UnitOfLength.Base.Code) return unitSettings.UnitOfLength;
+                if (Field.Unit.Base.Code == unitSettings.UnitOfArea.Base.Code) return unitSettings.UnitOfArea;
             }
 
             return null;

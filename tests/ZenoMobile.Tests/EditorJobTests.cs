@@ -7,9 +7,12 @@ using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -48,6 +51,47 @@ namespace ZenoMobile.Tests
 			pt.SpatialReference = app.Map.SpatialReference;
 			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, x, y);
 			return pt;
+		}
+
+		static IField Field(string name, alrinorFieldType type)
+		{
+			IField field = new FieldClass();
+			field.Name = name;
+			field.Type = type;
+			if (type == alrinorFieldType.alrinorFieldTypeString)
+				field.Length = 20;
+			return field;
+		}
+
+		// a stored point feature with the given field values
+		static IFeatureObject AddFeature(IZenoMobileApplication app, IFeatureLayer layer, double x, double y, params (string, object)[] values)
+		{
+			IFeatureObject feature = layer.FeatureClass.CreateFeature();
+			feature.Shape = (IGeometry)Point(app, x, y);
+			foreach (var (name, value) in values)
+				feature.SetValue(feature.Table.Fields.GetFieldIndex(name), value);
+			feature.Save();
+			return feature;
+		}
+
+		static void OnMain(Action action)
+		{
+			var done = new ManualResetEventSlim();
+			Exception error = null;
+			new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+			{
+				try { action(); } catch (Exception e) { error = e; }
+				done.Set();
+			});
+			Assert.True(done.Wait(20000));
+			if (error != null)
+				throw new Exception("on the main thread", error);
+		}
+
+		static T Shown<T>() where T : class
+		{
+			Until(() => Android.App.Activity.CurrentActivity is MvvmCross.Core.Views.IMvxView view && view.ViewModel is T);
+			return (T)((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity).ViewModel;
 		}
 
 		static void Until(Func<bool> condition)
@@ -89,6 +133,60 @@ namespace ZenoMobile.Tests
 			Assert.Same(((ISurveySystemContainer)app).GetSurveySystemByClsid(DigitizerSystem.Clsid), app.SurveySystem);
 			tool.Execute();
 			Assert.Same(before, app.SurveySystem);
+		}
+	
+		[Fact]
+		public void EditingAttributesStoresTheChangedValuesInTheFieldsUnit() => AppProcess.Run(typeof(EditorJobTests), nameof(EditAttributes));
+
+		public static void EditAttributes()
+		{
+			var app = OpenProject();
+			IField depth = Field("Depth", alrinorFieldType.alrinorFieldTypeDouble);
+			depth.Unit = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitInternationalFeet);
+			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString), depth);
+			IFeatureObject well = AddFeature(app, wells, 8.5, 47.0, ("Owner", "Town"), ("Depth", 10.0));
+
+			// the Attributes tab's edit button opens the editor on that feature, depth in the user's metres
+			OnMain(() => new FeatureViewModel { Feature = well }.EditFeature.Execute(null));
+			var edit = Shown<EditAttributesViewModel>();
+			var number = edit.FieldsViewModels.OfType<NumberAttributeViewModel>().Single();
+			Assert.Equal(3.048, number.Number.Value, 6);
+			number.Number = 6.096;
+			// a value changed elsewhere meanwhile stays: only the edited field is written
+			int owner = well.Table.Fields.GetFieldIndex("Owner");
+			well.SetValue(owner, "Farm");
+			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
+
+			IFeatureObject stored = wells.FeatureClass.Search(null, false).NextFeature();
+			Assert.Equal(20.0, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
+			Assert.Equal("Farm", stored.GetValue(owner));
+		}
+
+		[Fact]
+		public void AttributesTabListsTheActiveFeatures() => AppProcess.Run(typeof(EditorJobTests), nameof(ActiveFeatures));
+
+		public static void ActiveFeatures()
+		{
+			var app = OpenProject();
+			var editor = (Editor)app.Editor;
+			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString));
+			IFeatureLayer pumps = AddLayer(app, "Pumps", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString));
+			IFeatureObject well = AddFeature(app, wells, 8.5, 47.25, ("Owner", "Town"));
+			AddFeature(app, pumps, 8.5, 47.25, ("Owner", "Farm"));
+
+			// the tab's view model as the loader makes it, resumed as its view does
+			var tab = Mvx.IocConstruct<ActiveFeaturesViewModel>();
+			tab.Init(new MvxBundle());
+			OnMain(() => tab.OnResume());
+			OnMain(() => editor.ActivateFeature(well, null, true));
+			Until(() => tab.FeaturesWithAttributes?.Count == 2);
+			FeatureViewModel item = tab.FeaturesWithAttributes.Single(f => f.Name == "Wells");
+			Assert.Equal("Town", item.Attributes.OfType<TextAttributeViewModel>().Single().Text);
+			Assert.True(item.IsRemoveButtonVisible);
+
+			OnMain(() => item.RemoveFeature.Execute(null));
+			Until(() => tab.FeaturesWithAttributes.Count == 1);
+			Assert.Equal("Pumps", tab.FeaturesWithAttributes.Single().Name);
 		}
 	}
 }
