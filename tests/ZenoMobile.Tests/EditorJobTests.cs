@@ -188,5 +188,48 @@ namespace ZenoMobile.Tests
 			Until(() => tab.FeaturesWithAttributes.Count == 1);
 			Assert.Equal("Pumps", tab.FeaturesWithAttributes.Single().Name);
 		}
+	
+		[Fact]
+		public void EnteredCoordinatesBecomeTheGridPointOrAreRefused()
+		{
+			var factory = new SpatialReferenceFactoryClass();
+			IProjection prj = factory.CreateProjection((int)alrinorProjectionType.alrinorUTMProjection);
+			((IUTMProjection)prj).ZoneNumber = 33;
+			((IUTMProjection)prj).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
+			ISpatialReference utm = factory.CreateProjectedCoordinateSystem("WGS 84 / UTM zone 33N", prj,
+				(IGeographicCoordinateSystem)factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326)));
+			IPoint pin = new PointClass();
+			pin.SpatialReference = utm;
+			pin.SetCoordinates(alrinorPointType.alrinorPointTypeProjected, 500000, 5316000);
+			IScalarReference metres = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
+
+			// as the editor opens it on an empty pin: grid shown, latitude/longitude derived
+			var dialog = new EnterCoordinatesViewModel(true, utm, null, metres);
+			dialog.LoadData(pin);
+			var results = new System.Collections.Generic.List<DialogViewResult>();
+			dialog.OnClosed += results.Add;
+			Assert.Equal(ZenoVisibility.Visible, dialog.GridVisibility);
+			Assert.Equal(15.0, dialog.Longitude.Coordinate, 6);
+			Assert.Equal("N", dialog.Latitude.Hemisphere);
+			// nothing typed: closing reports Cancel, so the pin stays
+			dialog.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Equal(DialogViewResult.Cancel, results.Last());
+
+			// typed grid values go through to the point
+			dialog.GridCoordinateView.Y = 5200000;
+			dialog.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Equal(DialogViewResult.OK, results.Last());
+			Assert.Equal(5200000, dialog.Point.Y, 6);
+			Assert.InRange(dialog.Latitude.Coordinate, 46.9, 47.0);
+
+			// typed latitude: the grid point follows; a latitude beyond the pole takes Apply away
+			dialog.IsGeographicModeEnabled = true;
+			dialog.Latitude.Degree = 46;
+			dialog.Latitude.Minute = dialog.Latitude.Second = 0;
+			Assert.Equal(46.0, dialog.Latitude.Coordinate, 6);
+			Assert.InRange(dialog.GridPoint.Y, 5000000, 5100000);
+			dialog.Latitude.Degree = 95;
+			Assert.Null(dialog.AcceptCancelMenubarViewModel.Apply);
+		}
 	}
 }
