@@ -231,5 +231,24 @@ namespace ZenoMobile.Tests
 			dialog.Latitude.Degree = 95;
 			Assert.Null(dialog.AcceptCancelMenubarViewModel.Apply);
 		}
+	
+		[Fact]
+		public void PositionUsageIsWrittenOnlyWhenApplied() => AppProcess.Run(typeof(EditorJobTests), nameof(ChoosePositionUsage));
+
+		public static void ChoosePositionUsage()
+		{
+			var app = OpenProject();
+			var settings = (PositionSettings)app.SystemSettings.Get(PositionSettings.Name);
+			var dialog = new PositionUsageTypeDialogViewModel();
+			Assert.Equal(PositionUsageType.NewPosition, dialog.SelectedType.Value);
+			// the choices are the usages the editor stores by: new point, reset, verify
+			Assert.Equal(new[] { PositionUsageType.NewPosition, PositionUsageType.ResetPosition, PositionUsageType.VerifyPosition }, dialog.UsageTypes.Select(t => t.Value));
+
+			dialog.SelectedType = dialog.UsageTypes[2];
+			OnMain(() => dialog.Cancel.Execute(null));
+			Assert.Equal(PositionUsageType.NewPosition, settings.PositionUsage);
+			OnMain(() => dialog.Apply.Execute(null));
+			Assert.Equal(PositionUsageType.VerifyPosition, ((IFeatureEditor)app.Editor).PositionUsageType);
+		}
 	}
 }
