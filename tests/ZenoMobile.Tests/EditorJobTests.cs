@@ -250,5 +250,58 @@ namespace ZenoMobile.Tests
 			OnMain(() => dialog.Apply.Execute(null));
 			Assert.Equal(PositionUsageType.VerifyPosition, ((IFeatureEditor)app.Editor).PositionUsageType);
 		}
+	
+		[Fact]
+		public void StakeoutMeasuresToTheTypedTargetAndTheActiveLine() => AppProcess.Run(typeof(EditorJobTests), nameof(Stakeout));
+
+		public static void Stakeout()
+		{
+			var app = OpenProject();
+			var editor = (Editor)app.Editor;
+			// the Stakeout tab's view model as the loader makes it, shown
+			var nav = Mvx.IocConstruct<NavigationViewModel>();
+			nav.Init(new MvxBundle());
+			OnMain(() => nav.Visible = true);
+
+			// "insert point": the typed coordinates become the active pin, the tab's target
+			OnMain(() => nav.InsertPointCommand.Execute(null));
+			Until(() => Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(nameof(EnterCoordinatesDialog)) != null);
+			var dialog = (EnterCoordinatesViewModel)((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(nameof(EnterCoordinatesDialog))).ViewModel;
+			dialog.Longitude.Degree = 8;
+			dialog.Longitude.Hemisphere = "E";
+			dialog.Latitude.Degree = 47;
+			dialog.Latitude.Hemisphere = "N";
+			OnMain(() => dialog.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Until(() => nav.Target != null);
+			Assert.Equal(47.0, nav.Target.Y, 9);
+
+			// standing 0.001 deg south of it, facing north
+			Thread.Sleep(50);
+			nav.CurrentPosition = Point(app, 8.0, 46.999);
+			Assert.Equal(111.2, nav.VerticalDistance, 1);
+			Assert.Equal(0.0, nav.HorizontalDistance, 6);
+			// the compass turns the user east: the target is now off to the side
+			Thread.Sleep(50);
+			nav.Azimuth = Math.PI / 2;
+			Assert.Equal(0.0, nav.VerticalDistance, 6);
+			Assert.Equal(111.2, Math.Abs(nav.HorizontalDistance), 1);
+
+			// an active east-west line: the tab measures to the nearest point along it
+			IFeatureLayer road = AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
+			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)road));
+			node.AddPosition(Point(app, 8.0, 47.0), 0);
+			node.AddPosition(Point(app, 8.002, 47.0), 0);
+			IFeatureObject line = road.FeatureClass.Search(null, false).NextFeature();
+			OnMain(() => editor.ActivateFeature(line, Point(app, 8.0, 47.0), false));
+			Until(() => nav.LineModeEnabled);
+			Thread.Sleep(50);
+			nav.Azimuth = 0;
+			Thread.Sleep(50);
+			nav.CurrentPosition = Point(app, 8.001, 46.999);
+			Assert.Equal(NavigationViewModel.Direction.ToLine, nav.WalkingDirection);
+			Assert.Equal(8.001, nav.PerpendicularPoint.X, 9);
+			Assert.Equal(47.0, nav.PerpendicularPoint.Y, 9);
+			Assert.Equal(111.2, nav.VerticalDistance, 1);
+		}
 	}
 }

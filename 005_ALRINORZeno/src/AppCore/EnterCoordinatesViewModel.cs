@@ -95,6 +95,7 @@ namespace ALRINOR.Zeno.AppCore
 				ReProject();
 				if (m_bDataLoaded) m_bDataModified = true;
 			};
+			m_bDataLoaded = true;
 		}
 
 		#region Properties
@@ -319,6 +320,7 @@ namespace ALRINOR.Zeno.AppCore
 		{
 			try
 			{
+				m_bDataLoaded = false;
 				if (point.SpatialReference != SpatialReference)
 				{
 					point = (IPoint)((IClone)point).Clone();
