@@ -322,7 +322,10 @@ namespace Android.Hardware
 
 		internal SensorManager() { }
 
-		public Sensor GetDefaultSensor([GeneratedEnum] SensorType type) { return new Sensor(type); }
+		readonly Dictionary<SensorType, Sensor> sensors = new Dictionary<SensorType, Sensor>();
+
+		// as on Android, one Sensor object per sensor: callers tell events apart by reference
+		public Sensor GetDefaultSensor([GeneratedEnum] SensorType type) { lock (sensors) return sensors.TryGetValue(type, out var s) ? s : sensors[type] = new Sensor(type); }
 
 		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, [GeneratedEnum] SensorDelay rate) { lock (listeners) listeners.Add(listener); return true; }
 		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, [GeneratedEnum] SensorDelay rate, Handler handler) { return RegisterListener(listener, sensor, rate); }

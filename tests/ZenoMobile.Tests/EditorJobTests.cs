@@ -10,6 +10,7 @@ using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
@@ -302,6 +303,45 @@ namespace ZenoMobile.Tests
 			Assert.Equal(8.001, nav.PerpendicularPoint.X, 9);
 			Assert.Equal(47.0, nav.PerpendicularPoint.Y, 9);
 			Assert.Equal(111.2, nav.VerticalDistance, 1);
+		}
+	
+		[Fact]
+		public void CompassCalibrationClosesOnceTheCompassIsAccurate() => AppProcess.Run(typeof(EditorJobTests), nameof(CalibrateCompass));
+
+		public static void CalibrateCompass()
+		{
+			var compass = Mvx.Resolve<ICompass>();
+			var headings = new System.Collections.Concurrent.ConcurrentQueue<double>();
+			((ISensorEvents)compass).OnValueChanged += (accuracy, value) => headings.Enqueue(value);
+			var calibration = new CompassCalibrationInfoViewModel();
+			bool closed = false;
+			calibration.OnClose += (sender, e) => closed = true;
+			// the compass has no accuracy yet: the calibration starts
+			OnMain(() => calibration.Show());
+
+			// the sensors report through the compass service, as Android calls it
+			var connection = new SensorServiceConnection(null);
+			Android.App.Application.Context.BindService(new Android.Content.Intent(Android.App.Application.Context, typeof(CompassService)), connection, Android.Content.Bind.AutoCreate);
+			Until(() => connection.Binder != null);
+			var service = (CompassService)connection.Binder.Service;
+			var sensors = (Android.Hardware.SensorManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.SensorService);
+			Android.Hardware.Sensor gravity = sensors.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer), magnet = sensors.GetDefaultSensor(Android.Hardware.SensorType.MagneticField);
+			void Report(Android.Hardware.SensorStatus status)
+			{
+				service.OnSensorChanged(new Android.Hardware.SensorEvent(gravity, status, new[] { 0f, 0f, 9.81f }));
+				service.OnSensorChanged(new Android.Hardware.SensorEvent(magnet, status, new[] { 0f, 30f, -40f }));
+			}
+
+			service.OnAccuracyChanged(magnet, Android.Hardware.SensorStatus.Unreliable);
+			Report(Android.Hardware.SensorStatus.Unreliable);
+			Assert.False(closed);
+			Assert.Equal(SensorAccuracy.Unreliable, compass.Accuracy);
+			Assert.True(double.IsNaN(headings.Last()));
+
+			service.OnAccuracyChanged(magnet, Android.Hardware.SensorStatus.AccuracyHigh);
+			Assert.True(closed);
+			Report(Android.Hardware.SensorStatus.AccuracyHigh);
+			Assert.Equal(0.0, headings.Last(), 6);
 		}
 	}
 }
