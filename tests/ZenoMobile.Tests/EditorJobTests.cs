@@ -343,5 +343,35 @@ namespace ZenoMobile.Tests
 			Report(Android.Hardware.SensorStatus.AccuracyHigh);
 			Assert.Equal(0.0, headings.Last(), 6);
 		}
+	
+		[Fact]
+		public void MeasuringWithoutAFixStoresNothing() => AppProcess.Run(typeof(EditorJobTests), nameof(MeasureWithoutFix));
+
+		public static void MeasureWithoutFix()
+		{
+			var app = OpenProject();
+			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint);
+			ITool measure = app.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.MeasureGPSPosition.GUID)).First(t => t != null);
+			OnMain(measure.Execute);
+			Until(() => Toast.Shown.Contains(ALRINOR.Zeno.SurveySystems.Strings.MsgFailedToMeasurePoint + "\r\n" + ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
+			Assert.Null(wells.FeatureClass.Search(null, false).NextFeature());
+			Assert.Empty(((IFeatureEditor)app.Editor).ActiveFeatures);
+		}
+
+		[Fact]
+		public void StreamingDoesNotStartWithoutAFix() => AppProcess.Run(typeof(EditorJobTests), nameof(StreamWithoutFix));
+
+		public static void StreamWithoutFix()
+		{
+			var app = OpenProject();
+			((PositionSettings)app.SystemSettings.Get(PositionSettings.Name)).Streaming.IsActive = true;
+			ITool measure = app.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.MeasureGPSPosition.GUID)).First(t => t != null);
+			var states = new System.Collections.Concurrent.ConcurrentQueue<ToolState>();
+			((IToolEvents)measure).OnStateChanged += states.Enqueue;
+			OnMain(measure.Execute);
+			Until(() => Toast.Shown.Contains(ALRINOR.Zeno.SurveySystems.Strings.MsgFailedToMeasurePoint + "\r\n" + ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
+			Assert.Equal(ToolState.Enabled, states.Single());
+			Assert.False(((IFeatureEditor)app.Editor).IsInStreamingMode());
+		}
 	}
 }
