@@ -635,7 +635,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             if (m_app == null || m_app.MeasurementSystems == null)
                 return;
 
-            ((IMeasurementSystemEvents)m_app.MeasurementSystems).OnValuesChanged += OnMetaDataValuesChanged;
+            foreach (IMeasurementSystem sys in m_app.MeasurementSystems.SupportedSystems)
+                ((IMeasurementSystemEvents)sys).OnValuesChanged += OnMetaDataValuesChanged;
 		}
 
 		private void AttachToApplicationEvents()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Android.Widget;
@@ -9,6 +10,7 @@ using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
@@ -372,6 +374,64 @@ namespace ZenoMobile.Tests
 			Until(() => Toast.Shown.Contains(ALRINOR.Zeno.SurveySystems.Strings.MsgFailedToMeasurePoint + "\r\n" + ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
 			Assert.Equal(ToolState.Enabled, states.Single());
 			Assert.False(((IFeatureEditor)app.Editor).IsInStreamingMode());
+		}
+	
+		// a Bluetooth cable locator as the editor sees it: a device of the cable-locator system that reports readings
+		sealed class Locator : IMeasurementDevice, IMeasurementDeviceEvents
+		{
+			public IReading[] Readings;
+			public string Name { get; set; } = "Locator";
+			public ALRINOR.Zeno.Ports.IVirtualPort Port { get; set; }
+			public IMeasurementDeviceModel Model { get { return null; } }
+			public IMeasurementDeviceDriver Driver { get { return null; } }
+			public IMeasurementSystem MeasurementSystem { get { return MeasurementSystemCableDetectors.Instance; } }
+			public void Connect() { }
+			public void Disconnect() { }
+			public bool IsConnected() { return true; }
+			public void ClearValues() { Readings = null; }
+			public IReading GetValue(string name) { return Readings?.FirstOrDefault(r => r.Definition.Name == name); }
+			public IEnumerable<IReading> GetValues() { return Readings; }
+			public void Send(params IReading[] readings) { Readings = readings.Length == 0 ? null : readings; OnValuesChanged(); }
+			public event MeasurementDeviceEvents.OnConnectedHandler OnConnected;
+			public event MeasurementDeviceEvents.OnDisconnectedHandler OnDisconnected;
+			public event MeasurementDeviceEvents.OnValuesChangedHandler OnValuesChanged;
+			public event MeasurementDeviceEvents.OnValueChangedHandler OnValueChanged;
+		}
+
+		static IReading Reading(string alias, object value)
+		{
+			return new MeasurementReading { Value = value, TimeStamp = DateTime.UtcNow, Definition = new MeasurementReadingDefinition { Name = alias, AliasName = alias, UsedAsAttribute = true } };
+		}
+
+		[Fact]
+		public void LocatorReadingsAreWrittenOntoTheActiveFeature() => AppProcess.Run(typeof(EditorJobTests), nameof(RecordLocatorReadings));
+
+		public static void RecordLocatorReadings()
+		{
+			var app = OpenProject();
+			IField depth = Field("Depth", alrinorFieldType.alrinorFieldTypeDouble);
+			depth.AliasName = "Depth";
+			IFeatureLayer cables = AddLayer(app, "Cables", alrinorGeometryType.alrinorGeometryPoint, depth);
+			IFeatureObject cable = AddFeature(app, cables, 8.5, 47.0);
+			OnMain(() => ((Editor)app.Editor).ActivateFeature(cable, null, false));
+			Until(() => ((IFeatureEditor)app.Editor).ActiveFeatures.Any());
+
+			// the locator without auto-measure: its reading goes onto the active feature
+			var locator = new Locator();
+			var system = MeasurementSystemCableDetectors.Instance;
+			system.MeasurePosition = false;
+			system.Device = locator;
+			system.Activate();
+			locator.Send(Reading("Depth", 1.25));
+			IFeatureObject stored = cables.FeatureClass.Search(null, false).NextFeature();
+			Assert.Equal(1.25, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
+			Assert.Equal(ALRINOR.Zeno.ZenoMobile.Strings.MetaDataValueReceivedMessage + " \"" + system.Name + "\"", Toast.Shown.Last());
+
+			// a reading no field takes, or none at all, is refused with a message
+			locator.Send(Reading("Signal", 3));
+			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.MetaDataNotStoredMessage, "\"Signal\""), Toast.Shown.Last());
+			locator.Send();
+			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.NoMetaDataReceivedMessage, "\"" + system.Name + ": Locator\""), Toast.Shown.Last());
 		}
 	}
 }
