@@ -91,6 +91,13 @@ namespace ZenoMobile.Tests
 				throw new Exception("on the main thread", error);
 		}
 
+		static T Dialog<T>(string view) where T : class
+		{
+			Func<object> find = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(view))?.ViewModel;
+			Until(() => find() is T);
+			return (T)find();
+		}
+
 		static T Shown<T>() where T : class
 		{
 			Until(() => Android.App.Activity.CurrentActivity is MvvmCross.Core.Views.IMvxView view && view.ViewModel is T);
@@ -268,8 +275,7 @@ namespace ZenoMobile.Tests
 
 			// "insert point": the typed coordinates become the active pin, the tab's target
 			OnMain(() => nav.InsertPointCommand.Execute(null));
-			Until(() => Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(nameof(EnterCoordinatesDialog)) != null);
-			var dialog = (EnterCoordinatesViewModel)((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(nameof(EnterCoordinatesDialog))).ViewModel;
+			var dialog = Dialog<EnterCoordinatesViewModel>(nameof(EnterCoordinatesDialog));
 			dialog.Longitude.Degree = 8;
 			dialog.Longitude.Hemisphere = "E";
 			dialog.Latitude.Degree = 47;
@@ -432,6 +438,32 @@ namespace ZenoMobile.Tests
 			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.MetaDataNotStoredMessage, "\"Signal\""), Toast.Shown.Last());
 			locator.Send();
 			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.NoMetaDataReceivedMessage, "\"" + system.Name + ": Locator\""), Toast.Shown.Last());
+		}
+	
+		[Fact]
+		public void APinTakesTheFeatureClassChosenForIt() => AppProcess.Run(typeof(EditorJobTests), nameof(ChooseWhatToCapture));
+
+		public static void ChooseWhatToCapture()
+		{
+			var app = OpenProject();
+			var editor = (Editor)app.Editor;
+			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint);
+			AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
+			// a pin on an empty spot, as a long press puts it
+			OnMain(() => editor.ActivatePosition(Point(app, 8.5, 47.0), false));
+			Assert.Equal(8.5, editor.ActivePosition.X, 9);
+			Assert.Empty(editor.ActiveFeatures);
+
+			// "Add feature" offers the map's feature classes; the one picked gets a feature at the pin
+			var tab = Mvx.IocConstruct<ActiveFeaturesViewModel>();
+			OnMain(() => tab.AddFeature.Execute(null));
+			var selection = Dialog<FeatureSingleSelectionViewModel>("FeatureSingleSelectionView");
+			Assert.Equal(new[] { "Road", "Wells" }, selection.FeatureClassItems.Select(i => i.Name));
+			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Wells")));
+			IObject well = editor.ActiveFeatures.Single();
+			Assert.Equal("Wells", ((IDataset)well.ObjectClass).Name);
+			var stored = (IPoint)wells.FeatureClass.Search(null, false).NextFeature().Shape;
+			Assert.Equal(47.0, stored.Y, 9);
 		}
 	}
 }
