@@ -465,5 +465,33 @@ namespace ZenoMobile.Tests
 			var stored = (IPoint)wells.FeatureClass.Search(null, false).NextFeature().Shape;
 			Assert.Equal(47.0, stored.Y, 9);
 		}
+	
+		[Fact]
+		public void ContextMenuFinalizesTheActiveLine() => AppProcess.Run(typeof(EditorJobTests), nameof(FeatureContextMenu));
+
+		public static void FeatureContextMenu()
+		{
+			var app = OpenProject();
+			var editor = (Editor)app.Editor;
+			IFeatureLayer road = AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
+			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)road));
+			node.AddPosition(Point(app, 8.5, 47.0), 0);
+			node.AddPosition(Point(app, 8.6, 47.0), 0);
+			IFeatureObject line = road.FeatureClass.Search(null, false).NextFeature();
+			OnMain(() => editor.ActivateFeature(line, Point(app, 8.6, 47.0), false));
+			Until(() => editor.ActiveFeatures.Any());
+
+			// the Attributes tab opens the ring menu of the active line
+			OnMain(() => new FeatureViewModel { Feature = line }.ShowContextMenu.Execute(null));
+			var parent = (Android.Views.ViewGroup)app.ActiveView;
+			Until(() => Enumerable.Range(0, parent.ChildCount).Any(i => parent.GetChildAt(i) is ContextMenuView));
+			var menu = (ContextMenuView)Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).First(v => v is ContextMenuView);
+			Assert.Contains(ALRINOR.Zeno.ZenoMobile.Strings.MenuDeletePoint, menu.MenuItems.Select(i => i.Text));
+
+			// Finalize closes the line: it leaves the active set and stays stored
+			OnMain(() => menu.MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuFinalizeFeature).OnClick());
+			Until(() => !editor.ActiveFeatures.Any());
+			Assert.Equal(2, ((IPointCollection)road.FeatureClass.Search(null, false).NextFeature().Shape).NumPoints);
+		}
 	}
 }
