@@ -334,10 +334,11 @@ namespace ZenoMobile.Tests
 			var service = (CompassService)connection.Binder.Service;
 			var sensors = (Android.Hardware.SensorManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.SensorService);
 			Android.Hardware.Sensor gravity = sensors.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer), magnet = sensors.GetDefaultSensor(Android.Hardware.SensorType.MagneticField);
-			void Report(Android.Hardware.SensorStatus status)
+			// the device lies flat, the field points to the given heading
+			void Report(Android.Hardware.SensorStatus status, double heading = 0)
 			{
 				service.OnSensorChanged(new Android.Hardware.SensorEvent(gravity, status, new[] { 0f, 0f, 9.81f }));
-				service.OnSensorChanged(new Android.Hardware.SensorEvent(magnet, status, new[] { 0f, 30f, -40f }));
+				service.OnSensorChanged(new Android.Hardware.SensorEvent(magnet, status, new[] { (float)(-30 * Math.Sin(heading)), (float)(30 * Math.Cos(heading)), -40f }));
 			}
 
 			service.OnAccuracyChanged(magnet, Android.Hardware.SensorStatus.Unreliable);
@@ -350,6 +351,13 @@ namespace ZenoMobile.Tests
 			Assert.True(closed);
 			Report(Android.Hardware.SensorStatus.AccuracyHigh);
 			Assert.Equal(0.0, headings.Last(), 6);
+			// the heading is the circular mean of the last ten: just east and west of south average to south
+			for (int i = 0; i < 5; i++)
+			{
+				Report(Android.Hardware.SensorStatus.AccuracyHigh, Math.PI * 179 / 180);
+				Report(Android.Hardware.SensorStatus.AccuracyHigh, -Math.PI * 179 / 180);
+			}
+			Assert.Equal(Math.PI, Math.Abs(headings.Last()), 4);
 		}
 	
 		[Fact]
