@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using ALRINOR.SystemUtilities;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.UIControls;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Views;
+using Xunit;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
+using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
+
+namespace ZenoMobile.Tests
+{
+	public class AppShellJobTests
+	{
+		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
+
+		static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 200 && !condition(); i++)
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
+
+		static MapActivity MapScreen => Activity.RunningActivities.OfType<MapActivity>().SingleOrDefault();
+
+		static IPoint Geographic(double lon, double lat)
+		{
+			var pt = new PointClass();
+			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, lon, lat);
+			return pt;
+		}
+
+		[Fact]
+		public void RecreatedMapScreenReopensTheActiveProjectWhereItWas() => AppProcess.Run(typeof(AppShellJobTests), nameof(RecreateMapScreen));
+
+		public static void RecreateMapScreen()
+		{
+			// past the licence gate: open the default project as the project list does
+			App.Project = ((IProjectManagement)App).Projects.First();
+			// the map screen on top, as the user sees it before the activity is recreated
+			var instrumentation = new Instrumentation();
+			MapActivity old = MapScreen;
+			instrumentation.RunOnMainSync(() => Activity.CurrentActivity.Finish());
+			WaitFor(() => Activity.CurrentActivity == old);
+			instrumentation.RunOnMainSync(() =>
+			{
+				((IMapView)App.Map).SetPositionEx(Geographic(8.5, 47.0), 5000, 0);
+				((IMapView)App.Map).SetRotation(30, 0);
+				old.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab = 1;
+				old.Finish();
+			});
+			WaitFor(() => MapScreen == null);
+			instrumentation.RunOnMainSync(() => Application.Context.StartActivity(new Intent(Application.Context, typeof(MapActivity)).AddFlags(ActivityFlags.NewTask)));
+			WaitFor(() => MapScreen != null && App.Map != null);
+			instrumentation.WaitForIdleSync();
+			Assert.True(App.Project.IsOpen());
+			var map = (IMapView)App.Map;
+			Assert.Equal(5000, map.Scale, 6);
+			Assert.Equal(30, map.Rotation, 6);
+			Assert.Equal(8.5, map.Position.X, 6);
+			Assert.Equal(App.Project.Layers.Count(), App.Map.NumLayers);
+			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
+		}
+
+		// the start as the host runs it, on the given data folder, until it settles
+		static void Start(string data)
+		{
+			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
+			start.Environment["ZENO_DATA_ROOT"] = data;
+			using (Process host = Process.Start(start))
+			{
+				host.StandardInput.Close();
+				host.StandardOutput.ReadToEnd();
+				Assert.True(host.WaitForExit(60000));
+			}
+		}
+
+		[Fact]
+		public void SecondStartKeepsTheInstalledContentAndTheUsersCoordinateSystems()
+		{
+			string data = Directory.CreateTempSubdirectory().FullName, zeno = Path.Combine(data, "Alrinor Geosystems", "Zeno");
+			string help = Path.Combine(zeno, "Help"), crdSys = Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml");
+			Start(data);
+			Assert.True(File.Exists(Path.Combine(help, "Index.html")));
+			Assert.True(Directory.Exists(Path.Combine(zeno, "Map", "Cache")));
+			Assert.True(File.Exists(crdSys));
+			Assert.True(File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml")));
+			Assert.True(File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
+
+			// the user's own systems and a page of their own stay through the next start
+			File.AppendAllText(crdSys, "<!-- mine -->");
+			File.WriteAllText(Path.Combine(help, "Notes.html"), "mine");
+			Start(data);
+			Assert.EndsWith("<!-- mine -->", File.ReadAllText(crdSys));
+			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void CardProjectsComeAndGoWithTheCard() => AppProcess.Run(typeof(AppShellJobTests), nameof(WatchTheCard));
+
+		public static void WatchTheCard()
+		{
+			var projects = (IProjectManagement)App;
+			string card = Path.Combine(DataRoot.Path, "extSdCard"), away = card + ".out";
+			Directory.CreateDirectory(card);
+			IProject onCard = projects.CreateProject("Card", StorageType.ExternSD, projects.Projects.First().SpatialReference, null);
+			App.Project = onCard;
+
+			Directory.Move(card, away);
+			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaUnmounted));
+			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) == null);
+			Assert.False(onCard.IsOpen());
+			Assert.Null(App.Project);
+			Assert.Equal(Strings.ExternalStorageUnmounted, NotificationManager.GetInstance().Find(10008).Title);
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ProjectManagementViewModel);
+
+			Directory.Move(away, card);
+			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaMounted));
+			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) != null);
+			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
+		}
+
+		// points the update check at a server on this machine
+		class LocalUpdates : MyWorldUpdateManager
+		{
+			public static string Url { set { UPDATE_URL = value; } }
+		}
+
+		[Fact]
+		public void UpdateIsOfferedOnlyForANewerReleaseThatIsNotWithheld()
+		{
+			var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			port.Start();
+			string url = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
+			port.Stop();
+			var server = new HttpListener();
+			server.Prefixes.Add(url);
+			server.Start();
+			string reply = null, query = null;
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				while (server.IsListening)
+				{
+					HttpListenerContext context = server.GetContext();
+					query = context.Request.Url.Query;
+					byte[] body = System.Text.Encoding.UTF8.GetBytes(reply);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				}
+			});
+			LocalUpdates.Url = url + "updtst";
+			var manager = new MyWorldUpdateManager();
+			manager.Init(new MvxBundle(new Dictionary<string, string> { { MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, "2.3.1" },
+				{ MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString() } }));
+			Func<string, int, bool> offered = (version, status) =>
+			{
+				reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
+				return manager.IsUpdateAvailable();
+			};
+			Assert.True(offered("2.4.0", 0));
+			Assert.Contains("c=UPDZM_AD&v=2.3.1&", query);
+			Assert.False(offered("2.3.1", 0));
+			Assert.False(offered("2.3.0", 0));
+			Assert.False(offered("2.4.0", 1));
+			server.Close();
+			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
+		}
+
+		[Fact]
+		public void KeysZoomTheMapAndTheMeasureKeyWithoutAFixReportsIt() => AppProcess.Run(typeof(AppShellJobTests), nameof(PressKeys));
+
+		public static void PressKeys()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var instrumentation = new Instrumentation();
+			var map = (IMapView)App.Map;
+			instrumentation.RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 5000, 0));
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadUp, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadUp)));
+			Assert.Equal(2500, map.Scale, 6);
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadDown, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadDown)));
+			instrumentation.RunOnMainSync(() => MapScreen.OnKeyUp(Android.Views.Keycode.DpadDown, new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.DpadDown)));
+			Assert.Equal(10000, map.Scale, 6);
+
+			// the device's measure key (code 0, scan code 217) with no fix: the failure is shown
+			var measure = new Android.Views.KeyEvent(Android.Views.KeyEventActions.Up, Android.Views.Keycode.Unknown) { ScanCode = 217 };
+			instrumentation.RunOnMainSync(() => Assert.True(MapScreen.OnKeyUp(Android.Views.Keycode.Unknown, measure)));
+			WaitFor(() => Android.Widget.Toast.Shown.Any(text => text.Contains(ALRINOR.Zeno.SurveySystems.Strings.NoPosition)));
+		}
+
+		[Fact]
+		public void DraggingPansTheMapAndTheNorthArrowTurnsItBack() => AppProcess.Run(typeof(AppShellJobTests), nameof(TouchTheMap));
+
+		public static void TouchTheMap()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var instrumentation = new Instrumentation();
+			var map = (MapView)App.Map;
+			instrumentation.RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 5000, 0));
+			Func<MotionEventActions, float, MotionEvent> touch = (action, x) => MotionEvent.Obtain(0, 0, action, x, 300, 0);
+			instrumentation.RunOnMainSync(() =>
+			{
+				map.OnTouchEvent(touch(MotionEventActions.Down, 400));
+				map.OnTouchEvent(touch(MotionEventActions.Move, 500));
+				map.OnTouchEvent(touch(MotionEventActions.Up, 500));
+			});
+			// the map follows the finger: a drag to the right brings the west into view, at the same scale
+			Assert.True(map.Position.X < 8.5);
+			Assert.Equal(47.0, map.Position.Y, 6);
+			Assert.Equal(5000, map.Scale, 6);
+
+			instrumentation.RunOnMainSync(() => map.SetRotation(30, 0));
+			instrumentation.RunOnMainSync(() => MapScreen.FindViewById(Resource.Id.northArrow).PerformClick());
+			WaitFor(() => Math.Abs(map.Rotation) < 1e-9);
+		}
+
+		[Fact]
+		public void CentringOnTheGnssPositionWithoutAReceiverLeavesTheMap() => AppProcess.Run(typeof(AppShellJobTests), nameof(CentreOnGnss));
+
+		public static void CentreOnGnss()
+		{
+			App.Project = ((IProjectManagement)App).Projects.First();
+			var map = (IMapView)App.Map;
+			new Instrumentation().RunOnMainSync(() => map.SetPositionEx(Geographic(8.5, 47.0), 50000, 0));
+			// the receiver refuses to connect without a licence: the tool is off and finds no fix
+			ITool centre = App.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.CenterMapOnGPS.GUID)).Single(tool => tool != null);
+			Assert.Equal(ToolState.Disabled, centre.State);
+			centre.Execute();
+			Assert.Equal(50000, map.Scale, 6);
+			Assert.Equal(8.5, map.Position.X, 6);
+		}
+
+		[Fact]
+		public void SettingsScreenListsItsGroupsWithoutTheLicensedSensorExtras() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenSettings));
+
+		public static void OpenSettings()
+		{
+			// the drawer's "Settings" entry
+			var instrumentation = new Instrumentation();
+			instrumentation.RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
+			var settings = (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+
+			Assert.Equal(new[] { Strings.SettingCatSensor, Strings.SettingCatPosition, Strings.SettingCatAccount, ALRINOR.Zeno.SurveyEngines.Strings.SettingCatSystem },
+				settings.Categories.Select(group => group.Name));
+			Func<int, Type[]> items = group => settings.Categories[group].Items.Select(item => item.GetType()).ToArray();
+			// no ZenoMobile Gps licence: the GNSS receiver only, no cable detectors or other sensors
+			Assert.Equal(new[] { typeof(ALRINOR.Zeno.SurveyEngines.GPSSettingsItemViewModel) }, items(0));
+			Assert.Equal(new[] { typeof(PositionSettingsItemViewModel), typeof(AveragingSettingsItemViewModel), typeof(LimitsSettingsItemViewModel), typeof(StreamingSettingsItemViewModel) }, items(1));
+			Assert.Equal(new[] { typeof(DropboxAccountSettingsItemViewModel) }, items(2));
+			Assert.Equal(new[] { typeof(UnitSettingsItemViewModel), typeof(ZenoMobileLicenseSettingsItemViewModel) }, items(3));
+		}
+	}
+}
