@@ -251,14 +251,13 @@ namespace ZenoMobile.Tests
 			var settings = (PositionSettings)app.SystemSettings.Get(PositionSettings.Name);
 			var dialog = new PositionUsageTypeDialogViewModel();
 			Assert.Equal(PositionUsageType.NewPosition, dialog.SelectedType.Value);
-			// the choices are the usages the editor stores by: new point, reset, verify
-			Assert.Equal(new[] { PositionUsageType.NewPosition, PositionUsageType.ResetPosition, PositionUsageType.VerifyPosition }, dialog.UsageTypes.Select(t => t.Value));
+			Assert.Equal(new[] { PositionUsageType.NewPosition, PositionUsageType.ApplyStream, PositionUsageType.ApplyAmb }, dialog.UsageTypes.Select(t => t.Value));
 
 			dialog.SelectedType = dialog.UsageTypes[2];
 			OnMain(() => dialog.Cancel.Execute(null));
 			Assert.Equal(PositionUsageType.NewPosition, settings.PositionUsage);
 			OnMain(() => dialog.Apply.Execute(null));
-			Assert.Equal(PositionUsageType.VerifyPosition, ((IFeatureEditor)app.Editor).PositionUsageType);
+			Assert.Equal(PositionUsageType.ApplyAmb, ((IFeatureEditor)app.Editor).PositionUsageType);
 		}
 	
 		[Fact]
