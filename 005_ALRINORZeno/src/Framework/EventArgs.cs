@@ -745,7 +745,7 @@ namespace ALRINOR.Zeno.Framework
         {
 			// Only values that Property.GetObjectData can write are accepted: null, a serializable
 			// type, or an IPersist implementation. An empty name is refused as well.
-			if (string.IsNullOrEmpty(strName) || (objVal != null && !objVal.GetType().IsSerializable && !(objVal is IPersist)))
+			if (string.IsNullOrEmpty(strName) || (objVal != null && !objVal.GetType().IsSerializable && !trycast<IPersist>.obj(objVal)))
 			{
 				throw new Java.Security.InvalidParameterException();
 			}
@@ -953,7 +953,7 @@ namespace ALRINOR.Zeno.Framework
                         {
                             info.AddValue(Name, Value);
                         }
-                        else if (val is IPersist)
+                        else if (trycast<IPersist>.obj(val))
                         {
                             var stream = new StreamClass();
                             uint iPosWrite;
@@ -965,7 +965,7 @@ namespace ALRINOR.Zeno.Framework
                             stream.Write(iLen, (uint)iLen.Length, out iPosWrite);
                             stream.Write(bytes, (uint)bytes.Length, out iPosWrite);
                             
-                            StmUtil.SaveObject(stream, (IPersistStream)val);
+                            StmUtil.SaveObject(stream, cast<IPersistStream>.obj(val));
 
                             ulong uiNewPos,uiOldPos;
                             // The first seek reports the position after the last write, which
