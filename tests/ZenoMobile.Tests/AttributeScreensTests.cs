@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using ALRINOR.Zeno.DataSources;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.UIControls.Platform.Android;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Fragments;
+using Xunit;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+
+namespace ZenoMobile.Tests
+{
+	public class AttributeScreensTests
+	{
+		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
+
+		static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 400 && !condition(); i++)
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
+
+		// the screen the app opens next, once its start on the main thread has run
+		static T Screen<T>(T previous = null) where T : Activity
+		{
+			WaitFor(() => Activity.CurrentActivity is T shown && shown != previous);
+			new Instrumentation().RunOnMainSync(() => { });
+			return (T)Activity.CurrentActivity;
+		}
+
+		// the content of the dialog the app shows over the top screen
+		static View Dialog<T>() where T : MvxDialogFragment
+		{
+			Func<T> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<T>().LastOrDefault(f => f.Dialog?.IsShowing == true);
+			WaitFor(() => shown() != null);
+			return shown().Dialog.Window.DecorView;
+		}
+
+		static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
+
+		static T Find<T>(View view) where T : View =>
+			view as T ?? (view as ViewGroup == null ? null : Children((ViewGroup)view).Select(Find<T>).FirstOrDefault(found => found != null));
+
+		// a point layer with a field of each attribute kind and one feature, added to the open project's map
+		static IFeatureObject AddPlots(out int layerIndex)
+		{
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
+			geoDef.SpatialReference = App.Project.SpatialReference;
+			IFields fields = new FieldsClass();
+			IField Add(IField field, string name, alrinorFieldType type, IDomain domain = null)
+			{
+				field.Name = name;
+				field.Type = type;
+				field.Domain = domain;
+				fields.AddField(field);
+				return field;
+			}
+			IContentDomain photo = new ContentDomainClass();
+			photo.Type = alrinorContentDomainType.alrinorContentTypeImage;
+			IListDomain kinds = new ListDomainClass();
+			kinds.AddItem("O", "Oak");
+			Add(new FieldClass(), "Name", alrinorFieldType.alrinorFieldTypeString);
+			Add(new FieldClass(), "Height", alrinorFieldType.alrinorFieldTypeDouble);
+			Add(new FieldClass(), "Photo", alrinorFieldType.alrinorFieldTypeString, (IDomain)photo);
+			Add(new FieldClass(), "Kind", alrinorFieldType.alrinorFieldTypeString, (IDomain)kinds);
+			Add(new FieldClass(), "Seen", alrinorFieldType.alrinorFieldTypeDate);
+			Add((IField)new SymbolFieldClass(), "Mark", alrinorFieldType.alrinorFieldTypeInteger);
+			Add((IField)new ColorFieldClass(), "Colour", alrinorFieldType.alrinorFieldTypeInteger);
+			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(App.Project.GetPath(ProjectPathType.Root), null);
+			IFeatureClass plots = workspace.CreateFeatureClass("Plots", geoDef, fields);
+			var pt = new PointClass();
+			pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.0);
+			IFeatureObject plot = plots.CreateFeature();
+			plot.Shape = pt;
+			plot.SetValue(plot.Table.Fields.GetFieldIndex("Name"), "North");
+			plot.Save();
+			var layer = (ILayer)new ShapefileLayerClass();
+			((IFeatureLayer)layer).FeatureClass = plots;
+			layer.Name = "Plots";
+			App.Map.AddLayer(layer);
+			layerIndex = App.Map.NumLayers - 1;
+			return plot;
+		}
+
+		[Fact]
+		public void AttributeScreensOpenWithARowForEachAttributeKind() => AppProcess.Run(typeof(AttributeScreensTests), nameof(OpenAttributeScreens));
+
+		public static void OpenAttributeScreens()
+		{
+			// past the licence gate: open the default project as the project list does
+			App.Project = ((IProjectManagement)App).Projects.First();
+			IFeatureObject plot = AddPlots(out int layerIndex);
+			var instrumentation = new Instrumentation();
+			var kinds = new[] { typeof(TextAttributeViewModel), typeof(NumberAttributeViewModel), typeof(ImageAttributeViewModel), typeof(ListAttributeViewModel),
+				typeof(DateTimeAttributeViewModel), typeof(SymbolAttributeViewModel), typeof(ColorAttributeViewModel) };
+
+			// the feature's attributes, as its context menu opens them: one bound row per field, each from its kind's template
+			((Editor)App.Editor).DEBUG_FeatureObject = plot;
+			MvxExtensions.ShowViewModel<EditAttributesViewModel>(new MvxBundle());
+			EditAttributesView edit = Screen<EditAttributesView>();
+			List<MvxFrameControl> rows = null;
+			instrumentation.RunOnMainSync(() => rows = Children(edit.FindViewById<LinearLayout>(Resource.Id.ListContainer)).Cast<MvxFrameControl>().ToList());
+			Assert.Equal(kinds, rows.Select(row => row.DataContext.GetType()));
+			Assert.All(rows, row => Assert.NotNull(row.FindViewById<ImageButton>(Resource.Id.settingsButton)));
+			Assert.NotNull(rows[2].FindViewById<ImageView>(Resource.Id.attributeImage));
+
+			// the same attributes in the attributes layout: a row from its template for each kind the adapter maps
+			AttributesLayout preview = null;
+			instrumentation.RunOnMainSync(() =>
+			{
+				preview = new AttributesLayout(edit, null);
+				preview.ItemsSource = rows.Select(row => row.DataContext).ToList();
+			});
+			Assert.Equal(kinds.Take(5), Children(preview).Cast<MvxListItemView>().Where(row => row.ChildCount == 1).Select(row => row.DataContext.GetType()));
+
+			// the layer's attribute schema, as the layer settings open it: a row per field
+			LayerAttributes.ShowLayerAttributesViewForLayer(App.Map.GetLayer(layerIndex), layerIndex.ToString());
+			LayerAttributesFeatureView schema = Screen<LayerAttributesFeatureView>();
+			instrumentation.RunOnMainSync(() => Assert.True(Find<DraggableListView>(schema.Window.DecorView).ChildCount >= kinds.Length));
+
+			// adding an attribute: the type list, then each type's definition screen and its settings dialog
+			var types = new[] { FeatureAttributeType.Text, FeatureAttributeType.Number, FeatureAttributeType.Photo, FeatureAttributeType.DateTime, FeatureAttributeType.List, FeatureAttributeType.Auto };
+			FeatureSchemeAttributeBaseView definition = null;
+			foreach (FeatureAttributeType type in types)
+			{
+				((LayerAttributesBaseViewModel)schema.DataContext).AddAttributeCommand.Execute(null);
+				var typeList = Find<MvxListView>(Dialog<FeatureSchemeAttributeEditorView>());
+				instrumentation.RunOnMainSync(() => Assert.Equal(types.Length, typeList.ChildCount));
+				instrumentation.RunOnMainSync(() => typeList.PerformItemClick(typeList.GetChildAt(Array.IndexOf(types, type)), Array.IndexOf(types, type), 0));
+				definition = Screen(definition);
+				Assert.Equal(type, definition.ViewModel.SelectedDataType.Value);
+				definition.ViewModel.ConfigureDataTypeCommand.Execute(null);
+				View settings = Dialog<FeatureSchemeAttributeBaseDialog>();
+				Assert.Equal(1, settings.FindViewById<FrameLayout>(Resource.Id.View).ChildCount);
+				if (type == FeatureAttributeType.Auto)
+					Assert.Equal(1, settings.FindViewById<MvxFrameControl>(Resource.Id.PlaceHolderView).ChildCount);
+				instrumentation.RunOnMainSync(() => definition.Finish());
+				Screen<LayerAttributesFeatureView>();
+			}
+		}
+	}
+}
