@@ -34,7 +34,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // Otherwise a fresh T is made and only the data type is copied over, not name or
             // domain; T must implement both IAutoField and IField or the cast fails.
-            m_AutoField = Activator.CreateInstance<T>() as IAutoField;
+            m_AutoField = cast<IAutoField>.obj(Activator.CreateInstance<T>());
             m_Field = (IField)m_AutoField;
 
             // A null field still gets a fresh auto field, keeping its default type.

@@ -5,6 +5,7 @@ using System.Threading;
 using Android.App;
 using Android.Views;
 using Android.Widget;
+using ALRINOR.Zeno;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
@@ -50,8 +51,10 @@ namespace ZenoMobile.Tests
 
 		static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
 
-		static T Find<T>(View view) where T : View =>
-			view as T ?? (view as ViewGroup == null ? null : Children((ViewGroup)view).Select(Find<T>).FirstOrDefault(found => found != null));
+		static IEnumerable<T> All<T>(View view) where T : View =>
+			(view is T found ? new[] { found } : new T[0]).Concat(view is ViewGroup group ? Children(group).SelectMany(All<T>) : new T[0]);
+
+		static T Find<T>(View view) where T : View => All<T>(view).FirstOrDefault();
 
 		// a point layer with a field of each attribute kind and one feature, added to the open project's map
 		static IFeatureObject AddPlots(out int layerIndex)
@@ -142,14 +145,35 @@ namespace ZenoMobile.Tests
 				instrumentation.RunOnMainSync(() => typeList.PerformItemClick(typeList.GetChildAt(Array.IndexOf(types, type)), Array.IndexOf(types, type), 0));
 				definition = Screen(definition);
 				Assert.Equal(type, definition.ViewModel.SelectedDataType.Value);
-				definition.ViewModel.ConfigureDataTypeCommand.Execute(null);
+				instrumentation.RunOnMainSync(() => Find<Button>(definition.Window.DecorView).PerformClick());
 				View settings = Dialog<FeatureSchemeAttributeBaseDialog>();
 				Assert.Equal(1, settings.FindViewById<FrameLayout>(Resource.Id.View).ChildCount);
-				if (type == FeatureAttributeType.Auto)
-					Assert.Equal(1, settings.FindViewById<MvxFrameControl>(Resource.Id.PlaceHolderView).ChildCount);
-				instrumentation.RunOnMainSync(() => definition.Finish());
+				if (type != FeatureAttributeType.Auto)
+				{
+					instrumentation.RunOnMainSync(() => definition.Finish());
+					Screen<LayerAttributesFeatureView>();
+					continue;
+				}
+				// each automatic kind a point layer offers shows its own settings in the placeholder
+				var auto = (FeatureSchemeAttributeAutomatedEditorViewModel)definition.ViewModel.GetConfigurationDialog();
+				var placeHolder = settings.FindViewById<MvxFrameControl>(Resource.Id.PlaceHolderView);
+				foreach (var kind in auto.AutoFieldTypes)
+				{
+					instrumentation.RunOnMainSync(() => auto.SelectedAutoFieldType = kind);
+					Assert.Equal(1, placeHolder.ChildCount);
+				}
+				// an auto number accepted in the dialog and on the definition screen joins the layer's fields
+				instrumentation.RunOnMainSync(() =>
+				{
+					auto.SelectedAutoFieldType = auto.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.AutoNumber);
+					All<Button>(settings).First().PerformClick();
+					definition.ViewModel.AliasName = definition.ViewModel.DatabaseName = "No";
+					All<Button>(definition.Window.DecorView).Reverse().Skip(1).First().PerformClick();
+				});
 				Screen<LayerAttributesFeatureView>();
 			}
+			IFields schemaFields = plot.Table.Fields;
+			Assert.NotNull(cast<IAutoNumberField>.obj(schemaFields.GetField(schemaFields.GetFieldIndex("No"))));
 		}
 	}
 }
