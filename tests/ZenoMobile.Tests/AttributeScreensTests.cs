@@ -132,7 +132,7 @@ namespace ZenoMobile.Tests
 			// the layer's attribute schema, as the layer settings open it: a row per field
 			LayerAttributes.ShowLayerAttributesViewForLayer(App.Map.GetLayer(layerIndex), layerIndex.ToString());
 			LayerAttributesFeatureView schema = Screen<LayerAttributesFeatureView>();
-			instrumentation.RunOnMainSync(() => Assert.True(Find<DraggableListView>(schema.Window.DecorView).ChildCount >= kinds.Length));
+			instrumentation.RunOnMainSync(() => Assert.Equal(plot.Table.Fields.NumFields, Find<DraggableListView>(schema.Window.DecorView).ChildCount));
 
 			// adding an attribute: the type list, then each type's definition screen and its settings dialog
 			var types = new[] { FeatureAttributeType.Text, FeatureAttributeType.Number, FeatureAttributeType.Photo, FeatureAttributeType.DateTime, FeatureAttributeType.List, FeatureAttributeType.Auto };
