@@ -332,7 +332,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             m_storedFeatureField.AliasName = AliasName;
             m_storedFeatureField.Required = IsRequired;
-            var heritableField = m_storedFeatureField as IField2;
+            var heritableField = cast<IField2>.obj(m_storedFeatureField);
             if (heritableField != null)
             {
                 heritableField.Heritable = IsHeritable;
@@ -666,7 +666,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             IsEditable = true;
             IsRequired = ((IField) m_storedFeatureField).IsRequired();
 
-            var field2 = m_storedFeatureField as IField2;
+            var field2 = cast<IField2>.obj(m_storedFeatureField);
             if (field2 != null)
             {
                 IsHeritable = field2.IsHeritable();

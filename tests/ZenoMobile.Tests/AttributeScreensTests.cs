@@ -168,12 +168,15 @@ namespace ZenoMobile.Tests
 					auto.SelectedAutoFieldType = auto.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.AutoNumber);
 					All<Button>(settings).First().PerformClick();
 					definition.ViewModel.AliasName = definition.ViewModel.DatabaseName = "No";
+					definition.ViewModel.IsHeritable = true;
 					All<Button>(definition.Window.DecorView).Reverse().Skip(1).First().PerformClick();
 				});
 				Screen<LayerAttributesFeatureView>();
 			}
 			IFields schemaFields = plot.Table.Fields;
-			Assert.NotNull(cast<IAutoNumberField>.obj(schemaFields.GetField(schemaFields.GetFieldIndex("No"))));
+			IField number = schemaFields.GetField(schemaFields.GetFieldIndex("No"));
+			Assert.NotNull(cast<IAutoNumberField>.obj(number));
+			Assert.True(cast<IField2>.obj(number).IsHeritable());
 		}
 	}
 }
