@@ -162,10 +162,10 @@ namespace ZenoMobile.Tests
 					instrumentation.RunOnMainSync(() => auto.SelectedAutoFieldType = kind);
 					Assert.Equal(1, placeHolder.ChildCount);
 				}
-				// an auto number accepted in the dialog and on the definition screen joins the layer's fields
+				// a creation date accepted in the dialog and on the definition screen joins the layer's fields
 				instrumentation.RunOnMainSync(() =>
 				{
-					auto.SelectedAutoFieldType = auto.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.AutoNumber);
+					auto.SelectedAutoFieldType = auto.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.CreationDate);
 					All<Button>(settings).First().PerformClick();
 					definition.ViewModel.AliasName = definition.ViewModel.DatabaseName = "No";
 					definition.ViewModel.IsHeritable = true;
@@ -174,9 +174,9 @@ namespace ZenoMobile.Tests
 				Screen<LayerAttributesFeatureView>();
 			}
 			IFields schemaFields = plot.Table.Fields;
-			IField number = schemaFields.GetField(schemaFields.GetFieldIndex("No"));
-			Assert.NotNull(cast<IAutoNumberField>.obj(number));
-			Assert.True(cast<IField2>.obj(number).IsHeritable());
+			IField created = schemaFields.GetField(schemaFields.GetFieldIndex("No"));
+			Assert.Equal(alrinorObjectModificationEvent.alrinorOnObjectCreated, cast<IAutoDateField>.obj(created).EventType);
+			Assert.True(cast<IField2>.obj(created).IsHeritable());
 		}
 	}
 }

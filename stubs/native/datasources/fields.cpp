@@ -404,8 +404,9 @@ FIELD_CLASS(AutoShapeLengthField, AutoShapeLengthFieldClass, " IAutoField IAutoS
 	(type = ftDouble, autoType = autoShapeLength, editable = false, eventType = onGeometryChanged))
 FIELD_CLASS(AutoShapeAreaField, AutoShapeAreaFieldClass, " IAutoField IAutoShapeAreaField",
 	(type = ftDouble, autoType = autoShapeArea, editable = false, eventType = onGeometryChanged))
+// A date field comes with its date/time domain, whose type the app sets for the date format.
 FIELD_CLASS(AutoDateField, AutoDateFieldClass, " IAutoField IAutoDateField",
-	(type = ftDate, autoType = autoDate, editable = false, eventType = onCreated))
+	(type = ftDate, autoType = autoDate, editable = false, eventType = onCreated, domain = Ref<Object>::Adopt(new DateTimeDomain())))
 FIELD_CLASS(AutoNumberField, AutoNumberFieldClass, " IAutoField IAutoNumberField",
 	(type = ftInteger, autoType = autoNumber, editable = false, eventType = onCreated))
 FIELD_CLASS(AutoOffsetField, AutoOffsetFieldClass, " IAutoField IAutoOffsetField",
