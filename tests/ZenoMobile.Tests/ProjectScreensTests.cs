@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using ALRINOR.SystemUtilities;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.UIControls.Platform.Android;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Fragments;
+using Xunit;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>The project screens, their dialogs and the settings screen open from their layouts as the app shows them.</summary>
+	public class ProjectScreensTests
+	{
+		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
+		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
+		static readonly Instrumentation main = new Instrumentation();
+
+		static void WaitFor(System.Func<bool> condition)
+		{
+			for (int i = 0; i < 400 && !condition(); i++)
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
+
+		// the screen on top once its views are laid out
+		static T Top<T>() where T : Activity
+		{
+			WaitFor(() => Activity.CurrentActivity is T);
+			main.WaitForIdleSync();
+			return (T)Activity.CurrentActivity;
+		}
+
+		// the dialog a dialog fragment of the top screen made for its view model
+		static Dialog DialogOf<T>()
+		{
+			System.Func<MvxDialogFragment> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().LastOrDefault(f => f.ViewModel is T);
+			WaitFor(() => shown()?.Dialog != null);
+			main.WaitForIdleSync();
+			return shown().Dialog;
+		}
+
+		static IEnumerable<View> Descendants(View view) =>
+			new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : Enumerable.Empty<View>());
+
+		static void Show<T>(IMvxBundle bundle = null) where T : IMvxViewModel => main.RunOnMainSync(() => MvxExtensions.ShowViewModel<T>(bundle));
+
+		[Fact]
+		public void ProjectScreensOpenWithTheirViewsAndTheListRefusesANewerProject() => AppProcess.Run(typeof(ProjectScreensTests), nameof(OpenScreens));
+
+		public static void OpenScreens()
+		{
+			IProject active = Projects.Projects.First();
+			App.Project = active;
+			IProject newer = Projects.CreateProject("Newer", StorageType.Internal, active.SpatialReference, null);
+			newer.StorageSystem.Execute("UPDATE GDB_Version SET Minor = ?", GDB_Version.MINOR_VERSION + 1);
+			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+			Directory.CreateDirectory(Path.Combine(downloads, "Archives"));
+			File.WriteAllBytes(Path.Combine(downloads, "Site.zip"), new byte[0]);
+
+			// the project list, one row per project from its item template
+			Show<ProjectManagementViewModel>();
+			var list = Top<ProjectManagementView>();
+			var projects = list.FindViewById<MvxListView>(Resource.Id.project_listview);
+			var model = (ProjectManagementViewModel)list.DataContext;
+			Assert.Equal(new[] { active.Name, newer.Name }.OrderBy(n => n), Descendants(projects).OfType<TextView>().Select(t => t.Text).OrderBy(n => n));
+			// a tap on the newer project: refused with a message, the open project stays
+			int position = model.Projects.IndexOf(model.Projects.Single(item => item.Project == newer));
+			main.RunOnMainSync(() => projects.PerformItemClick(projects.GetChildAt(position), position, position));
+			DialogOf<ConfirmationDialogViewModel>();
+			Assert.Equal(Strings.ProjectVersionMismatchMsg, Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().Select(f => f.ViewModel).OfType<ConfirmationDialogViewModel>().Single().Message);
+			Assert.Same(active, App.Project);
+			Assert.False(newer.IsOpen());
+
+			// the add item: where from, in the dialog's frame; the download folder lists the archive and the folder by their templates
+			main.RunOnMainSync(() => list.MenuItemClickCommand(null));
+			Dialog sources = DialogOf<ProjectManagementSelectSourceViewModel>();
+			var frame = sources.FindViewById<RelativeLayout>(Resource.Id.DialogCustomFrame);
+			var sourceList = Descendants(frame).OfType<DataTemplateListView>().Single();
+			int download = sourceList.ItemsSource.Cast<SelectableListViewItem>().ToList().FindIndex(item => item.Name == Strings.DownloadFolder);
+			Assert.Equal(sourceList.ItemsSource.Cast<object>().Count(), sourceList.ChildCount);
+			main.RunOnMainSync(() => sourceList.PerformItemClick(sourceList.GetChildAt(download), download, download));
+			var archives = Top<ProjectArchiveDataListView>();
+			var rows = Descendants(archives.Window.DecorView).OfType<MvxListView>().Single();
+			Assert.IsType<ProjectArchiveDataListView.ProjectAchriveAdapter>(rows.Adapter);
+			WaitFor(() => rows.ChildCount == 2);
+			var templates = Enumerable.Range(0, rows.ChildCount).Select(i => ((MvxListItemView)rows.GetChildAt(i)).TemplateId).ToList();
+			Assert.Contains(Resource.Layout.project_archive_data_directory_item, templates);
+			Assert.Contains(Resource.Layout.project_archive_data_item, templates);
+
+			// new project and edit project, their forms inflated into the containers
+			var add = new MvxBundle();
+			add.Data.Add(ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, true.ToString());
+			Show<ProjectAddViewModel>(add);
+			Assert.Equal(1, Top<ProjectAddView>().FindViewById<LinearLayout>(Resource.Id.ListContainer).ChildCount);
+			var edit = new MvxBundle();
+			edit.Data.Add(ProjectEditViewModel.BundlePrameters.ProjectName, active.Name);
+			edit.Data.Add(ProjectEditViewModel.BundlePrameters.StorageSystem, active.StorageLocation.ToString());
+			edit.Data.Add(ProjectEditViewModel.BundlePrameters.StorageEditable, false.ToString());
+			Show<ProjectEditViewModel>(edit);
+			Assert.Equal(2, Top<ProjectEditView>().FindViewById<LinearLayout>(Resource.Id.layout).ChildCount);
+
+			// the open-project dialog
+			main.RunOnMainSync(() => MvxExtensions.ShowDialogViewModel(null, new ProjectSelectViewModel()));
+			Assert.Equal(Projects.Projects.Count(), Descendants(DialogOf<ProjectSelectViewModel>().Window.DecorView).OfType<MvxListView>().Single().ChildCount);
+
+			// settings: a row per group with its items; the account item opens the accounts
+			Show<ZenoMobileSettingsViewModel>();
+			var settings = Top<ZenoMobileSettingsView>();
+			var groups = Descendants(settings.Window.DecorView).OfType<DataTemplateListView>().First();
+			Assert.Equal(((ZenoMobileSettingsViewModel)settings.DataContext).Categories.Count, groups.ChildCount);
+			var accountItems = Descendants(groups.GetChildAt(2)).OfType<DataTemplateListView>().Single();
+			main.RunOnMainSync(() => accountItems.PerformItemClick(accountItems.GetChildAt(0), 0, 0));
+			Assert.NotNull(Top<AccountInfoView>());
+		}
+	}
+}
