@@ -43,13 +43,13 @@ namespace ZenoMobile.Tests
 			return (T)Activity.CurrentActivity;
 		}
 
-		// the dialog a dialog fragment of the top screen made for its view model
-		static Dialog DialogOf<T>()
+		// the dialog fragment of the top screen for a view model, once it made its dialog
+		static MvxDialogFragment Shown<T>()
 		{
 			System.Func<MvxDialogFragment> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().LastOrDefault(f => f.ViewModel is T);
 			WaitFor(() => shown()?.Dialog != null);
 			main.WaitForIdleSync();
-			return shown().Dialog;
+			return shown();
 		}
 
 		static IEnumerable<View> Descendants(View view) =>
@@ -79,14 +79,13 @@ namespace ZenoMobile.Tests
 			// a tap on the newer project: refused with a message, the open project stays
 			int position = model.Projects.IndexOf(model.Projects.Single(item => item.Project == newer));
 			main.RunOnMainSync(() => projects.PerformItemClick(projects.GetChildAt(position), position, position));
-			DialogOf<ConfirmationDialogViewModel>();
-			Assert.Equal(Strings.ProjectVersionMismatchMsg, Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().Select(f => f.ViewModel).OfType<ConfirmationDialogViewModel>().Single().Message);
+			Assert.Equal(Strings.ProjectVersionMismatchMsg, ((ConfirmationDialogViewModel)Shown<ConfirmationDialogViewModel>().ViewModel).Message);
 			Assert.Same(active, App.Project);
 			Assert.False(newer.IsOpen());
 
 			// the add item: where from, in the dialog's frame; the download folder lists the archive and the folder by their templates
 			main.RunOnMainSync(() => list.MenuItemClickCommand(null));
-			Dialog sources = DialogOf<ProjectManagementSelectSourceViewModel>();
+			Dialog sources = Shown<ProjectManagementSelectSourceViewModel>().Dialog;
 			var frame = sources.FindViewById<RelativeLayout>(Resource.Id.DialogCustomFrame);
 			var sourceList = Descendants(frame).OfType<DataTemplateListView>().Single();
 			int download = sourceList.ItemsSource.Cast<SelectableListViewItem>().ToList().FindIndex(item => item.Name == Strings.DownloadFolder);
@@ -114,7 +113,7 @@ namespace ZenoMobile.Tests
 
 			// the open-project dialog
 			main.RunOnMainSync(() => MvxExtensions.ShowDialogViewModel(null, new ProjectSelectViewModel()));
-			Assert.Equal(Projects.Projects.Count(), Descendants(DialogOf<ProjectSelectViewModel>().Window.DecorView).OfType<MvxListView>().Single().ChildCount);
+			Assert.Equal(Projects.Projects.Count(), Descendants(Shown<ProjectSelectViewModel>().Dialog.Window.DecorView).OfType<MvxListView>().Single().ChildCount);
 
 			// settings: a row per group with its items; the account item opens the accounts
 			Show<ZenoMobileSettingsViewModel>();
