@@ -122,7 +122,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(((ZenoMobileSettingsViewModel)settings.DataContext).Categories.Count, groups.ChildCount);
 			var accountItems = Descendants(groups.GetChildAt(2)).OfType<DataTemplateListView>().Single();
 			main.RunOnMainSync(() => accountItems.PerformItemClick(accountItems.GetChildAt(0), 0, 0));
-			Assert.NotNull(Top<AccountInfoView>());
+			Assert.Single(Descendants(Top<AccountInfoView>().Window.DecorView).OfType<MvxListView>());
 		}
 	}
 }
