@@ -84,8 +84,12 @@ namespace ZenoMobile.Tests
 		{
 			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
 			start.Environment["ZENO_DATA_ROOT"] = data;
+			string zeno = Path.Combine(data, "Alrinor Geosystems", "Zeno");
 			using (Process host = Process.Start(start))
 			{
+				// the catalogues and the geoid install on threads of their own; the start ends once they are there
+				WaitFor(() => File.Exists(Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml")) && File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml"))
+					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
 				host.StandardInput.Close();
 				host.StandardOutput.ReadToEnd();
 				Assert.True(host.WaitForExit(60000));
@@ -126,9 +130,8 @@ namespace ZenoMobile.Tests
 
 			Directory.Move(card, away);
 			Application.Context.SendBroadcast(new Intent(Intent.ActionMediaUnmounted));
-			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) == null);
-			Assert.False(onCard.IsOpen());
-			Assert.Null(App.Project);
+			// the card's project leaves the list and, being the open one, is closed
+			WaitFor(() => projects.SearchProject("Card", StorageType.ExternSD) == null && !onCard.IsOpen() && App.Project == null);
 			Assert.Equal(Strings.ExternalStorageUnmounted, NotificationManager.GetInstance().Find(10008).Title);
 			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ProjectManagementViewModel);
 
