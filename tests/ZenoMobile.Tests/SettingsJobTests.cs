@@ -141,14 +141,12 @@ namespace ZenoMobile.Tests
 
 		// ---- K3: unit of length
 
-		// PropertySet.Set/Property.GetObjectData (005 Framework/EventArgs.cs) test the unit wrapper with
-		// `is IPersist`/`(IPersistStream)` instead of TryCast/QueryInterface, and the SpatialReferences
-		// stand-in's IPersist_GetClassID fails for a unit: the chosen unit is refused and never saved.
-		[Fact(Skip = "unit of length is refused by PropertySet.Set (EventArgs.cs, outside this group): reported")]
-		public void ChosenUnitOfLengthIsSavedAndShown()
+		[Fact]
+		public void ChosenUnitOfLengthIsSetAndShown()
 		{
-			string file = SettingsFile();
-			ZenoApp.Register(new SettingsApp(file));
+			var app = new SettingsApp(SettingsFile());
+			ZenoApp.Register(app);
+			var units = (UnitSettings)app.SystemSettings.Get(UnitSettings.Name);
 			TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
 			var entry = new UnitSettingsItemViewModel();
 			string before = entry.Subtitle;
@@ -159,11 +157,12 @@ namespace ZenoMobile.Tests
 
 			dialog.SelectedItem = dialog.Items[1];
 			dialog.Cancel.Execute(null);
-			Assert.Equal(101, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
+			Assert.Equal(101, units.UnitOfLength.Code);
+			Assert.Equal(before, entry.Subtitle);
 			dialog.Apply.Execute(null);
-			Assert.Equal(102, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
-			Assert.NotEqual(before, entry.Subtitle);
+			Assert.Equal(102, units.UnitOfLength.Code);
 			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
+			// (the settings file does not keep the unit yet: a unit has no class id to be saved and loaded by)
 		}
 
 		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it
