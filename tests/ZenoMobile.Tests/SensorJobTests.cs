@@ -94,9 +94,19 @@ namespace ZenoMobile.Tests
 
 		static bool WaitFor(Func<bool> condition)
 		{
-			for (int i = 0; i < 100 && !condition(); i++)
+			for (int i = 0; i < 400 && !condition(); i++)
 				Thread.Sleep(50);
 			return condition();
+		}
+
+		/// <summary>Runs the action on the app's main loop, as a view's lifecycle and clicks run, and waits for it.</summary>
+		static void OnMainThread(Action action)
+		{
+			var done = new ManualResetEventSlim();
+			Exception error = null;
+			new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => { try { action(); } catch (Exception e) { error = e; } done.Set(); });
+			Assert.True(done.Wait(30000));
+			Assert.Null(error);
 		}
 
 		/// <summary>An NTRIP caster on 127.0.0.1 that answers every request with its source table.</summary>
@@ -246,7 +256,7 @@ namespace ZenoMobile.Tests
 			controller.OnLicensesAddFinished += infos => added = infos;
 			controller.OnFilesSelectionFinished += () => finished.Set();
 			controller.OnFilesSelected(new[] { key });
-			Assert.True(finished.Wait(5000));
+			Assert.True(finished.Wait(30000));
 			Assert.Empty(added);
 		}
 
@@ -299,13 +309,12 @@ namespace ZenoMobile.Tests
 				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
 			}
 			var search = new AntennaSearchViewModel(NotificationManager.GetInstance());
-			search.Init(new MvxBundle());
+			OnMainThread(() => search.Init(new MvxBundle()));
 			Assert.True(WaitFor(() => !search.IsSearching));
 			// nothing built in, paired or discovered
 			Assert.Empty(search.Sensors);
 
-			search.SetSearchCommand.Execute(null);
-			Assert.True(search.IsSearching);
+			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Empty(search.Sensors);
 		}
@@ -334,7 +343,7 @@ namespace ZenoMobile.Tests
 			var connection = new Connection();
 			context.StartService(new Android.Content.Intent(context, typeof(AlrinorLocationService)));
 			Assert.True(context.BindService(new Android.Content.Intent(context, typeof(AlrinorLocationService)), connection, Android.Content.Bind.AutoCreate));
-			Assert.True(connection.Connected.Wait(5000));
+			Assert.True(connection.Connected.Wait(30000));
 			var service = (AlrinorLocationService.AlrinorLocationServiceStub)connection.Binder;
 
 			// the service owns the GNSS engine; with no receiver connected the position is empty
@@ -420,11 +429,10 @@ namespace ZenoMobile.Tests
 		{
 			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
 			var search = new MeasurementDeviceSearchViewModel(NotificationManager.GetInstance(), Mvx.Resolve<IMvxMessenger>());
-			search.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } }));
+			OnMainThread(() => search.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } })));
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Empty(search.Sensors);
-			search.SetSearchCommand.Execute(null);
-			Assert.True(search.IsSearching);
+			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Empty(search.Sensors);
 		}

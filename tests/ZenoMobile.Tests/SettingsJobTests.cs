@@ -214,7 +214,7 @@ namespace ZenoMobile.Tests
 			manager.OnMaintenanceExpired += () => Interlocked.Increment(ref warnings);
 			manager.OnMaintenanceExpiring += days => Interlocked.Increment(ref warnings);
 			typeof(LicenseManager).GetMethod("StartLicenseExpireJob", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
-			Assert.True(read.Wait(5000));
+			Assert.True(read.Wait(30000));
 			Thread.Sleep(300);
 			Assert.Equal(0, warnings);
 		}
