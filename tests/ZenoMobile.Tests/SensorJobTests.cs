@@ -187,7 +187,9 @@ namespace ZenoMobile.Tests
 				var pages = new RecordingHost();
 				TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
 				var wizard = new WizardViewModel();
-				Assert.True(WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel));
+				// the wizard shows its first page on its own shortly after it is made
+				Assert.True(WaitFor(() => pages.Requests.Count == 1));
+				Thread.Sleep(100);
 				((NewProfileViewModel)wizard.CurrentWizardPage).Name = "Caster";
 				wizard.GoToNext.Execute();
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
@@ -255,8 +257,17 @@ namespace ZenoMobile.Tests
 			IEnumerable<ILicenseAddInfo> added = null;
 			controller.OnLicensesAddFinished += infos => added = infos;
 			controller.OnFilesSelectionFinished += () => finished.Set();
-			controller.OnFilesSelected(new[] { key });
-			Assert.True(finished.Wait(30000));
+			var receiver = GNSSMeasurementEngine.Device;
+			GNSSMeasurementEngine.Device = null;
+			try
+			{
+				controller.OnFilesSelected(new[] { key });
+				Assert.True(finished.Wait(30000));
+			}
+			finally
+			{
+				GNSSMeasurementEngine.Device = receiver;
+			}
 			Assert.Empty(added);
 		}
 
