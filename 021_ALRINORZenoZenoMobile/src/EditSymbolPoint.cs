@@ -43,7 +43,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public EditSymbolPoint(ISymbol symbol, ILayer layer) : base(symbol, layer)
         {
-            if (symbol is ISimplePointSymbol)
+            if (((ComObjectRoot)symbol).TryCast<ISimplePointSymbol>())
             {
                 pointSymbol = (ISimplePointSymbol)symbol;
 
