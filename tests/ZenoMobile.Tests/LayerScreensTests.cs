@@ -3,11 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Android.App;
-using Android.Views;
 using Android.Widget;
 using ALRINOR.SystemUtilities;
-using ALRINOR.Zeno;
-using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
@@ -17,7 +14,6 @@ using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
@@ -48,12 +44,12 @@ namespace ZenoMobile.Tests
 		}
 
 		// the screen the presenter opened on top, checked and closed
-		static void Screen<TView>(Action<TView> check) where TView : Activity
+		static void Screen<TView>(Action<TView> check = null) where TView : Activity
 		{
 			WaitFor(() => Activity.CurrentActivity is TView);
 			var view = (TView)Activity.CurrentActivity;
 			NoErrors(typeof(TView).Name);
-			check(view);
+			check?.Invoke(view);
 			Main.RunOnMainSync(() => view.Finish());
 			WaitFor(() => !(Activity.CurrentActivity is TView));
 		}
@@ -67,14 +63,14 @@ namespace ZenoMobile.Tests
 		}
 
 		// the dialog shown over the top screen, checked and dismissed
-		static void Dialog<TView>(Action<Dialog> check) where TView : DialogFragment
+		static void Dialog<TView>(Action<Dialog> check = null) where TView : DialogFragment
 		{
 			Func<TView> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<TView>().LastOrDefault();
 			WaitFor(() => shown() != null);
 			NoErrors(typeof(TView).Name);
 			TView view = shown();
 			Assert.True(view.Dialog.IsShowing);
-			check(view.Dialog);
+			check?.Invoke(view.Dialog);
 			Main.RunOnMainSync(() => view.Dismiss());
 			WaitFor(() => shown() == null);
 		}
@@ -117,31 +113,31 @@ namespace ZenoMobile.Tests
 			Dialog<AddDataView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.mainInnerLayout)));
 			toc.Entries.Single(e => ((NodeViewModel)e).Layer.Name == "Trees").IsSelected = true;
 			toc.RenameSelectedLayerCommand.Execute(null);
-			Dialog<LayerEditView>(d => Assert.NotNull(d.Window.DecorView));
-			Screen<TocView>(v => Assert.NotNull(v.Window.DecorView));
+			Dialog<LayerEditView>();
+			Screen<TocView>();
 
 			// a feature layer's settings, its symbology and its info
 			LayerSettingsFactory.ShowLayerSettingsViewForLayer(trees, index.ToString());
 			var settings = Opened<LayerSettingsFeatureViewModel>();
 			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Symbology));
-			Screen<EditSymbologyFeatureLayerView>(v => Assert.NotNull(v.Window.DecorView));
+			Screen<EditSymbologyFeatureLayerView>();
 			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Info));
 			Screen<LayerInfoView>(v => Assert.IsType<MvxListView>(v.FindViewById(Resource.Id.layer_info_listView)));
-			Screen<LayerSettingsFeatureView>(v => Assert.NotNull(v.Window.DecorView));
+			Screen<LayerSettingsFeatureView>();
 
 			MvxExtensions.ShowViewModel<FeatureClassCreationViewModel>(null);
-			Screen<FeatureClassCreationView>(v => Assert.NotNull(v.Window.DecorView));
+			Screen<FeatureClassCreationView>();
 
 			// map services: the list, a new service's dialog, a service's layers
 			MvxExtensions.ShowViewModel<WmsManagementViewModel>(null);
 			var services = Opened<WmsManagementViewModel>();
 			services.AddServiceCommand.Execute(null);
 			Dialog<WmsConnectionView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
-			Screen<WmsManagementView>(v => Assert.NotNull(v.Window.DecorView));
+			Screen<WmsManagementView>();
 			MvxExtensions.ShowViewModel<WmsLayerListViewModel>(null);
-			Screen<WmsLayerListView>(v => Assert.NotNull(v.Window.DecorView));
+			Screen<WmsLayerListView>();
 			Show(new WmsServerNameEditViewModel());
-			Dialog<WmsServerNameEditView>(d => Assert.NotNull(d.Window.DecorView));
+			Dialog<WmsServerNameEditView>();
 
 			// the symbol editors' dialogs, the position usage and the feature class pickers
 			Show(new ColorPickerDialogViewModel());
@@ -158,7 +154,7 @@ namespace ZenoMobile.Tests
 			Show(Mvx.IocConstruct<FeatureSingleSelectionViewModel>());
 			Dialog<FeatureSingleSelectionView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.mainInnerLayout)));
 			Show(Mvx.IocConstruct<FeatureMultiSelectionViewModel>());
-			Dialog<FeatureMultiSelectionView>(d => Assert.NotNull(d.Window.DecorView));
+			Dialog<FeatureMultiSelectionView>();
 			Show(new PointInfoViewModel());
 			Dialog<PointInfoView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.rlyt_extreme_map)));
 
@@ -181,7 +177,6 @@ namespace ZenoMobile.Tests
 			Screen<FeatureClassFromProjectView>(v =>
 			{
 				var list = (MvxListView)v.FindViewById(Resource.Id.lvwLayerFromProject);
-				var vm = (FeatureClassFromProjectViewModel)v.DataContext;
 				Main.RunOnMainSync(() => list.PerformItemClick(null, 0, 0));
 				Assert.Equal(2, list.Adapter.Count);
 				var row = list.Adapter.GetView(1, null, list);
