@@ -149,6 +149,8 @@ namespace ZenoMobile.Tests
 			});
 			Show(new SymbolSizeEditorViewModel());
 			Dialog<SymbolSizeEditorView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
+			Show(new SymbolPickerDialogViewModel());
+			Dialog<SymbolPickerDialogView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
 			Show(new PositionUsageTypeDialogViewModel());
 			Dialog<PositionUsageTypeDialogView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.SetPositionUsageDialogViewFrame)));
 			Show(Mvx.IocConstruct<FeatureSingleSelectionViewModel>());
