@@ -1,0 +1,194 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.DataSources;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.Views;
+using MvvmCross.Droid.FullFragging.Fragments;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Droid.Platform;
+using Xunit;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>The layer jobs (C1–C10, F1) inside the started app, on its default project.</summary>
+	public class LayerJobTests
+	{
+		// past the licence gate: open the default project as the project list does
+		internal static IZenoMobileApplication OpenProject()
+		{
+			// dialogs open over the top activity: wait until the start has shown the licence overview
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			Assert.True(SpinWait.SpinUntil(() => top.Activity is LicenseOverviewView, 30000));
+			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
+			app.Project = ((IProjectManagement)app).Projects.First();
+			return app;
+		}
+
+		/// <summary>The view model of the dialog the app has shown over the top activity.</summary>
+		internal static T Dialog<T>() where T : class
+		{
+			string tag = Mvx.Resolve<IMvxViewsContainer>().GetViewType(typeof(T)).Name;
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			MvxDialogFragment fragment = null;
+			Assert.True(SpinWait.SpinUntil(() => (fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag)) != null, 10000), tag);
+			return (T)fragment.ViewModel;
+		}
+
+		/// <summary>The view model of the screen the app has opened on top.</summary>
+		internal static T Screen<T>() where T : class
+		{
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			T viewModel = null;
+			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T) != null, 10000), typeof(T).Name);
+			return viewModel;
+		}
+
+		static int IndexOf(IMap map, string name) => Array.IndexOf(LayerNames(map), name);
+
+		static string[] LayerNames(IMap map) => Enumerable.Range(0, map.NumLayers).Select(i => map.GetLayer(i).Name).ToArray();
+
+		static IFeatureClass OpenClass(IZenoMobileApplication app, string name)
+		{
+			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+			return ((IFeatureWorkspace)factory.OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
+		}
+
+		/// <summary>Creates a line layer through the creation dialog, as the add-data list does (C3).</summary>
+		static void CreateLayer(string name, int type)
+		{
+			var creation = new FeatureClassCreationViewModel();
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[FeatureClassCreationViewModel.PARAMETER_GEOMETRY_TYPE] = type.ToString();
+			creation.Init(bundle);
+			creation.AliasName = name;
+			creation.Apply.Execute(null);
+		}
+
+		[Fact]
+		public void NewLayerIsAShapefileOfItsTypeInTheMap() => AppProcess.Run(typeof(LayerJobTests), nameof(CreateLayerBody));
+
+		public static void CreateLayerBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			Assert.Contains("Pipes", LayerNames(app.Map));
+			Assert.Contains(app.Project.Layers, l => l.Name == "Pipes");
+			IFeatureClass pipes = OpenClass(app, "Pipes");
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPolyline, pipes.ShapeType);
+			Assert.True(((ITable)pipes).Fields.GetFieldIndex("Picture") >= 0);
+			Assert.True(((ITable)pipes).Fields.GetFieldIndex("Length") >= 0);
+
+			// the name is taken now: a second dialog offers another and refuses it typed
+			var again = new FeatureClassCreationViewModel();
+			again.AliasName = "Pipes";
+			Assert.NotEqual("Pipes", again.DatabaseName);
+			again.DatabaseName = "Pipes";
+			again.Apply.Execute(null);
+			Assert.False(again.IsDatabaseNameValid);
+			Assert.Single(LayerNames(app.Map), "Pipes");
+		}
+
+		[Fact]
+		public void SelectedLayersAreRemovedOnlyOnOkAndOneIsRenamed() => AppProcess.Run(typeof(LayerJobTests), nameof(RemoveRenameBody));
+
+		public static void RemoveRenameBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			CreateLayer("Roads", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			var toc = new TocViewModel();
+			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			toc.RefreshLayers();
+			toc.IsInEditMode = true;
+			NodeViewModel Node(string name) => toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == name);
+
+			toc.Poke(Node("Wells"));
+			toc.Poke(Node("Roads"));
+			toc.RenameSelectedLayerCommand.Execute(null);	// two selected: no rename dialog
+			toc.DeleteSelectedLayersCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
+			Assert.Contains("Wells", LayerNames(app.Map));
+			toc.DeleteSelectedLayersCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Wells", LayerNames(app.Map));
+			Assert.DoesNotContain("Roads", LayerNames(app.Map));
+			Assert.DoesNotContain(app.Project.Layers, l => l.Name == "Wells" || l.Name == "Roads");
+
+			CreateLayer("Poles", (int)alrinorGeometryType.alrinorGeometryPoint);
+			toc.RefreshLayers();
+			toc.IsInEditMode = true;
+			toc.Poke(Node("Poles"));
+			toc.RenameSelectedLayerCommand.Execute(null);
+			var rename = Dialog<LayerEditViewModel>();
+			rename.Name = "Masts";
+			rename.OkCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Contains("Masts", LayerNames(app.Map));
+			Assert.Contains("Masts", toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
+		}
+
+		[Fact]
+		public void ReorderedListIsTheMapOrderAndSaved() => AppProcess.Run(typeof(LayerJobTests), nameof(ReorderBody));
+
+		public static void ReorderBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Zones", (int)alrinorGeometryType.alrinorGeometryPolygon);
+			CreateLayer("Trees", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var toc = new TocViewModel();
+			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			toc.RefreshLayers();
+			string[] before = LayerNames(app.Map);
+			Assert.Equal(before.Reverse(), toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
+
+			// drag the top entry to the bottom, then the list writes its order to the map
+			var top = toc.Entries[0];
+			toc.Entries.RemoveAt(0);
+			toc.Entries.Add(top);
+			toc.EntriesReordered.Execute(null);
+			string[] after = LayerNames(app.Map);
+			Assert.Equal(before.Last(), after.First());
+			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Select(n => n.Name).Reverse(), after);
+			Assert.Equal(after, app.Project.Layers.Select(l => l.Name));
+		}
+	
+		[Fact]
+		public void AttributeAddedThroughTheSchemeEditorIsInTheShapefileUntilDeleted() => AppProcess.Run(typeof(LayerJobTests), nameof(AttributeSchemeBody));
+
+		public static void AttributeSchemeBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Valves", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[LayerAttributesBaseViewModel.LayerIndex] = IndexOf(app.Map, "Valves").ToString();
+			var attributes = new LayerAttributesFeatureViewModel();
+			attributes.Init(bundle);
+			attributes.AddAttributeCommand.Execute(null);
+			var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
+			types.ItemClicked += delegate { };
+			types.ItemClickCommand.Execute(new FeatureSchemeAttributeEditorViewModel.FeatureAttributeTypeUiWrapper(FeatureAttributeType.Number));
+			var field = Screen<FeatureSchemeAttributeBaseViewModel>();
+			field.AliasName = "Pressure";
+			field.DatabaseName = "Pressure";	// typed: the alias does not fill it in (reported)
+			field.OkCancelMenubarViewModel.Apply.Execute(null);
+			ITable valves = (ITable)OpenClass(app, "Valves");
+			int pressure = valves.Fields.GetFieldIndex("Pressure");
+			Assert.True(pressure >= 0);
+			Assert.Equal(alrinorFieldType.alrinorFieldTypeDouble, valves.Fields.GetField(pressure).Type);
+
+			attributes.Refresh();
+			attributes.IsEditModeEnabled = true;
+			attributes.Poke(attributes.Items.Single(i => i.Name == "Pressure"));
+			attributes.DeleteSelectedItems.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Pressure", attributes.Items.Select(i => i.Name));
+			Assert.True(((ITable)OpenClass(app, "Valves")).Fields.GetFieldIndex("Pressure") < 0);
+		}
+	}
+}
