@@ -37,7 +37,13 @@ namespace ZenoMobile.Tests
 			string tag = Mvx.Resolve<IMvxViewsContainer>().GetViewType(typeof(T)).Name;
 			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
 			MvxDialogFragment fragment = null;
-			Assert.True(SpinWait.SpinUntil(() => (fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag)) != null, 10000), tag);
+			var main = new Android.App.Instrumentation();
+			main.WaitForIdleSync();
+			Assert.True(SpinWait.SpinUntil(() =>
+			{
+				main.RunOnMainSync(() => fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag));
+				return fragment != null;
+			}, 10000), tag);
 			return (T)fragment.ViewModel;
 		}
 
@@ -46,6 +52,7 @@ namespace ZenoMobile.Tests
 		{
 			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
 			T viewModel = null;
+			new Android.App.Instrumentation().WaitForIdleSync();
 			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T) != null, 10000), typeof(T).Name);
 			return viewModel;
 		}
@@ -189,6 +196,67 @@ namespace ZenoMobile.Tests
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 			Assert.DoesNotContain("Pressure", attributes.Items.Select(i => i.Name));
 			Assert.True(((ITable)OpenClass(app, "Valves")).Fields.GetFieldIndex("Pressure") < 0);
+		}
+	
+		const string Wells = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<kml xmlns=""http://www.opengis.net/kml/2.2""><Document><Folder><name>Wells</name>
+<Placemark><name>North</name><ExtendedData><Data name=""Owner""><value>Town</value></Data></ExtendedData><Point><coordinates>8.5,47.25,400</coordinates></Point></Placemark>
+</Folder></Document></kml>";
+
+		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1; the
+		/// shapefile export stops where the cleaned project copy reopens without its layers: reported).</summary>
+		static string[] Export(IZenoMobileApplication app, Type controller, string folder, params string[] layers)
+		{
+			Directory.CreateDirectory(folder);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data.Add("IFolderSelectionController", controller.ToString());
+			bundle.Data.Add("RootDir", folder);
+			var selected = Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => layers.Contains(l.Name)).ToList();
+			LayerExportControllerBase.BundleParameters.AddToBundle(bundle, selected);
+			MvxExtensions.ShowViewModel<DataListViewModel>(bundle);
+			var list = Screen<DataListViewModel>();
+			var done = new ManualResetEventSlim();
+			string error = null;
+			var events = (IFolderSelectionControllerEvents)list.FolderSelectionController;
+			events.OnFolderSelectedFinished += _ => done.Set();
+			events.OnFolderSelectedError += message => { error = message; done.Set(); };
+			list.FolderSelectedCommand.Execute(null);
+			Assert.True(done.Wait(60000));
+			Assert.Null(error);
+			return Directory.GetFiles(folder, "*.zip", SearchOption.AllDirectories);
+		}
+
+		static string Unzipped(string zip, string ending)
+		{
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+			using (var reader = new StreamReader(archive.Entries.Single(e => e.Name.EndsWith(ending)).Open()))
+				return reader.ReadToEnd();
+		}
+
+		[Fact]
+		public void SelectedLayerIsExportedAsKmlAndAsciiArchives() => AppProcess.Run(typeof(LayerJobTests), nameof(ExportToFolderBody));
+
+		public static void ExportToFolderBody()
+		{
+			var app = OpenProject();
+			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
+			File.WriteAllText(kml, Wells);
+			var import = new LayerFileController();
+			var imported = new ManualResetEventSlim();
+			import.OnFilesSelectionFinished += () => imported.Set();
+			import.OnFilesSelected(new[] { kml });
+			Assert.True(imported.Wait(60000));
+			string exports = Path.Combine(Android.Content.DataRoot.Path, "exports");
+
+			string zip = Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "kml"), "Wells"));
+			Assert.EndsWith(".kml.zip", zip);
+			string text = Unzipped(zip, ".kml");
+			Assert.Contains("<SimpleData name=\"Owner\">Town</SimpleData>", text);
+			Assert.Matches(@"8\.50*,47\.250*", text);
+
+			zip = Assert.Single(Export(app, typeof(AsciiExportController), Path.Combine(exports, "ascii"), "Wells"));
+			Assert.EndsWith(".txt.zip", zip);
+			Assert.Contains("Town", Unzipped(zip, ".txt"));
 		}
 	}
 }

@@ -23,6 +23,7 @@ HRESULT IWorkspace_get_Name(void*, BSTR*) __attribute__((weak));
 HRESULT ShapefileWorkspaceFactoryClass_CreateInstance(void**) __attribute__((weak));
 HRESULT IWorkspaceFactory_OpenWorkspace(void*, const char16_t*, const char16_t*, void**) __attribute__((weak));
 HRESULT IFeatureWorkspace_OpenFeatureClass(void*, const char16_t*, void**) __attribute__((weak));
+HRESULT IFeatureClass_get_ShapeType(void*, int32_t*) __attribute__((weak));
 }
 
 namespace
@@ -349,6 +350,10 @@ EXPORT HRESULT IFeatureLayer_putref_FeatureClass(void* ip, void* fc)
 	if (!l)
 		return E_INVALIDARG;
 	l->SetFeatureClass(As<Object>(fc));
+	// a layer without a symbol draws with a plain one of its class's geometry type (point, line, area)
+	int32_t type = 0;
+	if (!l->Obj("Symbol") && fc && IFeatureClass_get_ShapeType && IFeatureClass_get_ShapeType(fc, &type) == S_OK && type >= 1 && type <= 4)
+		l->refs["Symbol"] = Ref<Object>::Adopt(type <= 2 ? (Object*)new SimplePointSymbol() : type == 3 ? (Object*)new SimpleLineSymbol() : new SimpleFillSymbol());
 	return S_OK;
 }
 
