@@ -258,5 +258,27 @@ namespace ZenoMobile.Tests
 			Assert.EndsWith(".txt.zip", zip);
 			Assert.Contains("Town", Unzipped(zip, ".txt"));
 		}
+	
+		[Fact]
+		public void LineColourChosenInTheSymbologyScreenIsTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
+
+		public static void SymbologyBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Fences", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[EditSymbologyBaseViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Fences").ToString();
+			var symbology = new EditSymbologyFeatureLayerViewModel();
+			symbology.Init(bundle);
+			SelectableListViewItem Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs id) => symbology.Items.Single(i => i.ID == (int)id);
+
+			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Color));
+			var colour = Dialog<ColorPickerDialogViewModel>();
+			colour.Color = System.Drawing.Color.FromArgb(255, 200, 30, 10);
+			colour.Apply.Execute(null);
+
+			var symbol = (ISimpleLineSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Fences"))).Symbol;
+			Assert.Equal(unchecked((int)0xFFC81E0A), symbol.Color.ARGB);
+		}
 	}
 }
