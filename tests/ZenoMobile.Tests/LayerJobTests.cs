@@ -201,7 +201,20 @@ namespace ZenoMobile.Tests
 		const string Wells = @"<?xml version=""1.0"" encoding=""UTF-8""?>
 <kml xmlns=""http://www.opengis.net/kml/2.2""><Document><Folder><name>Wells</name>
 <Placemark><name>North</name><ExtendedData><Data name=""Owner""><value>Town</value></Data></ExtendedData><Point><coordinates>8.5,47.25,400</coordinates></Point></Placemark>
+<Placemark><name>South</name><ExtendedData><Data name=""Owner""><value>Farm</value></Data></ExtendedData><Point><coordinates>8.75,47.0,410</coordinates></Point></Placemark>
 </Folder></Document></kml>";
+
+		/// <summary>Imports a point layer "Wells" of two wells (C5's path).</summary>
+		static void ImportWells()
+		{
+			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
+			File.WriteAllText(kml, Wells);
+			var import = new LayerFileController();
+			var imported = new ManualResetEventSlim();
+			import.OnFilesSelectionFinished += () => imported.Set();
+			import.OnFilesSelected(new[] { kml });
+			Assert.True(imported.Wait(60000));
+		}
 
 		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1; the
 		/// shapefile export stops where the cleaned project copy reopens without its layers: reported).</summary>
@@ -239,13 +252,7 @@ namespace ZenoMobile.Tests
 		public static void ExportToFolderBody()
 		{
 			var app = OpenProject();
-			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
-			File.WriteAllText(kml, Wells);
-			var import = new LayerFileController();
-			var imported = new ManualResetEventSlim();
-			import.OnFilesSelectionFinished += () => imported.Set();
-			import.OnFilesSelected(new[] { kml });
-			Assert.True(imported.Wait(60000));
+			ImportWells();
 			string exports = Path.Combine(Android.Content.DataRoot.Path, "exports");
 
 			string zip = Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "kml"), "Wells"));
@@ -279,6 +286,22 @@ namespace ZenoMobile.Tests
 
 			var symbol = (ISimpleLineSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Fences"))).Symbol;
 			Assert.Equal(unchecked((int)0xFFC81E0A), symbol.Color.ARGB);
+		}
+	
+		[Fact]
+		public void LayerInformationGivesTypeCountAndExtent() => AppProcess.Run(typeof(LayerJobTests), nameof(LayerInfoBody));
+
+		public static void LayerInfoBody()
+		{
+			var app = OpenProject();
+			ImportWells();
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[LayerInfoViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Wells").ToString();
+			var info = new LayerInfoViewModel();
+			info.Init(bundle);
+			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.Features && i.Description == "2");
+			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.GeometryType && i.Description == ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint));
+			Assert.Equal(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, new[] { info.ExtentTop, info.ExtentBottom, info.ExtentLeft, info.ExtentRight });
 		}
 	}
 }
