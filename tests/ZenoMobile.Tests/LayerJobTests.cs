@@ -303,5 +303,50 @@ namespace ZenoMobile.Tests
 			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.GeometryType && i.Description == ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint));
 			Assert.Equal(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, new[] { info.ExtentTop, info.ExtentBottom, info.ExtentLeft, info.ExtentRight });
 		}
+	
+		[Fact]
+		public void LayerOfAnotherProjectIsCopiedWithItsSymbolAndFields() => AppProcess.Run(typeof(LayerJobTests), nameof(CopyFromProjectBody));
+
+		public static void CopyFromProjectBody()
+		{
+			var app = OpenProject();
+			// another project holding a point layer "Hydrants" with a red symbol and a list field
+			var other = ((IProjectManagement)app).CreateProject("Depot", ALRINOR.SystemUtilities.StorageType.Internal, app.Project.SpatialReference, null);
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
+			geoDef.SpatialReference = app.Project.SpatialReference;
+			IFields fields = new FieldsClass();
+			IField kind = new FieldClass();
+			kind.Name = "Kind";
+			kind.Type = alrinorFieldType.alrinorFieldTypeString;
+			IListDomain kinds = new ListDomainClass();
+			kinds.AddItem("pillar", "Pillar");
+			kind.Domain = (IDomain)kinds;
+			fields.AddField(kind);
+			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+			var workspace = (IFeatureWorkspace)factory.OpenWorkspace(other.GetPath(ProjectPathType.Root), null);
+			var layer = new ShapefileLayerClass();
+			((IFeatureLayer)layer).FeatureClass = workspace.CreateFeatureClass("Hydrants", geoDef, fields);
+			((ILayer)layer).Name = "Hydrants";
+			IRgbColor red = new RgbColorClass();
+			red.SetARGB(255, 255, 0, 0);
+			((ISimplePointSymbol)((IFeatureLayer)layer).Symbol).Color = red;
+			((Project)other).AddLayer((ILayer)layer);
+
+			var copy = new FeatureClassFromProjectViewModel();
+			copy.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			var project = copy.Items.OfType<FeatureClassFromProjectViewModel.ProjectItem>().Single(p => p.Project == other);
+			copy.ItemClick.Execute(project);
+			copy.ItemClick.Execute(copy.Items.OfType<FeatureClassFromProjectViewModel.LayerItem>().Single(l => l.Name == "Hydrants"));
+			// the copy's symbol and fields are set by the map's layer-added handler, after the layer is in the map
+			IFeatureLayer copied = null;
+			IDomain Kind() => ((ITable)copied.FeatureClass).Fields.GetField(((ITable)copied.FeatureClass).Fields.GetFieldIndex("Kind")).Domain;
+			Assert.True(SpinWait.SpinUntil(() => IndexOf(app.Map, "Hydrants") >= 0
+				&& (copied = (IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Hydrants"))).Symbol != null
+				&& ((ISimplePointSymbol)copied.Symbol).Color.ARGB == unchecked((int)0xFFFF0000) && Kind() != null, 30000));
+			Assert.StartsWith(app.Project.GetPath(ProjectPathType.Root).TrimEnd('/'), ((IDataLayer)(ILayer)copied).DataSource);
+			((IListDomain)Kind()).GetItem(0, out object value, out string alias);
+			Assert.Equal(("pillar", "Pillar"), ((string)value, alias));
+		}
 	}
 }

@@ -128,6 +128,9 @@ public:
 		BSTR b = nullptr;
 		if (fc && IDataset_get_Name && IDataset_get_Name(fc, &b) == S_OK)
 			className = TakeBstr(b);
+		// an unnamed layer takes the name of its class
+		if (Str("Name").empty())
+			strs["Name"] = className;
 	}
 	HRESULT Reopen(const ustring& folder)
 	{
