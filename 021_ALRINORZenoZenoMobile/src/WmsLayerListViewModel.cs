@@ -206,9 +206,9 @@ namespace ALRINOR.Zeno.ZenoMobile
         private void OnLayersSelected(List<IWebMapLayer> lstLayers)
         {
             var messenger = Mvx.Resolve<IMvxMessenger>();
-            // ShowingDialog with parameters [OK, layers] is the contract subscribers read;
+            // WebMapLayerSelected with parameters [OK, layers] is the contract subscribers read;
             // changing the order or types breaks them.
-            var msg = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.ShowingDialog);
+            var msg = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.WebMapLayerSelected);
             msg.Parameters = new object[] { DialogViewResult.OK, lstLayers };
             messenger.Publish(msg);
         }

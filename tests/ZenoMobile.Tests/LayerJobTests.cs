@@ -348,5 +348,69 @@ namespace ZenoMobile.Tests
 			((IListDomain)Kind()).GetItem(0, out object value, out string alias);
 			Assert.Equal(("pillar", "Pillar"), ((string)value, alias));
 		}
+	
+		const string Capabilities = "<?xml version=\"1.0\"?><WMS_Capabilities version=\"1.3.0\" xmlns=\"http://www.opengis.net/wms\"><Service><Name>WMS</Name></Service><Capability>"
+			+ "<Layer><Title>Cadastre</Title><CRS>EPSG:4326</CRS><Layer><Name>parcels</Name><Title>Parcels</Title></Layer></Layer></Capability></WMS_Capabilities>";
+
+		/// <summary>A WMS server on this machine answering every request with the capabilities.</summary>
+		static string ServeCapabilities()
+		{
+			var listener = new System.Net.HttpListener();
+			int port = 0;
+			for (bool started = false; !started; )
+			{
+				port = Random.Shared.Next(20000, 60000);
+				listener = new System.Net.HttpListener();
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				try { listener.Start(); started = true; }
+				catch (System.Net.HttpListenerException) { }
+			}
+			new Thread(() =>
+			{
+				while (true)
+				{
+					var context = listener.GetContext();
+					var bytes = System.Text.Encoding.UTF8.GetBytes(Capabilities);
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			}) { IsBackground = true }.Start();
+			return $"http://127.0.0.1:{port}/wms";
+		}
+
+		[Fact]
+		public void WebMapServerIsAddedAndDeletedAndItsLayerAddedOnce() => AppProcess.Run(typeof(LayerJobTests), nameof(WebMapServiceBody));
+
+		public static void WebMapServiceBody()
+		{
+			var app = OpenProject();
+			var servers = (WebMapServerSettings)app.SystemSettings.Get(WebMapServerSettings.Name);
+			var management = new WmsManagementViewModel();
+			management.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			management.AddServiceCommand.Execute(null);
+			var connection = Dialog<WmsConnectionViewModel>();
+			connection.Name = "Cadastre";
+			connection.Url = ServeCapabilities();
+			connection.Apply.Execute(null);
+			Assert.Contains("Cadastre", servers.List);
+
+			// connecting lists the server's layers; picking one adds it to the map, picking it again adds nothing
+			var list = Screen<WmsLayerListViewModel>();
+			list.ItemClick.Execute(list.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			Assert.True(SpinWait.SpinUntil(() => LayerNames(app.Map).Contains("Parcels"), 10000));
+			WmsItemViewModel server = management.WebMapServers.Single(s => s.Name == "Cadastre");
+			management.ItemClick.Execute(server);
+			var again = Screen<WmsLayerListViewModel>();
+			Assert.True(SpinWait.SpinUntil(() => again != list, 10000));
+			again.ItemClick.Execute(again.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			new Android.App.Instrumentation().WaitForIdleSync();
+			Assert.Single(LayerNames(app.Map), "Parcels");
+
+			management.ItemLongClick.Execute(server);
+			management.DeleteServiceCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Cadastre", servers.List);
+			Assert.DoesNotContain(server, management.WebMapServers);
+		}
 	}
 }
