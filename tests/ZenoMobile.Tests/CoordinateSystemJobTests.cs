@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.SurveyEngines;
+using ALRINOR.Zeno.Utilities;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+using static ZenoMobile.Tests.LayerJobTests;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>The coordinate-system jobs (J1–J4) inside the started app, on the catalogue its start installs.</summary>
+	public class CoordinateSystemJobTests
+	{
+		/// <summary>The coordinate-system page as a caller opens it, for the given system and no transformation.</summary>
+		static SpatialReferenceViewModel Page(ISpatialReference spatialReference)
+		{
+			var bundle = new MvxBundle();
+			bundle.Data[SpatialReferenceViewModel.Param_SpatialReference] = new SpatialReferenceFactoryClass().SaveSpatialReferenceToString(spatialReference);
+			bundle.Data[SpatialReferenceViewModel.Param_DatumTransformation] = "";
+			var page = new SpatialReferenceViewModel();
+			page.Init(bundle);
+			return page;
+		}
+
+		/// <summary>Waits for the page's result, published when it closes.</summary>
+		static object[] Result(Action close)
+		{
+			object[] result = null;
+			var done = new ManualResetEventSlim();
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<MvxNotificationMessage>(m =>
+			{
+				if (m.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
+				{
+					result = (object[])m.Parameters;
+					done.Set();
+				}
+			});
+			close();
+			Assert.True(done.Wait(10000));
+			return result;
+		}
+
+		[Fact]
+		public void SystemChosenFromTheCatalogueIsThePagesResult() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
+
+		public static void ChooseBody()
+		{
+			OpenProject();
+			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			page.ItemClicked.Execute(page.Items[0]);
+			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
+			recent.AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
+			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
+			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
+				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+			Assert.Equal("WGS 84 / UTM zone 32N", page.SpatialReference.Name);
+
+			object[] result = Result(() => page.Apply.Execute(null));
+			Assert.Equal(DialogViewResult.OK, result[0]);
+			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
+		}
+	}
+}
