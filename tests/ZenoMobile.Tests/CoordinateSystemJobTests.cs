@@ -66,5 +66,46 @@ namespace ZenoMobile.Tests
 			Assert.Equal(DialogViewResult.OK, result[0]);
 			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
 		}
+	
+		[Fact]
+		public void BursaWolfTransformationCreatedForADatumIsListedWithItsParametersAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
+
+		public static void TransformationBody()
+		{
+			OpenProject();
+			var factory = new SpatialReferenceFactoryClass();
+			ISpatialReference ed50 = factory.GetSpatialReferenceSet("Geographic").GetSpatialReferenceByName("ED50");
+			var page = Page(ed50);
+			page.ItemClicked.Execute(page.Items[2]);
+			var list = Screen<DatumTransformationSelectionViewModel>();
+
+			list.AddTransformation.Execute(null);
+			var edit = Dialog<DatumTransformationEditViewModel>();
+			string error = null;
+			edit.OnError += message => error = message;
+			edit.TransformationName = "ED50 grid";
+			edit.UseCSCS = true;
+			edit.CSCSFile = Path.Combine(Android.Content.DataRoot.Path, "missing.csc");
+			edit.Apply.Execute(null);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
+			Assert.DoesNotContain(list.Items, i => i.Name == "ED50 grid");
+
+			list.AddTransformation.Execute(null);
+			edit = Dialog<DatumTransformationEditViewModel>();
+			edit.TransformationName = "ED50 site";
+			edit.SelectedTransformationType = edit.TransformationMethods.Single(m => (ALRINOR.Zeno.AlrinorTransformationTypes)m.Value == ALRINOR.Zeno.AlrinorTransformationTypes.BursaWolf);
+			edit.XTranslation = -87;
+			edit.YTranslation = -98;
+			edit.ZTranslation = -121;
+			edit.Apply.Execute(null);
+			Assert.Contains(list.Items, i => i.Name == "ED50 site");
+
+			// the catalogue keeps it for the datum, with its parameters
+			IEnumDatumTransformation saved = new SpatialReferenceFactoryClass().GetDatumTransformationSet(ed50.Datum).GetDatumTransformations();
+			IDatumTransformation site;
+			while ((site = saved.Next()) != null && site.Name != "ED50 site") { }
+			((IBursaWolfTransformation)site).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
+			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
+		}
 	}
 }

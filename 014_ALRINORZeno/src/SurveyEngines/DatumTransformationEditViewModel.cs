@@ -601,11 +601,11 @@ namespace ALRINOR.Zeno.SurveyEngines
                     // These are two separate checks, so an object implementing both interfaces is
                     // treated as Molodensky-Badekas. Any other type falls back to Bursa-Wolf and
                     // then fails the cast below.
-                    if (m_datumTrans is IBursaWolfTransformation)
+                    if (((ComObjectRoot)m_datumTrans).TryCast<IBursaWolfTransformation>())
                     {
                         datumTransType = AlrinorTransformationTypes.BursaWolf;
                     }
-                    if (m_datumTrans is IMolodenskyBadekasTransformation)
+                    if (((ComObjectRoot)m_datumTrans).TryCast<IMolodenskyBadekasTransformation>())
                     {
                         datumTransType = AlrinorTransformationTypes.MolodenskyBadekas;
                     }
@@ -896,14 +896,14 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // These are two independent checks rather than an else-if, so an object
                 // implementing both interfaces gets both parameter sets. The Molodensky-Badekas
                 // set is written last.
-                if (m_datumTrans is IBursaWolfTransformation)
+                if (((ComObjectRoot)m_datumTrans).TryCast<IBursaWolfTransformation>())
                 {
                     //Set the IBursaWolfTransformation parameters.
                     ((IBursaWolfTransformation)m_datumTrans).SetParameters(m_dictParam2Value[c_strXTrans], m_dictParam2Value[c_strYTrans], m_dictParam2Value[c_strZTrans],
                                             m_dictParam2Value[c_strXRot], m_dictParam2Value[c_strYRot], m_dictParam2Value[c_strZRot],
                                             m_dictParam2Value[c_strScale]);
                 }
-                if (m_datumTrans is IMolodenskyBadekasTransformation)
+                if (((ComObjectRoot)m_datumTrans).TryCast<IMolodenskyBadekasTransformation>())
                 {
                     //Set the IMolodenskyBadekasTransformation parameters.
                     ((IMolodenskyBadekasTransformation)m_datumTrans).SetParameters(m_dictParam2Value[c_strX0], m_dictParam2Value[c_strY0], m_dictParam2Value[c_strZ0],
