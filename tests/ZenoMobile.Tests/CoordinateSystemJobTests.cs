@@ -107,5 +107,49 @@ namespace ZenoMobile.Tests
 			((IBursaWolfTransformation)site).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
 			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
 		}
+	
+		[Fact]
+		public void GeoidChosenForTheSystemIsNoneThePredefinedModelOrAModelFile() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(GeoidBody));
+
+		public static void GeoidBody()
+		{
+			OpenProject();
+			var page = Page(new SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N"));
+			GeoidSelectionViewModel Choose(GeoidSelectionViewModel.GeoidType type)
+			{
+				page.SelectGeoidModel.Execute(null);
+				var geoid = Dialog<GeoidSelectionViewModel>();
+				geoid.Type = type;
+				return geoid;
+			}
+
+			Choose(GeoidSelectionViewModel.GeoidType.PredefinedModel).Apply.Execute(null);
+			Assert.NotNull(page.SpatialReference.Datum.Geoid.GeoidModel);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.PredefinedGeoid, page.Items[1].Description);
+
+			Choose(GeoidSelectionViewModel.GeoidType.None).Apply.Execute(null);
+			Assert.Null(page.SpatialReference.Datum.Geoid);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.None, page.Items[1].Description);
+
+			// a model file in the geoid folder (a 2 x 2 grid in the GTX layout of the .gem models), picked from its list
+			Directory.CreateDirectory(CoordUtil.GetGeoidModelPath());
+			using (var w = new BinaryWriter(File.Create(CoordUtil.GetGeoidModelPath() + "Site.gem")))
+			{
+				void Big(byte[] b) { Array.Reverse(b); w.Write(b); }
+				foreach (double d in new[] { 45.0, 5.0, 5.0, 5.0 })
+					Big(BitConverter.GetBytes(d));
+				Big(BitConverter.GetBytes(2));
+				Big(BitConverter.GetBytes(2));
+				foreach (float n in new[] { 40f, 42f, 44f, 46f })
+					Big(BitConverter.GetBytes(n));
+			}
+			var custom = Choose(GeoidSelectionViewModel.GeoidType.CustomModel);
+			custom.SelectGeoidFile.Execute(null);
+			var files = Dialog<SelectionListDialogViewModel>();
+			files.SelectedItem = files.Items.Single(i => i.Name == "Site.gem");
+			files.Apply.Execute(null);
+			custom.Apply.Execute(null);
+			Assert.Equal(CoordUtil.GetGeoidModelPath() + "Site.gem", page.SpatialReference.Datum.Geoid.GeoidModel.Dataset);
+		}
 	}
 }
