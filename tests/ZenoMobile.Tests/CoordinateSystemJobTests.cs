@@ -151,5 +151,43 @@ namespace ZenoMobile.Tests
 			custom.Apply.Execute(null);
 			Assert.Equal(CoordUtil.GetGeoidModelPath() + "Site.gem", page.SpatialReference.Datum.Geoid.GeoidModel.Dataset);
 		}
+	
+		const string Dataset = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<CrdSys><Set name=""Site"">
+<GeographicCoordinateSystem name=""Site ED50"" code=""0"" xyUnit=""502"" zUnit=""101"" primeMeridian=""0""><Datum name=""European Datum 1950"" code=""6230""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></GeographicCoordinateSystem>
+<BursaWolfTransformation name=""Site ED50 to WGS 84"" code=""0"" direction=""1"" heightKind=""1"" dx=""-87"" dy=""-98"" dz=""-121"" rx=""0"" ry=""0"" rz=""0"" ppm=""0""><Datum name=""World Geodetic System 1984 ensemble"" code=""6326"" role=""1""><Ellipsoid name=""WGS 84"" code=""7030"" a=""6378137.0"" f=""0.0033528106647474805""/></Datum><Datum name=""European Datum 1950"" code=""6230"" role=""2""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></BursaWolfTransformation>
+</Set></CrdSys>";
+
+		[Fact]
+		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
+
+		public static void ImportDatasetBody()
+		{
+			OpenProject();
+			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+			Directory.CreateDirectory(downloads);
+			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset);
+
+			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			page.ItemClicked.Execute(page.Items[0]);
+			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
+			// the import publishes its message once when done and once more as it ends
+			var imported = new CountdownEvent(2);
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
+			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.DownloadFolder].Execute(null);
+			var list = Screen<DataListViewModel>();
+			DataListViewModelBase.DataItem file = null;
+			Assert.True(SpinWait.SpinUntil(() => (file = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith("Site"))) != null, 10000));
+			list.SelectDataSource.Execute(file);
+			Assert.True(imported.Wait(30000));
+
+			var factory = new SpatialReferenceFactoryClass();
+			ISpatialReference site = factory.GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50");
+			Assert.NotNull(site);
+			IEnumDatumTransformation transformations = factory.GetDatumTransformationSet(site.Datum).GetDatumTransformations();
+			IDatumTransformation t;
+			while ((t = transformations.Next()) != null && t.Name != "Site ED50 to WGS 84") { }
+			Assert.NotNull(t);
+		}
 	}
 }

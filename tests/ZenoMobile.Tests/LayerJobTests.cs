@@ -53,7 +53,7 @@ namespace ZenoMobile.Tests
 			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
 			T viewModel = null;
 			new Android.App.Instrumentation().WaitForIdleSync();
-			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T) != null, 10000), typeof(T).Name);
+			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T)?.GetType() == typeof(T), 10000), typeof(T).Name);
 			return viewModel;
 		}
 

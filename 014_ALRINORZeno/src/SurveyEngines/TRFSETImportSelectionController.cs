@@ -103,6 +103,21 @@ namespace ALRINOR.Zeno.SurveyEngines
                     InvokeOnFileSelectionProgress(m_progressToken);
                     try
                     {
+                        // The dataset's coordinate systems join the recently used list of the
+                        // catalogue, their datum transformations the sets of their datums.
+                        IAlrinorCrdSysDataset crdSys = new AlrinorCrdSysDatasetClass();
+                        crdSys.Load(files.First(item => item.EndsWith(TRFSET_EXT, StringComparison.InvariantCultureIgnoreCase)));
+                        ISpatialReference sprSys;
+                        var sprSysEnum = crdSys.GetSpatialReferences();
+                        while ((sprSys = sprSysEnum.Next()) != null)
+                        {
+                            m_spatialRefFactory.GetSpatialReferenceSet("").SaveSpatialReference(sprSys);
+                            IDatumTransformation tf;
+                            var tfEnum = crdSys.GetDatumTransformations(sprSys.Datum);
+                            while ((tf = tfEnum.Next()) != null)
+                                m_spatialRefFactory.GetDatumTransformationSet(sprSys.Datum).SaveDatumTransformation(tf);
+                        }
+
                         // Requires OnVisibleFilesSelected to have run first. Otherwise this
                         // throws, and the error event is raised.
                         if (m_additionalFilesNames.Length > 0)
