@@ -53,5 +53,41 @@ namespace ZenoMobile.Tests
 			Assert.Empty(accounts.AccountItems);
 			Assert.True(string.IsNullOrEmpty(settings.Token));
 		}
+	
+		[Fact]
+		public void DatasetPickedInDropboxIsDownloadedToTheDownloadsAndImported() => AppProcess.Run(typeof(CloudJobTests), nameof(BrowseDropboxBody));
+
+		public static void BrowseDropboxBody()
+		{
+			var app = OpenProject();
+			string folder = AddAccount(out string token);
+			Directory.CreateDirectory(Path.Combine(folder, "Survey"));
+			File.WriteAllText(Path.Combine(folder, "Survey", "Site.dat"), CoordinateSystemJobTests.Dataset);
+			// linked before, as the start reads it from the settings
+			((DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name)).Token = token;
+			ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance.Token = token;
+
+			var page = CoordinateSystemJobTests.Page(ALRINOR.Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			page.ItemClicked.Execute(page.Items[0]);
+			var recent = Screen<ALRINOR.Zeno.SurveyEngines.LastUsedCoordinateSystemDialogViewModel>();
+			var imported = new CountdownEvent(2);
+			var subscription = MvvmCross.Platform.Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Subscribe<ALRINOR.Zeno.SurveyEngines.TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
+			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.TransferDropBox].Execute(null);
+			var dropbox = Screen<DropBoxListViewModel>();
+			DataListViewModelBase.DataItem Item(string name)
+			{
+				DataListViewModelBase.DataItem item = null;
+				Assert.True(SpinWait.SpinUntil(() => (item = dropbox.Items.ToList().FirstOrDefault(i => i.Name.StartsWith(name))) != null, 10000), name);
+				return item;
+			}
+			dropbox.SelectDataSource.Execute(Item("Survey"));
+			dropbox.SelectDataSource.Execute(Item("Site"));
+			Assert.True(imported.Wait(30000));
+
+			string downloads = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath, "Dropbox");
+			string copy = Assert.Single(Directory.GetFiles(downloads, "Site.dat", SearchOption.AllDirectories));
+			Assert.Matches(@"^\d{8}_\d{6}$", Path.GetFileName(Path.GetDirectoryName(copy)));
+			Assert.NotNull(new ALRINOR.Zeno.SpatialReferences.SpatialReferenceFactoryClass().GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50"));
+		}
 	}
 }

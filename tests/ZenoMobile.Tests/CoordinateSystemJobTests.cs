@@ -19,7 +19,7 @@ namespace ZenoMobile.Tests
 	public class CoordinateSystemJobTests
 	{
 		/// <summary>The coordinate-system page as a caller opens it, for the given system and no transformation.</summary>
-		static SpatialReferenceViewModel Page(ISpatialReference spatialReference)
+		internal static SpatialReferenceViewModel Page(ISpatialReference spatialReference)
 		{
 			var bundle = new MvxBundle();
 			bundle.Data[SpatialReferenceViewModel.Param_SpatialReference] = new SpatialReferenceFactoryClass().SaveSpatialReferenceToString(spatialReference);
@@ -152,7 +152,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(CoordUtil.GetGeoidModelPath() + "Site.gem", page.SpatialReference.Datum.Geoid.GeoidModel.Dataset);
 		}
 	
-		const string Dataset = @"<?xml version=""1.0"" encoding=""utf-8""?>
+		internal const string Dataset = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <CrdSys><Set name=""Site"">
 <GeographicCoordinateSystem name=""Site ED50"" code=""0"" xyUnit=""502"" zUnit=""101"" primeMeridian=""0""><Datum name=""European Datum 1950"" code=""6230""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></GeographicCoordinateSystem>
 <BursaWolfTransformation name=""Site ED50 to WGS 84"" code=""0"" direction=""1"" heightKind=""1"" dx=""-87"" dy=""-98"" dz=""-121"" rx=""0"" ry=""0"" rz=""0"" ppm=""0""><Datum name=""World Geodetic System 1984 ensemble"" code=""6326"" role=""1""><Ellipsoid name=""WGS 84"" code=""7030"" a=""6378137.0"" f=""0.0033528106647474805""/></Datum><Datum name=""European Datum 1950"" code=""6230"" role=""2""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></BursaWolfTransformation>

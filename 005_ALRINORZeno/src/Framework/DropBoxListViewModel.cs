@@ -23,7 +23,7 @@ namespace ALRINOR.Zeno.Framework
             CurrentDir = m_strRootDir;
 
             // set download folder
-            m_rootDownloadDir = @"/sdcard/Download/Dropbox/";
+            m_rootDownloadDir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath + "/Dropbox/";
             // Creates the local download folder up front; CreateDirectory also creates any missing
             // parent folders.
             if (!System.IO.Directory.Exists(m_rootDownloadDir))
