@@ -15,8 +15,11 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
             Directory.CreateDirectory(archivFolder);
 
+            // The archives written to the cache folder are uploaded to the chosen cloud folder, as
+            // the ASCII export does.
             OnFolderSelectedFinished += (folder) =>
             {
+                CloudStorageTransferController.Transfer(path, CloudStorageTransferController.GetFilesNotInDestination(path, Directory.GetFiles(folder, "*.zip")));
             };
 
             // Export goes to the local cache folder, not the selected path.

@@ -89,5 +89,33 @@ namespace ZenoMobile.Tests
 			Assert.Matches(@"^\d{8}_\d{6}$", Path.GetFileName(Path.GetDirectoryName(copy)));
 			Assert.NotNull(new ALRINOR.Zeno.SpatialReferences.SpatialReferenceFactoryClass().GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50"));
 		}
+	
+		[Fact]
+		public void LayerExportedAsKmlToADropboxFolderIsUploadedThere() => AppProcess.Run(typeof(CloudJobTests), nameof(UploadExportBody));
+
+		public static void UploadExportBody()
+		{
+			var app = OpenProject();
+			string folder = AddAccount(out string token);
+			Directory.CreateDirectory(Path.Combine(folder, "Exports"));
+			((DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name)).Token = token;
+			ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance.Token = token;
+			ImportWells();
+
+			// the layer list's share menu: KML to Dropbox
+			var bundle = new MvxBundle();
+			bundle.Data.Add("IFolderSelectionController", typeof(KmlExportControllerCloudStorage).ToString());
+			LayerExportControllerBase.BundleParameters.AddToBundle(bundle, Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => l.Name == "Wells"));
+			ALRINOR.Zeno.AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle);
+			var dropbox = Screen<DropBoxListViewModel>();
+			DataListViewModelBase.DataItem exports = null;
+			Assert.True(SpinWait.SpinUntil(() => (exports = dropbox.Items.ToList().FirstOrDefault(i => i.Name == "Exports")) != null, 10000));
+			dropbox.SelectDataSource.Execute(exports);
+			dropbox.FolderSelectedCommand.Execute(null);
+			string[] uploaded = null;
+			Assert.True(SpinWait.SpinUntil(() => (uploaded = Directory.GetFiles(Path.Combine(folder, "Exports"), "Wells*.kml.zip")).Length == 1, 30000));
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(uploaded[0]))
+				Assert.Contains(archive.Entries, e => e.Name == "Wells.kml");
+		}
 	}
 }

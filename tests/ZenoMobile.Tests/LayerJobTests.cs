@@ -68,7 +68,7 @@ namespace ZenoMobile.Tests
 		}
 
 		/// <summary>Creates a line layer through the creation dialog, as the add-data list does (C3).</summary>
-		static void CreateLayer(string name, int type)
+		internal static void CreateLayer(string name, int type)
 		{
 			var creation = new FeatureClassCreationViewModel();
 			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
@@ -205,7 +205,7 @@ namespace ZenoMobile.Tests
 </Folder></Document></kml>";
 
 		/// <summary>Imports a point layer "Wells" of two wells (C5's path).</summary>
-		static void ImportWells()
+		internal static void ImportWells()
 		{
 			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
 			File.WriteAllText(kml, Wells);
