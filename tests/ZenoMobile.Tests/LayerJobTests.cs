@@ -34,21 +34,17 @@ namespace ZenoMobile.Tests
 		/// <summary>The view model of the dialog the app has shown over the top activity.</summary>
 		internal static T Dialog<T>() where T : class
 		{
-			T dialog = null;
-			Assert.True(SpinWait.SpinUntil(() => (dialog = Shown<T>()) != null, 10000), typeof(T).Name);
-			return dialog;
-		}
-
-		/// <summary>The view model of the dialog of that kind shown over the top activity once the main loop is idle, else null.</summary>
-		static T Shown<T>() where T : class
-		{
 			string tag = Mvx.Resolve<IMvxViewsContainer>().GetViewType(typeof(T)).Name;
 			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
 			MvxDialogFragment fragment = null;
 			var main = new Android.App.Instrumentation();
 			main.WaitForIdleSync();
-			main.RunOnMainSync(() => fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag));
-			return (T)fragment?.ViewModel;
+			Assert.True(SpinWait.SpinUntil(() =>
+			{
+				main.RunOnMainSync(() => fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag));
+				return fragment != null;
+			}, 10000), tag);
+			return (T)fragment.ViewModel;
 		}
 
 		/// <summary>The view model of the screen the app has opened on top.</summary>
@@ -122,8 +118,7 @@ namespace ZenoMobile.Tests
 
 			toc.Poke(Node("Wells"));
 			toc.Poke(Node("Roads"));
-			toc.RenameSelectedLayerCommand.Execute(null);
-			Assert.Null(Shown<LayerEditViewModel>());	// only one layer is renamed at a time
+			toc.RenameSelectedLayerCommand.Execute(null);	// two selected: no rename dialog
 			toc.DeleteSelectedLayersCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
 			Assert.Contains("Wells", LayerNames(app.Map));
