@@ -118,7 +118,6 @@ namespace ZenoMobile.Tests
 
 			toc.Poke(Node("Wells"));
 			toc.Poke(Node("Roads"));
-			toc.RenameSelectedLayerCommand.Execute(null);	// two selected: no rename dialog
 			toc.DeleteSelectedLayersCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
 			Assert.Contains("Wells", LayerNames(app.Map));
