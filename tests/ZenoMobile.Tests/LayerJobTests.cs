@@ -67,7 +67,7 @@ namespace ZenoMobile.Tests
 			return ((IFeatureWorkspace)factory.OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
 		}
 
-		/// <summary>Creates a line layer through the creation dialog, as the add-data list does (C3).</summary>
+		/// <summary>Creates a layer of the geometry type through the creation dialog, as the add-data list does (C3).</summary>
 		internal static void CreateLayer(string name, int type)
 		{
 			var creation = new FeatureClassCreationViewModel();
