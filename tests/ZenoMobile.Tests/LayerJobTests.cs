@@ -215,8 +215,7 @@ namespace ZenoMobile.Tests
 			Assert.True(imported.Wait(60000));
 		}
 
-		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1; the
-		/// shapefile export stops where the cleaned project copy reopens without its layers: reported).</summary>
+		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1).</summary>
 		static string[] Export(IZenoMobileApplication app, Type controller, string folder, params string[] layers)
 		{
 			Directory.CreateDirectory(folder);
@@ -224,7 +223,14 @@ namespace ZenoMobile.Tests
 			bundle.Data.Add("IFolderSelectionController", controller.ToString());
 			bundle.Data.Add("RootDir", folder);
 			var selected = Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => layers.Contains(l.Name)).ToList();
-			LayerExportControllerBase.BundleParameters.AddToBundle(bundle, selected);
+			if (controller == typeof(LayerFileExportController))
+			{
+				bundle.Data.Add("ProjectPath", app.Project.GetPath(ProjectPathType.Root));
+				bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
+				LayerFileExportController.AddToBundle(bundle, selected);
+			}
+			else
+				LayerExportControllerBase.BundleParameters.AddToBundle(bundle, selected);
 			MvxExtensions.ShowViewModel<DataListViewModel>(bundle);
 			var list = Screen<DataListViewModel>();
 			var done = new ManualResetEventSlim();
@@ -246,7 +252,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void SelectedLayerIsExportedAsKmlAndAsciiArchives() => AppProcess.Run(typeof(LayerJobTests), nameof(ExportToFolderBody));
+		public void SelectedLayerIsExportedAsKmlAsciiAndShapefileArchives() => AppProcess.Run(typeof(LayerJobTests), nameof(ExportToFolderBody));
 
 		public static void ExportToFolderBody()
 		{
@@ -263,6 +269,10 @@ namespace ZenoMobile.Tests
 			zip = Assert.Single(Export(app, typeof(AsciiExportController), Path.Combine(exports, "ascii"), "Wells"));
 			Assert.EndsWith(".txt.zip", zip);
 			Assert.Contains("Town", Unzipped(zip, ".txt"));
+
+			zip = Assert.Single(Export(app, typeof(LayerFileExportController), Path.Combine(exports, "shape"), "Wells"));
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+				Assert.Contains(archive.Entries, e => e.Name.EndsWith(".shp"));
 		}
 	
 		[Fact]
