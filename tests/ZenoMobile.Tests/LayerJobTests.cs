@@ -273,6 +273,16 @@ namespace ZenoMobile.Tests
 			zip = Assert.Single(Export(app, typeof(LayerFileExportController), Path.Combine(exports, "shape"), "Wells"));
 			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
 				Assert.Contains(archive.Entries, e => e.Name.EndsWith(".shp"));
+
+			// KML is written in WGS84 whatever the project's system
+			var utm = new ALRINOR.Zeno.SpatialReferences.SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N");
+			app.Project = ((IProjectManagement)app).CreateProject("Zurich", ALRINOR.SystemUtilities.StorageType.Internal, utm, null);
+			ImportWells();
+			Assert.True(((IPoint)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Wells"))).FeatureClass.Search(null, false).NextFeature().Shape).X > 100000);
+			text = Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "utm"), "Wells")), ".kml");
+			string[] north = System.Text.RegularExpressions.Regex.Match(text, "<coordinates>([^<]*)</coordinates>").Groups[1].Value.Split(',');
+			Assert.Equal(8.5, double.Parse(north[0], System.Globalization.CultureInfo.InvariantCulture), 6);
+			Assert.Equal(47.25, double.Parse(north[1], System.Globalization.CultureInfo.InvariantCulture), 6);
 		}
 	
 		[Fact]
