@@ -1,4 +1,5 @@
 using ALRINOR.Zeno.CloudStorage;
+using ALRINOR.Zeno.CloudStorage.DropBox;
 using ALRINOR.Zeno.Framework;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform.Core;
@@ -35,8 +36,20 @@ namespace ALRINOR.Zeno.ZenoMobile
                 error = true;
             };
 
+            // Without an error the archive is uploaded to the chosen cloud folder; the layer upload
+            // events report it and remove the archive once it is uploaded.
             OnFolderSelectedFinished += delegate (string folder)
             {
+                if (error)
+                    return;
+                var events = new LayerCloudStorageEvents(null);
+                m_fileTransfer = DropBoxStorageClient.Instance.Upload(archivePath, path, filter);
+                m_fileTransfer.OnTransferProgress += events.ProgressDownloadNotification;
+                m_fileTransfer.OnTransferStarted += events.StartDownloadNotification;
+                m_fileTransfer.OnTransferPaused += events.ResumeDownloadNotification;
+                m_fileTransfer.OnTransferStopped += events.ResumeDownloadNotification;
+                m_fileTransfer.OnTransferDone += events.OnFileTransferDone;
+                m_fileTransfer.Start();
             };
 
 

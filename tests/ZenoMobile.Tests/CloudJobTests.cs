@@ -91,7 +91,7 @@ namespace ZenoMobile.Tests
 		}
 	
 		[Fact]
-		public void LayerExportedAsKmlToADropboxFolderIsUploadedThere() => AppProcess.Run(typeof(CloudJobTests), nameof(UploadExportBody));
+		public void LayerExportedAsKmlAndShapefilesToADropboxFolderIsUploadedThere() => AppProcess.Run(typeof(CloudJobTests), nameof(UploadExportBody));
 
 		public static void UploadExportBody()
 		{
@@ -102,20 +102,37 @@ namespace ZenoMobile.Tests
 			ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance.Token = token;
 			ImportWells();
 
-			// the layer list's share menu: KML to Dropbox
-			var bundle = new MvxBundle();
-			bundle.Data.Add("IFolderSelectionController", typeof(KmlExportControllerCloudStorage).ToString());
-			LayerExportControllerBase.BundleParameters.AddToBundle(bundle, Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => l.Name == "Wells"));
-			ALRINOR.Zeno.AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle);
-			var dropbox = Screen<DropBoxListViewModel>();
-			DataListViewModelBase.DataItem exports = null;
-			Assert.True(SpinWait.SpinUntil(() => (exports = dropbox.Items.ToList().FirstOrDefault(i => i.Name == "Exports")) != null, 10000));
-			dropbox.SelectDataSource.Execute(exports);
-			dropbox.FolderSelectedCommand.Execute(null);
-			string[] uploaded = null;
-			Assert.True(SpinWait.SpinUntil(() => (uploaded = Directory.GetFiles(Path.Combine(folder, "Exports"), "Wells*.kml.zip")).Length == 1, 30000));
-			using (var archive = System.IO.Compression.ZipFile.OpenRead(uploaded[0]))
+			// the layer list's share menu: KML, then zipped shapefiles, to a Dropbox folder
+			var wells = Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => l.Name == "Wells").ToList();
+			string Upload(Type controller, string pattern)
+			{
+				var bundle = new MvxBundle();
+				bundle.Data.Add("IFolderSelectionController", controller.ToString());
+				if (controller == typeof(LayerFileCloudStorageExportController))
+				{
+					bundle.Data.Add("ProjectPath", app.Project.GetPath(ProjectPathType.Root));
+					bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
+					LayerFileExportController.AddToBundle(bundle, wells);
+				}
+				else
+					LayerExportControllerBase.BundleParameters.AddToBundle(bundle, wells);
+				ALRINOR.Zeno.AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle);
+				var dropbox = Screen<DropBoxListViewModel>();
+				DataListViewModelBase.DataItem exports = null;
+				Assert.True(SpinWait.SpinUntil(() => (exports = dropbox.Items.ToList().FirstOrDefault(i => i.Name == "Exports")) != null, 10000));
+				dropbox.SelectDataSource.Execute(exports);
+				dropbox.FolderSelectedCommand.Execute(null);
+				string[] uploaded = null;
+				Assert.True(SpinWait.SpinUntil(() => (uploaded = Directory.GetFiles(Path.Combine(folder, "Exports"), pattern)).Length == 1, 30000), pattern);
+				return uploaded[0];
+			}
+
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(Upload(typeof(KmlExportControllerCloudStorage), "Wells*.kml.zip")))
 				Assert.Contains(archive.Entries, e => e.Name == "Wells.kml");
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(Upload(typeof(LayerFileCloudStorageExportController), "Wells*.shp.zip")))
+				Assert.Contains(archive.Entries, e => e.Name.EndsWith(".shp"));
+			// the archive staged in the project is removed once uploaded
+			Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(Path.Combine(app.Project.GetPath(ProjectPathType.Root), "Archive")).Length == 0, 10000));
 		}
 	}
 }
