@@ -610,6 +610,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				case alrinorFieldType.alrinorFieldTypeDouble:
 					return "double";
 				case alrinorFieldType.alrinorFieldTypeString:
+				case alrinorFieldType.alrinorFieldTypeHyperLink:
 				case alrinorFieldType.alrinorFieldTypeMedia:
 				case alrinorFieldType.alrinorFieldTypeBlob:
 					return "string";

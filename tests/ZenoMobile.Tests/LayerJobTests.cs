@@ -266,6 +266,10 @@ namespace ZenoMobile.Tests
 			Assert.Contains("<SimpleData name=\"Owner\">Town</SimpleData>", text);
 			Assert.Matches(@"8\.50*,47\.250*", text);
 
+			// a layer made in the app, with its picture link field
+			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			Assert.Contains("<SimpleField type=\"string\" name=\"Picture\">", Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "pipes"), "Pipes")), ".kml"));
+
 			zip = Assert.Single(Export(app, typeof(AsciiExportController), Path.Combine(exports, "ascii"), "Wells"));
 			Assert.EndsWith(".txt.zip", zip);
 			Assert.Contains("Town", Unzipped(zip, ".txt"));
