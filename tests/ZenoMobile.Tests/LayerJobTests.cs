@@ -54,6 +54,8 @@ namespace ZenoMobile.Tests
 			T viewModel = null;
 			new Android.App.Instrumentation().WaitForIdleSync();
 			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T)?.GetType() == typeof(T), 10000), typeof(T).Name);
+			// the activity is on top from its creation on: let its start (create, resume) end
+			new Android.App.Instrumentation().WaitForIdleSync();
 			return viewModel;
 		}
 
