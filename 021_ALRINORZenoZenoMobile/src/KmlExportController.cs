@@ -611,6 +611,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					return "double";
 				case alrinorFieldType.alrinorFieldTypeString:
 				case alrinorFieldType.alrinorFieldTypeHyperLink:
+				case alrinorFieldType.alrinorFieldTypeDate:
 				case alrinorFieldType.alrinorFieldTypeMedia:
 				case alrinorFieldType.alrinorFieldTypeBlob:
 					return "string";

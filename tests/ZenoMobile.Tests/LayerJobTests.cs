@@ -268,9 +268,15 @@ namespace ZenoMobile.Tests
 			Assert.Contains("<SimpleData name=\"Owner\">Town</SimpleData>", text);
 			Assert.Matches(@"8\.50*,47\.250*", text);
 
-			// a layer made in the app, with its picture link field
+			// a layer made in the app, with its picture link field, and a date field added
 			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
-			Assert.Contains("<SimpleField type=\"string\" name=\"Picture\">", Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "pipes"), "Pipes")), ".kml"));
+			IField laid = new FieldClass();
+			laid.Name = "Laid";
+			laid.Type = alrinorFieldType.alrinorFieldTypeDate;
+			((ITable)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Pipes"))).FeatureClass).AddField(laid);
+			text = Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "pipes"), "Pipes")), ".kml");
+			Assert.Contains("<SimpleField type=\"string\" name=\"Picture\">", text);
+			Assert.Contains("<SimpleField type=\"string\" name=\"Laid\">", text);
 
 			zip = Assert.Single(Export(app, typeof(AsciiExportController), Path.Combine(exports, "ascii"), "Wells"));
 			Assert.EndsWith(".txt.zip", zip);
