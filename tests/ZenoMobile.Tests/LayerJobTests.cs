@@ -298,7 +298,7 @@ namespace ZenoMobile.Tests
 		}
 	
 		[Fact]
-		public void LineColourChosenInTheSymbologyScreenIsTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
+		public void LineColourAndWidthChosenInTheSymbologyScreenAreTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
 
 		public static void SymbologyBody()
 		{
@@ -314,9 +314,14 @@ namespace ZenoMobile.Tests
 			var colour = Dialog<ColorPickerDialogViewModel>();
 			colour.Color = System.Drawing.Color.FromArgb(255, 200, 30, 10);
 			colour.Apply.Execute(null);
+			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Width));
+			var width = Dialog<SymbolSizeEditorViewModel>();
+			width.Value = 4;
+			width.Apply.Execute(null);
 
 			var symbol = (ISimpleLineSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Fences"))).Symbol;
 			Assert.Equal(unchecked((int)0xFFC81E0A), symbol.Color.ARGB);
+			Assert.Equal(4.0, symbol.Width);
 		}
 	
 		[Fact]
@@ -410,7 +415,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void WebMapServerIsAddedAndDeletedAndItsLayerAddedOnce() => AppProcess.Run(typeof(LayerJobTests), nameof(WebMapServiceBody));
+		public void WebMapServerIsAddedRenamedAndDeletedAndItsLayerAddedOnce() => AppProcess.Run(typeof(LayerJobTests), nameof(WebMapServiceBody));
 
 		public static void WebMapServiceBody()
 		{
@@ -438,9 +443,17 @@ namespace ZenoMobile.Tests
 			Assert.Single(LayerNames(app.Map), "Parcels");
 
 			management.ItemLongClick.Execute(server);
+			management.RenameServiceCommand.Execute(null);
+			var rename = Dialog<WmsServerNameEditViewModel>();
+			rename.Name = "Land";
+			rename.OkCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Contains("Land", servers.List);
+			Assert.DoesNotContain("Cadastre", servers.List);
+
+			management.ItemLongClick.Execute(server);
 			management.DeleteServiceCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
-			Assert.DoesNotContain("Cadastre", servers.List);
+			Assert.DoesNotContain("Land", servers.List);
 			Assert.DoesNotContain(server, management.WebMapServers);
 		}
 	}
