@@ -610,6 +610,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 				case alrinorFieldType.alrinorFieldTypeDouble:
 					return "double";
 				case alrinorFieldType.alrinorFieldTypeString:
+				case alrinorFieldType.alrinorFieldTypeHyperLink:
+				case alrinorFieldType.alrinorFieldTypeDate:
 				case alrinorFieldType.alrinorFieldTypeMedia:
 				case alrinorFieldType.alrinorFieldTypeBlob:
 					return "string";

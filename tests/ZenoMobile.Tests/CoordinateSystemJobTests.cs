@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.SurveyEngines;
+using ALRINOR.Zeno.Utilities;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
+using Xunit;
+using static ZenoMobile.Tests.LayerJobTests;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>The coordinate-system jobs (J1–J4) inside the started app, on the catalogue its start installs.</summary>
+	public class CoordinateSystemJobTests
+	{
+		/// <summary>The coordinate-system page as a caller opens it, for the given system and no transformation.</summary>
+		internal static SpatialReferenceViewModel Page(ISpatialReference spatialReference)
+		{
+			var bundle = new MvxBundle();
+			bundle.Data[SpatialReferenceViewModel.Param_SpatialReference] = new SpatialReferenceFactoryClass().SaveSpatialReferenceToString(spatialReference);
+			bundle.Data[SpatialReferenceViewModel.Param_DatumTransformation] = "";
+			var page = new SpatialReferenceViewModel();
+			page.Init(bundle);
+			return page;
+		}
+
+		/// <summary>Waits for the page's result, published when it closes.</summary>
+		static object[] Result(Action close)
+		{
+			object[] result = null;
+			var done = new ManualResetEventSlim();
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<MvxNotificationMessage>(m =>
+			{
+				if (m.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
+				{
+					result = (object[])m.Parameters;
+					done.Set();
+				}
+			});
+			close();
+			Assert.True(done.Wait(10000));
+			return result;
+		}
+
+		[Fact]
+		public void SystemChosenFromTheCatalogueIsThePagesResult() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
+
+		public static void ChooseBody()
+		{
+			OpenProject();
+			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			page.ItemClicked.Execute(page.Items[0]);
+			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
+			recent.AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
+			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
+			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
+				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+			Assert.Equal("WGS 84 / UTM zone 32N", page.SpatialReference.Name);
+
+			object[] result = Result(() => page.Apply.Execute(null));
+			Assert.Equal(DialogViewResult.OK, result[0]);
+			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
+		}
+	
+		[Fact]
+		public void BursaWolfTransformationCreatedForADatumIsListedWithItsParametersAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
+
+		public static void TransformationBody()
+		{
+			OpenProject();
+			var factory = new SpatialReferenceFactoryClass();
+			ISpatialReference ed50 = factory.GetSpatialReferenceSet("Geographic").GetSpatialReferenceByName("ED50");
+			var page = Page(ed50);
+			page.ItemClicked.Execute(page.Items[2]);
+			var list = Screen<DatumTransformationSelectionViewModel>();
+
+			list.AddTransformation.Execute(null);
+			var edit = Dialog<DatumTransformationEditViewModel>();
+			string error = null;
+			edit.OnError += message => error = message;
+			edit.TransformationName = "ED50 grid";
+			edit.UseCSCS = true;
+			edit.CSCSFile = Path.Combine(Android.Content.DataRoot.Path, "missing.csc");
+			edit.Apply.Execute(null);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
+			Assert.DoesNotContain(list.Items, i => i.Name == "ED50 grid");
+
+			list.AddTransformation.Execute(null);
+			edit = Dialog<DatumTransformationEditViewModel>();
+			edit.TransformationName = "ED50 site";
+			edit.SelectedTransformationType = edit.TransformationMethods.Single(m => (ALRINOR.Zeno.AlrinorTransformationTypes)m.Value == ALRINOR.Zeno.AlrinorTransformationTypes.BursaWolf);
+			edit.XTranslation = -87;
+			edit.YTranslation = -98;
+			edit.ZTranslation = -121;
+			edit.Apply.Execute(null);
+			Assert.Contains(list.Items, i => i.Name == "ED50 site");
+
+			// the catalogue keeps it for the datum, with its parameters
+			IEnumDatumTransformation saved = new SpatialReferenceFactoryClass().GetDatumTransformationSet(ed50.Datum).GetDatumTransformations();
+			IDatumTransformation site;
+			while ((site = saved.Next()) != null && site.Name != "ED50 site") { }
+			((IBursaWolfTransformation)site).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
+			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
+		}
+	
+		[Fact]
+		public void GeoidChosenForTheSystemIsNoneThePredefinedModelOrAModelFile() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(GeoidBody));
+
+		public static void GeoidBody()
+		{
+			OpenProject();
+			var page = Page(new SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N"));
+			GeoidSelectionViewModel Choose(GeoidSelectionViewModel.GeoidType type)
+			{
+				page.SelectGeoidModel.Execute(null);
+				var geoid = Dialog<GeoidSelectionViewModel>();
+				geoid.Type = type;
+				return geoid;
+			}
+
+			Choose(GeoidSelectionViewModel.GeoidType.PredefinedModel).Apply.Execute(null);
+			Assert.NotNull(page.SpatialReference.Datum.Geoid.GeoidModel);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.PredefinedGeoid, page.Items[1].Description);
+
+			Choose(GeoidSelectionViewModel.GeoidType.None).Apply.Execute(null);
+			Assert.Null(page.SpatialReference.Datum.Geoid);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.None, page.Items[1].Description);
+
+			// a model file in the geoid folder (a 2 x 2 grid in the GTX layout of the .gem models), picked from its list
+			Directory.CreateDirectory(CoordUtil.GetGeoidModelPath());
+			using (var w = new BinaryWriter(File.Create(CoordUtil.GetGeoidModelPath() + "Site.gem")))
+			{
+				void Big(byte[] b) { Array.Reverse(b); w.Write(b); }
+				foreach (double d in new[] { 45.0, 5.0, 5.0, 5.0 })
+					Big(BitConverter.GetBytes(d));
+				Big(BitConverter.GetBytes(2));
+				Big(BitConverter.GetBytes(2));
+				foreach (float n in new[] { 40f, 42f, 44f, 46f })
+					Big(BitConverter.GetBytes(n));
+			}
+			var custom = Choose(GeoidSelectionViewModel.GeoidType.CustomModel);
+			custom.SelectGeoidFile.Execute(null);
+			var files = Dialog<SelectionListDialogViewModel>();
+			files.SelectedItem = files.Items.Single(i => i.Name == "Site.gem");
+			files.Apply.Execute(null);
+			custom.Apply.Execute(null);
+			Assert.Equal(CoordUtil.GetGeoidModelPath() + "Site.gem", page.SpatialReference.Datum.Geoid.GeoidModel.Dataset);
+		}
+	
+		internal const string Dataset = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<CrdSys><Set name=""Site"">
+<GeographicCoordinateSystem name=""Site ED50"" code=""0"" xyUnit=""502"" zUnit=""101"" primeMeridian=""0""><Datum name=""European Datum 1950"" code=""6230""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></GeographicCoordinateSystem>
+<BursaWolfTransformation name=""Site ED50 to WGS 84"" code=""0"" direction=""1"" heightKind=""1"" dx=""-87"" dy=""-98"" dz=""-121"" rx=""0"" ry=""0"" rz=""0"" ppm=""0""><Datum name=""World Geodetic System 1984 ensemble"" code=""6326"" role=""1""><Ellipsoid name=""WGS 84"" code=""7030"" a=""6378137.0"" f=""0.0033528106647474805""/></Datum><Datum name=""European Datum 1950"" code=""6230"" role=""2""><Ellipsoid name=""International 1924"" code=""7022"" a=""6378388.0"" f=""0.003367003367003367""/></Datum></BursaWolfTransformation>
+</Set></CrdSys>";
+
+		[Fact]
+		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
+
+		public static void ImportDatasetBody()
+		{
+			OpenProject();
+			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+			Directory.CreateDirectory(downloads);
+			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset);
+
+			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			page.ItemClicked.Execute(page.Items[0]);
+			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
+			// the import publishes its message once when done and once more as it ends
+			var imported = new CountdownEvent(2);
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
+			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.DownloadFolder].Execute(null);
+			var list = Screen<DataListViewModel>();
+			DataListViewModelBase.DataItem file = null;
+			Assert.True(SpinWait.SpinUntil(() => (file = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith("Site"))) != null, 10000));
+			list.SelectDataSource.Execute(file);
+			Assert.True(imported.Wait(30000));
+
+			var factory = new SpatialReferenceFactoryClass();
+			ISpatialReference site = factory.GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50");
+			Assert.NotNull(site);
+			IEnumDatumTransformation transformations = factory.GetDatumTransformationSet(site.Datum).GetDatumTransformations();
+			IDatumTransformation t;
+			while ((t = transformations.Next()) != null && t.Name != "Site ED50 to WGS 84") { }
+			Assert.NotNull(t);
+		}
+	}
+}

@@ -1,0 +1,460 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.DataSources;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.Views;
+using MvvmCross.Droid.FullFragging.Fragments;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Droid.Platform;
+using Xunit;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>The layer jobs (C1–C10, F1) inside the started app, on its default project.</summary>
+	public class LayerJobTests
+	{
+		// past the licence gate: open the default project as the project list does
+		internal static IZenoMobileApplication OpenProject()
+		{
+			// dialogs open over the top activity: wait until the start has shown the licence overview
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			Assert.True(SpinWait.SpinUntil(() => top.Activity is LicenseOverviewView, 30000));
+			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
+			app.Project = ((IProjectManagement)app).Projects.First();
+			return app;
+		}
+
+		/// <summary>The view model of the dialog the app has shown over the top activity.</summary>
+		internal static T Dialog<T>() where T : class
+		{
+			string tag = Mvx.Resolve<IMvxViewsContainer>().GetViewType(typeof(T)).Name;
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			MvxDialogFragment fragment = null;
+			var main = new Android.App.Instrumentation();
+			main.WaitForIdleSync();
+			Assert.True(SpinWait.SpinUntil(() =>
+			{
+				main.RunOnMainSync(() => fragment = (MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag));
+				return fragment != null;
+			}, 10000), tag);
+			return (T)fragment.ViewModel;
+		}
+
+		/// <summary>The view model of the screen the app has opened on top.</summary>
+		internal static T Screen<T>() where T : class
+		{
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			T viewModel = null;
+			new Android.App.Instrumentation().WaitForIdleSync();
+			Assert.True(SpinWait.SpinUntil(() => (viewModel = (top.Activity as MvvmCross.Core.Views.IMvxView)?.ViewModel as T)?.GetType() == typeof(T), 10000), typeof(T).Name);
+			// the activity is on top from its creation on: let its start (create, resume) end
+			new Android.App.Instrumentation().WaitForIdleSync();
+			return viewModel;
+		}
+
+		static int IndexOf(IMap map, string name) => Array.IndexOf(LayerNames(map), name);
+
+		static string[] LayerNames(IMap map) => Enumerable.Range(0, map.NumLayers).Select(i => map.GetLayer(i).Name).ToArray();
+
+		static IFeatureClass OpenClass(IZenoMobileApplication app, string name)
+		{
+			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+			return ((IFeatureWorkspace)factory.OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
+		}
+
+		/// <summary>Creates a layer of the geometry type through the creation dialog, as the add-data list does (C3).</summary>
+		internal static void CreateLayer(string name, int type)
+		{
+			var creation = new FeatureClassCreationViewModel();
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[FeatureClassCreationViewModel.PARAMETER_GEOMETRY_TYPE] = type.ToString();
+			creation.Init(bundle);
+			creation.AliasName = name;
+			creation.Apply.Execute(null);
+		}
+
+		[Fact]
+		public void NewLayerIsAShapefileOfItsTypeInTheMap() => AppProcess.Run(typeof(LayerJobTests), nameof(CreateLayerBody));
+
+		public static void CreateLayerBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			Assert.Contains("Pipes", LayerNames(app.Map));
+			Assert.Contains(app.Project.Layers, l => l.Name == "Pipes");
+			IFeatureClass pipes = OpenClass(app, "Pipes");
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPolyline, pipes.ShapeType);
+			Assert.True(((ITable)pipes).Fields.GetFieldIndex("Picture") >= 0);
+			Assert.True(((ITable)pipes).Fields.GetFieldIndex("Length") >= 0);
+
+			// the name is taken now: a second dialog offers another and refuses it typed
+			var again = new FeatureClassCreationViewModel();
+			again.AliasName = "Pipes";
+			Assert.NotEqual("Pipes", again.DatabaseName);
+			again.DatabaseName = "Pipes";
+			again.Apply.Execute(null);
+			Assert.False(again.IsDatabaseNameValid);
+			Assert.Single(LayerNames(app.Map), "Pipes");
+		}
+
+		[Fact]
+		public void SelectedLayersAreRemovedOnlyOnOkAndOneIsRenamed() => AppProcess.Run(typeof(LayerJobTests), nameof(RemoveRenameBody));
+
+		public static void RemoveRenameBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			CreateLayer("Roads", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			var toc = new TocViewModel();
+			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			toc.RefreshLayers();
+			toc.IsInEditMode = true;
+			NodeViewModel Node(string name) => toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == name);
+
+			toc.Poke(Node("Wells"));
+			toc.Poke(Node("Roads"));
+			toc.DeleteSelectedLayersCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
+			Assert.Contains("Wells", LayerNames(app.Map));
+			toc.DeleteSelectedLayersCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Wells", LayerNames(app.Map));
+			Assert.DoesNotContain("Roads", LayerNames(app.Map));
+			Assert.DoesNotContain(app.Project.Layers, l => l.Name == "Wells" || l.Name == "Roads");
+
+			CreateLayer("Poles", (int)alrinorGeometryType.alrinorGeometryPoint);
+			toc.RefreshLayers();
+			toc.IsInEditMode = true;
+			toc.Poke(Node("Poles"));
+			toc.RenameSelectedLayerCommand.Execute(null);
+			var rename = Dialog<LayerEditViewModel>();
+			rename.Name = "Masts";
+			rename.OkCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Contains("Masts", LayerNames(app.Map));
+			Assert.Contains("Masts", toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
+		}
+
+		[Fact]
+		public void ReorderedListIsTheMapOrderAndSaved() => AppProcess.Run(typeof(LayerJobTests), nameof(ReorderBody));
+
+		public static void ReorderBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Zones", (int)alrinorGeometryType.alrinorGeometryPolygon);
+			CreateLayer("Trees", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var toc = new TocViewModel();
+			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			toc.RefreshLayers();
+			string[] before = LayerNames(app.Map);
+			Assert.Equal(before.Reverse(), toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
+
+			// drag the top entry to the bottom, then the list writes its order to the map
+			var top = toc.Entries[0];
+			toc.Entries.RemoveAt(0);
+			toc.Entries.Add(top);
+			toc.EntriesReordered.Execute(null);
+			string[] after = LayerNames(app.Map);
+			Assert.Equal(before.Last(), after.First());
+			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Select(n => n.Name).Reverse(), after);
+			Assert.Equal(after, app.Project.Layers.Select(l => l.Name));
+		}
+	
+		[Fact]
+		public void AttributeAddedThroughTheSchemeEditorIsInTheShapefileUntilDeleted() => AppProcess.Run(typeof(LayerJobTests), nameof(AttributeSchemeBody));
+
+		public static void AttributeSchemeBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Valves", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[LayerAttributesBaseViewModel.LayerIndex] = IndexOf(app.Map, "Valves").ToString();
+			var attributes = new LayerAttributesFeatureViewModel();
+			attributes.Init(bundle);
+			attributes.AddAttributeCommand.Execute(null);
+			var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
+			types.ItemClicked += delegate { };
+			types.ItemClickCommand.Execute(new FeatureSchemeAttributeEditorViewModel.FeatureAttributeTypeUiWrapper(FeatureAttributeType.Number));
+			var field = Screen<FeatureSchemeAttributeBaseViewModel>();
+			field.AliasName = "Pressure";
+			field.DatabaseName = "Pressure";	// typed: the alias does not fill it in (reported)
+			field.OkCancelMenubarViewModel.Apply.Execute(null);
+			ITable valves = (ITable)OpenClass(app, "Valves");
+			int pressure = valves.Fields.GetFieldIndex("Pressure");
+			Assert.True(pressure >= 0);
+			Assert.Equal(alrinorFieldType.alrinorFieldTypeDouble, valves.Fields.GetField(pressure).Type);
+
+			attributes.Refresh();
+			attributes.IsEditModeEnabled = true;
+			attributes.Poke(attributes.Items.Single(i => i.Name == "Pressure"));
+			attributes.DeleteSelectedItems.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Pressure", attributes.Items.Select(i => i.Name));
+			Assert.True(((ITable)OpenClass(app, "Valves")).Fields.GetFieldIndex("Pressure") < 0);
+		}
+	
+		const string Wells = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<kml xmlns=""http://www.opengis.net/kml/2.2""><Document><Folder><name>Wells</name>
+<Placemark><name>North</name><ExtendedData><Data name=""Owner""><value>Town</value></Data></ExtendedData><Point><coordinates>8.5,47.25,400</coordinates></Point></Placemark>
+<Placemark><name>South</name><ExtendedData><Data name=""Owner""><value>Farm</value></Data></ExtendedData><Point><coordinates>8.75,47.0,410</coordinates></Point></Placemark>
+</Folder></Document></kml>";
+
+		/// <summary>Imports a point layer "Wells" of two wells (C5's path).</summary>
+		internal static void ImportWells()
+		{
+			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
+			File.WriteAllText(kml, Wells);
+			var import = new LayerFileController();
+			var imported = new ManualResetEventSlim();
+			import.OnFilesSelectionFinished += () => imported.Set();
+			import.OnFilesSelected(new[] { kml });
+			Assert.True(imported.Wait(60000));
+		}
+
+		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1).</summary>
+		static string[] Export(IZenoMobileApplication app, Type controller, string folder, params string[] layers)
+		{
+			Directory.CreateDirectory(folder);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data.Add("IFolderSelectionController", controller.ToString());
+			bundle.Data.Add("RootDir", folder);
+			var selected = Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => layers.Contains(l.Name)).ToList();
+			if (controller == typeof(LayerFileExportController))
+			{
+				bundle.Data.Add("ProjectPath", app.Project.GetPath(ProjectPathType.Root));
+				bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
+				LayerFileExportController.AddToBundle(bundle, selected);
+			}
+			else
+				LayerExportControllerBase.BundleParameters.AddToBundle(bundle, selected);
+			MvxExtensions.ShowViewModel<DataListViewModel>(bundle);
+			var list = Screen<DataListViewModel>();
+			var done = new ManualResetEventSlim();
+			string error = null;
+			var events = (IFolderSelectionControllerEvents)list.FolderSelectionController;
+			events.OnFolderSelectedFinished += _ => done.Set();
+			events.OnFolderSelectedError += message => { error = message; done.Set(); };
+			list.FolderSelectedCommand.Execute(null);
+			Assert.True(done.Wait(60000));
+			Assert.Null(error);
+			return Directory.GetFiles(folder, "*.zip", SearchOption.AllDirectories);
+		}
+
+		static string Unzipped(string zip, string ending)
+		{
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+			using (var reader = new StreamReader(archive.Entries.Single(e => e.Name.EndsWith(ending)).Open()))
+				return reader.ReadToEnd();
+		}
+
+		[Fact]
+		public void SelectedLayerIsExportedAsKmlAsciiAndShapefileArchives() => AppProcess.Run(typeof(LayerJobTests), nameof(ExportToFolderBody));
+
+		public static void ExportToFolderBody()
+		{
+			var app = OpenProject();
+			ImportWells();
+			string exports = Path.Combine(Android.Content.DataRoot.Path, "exports");
+
+			string zip = Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "kml"), "Wells"));
+			Assert.EndsWith(".kml.zip", zip);
+			string text = Unzipped(zip, ".kml");
+			Assert.Contains("<SimpleData name=\"Owner\">Town</SimpleData>", text);
+			Assert.Matches(@"8\.50*,47\.250*", text);
+
+			// a layer made in the app, with its picture link field, and a date field added
+			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			IField laid = new FieldClass();
+			laid.Name = "Laid";
+			laid.Type = alrinorFieldType.alrinorFieldTypeDate;
+			((ITable)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Pipes"))).FeatureClass).AddField(laid);
+			text = Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "pipes"), "Pipes")), ".kml");
+			Assert.Contains("<SimpleField type=\"string\" name=\"Picture\">", text);
+			Assert.Contains("<SimpleField type=\"string\" name=\"Laid\">", text);
+
+			zip = Assert.Single(Export(app, typeof(AsciiExportController), Path.Combine(exports, "ascii"), "Wells"));
+			Assert.EndsWith(".txt.zip", zip);
+			Assert.Contains("Town", Unzipped(zip, ".txt"));
+
+			zip = Assert.Single(Export(app, typeof(LayerFileExportController), Path.Combine(exports, "shape"), "Wells"));
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+				Assert.Contains(archive.Entries, e => e.Name.EndsWith(".shp"));
+
+			// KML is written in WGS84 whatever the project's system
+			var utm = new ALRINOR.Zeno.SpatialReferences.SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N");
+			app.Project = ((IProjectManagement)app).CreateProject("Zurich", ALRINOR.SystemUtilities.StorageType.Internal, utm, null);
+			ImportWells();
+			Assert.True(((IPoint)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Wells"))).FeatureClass.Search(null, false).NextFeature().Shape).X > 100000);
+			text = Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "utm"), "Wells")), ".kml");
+			string[] north = System.Text.RegularExpressions.Regex.Match(text, "<coordinates>([^<]*)</coordinates>").Groups[1].Value.Split(',');
+			Assert.Equal(8.5, double.Parse(north[0], System.Globalization.CultureInfo.InvariantCulture), 6);
+			Assert.Equal(47.25, double.Parse(north[1], System.Globalization.CultureInfo.InvariantCulture), 6);
+		}
+	
+		[Fact]
+		public void LineColourAndWidthChosenInTheSymbologyScreenAreTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
+
+		public static void SymbologyBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Fences", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[EditSymbologyBaseViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Fences").ToString();
+			var symbology = new EditSymbologyFeatureLayerViewModel();
+			symbology.Init(bundle);
+			SelectableListViewItem Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs id) => symbology.Items.Single(i => i.ID == (int)id);
+
+			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Color));
+			var colour = Dialog<ColorPickerDialogViewModel>();
+			colour.Color = System.Drawing.Color.FromArgb(255, 200, 30, 10);
+			colour.Apply.Execute(null);
+			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Width));
+			var width = Dialog<SymbolSizeEditorViewModel>();
+			width.Value = 4;
+			width.Apply.Execute(null);
+
+			var symbol = (ISimpleLineSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Fences"))).Symbol;
+			Assert.Equal(unchecked((int)0xFFC81E0A), symbol.Color.ARGB);
+			Assert.Equal(4.0, symbol.Width);
+		}
+	
+		[Fact]
+		public void LayerInformationGivesTypeCountAndExtent() => AppProcess.Run(typeof(LayerJobTests), nameof(LayerInfoBody));
+
+		public static void LayerInfoBody()
+		{
+			var app = OpenProject();
+			ImportWells();
+			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
+			bundle.Data[LayerInfoViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Wells").ToString();
+			var info = new LayerInfoViewModel();
+			info.Init(bundle);
+			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.Features && i.Description == "2");
+			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.GeometryType && i.Description == ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint));
+			Assert.Equal(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, new[] { info.ExtentTop, info.ExtentBottom, info.ExtentLeft, info.ExtentRight });
+		}
+	
+		[Fact]
+		public void LayerOfAnotherProjectIsCopiedWithItsSymbolAndFields() => AppProcess.Run(typeof(LayerJobTests), nameof(CopyFromProjectBody));
+
+		public static void CopyFromProjectBody()
+		{
+			var app = OpenProject();
+			// another project holding a point layer "Hydrants" with a red symbol and a list field
+			var other = ((IProjectManagement)app).CreateProject("Depot", ALRINOR.SystemUtilities.StorageType.Internal, app.Project.SpatialReference, null);
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
+			geoDef.SpatialReference = app.Project.SpatialReference;
+			IFields fields = new FieldsClass();
+			IField kind = new FieldClass();
+			kind.Name = "Kind";
+			kind.Type = alrinorFieldType.alrinorFieldTypeString;
+			IListDomain kinds = new ListDomainClass();
+			kinds.AddItem("pillar", "Pillar");
+			kind.Domain = (IDomain)kinds;
+			fields.AddField(kind);
+			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
+			var workspace = (IFeatureWorkspace)factory.OpenWorkspace(other.GetPath(ProjectPathType.Root), null);
+			var layer = new ShapefileLayerClass();
+			((IFeatureLayer)layer).FeatureClass = workspace.CreateFeatureClass("Hydrants", geoDef, fields);
+			((ILayer)layer).Name = "Hydrants";
+			IRgbColor red = new RgbColorClass();
+			red.SetARGB(255, 255, 0, 0);
+			((ISimplePointSymbol)((IFeatureLayer)layer).Symbol).Color = red;
+			((Project)other).AddLayer((ILayer)layer);
+
+			var copy = new FeatureClassFromProjectViewModel();
+			copy.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			var project = copy.Items.OfType<FeatureClassFromProjectViewModel.ProjectItem>().Single(p => p.Project == other);
+			copy.ItemClick.Execute(project);
+			copy.ItemClick.Execute(copy.Items.OfType<FeatureClassFromProjectViewModel.LayerItem>().Single(l => l.Name == "Hydrants"));
+			// the copy's symbol and fields are set by the map's layer-added handler, after the layer is in the map
+			IFeatureLayer copied = null;
+			IDomain Kind() => ((ITable)copied.FeatureClass).Fields.GetField(((ITable)copied.FeatureClass).Fields.GetFieldIndex("Kind")).Domain;
+			Assert.True(SpinWait.SpinUntil(() => IndexOf(app.Map, "Hydrants") >= 0
+				&& (copied = (IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Hydrants"))).Symbol != null
+				&& ((ISimplePointSymbol)copied.Symbol).Color.ARGB == unchecked((int)0xFFFF0000) && Kind() != null, 30000));
+			Assert.StartsWith(app.Project.GetPath(ProjectPathType.Root).TrimEnd('/'), ((IDataLayer)(ILayer)copied).DataSource);
+			((IListDomain)Kind()).GetItem(0, out object value, out string alias);
+			Assert.Equal(("pillar", "Pillar"), ((string)value, alias));
+		}
+	
+		const string Capabilities = "<?xml version=\"1.0\"?><WMS_Capabilities version=\"1.3.0\" xmlns=\"http://www.opengis.net/wms\"><Service><Name>WMS</Name></Service><Capability>"
+			+ "<Layer><Title>Cadastre</Title><CRS>EPSG:4326</CRS><Layer><Name>parcels</Name><Title>Parcels</Title></Layer></Layer></Capability></WMS_Capabilities>";
+
+		/// <summary>A WMS server on this machine answering every request with the capabilities.</summary>
+		static string ServeCapabilities()
+		{
+			var listener = new System.Net.HttpListener();
+			int port = 0;
+			for (bool started = false; !started; )
+			{
+				port = Random.Shared.Next(20000, 60000);
+				listener = new System.Net.HttpListener();
+				listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+				try { listener.Start(); started = true; }
+				catch (System.Net.HttpListenerException) { }
+			}
+			new Thread(() =>
+			{
+				while (true)
+				{
+					var context = listener.GetContext();
+					var bytes = System.Text.Encoding.UTF8.GetBytes(Capabilities);
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+			}) { IsBackground = true }.Start();
+			return $"http://127.0.0.1:{port}/wms";
+		}
+
+		[Fact]
+		public void WebMapServerIsAddedRenamedAndDeletedAndItsLayerAddedOnce() => AppProcess.Run(typeof(LayerJobTests), nameof(WebMapServiceBody));
+
+		public static void WebMapServiceBody()
+		{
+			var app = OpenProject();
+			var servers = (WebMapServerSettings)app.SystemSettings.Get(WebMapServerSettings.Name);
+			var management = new WmsManagementViewModel();
+			management.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			management.AddServiceCommand.Execute(null);
+			var connection = Dialog<WmsConnectionViewModel>();
+			connection.Name = "Cadastre";
+			connection.Url = ServeCapabilities();
+			connection.Apply.Execute(null);
+			Assert.Contains("Cadastre", servers.List);
+
+			// connecting lists the server's layers; picking one adds it to the map, picking it again adds nothing
+			var list = Screen<WmsLayerListViewModel>();
+			list.ItemClick.Execute(list.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			Assert.True(SpinWait.SpinUntil(() => LayerNames(app.Map).Contains("Parcels"), 10000));
+			WmsItemViewModel server = management.WebMapServers.Single(s => s.Name == "Cadastre");
+			management.ItemClick.Execute(server);
+			var again = Screen<WmsLayerListViewModel>();
+			Assert.True(SpinWait.SpinUntil(() => again != list, 10000));
+			again.ItemClick.Execute(again.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			new Android.App.Instrumentation().WaitForIdleSync();
+			Assert.Single(LayerNames(app.Map), "Parcels");
+
+			management.ItemLongClick.Execute(server);
+			management.RenameServiceCommand.Execute(null);
+			var rename = Dialog<WmsServerNameEditViewModel>();
+			rename.Name = "Land";
+			rename.OkCancelMenubarViewModel.Apply.Execute(null);
+			Assert.Contains("Land", servers.List);
+			Assert.DoesNotContain("Cadastre", servers.List);
+
+			management.ItemLongClick.Execute(server);
+			management.DeleteServiceCommand.Execute(null);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Assert.DoesNotContain("Land", servers.List);
+			Assert.DoesNotContain(server, management.WebMapServers);
+		}
+	}
+}
