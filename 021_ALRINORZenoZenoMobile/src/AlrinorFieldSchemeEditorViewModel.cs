@@ -169,7 +169,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public override void Load()
         {
-            if (m_featureField.Domain != null && m_featureField.Domain is IDateTimeDomain)
+            if (m_featureField.Domain != null && trycast<IDateTimeDomain>.obj(m_featureField.Domain))
             {
                 // First throws when the stored domain type matches none of the offered formats;
                 // InitFromBundle catches and logs it, leaving the default format selected.
@@ -292,7 +292,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             DefaultValue = m_featureField.DefaultValue;
 
-            if (m_featureField.Domain != null && m_featureField.Domain is IListDomain)
+            if (m_featureField.Domain != null && trycast<IListDomain>.obj(m_featureField.Domain))
             {
                 IListDomain listDomain = (IListDomain)m_featureField.Domain;
                 for (int i = 0; i < listDomain.NumFields; i++)
@@ -514,7 +514,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public override void Load()
         {
-            if (m_featureField.Domain != null && m_featureField.Domain is INumericDomain)
+            if (m_featureField.Domain != null && trycast<INumericDomain>.obj(m_featureField.Domain))
             {
                 INumericDomain domain = (INumericDomain)(m_featureField.Domain);
                 // These casts throw if the domain holds a boxed value that is neither null nor
@@ -572,7 +572,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_featureField.Type = alrinorFieldType.alrinorFieldTypeString;
 
             // The field was just replaced, so this always creates a new ContentDomainClass.
-            IContentDomain listDomain = m_featureField.Domain != null && m_featureField.Domain is IContentDomain ? (IContentDomain)m_featureField.Domain : new ContentDomainClass();
+            IContentDomain listDomain = m_featureField.Domain != null && trycast<IContentDomain>.obj(m_featureField.Domain) ? (IContentDomain)m_featureField.Domain : new ContentDomainClass();
             listDomain.Type = alrinorContentDomainType.alrinorContentTypeImage;
             m_featureField.Domain = (global::ALRINOR.Zeno.GeoDatabase.IDomain)listDomain;
 

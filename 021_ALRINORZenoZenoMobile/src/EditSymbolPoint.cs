@@ -130,7 +130,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // symbol the action does nothing, since Symbol is not a simple point symbol then.
                 Action<IColor> colorUpdateAction = new System.Action<IColor>(newClr =>
                 {
-                    if (Symbol is ISimplePointSymbol)
+                    if (trycast<ISimplePointSymbol>.obj(Symbol))
                     {
                         if (CurrentAttribute.ID == (int)SymbolSettingItemIDs.Color)
                         {

@@ -863,7 +863,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 foreach (var ftItem in ftNodeSearch.FeatureItems)
                                 {
                                     var featgeo = ftItem.Feature.GetShape();
-                                    if (featgeo is IPolyline)
+                                    if (trycast<IPolyline>.obj(featgeo))
                                     {
                                         int iStart, iLen, iPart;
                                         int iActiveIndex = HitTest(pt, ftItem.Feature);

@@ -622,7 +622,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					IObjectClass objectClass = ftObj.ObjectClass;
 					// For point features, a match on the vertex nodes of other pinned features is
 					// also accepted, so a point found at a shared vertex still counts as pinned.
-					bool flag = ftObj.GetShape(null, null) is IPoint;
+					bool flag = trycast<IPoint>.obj(ftObj.GetShape(null, null));
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {
 						List<FeatureItem> featureItems2 = this.PinnedNodes[i].FeatureItems;
 						for (int j = 0; j < featureItems2.Count(); j++) {

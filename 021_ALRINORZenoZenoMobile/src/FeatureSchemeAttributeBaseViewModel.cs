@@ -152,7 +152,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // database name. Setting DatabaseName here sets m_manuallyTyped to true whenever
                 // the generated name is non-blank, so the next line puts it back to false and the
                 // alias keeps driving the name.
-                if (m_manuallyTyped == false && m_featureClass is IDataset)
+                if (m_manuallyTyped == false && trycast<IDataset>.obj(m_featureClass))
                 {
 	                DatabaseName = value == string.Empty ? string.Empty : 
                         (cast<IWorkspaceValidator>.obj((cast<IDataset>.obj(m_featureClass)).Workspace)).GenerateFieldName(value);

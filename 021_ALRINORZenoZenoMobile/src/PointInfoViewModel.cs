@@ -82,7 +82,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // A project system that is neither projected nor geographic leaves the project
                     // list and its visibility untouched, so whatever a prior assignment set stays
                     // on screen.
-                    if (pjSR is IProjectedCoordinateSystem)
+                    if (trycast<IProjectedCoordinateSystem>.obj(pjSR))
                     {
                         // Rows are added in easting, northing, height order, which is the order
                         // the list displays them.
@@ -95,7 +95,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         ProjectedCoordinateTitle = pjSR.Name;
                         ProjectedCoordinateSystemVisibility = ZenoVisibility.Visible;
                     }
-                    else if (pjSR is IGeographicCoordinateSystem)
+                    else if (trycast<IGeographicCoordinateSystem>.obj(pjSR))
                     {
                         // The project system is geographic here; datum code 6326 is WGS84, which
                         // would duplicate the always-shown WGS84 block, so the project section is

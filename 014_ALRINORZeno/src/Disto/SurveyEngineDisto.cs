@@ -787,7 +787,7 @@ namespace ALRINOR.Zeno.Disto
                 datumTrf = m_SurveyEngine.DatumTransformation;
 
                 // project to geographic coordinate system
-                if (spatialRef is IGeographicCoordinateSystem)
+                if (trycast<IGeographicCoordinateSystem>.obj(spatialRef))
                 {
                     // Metre offsets cannot be subtracted from degrees, so a UTM zone is built on
                     // WGS84 for this position and the datum transformation is dropped.
