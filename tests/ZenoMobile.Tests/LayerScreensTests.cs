@@ -149,6 +149,8 @@ namespace ZenoMobile.Tests
 			});
 			Show(new SymbolSizeEditorViewModel());
 			Dialog<SymbolSizeEditorView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
+			Show(new ALRINOR.Zeno.AppCore.StreamingDialogViewModel());
+			Dialog<ALRINOR.Zeno.AppCore.StreamingDialogView>();
 			Show(new SymbolPickerDialogViewModel());
 			Dialog<SymbolPickerDialogView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
 			Show(new PositionUsageTypeDialogViewModel());
