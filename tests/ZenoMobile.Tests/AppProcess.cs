@@ -29,6 +29,14 @@ namespace ZenoMobile.Tests
 			Directory.Delete(data, true);
 		}
 
+		/// <summary>Waits up to 20 s for what the app does on its own threads and main loop.</summary>
+		public static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 400 && !condition(); i++)
+				System.Threading.Thread.Sleep(50);
+			Assert.True(condition());
+		}
+
 		static int Main(string[] args)
 		{
 			MethodInfo body = typeof(AppProcess).Assembly.GetType(args[0], true).GetMethod(args[1]);

@@ -19,6 +19,7 @@ using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Views;
 using Xunit;
+using static ZenoMobile.Tests.AppProcess;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
@@ -30,13 +31,6 @@ namespace ZenoMobile.Tests
 	public class AppShellJobTests
 	{
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
-
-		static void WaitFor(Func<bool> condition)
-		{
-			for (int i = 0; i < 200 && !condition(); i++)
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
 
 		static MapActivity MapScreen => Activity.RunningActivities.OfType<MapActivity>().SingleOrDefault();
 

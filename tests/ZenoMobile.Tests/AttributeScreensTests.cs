@@ -18,6 +18,7 @@ using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Fragments;
 using Xunit;
+using static ZenoMobile.Tests.AppProcess;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 
 namespace ZenoMobile.Tests
@@ -25,13 +26,6 @@ namespace ZenoMobile.Tests
 	public class AttributeScreensTests
 	{
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
-
-		static void WaitFor(Func<bool> condition)
-		{
-			for (int i = 0; i < 400 && !condition(); i++)
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
 
 		// the screen the app opens next, once its start on the main thread has run
 		static T Screen<T>(T previous = null) where T : Activity

@@ -17,6 +17,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
+using static ZenoMobile.Tests.AppProcess;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 
 namespace ZenoMobile.Tests
@@ -27,13 +28,6 @@ namespace ZenoMobile.Tests
 		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
 		static readonly Instrumentation Main = new Instrumentation();
 		static readonly log4net.Appender.MemoryAppender Log = new log4net.Appender.MemoryAppender();
-
-		static void WaitFor(Func<bool> condition)
-		{
-			for (int i = 0; i < 200 && !condition(); i++)
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
 
 		// nothing logged an error since the last look (the views log what they catch while opening)
 		static void NoErrors(string screen)

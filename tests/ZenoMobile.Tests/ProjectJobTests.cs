@@ -22,6 +22,7 @@ using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
 using MvvmCross.Platform;
 using Xunit;
+using static ZenoMobile.Tests.AppProcess;
 using File = System.IO.File;
 
 namespace ZenoMobile.Tests
@@ -48,13 +49,6 @@ namespace ZenoMobile.Tests
 			System.Func<T> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.Select(f => (f as MvxDialogFragment)?.ViewModel).OfType<T>().LastOrDefault();
 			WaitFor(() => shown() != null && shown() != previous);
 			return shown();
-		}
-
-		static void WaitFor(System.Func<bool> condition)
-		{
-			for (int i = 0; i < 400 && !condition(); i++)
-				Thread.Sleep(50);
-			Assert.True(condition());
 		}
 
 		static IFeatureWorkspace Workspace(IProject project) =>

@@ -16,6 +16,7 @@ using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.FullFragging.Fragments;
 using Xunit;
+using static ZenoMobile.Tests.AppProcess;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
@@ -27,13 +28,6 @@ namespace ZenoMobile.Tests
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
 		static IProjectManagement Projects => (IProjectManagement)ZenoApp.GetInstance();
 		static readonly Instrumentation main = new Instrumentation();
-
-		static void WaitFor(System.Func<bool> condition)
-		{
-			for (int i = 0; i < 400 && !condition(); i++)
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
 
 		// the screen on top once its views are laid out
 		static T Top<T>() where T : Activity
