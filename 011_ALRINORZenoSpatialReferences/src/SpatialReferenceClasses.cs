@@ -30,6 +30,18 @@ namespace ALRINOR.Zeno.SpatialReferences
 		}
 	}
 
+	[Guid("BE361793-C226-4E90-99AA-66A443A087E6")]
+	public class ScalarReferenceClass : IScalarReference
+	{
+		[DllImport("SpatialReferences")]
+		static extern int ScalarReferenceClass_CreateInstance(out IntPtr ipInterface);
+
+		public ScalarReferenceClass()
+		{
+			CreateInstance<ScalarReferenceClass>(ScalarReferenceClass.ScalarReferenceClass_CreateInstance);
+		}
+	}
+
 	[Guid("03D1370B-20C9-4EBD-BE18-8B9C9C3B416B")]
 	public class GeographicCoordinateSystemClass : IGeographicCoordinateSystem
 	{

@@ -144,7 +144,8 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void ChosenUnitOfLengthIsSetAndShown()
 		{
-			var app = new SettingsApp(SettingsFile());
+			string file = SettingsFile();
+			var app = new SettingsApp(file);
 			ZenoApp.Register(app);
 			var units = (UnitSettings)app.SystemSettings.Get(UnitSettings.Name);
 			TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
@@ -162,7 +163,7 @@ namespace ZenoMobile.Tests
 			dialog.Apply.Execute(null);
 			Assert.Equal(102, units.UnitOfLength.Code);
 			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
-			// (the settings file does not keep the unit yet: a unit has no class id to be saved and loaded by)
+			Assert.Equal(102, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
 		}
 
 		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it

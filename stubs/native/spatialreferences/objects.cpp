@@ -351,7 +351,7 @@ Unit* NewUnit(int code)
 	u->code = code;
 	return u;
 }
-REGISTER_CLASS(ScalarReferenceClass, Unit)
+COCLASS(ScalarReferenceClass, Unit)
 
 // ---- ellipsoid
 void Ellipsoid::ToXml(Node& n) const
