@@ -109,7 +109,7 @@ namespace ZenoMobile.Tests
 			Assert.Null(error);
 		}
 
-		/// <summary>An NTRIP caster on 127.0.0.1 that answers every request with its source table.</summary>
+		/// <summary>An NTRIP caster on 127.0.0.1 that streams a few bytes for mountpoint MP2 and answers every other request with its source table.</summary>
 		static TcpListener SourceTableCaster()
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -122,8 +122,9 @@ namespace ZenoMobile.Tests
 						using (TcpClient client = listener.AcceptTcpClient())
 						{
 							var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+							string request = reader.ReadLine();
 							while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-							byte[] answer = Encoding.ASCII.GetBytes("SOURCETABLE 200 OK\r\n\r\nSTR;MP1;Here;RTCM 3.2;;2;GPS;Net;DEU;50.0;8.0;1;0;sNTRIP;none;B;N;9600;\r\nSTR;MP2;There;RTCM 3.2;;2;GPS;Net;DEU;51.0;9.0;1;0;sNTRIP;none;B;N;9600;\r\nENDSOURCETABLE\r\n");
+							byte[] answer = Encoding.ASCII.GetBytes(request.StartsWith("GET /MP2 ") ? "ICY 200 OK\r\nRTCM" : "SOURCETABLE 200 OK\r\n\r\nSTR;MP1;Here;RTCM 3.2;;2;GPS;Net;DEU;50.0;8.0;1;0;sNTRIP;none;B;N;9600;\r\nSTR;MP2;There;RTCM 3.2;;2;GPS;Net;DEU;51.0;9.0;1;0;sNTRIP;none;B;N;9600;\r\nENDSOURCETABLE\r\n");
 							client.GetStream().Write(answer, 0, answer.Length);
 						}
 				}
@@ -185,12 +186,19 @@ namespace ZenoMobile.Tests
 			try
 			{
 				var pages = new RecordingHost();
-				TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+				TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView), typeof(TaskTrackerViewModel), typeof(TaskTrackerView));
 				var wizard = new WizardViewModel();
 				// the wizard shows its first page on its own shortly after it is made
 				Assert.True(WaitFor(() => pages.Requests.Count == 1));
 				Thread.Sleep(100);
-				((NewProfileViewModel)wizard.CurrentWizardPage).Name = "Caster";
+				// the name page refuses a missing name and one another profile has
+				var name = (NewProfileViewModel)wizard.CurrentWizardPage;
+				wizard.GoToNext.Execute();
+				Assert.Same(name, wizard.CurrentWizardPage);
+				name.Name = GNSSMeasurementEngine.ProfileManager[0].Name.ToLowerInvariant();
+				wizard.GoToNext.Execute();
+				Assert.Same(name, wizard.CurrentWizardPage);
+				name.Name = "Caster";
 				wizard.GoToNext.Execute();
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
 				wizard.GoToNext.Execute();
@@ -206,7 +214,8 @@ namespace ZenoMobile.Tests
 				wizard.GoToNext.Execute();
 				Assert.Same(mountpoints, wizard.CurrentWizardPage);
 				mountpoints.ShowSourceTable.Execute(null);
-				Assert.True(WaitFor(() => Dialog<SelectionListDialogViewModel>(top, nameof(SelectionListDialogView)) != null));
+				// the thread that read the table builds its dialog: it is on screen before the next step builds another
+				Assert.True(WaitFor(() => ((Android.App.DialogFragment)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView)))?.Dialog?.IsShowing == true));
 				var table = Dialog<SelectionListDialogViewModel>(top, nameof(SelectionListDialogView));
 				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
 				table.SelectItem.Execute(table.Items[1]);
@@ -220,6 +229,12 @@ namespace ZenoMobile.Tests
 				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;
 				Assert.Equal("MP2", connection.MountpointID);
 				Assert.Equal("Local", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).Name);
+
+				// the last step follows the connection until corrections arrive, then saves the profile as the current one
+				wizard.GoToNext.Execute();
+				Assert.True(WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile));
+				Assert.Equal(2, GNSSMeasurementEngine.ProfileManager.Count);
+				Assert.True(mountpoints.Profile.Active);
 			}
 			finally
 			{

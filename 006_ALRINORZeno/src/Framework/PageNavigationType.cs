@@ -23,6 +23,6 @@ namespace ALRINOR.Zeno.Framework
         /// <summary>
         /// 最後の画面を終える方法
         /// </summary>
-        Finish
+        Finish = Next
     }
 }
