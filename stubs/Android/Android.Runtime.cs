@@ -124,6 +124,9 @@ namespace Android.Runtime
 
 		public static void UpdateIdValues()
 		{
+			// The fields are written outside the lock: a write runs the static constructor of its
+			// Resource class, which may be running on another thread that waits here.
+			var writes = new List<KeyValuePair<FieldInfo, object>>();
 			lock (gate)
 			{
 				if (done)
@@ -143,8 +146,10 @@ namespace Android.Runtime
 					foreach (var nested in res.GetNestedTypes())
 						foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => !f.IsLiteral && !f.IsInitOnly && f.FieldType == typeof(int)))
 							if (values.TryGetValue(nested.Name + "." + f.Name, out var v))
-								f.SetValue(null, v);
+								writes.Add(new KeyValuePair<FieldInfo, object>(f, v));
 			}
+			foreach (var write in writes)
+				write.Key.SetValue(null, write.Value);
 		}
 	}
 }
