@@ -23,6 +23,12 @@ namespace ZenoMobile.Tests
 	{
 		static FrameworkTests()
 		{
+			RegisterMvx();
+		}
+
+		/// <summary>What the app's setup registers and the view models resolve.</summary>
+		internal static void RegisterMvx()
+		{
 			lock (typeof(Mvx))
 			{
 				if (MvxSingleton<IMvxMainThreadDispatcher>.Instance == null)
@@ -33,6 +39,8 @@ namespace ZenoMobile.Tests
 					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
 				if (!Mvx.CanResolve<INotificationManager>())
 					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
+				if (!Mvx.CanResolve<MvvmCross.Core.Views.IMvxViewsContainer>())
+					Mvx.RegisterSingleton<MvvmCross.Core.Views.IMvxViewsContainer>(new MvvmCross.Core.Views.MvxViewsContainer());
 			}
 		}
 
@@ -152,7 +160,7 @@ namespace ZenoMobile.Tests
 
 		// ---- views and their layouts
 
-		sealed class TopActivity : MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity
+		internal sealed class TopActivity : MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity
 		{
 			public Android.App.Activity Activity { get; } = new Android.App.Activity();
 		}

@@ -37,22 +37,7 @@ namespace ZenoMobile.Tests
 	{
 		static SensorJobTests()
 		{
-			lock (typeof(Mvx))
-			{
-				if (!Mvx.CanResolve<IMvxViewModelLoader>())
-					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
-				if (!Mvx.CanResolve<IMvxMessenger>())
-					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
-				if (!Mvx.CanResolve<INotificationManager>())
-					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
-				if (!Mvx.CanResolve<IMvxViewsContainer>())
-					Mvx.RegisterSingleton<IMvxViewsContainer>(new MvxViewsContainer());
-			}
-		}
-
-		sealed class TopActivity : IMvxAndroidCurrentTopActivity
-		{
-			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+			FrameworkTests.RegisterMvx();
 		}
 
 		/// <summary>Records the requests the app's presenter hands to a fragment host.</summary>
@@ -66,20 +51,20 @@ namespace ZenoMobile.Tests
 		/// A fresh top activity that dialogs open over, with the given view models mapped to their
 		/// dialog views, and a presenter whose requests for the given interface go to a recording host.
 		/// </summary>
-		static TopActivity Screens(RecordingHost host, string hostedInterface, params Type[] dialogs)
+		static FrameworkTests.TopActivity Screens(RecordingHost host, string hostedInterface, params Type[] dialogs)
 		{
 			var presenter = new MvxAndroidViewPresenterEx();
 			if (host != null)
 				presenter.Register(hostedInterface, host);
 			new MvxAndroidViewDispatcher(presenter);
-			var top = new TopActivity();
+			var top = new FrameworkTests.TopActivity();
 			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
 			for (int i = 0; i < dialogs.Length; i += 2)
 				Mvx.Resolve<IMvxViewsContainer>().Add(dialogs[i], dialogs[i + 1]);
 			return top;
 		}
 
-		static T Dialog<T>(TopActivity top, string tag) where T : class
+		static T Dialog<T>(FrameworkTests.TopActivity top, string tag) where T : class
 		{
 			var fragment = (MvvmCross.Droid.FullFragging.Fragments.MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag);
 			return fragment == null ? null : fragment.ViewModel as T;
@@ -143,7 +128,7 @@ namespace ZenoMobile.Tests
 			GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
 			try
 			{
-				TopActivity top = Screens(null, null, typeof(ConfirmationDialogViewModel), typeof(ConfirmationDialogView));
+				FrameworkTests.TopActivity top = Screens(null, null, typeof(ConfirmationDialogViewModel), typeof(ConfirmationDialogView));
 				RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
 				IRealtimeProfile radio = manager.CreateProfile();
 				radio.Name = "Base 12";
@@ -186,7 +171,7 @@ namespace ZenoMobile.Tests
 			try
 			{
 				var pages = new RecordingHost();
-				TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView), typeof(TaskTrackerViewModel), typeof(TaskTrackerView));
+				FrameworkTests.TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView), typeof(TaskTrackerViewModel), typeof(TaskTrackerView));
 				var wizard = new WizardViewModel();
 				// the wizard shows its first page on its own shortly after it is made
 				Assert.True(WaitFor(() => pages.Requests.Count == 1));
@@ -294,7 +279,7 @@ namespace ZenoMobile.Tests
 			string folder = TempFolder(), file = SettingsJobTests.SettingsFile();
 			GNSSMeasurementEngine.SettingsPath = folder;
 			ZenoApp.Register(new SettingsJobTests.SettingsApp(file));
-			TopActivity top = Screens(null, null, typeof(AntennaHeightViewModel), typeof(AntennaHeightView), typeof(CutOffAngleViewModel), typeof(CutOffAngleView));
+			FrameworkTests.TopActivity top = Screens(null, null, typeof(AntennaHeightViewModel), typeof(AntennaHeightView), typeof(CutOffAngleViewModel), typeof(CutOffAngleView));
 			var gnss = new GPSSettingsViewModel();
 			SelectableListViewItem height = (SelectableListViewItem)gnss.Items[1], cutOff = (SelectableListViewItem)gnss.Items[2];
 

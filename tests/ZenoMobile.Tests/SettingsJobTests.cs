@@ -29,24 +29,7 @@ namespace ZenoMobile.Tests
 	{
 		static SettingsJobTests()
 		{
-			lock (typeof(Mvx))
-			{
-				if (MvxSingleton<IMvxMainThreadDispatcher>.Instance == null)
-					new MvxAndroidViewDispatcher(new MvxAndroidViewPresenterEx());
-				if (!Mvx.CanResolve<IMvxViewModelLoader>())
-					Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
-				if (!Mvx.CanResolve<IMvxMessenger>())
-					Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
-				if (!Mvx.CanResolve<INotificationManager>())
-					Mvx.RegisterSingleton<INotificationManager>(NotificationManager.GetInstance());
-				if (!Mvx.CanResolve<IMvxViewsContainer>())
-					Mvx.RegisterSingleton<IMvxViewsContainer>(new MvxViewsContainer());
-			}
-		}
-
-		sealed class TopActivity : IMvxAndroidCurrentTopActivity
-		{
-			public Android.App.Activity Activity { get; } = new Android.App.Activity();
+			FrameworkTests.RegisterMvx();
 		}
 
 		/// <summary>The app as the settings dialogs read it: its system settings, kept in a file.</summary>
@@ -78,9 +61,9 @@ namespace ZenoMobile.Tests
 		}
 
 		/// <summary>The dialog fragment the view model was shown in over a fresh top activity.</summary>
-		static TopActivity ShowDialogsOverNewActivity(Type viewModel, Type view)
+		static FrameworkTests.TopActivity ShowDialogsOverNewActivity(Type viewModel, Type view)
 		{
-			var top = new TopActivity();
+			var top = new FrameworkTests.TopActivity();
 			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
 			Mvx.Resolve<IMvxViewsContainer>().Add(viewModel, view);
 			return top;
@@ -148,7 +131,7 @@ namespace ZenoMobile.Tests
 			var app = new SettingsApp(file);
 			ZenoApp.Register(app);
 			var units = (UnitSettings)app.SystemSettings.Get(UnitSettings.Name);
-			TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
+			FrameworkTests.TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
 			var entry = new UnitSettingsItemViewModel();
 			string before = entry.Subtitle;
 			entry.SelectedCommand.Execute(null);
@@ -172,7 +155,7 @@ namespace ZenoMobile.Tests
 		public void TypedLicenceKeyIsRefusedAndTheGateOverviewStaysOpen()
 		{
 			ZenoApp.Register(new SettingsApp(SettingsFile()));
-			TopActivity top = ShowDialogsOverNewActivity(typeof(LicenseKeyEditViewModel), typeof(LicenseKeyEditView));
+			FrameworkTests.TopActivity top = ShowDialogsOverNewActivity(typeof(LicenseKeyEditViewModel), typeof(LicenseKeyEditView));
 			// the bundle MapActivity opens the overview with when the product is not licensed
 			var overview = new LicenseOverviewViewModel(NotificationManager.GetInstance());
 			overview.Init(new MvxBundle(new Dictionary<string, string>
