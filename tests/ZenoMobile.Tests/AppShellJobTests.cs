@@ -74,7 +74,8 @@ namespace ZenoMobile.Tests
 		}
 
 		// the start as the host runs it, on the given data folder, until it settles
-		static void Start(string data)
+		/// <summary>Runs the host's start on the data folder and returns what it printed.</summary>
+		internal static string Start(string data)
 		{
 			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
 			start.Environment["ZENO_DATA_ROOT"] = data;
@@ -85,8 +86,9 @@ namespace ZenoMobile.Tests
 				WaitFor(() => File.Exists(Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml")) && File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml"))
 					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
 				host.StandardInput.Close();
-				host.StandardOutput.ReadToEnd();
+				string output = host.StandardOutput.ReadToEnd();
 				Assert.True(host.WaitForExit(60000));
+				return output;
 			}
 		}
 

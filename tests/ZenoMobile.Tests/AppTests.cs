@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -11,19 +10,12 @@ namespace ZenoMobile.Tests
 		{
 			// the start runs in its own process, as the host starts it, on an empty data folder
 			string data = Directory.CreateTempSubdirectory().FullName;
-			var start = new ProcessStartInfo("dotnet", "host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
-			start.Environment["ZENO_DATA_ROOT"] = data;
-			using (Process host = Process.Start(start))
-			{
-				host.StandardInput.Close();
-				string output = host.StandardOutput.ReadToEnd();
-				Assert.True(host.WaitForExit(60000));
+			string output = AppShellJobTests.Start(data);
 
-				// no licence is valid, so the map screen hands over to the licence overview
-				int map = output.IndexOf("activity: ALRINOR.Zeno.ZenoMobile.MapActivity  view model: ALRINOR.Zeno.ZenoMobile.MapActivityViewModel");
-				int licence = output.IndexOf("activity: ALRINOR.Zeno.Framework.LicenseOverviewView  view model: ALRINOR.Zeno.Framework.LicenseOverviewViewModel");
-				Assert.True(map >= 0 && licence > map, output);
-			}
+			// no licence is valid, so the map screen hands over to the licence overview
+			int map = output.IndexOf("activity: ALRINOR.Zeno.ZenoMobile.MapActivity  view model: ALRINOR.Zeno.ZenoMobile.MapActivityViewModel");
+			int licence = output.IndexOf("activity: ALRINOR.Zeno.Framework.LicenseOverviewView  view model: ALRINOR.Zeno.Framework.LicenseOverviewViewModel");
+			Assert.True(map >= 0 && licence > map, output);
 			Assert.True(Directory.Exists(Path.Combine(data, "Alrinor Geosystems", "Zeno", "Coordinate Systems")));
 		}
 	}
