@@ -434,7 +434,7 @@ namespace Android.Net.Wifi
 	public class WifiManager : Java.Lang.Object
 	{
 		bool apEnabled;
-		WifiConfiguration apConfig;
+		WifiConfiguration apConfig = new WifiConfiguration();
 
 		internal WifiManager() { }
 

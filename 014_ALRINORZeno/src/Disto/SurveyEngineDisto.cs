@@ -20,7 +20,7 @@ namespace ALRINOR.Zeno.Disto
     [System.Runtime.InteropServices.ProgId("ALRINOR.Zeno.Disto.SurveyEngineDisto")]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.Guid("95949246-54AF-4235-A5F4-8D3FBDA8D481")]
-    public sealed class SurveyEngineDisto : ISurveyEngine2, ISurveyEngineDisto, ISurveyEngineDistoUI
+    public sealed class SurveyEngineDisto : ISurveyEngine2, ISurveyEngineDisto, ISurveyEngineDistoEvents, ISurveyEngineDistoUI
     {
         #region logging
         private static log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

@@ -173,19 +173,27 @@ namespace ALRINOR.Zeno.SurveyEngines
 		}
 
 		/// <summary>
-		/// Turns the mode on: Wi-Fi for the Disto, the engine's measurements, and the search.
+		/// Turns the mode on: Wi-Fi for the Disto, the engine's measurements, and the search; then
+		/// a new setup (unless the orientated one goes on), whose station and orientation line the
+		/// map tool shows. The tool calls it again when IsActive changes: only the first call acts.
 		/// </summary>
 		public void Enable()
 		{
+			if (m_bIsActive)
+				return;
 			m_controller.EnableWirelessConnection();
 			((ISurveyEngineDistoEvents)m_distoEngine).OnPointMeasured += DistoEngine_OnPointMeasured;
 			m_controller.SearchForDisto();
 			IsActive = true;
+			if (!m_controller.UseExistingSetup())
+				IsReferenceStationOrientated = false;
 			RaisePropertyChanged("ReferenceStationImage");
 		}
 
 		public void Disable()
 		{
+			if (!m_bIsActive)
+				return;
 			((ISurveyEngineDistoEvents)m_distoEngine).OnPointMeasured -= DistoEngine_OnPointMeasured;
 			m_controller.Disable();
 			IsActive = false;

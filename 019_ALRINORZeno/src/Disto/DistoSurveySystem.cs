@@ -102,6 +102,7 @@ namespace ALRINOR.Zeno.Disto
             {
                 m_app = (IZenoMobileApplication)app;
                 m_SurveyEngine = SurveyEngineDisto.GetInstance();
+                m_SurveyEngine.Startup();
 
                 // hook to spatialreference-change
                 m_Project = m_app.Project;

@@ -208,8 +208,10 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
                 m_strReferenceStationImage = SysUtil.GetImageFile(SurveyEngines.Resource.Drawable.disto_s910_on_map_green_handSized, "Icons/disto_s910_on_map_green_handSized.png")
             };
             m_ViewModel = new ToggleDistoModeViewModel(distoEngine, referenceStation);
-            InitReferenceStationIcon();
+            m_mapGraphics = cast<IMapGraphics>.obj(m_appZeno.Map);
+            m_screenDimensions = new Point(Android.Content.Res.Resources.System.DisplayMetrics.WidthPixels, Android.Content.Res.Resources.System.DisplayMetrics.HeightPixels);
             ListenToViewModelPropertyChangedEvents();
+            InitReferenceStationIcon();
         }
 
         private void InitReferenceStationIcon()
