@@ -1,5 +1,11 @@
 using System;
+using System.Linq;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.Measuring.CableDetectors;
+using ALRINOR.Zeno.Ports;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -26,6 +32,41 @@ namespace ZenoMobile.Tests
 
 			// a short frame does not parse
 			Assert.Throws<IndexOutOfRangeException>(() => RadioDetectionCommandBase.GenerateAppropriateObject("R,12,A"));
+		}
+
+		// ---- I1: a locator picked in the search is the cable-detector system's device, active from the next start on
+
+		[Fact]
+		public void LocatorPickedInTheSearchStaysActiveAfterARestart() => AppProcess.Run(typeof(CableLocatorTests), nameof(PickALocator));
+
+		public static void PickALocator()
+		{
+			LayerJobTests.OpenProject();
+			var main = new Android.App.Instrumentation();
+			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
+			// the settings entry opens the locator settings; their device row opens the search
+			main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
+			var settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
+			main.RunOnMainSync(() => settings.ShowSettings.Execute(settings.Items[0]));
+			var search = LayerJobTests.Screen<MeasurementDeviceSearchViewModel>();
+
+			// a Radiodetection locator found nearby, listed as the device manager lists it
+			IMeasurementDeviceDriver driver = RadiodetectionCableLocatorDeviceDriver.Instance;
+			var device = (IMeasurementDevice)driver.CreateDevice();
+			device.Name = "RD8100";
+			device.Port = new BluetoothPort("00:11:22:33:44:55", -1, driver.SensorInitiatesConnection() ? BluetoothConnectionType.Incoming : BluetoothConnectionType.Outgoing);
+			var found = new MeasurementDeviceViewModel { Name = device.Name, Device = device, Driver = driver, Port = device.Port };
+			Mvx.Resolve<IMvxMessenger>().Publish(new ChangeNotification<MeasurementDeviceManagerState>(driver, locators.Id,
+				new MeasurementDeviceManagerState { Sensor = found, Status = MeasurementDeviceManagerState.MeasurementDeviceManagerStatus.SensorFound }));
+			AppProcess.WaitFor(() => search.Sensors.Contains(found));
+			main.RunOnMainSync(() => search.SwitchSensorCommand.Execute(found));
+			Assert.Same(device, locators.Device);
+
+			// the next start loads the saved system and activates it only when it was saved active
+			locators.Deactivate();
+			locators.Load();
+			Assert.True(locators.IsActive());
+			Assert.Equal("RD8100", locators.Device.Name);
 		}
 	}
 }

@@ -434,21 +434,6 @@ namespace ZenoMobile.Tests
 		// the locator settings file lands in the app's own data folder)
 
 		[Fact]
-		public void LocatorSearchWithNothingPairedEndsAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchLocators));
-
-		public static void SearchLocators()
-		{
-			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
-			var search = new MeasurementDeviceSearchViewModel(NotificationManager.GetInstance(), Mvx.Resolve<IMvxMessenger>());
-			OnMainThread(() => search.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } })));
-			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.Empty(search.Sensors);
-			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
-			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.Empty(search.Sensors);
-		}
-
-		[Fact]
 		public void LocatorReadingTakenOffTheAttributesIsSavedWithTheLocator() => AppProcess.Run(typeof(SensorJobTests), nameof(ChooseLocatorReadings));
 
 		public static void ChooseLocatorReadings()

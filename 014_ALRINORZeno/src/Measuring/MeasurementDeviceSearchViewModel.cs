@@ -138,12 +138,14 @@ namespace ALRINOR.Zeno.Measuring
 					m_DeviceViewModel.IsConnected = false;
 
 				m_DeviceViewModel = newDeviceViewModel;
-				if (m_DeviceViewModel.Device != null && !m_DeviceViewModel.Device.IsConnected())
+				if (m_DeviceViewModel.Device != null && !m_DeviceViewModel.Device.IsConnected() && m_MeasSystem.IsActive())
 					m_DeviceViewModel.Device.Connect();
 
 				// Saved before the view closes so the choice persists even if nothing later
-				// handles it.
+				// handles it. The chosen device makes the system active; activating a system not
+				// yet active connects its device.
 				m_MeasSystem.Device = m_DeviceViewModel.Device;
+				m_MeasSystem.Activate();
 				m_MeasSystem.Save();
 
 				Close(this);

@@ -592,7 +592,7 @@ namespace ALRINOR.Zeno
                     measurementSys.Load();
 
                     //IMPORTANT: Do not call activation the first time when the measurment system gets added but
-                    //always if the measurment system is changed (this is done in 'SurveySystem.OnMeasurementSystemsChanged(...)').
+                    //always if the measurment system is changed (this is done in 'MeasurementDeviceSearchViewModel.SwitchSensor(...)' when a device is chosen).
                     if (measurementSys.IsActive()) {
                         measurementSys.Activate();
                     }
