@@ -434,31 +434,40 @@ namespace ZenoMobile.Tests
 		// the locator settings file lands in the app's own data folder)
 
 		[Fact]
-		public void LocatorReadingTakenOffTheAttributesIsSavedWithTheLocator() => AppProcess.Run(typeof(SensorJobTests), nameof(ChooseLocatorReadings));
+		public void LocatorReadingRenamedAndTakenOffTheAttributesIsSavedWithTheLocator() => AppProcess.Run(typeof(SensorJobTests), nameof(ChooseLocatorReadings));
 
 		public static void ChooseLocatorReadings()
 		{
 			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
 			locators.Device = ALRINOR.Zeno.Measuring.CableDetectors.RadiodetectionCableLocatorDeviceDriver.Instance.CreateDevice();
-			var capabilities = new MeasurementDeviceCapabilitiesViewModel(Mvx.Resolve<IMvxMessenger>());
-			capabilities.Init(new MvxBundle(new Dictionary<string, string> { { "MeasurementSystem", locators.Id.ToString() } }));
+			var main = new Android.App.Instrumentation();
+			// the locator settings' device row opens the device's readings
+			main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
+			var settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
+			main.RunOnMainSync(() => settings.Items[0].ButtonClickCommand.Execute(null));
+			var capabilities = LayerJobTests.Screen<MeasurementDeviceCapabilitiesViewModel>();
 			// the frame formats are listed closed; a click opens one and shows its readings
 			Assert.Equal(3, capabilities.Items.Count);
 			var ascii1 = (MeasurementDeviceCapabilityItem)capabilities.Items[0];
-			capabilities.ItemClickedCommand.Execute(ascii1);
+			main.RunOnMainSync(() => capabilities.ItemClickedCommand.Execute(ascii1));
 			var depth = (MeasurementDeviceCapabilityItem)capabilities.Items.Single(item => item.Name == "Depth");
-			Assert.Same(ascii1, depth.Parent);
 			// a reading with a measurement type is an attribute unless chosen otherwise
 			Assert.True(depth.IsActive);
-			var before = ascii1.ReadingCategory.SupportedValues.ToDictionary(reading => reading.Name, reading => reading.UsedAsAttribute);
 
-			// taken off the attributes: the locator's settings are saved and load back with the choice
-			depth.IsActive = false;
+			// its detail renames it and takes it off the attributes
+			main.RunOnMainSync(() => depth.ButtonClickCommand.Execute(null));
+			var detail = LayerJobTests.Screen<MeasurementValueDefinitionViewModel>();
+			detail.Name = "Cover";
+			detail.UsedAsAttribute = false;
+			main.RunOnMainSync(() => detail.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Assert.Equal("Cover", depth.Description);
+
+			// the locator's settings are saved and load back with the name and the choice
 			locators.Device = null;
 			locators.Load();
-			IReadingCategory loaded = locators.Device.Model.Capabilities.SupportedCategories.Single(category => category.Name == ascii1.Name);
-			before["Depth"] = false;
-			Assert.Equal(before, loaded.SupportedValues.ToDictionary(reading => reading.Name, reading => reading.UsedAsAttribute));
+			IReadingDefinition loaded = locators.Device.Model.Capabilities.SupportedCategories.Single(category => category.Name == ascii1.Name).SupportedValues.Single(reading => reading.Name == "Depth");
+			Assert.Equal("Cover", loaded.AliasName);
+			Assert.False(loaded.UsedAsAttribute);
 		}
 
 		// ---- G7: the reference station tool

@@ -29,7 +29,7 @@ namespace ALRINOR.Zeno.Measuring
 
 		public MeasurementDeviceCapabilitiesViewModel (IMvxMessenger messenger)
 		{
-			this.m_Token = messenger.Subscribe<ChangeNotification<Dictionary<string, string>> > (DetailChanged);
+			this.m_Token = messenger.Subscribe<ChangeNotification<IDictionary<string, string>> > (DetailChanged);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace ALRINOR.Zeno.Measuring
 		/// ShowDetail. The payload carries the alias under the reading's Name and the flag under
 		/// "UsedAsAttribute".
 		/// </summary>
-		private void DetailChanged (ChangeNotification<Dictionary<string, string>> message)
+		private void DetailChanged (ChangeNotification<IDictionary<string, string>> message)
 		{
 			try {
 				if (!message.Cookie.Equals ("ReadingDetailUpdate"))
