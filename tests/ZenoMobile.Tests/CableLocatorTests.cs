@@ -1,6 +1,15 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.DataSources;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.Measuring.CableDetectors;
 using ALRINOR.Zeno.Ports;
@@ -67,6 +76,56 @@ namespace ZenoMobile.Tests
 			locators.Load();
 			Assert.True(locators.IsActive());
 			Assert.Equal("RD8100", locators.Device.Name);
+		}
+
+		// ---- I3: a locator reading lands on the active point: the depth as its attribute and its height
+
+		[Fact]
+		public void LocatorReadingIsWrittenOntoTheActivePoint() => AppProcess.Run(typeof(CableLocatorTests), nameof(RecordAReading));
+
+		public static void RecordAReading()
+		{
+			var app = LayerJobTests.OpenProject();
+			var main = new Android.App.Instrumentation();
+			LayerJobTests.CreateLayer("Cables", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var cables = (IFeatureLayer)Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Single(layer => layer.Name == "Cables");
+			IField depthField = new FieldClass();
+			depthField.Name = "Depth";
+			depthField.Type = alrinorFieldType.alrinorFieldTypeDouble;
+			((ITable)cables.FeatureClass).AddField(depthField);
+			IFeatureObject cable = cables.FeatureClass.CreateFeature();
+			IPoint at = new PointClass();
+			at.SpatialReference = app.Map.SpatialReference;
+			at.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.25);
+			at.Z = 400;
+			cable.Shape = (IGeometry)at;
+			cable.Save();
+			var activated = new ManualResetEventSlim();
+			((IFeatureEditorEvents)app.Editor).OnActivePositionChanged += position => activated.Set();
+			main.RunOnMainSync(() => ((ALRINOR.Zeno.ZenoMobile.Editor)app.Editor).ActivateFeature(cable, null, true));
+			Assert.True(activated.Wait(20000));
+
+			// the locator of the active system, its depth a height too, no GNSS point measured per reading
+			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
+			var device = (RadiodetectionCableLocatorDevice)RadiodetectionCableLocatorDeviceDriver.Instance.CreateDevice();
+			device.Port = new BluetoothPort("00:11:22:33:44:55", -1, BluetoothConnectionType.Incoming);
+			device.Model.Capabilities.SupportedCategories.First().SupportedValues.Single(reading => reading.Name == "Depth").UsedAsMeasurement = true;
+			locators.Device = device;
+			locators.MeasurePosition = false;
+			locators.Activate();
+
+			// an ASCII 1 frame, 1.75 m deep, as the port hands it over byte by byte
+			string[] f = Enumerable.Repeat("0", 40).ToArray();
+			f[0] = "$"; f[1] = "1"; f[2] = "1"; f[4] = "C"; f[8] = "1.75";
+			MethodInfo processReading = typeof(RadiodetectionCableLocatorDevice).GetMethod("ProcessReading", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (char c in string.Join(",", f) + "\n")
+				processReading.Invoke(device, new object[] { (int)c });
+
+			// read back from the layer's files
+			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null);
+			IFeatureObject stored = workspace.OpenFeatureClass("Cables").Search(null, false).NextFeature();
+			Assert.Equal(1.75, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
+			Assert.Equal(398.25, ((IPoint)stored.Shape).Z, 6);
 		}
 	}
 }
