@@ -56,6 +56,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private string[] m_layerFilePaths;
         private ProgressCancellationToken m_progressToken;
         private ILayerImportController m_importController;
+        private int m_iRunningImports;
         /// <summary>
         /// Endings shown in the file picker, stored without a leading dot and matched with EndsWith
         /// ignoring case; "zip" is listed so archives can be picked.
@@ -360,6 +361,10 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
+                // The selection finishes once this controller's own files and every started
+                // importer have finished.
+                if (Interlocked.Decrement(ref m_iRunningImports) != 0)
+                    return;
                 if (OnFilesSelectionFinished != null)
                 {
                     OnFilesSelectionFinished();
@@ -549,6 +554,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private void DoImport(string[] layerFilePaths)
         {
             m_layerFilePaths = layerFilePaths;
+            m_iRunningImports = 1;
             m_progressToken = new ProgressCancellationToken();
             m_progressToken.ProgressChanged += OnImportProgress;
 
@@ -558,6 +564,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 var shapeFileImport = new ShapeFileImportController(m_progressToken);
                 m_importController = shapeFileImport;
+                WaitForImport(shapeFileImport);
                 shapeFileImport.OnFilesSelected(arrShapeFiles);
             }
 
@@ -566,10 +573,23 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 var cadImport = new CadFilemportController(m_progressToken);
                 m_importController = m_importController ?? cadImport;
+                WaitForImport(cadImport);
                 cadImport.OnFilesSelected(arrCadFiles);
             }
 
             ImportNonShapeFileLayers();
+        }
+
+        /// <summary>
+        /// The importer's coordinate-system question outlives this call: its finished event is
+        /// waited for, its error and cancel are passed on.
+        /// </summary>
+        private void WaitForImport(IFileSelectionControllerEvents importer)
+        {
+            Interlocked.Increment(ref m_iRunningImports);
+            importer.OnFilesSelectionFinished += InvokeOnSelectionFinished;
+            importer.OnFilesSelectionError += InvokeOnFileSelectedError;
+            importer.OnFilesSelectionCanceled += InvokeOnSelectionCanceled;
         }
 
         private void ImportKmlFiles(string[] files)
@@ -580,7 +600,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         private void ImportAsciiFiles(string[] files)
         {
-            ImportLayers(files.Where(item => EXT_ASCII.Any(ext => item.EndsWith(ext, StringComparison.CurrentCultureIgnoreCase))), new AsciiImportController());
+            ImportLayers(files.Where(item => EXT_ASCII.Any(ext => item.EndsWith(ext, StringComparison.CurrentCultureIgnoreCase))), new AsciiImportController { SpatialReference = m_spatialRefSelected, Transformation = m_datumTransSelected });
         }
 
         private void ImportZenoDataModels(string[] files)

@@ -2,12 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Core.ViewModels;
 using Xunit;
+using static ZenoMobile.Tests.LayerJobTests;
 
 namespace ZenoMobile.Tests
 {
@@ -51,6 +56,95 @@ namespace ZenoMobile.Tests
 			Assert.Equal(30, Convert.ToInt32(south.GetValue(depth)));
 			var point = (IPoint)south.Shape;
 			Assert.Equal(47.0, point.Y, 6);
+		}
+	
+		/// <summary>Picks the file in the download folder through the layer list's add-data dialog, as the user does (C5).</summary>
+		internal static void AddFromDownloads(string file)
+		{
+			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			Screen<TocViewModel>().AddLayerCommand.Execute(null);
+			var add = Dialog<AddDataViewModel>();
+			add.OpenDataSource.Execute(add.Items.Single(i => i.Name == ALRINOR.Zeno.ZenoMobile.Strings.DownloadFolder));
+			var list = Screen<DataListViewModel>();
+			DataListViewModelBase.DataItem item = null;
+			AppProcess.WaitFor(() => (item = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith(Path.GetFileNameWithoutExtension(file)))) != null);
+			list.SelectDataSource.Execute(item);
+		}
+
+		internal static string Downloads => Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+
+		/// <summary>A point shapefile of two points in UTM zone 32N in the download folder, with its .prj or without.</summary>
+		static void WriteUtmShapefile(string name, bool withPrj)
+		{
+			var utm = new SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N");
+			IGeometryDefinition geoDef = new GeometryDefinitionClass();
+			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
+			geoDef.SpatialReference = utm;
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(folder, null);
+			IFeatureClass points = workspace.CreateFeatureClass(name, geoDef, new FieldsClass());
+			foreach (var (e, n) in new[] { (500000.0, 5200000.0), (466000.0, 5235000.0) })
+			{
+				IFeatureObject feature = points.CreateFeature();
+				var point = new PointClass();
+				point.SetCoordinates(alrinorPointType.alrinorPointTypeProjected, e, n);
+				point.SpatialReference = utm;
+				feature.Shape = point;
+				feature.Save();
+			}
+			foreach (string part in Directory.GetFiles(folder))
+				if (withPrj || !part.EndsWith(".prj"))
+					File.Copy(part, Path.Combine(Downloads, Path.GetFileName(part)));
+		}
+
+		/// <summary>The points of the layer, read back from its shapefile in the project.</summary>
+		static IPoint[] Points(IZenoMobileApplication app, string name)
+		{
+			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null);
+			IFeatureCursor cursor = workspace.OpenFeatureClass(name).Search(null, false);
+			return Enumerable.Range(0, 2).Select(_ => (IPoint)cursor.NextFeature().Shape).ToArray();
+		}
+
+		static void AssertLonLat(IPoint point, double lon, double lat)
+		{
+			Assert.Equal(lon, point.X, 5);
+			Assert.Equal(lat, point.Y, 5);
+		}
+
+		[Fact]
+		public void ShapefilesInUtmAndWithoutPrjPickedInTheDownloadsAreLayersInTheProjectsSystem() => AppProcess.Run(typeof(ImportTests), nameof(ImportShapefilesBody));
+
+		public static void ImportShapefilesBody()
+		{
+			var app = OpenProject();
+			Assert.Equal(6326, app.Project.SpatialReference.Datum.Code);
+			Assert.NotNull(ALRINOR.Zeno.cast<IGeographicCoordinateSystem>.obj(app.Project.SpatialReference));
+			// the app asks, then the user chooses UTM 32N from the catalogue in the coordinate-system page it opens
+			void ChooseUtm32N(SpatialReferenceViewModel choice)
+			{
+				choice.ItemClicked.Execute(choice.Items[0]);
+				Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
+				var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
+				foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
+					catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+				choice.Apply.Execute(null);
+			}
+
+			foreach (var (name, withPrj) in new[] { ("Masts", true), ("Poles", false) })
+			{
+				WriteUtmShapefile(name, withPrj);
+				AddFromDownloads(name + ".shp");
+				Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+				var choice = Screen<SpatialReferenceViewModel>();
+				// the page offers the system of the .prj, else the project's
+				Assert.EndsWith(withPrj ? "32N" : app.Project.SpatialReference.Name, choice.SpatialReference.Name);
+				ChooseUtm32N(choice);
+				AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == name));
+				IPoint[] points = Points(app, name);
+				AssertLonLat(points[0], 9.0, 46.9535292);
+				AssertLonLat(points[1], 8.5505327, 47.2675983);
+			}
 		}
 	}
 }
