@@ -146,5 +146,24 @@ namespace ZenoMobile.Tests
 				AssertLonLat(points[1], 8.5505327, 47.2675983);
 			}
 		}
+	
+		[Fact]
+		public void TextFileOfTwoPointsPickedInTheDownloadsIsAPointLayer() => AppProcess.Run(typeof(ImportTests), nameof(ImportTextBody));
+
+		public static void ImportTextBody()
+		{
+			var app = OpenProject();
+			File.WriteAllText(Path.Combine(Downloads, "Hydrants.csv"), "Name;X;Y;Z\nNorth;8.5;47.25;400\nSouth;8.75;47.0;410\n");
+			AddFromDownloads("Hydrants.csv");
+			// the text names no system: the app asks, and the user keeps the project's
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			var choice = Screen<SpatialReferenceViewModel>();
+			Assert.Equal(app.Project.SpatialReference.Name, choice.SpatialReference.Name);
+			choice.Apply.Execute(null);
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Hydrants"));
+			IPoint[] points = Points(app, "Hydrants");
+			AssertLonLat(points[0], 8.5, 47.25);
+			AssertLonLat(points[1], 8.75, 47.0);
+		}
 	}
 }
