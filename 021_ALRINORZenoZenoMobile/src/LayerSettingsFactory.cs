@@ -2,6 +2,7 @@ using MvvmCross.Core.ViewModels;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.Framework;
 using System.Collections.Generic;
+using System.Linq;
 using ALRINOR.Zeno.ZenoMobile;
 
 namespace ALRINOR.Zeno.ZenoMobile
@@ -21,15 +22,19 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // show the view matching this type
             System.Type type = LayerSettingsFactory.GetLayerType(layer);
-            // Keys are compared to the runtime type of the object returned by GetLayerTyped.
+            // Keys are matched against the runtime type of the object returned by GetLayerTyped or
+            // a base of it: a layer made in this session keeps the wrapper of its creatable class,
+            // e.g. CadDrawingLayerClass for an imported drawing.
             Dictionary<System.Type, System.Type> dictTypeViewModelKvp = new Dictionary<System.Type, System.Type>();
             dictTypeViewModelKvp.Add(typeof(IFeatureLayer), typeof(LayerSettingsFeatureViewModel));
+            dictTypeViewModelKvp.Add(typeof(ICadDrawingLayer), typeof(LayerSettingsCadDrawingViewModel));
             dictTypeViewModelKvp.Add(typeof(ICadLayer), typeof(LayerSettingsCadViewModel));
             dictTypeViewModelKvp.Add(typeof(IVirtualCadLayer), typeof(LayerSettingsVirtualCadViewModel));
 
-            if (dictTypeViewModelKvp.ContainsKey(type))
+            System.Type key = dictTypeViewModelKvp.Keys.FirstOrDefault(item => item.IsAssignableFrom(type));
+            if (key != null)
             {
-                MvxExtensions.ShowViewModel(dictTypeViewModelKvp[type], param);
+                MvxExtensions.ShowViewModel(dictTypeViewModelKvp[key], param);
             }
             else
             {

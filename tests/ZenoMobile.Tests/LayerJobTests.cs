@@ -385,6 +385,41 @@ namespace ZenoMobile.Tests
 			Assert.Equal(("pillar", "Pillar"), ((string)value, alias));
 		}
 	
+		const string Site = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\nFence\n10\n1000\n20\n2000\n30\n0\n11\n1050\n21\n2010\n31\n0\n0\nPOINT\n8\nTrees\n10\n1020\n20\n2030\n30\n0\n0\nENDSEC\n0\nEOF\n";
+
+		[Fact]
+		public void DrawingPickedInTheDownloadsIsADrawingLayerWhoseLayersAreHiddenAndShownInItsSettings() => AppProcess.Run(typeof(LayerJobTests), nameof(CadDrawingBody));
+
+		public static void CadDrawingBody()
+		{
+			var app = OpenProject();
+			File.WriteAllText(Path.Combine(ImportTests.Downloads, "Site.dxf"), Site);
+			ImportTests.AddFromDownloads("Site.dxf");
+			// a drawing names no system: the app asks, and the user keeps the one it offers
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Screen<ALRINOR.Zeno.SurveyEngines.SpatialReferenceViewModel>().Apply.Execute(null);
+			AppProcess.WaitFor(() => IndexOf(app.Map, "Site") >= 0);
+			var drawing = (ICompositeLayer)(ICadDrawingLayer)app.Map.GetLayer(IndexOf(app.Map, "Site"));
+
+			// the layer list, back on top, opens the drawing's settings, and they its layers
+			var toc = Screen<TocViewModel>();
+			NodeViewModel site = null;
+			AppProcess.WaitFor(() => (site = toc.Entries.ToList().Cast<NodeViewModel>().FirstOrDefault(n => n.Name == "Site")) != null);
+			toc.Poke(site);
+			var settings = Screen<LayerSettingsCadDrawingViewModel>();
+			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Layers));
+			TocViewModel layers = null;
+			AppProcess.WaitFor(() => (layers = Screen<TocViewModel>()) != toc && layers.Entries.Count > 0);
+			Assert.Equal(new[] { "Fence", "Trees" }, layers.Entries.Cast<NodeViewModel>().Select(n => n.Name));
+			var fence = layers.Entries.Cast<NodeViewModel>().First();
+			Assert.True(fence.Activatable);
+			fence.IsActivated = false;
+			Assert.False(drawing.GetLayer(0).Visible);
+			Assert.True(drawing.GetLayer(1).Visible);
+			fence.IsActivated = true;
+			Assert.True(drawing.GetLayer(0).Visible);
+		}
+
 		const string Capabilities = "<?xml version=\"1.0\"?><WMS_Capabilities version=\"1.3.0\" xmlns=\"http://www.opengis.net/wms\"><Service><Name>WMS</Name></Service><Capability>"
 			+ "<Layer><Title>Cadastre</Title><CRS>EPSG:4326</CRS><Layer><Name>parcels</Name><Title>Parcels</Title></Layer></Layer></Capability></WMS_Capabilities>";
 

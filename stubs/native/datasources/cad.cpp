@@ -1,7 +1,7 @@
 // Stands in for the DataSources library's AutoCAD workspaces: the factory opens a drawing of a
 // folder; a DXF drawing's entities (points, block references, lines, polylines, circles and arcs) are
-// read into CAD objects, grouped in datasets by layer; a DWG drawing cannot be read here and is
-// refused with E_FAIL.
+// read into CAD objects, grouped in datasets by layer, which the workspace lists; a DWG drawing
+// cannot be read here and is refused with E_FAIL.
 #include "datasources.h"
 #include "bag.h"
 #include <cmath>
@@ -335,6 +335,23 @@ bool CadWorkspaceName(void* ip, ustring& name)
 	if (!w)
 		return false;
 	name = w->folder;
+	return true;
+}
+
+// A drawing's datasets: one per drawing layer.
+bool CadDatasets(void* ip, void** pp, HRESULT& hr)
+{
+	CadWorkspace* w = As<CadWorkspace>(ip);
+	if (!w)
+		return false;
+	Cursor* c = new Cursor("IEnumDataset");
+	for (auto& d : w->datasets)
+	{
+		d.second->ws = Ref<CadWorkspace>(w);
+		d.second->sr = w->sr, d.second->trf = w->trf;
+		c->items.push_back(Ref<Object>(d.second.get()));
+	}
+	hr = OutNew(pp, c);
 	return true;
 }
 

@@ -1047,8 +1047,13 @@ EXPORT HRESULT IWorkspace_get_Name(void* ip, BSTR* v)
 	return OutBstr(v, w->folder);
 }
 
+bool CadDatasets(void* ip, void** pp, HRESULT& hr); // cad.cpp
+
 EXPORT HRESULT IWorkspace_get_Datasets(void* ip, void** pp)
 {
+	HRESULT hr;
+	if (CadDatasets(ip, pp, hr))
+		return hr;
 	WKS(w);
 	Cursor* c = new Cursor("IEnumDataset");
 	Ref<Cursor> keep = Ref<Cursor>::Adopt(c);

@@ -24,6 +24,10 @@ HRESULT ShapefileWorkspaceFactoryClass_CreateInstance(void**) __attribute__((wea
 HRESULT IWorkspaceFactory_OpenWorkspace(void*, const char16_t*, const char16_t*, void**) __attribute__((weak));
 HRESULT IFeatureWorkspace_OpenFeatureClass(void*, const char16_t*, void**) __attribute__((weak));
 HRESULT IFeatureClass_get_ShapeType(void*, int32_t*) __attribute__((weak));
+HRESULT IWorkspace_get_Datasets(void*, void**) __attribute__((weak));
+HRESULT IEnumDataset_Next(void*, void**) __attribute__((weak));
+HRESULT ICadDataset_get_ShapeType(void*, int32_t*) __attribute__((weak));
+HRESULT ICadWorkspace_GetObjectClass(void*, void*, void**) __attribute__((weak));
 }
 
 namespace
@@ -278,7 +282,40 @@ BAG_REF(Layer, ICadLayer_get_Symbol, ICadLayer_putref_Symbol, "Symbol")
 BAG_REF(Layer, IVirtualCadLayer_get_Symbol, IVirtualCadLayer_putref_Symbol, "Symbol")
 BAG_NUM(Layer, ICadLayer_get_ShapeType, ICadLayer_put_ShapeType, int32_t, "ShapeType", 0)
 BAG_REF(Layer, ICadLayer_get_ObjectFilter, ICadLayer_putref_ObjectFilter, "ObjectFilter")
-BAG_REF(Layer, ICadDrawingLayer_get_Workspace, ICadDrawingLayer_putref_Workspace, "Workspace")
+EXPORT HRESULT ICadDrawingLayer_get_Workspace(void* ip, void** v)
+{
+	Layer* l = As<CadDrawingLayer>(ip);
+	return l ? OutObject(v, l->Obj("Workspace")) : E_INVALIDARG;
+}
+
+// A drawing given its workspace holds one CAD layer per drawing layer, named after it, of its shape type.
+EXPORT HRESULT ICadDrawingLayer_putref_Workspace(void* ip, void* ws)
+{
+	Layer* l = As<CadDrawingLayer>(ip);
+	if (!l)
+		return E_INVALIDARG;
+	l->SetObj("Workspace", As<Object>(ws));
+	l->sublayers.clear();
+	void* e = nullptr;
+	if (!ws || !IWorkspace_get_Datasets || IWorkspace_get_Datasets(ws, &e) != S_OK || !e)
+		return S_OK;
+	Ref<Object> datasets = Take(e);
+	void* d = nullptr;
+	while (IEnumDataset_Next(e, &d) == S_OK && d)
+	{
+		Ref<Object> dataset = Take(d);
+		Ref<Layer> layer = Ref<Layer>::Adopt(new CadLayer());
+		BSTR name = nullptr;
+		if (IDataset_get_Name(d, &name) == S_OK)
+			layer->strs["Name"] = TakeBstr(name);
+		int32_t type = 0;
+		if (ICadDataset_get_ShapeType(d, &type) == S_OK)
+			layer->nums["ShapeType"] = type;
+		layer->SetObj("Workspace", As<Object>(ws));
+		l->sublayers.push_back(Ref<Object>(layer.get()));
+	}
+	return S_OK;
+}
 BAG_REF(Layer, IVirtualCadLayer_get_Layer, IVirtualCadLayer_putref_Layer, "Layer")
 BAG_STR(Layer, IWebMapLayerConnection_get_Url, IWebMapLayerConnection_put_Url, "Url")
 BAG_STR(Layer, IWebMapLayerConnection_get_User, IWebMapLayerConnection_put_User, "User")
@@ -370,10 +407,12 @@ EXPORT HRESULT IFeatureLayer_Search(void* ip, void* filter, BOOL recycling, void
 	return IFeatureClass_Search ? IFeatureClass_Search(l->featureClass.get(), filter, recycling, pp) : E_NOTIMPL;
 }
 
-// CAD drawings: their object classes come from a DataSources CAD workspace, which nothing here opens.
+// CAD layers: the workspace their drawing gave them, and its object class.
 EXPORT HRESULT ICadLayer_get_ObjectClass(void* ip, void** pp)
 {
 	Layer* l = As<Layer>(ip);
+	if (l && !l->Obj("ObjectClass") && l->Obj("Workspace") && ICadWorkspace_GetObjectClass)
+		return ICadWorkspace_GetObjectClass(l->Obj("Workspace"), nullptr, pp);
 	return l ? OutObject(pp, l->Obj("ObjectClass")) : E_INVALIDARG;
 }
 
@@ -404,10 +443,11 @@ static Cursor* LayerEnum(const std::vector<Ref<Object>>& layers)
 	return c;
 }
 
+// Virtual layers: a drawing here makes none.
 EXPORT HRESULT ICadDrawingLayer_get_VirtualLayers(void* ip, void** pp)
 {
 	Layer* l = As<Layer>(ip);
-	return l ? OutNew(pp, LayerEnum(l->sublayers)) : E_INVALIDARG;
+	return l ? OutNew(pp, LayerEnum({})) : E_INVALIDARG;
 }
 
 EXPORT HRESULT IEnumLayer_Next(void* ip, void** pp)
