@@ -238,7 +238,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     prepareToken.End();
 
                     // Raised on the task thread; handlers touching UI must marshal themselves.
-                    InvokeOnFolderSelectedFinished("ASCII export completet!");
+                    InvokeOnFolderSelectedFinished(path);
                 }
             );
 

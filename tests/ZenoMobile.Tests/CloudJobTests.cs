@@ -134,5 +134,62 @@ namespace ZenoMobile.Tests
 			// the archive staged in the project is removed once uploaded
 			Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(Path.Combine(app.Project.GetPath(ProjectPathType.Root), "Archive")).Length == 0, 10000));
 		}
+	
+		/// <summary>Chooses the item of the menu as a tap on it does (the menu holds no views to tap here).</summary>
+		static void Tap(Android.Views.IMenuItem item) =>
+			((Android.Views.IMenuItemOnMenuItemClickListener)item.GetType().GetField("Listener", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(item)).OnMenuItemClick(item);
+
+		static Android.Views.IMenuItem Item(Android.Views.IMenu menu, string title) =>
+			Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Single(i => i.TitleFormatted.ToString() == title);
+
+		/// <summary>Chooses the Dropbox folder in the list the export opened, and waits for the one upload there.</summary>
+		static string UploadTo(string account, string folder, string pattern)
+		{
+			Directory.CreateDirectory(Path.Combine(account, folder));
+			var dropbox = Screen<DropBoxListViewModel>();
+			DataListViewModelBase.DataItem item = null;
+			AppProcess.WaitFor(() => (item = dropbox.Items.ToList().FirstOrDefault(i => i.Name == folder)) != null);
+			dropbox.SelectDataSource.Execute(item);
+			dropbox.FolderSelectedCommand.Execute(null);
+			string[] uploaded = null;
+			AppProcess.WaitFor(() => (uploaded = Directory.GetFiles(Path.Combine(account, folder), pattern)).Length == 1);
+			return uploaded[0];
+		}
+
+		static string Text(string zip)
+		{
+			using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+			using (var reader = new StreamReader(archive.Entries.Single(e => e.Name.EndsWith(".txt")).Open()))
+				return reader.ReadToEnd();
+		}
+
+		[Fact]
+		public void AsciiExportFromTheLayerListsShareMenuAndFromProjectManagementIsUploadedToTheChosenDropboxFolder() => AppProcess.Run(typeof(CloudJobTests), nameof(UploadAsciiBody));
+
+		public static void UploadAsciiBody()
+		{
+			var app = OpenProject();
+			string account = AddAccount(out string token);
+			((DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name)).Token = token;
+			ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance.Token = token;
+			ImportWells();
+
+			// the layer list: select the layer, then share → Dropbox → ASCII
+			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			var toc = Screen<TocViewModel>();
+			toc.IsInEditMode = true;
+			toc.Poke(toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == "Wells"));
+			new Android.App.Instrumentation().WaitForIdleSync();
+			var share = Item(Android.Views.ActionMode.Current.Menu, ALRINOR.Zeno.ZenoMobile.Strings.ActionMenuHintExport).SubMenu;
+			Tap(Item(Item(share, ALRINOR.Zeno.AppCore.Strings.TransferDropBox).SubMenu, "ASCII"));
+			Assert.Contains("Town", Text(UploadTo(account, "Layers", "Wells*.txt.zip")));
+
+			// project management: select the project, then Dropbox → ASCII
+			MvxExtensions.ShowViewModel<ProjectManagementViewModel>(null);
+			var projects = Screen<ProjectManagementViewModel>();
+			projects.ItemLongClick.Execute(projects.Projects.Single(p => p.Project == app.Project));
+			projects.ArchiveControls.Single(m => m.Title == ALRINOR.Zeno.AppCore.Strings.TransferDropBox).SubMenus.Single(m => m.Title == "ASCII").Command.Execute(null);
+			Assert.Contains("Farm", Text(UploadTo(account, "Projects", "*.txt.zip")));
+		}
 	}
 }
