@@ -131,6 +131,13 @@ namespace ZenoMobile.Tests
 				choice.Apply.Execute(null);
 			}
 
+			// declining the question closes the list, and the copied files are gone
+			WriteUtmShapefile("Pylons", true);
+			AddFromDownloads("Pylons.shp");
+			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
+			Screen<TocViewModel>();
+			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "Pylons*"));
+
 			foreach (var (name, withPrj) in new[] { ("Masts", true), ("Poles", false) })
 			{
 				WriteUtmShapefile(name, withPrj);
