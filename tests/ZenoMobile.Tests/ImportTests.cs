@@ -10,7 +10,6 @@ using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
-using MvvmCross.Core.ViewModels;
 using Xunit;
 using static ZenoMobile.Tests.LayerJobTests;
 
