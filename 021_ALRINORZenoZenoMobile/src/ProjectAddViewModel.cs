@@ -114,7 +114,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 // Init memory location        
-                m_selectedMemoryLocation = new MemoryLocation(appSetting.LastUsedStorageLocation);
+                m_selectedMemoryLocation = MemoryLocations.FirstOrDefault(item => item.StorageType == appSetting.LastUsedStorageLocation) ?? m_selectedMemoryLocation;
             }
             catch(Exception e)
             {
@@ -181,6 +181,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         SelectedBasedOnProject.Project);
 
                     project.Description = ProjectDescription;
+                    project.Save();
 
                     IMap map = zenoApp.Map;
                     // The open map switches to the new project's coordinate system, whether or not

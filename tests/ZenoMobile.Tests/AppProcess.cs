@@ -2,7 +2,7 @@
 // parent starts this assembly with "<Type> <Method>", Main starts the app through host/Program.cs
 // and, once the start has settled (licence overview shown), runs the static method on a worker
 // thread while the main loop runs. Exit 0 when it returns, 1 with the exception printed; the data
-// folder is kept when it fails.
+// folder is kept when it fails. A data folder handed in (a second start on the same data) is the caller's.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -13,11 +13,12 @@ namespace ZenoMobile.Tests
 {
 	public static class AppProcess
 	{
-		public static void Run(Type type, string method)
+		public static void Run(Type type, string method, string data = null)
 		{
+			bool own = data == null;
 			var start = new ProcessStartInfo("dotnet", $"exec \"{typeof(AppProcess).Assembly.Location}\" {type.FullName} {method}")
 				{ RedirectStandardOutput = true, RedirectStandardError = true };
-			string data = Directory.CreateTempSubdirectory().FullName;
+			data = data ?? Directory.CreateTempSubdirectory().FullName;
 			start.Environment["ZENO_DATA_ROOT"] = data;
 			using (Process process = Process.Start(start))
 			{
@@ -26,7 +27,8 @@ namespace ZenoMobile.Tests
 				Assert.True(process.WaitForExit(120000), output);
 				Assert.True(process.ExitCode == 0, output + error.Result);
 			}
-			Directory.Delete(data, true);
+			if (own)
+				Directory.Delete(data, true);
 		}
 
 		/// <summary>Waits up to 20 s for what the app does on its own threads and main loop.</summary>

@@ -24,6 +24,7 @@ using MvvmCross.Platform;
 using Xunit;
 using static ZenoMobile.Tests.AppProcess;
 using File = System.IO.File;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -81,22 +82,39 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void NewProjectGetsAStreetMapOrTheEmptyLayersOfItsBase() => AppProcess.Run(typeof(ProjectJobTests), nameof(CreateProjects));
+		public void NewProjectMadeWithTheDefaultsIsListedWithItsDescriptionAfterARestartAndACopyGetsTheEmptyLayersOfItsBase()
+		{
+			string data = Directory.CreateTempSubdirectory().FullName;
+			AppProcess.Run(typeof(ProjectJobTests), nameof(CreateProjects), data);
+			AppProcess.Run(typeof(ProjectJobTests), nameof(ListCreatedProject), data);
+			Directory.Delete(data, true);
+		}
 
 		public static void CreateProjects()
 		{
-			IProject basis = Projects.Projects.First();
-			App.Project = basis;
-			AddTrees(basis);
-
-			var add = Load<ProjectAddViewModel>();
+			// on a fresh install, no project opened yet: the list's add item, "new", the add screen
+			// with its defaults and a description
+			var list = Load<ProjectManagementViewModel>();
+			list.AddProjectCommand.Execute(null);
+			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
+			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.ProjectNew));
+			var add = Opened<ProjectAddViewModel>();
 			add.ProjectName = "Plain";
+			add.ProjectDescription = "by the river";
 			add.AcceptCommand.Execute(null);
-			IProject plain = Projects.SearchProject("Plain", StorageType.Internal);
+			IProject plain = Projects.Projects.Single(p => p.Name == "Plain");
 			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
 			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
-			Assert.Same(basis, App.Project);
+			// the name is taken on the storage the screen offers first
+			add = Load<ProjectAddViewModel>();
+			add.ProjectName = "Plain";
+			add.AcceptCommand.Execute(null);
+			Assert.Equal(Strings.ProjectAddValidationProjectNameUsed, add.ProjectNameValidationMessage);
+			Assert.Single(Projects.Projects, p => p.Name == "Plain");
 
+			IProject basis = Projects.Projects.First(p => p.Name != "Plain");
+			App.Project = basis;
+			AddTrees(basis);
 			// the folder carries the second it was made in
 			Thread.Sleep(1100);
 			add = Load<ProjectAddViewModel>(new Dictionary<string, string> { { ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, "" } });
@@ -112,6 +130,14 @@ namespace ZenoMobile.Tests
 			first.Shape = new PointClass();
 			first.Save();
 			Assert.Equal(1, first.GetValue(0));
+		}
+
+		// the second start on the same data: the list holds the project, its edit screen the description
+		public static void ListCreatedProject()
+		{
+			var list = Load<ProjectManagementViewModel>(new Dictionary<string, string> { { ProjectManagementViewModel.PARAM_MANAGE_PROJECTS, "True" } });
+			list.ItemClick.Execute(list.Projects.Single(item => item.Project.Name == "Plain"));
+			Assert.Equal("by the river", Opened<ProjectEditViewModel>().ProjectDescription);
 		}
 
 		[Fact]
