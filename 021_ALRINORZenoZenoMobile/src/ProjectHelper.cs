@@ -33,7 +33,6 @@ namespace ALRINOR.Zeno.ZenoMobile
 				var project = prjManagement.LoadArchive(projectPathes[i], StorageType.Internal, token);
 				if (project == null)
 					log.WarnFormat("{0} was not imported", projectPathes[i]);
-				m_progressToken.Report(100.0f * (i + 1) / projectPathes.Length);
 			}
 		}
 	}

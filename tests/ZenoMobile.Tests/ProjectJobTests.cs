@@ -265,30 +265,45 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void ImportedArchiveGetsAFreeNameAndHandsItsGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchive));
+		public void ArchivesSelectedTogetherAreAllImportedWithFreeNamesAndHandTheirGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchives));
 
-		public static void ImportArchive()
+		public static void ImportArchives()
 		{
-			// an archive of the default project, as an export writes it, with a geoid and a grid beside it
+			// two archives of the default project in the download folder, as an export writes them, one with a geoid and a grid beside it
 			IProject basis = Projects.Projects.First();
-			string root = Android.Content.DataRoot.Path, gem = Path.Combine(root, "test.gem"), csc = Path.Combine(root, "test.csc"), zip = Path.Combine(root, "site.zip");
+			string root = Android.Content.DataRoot.Path, gem = Path.Combine(root, "test.gem"), csc = Path.Combine(root, "test.csc");
+			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+			Directory.CreateDirectory(downloads);
 			File.WriteAllText(gem, "geoid");
 			File.WriteAllText(csc, "grid");
-			var header = new ProjectArchive { Name = basis.Name, FileName = zip, CreationDate = basis.CreationDate, ModificationDate = basis.ModificationDate };
-			new CompressionEngine().CompressFiles(new[] { new CompressionEngine.CompressionDirectory(basis.Name, Directory.GetFiles(basis.GetPath(ProjectPathType.Root))),
-				new CompressionEngine.CompressionDirectory(basis.Name + "/CrdSys/", new[] { gem, csc }) }, zip, null, header);
+			foreach (string name in new[] { "site", "yard" })
+			{
+				string zip = Path.Combine(downloads, name + ".zip");
+				var header = new ProjectArchive { Name = basis.Name, FileName = zip, CreationDate = basis.CreationDate, ModificationDate = basis.ModificationDate };
+				var folders = new List<CompressionEngine.CompressionDirectory> { new CompressionEngine.CompressionDirectory(basis.Name, Directory.GetFiles(basis.GetPath(ProjectPathType.Root))) };
+				if (name == "site")
+					folders.Add(new CompressionEngine.CompressionDirectory(basis.Name + "/CrdSys/", new[] { gem, csc }));
+				new CompressionEngine().CompressFiles(folders, zip, null, header);
+			}
 
-			var controller = new ProjectAddFileController();
-			var finished = new ManualResetEventSlim();
-			controller.OnFilesSelectionFinished += () => finished.Set();
-			controller.OnFilesSelected(new[] { zip });
-			Assert.True(finished.Wait(60000));
+			// the list's add item, the download folder; both archives selected, then added
+			var list = Load<ProjectManagementViewModel>();
+			list.AddProjectCommand.Execute(null);
+			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
+			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.DownloadFolder));
+			var archives = Opened<DataListViewModel>();
+			WaitFor(() => archives.Items.Count(item => !item.IsDirectory && !item.IsLoading) == 2);
+			var zips = archives.Items.Where(item => !item.IsDirectory).ToList();
+			archives.SelectItems.Execute(zips[0]);
+			archives.SelectDataSource.Execute(zips[1]);
+			archives.AddData.Execute(null);
 
-			IProject imported = Projects.SearchProject(basis.Name + "1", StorageType.Internal);
-			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(imported.Layers.Single()));
+			WaitFor(() => Projects.SearchProject(basis.Name + "2", StorageType.Internal) != null);
+			foreach (string name in new[] { basis.Name + "1", basis.Name + "2" })
+				Assert.NotNull(cast<IOpenStreetMapLayer>.obj(Projects.SearchProject(name, StorageType.Internal).Layers.Single()));
 			Assert.Equal("geoid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGeoidModelPath() + "test.gem"));
 			Assert.Equal("grid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGridBasedTransformationModelPath() + "test.csc"));
-			Assert.False(Directory.Exists(imported.GetPath(ProjectPathType.Root) + "CrdSys"));
+			Assert.All(Projects.Projects, project => Assert.False(Directory.Exists(project.GetPath(ProjectPathType.Root) + "CrdSys")));
 		}
 
 		[Fact]
