@@ -288,7 +288,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // Save changes made
                     ((IZenoMobileApplication)ALRINOR.Zeno.Framework.ZenoApp.GetInstance()).Project.Save();
 
-                    var mess = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.MapToolStatusUpdated);
+                    var mess = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.SymbologyChanged);
                     m_messenger.Publish(mess);
                 }
 

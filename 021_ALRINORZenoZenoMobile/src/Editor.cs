@@ -517,7 +517,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					// subscription in place.
 					m_mvxSubToken = Mvx.Resolve<IMvxMessenger>().Subscribe<MvxNotificationMessage>(message =>
 					    {
-					        if (message.Id == MvxNotificationMessage.MessageId.DialogShowFeatureLayerCreationView)
+					        if (message.Id == MvxNotificationMessage.MessageId.FeatureClassCreationViewClosed)
 					        {
                                 try
                                 {

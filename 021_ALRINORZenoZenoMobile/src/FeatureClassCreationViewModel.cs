@@ -377,7 +377,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 Close(this);
                 // The new layer is passed back with OK so the caller can use it; on cancel only
                 // the result is sent.
-                m_messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.DialogShowFeatureLayerCreationView) { Parameters = new object[] { DialogViewResult.OK, m_layer } });
+                m_messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.FeatureClassCreationViewClosed) { Parameters = new object[] { DialogViewResult.OK, m_layer } });
             }
             catch (System.Exception e)
             {
@@ -390,7 +390,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // Removes the layer created during this dialog so cancelling leaves the map unchanged.
             DeleteFeatureClass();
             Close(this);
-            m_messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.DialogShowFeatureLayerCreationView) { Parameters = DialogViewResult.Cancel });
+            m_messenger.Publish(new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.FeatureClassCreationViewClosed) { Parameters = DialogViewResult.Cancel });
 
         }
 

@@ -7,6 +7,7 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;
+using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
@@ -68,14 +69,25 @@ namespace ZenoMobile.Tests
 		}
 	
 		[Fact]
-		public void BursaWolfTransformationCreatedForADatumIsListedWithItsParametersAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
+		public void BursaWolfTransformationCreatedAndChosenOnThePageIsTheOneTheNewProjectKeepsAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
 
 		public static void TransformationBody()
 		{
 			OpenProject();
-			var factory = new SpatialReferenceFactoryClass();
-			ISpatialReference ed50 = factory.GetSpatialReferenceSet("Geographic").GetSpatialReferenceByName("ED50");
-			var page = Page(ed50);
+			// the new-project screen as the drawer opens it; its coordinate-system row, ED50 from the catalogue
+			var bundle = new MvxBundle();
+			bundle.Data.Add(ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, true.ToString());
+			new Android.App.Instrumentation().RunOnMainSync(() => MvxExtensions.ShowViewModel<ProjectAddViewModel>(bundle));
+			var add = Screen<ProjectAddViewModel>();
+			add.SelectCoordinateSystem.Execute(null);
+			var page = Screen<SpatialReferenceViewModel>();
+			page.ItemClicked.Execute(page.Items[0]);
+			Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
+			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
+			foreach (string name in new[] { "Geographic", "ED50" })
+				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+			ISpatialReference ed50 = page.SpatialReference;
+			Assert.Equal("ED50", ed50.Name);
 			page.ItemClicked.Execute(page.Items[2]);
 			var list = Screen<DatumTransformationSelectionViewModel>();
 
@@ -98,13 +110,20 @@ namespace ZenoMobile.Tests
 			edit.YTranslation = -98;
 			edit.ZTranslation = -121;
 			edit.Apply.Execute(null);
-			Assert.Contains(list.Items, i => i.Name == "ED50 site");
 
-			// the catalogue keeps it for the datum, with its parameters
-			IEnumDatumTransformation saved = new SpatialReferenceFactoryClass().GetDatumTransformationSet(ed50.Datum).GetDatumTransformations();
-			IDatumTransformation site;
-			while ((site = saved.Next()) != null && site.Name != "ED50 site") { }
-			((IBursaWolfTransformation)site).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
+			// chosen and applied on the list, then on the page: the new project keeps it, with its parameters
+			list.SelectTransformation.Execute(list.Items.Single(i => i.Name == "ED50 site"));
+			list.Apply.Execute(null);
+			AppProcess.WaitFor(() => page.DatumTransformation?.Name == "ED50 site");
+			Result(() => page.Apply.Execute(null));
+			add.ProjectName = "Site";
+			add.AcceptCommand.Execute(null);
+			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
+			Assert.Equal("Site", app.Project.Name);
+			var stored = new Project(app.Project.GetPath(ProjectPathType.Root), null);
+			Assert.Equal("ED50", stored.SpatialReference.Name);
+			Assert.Equal("ED50 site", stored.DatumTransformation.Name);
+			((IBursaWolfTransformation)stored.DatumTransformation).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
 			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
 		}
 	

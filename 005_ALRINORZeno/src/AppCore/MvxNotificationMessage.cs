@@ -19,13 +19,6 @@ namespace ALRINOR.Zeno.AppCore
             WebMapLayerSelected,
             BackPressed,
             UpdateUIData,
-            DistoDisconnect,
-            MapToolStatusUpdated,
-            NetworkConnectionChanged,
-            ShowingDialog,
-            DialogShowFeatureLayerCreationView,
-            ConfirmSeleceteSaveSpatialRef,
-            E_DIALOGFINISHED,
         }
 
         public MvxNotificationMessage(object sender, MessageId messageType) 

@@ -712,7 +712,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             try
             {
-                MvxNotificationMessage mesage = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.E_DIALOGFINISHED);
+                MvxNotificationMessage mesage = new MvxNotificationMessage(this, MvxNotificationMessage.MessageId.SelectDatumTransformationViewClosed);
                 mesage.Parameters = new object[] { m_dlgResult, SpatialReference, DatumTransformation };
                 m_messenger.Publish(mesage);
             }

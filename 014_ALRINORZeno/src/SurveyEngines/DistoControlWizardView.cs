@@ -18,7 +18,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         }
 
         /// <summary>
-        /// Every Back press, after the base handling, publishes a DistoDisconnect notification that
+        /// Every Back press, after the base handling, publishes a BackPressed notification that
         /// carries this view model.
         /// </summary>
         public override void OnBackPressed()
@@ -26,7 +26,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             base.OnBackPressed();
 
             IMvxMessenger _messenger = Mvx.Resolve<IMvxMessenger>();
-            MvxMessage message = new MvxNotificationMessage(ViewModel, MvxNotificationMessage.MessageId.DistoDisconnect); 
+            MvxMessage message = new MvxNotificationMessage(ViewModel, MvxNotificationMessage.MessageId.BackPressed); 
             _messenger.Publish(message);
         }
     }

@@ -368,7 +368,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 		/// </summary>
 		private void OnNotificationMessage(MvxNotificationMessage message)
 		{
-			if(message.Id == MvxNotificationMessage.MessageId.NetworkConnectionChanged)
+			if(message.Id == MvxNotificationMessage.MessageId.RealtimeDataServer)
 			{
 				m_serverSelected = message.Parameters as RealtimeDataServer;
 				AddListItems();
