@@ -13,6 +13,7 @@ using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
 using static ZenoMobile.Tests.LayerJobTests;
+using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -49,7 +50,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void SystemChosenFromTheCatalogueIsThePagesResult() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
+		public void SystemChosenFromTheCatalogueIsThePagesResultAndItsInfoListsItsProjection() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
 
 		public static void ChooseBody()
 		{
@@ -59,13 +60,20 @@ namespace ZenoMobile.Tests
 			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
 			recent.AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
 			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
-			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
+			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 33N" })
 				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
-			Assert.Equal("WGS 84 / UTM zone 32N", page.SpatialReference.Name);
+			Assert.Equal("WGS 84 / UTM zone 33N", page.SpatialReference.Name);
+
+			// the system row's info button: its zone, hemisphere, central meridian and scale
+			page.Items[0].ButtonClickCommand.Execute(null);
+			string info = Dialog<CoordinateSystemInfoViewModel>().Info;
+			foreach (string line in new[] { $"{Strings.InfoZoneNumber}: 33", $"{Strings.InfoHemisphere}: {Strings.InfoHemisphereNorth}",
+				$"{Strings.InfoCentralMeridian}: {15.0.ToString("F6")}", $"{Strings.InfoScale}: {0.9996.ToString("F6")}" })
+				Assert.Contains(line, info);
 
 			object[] result = Result(() => page.Apply.Execute(null));
 			Assert.Equal(DialogViewResult.OK, result[0]);
-			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
+			Assert.Equal("WGS 84 / UTM zone 33N", ((ISpatialReference)result[1]).Name);
 		}
 	
 		[Fact]

@@ -110,6 +110,8 @@ def projection_xml(code, conv, name):
 	if code in PREDEFINED:
 		a = {'name': name, 'predefinedType': PREDEFINED[code]}
 		kind = 9
+	elif int(conv) // 100 in (160, 161) and 1 <= int(conv) % 100 <= 60:  # EPSG's "UTM zone nN" (160nn) and "nS" (161nn)
+		kind, a['zone'], a['hemisphere'] = 4, int(conv) % 100, 2 if int(conv) // 100 == 160 else 1
 	elif method == '9807':
 		kind = 2
 	elif method == '9801':
