@@ -186,14 +186,16 @@ namespace ZenoMobile.Tests
 </Set></CrdSys>";
 
 		[Fact]
-		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
+		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsOnceWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
 
 		public static void ImportDatasetBody()
 		{
 			OpenProject();
 			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
 			Directory.CreateDirectory(downloads);
-			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset);
+			// the dataset with a hundred further systems of the site
+			string gcs = Dataset.Split('\n')[2];
+			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset.Replace("</Set>", string.Concat(Enumerable.Range(1, 100).Select(n => gcs.Replace("Site ED50", "Site ED50 " + n) + "\n")) + "</Set>"));
 
 			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
 			page.ItemClicked.Execute(page.Items[0]);
@@ -207,6 +209,17 @@ namespace ZenoMobile.Tests
 			Assert.True(SpinWait.SpinUntil(() => (file = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith("Site"))) != null, 10000));
 			list.SelectDataSource.Execute(file);
 			Assert.True(imported.Wait(30000));
+			// the recent systems list, loaded again on each announcement and as it shows again, lists each system once
+			int listed = 0;
+			AppProcess.WaitFor(() =>
+			{
+				int before = recent.Items.Count;
+				Thread.Sleep(1000);
+				new Android.App.Instrumentation().WaitForIdleSync();
+				return before >= 102 && (listed = recent.Items.Count) == before;
+			});
+			Assert.Equal(102, listed);
+			Assert.Equal(102, recent.Items.Select(i => i.Name).Distinct().Count());
 
 			var factory = new SpatialReferenceFactoryClass();
 			ISpatialReference site = factory.GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50");

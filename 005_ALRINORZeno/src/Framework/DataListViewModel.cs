@@ -27,9 +27,11 @@ namespace ALRINOR.Zeno.Framework
         protected override void LoadDataItems()
         {
             // Loading runs on a background task so the UI thread is not blocked; this method
-            // returns before the items are loaded.
+            // returns before the items are loaded. Loads run one after the other, so the clearing
+            // and adding of one is not mixed with another's.
             new Task(() => {
-                base.LoadDataItems();
+                lock (Items)
+                    base.LoadDataItems();
             }).Start();
         }
     }
