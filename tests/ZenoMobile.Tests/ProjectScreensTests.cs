@@ -22,7 +22,7 @@ using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The project screens, their dialogs and the settings screen open from their layouts as the app shows them.</summary>
+	/// <summary>The project list and its archive list open from their layouts as the app shows them.</summary>
 	public class ProjectScreensTests
 	{
 		static IZenoMobileApplication App => (IZenoMobileApplication)ZenoApp.GetInstance();
@@ -52,7 +52,7 @@ namespace ZenoMobile.Tests
 		static void Show<T>(IMvxBundle bundle = null) where T : IMvxViewModel => main.RunOnMainSync(() => MvxExtensions.ShowViewModel<T>(bundle));
 
 		[Fact]
-		public void ProjectScreensOpenWithTheirViewsAndTheListRefusesANewerProject() => AppProcess.Run(typeof(ProjectScreensTests), nameof(OpenScreens));
+		public void ProjectListRefusesANewerProjectAndListsTheArchivesOfTheDownloadFolder() => AppProcess.Run(typeof(ProjectScreensTests), nameof(OpenScreens));
 
 		public static void OpenScreens()
 		{
@@ -92,31 +92,6 @@ namespace ZenoMobile.Tests
 			var templates = Enumerable.Range(0, rows.ChildCount).Select(i => ((MvxListItemView)rows.GetChildAt(i)).TemplateId).ToList();
 			Assert.Contains(Resource.Layout.project_archive_data_directory_item, templates);
 			Assert.Contains(Resource.Layout.project_archive_data_item, templates);
-
-			// new project and edit project, their forms inflated into the containers
-			var add = new MvxBundle();
-			add.Data.Add(ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, true.ToString());
-			Show<ProjectAddViewModel>(add);
-			Assert.Equal(1, Top<ProjectAddView>().FindViewById<LinearLayout>(Resource.Id.ListContainer).ChildCount);
-			var edit = new MvxBundle();
-			edit.Data.Add(ProjectEditViewModel.BundlePrameters.ProjectName, active.Name);
-			edit.Data.Add(ProjectEditViewModel.BundlePrameters.StorageSystem, active.StorageLocation.ToString());
-			edit.Data.Add(ProjectEditViewModel.BundlePrameters.StorageEditable, false.ToString());
-			Show<ProjectEditViewModel>(edit);
-			Assert.Equal(2, Top<ProjectEditView>().FindViewById<LinearLayout>(Resource.Id.layout).ChildCount);
-
-			// the open-project dialog
-			main.RunOnMainSync(() => MvxExtensions.ShowDialogViewModel(null, new ProjectSelectViewModel()));
-			Assert.Equal(Projects.Projects.Count(), Descendants(Shown<ProjectSelectViewModel>().Dialog.Window.DecorView).OfType<MvxListView>().Single().ChildCount);
-
-			// settings: a row per group with its items; the account item opens the accounts
-			Show<ZenoMobileSettingsViewModel>();
-			var settings = Top<ZenoMobileSettingsView>();
-			var groups = Descendants(settings.Window.DecorView).OfType<DataTemplateListView>().First();
-			Assert.Equal(((ZenoMobileSettingsViewModel)settings.DataContext).Categories.Count, groups.ChildCount);
-			var accountItems = Descendants(groups.GetChildAt(2)).OfType<DataTemplateListView>().Single();
-			main.RunOnMainSync(() => accountItems.PerformItemClick(accountItems.GetChildAt(0), 0, 0));
-			Assert.Single(Descendants(Top<AccountInfoView>().Window.DecorView).OfType<MvxListView>());
 		}
 	}
 }

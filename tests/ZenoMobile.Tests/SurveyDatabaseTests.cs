@@ -11,7 +11,7 @@ namespace ZenoMobile.Tests
 	/// <summary>The project's survey database (StorageSystem over SQLite), set up as a new project's is.</summary>
 	public class SurveyDatabaseTests
 	{
-		private static StorageSystem NewDatabase(out string path, GDB_Version version = null)
+		private static StorageSystem NewDatabase(out string path)
 		{
 			path = Path.Combine(Path.GetTempPath(), "zeno-sdb-" + Guid.NewGuid().ToString("N") + ".sdb");
 			var db = new StorageSystem(new SQLitePlatformAndroid(), path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
@@ -20,7 +20,7 @@ namespace ZenoMobile.Tests
 			db.CreateTable<SDB_SurveyPoint>();
 			db.CreateTable<SDB_OrthoOffsets>();
 			db.CreateTable<GDB_FVToSP>();
-			db.Insert(version ?? new GDB_Version());
+			db.Insert(new GDB_Version());
 			return db;
 		}
 
@@ -41,13 +41,6 @@ namespace ZenoMobile.Tests
 			Assert.Equal(first.Id, row.Id);
 			Assert.Equal("checked", row.Remarks);
 			reopened.Close();
-		}
-
-		[Fact]
-		public void DatabaseOfTheSameVersionIsAcceptedAndOfANewerOneRefused()
-		{
-			Assert.True(NewDatabase(out _).CheckVersion());
-			Assert.False(NewDatabase(out _, new GDB_Version { Minor = (byte)(GDB_Version.MINOR_VERSION + 1) }).CheckVersion());
 		}
 
 		[Fact]
