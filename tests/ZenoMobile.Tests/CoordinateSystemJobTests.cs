@@ -7,11 +7,13 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;
+using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
 using static ZenoMobile.Tests.LayerJobTests;
+using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -48,7 +50,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void SystemChosenFromTheCatalogueIsThePagesResult() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
+		public void SystemChosenFromTheCatalogueIsThePagesResultAndItsInfoListsItsProjection() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ChooseBody));
 
 		public static void ChooseBody()
 		{
@@ -58,24 +60,42 @@ namespace ZenoMobile.Tests
 			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
 			recent.AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
 			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
-			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
+			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 33N" })
 				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
-			Assert.Equal("WGS 84 / UTM zone 32N", page.SpatialReference.Name);
+			Assert.Equal("WGS 84 / UTM zone 33N", page.SpatialReference.Name);
+
+			// the system row's info button: its zone, hemisphere, central meridian and scale
+			page.Items[0].ButtonClickCommand.Execute(null);
+			string info = Dialog<CoordinateSystemInfoViewModel>().Info;
+			foreach (string line in new[] { $"{Strings.InfoZoneNumber}: 33", $"{Strings.InfoHemisphere}: {Strings.InfoHemisphereNorth}",
+				$"{Strings.InfoCentralMeridian}: {15.0.ToString("F6")}", $"{Strings.InfoScale}: {0.9996.ToString("F6")}" })
+				Assert.Contains(line, info);
 
 			object[] result = Result(() => page.Apply.Execute(null));
 			Assert.Equal(DialogViewResult.OK, result[0]);
-			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
+			Assert.Equal("WGS 84 / UTM zone 33N", ((ISpatialReference)result[1]).Name);
 		}
 	
 		[Fact]
-		public void BursaWolfTransformationCreatedForADatumIsListedWithItsParametersAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
+		public void BursaWolfTransformationCreatedAndChosenOnThePageIsTheOneTheNewProjectKeepsAndAMissingGridFileIsRefused() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(TransformationBody));
 
 		public static void TransformationBody()
 		{
 			OpenProject();
-			var factory = new SpatialReferenceFactoryClass();
-			ISpatialReference ed50 = factory.GetSpatialReferenceSet("Geographic").GetSpatialReferenceByName("ED50");
-			var page = Page(ed50);
+			// the new-project screen as the drawer opens it; its coordinate-system row, ED50 from the catalogue
+			var bundle = new MvxBundle();
+			bundle.Data.Add(ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, true.ToString());
+			new Android.App.Instrumentation().RunOnMainSync(() => MvxExtensions.ShowViewModel<ProjectAddViewModel>(bundle));
+			var add = Screen<ProjectAddViewModel>();
+			add.SelectCoordinateSystem.Execute(null);
+			var page = Screen<SpatialReferenceViewModel>();
+			page.ItemClicked.Execute(page.Items[0]);
+			Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
+			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
+			foreach (string name in new[] { "Geographic", "ED50" })
+				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+			ISpatialReference ed50 = page.SpatialReference;
+			Assert.Equal("ED50", ed50.Name);
 			page.ItemClicked.Execute(page.Items[2]);
 			var list = Screen<DatumTransformationSelectionViewModel>();
 
@@ -98,13 +118,20 @@ namespace ZenoMobile.Tests
 			edit.YTranslation = -98;
 			edit.ZTranslation = -121;
 			edit.Apply.Execute(null);
-			Assert.Contains(list.Items, i => i.Name == "ED50 site");
 
-			// the catalogue keeps it for the datum, with its parameters
-			IEnumDatumTransformation saved = new SpatialReferenceFactoryClass().GetDatumTransformationSet(ed50.Datum).GetDatumTransformations();
-			IDatumTransformation site;
-			while ((site = saved.Next()) != null && site.Name != "ED50 site") { }
-			((IBursaWolfTransformation)site).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
+			// chosen and applied on the list, then on the page: the new project keeps it, with its parameters
+			list.SelectTransformation.Execute(list.Items.Single(i => i.Name == "ED50 site"));
+			list.Apply.Execute(null);
+			AppProcess.WaitFor(() => page.DatumTransformation?.Name == "ED50 site");
+			Result(() => page.Apply.Execute(null));
+			add.ProjectName = "Site";
+			add.AcceptCommand.Execute(null);
+			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
+			Assert.Equal("Site", app.Project.Name);
+			var stored = new Project(app.Project.GetPath(ProjectPathType.Root), null);
+			Assert.Equal("ED50", stored.SpatialReference.Name);
+			Assert.Equal("ED50 site", stored.DatumTransformation.Name);
+			((IBursaWolfTransformation)stored.DatumTransformation).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
 			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
 		}
 	
@@ -159,14 +186,16 @@ namespace ZenoMobile.Tests
 </Set></CrdSys>";
 
 		[Fact]
-		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
+		public void DatasetPickedFromTheDownloadsJoinsTheRecentSystemsOnceWithItsTransformation() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(ImportDatasetBody));
 
 		public static void ImportDatasetBody()
 		{
 			OpenProject();
 			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
 			Directory.CreateDirectory(downloads);
-			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset);
+			// the dataset with a hundred further systems of the site
+			string gcs = Dataset.Split('\n')[2];
+			File.WriteAllText(Path.Combine(downloads, "Site.dat"), Dataset.Replace("</Set>", string.Concat(Enumerable.Range(1, 100).Select(n => gcs.Replace("Site ED50", "Site ED50 " + n) + "\n")) + "</Set>"));
 
 			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
 			page.ItemClicked.Execute(page.Items[0]);
@@ -180,6 +209,17 @@ namespace ZenoMobile.Tests
 			Assert.True(SpinWait.SpinUntil(() => (file = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith("Site"))) != null, 10000));
 			list.SelectDataSource.Execute(file);
 			Assert.True(imported.Wait(30000));
+			// the recent systems list, loaded again on each announcement and as it shows again, lists each system once
+			int listed = 0;
+			AppProcess.WaitFor(() =>
+			{
+				int before = recent.Items.Count;
+				Thread.Sleep(1000);
+				new Android.App.Instrumentation().WaitForIdleSync();
+				return before >= 102 && (listed = recent.Items.Count) == before;
+			});
+			Assert.Equal(102, listed);
+			Assert.Equal(102, recent.Items.Select(i => i.Name).Distinct().Count());
 
 			var factory = new SpatialReferenceFactoryClass();
 			ISpatialReference site = factory.GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50");

@@ -24,6 +24,7 @@ using MvvmCross.Platform;
 using Xunit;
 using static ZenoMobile.Tests.AppProcess;
 using File = System.IO.File;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -81,22 +82,39 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void NewProjectGetsAStreetMapOrTheEmptyLayersOfItsBase() => AppProcess.Run(typeof(ProjectJobTests), nameof(CreateProjects));
+		public void NewProjectMadeWithTheDefaultsIsListedWithItsDescriptionAfterARestartAndACopyGetsTheEmptyLayersOfItsBase()
+		{
+			string data = Directory.CreateTempSubdirectory().FullName;
+			AppProcess.Run(typeof(ProjectJobTests), nameof(CreateProjects), data);
+			AppProcess.Run(typeof(ProjectJobTests), nameof(ListCreatedProject), data);
+			Directory.Delete(data, true);
+		}
 
 		public static void CreateProjects()
 		{
-			IProject basis = Projects.Projects.First();
-			App.Project = basis;
-			AddTrees(basis);
-
-			var add = Load<ProjectAddViewModel>();
+			// on a fresh install, no project opened yet: the list's add item, "new", the add screen
+			// with its defaults and a description
+			var list = Load<ProjectManagementViewModel>();
+			list.AddProjectCommand.Execute(null);
+			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
+			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.ProjectNew));
+			var add = Opened<ProjectAddViewModel>();
 			add.ProjectName = "Plain";
+			add.ProjectDescription = "by the river";
 			add.AcceptCommand.Execute(null);
-			IProject plain = Projects.SearchProject("Plain", StorageType.Internal);
+			IProject plain = Projects.Projects.Single(p => p.Name == "Plain");
 			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
 			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
-			Assert.Same(basis, App.Project);
+			// the name is taken on the storage the screen offers first
+			add = Load<ProjectAddViewModel>();
+			add.ProjectName = "Plain";
+			add.AcceptCommand.Execute(null);
+			Assert.Equal(Strings.ProjectAddValidationProjectNameUsed, add.ProjectNameValidationMessage);
+			Assert.Single(Projects.Projects, p => p.Name == "Plain");
 
+			IProject basis = Projects.Projects.First(p => p.Name != "Plain");
+			App.Project = basis;
+			AddTrees(basis);
 			// the folder carries the second it was made in
 			Thread.Sleep(1100);
 			add = Load<ProjectAddViewModel>(new Dictionary<string, string> { { ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, "" } });
@@ -112,6 +130,14 @@ namespace ZenoMobile.Tests
 			first.Shape = new PointClass();
 			first.Save();
 			Assert.Equal(1, first.GetValue(0));
+		}
+
+		// the second start on the same data: the list holds the project, its edit screen the description
+		public static void ListCreatedProject()
+		{
+			var list = Load<ProjectManagementViewModel>(new Dictionary<string, string> { { ProjectManagementViewModel.PARAM_MANAGE_PROJECTS, "True" } });
+			list.ItemClick.Execute(list.Projects.Single(item => item.Project.Name == "Plain"));
+			Assert.Equal("by the river", Opened<ProjectEditViewModel>().ProjectDescription);
 		}
 
 		[Fact]
@@ -239,30 +265,45 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void ImportedArchiveGetsAFreeNameAndHandsItsGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchive));
+		public void ArchivesSelectedTogetherAreAllImportedWithFreeNamesAndHandTheirGridsToTheCoordinateSystems() => AppProcess.Run(typeof(ProjectJobTests), nameof(ImportArchives));
 
-		public static void ImportArchive()
+		public static void ImportArchives()
 		{
-			// an archive of the default project, as an export writes it, with a geoid and a grid beside it
+			// two archives of the default project in the download folder, as an export writes them, one with a geoid and a grid beside it
 			IProject basis = Projects.Projects.First();
-			string root = Android.Content.DataRoot.Path, gem = Path.Combine(root, "test.gem"), csc = Path.Combine(root, "test.csc"), zip = Path.Combine(root, "site.zip");
+			string root = Android.Content.DataRoot.Path, gem = Path.Combine(root, "test.gem"), csc = Path.Combine(root, "test.csc");
+			string downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+			Directory.CreateDirectory(downloads);
 			File.WriteAllText(gem, "geoid");
 			File.WriteAllText(csc, "grid");
-			var header = new ProjectArchive { Name = basis.Name, FileName = zip, CreationDate = basis.CreationDate, ModificationDate = basis.ModificationDate };
-			new CompressionEngine().CompressFiles(new[] { new CompressionEngine.CompressionDirectory(basis.Name, Directory.GetFiles(basis.GetPath(ProjectPathType.Root))),
-				new CompressionEngine.CompressionDirectory(basis.Name + "/CrdSys/", new[] { gem, csc }) }, zip, null, header);
+			foreach (string name in new[] { "site", "yard" })
+			{
+				string zip = Path.Combine(downloads, name + ".zip");
+				var header = new ProjectArchive { Name = basis.Name, FileName = zip, CreationDate = basis.CreationDate, ModificationDate = basis.ModificationDate };
+				var folders = new List<CompressionEngine.CompressionDirectory> { new CompressionEngine.CompressionDirectory(basis.Name, Directory.GetFiles(basis.GetPath(ProjectPathType.Root))) };
+				if (name == "site")
+					folders.Add(new CompressionEngine.CompressionDirectory(basis.Name + "/CrdSys/", new[] { gem, csc }));
+				new CompressionEngine().CompressFiles(folders, zip, null, header);
+			}
 
-			var controller = new ProjectAddFileController();
-			var finished = new ManualResetEventSlim();
-			controller.OnFilesSelectionFinished += () => finished.Set();
-			controller.OnFilesSelected(new[] { zip });
-			Assert.True(finished.Wait(60000));
+			// the list's add item, the download folder; both archives selected, then added
+			var list = Load<ProjectManagementViewModel>();
+			list.AddProjectCommand.Execute(null);
+			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
+			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.DownloadFolder));
+			var archives = Opened<DataListViewModel>();
+			WaitFor(() => archives.Items.Count(item => !item.IsDirectory && !item.IsLoading) == 2);
+			var zips = archives.Items.Where(item => !item.IsDirectory).ToList();
+			archives.SelectItems.Execute(zips[0]);
+			archives.SelectDataSource.Execute(zips[1]);
+			archives.AddData.Execute(null);
 
-			IProject imported = Projects.SearchProject(basis.Name + "1", StorageType.Internal);
-			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(imported.Layers.Single()));
+			WaitFor(() => Projects.SearchProject(basis.Name + "2", StorageType.Internal) != null);
+			foreach (string name in new[] { basis.Name + "1", basis.Name + "2" })
+				Assert.NotNull(cast<IOpenStreetMapLayer>.obj(Projects.SearchProject(name, StorageType.Internal).Layers.Single()));
 			Assert.Equal("geoid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGeoidModelPath() + "test.gem"));
 			Assert.Equal("grid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGridBasedTransformationModelPath() + "test.csc"));
-			Assert.False(Directory.Exists(imported.GetPath(ProjectPathType.Root) + "CrdSys"));
+			Assert.All(Projects.Projects, project => Assert.False(Directory.Exists(project.GetPath(ProjectPathType.Root) + "CrdSys")));
 		}
 
 		[Fact]
