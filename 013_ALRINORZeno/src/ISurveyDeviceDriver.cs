@@ -27,8 +27,7 @@ namespace ALRINOR.Zeno
 		/// </summary>
 		Level = 4,
 
-		MeasurementDevice = 8,
-		External = 16
+		MeasurementDevice = 8
 	}
 
 

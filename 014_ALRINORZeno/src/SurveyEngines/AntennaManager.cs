@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 m_lstSurveyDrivers = new List<ISurveyDeviceDriver>();
 
-                IList<ISurveyDeviceDriver> lstSurveyDeviceDrivers = GNSSMeasurementEngine.SurveyDeviceDriverFactory.GetDrivers(SurveyDeviceDriverType.External);
+                IList<ISurveyDeviceDriver> lstSurveyDeviceDrivers = GNSSMeasurementEngine.SurveyDeviceDriverFactory.GetDrivers(SurveyDeviceDriverType.GNSS);
                 foreach (ISurveyDeviceDriver driver in lstSurveyDeviceDrivers)
                 {
                     if (driver.IsDriverInstalled())
