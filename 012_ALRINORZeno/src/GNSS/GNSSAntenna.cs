@@ -228,6 +228,15 @@ namespace ALRINOR.Zeno.GNSS
                         SetOffsets(GNSSAntennaType.L2, new GNSSAntennaOffsets(0, 0, 0.045));
                     }
                     break;
+                case GNSSAntennaCode.GGA20:
+                case GNSSAntennaCode.GGA20M:
+                case GNSSAntennaCode.GGA21:
+                    m_strAntennaName = eAntennaCode.ToString();
+                    m_strIGSAntennaName = "";
+                    m_eAntennaType = GNSSAntennaType.L1L2;
+                    SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0));
+                    SetOffsets(GNSSAntennaType.L2, new GNSSAntennaOffsets(0, 0, 0));
+                    break;
                 default:
                     // Codes not listed throw before m_eAntennaCode is assigned, so it keeps its
                     // previous value.

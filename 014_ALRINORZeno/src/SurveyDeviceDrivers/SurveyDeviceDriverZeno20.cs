@@ -61,7 +61,7 @@ namespace ALRINOR.Zeno.SurveyDeviceDrivers
         {
             get
             {
-                return new IGNSSAntenna[]{ new GNSSAntenna( GNSSAntennaCode.Zeno20 ) };
+                return new IGNSSAntenna[]{ new GNSSAntenna( GNSSAntennaCode.GGA21 ), new GNSSAntenna( GNSSAntennaCode.GGA20 ), new GNSSAntenna( GNSSAntennaCode.GGA20M ) };
             }
         }
 
