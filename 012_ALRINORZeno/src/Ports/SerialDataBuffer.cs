@@ -55,11 +55,13 @@ namespace ALRINOR.Zeno.Ports
             m_thrReceive.Start();
         }
 
+        /// <summary>
+        /// Does not wait for the thread: it may be blocked in the transfer's read, and ends once
+        /// that read returns.
+        /// </summary>
         public void Stop()
         {
             m_bRunning = false;
-            if (m_thrReceive != null && m_thrReceive != Thread.CurrentThread)
-                m_thrReceive.Join();
             m_thrReceive = null;
         }
 
@@ -141,7 +143,7 @@ namespace ALRINOR.Zeno.Ports
         private void ReceiveThread()
         {
             byte[] byBuffer = new byte[4096];
-            while (m_bRunning)
+            while (m_bRunning && m_thrReceive == Thread.CurrentThread)
             {
                 int nRead = 0;
                 try
