@@ -101,10 +101,23 @@ namespace ALRINOR.Zeno.GNSS
 			}
 			set
 			{
+				ISurveyDeviceEvents events = m_gnssDevice as ISurveyDeviceEvents;
+				if (events != null)
+				{
+					events.OnConnected -= Device_OnConnected;
+					events.OnDisconnected -= Device_OnDisconnected;
+				}
 				m_gnssDevice = value;
 				IGNSSDeviceConfiguration config = m_gnssDevice as IGNSSDeviceConfiguration;
 				if (config != null && m_gnssSettings != null)
 					config.CutOffAngle = m_gnssSettings.General.CutOffAngle;
+				events = m_gnssDevice as ISurveyDeviceEvents;
+				if (events != null)
+				{
+					events.OnConnected += Device_OnConnected;
+					events.OnDisconnected += Device_OnDisconnected;
+				}
+				((GNSSDataLogger)DataLogger).Device = m_gnssDevice;
 			}
 		}
 
@@ -321,6 +334,16 @@ namespace ALRINOR.Zeno.GNSS
 		internal static bool IsRTKSourceConnected()
 		{
 			return m_rtConnectedDevice != null && m_rtConnectedDevice.IsConnected();
+		}
+
+		private static void Device_OnConnected()
+		{
+			GNSSSurveyEngine.GetInstance().FireOnSurveyDeviceConnected();
+		}
+
+		private static void Device_OnDisconnected()
+		{
+			GNSSSurveyEngine.GetInstance().FireOnSurveyDeviceDisconnected();
 		}
 
 		private static void RealtimeDevice_OnConnected()
