@@ -231,7 +231,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void CentringOnTheGnssPositionWithoutAReceiverLeavesTheMap() => AppProcess.Run(typeof(AppShellJobTests), nameof(CentreOnGnss));
+		public void CentringOnTheGnssPositionMovesTheMapToTheReceiversFix() => AppProcess.Run(typeof(AppShellJobTests), nameof(CentreOnGnss));
 
 		public static void CentreOnGnss()
 		{
@@ -244,6 +244,14 @@ namespace ZenoMobile.Tests
 			centre.Execute();
 			Assert.Equal(50000, map.Scale, 6);
 			Assert.Equal(8.5, map.Position.X, 6);
+
+			// with the receiver's fix the map zooms in to 1:25000 and centres on it
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			Assert.Equal(ToolState.Enabled, centre.State);
+			new Instrumentation().RunOnMainSync(centre.Execute);
+			WaitFor(() => Math.Abs(map.Position.Y - 47.25) < 1e-6);
+			Assert.Equal(8.5, map.Position.X, 6);
+			Assert.Equal(25000, map.Scale, 6);
 		}
 
 		[Fact]

@@ -360,9 +360,9 @@ namespace ZenoMobile.Tests
 		}
 	
 		[Fact]
-		public void MeasuringWithoutAFixStoresNothing() => AppProcess.Run(typeof(EditorJobTests), nameof(MeasureWithoutFix));
+		public void MeasuringStoresTheReceiversFixAndNothingWithoutOne() => AppProcess.Run(typeof(EditorJobTests), nameof(MeasureAPoint));
 
-		public static void MeasureWithoutFix()
+		public static void MeasureAPoint()
 		{
 			var app = OpenProject();
 			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint);
@@ -371,12 +371,24 @@ namespace ZenoMobile.Tests
 			Until(() => Toast.Shown.Contains(ALRINOR.Zeno.SurveySystems.Strings.MsgFailedToMeasurePoint + "\r\n" + ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
 			Assert.Null(wells.FeatureClass.Search(null, false).NextFeature());
 			Assert.Empty(((IFeatureEditor)app.Editor).ActiveFeatures);
+
+			// with the receiver's fix the measured point is stored with its coordinates; the feature
+			// itself stays behind the ZenoMobile licence check, which refuses
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
+			int refusals = Toast.Shown.Count(text => text == refused);
+			OnMain(measure.Execute);
+			Until(() => Toast.Shown.Count(text => text == refused) > refusals);
+			SDB_SurveyPoint point = app.Project.StorageSystem.Table<SDB_SurveyPoint>().Single();
+			Assert.Equal(47.25, point.Latitude * 180 / Math.PI, 6);
+			Assert.Equal(8.5, point.Longitude * 180 / Math.PI, 6);
+			Assert.Null(wells.FeatureClass.Search(null, false).NextFeature());
 		}
 
 		[Fact]
-		public void StreamingDoesNotStartWithoutAFix() => AppProcess.Run(typeof(EditorJobTests), nameof(StreamWithoutFix));
+		public void StreamingHandsTheReceiversFixesToTheEditorAndDoesNotStartWithoutAFix() => AppProcess.Run(typeof(EditorJobTests), nameof(StreamFixes));
 
-		public static void StreamWithoutFix()
+		public static void StreamFixes()
 		{
 			var app = OpenProject();
 			((PositionSettings)app.SystemSettings.Get(PositionSettings.Name)).Streaming.IsActive = true;
@@ -387,6 +399,20 @@ namespace ZenoMobile.Tests
 			Until(() => Toast.Shown.Contains(ALRINOR.Zeno.SurveySystems.Strings.MsgFailedToMeasurePoint + "\r\n" + ALRINOR.Zeno.SurveySystems.Strings.NoPosition));
 			Assert.Equal(ToolState.Enabled, states.Single());
 			Assert.False(((IFeatureEditor)app.Editor).IsInStreamingMode());
+
+			// with the receiver's fix the tool streams into the line chosen for it: the first fix and
+			// each one after it go to the editor, which refuses them while the ZenoMobile licence is refused
+			AddLayer(app, "Track", alrinorGeometryType.alrinorGeometryPolyline);
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
+			int refusals = Toast.Shown.Count(text => text == refused);
+			OnMain(measure.Execute);
+			var selection = Dialog<FeatureSingleSelectionViewModel>("FeatureSingleSelectionView");
+			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Track")));
+			Until(() => ((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Pressed);
+			Until(() => Toast.Shown.Count(text => text == refused) > refusals + 1);
+			OnMain(measure.Execute);
+			Until(() => !((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Enabled);
 		}
 	
 		// a Bluetooth cable locator as the editor sees it: a device of the cable-locator system that reports readings

@@ -167,59 +167,6 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void EngineConnectsTheInternetProfileToTheCaster()
-		{
-			byte[] rtcm = new byte[] { 0xD3, 0x00, 0x04, 0x3E, 0xD0, 0x01, 0x02 };
-			string folder = TempFolder();
-			using (Caster caster = new Caster(rtcm))
-			{
-				GNSSMeasurementEngine.SettingsPath = folder;
-				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
-				try
-				{
-					RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
-					IRealtimeProfile profile = manager.CreateProfile();
-					profile.Name = "Caster";
-					profile.Device = new MobilePhone();
-					InternetConnection connection = new InternetConnectionActive();
-					connection.Server = new RealtimeDataServer { Name = "Local", Address = "127.0.0.1", PortNumber = caster.Port, UserID = "u", Password = "p", MountpointID = "MP1" };
-					profile.Device.SourceConnection = connection;
-					manager.InsertProfile(0, profile);
-					manager.CurrentProfile = profile;
-					Assert.Equal(RealtimeProfileType.Internet, profile.Type);
-
-					var connected = new ManualResetEventSlim();
-					var received = new List<byte>();
-					var gotData = new ManualResetEventSlim();
-					GNSSMeasurementEngine.OnRTKConnectedEventHandler onConnected = () => connected.Set();
-					GNSSMeasurementEngine.OnRTKConnected += onConnected;
-					profile.Device.OnCorrectionDataReceived += (data, len) => { lock (received) { for (int i = 0; i < len; i++) received.Add(data[i]); if (received.Count >= rtcm.Length) gotData.Set(); } };
-					GNSSMeasurementEngine.ConnectRTKSource();
-					Assert.True(connected.Wait(5000));
-					Assert.True(GNSSMeasurementEngine.IsRTKSourceConnected());
-					Assert.True(gotData.Wait(5000));
-					Assert.Equal(rtcm, received.ToArray());
-					GNSSMeasurementEngine.OnRTKConnected -= onConnected;
-					GNSSMeasurementEngine.DisconnectRTKSource();
-					Assert.False(GNSSMeasurementEngine.IsRTKSourceConnected());
-
-					// the saved profile keeps its server and mountpoint
-					RealtimeProfileManager reloaded = new RealtimeProfileManager(manager.Path);
-					reloaded.Load();
-					InternetConnection again = (InternetConnection)reloaded.CurrentProfile.Device.SourceConnection;
-					Assert.IsType<MobilePhone>(reloaded.CurrentProfile.Device);
-					Assert.Equal(caster.Port, again.Server.PortNumber);
-					Assert.Equal("MP1", again.Server.MountpointID);
-				}
-				finally
-				{
-					GNSSMeasurementEngine.Shutdown();
-					Directory.Delete(folder, true);
-				}
-			}
-		}
-
-		[Fact]
 		public void DataServersAndSettingsOutliveTheEngine()
 		{
 			string folder = TempFolder();

@@ -310,7 +310,7 @@ namespace ZenoMobile.Tests
 
 		// discovery results arrive through the main loop, as on the device: the search runs in the app
 		[Fact]
-		public void AntennaSearchWithNothingPairedEndsAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchAntennas));
+		public void AntennaSearchWithNothingPairedListsTheHandheldsReceiverAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchAntennas));
 
 		public static void SearchAntennas()
 		{
@@ -322,12 +322,13 @@ namespace ZenoMobile.Tests
 			var search = new AntennaSearchViewModel(NotificationManager.GetInstance());
 			OnMainThread(() => search.Init(new MvxBundle()));
 			Assert.True(WaitFor(() => !search.IsSearching));
-			// nothing built in, paired or discovered
-			Assert.Empty(search.Sensors);
+			// the GNSS drivers' built-in receiver, not connected (its licence refuses); nothing paired or discovered
+			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
+			Assert.False(search.Sensors.Single().IsConnected);
 
 			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
 			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.Empty(search.Sensors);
+			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
 		}
 
 		// ---- G9: the location service other apps bind to
@@ -479,18 +480,52 @@ namespace ZenoMobile.Tests
 		// ---- G7: the reference station tool
 
 		[Fact]
-		public void ReferenceStationToolStaysOffWithoutAConnectedReceiver() => AppProcess.Run(typeof(SensorJobTests), nameof(PressTheReferenceStationTool));
+		public void ReferenceStationToolForwardsTheLocalCastersCorrectionsToTheReceiver() => AppProcess.Run(typeof(SensorJobTests), nameof(PressTheReferenceStationTool));
 
 		public static void PressTheReferenceStationTool()
 		{
 			var app = ZenoApp.GetInstance();
 			ITool tool = app.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.ConnectRefStation.GUID)).Single(t => t != null);
-			// the receiver refuses to connect without a licence, so the tool stays off and a press connects nothing
+			// without a connected receiver the tool stays off and a press connects nothing
 			Assert.Equal(ToolState.Disabled, tool.State);
 			tool.Execute();
 			Thread.Sleep(200);
 			Assert.Equal(ToolState.Disabled, tool.State);
 			Assert.False(GNSSMeasurementEngine.IsRTKSourceConnected());
+
+			// the current profile takes mountpoint MP1 of a caster on 127.0.0.1 that streams RTCM 3 frames
+			byte[] rtcm = GnssJobTests.Rtcm3(0x3E, 0xD0, 0x01, 0x02);
+			var caster = new TcpListener(IPAddress.Loopback, 0);
+			caster.Start();
+			new Thread(() =>
+			{
+				using (TcpClient client = caster.AcceptTcpClient())
+				{
+					var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+					Assert.StartsWith("GET /MP1 ", reader.ReadLine());
+					while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+					byte[] ok = Encoding.ASCII.GetBytes("ICY 200 OK\r\n");
+					client.GetStream().Write(ok, 0, ok.Length);
+					for (int i = 0; i < 50; i++, Thread.Sleep(200))
+						client.GetStream().Write(rtcm, 0, rtcm.Length);
+				}
+			}) { IsBackground = true }.Start();
+			RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
+			IRealtimeProfile profile = manager.CreateProfile();
+			profile.Name = "Caster";
+			profile.Device = new MobilePhone();
+			profile.Device.SourceConnection = new InternetConnectionActive { Server = new RealtimeDataServer { Name = "Local", Address = "127.0.0.1", PortNumber = ((IPEndPoint)caster.LocalEndpoint).Port, UserID = "u", Password = "p", MountpointID = "MP1" } };
+			manager.InsertProfile(0, profile);
+			manager.CurrentProfile = profile;
+
+			// once the receiver connects the tool is on; a press connects the profile and its corrections reach the receiver's port
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			AppProcess.WaitFor(() => tool.State == ToolState.Enabled);
+			tool.Execute();
+			AppProcess.WaitFor(() => receiver.HasReceived(rtcm));
+			Assert.Equal(ToolState.Pressed, tool.State);
+			Assert.True(GNSSMeasurementEngine.IsRTKSourceConnected());
+			caster.Stop();
 		}
 	}
 }
