@@ -329,6 +329,14 @@ namespace ZenoMobile.Tests
 			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
+
+			// its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
+			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
+			OnMainThread(() => search.Sensors.Single().ShowSettingsCommand.Execute(null));
+			Assert.True(WaitFor(() => shown() is AntennaSettingsViewModel));
+			var settings = (AntennaSettingsViewModel)shown();
+			OnMainThread(() => settings.ShowSettings.Execute(settings.Items.Single(item => item.Name == ALRINOR.Zeno.SurveyEngines.Strings.UpgradeAntennaTitle)));
+			Assert.True(WaitFor(() => shown() is LicenseOverviewViewModel));
 		}
 
 		// ---- G9: the location service other apps bind to
