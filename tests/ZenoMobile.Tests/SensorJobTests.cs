@@ -350,7 +350,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void LocationServiceWithoutLicenceStaysInTheBackgroundAndHasNoFix() => AppProcess.Run(typeof(SensorJobTests), nameof(StartTheLocationService));
+		public void LocationServiceWithoutLicenceStaysInTheBackgroundAndHandsOnTheReceiversFix() => AppProcess.Run(typeof(SensorJobTests), nameof(StartTheLocationService));
 
 		public static void StartTheLocationService()
 		{
@@ -373,6 +373,13 @@ namespace ZenoMobile.Tests
 			Assert.True(WaitFor(() => { try { position = service.GetCurrentPosition(); return true; } catch (NullReferenceException) { return false; } }));
 			Assert.Equal(0, position.GetPositionType());
 			Assert.True(double.IsNaN(position.GetX()));
+
+			// the service connects the receiver and hands its fix, in degrees, to the apps bound to it
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			position = service.GetCurrentPosition();
+			Assert.Equal(6, position.GetPositionType());
+			Assert.Equal(8.5, position.GetX(), 6);
+			Assert.Equal(47.25, position.GetY(), 6);
 			Assert.DoesNotContain("in foreground", log.ToString());
 		}
 
