@@ -85,17 +85,20 @@ namespace ZenoMobile.Tests
 			{
 				lock (Received)
 					Received.AddRange(buffer.Take(n));
+				// a command is a line of text; binary data (corrections) in between is skipped
 				for (int i = 0; i < n && m_answers; i++)
 				{
-					if (buffer[i] != '\n')
+					if (buffer[i] == '\n')
 					{
-						line.Append((char)buffer[i]);
-						continue;
+						string command = line.ToString().Trim().ToLowerInvariant();
+						line.Clear();
+						if (command.Length > 0)
+							Answer(command);
 					}
-					string command = line.ToString().Trim().ToLowerInvariant();
-					line.Clear();
-					if (command.Length > 0 && command.All(c => c >= ' ' && c < 127))
-						Answer(command);
+					else if (buffer[i] == '\r' || (buffer[i] >= ' ' && buffer[i] < 127))
+						line.Append((char)buffer[i]);
+					else
+						line.Clear();
 				}
 			}
 		}

@@ -540,6 +540,14 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => receiver.HasReceived(rtcm));
 			Assert.Equal(ToolState.Pressed, tool.State);
 			Assert.True(GNSSMeasurementEngine.IsRTKSourceConnected());
+
+			// the profile is kept as the current one with its server and mountpoint
+			var reloaded = new RealtimeProfileManager(manager.Path);
+			reloaded.Load();
+			Assert.IsType<MobilePhone>(reloaded.CurrentProfile.Device);
+			var connection = (InternetConnection)reloaded.CurrentProfile.Device.SourceConnection;
+			Assert.Equal(((IPEndPoint)caster.LocalEndpoint).Port, connection.Server.PortNumber);
+			Assert.Equal("MP1", connection.Server.MountpointID);
 			caster.Stop();
 		}
 	}

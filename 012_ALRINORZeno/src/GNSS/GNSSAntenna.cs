@@ -252,7 +252,7 @@ namespace ALRINOR.Zeno.GNSS
             // using the igs name as an antenna identifier
             if (!string.IsNullOrEmpty(m_strIGSAntennaName))
                 return m_strIGSAntennaName.GetHashCode();
-            // With no IGS name (GG03, GG04, Helix, SF3050, Zeno20, Unknown) the hash falls back to
+            // With no IGS name (GG03, GG04, Helix, SF3050, Zeno20, GGA2x, Unknown) the hash falls back to
             // the default object hash. Two such antennas then differ even with equal fields.
             return base.GetHashCode();
         }

@@ -36,7 +36,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Keeps only external drivers that report being installed. Exceptions are logged and
+        /// Keeps only the GNSS drivers that report being installed. Exceptions are logged and
         /// swallowed, so fields set after a failing step stay null.
         /// </summary>
         public AntennaManager()
