@@ -118,6 +118,7 @@ namespace ALRINOR.Zeno.GNSS
 					events.OnDisconnected += Device_OnDisconnected;
 				}
 				((GNSSDataLogger)DataLogger).Device = m_gnssDevice;
+				GNSSSurveyEngine.GetInstance().FireOnSurveyDeviceChanged(m_gnssDevice);
 			}
 		}
 
