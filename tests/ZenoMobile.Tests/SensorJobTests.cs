@@ -310,7 +310,7 @@ namespace ZenoMobile.Tests
 
 		// discovery results arrive through the main loop, as on the device: the search runs in the app
 		[Fact]
-		public void AntennaSearchWithNothingPairedListsTheHandheldsReceiverAndSearchesAgainOnDemand() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchAntennas));
+		public void AntennaSearchWithNothingPairedListsTheHandheldsReceiverWhichConnectsOncePicked() => AppProcess.Run(typeof(SensorJobTests), nameof(SearchAntennas));
 
 		public static void SearchAntennas()
 		{
@@ -329,6 +329,12 @@ namespace ZenoMobile.Tests
 			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
+
+			// picked, it is the engine's new receiver, which the location service connects
+			ALRINOR.Zeno.GNSS.Devices.IGNSSDevice before = GNSSMeasurementEngine.Device;
+			OnMainThread(() => search.SwitchSensorCommand.Execute(search.Sensors.Single()));
+			Assert.NotSame(before, GNSSMeasurementEngine.Device);
+			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 
 			// its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
 			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
