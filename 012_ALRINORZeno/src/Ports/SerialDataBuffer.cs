@@ -8,8 +8,10 @@ namespace ALRINOR.Zeno.Ports
 {
     /// <summary>
     /// Receive buffer of a port whose transfer (Bluetooth socket, USB driver) only reads what is
-    /// waiting: a thread started by Start polls the transfer, queues the bytes and raises
-    /// DataReceived; Read and ReadLine wait up to Timeout milliseconds for the queued bytes.
+    /// waiting: a thread started by Start polls the transfer and queues the bytes; a second thread
+    /// raises DataReceived, again while the handler takes bytes and more are queued, so a handler
+    /// that reads one message at a time drains the queue and can wait for the rest of a message.
+    /// Read and ReadLine wait up to Timeout milliseconds for the queued bytes.
     /// </summary>
     internal class SerialDataBuffer
     {
@@ -21,6 +23,8 @@ namespace ALRINOR.Zeno.Ports
         private Queue<byte> m_queData = new Queue<byte>();
         private object m_objLock = new object();
         private Thread m_thrReceive;
+        private Thread m_thrEvents;
+        private AutoResetEvent m_evtReceived = new AutoResetEvent(false);
         private volatile bool m_bRunning;
         private int m_nTimeout = SerialPort.InfiniteTimeout;
 
@@ -52,7 +56,10 @@ namespace ALRINOR.Zeno.Ports
             m_bRunning = true;
             m_thrReceive = new Thread(ReceiveThread);
             m_thrReceive.IsBackground = true;
+            m_thrEvents = new Thread(EventThread);
+            m_thrEvents.IsBackground = true;
             m_thrReceive.Start();
+            m_thrEvents.Start();
         }
 
         /// <summary>
@@ -63,6 +70,7 @@ namespace ALRINOR.Zeno.Ports
         {
             m_bRunning = false;
             m_thrReceive = null;
+            m_thrEvents = null;
         }
 
         public void Clear()
@@ -167,16 +175,31 @@ namespace ALRINOR.Zeno.Ports
                         m_queData.Enqueue(byBuffer[i]);
                     Monitor.PulseAll(m_objLock);
                 }
+                m_evtReceived.Set();
+            }
+        }
 
-                try
+        private void EventThread()
+        {
+            while (m_bRunning && m_thrEvents == Thread.CurrentThread)
+            {
+                if (!m_evtReceived.WaitOne(100))
+                    continue;
+                int nQueued;
+                do
                 {
-                    if (DataReceived != null)
-                        DataReceived(this, null);
+                    nQueued = BytesToRead;
+                    try
+                    {
+                        if (DataReceived != null)
+                            DataReceived(this, null);
+                    }
+                    catch (Exception ex)
+                    {
+                        log.Error(ex);
+                    }
                 }
-                catch (Exception ex)
-                {
-                    log.Error(ex);
-                }
+                while (BytesToRead > 0 && BytesToRead < nQueued);
             }
         }
     }
