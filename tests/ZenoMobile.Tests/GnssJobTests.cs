@@ -38,7 +38,7 @@ namespace ZenoMobile.Tests
 		readonly Dictionary<string, double> m_logs = new Dictionary<string, double>();
 		public readonly List<byte> Received = new List<byte>();
 		public readonly string Path;
-		public double Latitude = 47.25, Longitude = 8.5;
+		const double Latitude = 47.25, Longitude = 8.5;
 
 		/// <summary>A receiver that answers; with answers false it stays silent.</summary>
 		public PtyReceiver(bool answers = true)
@@ -139,20 +139,22 @@ namespace ZenoMobile.Tests
 			return GnssMessageTests.Frame(id, payload, (ushort)(gps.Days / 7), (uint)(gps.TotalMilliseconds % (7 * 86400000.0)));
 		}
 
+		// like a receiver, a log "ontime N" goes out on each whole multiple of N seconds
 		void Stream()
 		{
-			var last = new Dictionary<string, DateTime>();
+			var last = new Dictionary<string, long>();
 			while (true)
 			{
-				Thread.Sleep(50);
+				Thread.Sleep(10);
 				KeyValuePair<string, double>[] logs;
 				lock (m_logs)
-					logs = m_logs.ToArray();
+					logs = m_logs.Where(log => !double.IsInfinity(log.Value)).ToArray();
 				foreach (var log in logs)
 				{
-					if (last.TryGetValue(log.Key, out DateTime at) && (DateTime.UtcNow - at).TotalSeconds < log.Value)
+					long epoch = (long)(DateTime.UtcNow.Ticks / (log.Value * TimeSpan.TicksPerSecond));
+					if (last.TryGetValue(log.Key, out long sent) && sent == epoch)
 						continue;
-					last[log.Key] = DateTime.UtcNow;
+					last[log.Key] = epoch;
 					if (log.Key == "bestposb")
 						Send(Frame(42, GnssMessageTests.P(72, 0u, 16u, Latitude, Longitude, 410.0, 48.0f, 61u, 0.5f, 0.5f, 0.8f, (byte)'0', (byte)'0', (byte)'0', (byte)'0', 0f, 0f, (byte)12, (byte)10)));
 					else if (log.Key == "rangeb")
