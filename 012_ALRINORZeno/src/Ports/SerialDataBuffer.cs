@@ -63,8 +63,8 @@ namespace ALRINOR.Zeno.Ports
         }
 
         /// <summary>
-        /// Does not wait for the thread: it may be blocked in the transfer's read, and ends once
-        /// that read returns.
+        /// Does not wait for the threads: the reader may be blocked in the transfer's read, and
+        /// ends once that read returns.
         /// </summary>
         public void Stop()
         {
