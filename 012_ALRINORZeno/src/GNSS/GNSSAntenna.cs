@@ -228,6 +228,15 @@ namespace ALRINOR.Zeno.GNSS
                         SetOffsets(GNSSAntennaType.L2, new GNSSAntennaOffsets(0, 0, 0.045));
                     }
                     break;
+                case GNSSAntennaCode.GGA20:
+                case GNSSAntennaCode.GGA20M:
+                case GNSSAntennaCode.GGA21:
+                    m_strAntennaName = eAntennaCode.ToString();
+                    m_strIGSAntennaName = "";
+                    m_eAntennaType = GNSSAntennaType.L1L2;
+                    SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0));
+                    SetOffsets(GNSSAntennaType.L2, new GNSSAntennaOffsets(0, 0, 0));
+                    break;
                 default:
                     // Codes not listed throw before m_eAntennaCode is assigned, so it keeps its
                     // previous value.
@@ -243,7 +252,7 @@ namespace ALRINOR.Zeno.GNSS
             // using the igs name as an antenna identifier
             if (!string.IsNullOrEmpty(m_strIGSAntennaName))
                 return m_strIGSAntennaName.GetHashCode();
-            // With no IGS name (GG03, GG04, Helix, SF3050, Zeno20, Unknown) the hash falls back to
+            // With no IGS name (GG03, GG04, Helix, SF3050, Zeno20, GGA2x, Unknown) the hash falls back to
             // the default object hash. Two such antennas then differ even with equal fields.
             return base.GetHashCode();
         }

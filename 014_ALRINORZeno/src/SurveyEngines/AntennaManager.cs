@@ -36,7 +36,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             (System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Keeps only external drivers that report being installed. Exceptions are logged and
+        /// Keeps only the GNSS drivers that report being installed. Exceptions are logged and
         /// swallowed, so fields set after a failing step stay null.
         /// </summary>
         public AntennaManager()
@@ -45,7 +45,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 m_lstSurveyDrivers = new List<ISurveyDeviceDriver>();
 
-                IList<ISurveyDeviceDriver> lstSurveyDeviceDrivers = GNSSMeasurementEngine.SurveyDeviceDriverFactory.GetDrivers(SurveyDeviceDriverType.External);
+                IList<ISurveyDeviceDriver> lstSurveyDeviceDrivers = GNSSMeasurementEngine.SurveyDeviceDriverFactory.GetDrivers(SurveyDeviceDriverType.GNSS);
                 foreach (ISurveyDeviceDriver driver in lstSurveyDeviceDrivers)
                 {
                     if (driver.IsDriverInstalled())
