@@ -1,5 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): Android.Content.Res and Android.Content.PM.
-// Assets are the app's Assets/ files next to the program; strings come from Resources/values/*.xml;
+// Assets are the app's Assets/ files next to the program; strings come from Resources/values/*.xml
+// (a file resource's text is its path);
 // the package's name and version from AndroidManifest.xml next to the program.
 using System;
 using System.Collections.Generic;
@@ -32,12 +33,13 @@ namespace Android.Content.Res
 		public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 		public Configuration Configuration { get; } = new Configuration();
 
-		/// <summary>The string resource's value from Resources/values*/strings.xml (by its field name).</summary>
+		/// <summary>The string resource's value from Resources/values*/strings.xml (by its field name);
+		/// for a file resource (a drawable, a layout) its text is its file's path, "res/drawable/name.png".</summary>
 		public string GetString(int id)
 		{
 			var name = ResourceNames.NameOf("String", id);
 			if (name == null)
-				throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
+				return FilePath(id) ?? throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 			if (strings == null)
 			{
 				var table = new Dictionary<string, string>();
@@ -49,6 +51,17 @@ namespace Android.Content.Res
 				strings = table;
 			}
 			return strings.TryGetValue(name, out var value) ? value : name;
+		}
+
+		static string FilePath(int id)
+		{
+			foreach (var kind in new[] { "Drawable", "Layout" })
+			{
+				var name = ResourceNames.NameOf(kind, id);
+				if (name != null)
+					return "res/" + kind.ToLowerInvariant() + "/" + name + (kind == "Layout" ? ".xml" : ".png");
+			}
+			return null;
 		}
 
 		public string GetString(int id, params Java.Lang.Object[] formatArgs) { return string.Format(GetString(id), formatArgs); }

@@ -36,7 +36,7 @@ namespace ZenoMobile.Tests
 		}
 
 		// the content of the dialog the app shows over the top screen
-		static View Dialog<T>() where T : MvxDialogFragment
+		internal static View Dialog<T>() where T : MvxDialogFragment
 		{
 			Func<T> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<T>().LastOrDefault(f => f.Dialog?.IsShowing == true);
 			WaitFor(() => shown() != null);
@@ -45,10 +45,10 @@ namespace ZenoMobile.Tests
 
 		static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
 
-		static IEnumerable<T> All<T>(View view) where T : View =>
+		internal static IEnumerable<T> All<T>(View view) where T : View =>
 			(view is T found ? new[] { found } : new T[0]).Concat(view is ViewGroup group ? Children(group).SelectMany(All<T>) : new T[0]);
 
-		static T Find<T>(View view) where T : View => All<T>(view).FirstOrDefault();
+		internal static T Find<T>(View view) where T : View => All<T>(view).FirstOrDefault();
 
 		// a point layer with a field of each attribute kind and one feature, added to the open project's map
 		static IFeatureObject AddPlots(out int layerIndex)

@@ -71,18 +71,18 @@ namespace ZenoMobile.Tests
 
 		static void Show(IMvxViewModel viewModel) => MvxExtensions.ShowDialogViewModel(null, viewModel);
 
-		// a point layer "Trees" with its symbol added to the open project through the map
-		static ILayer AddTrees(IProject project)
+		// a point layer with its symbol added to the open project through the map
+		internal static ILayer AddLayer(IProject project, string name)
 		{
 			IGeometryDefinition geoDef = new GeometryDefinitionClass();
 			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
 			geoDef.SpatialReference = project.SpatialReference;
 			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
-			IFeatureClass trees = workspace.CreateFeatureClass("Trees", geoDef, new FieldsClass());
+			IFeatureClass trees = workspace.CreateFeatureClass(name, geoDef, new FieldsClass());
 			var layer = (ILayer)new ShapefileLayerClass();
 			((IFeatureLayer)layer).FeatureClass = trees;
 			((IFeatureLayer)layer).Symbol = (ISymbol)new SimplePointSymbolClass();
-			layer.Name = "Trees";
+			layer.Name = name;
 			App.Map.AddLayer(layer);
 			return layer;
 		}
@@ -96,7 +96,7 @@ namespace ZenoMobile.Tests
 			// past the licence gate: open the default project as the project list does
 			IProject first = Projects.Projects.First();
 			App.Project = first;
-			ILayer trees = AddTrees(first);
+			ILayer trees = AddLayer(first, "Trees");
 			int index = Enumerable.Range(0, App.Map.NumLayers).Single(i => App.Map.GetLayer(i).Name == "Trees");
 			NoErrors("start");
 

@@ -206,24 +206,39 @@ namespace ZenoMobile.Tests
 		// ---- N1: the notifications tab and the map's quick-info line
 
 		[Fact]
-		public void NotificationTapRunsItsActionClearEmptiesTheListAndQuickInfoShowsTheNewest()
+		public void NotificationTapRunsItsActionClearEmptiesTheListAndQuickInfoShowsTheNewest() => AppProcess.Run(typeof(SettingsJobTests), nameof(NotificationsTab));
+
+		public static void NotificationsTab()
 		{
-			var map = new MapActivityViewModel();
-			map.Init(new MvxBundle());
-			var list = new NotificationManagerViewModel();
+			var main = new Android.App.Instrumentation();
+			MapActivity map = Android.App.Activity.RunningActivities.OfType<MapActivity>().Single();
+			// the map's first tab and its quick-info line
+			var tabs = map.FindViewById<ALRINOR.Zeno.UIControls.TabHostControl>(ALRINOR.Zeno.ZenoMobile.Resource.Id.ContextSpecificView);
+			main.RunOnMainSync(() => tabs.CurrentTab = 0);
+			var list = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxListView>(tabs.CurrentView);
+			var clear = AttributeScreensTests.Find<Android.Widget.Button>(tabs.CurrentView);
+			var quickInfo = map.FindViewById<Android.Widget.TextView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.txtvQuickInfo);
 			var clicked = new List<INotification>();
 			var gnss = new Notification("GNSS connected", "GG04");
 			gnss.NotificationClicked += clicked.Add;
 			NotificationManager.GetInstance().Add(gnss);
-			Assert.Equal("GNSS connected", map.QuickInfo);
+			AppProcess.WaitFor(() => list.Adapter.Count > 0 && list.Adapter.GetRawItem(0) == gnss);
+			AppProcess.WaitFor(() => quickInfo.Text == "GNSS connected");
 
-			list.ItemClick.Execute(gnss);
+			main.RunOnMainSync(() => list.PerformItemClick(null, 0, 0));
 			Assert.Equal(new INotification[] { gnss }, clicked);
 			NotificationManager.GetInstance().Update(new Notification(gnss.ID, "RTK fixed", ""));
-			Assert.Equal("RTK fixed", map.QuickInfo);
+			AppProcess.WaitFor(() => quickInfo.Text == "RTK fixed");
 
-			list.ClearNotifications.Execute(null);
-			Assert.Empty(list.Notifications);
+			// a long press removes the notification, the button clears the rest
+			int count = list.Adapter.Count;
+			main.RunOnMainSync(() => list.PerformItemLongClick(null, 0, 0));
+			AppProcess.WaitFor(() => list.Adapter.Count == count - 1);
+			Assert.DoesNotContain(Enumerable.Range(0, list.Adapter.Count), i => ((INotification)list.Adapter.GetRawItem(i)).ID == gnss.ID);
+			NotificationManager.GetInstance().Add(new Notification("Storage low", ""));
+			AppProcess.WaitFor(() => list.Adapter.Count == count);
+			main.RunOnMainSync(() => clear.PerformClick());
+			AppProcess.WaitFor(() => list.Adapter.Count == 0);
 			Assert.Equal(0, NotificationManager.GetInstance().Count);
 		}
 	}

@@ -19,7 +19,7 @@ namespace ALRINOR.Zeno.SurveyEngines
 	/// Lists correction servers for a profile wizard page. A tap picks the active server, and a
 	/// long press starts multi-select for deleting several servers.
 	/// </summary>
-	class NTRIPServersViewModel : MvxViewModel, IWizardPage, IMultiSelectionViewModel
+	class NTRIPServersViewModel : MvxViewModel, IWizardPage, IMultiSelectionViewModel, IPageValidationEvents
 	{
 		private static readonly ILog log = LogManager.GetLogger (System.Reflection.MethodBase.GetCurrentMethod ().DeclaringType);
 		private string m_strTitle = Strings.SelectServer;

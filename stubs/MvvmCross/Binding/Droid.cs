@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 4.x MvvmCross.Binding.Droid: the Android binding context and BindingInflate (layouts read through
 // the Android stand-in's inflater, each view's MvxBind attribute bound to the data context), the Android target bindings,
-// and the bindable views (MvxAdapter, MvxListView, MvxLinearLayout, MvxFrameControl, list item views, date and time pickers).
+// and the bindable views (MvxAdapter, MvxListView, MvxSpinner, MvxLinearLayout, MvxFrameControl, list item views, date and time pickers).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -565,6 +565,45 @@ namespace MvvmCross.Binding.Droid.Views
 			get { return Adapter.ItemTemplateId; }
 			set { Adapter.ItemTemplateId = value; }
 		}
+	}
+
+	// a drop-down of the adapter's rows: the item picked is its SelectedItem, a new selected item picks its row
+	public class MvxSpinner : Spinner
+	{
+		public MvxSpinner(Context context, IAttributeSet attrs) : this(context, attrs, new MvxAdapter(context))
+		{
+		}
+
+		public MvxSpinner(Context context, IAttributeSet attrs, IMvxAdapter adapter) : base(context, attrs)
+		{
+			adapter.ItemTemplateId = MvxLayoutInflation.ReadTemplateId(attrs, "MvxItemTemplate");
+			base.Adapter = adapter;
+			ItemSelected += (s, e) => SelectedItemChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		public new IMvxAdapter Adapter
+		{
+			get { return base.Adapter as IMvxAdapter; }
+		}
+
+		public IEnumerable ItemsSource
+		{
+			get { return Adapter.ItemsSource; }
+			set { Adapter.ItemsSource = value; }
+		}
+
+		public new object SelectedItem
+		{
+			get { return SelectedItemPosition < 0 || Adapter.ItemsSource == null ? null : Adapter.GetRawItem(SelectedItemPosition); }
+			set
+			{
+				int position = Adapter.ItemsSource == null ? -1 : Adapter.GetPosition(value);
+				if (position >= 0 && position != SelectedItemPosition)
+					SetSelection(position);
+			}
+		}
+
+		public event EventHandler SelectedItemChanged;
 	}
 
 	// the children are the adapter's rows, made again each time its data set changes

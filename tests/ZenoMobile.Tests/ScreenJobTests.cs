@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using ALRINOR.Zeno;
+using ALRINOR.Zeno.AppCore;
+using ALRINOR.Zeno.Framework;
+using ALRINOR.Zeno.GeoDatabase;
+using ALRINOR.Zeno.Geometry;
+using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.SpatialReferences;
+using ALRINOR.Zeno.UIControls;
+using ALRINOR.Zeno.ZenoMobile;
+using ALRINOR.Zeno.ZenoMobile.Platform.Android.Views;
+using Dropbox.Api;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Droid.Views;
+using Xunit;
+using static ZenoMobile.Tests.AppProcess;
+using static ZenoMobile.Tests.AttributeScreensTests;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+
+namespace ZenoMobile.Tests
+{
+	/// <summary>Screens of the started app read through the views they inflate: About (O2), the Attributes tab (E7),
+	/// the Dropbox account list (M1) and a drop-down setting (K1).</summary>
+	public class ScreenJobTests
+	{
+		static readonly Instrumentation Main = new Instrumentation();
+
+		static MapActivity MapScreen => Activity.RunningActivities.OfType<MapActivity>().Single();
+
+		// the drawer's entry at the position, as a tap on it
+		static void Drawer(int position) => Main.RunOnMainSync(() => MapScreen.FindViewById<ListView>(Resource.Id.drawerMenu).PerformItemClick(null, position, position));
+
+		// the settings screen from the drawer, and the entry of its group chosen
+		static void Setting(int group, Type item)
+		{
+			Drawer(8);
+			var settings = LayerJobTests.Screen<ZenoMobileSettingsViewModel>();
+			Main.RunOnMainSync(() => settings.Categories[group].ItemSelectedCommand.Execute(settings.Categories[group].Items.Single(i => i.GetType() == item)));
+		}
+
+		[Fact]
+		public void AboutShowsTheVersion() => AppProcess.Run(typeof(ScreenJobTests), nameof(About));
+
+		public static void About()
+		{
+			Drawer(10);
+			WaitFor(() => Activity.CurrentActivity is AboutZenoMobileView);
+			Main.WaitForIdleSync();
+			string[] texts = All<TextView>(Activity.CurrentActivity.Window.DecorView).Select(t => t.Text).ToArray();
+			Assert.Contains(Product.Info(ProductType.ZenoMobile).Version, texts);
+			Assert.StartsWith("1.9.", Product.Info(ProductType.ZenoMobile).Version);
+		}
+
+		[Fact]
+		public void AttributesTabListsTheActiveFeaturesAndRemovesOne() => AppProcess.Run(typeof(ScreenJobTests), nameof(AttributesTab));
+
+		public static void AttributesTab()
+		{
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			IFeatureObject tree = null;
+			foreach (string name in new[] { "Trees", "Bushes" })
+			{
+				IFeatureObject feature = ((IFeatureLayer)LayerScreensTests.AddLayer(app.Project, name)).FeatureClass.CreateFeature();
+				IPoint pt = new PointClass();
+				pt.SpatialReference = app.Map.SpatialReference;
+				pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.25);
+				feature.Shape = (IGeometry)pt;
+				feature.Save();
+				tree = tree ?? feature;
+			}
+			// the map's second tab
+			var tabs = MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView);
+			Main.RunOnMainSync(() => tabs.CurrentTab = 1);
+			Main.RunOnMainSync(() => editor.ActivateFeature(tree, null, true));
+			var list = Find<MvxListView>(tabs.CurrentView);
+			WaitFor(() => list.Adapter.Count == 2);
+			Main.WaitForIdleSync();
+			View row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Single(r => All<TextView>(r).Any(t => t.Text == "Trees"));
+			Button remove = Find<Button>(row);
+			Assert.Equal(ViewStates.Visible, remove.Visibility);
+			Main.RunOnMainSync(() => remove.PerformClick());
+			WaitFor(() => list.Adapter.Count == 1);
+			Assert.Equal("Bushes", ((FeatureViewModel)list.Adapter.GetRawItem(0)).Name);
+		}
+
+		[Fact]
+		public void LinkedAccountIsUnlinkedThroughTheMenusDeleteItem() => AppProcess.Run(typeof(ScreenJobTests), nameof(UnlinkAccount));
+
+		public static void UnlinkAccount()
+		{
+			var app = LayerJobTests.OpenProject();
+			// an account the sign-in page has linked
+			string id = "dbid-" + Guid.NewGuid().ToString("N");
+			LocalDropbox.AddAccount("token-" + id, id, "Field Crew");
+			var dropbox = (DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name);
+			dropbox.Token = "token-" + id;
+			dropbox.AccountName = "Field Crew";
+			app.SystemSettings.Save();
+
+			Setting(2, typeof(DropboxAccountSettingsItemViewModel));
+			LayerJobTests.Screen<AccountInfoViewModel>();
+			var list = Find<MvxListView>(Activity.CurrentActivity.Window.DecorView);
+			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Any(t => t.Text == "Field Crew"));
+			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
+			Assert.NotNull(ActionMode.Current);
+			Main.RunOnMainSync(() => ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
+			WaitFor(() => list.Adapter.Count == 0);
+			Assert.True(string.IsNullOrEmpty(((DropBoxSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(DropBoxSettings.Name)).Token));
+		}
+
+		[Fact]
+		public void PositionUsageIsChangedThroughItsDropDown() => AppProcess.Run(typeof(ScreenJobTests), nameof(PositionUsageDropDown));
+
+		public static void PositionUsageDropDown()
+		{
+			var app = LayerJobTests.OpenProject();
+			Setting(1, typeof(PositionSettingsItemViewModel));
+			View dialog = Dialog<PositionUsageTypeDialogView>();
+			var spinner = Find<MvxSpinner>(dialog);
+			Assert.Equal(3, spinner.Adapter.Count);
+			Assert.Equal(PositionUsageType.NewPosition, ((TypeSelectionItem<PositionUsageType>)spinner.SelectedItem).Value);
+			Main.RunOnMainSync(() => spinner.SetSelection(2));
+			Main.RunOnMainSync(() => All<Button>(dialog).First().PerformClick());
+			var saved = (PositionSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(PositionSettings.Name);
+			Assert.Equal(PositionUsageType.ApplyAmb, saved.PositionUsage);
+		}
+	}
+}
