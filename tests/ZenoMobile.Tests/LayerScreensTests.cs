@@ -29,8 +29,11 @@ namespace ZenoMobile.Tests
 		static readonly Instrumentation Main = new Instrumentation();
 		static readonly log4net.Appender.MemoryAppender Log = new log4net.Appender.MemoryAppender();
 
+		// the app's log from here on, for NoErrors
+		internal static void WatchLog() => ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(Assembly.GetEntryAssembly())).Root.AddAppender(Log);
+
 		// nothing logged an error since the last look (the views log what they catch while opening)
-		static void NoErrors(string screen)
+		internal static void NoErrors(string screen)
 		{
 			Main.WaitForIdleSync();
 			var errors = Log.PopAllEvents().Where(e => e.Level >= log4net.Core.Level.Error).Select(e => e.LoggerName + ": " + e.RenderedMessage + " " + e.ExceptionObject);
@@ -92,7 +95,7 @@ namespace ZenoMobile.Tests
 
 		public static void OpenLayerScreens()
 		{
-			((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(Assembly.GetEntryAssembly())).Root.AddAppender(Log);
+			WatchLog();
 			// past the licence gate: open the default project as the project list does
 			IProject first = Projects.Projects.First();
 			App.Project = first;

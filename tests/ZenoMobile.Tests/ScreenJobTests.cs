@@ -47,9 +47,10 @@ namespace ZenoMobile.Tests
 
 		public static void About()
 		{
+			LayerScreensTests.WatchLog();
 			Drawer(10);
 			WaitFor(() => Activity.CurrentActivity is AboutZenoMobileView);
-			Main.WaitForIdleSync();
+			LayerScreensTests.NoErrors("About");
 			string[] texts = All<TextView>(Activity.CurrentActivity.Window.DecorView).Select(t => t.Text).ToArray();
 			Assert.Contains(Product.Info(ProductType.ZenoMobile).Version, texts);
 			Assert.StartsWith("1.9.", Product.Info(ProductType.ZenoMobile).Version);
@@ -60,6 +61,7 @@ namespace ZenoMobile.Tests
 
 		public static void AttributesTab()
 		{
+			LayerScreensTests.WatchLog();
 			var app = LayerJobTests.OpenProject();
 			var editor = (Editor)app.Editor;
 			IFeatureObject tree = null;
@@ -79,7 +81,7 @@ namespace ZenoMobile.Tests
 			Main.RunOnMainSync(() => editor.ActivateFeature(tree, null, true));
 			var list = Find<MvxListView>(tabs.CurrentView);
 			WaitFor(() => list.Adapter.Count == 2);
-			Main.WaitForIdleSync();
+			LayerScreensTests.NoErrors("ActiveFeaturesView");
 			View row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Single(r => All<TextView>(r).Any(t => t.Text == "Trees"));
 			Button remove = Find<Button>(row);
 			Assert.Equal(ViewStates.Visible, remove.Visibility);
@@ -93,6 +95,7 @@ namespace ZenoMobile.Tests
 
 		public static void UnlinkAccount()
 		{
+			LayerScreensTests.WatchLog();
 			var app = LayerJobTests.OpenProject();
 			// an account the sign-in page has linked
 			string id = "dbid-" + Guid.NewGuid().ToString("N");
@@ -107,6 +110,7 @@ namespace ZenoMobile.Tests
 			var list = Find<MvxListView>(Activity.CurrentActivity.Window.DecorView);
 			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Any(t => t.Text == "Field Crew"));
 			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
+			LayerScreensTests.NoErrors("AccountInfoView");
 			Assert.NotNull(ActionMode.Current);
 			Main.RunOnMainSync(() => ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
 			WaitFor(() => list.Adapter.Count == 0);
@@ -118,9 +122,11 @@ namespace ZenoMobile.Tests
 
 		public static void PositionUsageDropDown()
 		{
+			LayerScreensTests.WatchLog();
 			var app = LayerJobTests.OpenProject();
 			Setting(1, typeof(PositionSettingsItemViewModel));
 			View dialog = Dialog<PositionUsageTypeDialogView>();
+			LayerScreensTests.NoErrors("PositionUsageTypeDialogView");
 			var spinner = Find<MvxSpinner>(dialog);
 			Assert.Equal(3, spinner.Adapter.Count);
 			Assert.Equal(PositionUsageType.NewPosition, ((TypeSelectionItem<PositionUsageType>)spinner.SelectedItem).Value);

@@ -120,112 +120,126 @@ namespace ZenoMobile.Tests
 
 		// ---- G6: RTK correction profiles
 
-		[Fact]
-		public void RtkProfileListMakesATappedProfileCurrentAndDeletesOnlyUnlockedOnes()
+		/// <summary>The realtime-corrections screen, opened as Settings → GNSS → Realtime corrections does.</summary>
+		static RTKProfilesViewModel OpenRtkProfiles()
 		{
-			string folder = TempFolder();
-			GNSSMeasurementEngine.SettingsPath = folder;
-			GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
-			try
-			{
-				FrameworkTests.TopActivity top = Screens(null, null, typeof(ConfirmationDialogViewModel), typeof(ConfirmationDialogView));
-				RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
-				IRealtimeProfile radio = manager.CreateProfile();
-				radio.Name = "Base 12";
-				radio.Device = new Radio();
-				radio.Device.SourceConnection = new RadioConnection();
-				radio.Save();
-				manager.InsertProfile(0, radio);
+			var main = new Android.App.Instrumentation();
+			var map = Android.App.Activity.RunningActivities.OfType<ALRINOR.Zeno.ZenoMobile.MapActivity>().Single();
+			main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			var settings = LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
+			main.RunOnMainSync(() => settings.Categories[0].ItemSelectedCommand.Execute(settings.Categories[0].Items.OfType<GPSSettingsItemViewModel>().Single()));
+			var gnss = LayerJobTests.Screen<GPSSettingsViewModel>();
+			main.RunOnMainSync(() => gnss.Items.OfType<RTKSettingsItemViewModel>().Single().SelectedCommand.Execute(null));
+			return LayerJobTests.Screen<RTKProfilesViewModel>();
+		}
 
-				var list = new RTKProfilesViewModel(Mvx.Resolve<IMvxMessenger>(), NotificationManager.GetInstance());
-				SelectableListViewItem sbas = list.Items.Single(item => item.IsLocked), base12 = list.Items.Single(item => !item.IsLocked);
-				list.SelectProfile.Execute(base12);
-				Assert.Same(radio, manager.CurrentProfile);
-				Assert.True(base12.IsActive);
-
-				// long-press on the locked SBAS profile starts no selection; on the radio profile it does
-				list.SelectItems.Execute(sbas);
-				Assert.False(list.SelectionStarted);
-				list.SelectItems.Execute(base12);
-				list.DeleteSelection.Execute(null);
-				Assert.Equal(2, manager.Count);
-				Dialog<ConfirmationDialogViewModel>(top, nameof(ConfirmationDialogView)).Apply.Execute(null);
-				Assert.Equal(1, manager.Count);
-				Assert.Equal(RealtimeProfileType.SBAS, manager[0].Type);
-				Assert.Single(list.Items);
-			}
-			finally
-			{
-				GNSSMeasurementEngine.Shutdown();
-				Directory.Delete(folder, true);
-			}
+		/// <summary>The list view of the screen or wizard page on top, with its rows laid out.</summary>
+		static MvvmCross.Binding.Droid.Views.MvxListView ListOnTop(int id)
+		{
+			LayerScreensTests.NoErrors(Android.App.Activity.CurrentActivity.GetType().Name);
+			return (MvvmCross.Binding.Droid.Views.MvxListView)Android.App.Activity.CurrentActivity.FindViewById(id);
 		}
 
 		[Fact]
-		public void NewInternetProfileWizardSavesTheServerAndTakesAMountpointFromTheCaster()
+		public void RtkProfileListMakesATappedProfileCurrentAndDeletesOnlyUnlockedOnes() => AppProcess.Run(typeof(SensorJobTests), nameof(RtkProfileList));
+
+		public static void RtkProfileList()
 		{
-			string folder = TempFolder();
-			GNSSMeasurementEngine.SettingsPath = folder;
-			GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
+			LayerScreensTests.WatchLog();
+			var main = new Android.App.Instrumentation();
+			RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
+			IRealtimeProfile radio = manager.CreateProfile();
+			radio.Name = "Base 12";
+			radio.Device = new Radio();
+			radio.Device.SourceConnection = new RadioConnection();
+			radio.Save();
+			manager.InsertProfile(0, radio);
+
+			RTKProfilesViewModel profiles = OpenRtkProfiles();
+			var list = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvProfiles);
+			Assert.Equal(2, list.Adapter.Count);
+			int sbas = Enumerable.Range(0, 2).Single(i => ((SelectableListViewItem)list.Adapter.GetRawItem(i)).IsLocked), base12 = 1 - sbas;
+			main.RunOnMainSync(() => list.PerformItemClick(null, base12, base12));
+			Assert.Same(radio, manager.CurrentProfile);
+			Assert.True(((SelectableListViewItem)list.Adapter.GetRawItem(base12)).IsActive);
+
+			// long-press on the locked SBAS profile starts no selection; on the radio profile it does, and the bar's delete asks first
+			main.RunOnMainSync(() => list.PerformItemLongClick(null, sbas, sbas));
+			Assert.False(profiles.SelectionStarted);
+			main.RunOnMainSync(() => list.PerformItemLongClick(null, base12, base12));
+			main.RunOnMainSync(() => Android.Views.ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
+			Assert.Equal(2, manager.Count);
+			var confirm = LayerJobTests.Dialog<ConfirmationDialogViewModel>();
+			main.RunOnMainSync(() => confirm.Apply.Execute(null));
+			Assert.Equal(1, manager.Count);
+			Assert.Equal(RealtimeProfileType.SBAS, manager[0].Type);
+			AppProcess.WaitFor(() => list.Adapter.Count == 1);
+		}
+
+		[Fact]
+		public void NewInternetProfileWizardSavesTheServerAndTakesAMountpointFromTheCaster() => AppProcess.Run(typeof(SensorJobTests), nameof(NewInternetProfile));
+
+		public static void NewInternetProfile()
+		{
+			var main = new Android.App.Instrumentation();
+			LayerScreensTests.WatchLog();
 			TcpListener caster = SourceTableCaster();
 			try
 			{
-				var pages = new RecordingHost();
-				FrameworkTests.TopActivity top = Screens(pages, nameof(IWizardPage), typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView), typeof(TaskTrackerViewModel), typeof(TaskTrackerView));
-				var wizard = new WizardViewModel();
-				// the wizard shows its first page on its own shortly after it is made
-				Assert.True(WaitFor(() => pages.Requests.Count == 1));
-				Thread.Sleep(100);
+				// a server saved before, and one more
+				foreach (string serverName in new[] { "Remote", "Local" })
+				{
+					var saved = new RealtimeDataServer { Name = serverName, Address = "127.0.0.1", PortNumber = ((IPEndPoint)caster.LocalEndpoint).Port, UseNTRIP = true };
+					GNSSMeasurementEngine.RealtimeDataServerManager.AddServer(saved);
+				}
+				GNSSMeasurementEngine.RealtimeDataServerManager.Save();
+				RTKProfilesViewModel profiles = OpenRtkProfiles();
+				main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
+				var wizard = LayerJobTests.Screen<WizardViewModel>();
+				AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
 				// the name page refuses a missing name and one another profile has
 				var name = (NewProfileViewModel)wizard.CurrentWizardPage;
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.Same(name, wizard.CurrentWizardPage);
 				name.Name = GNSSMeasurementEngine.ProfileManager[0].Name.ToLowerInvariant();
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.Same(name, wizard.CurrentWizardPage);
 				name.Name = "Caster";
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
-				// no server yet: the wizard asks for one
-				var server = Assert.IsType<NTRIPServerViewModel>(wizard.CurrentWizardPage);
-				server.Name = "Local";
-				server.Address = "127.0.0.1";
-				server.Port = ((IPEndPoint)caster.LocalEndpoint).Port.ToString();
-				wizard.GoToNext.Execute();
+				// the saved servers, listed on their page: "Local" is picked
+				Assert.IsType<NTRIPServersViewModel>(wizard.CurrentWizardPage);
+				var servers = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvServers);
+				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.Adapter.Count).Select(i => ((SelectableListViewItem)servers.Adapter.GetRawItem(i)).Name));
+				main.RunOnMainSync(() => servers.PerformItemClick(null, 1, 1));
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
 				var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.Same(mountpoints, wizard.CurrentWizardPage);
-				mountpoints.ShowSourceTable.Execute(null);
-				// the thread that read the table builds its dialog: it is on screen before the next step builds another
-				Assert.True(WaitFor(() => ((Android.App.DialogFragment)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView)))?.Dialog?.IsShowing == true));
-				var table = Dialog<SelectionListDialogViewModel>(top, nameof(SelectionListDialogView));
+				main.RunOnMainSync(() => mountpoints.ShowSourceTable.Execute(null));
+				var table = LayerJobTests.Dialog<SelectionListDialogViewModel>();
 				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
-				table.SelectItem.Execute(table.Items[1]);
+				main.RunOnMainSync(() => table.SelectItem.Execute(table.Items[1]));
 				Assert.Equal("MP2", mountpoints.Mountpoint);
-				wizard.GoToNext.Execute();
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
-				Assert.Equal(new[] { "NewProfileViewModel", "SelectProfileTypeViewModel", "NTRIPServerViewModel", "SelectMountpointViewModel", "InternetRTKDetailsViewModel" },
-					pages.Requests.Select(request => request.ViewModelType.Name));
-				// the new profile carries the saved server and the chosen mountpoint
+				// the new profile carries the picked server and the chosen mountpoint
 				Assert.Equal("Caster", mountpoints.Profile.Name);
 				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;
 				Assert.Equal("MP2", connection.MountpointID);
 				Assert.Equal("Local", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).Name);
 
 				// the last step follows the connection until corrections arrive, then saves the profile as the current one
-				wizard.GoToNext.Execute();
-				Assert.True(WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile));
-				Assert.Equal(2, GNSSMeasurementEngine.ProfileManager.Count);
+				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				AppProcess.WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile);
 				Assert.True(mountpoints.Profile.Active);
 			}
 			finally
 			{
 				caster.Stop();
-				GNSSMeasurementEngine.Shutdown();
-				Directory.Delete(folder, true);
 			}
 		}
 

@@ -210,6 +210,7 @@ namespace ZenoMobile.Tests
 
 		public static void NotificationsTab()
 		{
+			LayerScreensTests.WatchLog();
 			var main = new Android.App.Instrumentation();
 			MapActivity map = Android.App.Activity.RunningActivities.OfType<MapActivity>().Single();
 			// the map's first tab and its quick-info line
@@ -218,6 +219,7 @@ namespace ZenoMobile.Tests
 			var list = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxListView>(tabs.CurrentView);
 			var clear = AttributeScreensTests.Find<Android.Widget.Button>(tabs.CurrentView);
 			var quickInfo = map.FindViewById<Android.Widget.TextView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.txtvQuickInfo);
+			LayerScreensTests.NoErrors("NotificationManagerView");
 			var clicked = new List<INotification>();
 			var gnss = new Notification("GNSS connected", "GG04");
 			gnss.NotificationClicked += clicked.Add;
