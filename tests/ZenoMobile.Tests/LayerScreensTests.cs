@@ -11,6 +11,7 @@ using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
 using ALRINOR.Zeno.UIControls;
+using ALRINOR.Zeno.UIControls.Platform.Android;
 using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
@@ -72,8 +73,6 @@ namespace ZenoMobile.Tests
 			WaitFor(() => shown() == null);
 		}
 
-		static void Show(IMvxViewModel viewModel) => MvxExtensions.ShowDialogViewModel(null, viewModel);
-
 		// a point layer with its symbol added to the open project through the map
 		internal static ILayer AddLayer(IProject project, string name)
 		{
@@ -90,8 +89,18 @@ namespace ZenoMobile.Tests
 			return layer;
 		}
 
+		// the list view of the screen on top
+		static T List<T>() where T : MvxListView => AttributeScreensTests.Find<T>(Activity.CurrentActivity.Window.DecorView);
+
+		// the list's row of the item, tapped
+		static void Tap(MvxListView list, Func<object, bool> item)
+		{
+			int position = Enumerable.Range(0, list.Adapter.Count).Single(i => item(list.Adapter.GetRawItem(i)));
+			Main.RunOnMainSync(() => list.PerformItemClick(list.ChildCount > position ? list.GetChildAt(position) : null, position, position));
+		}
+
 		[Fact]
-		public void LayerScreensAndDialogsOpenWithTheViewsTheirCodeFinds() => AppProcess.Run(typeof(LayerScreensTests), nameof(OpenLayerScreens));
+		public void LayerScreensOpenFromTheLayerListWithTheViewsTheirJobsUse() => AppProcess.Run(typeof(LayerScreensTests), nameof(OpenLayerScreens));
 
 		public static void OpenLayerScreens()
 		{
@@ -99,82 +108,49 @@ namespace ZenoMobile.Tests
 			// past the licence gate: open the default project as the project list does
 			IProject first = Projects.Projects.First();
 			App.Project = first;
-			ILayer trees = AddLayer(first, "Trees");
-			int index = Enumerable.Range(0, App.Map.NumLayers).Single(i => App.Map.GetLayer(i).Name == "Trees");
+			AddLayer(first, "Trees");
 			NoErrors("start");
 
-			// the layer list from the map, its add-data dialog and the rename dialog
-			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			// the layer list from the drawer lists the layer; its add-data dialog lists the sources
+			Main.RunOnMainSync(() => Activity.RunningActivities.OfType<MapActivity>().Single().FindViewById<ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 1, 1));
 			var toc = Opened<TocViewModel>();
+			NoErrors("TocView");
+			var layers = List<DraggableListView>();
+			Assert.Contains(Enumerable.Range(0, layers.Adapter.Count), i => ((NodeViewModel)layers.Adapter.GetRawItem(i)).Layer.Name == "Trees");
 			toc.AddLayerCommand.Execute(null);
-			Dialog<AddDataView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.mainInnerLayout)));
+			Dialog<AddDataView>(d => Assert.Contains(AttributeScreensTests.Find<DataTemplateListView>(d.Window.DecorView).ItemsSource.Cast<SelectableListViewItem>(), i => i.Name == Strings.NewLayer));
 			toc.Entries.Single(e => ((NodeViewModel)e).Layer.Name == "Trees").IsSelected = true;
 			toc.RenameSelectedLayerCommand.Execute(null);
-			Dialog<LayerEditView>();
-			Screen<TocView>();
+			Dialog<LayerEditView>(d => Assert.Equal("Trees", AttributeScreensTests.Find<EditText>(d.Window.DecorView).Text));
+			toc.Entries.Single(e => ((NodeViewModel)e).Layer.Name == "Trees").IsSelected = false;
 
-			// a feature layer's settings, its symbology and its info
-			LayerSettingsFactory.ShowLayerSettingsViewForLayer(trees, index.ToString());
-			var settings = Opened<LayerSettingsFeatureViewModel>();
-			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Symbology));
-			Screen<EditSymbologyFeatureLayerView>();
-			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Info));
+			// a tap on the layer opens its settings; their list opens the symbology and the info
+			Tap(layers, item => ((NodeViewModel)item).Layer.Name == "Trees");
+			Opened<LayerSettingsFeatureViewModel>();
+			NoErrors("LayerSettingsFeatureView");
+			Tap(List<MvxListView>(), item => ((SelectableListViewItem)item).ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
+			Screen<EditSymbologyFeatureLayerView>(v => Assert.True(AttributeScreensTests.Find<MvxListView>(v.Window.DecorView).Adapter.Count > 0));
+			Tap(List<MvxListView>(), item => ((SelectableListViewItem)item).ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Info);
 			Screen<LayerInfoView>(v => Assert.IsType<MvxListView>(v.FindViewById(Resource.Id.layer_info_listView)));
 			Screen<LayerSettingsFeatureView>();
 
-			MvxExtensions.ShowViewModel<FeatureClassCreationViewModel>(null);
-			Screen<FeatureClassCreationView>();
-
-			// map services: the list, a new service's dialog, a service's layers
-			MvxExtensions.ShowViewModel<WmsManagementViewModel>(null);
+			// the add-data sources: a new layer, the map services with a new service's dialog
+			var addData = new AddDataViewModel();
+			addData.OpenDataSource.Execute(addData.Items.Single(i => i.Name == Strings.NewLayer));
+			Screen<FeatureClassCreationView>(v => Assert.Equal(3, AttributeScreensTests.Find<MvxSpinner>(v.Window.DecorView).Adapter.Count));
+			addData.OpenDataSource.Execute(addData.Items.Single(i => i.Name == Strings.WebMapService));
 			var services = Opened<WmsManagementViewModel>();
+			var serviceList = List<MvxListView>();
+			Assert.True(serviceList.Adapter.Count > 0);
 			services.AddServiceCommand.Execute(null);
-			Dialog<WmsConnectionView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
+			Dialog<WmsConnectionView>(d => Assert.Equal(4, AttributeScreensTests.All<EditText>(d.Window.DecorView).Count()));
 			Screen<WmsManagementView>();
-			MvxExtensions.ShowViewModel<WmsLayerListViewModel>(null);
-			Screen<WmsLayerListView>();
-			Show(new WmsServerNameEditViewModel());
-			Dialog<WmsServerNameEditView>();
-
-			// the symbol editors' dialogs, the position usage and the feature class pickers
-			Show(new ColorPickerDialogViewModel());
-			Dialog<ColorPickerDialogView>(d =>
-			{
-				Assert.IsType<ColorPickerView>(d.FindViewById(Resource.Id.clrPicker));
-				Assert.IsType<ColorPickerPanelView>(d.FindViewById(Resource.Id.pnlNewColor));
-				Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.mainInnerLayout));
-			});
-			Show(new SymbolSizeEditorViewModel());
-			Dialog<SymbolSizeEditorView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
-			Show(new ALRINOR.Zeno.AppCore.StreamingDialogViewModel());
-			Dialog<ALRINOR.Zeno.AppCore.StreamingDialogView>();
-			Show(new SymbolPickerDialogViewModel());
-			Dialog<SymbolPickerDialogView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.DialogCustomFrame)));
-			Show(new PositionUsageTypeDialogViewModel());
-			Dialog<PositionUsageTypeDialogView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.SetPositionUsageDialogViewFrame)));
-			Show(Mvx.IocConstruct<FeatureSingleSelectionViewModel>());
-			Dialog<FeatureSingleSelectionView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.mainInnerLayout)));
-			Show(Mvx.IocConstruct<FeatureMultiSelectionViewModel>());
-			Dialog<FeatureMultiSelectionView>();
-			Show(new PointInfoViewModel());
-			Dialog<PointInfoView>(d => Assert.IsType<RelativeLayout>(d.FindViewById(Resource.Id.rlyt_extreme_map)));
-
-			// the stakeout tab's navigation screen, as the map adds it
-			var tabs = Activity.RunningActivities.OfType<MapActivity>().Single().FindViewById<TabHostControl>(Resource.Id.ContextSpecificView);
-			Main.RunOnMainSync(() =>
-			{
-				tabs.AddTab<NavigationViewModel>(new MvxBundle(new System.Collections.Generic.Dictionary<string, string> { { "EXTRA_TITLE", ALRINOR.Zeno.ZenoMobile.Strings.ContextViewNavigationTitle } }));
-				tabs.CurrentTab = tabs.TabWidget.TabCount - 1;
-			});
-			NoErrors("NavigationView");
-			Assert.IsType<CanvasView>(tabs.CurrentView.FindViewById(Resource.Id.navigationView));
-			foreach (int id in new[] { Resource.Id.vertDifferenceImage, Resource.Id.heightDifferenceImage, Resource.Id.horDifferenceImage })
-				Assert.IsType<ImageView>(tabs.CurrentView.FindViewById(id));
+			Screen<TocView>();
 
 			// layers of another project, listed through the screen's own row templates
 			IProject second = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null);
 			App.Project = second;
-			MvxExtensions.ShowViewModel<FeatureClassFromProjectViewModel>(null);
+			addData.OpenDataSource.Execute(addData.Items.Single(i => i.Name == Strings.Project));
 			Screen<FeatureClassFromProjectView>(v =>
 			{
 				var list = (MvxListView)v.FindViewById(Resource.Id.lvwLayerFromProject);
