@@ -148,8 +148,8 @@ namespace ZenoMobile.Tests
 			Screen<TocView>();
 
 			// layers of another project, listed through the screen's own row templates
-			IProject second = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null);
-			App.Project = second;
+			// switched on the main thread, as the project list does
+			Main.RunOnMainSync(() => App.Project = Projects.CreateProject("Second", StorageType.Internal, first.SpatialReference, null));
 			addData.OpenDataSource.Execute(addData.Items.Single(i => i.Name == Strings.Project));
 			Screen<FeatureClassFromProjectView>(v =>
 			{
