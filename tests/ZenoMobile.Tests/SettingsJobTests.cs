@@ -225,6 +225,7 @@ namespace ZenoMobile.Tests
 			gnss.NotificationClicked += clicked.Add;
 			NotificationManager.GetInstance().Add(gnss);
 			AppProcess.WaitFor(() => list.Adapter.Count > 0 && list.Adapter.GetRawItem(0) == gnss);
+			AppProcess.WaitFor(() => list.ChildCount > 0 && AttributeScreensTests.All<Android.Widget.TextView>(list.GetChildAt(0)).Select(t => t.Text).SequenceEqual(new[] { "GNSS connected", "GG04" }));
 			AppProcess.WaitFor(() => quickInfo.Text == "GNSS connected");
 
 			main.RunOnMainSync(() => list.PerformItemClick(null, 0, 0));
