@@ -104,16 +104,19 @@ namespace ZenoMobile.Tests
 			dropbox.Token = "token-" + id;
 			dropbox.AccountName = "Field Crew";
 			app.SystemSettings.Save();
+			((ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient)ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance).Token = "token-" + id;
 
 			Setting(2, typeof(DropboxAccountSettingsItemViewModel));
 			LayerJobTests.Screen<AccountInfoViewModel>();
 			var list = Find<MvxListView>(Activity.CurrentActivity.Window.DecorView);
-			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Any(t => t.Text == "Field Crew"));
+			// the list asks the service for the account in the background
+			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Select(t => t.Text).SequenceEqual(new[] { "Field Crew", "Dropbox - " + ALRINOR.Zeno.ZenoMobile.Strings.CloudStorageAccountConnected }));
 			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
 			LayerScreensTests.NoErrors("AccountInfoView");
 			Assert.NotNull(ActionMode.Current);
 			Main.RunOnMainSync(() => ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
 			WaitFor(() => list.Adapter.Count == 0);
+			Assert.True(string.IsNullOrEmpty(((ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient)ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance).Token));
 			Assert.True(string.IsNullOrEmpty(((DropBoxSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(DropBoxSettings.Name)).Token));
 		}
 
