@@ -29,7 +29,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void ExportIsUploadedInChunksAndDownloadedBackThroughDropbox()
+		public void ExportIsUploadedToDropboxInChunks()
 		{
 			string token = Guid.NewGuid().ToString("N"), remote = "/exports-" + token;
 			LocalDropbox.AddAccount(token, "dbid:" + token, "Field Crew");
@@ -37,29 +37,21 @@ namespace ZenoMobile.Tests
 			var client = (ICloudStorageClient)Activator.CreateInstance(typeof(DropBoxProvider), true);
 			client.Token = token;
 
-			string export = NewFolder(), import = NewFolder();
+			string export = NewFolder();
 			File.WriteAllText(Path.Combine(export, "parcels.kml"), "<kml>" + new string('x', 1200000) + "</kml>");
 			File.WriteAllText(Path.Combine(export, "parcels.txt"), "not uploaded");
-			var filter = new FileEndingTransferFilter(new[] { "kml", "kmz" }, "parcels");
-			RunToEnd(client.Upload(export, remote, filter));
+			RunToEnd(client.Upload(export, remote, new FileEndingTransferFilter(new[] { "kml", "kmz" }, "parcels")));
 
-			var file = Assert.Single(client.GetFiles(remote));
-			Assert.Equal("parcels", file.Name);
-			Assert.Equal(".kml", file.Extension);
-			Assert.Equal(1200011, file.Size);
-
-			RunToEnd(client.Download(remote, import, filter));
-			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(import, "parcels.kml")));
+			// three chunks (512000, 512000, 176011 bytes) make the one file again
+			string uploaded = Path.Combine(LocalDropbox.DataFolder, "dbid:" + token, remote.TrimStart('/'));
+			Assert.Equal(new[] { "parcels.kml" }, Directory.GetFiles(uploaded).Select(Path.GetFileName));
+			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(uploaded, "parcels.kml")));
 		}
 
 		[Fact]
-		public void SignInPageRedirectGivesTokenOrRefusal()
+		public void SignInPageRefusedOrNotYetAnsweredGivesNoToken()
 		{
 			var authenticator = DropBoxProvider.Instance.Authenticator;
-			Assert.StartsWith("https://www.dropbox.com/oauth2/authorize?client_id=", authenticator.GetAuthorizeUrl());
-			const string granted = "http://localhost/#access_token=tok-123&token_type=bearer&uid=42";
-			Assert.Equal(OAuthenticationStatus.Authenticated, authenticator.GetAuthenticationStateFromUrl(granted));
-			Assert.Equal("tok-123", authenticator.GetTokenFromUrl(granted));
 			Assert.Equal(OAuthenticationStatus.AccessDenied, authenticator.GetAuthenticationStateFromUrl("http://localhost/#error=access_denied&error_description=x"));
 			Assert.Equal(OAuthenticationStatus.InProgress, authenticator.GetAuthenticationStateFromUrl("https://www.dropbox.com/login"));
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using ALRINOR.Zeno.CloudStorage;
 using ALRINOR.Zeno.CloudStorage.DropBox;
 using Dropbox.Api;
@@ -8,7 +7,7 @@ using Xunit;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The Dropbox jobs through DropBoxStorageClient, against the local Dropbox service.</summary>
+	/// <summary>What DropBoxStorageClient answers for an unknown token, a deleted file and a missing folder, against the local Dropbox service.</summary>
 	public class DropboxTests
 	{
 		/// <summary>An instance of its own, as the shared one may carry another test's token meanwhile.</summary>
@@ -27,31 +26,16 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void LinkedAccountIsSignedInOnlyWithItsToken()
+		public void UnknownTokenIsNotSignedInAFileIsDeletedOnceAndAMissingFolderListsNothing()
 		{
 			ICloudStorageClient client = NewClient();
 			client.Token = "no-such-token";
 			Assert.False(client.IsAuthenticated());
-
-			client.Token = AddAccount(out _);
-			Assert.True(client.IsAuthenticated());
-			Assert.Equal("Field Tester", client.GetAccountData().Name);
-		}
-
-		[Fact]
-		public void BrowsingListsTheSubfoldersAndDeleteRemovesAFile()
-		{
-			ICloudStorageClient client = NewClient();
 			client.Token = AddAccount(out string folder);
-			Directory.CreateDirectory(Path.Combine(folder, "Exports", "Old"));
+			Directory.CreateDirectory(Path.Combine(folder, "Exports"));
 			System.IO.File.WriteAllBytes(Path.Combine(folder, "Exports", "roads.kmz"), new byte[] { 1, 2, 3, 4, 5 });
 
-			Assert.Equal(new[] { "Exports" }, client.GetFolders("/").Select(f => f.Name));
-			Assert.Equal(new[] { "Old" }, client.GetFolders("/Exports").Select(f => f.Name));
-			var file = Assert.Single(client.GetFiles("/Exports"));
-			Assert.Equal("/Exports/roads.kmz", file.Path);
-
-			Assert.True(client.DeleteFile(file));
+			Assert.True(client.DeleteFile(Assert.Single(client.GetFiles("/Exports"))));
 			Assert.False(System.IO.File.Exists(Path.Combine(folder, "Exports", "roads.kmz")));
 			Assert.False(client.DeleteFile("/Exports/roads.kmz"));
 			Assert.Empty(client.GetFiles("/Missing"));

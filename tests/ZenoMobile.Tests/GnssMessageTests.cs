@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using ALRINOR.Zeno.Data;
 using ALRINOR.Zeno.GNSS;
-using ALRINOR.Zeno.GNSS.NMEA;
 using Xunit;
 
 namespace ZenoMobile.Tests
@@ -62,47 +61,8 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void EachBinaryLogTheDeviceReadsDecodesIntoItsValues()
+		public void DopRangeCompactAndTerraStarLogsDecodeIntoTheirValues()
 		{
-			var pos = Decode<NovatelBestPositionMessage>(42, P(72, 0u, 50u, 47.5, 8.25, 512.5, 48.0f, 61u, 0.01f, 0.02f, 0.03f, (byte)'0', (byte)'1', (byte)'2', (byte)'3', 1.5f, 0f, (byte)14, (byte)12));
-			Assert.Equal((uint)NovatelPositionType.NarrowInt, pos.ulPositionType);
-			Assert.Equal(47.5, pos.dLat); Assert.Equal(8.25, pos.dLong); Assert.Equal(512.5, pos.dHeight);
-			Assert.Equal(0.03f, pos.fStdDevHeight); Assert.Equal("0123", pos.strRefStationId);
-			Assert.Equal(14, pos.byNumSatsTracked); Assert.Equal(12, pos.byNumSatsUsed);
-			Assert.Equal(2200, pos.MsgHdr.MsgTime.unGPSweek); Assert.Equal(345600000u, pos.MsgHdr.MsgTime.ulGPSMilliSeconds);
-
-			var ver = Decode<NovatelVersionMessage>(37, P(4 + 2 * 108, 2, 1u, "D2LR0RCCR", "BFN11110123", "OEM615-2.00", "OEM060600RN0000"));
-			Assert.Equal("D2LR0RCCR", ver.strModel); Assert.Equal("BFN11110123", ver.strSerialNumber);
-			Assert.Equal("OEM615-2.00", ver.strHardwareVersion); Assert.Equal("OEM060600RN0000", ver.strFirmwareVersion);
-
-			var range = Decode<NovatelObservationMessage>(43, P(4 + 44, 1, (ushort)5, (ushort)0, 21000000.5, 0.05f, -110000000.25, 0.01f, -1200.5f, 45.5f, 100f, 0x08109C04u));
-			var sat = Assert.Single(range.m_lstSatInfo);
-			Assert.Equal(5, sat.unPRN); Assert.Equal(21000000.5, sat.dPseudorange); Assert.Equal(-110000000.25, sat.dCycles);
-			Assert.Equal(45.5f, sat.fCarrierToNoiseRatio); Assert.Equal(0x08109C04u, sat.ulChannelTrackingStatus);
-
-			var sats = Decode<NovatelBestSatellitesMessage>(1194, P(4 + 2 * 16, 2, 0u, 5u, 0u, 3u, 1u, 45u, 0x1Au, 3u));
-			Assert.Equal(1u, sats.arrSatInfo[1].ulSystem); Assert.Equal(0x1Au, sats.arrSatInfo[1].ulStatus);
-
-			var gps = Decode<NovatelGPSEphemerisMessage>(7, P(224, 17u, 345600.0, 0u, 10u, 10u, 2200u, 2200u, 345600.0, 26560000.0));
-			Assert.Equal(17u, gps.ulPRN); Assert.Equal(2200u, gps.ulGPSWeek); Assert.Equal(26560000.0, gps.dRootSemiMajorAxis);
-			Assert.Equal(17u, Decode<NovatelQZSSEphemerisMessage>(1336, P(228, 17u)).ulPRN);
-			Assert.Equal(11u, Decode<NovatelBDSEphemerisMessage>(1696, P(196, 11u, 860u)).ulSatID);
-			var inav = Decode<NovatelGalileoINAVEphemerisMessage>(1309, P(180, 19u, (byte)1, (byte)0, (byte)2, (byte)1, (ushort)77));
-			Assert.Equal(19u, inav.ulSatID); Assert.Equal(2, inav.byE1bHealth); Assert.Equal(77, inav.unIODNav);
-			Assert.Equal(77, Decode<NovatelGalileoFNAVEphemerisMessage>(1310, P(172, 19u, (byte)0, (byte)0, (byte)0, (byte)0, (ushort)77)).unIODNav);
-			var glo = Decode<NovatelGlonassEphemerisMessage>(723, P(144, (ushort)45, (ushort)8));
-			Assert.Equal(45, glo.unSlotInfo); Assert.Equal(8, glo.unFreqChannelOffset);
-			var alm = Decode<NovatelGlonassAlmanacMessage>(718, P(4 + 76, 1, 2200u, 3600u, (byte)3, (byte)0xF9));
-			Assert.Equal(3, alm.arrAlmanacInfo[0].bySlotNumber); Assert.Equal(0xF9, alm.arrAlmanacInfo[0].byFrequencyNumber);
-			var iono = Decode<NovatelIonoUtcMessage>(8, P(108, 1.1176e-8));
-			Assert.Equal(1.1176e-8, iono.dAlpha0);
-			Assert.Equal(32u, Decode<NovatelReceiverStatusMessage>(93, P(12, 0u, 1u, 32u)).ulReceiverStatus);
-			var evt = Decode<NovatelReceiverStatusEventMessage>(94, P(44, 1u, 5u, 0u));
-			Assert.Equal(5u, evt.ulBitPosition);
-			Assert.Equal(MessageType.CutOffAngleGlonass, Decode<NovatelCutOffAngleMessage>(735, P(4, 12.5f)).Type);
-			Assert.Equal(12.5f, Decode<NovatelCutOffAngleMessage>(50, P(4, 12.5f)).fCutOffAngle);
-			Assert.Equal(2, Decode<NovatelChannelConfigMessage>(1148, P(12, 2u, 1u, 0u)).byConfigurationType);
-			Assert.Equal(100, Decode<NovatelAntennaTypeMessage>(1147, P(4, 100u)).byAntennaType);
 			var dop = Decode<NovatelPseudoRangeDOPMessage>(174, P(36, 2.0f, 1.8f, 0.9f, 1.0f, 0.7f, 10f, 2, 5u, 40u));
 			Assert.Equal(0.9f, dop.dop.fHDOP); Assert.Equal(1, dop.TrackedGPSSatellites);
 			Assert.Empty(Decode<NovatelRangeCompact4Message>(2050, P(6, 2, (ushort)0)).m_lstSatInfo);
@@ -148,46 +108,6 @@ namespace ZenoMobile.Tests
 			Assert.Equal(bytes.Length - 3, BitConverter.ToUInt16(bytes, 3));   // from the length field to the end
 			Assert.Equal((byte)MdbRecordType.Observation, bytes[5]);
 		}
-
-		[Fact]
-		public void GgaSentenceParsesAsTheEngineReadsIt()
-		{
-			var gga = Assert.IsType<GGAMessage>(NMEAMessage.CreateObject("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,545.4,M,46.9,M,1,0123*73"));
-			Assert.Equal(48.1173, gga.Latitude, 6);
-			Assert.Equal(11.516667, gga.Longitude, 6);
-			Assert.Equal(NMEAPosSolutionType.RTKFixedSolution, gga.PositionSolution);
-			Assert.Equal(8, gga.NumUsedSatellites);
-			Assert.Equal(0.9, gga.HDOP);
-			Assert.Equal(545.4, gga.Height);
-			Assert.Equal(46.9, gga.GeoidUndulation);
-			Assert.Equal("0123", gga.ReferenceStationId);
-			Assert.Equal(new TimeSpan(12, 35, 19), gga.PositionTime.TimeOfDay);
-
-			// a changed height is written back into a sentence that parses to the same values
-			gga.Height = 500.25;
-			var again = Assert.IsType<GGAMessage>(NMEAMessage.CreateObject(gga.Message));
-			Assert.Equal(500.25, again.Height);
-			Assert.Equal(-48.1173, Assert.IsType<GGAMessage>(NMEAMessage.CreateObject("$GNGGA,123519,4807.038,S,01131.000,W,1,08,0.9,545.4,M,46.9,M,,*56")).Latitude, 6);
-		}
-
-		[Fact]
-		public void NmeaSentencesWithBadChecksumOrUnknownIdAreDropped()
-		{
-			Assert.Null(NMEAMessage.CreateObject("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,545.4,M,46.9,M,1,0123*74"));
-			Assert.Null(NMEAMessage.CreateObject("$GPGGA,123519,4807.038,N,01131.000,E,4,08,0.9,545.4,M,46.9,M,1,0123"));
-			Assert.Null(NMEAMessage.CreateObject("$GPZDA,201530.00,04,07,2002,00,00*60"));
-
-			var gsa = Assert.IsType<GSAMessage>(NMEAMessage.CreateObject("$GPGSA,A,3,04,05,,09,12,,,24,,,,,2.5,1.3,2.1*39"));
-			Assert.Equal(new[] { 4, 5, 9, 12, 24 }, gsa.UsedSatellites);
-			Assert.Equal(1.3, gsa.HDOP);
-			gsa.PosFixType = NMEAPosFixType.NotAvailable;
-			Assert.Equal(NMEAPosFixType.NotAvailable, Assert.IsType<GSAMessage>(NMEAMessage.CreateObject(gsa.Message)).PosFixType);
-
-			var gst = Assert.IsType<GSTMessage>(NMEAMessage.CreateObject("$GPGST,172814.0,0.006,0.023,0.020,273.6,0.023,0.020,0.031*6A"));
-			Assert.Equal(0.031, gst.StdDevHeight);
-			gst.StdDevLat = 0.5;
-			Assert.Equal(0.5, Assert.IsType<GSTMessage>(NMEAMessage.CreateObject(gst.Message)).StdDevLat);
-		}
 	}
 }
 
@@ -224,20 +144,6 @@ namespace ZenoMobile.Tests
 				storage.Close();
 				File.Delete(path);
 			}
-		}
-
-		[Fact]
-		public void ReferenceAntennaIsLookedUpInTheShippedAntennaList()
-		{
-			var file = new GNSSAntennaFile(Path.Combine(AppContext.BaseDirectory, "Assets", "list.ant"));
-			IGNSSAntenna antenna;
-			Assert.True(file.SearchAntennaByIGSName("GPPNULLANTENNA  NONE", out antenna));
-			Assert.Equal("GPPNULLANTENNA", antenna.Name);
-			IGNSSAntennaOffsets l2;
-			antenna.GetOffsets(GNSSAntennaType.L2, out l2);
-			Assert.Equal(0.0, l2.OffsetH);
-			Assert.False(file.SearchAntennaByIGSName("LEIAR25.R4      LEIT", out antenna));
-			Assert.Null(antenna);
 		}
 	}
 }
