@@ -41,8 +41,7 @@ namespace ZenoMobile.Tests
 				settings.Load();
 				SystemSettings = settings;
 			}
-			public Action ProductRead;
-			public ProductType Product { get { ProductRead?.Invoke(); return ProductType.ZenoMobile; } }
+			public ProductType Product { get { return ProductType.ZenoMobile; } }
 			public Android.Views.ViewGroup ActiveView { get { return null; } }
 			public ISystemSettings SystemSettings { get; }
 			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
@@ -152,55 +151,55 @@ namespace ZenoMobile.Tests
 		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it
 
 		[Fact]
-		public void TypedLicenceKeyIsRefusedAndTheGateOverviewStaysOpen()
+		public void TypedLicenceKeyIsRefusedAndTheGateOverviewStaysOpen() => AppProcess.Run(typeof(SettingsJobTests), nameof(TypeALicenceKey));
+
+		public static void TypeALicenceKey()
 		{
-			ZenoApp.Register(new SettingsApp(SettingsFile()));
-			FrameworkTests.TopActivity top = ShowDialogsOverNewActivity(typeof(LicenseKeyEditViewModel), typeof(LicenseKeyEditView));
-			// the bundle MapActivity opens the overview with when the product is not licensed
-			var overview = new LicenseOverviewViewModel(NotificationManager.GetInstance());
-			overview.Init(new MvxBundle(new Dictionary<string, string>
-			{
-				{ "LicensedViewModel", typeof(ProjectManagementViewModel).FullName },
-				{ "AllowBackNavigation", false.ToString() },
-				{ "IFileSelectionController", typeof(LicenseFileSelectionController).FullName },
-				{ "ILicenseFileController", typeof(LicenseFileSelectionController).FullName },
-				{ "ProductType", ProductType.Stakeout.ToString() },
-				{ "IUpdateManager", typeof(MyWorldUpdateManager).FullName },
-			}));
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
+			var overview = (LicenseOverviewViewModel)((LicenseOverviewView)top.Activity).ViewModel;
 			Assert.False(overview.AllowBackNavigation);
 			// online, key, file, and the current licence
 			Assert.Equal(4, overview.Entries.Count);
+			new Android.App.Instrumentation().RunOnMainSync(() => overview.Entries[1].ClickCommand.Execute(null));
 
-			overview.Entries[1].ClickCommand.Execute(null);
-			var keyEdit = (LicenseKeyEditViewModel)((LicenseKeyEditView)top.Activity.FragmentManager.FindFragmentByTag(nameof(LicenseKeyEditView))).ViewModel;
+			// the key goes through the overview's own licence controller to the licence manager,
+			// which refuses it: the dialog stays open with its message, the gate stays closed
+			var keyEdit = LayerJobTests.Dialog<LicenseKeyEditViewModel>();
 			var closed = new List<DialogViewResult>();
 			keyEdit.OnClosed += closed.Add;
 			keyEdit.LicenseKey = "ZM-1234-5678-9ABC";
 			keyEdit.OkCancelMenubarViewModel.Apply.Execute(null);
 			Assert.False(keyEdit.IsValid);
 			Assert.Empty(closed);
+			Assert.Same(keyEdit, LayerJobTests.Dialog<LicenseKeyEditViewModel>());
 			Assert.False(overview.RequestedClose);
+			Assert.Same(overview, ((LicenseOverviewView)top.Activity).ViewModel);
 			keyEdit.OkCancelMenubarViewModel.Cancel.Execute(null);
 			Assert.Equal(new[] { DialogViewResult.Cancel }, closed);
 		}
 
-		// ---- L2: the expiry job finds no licence and warns of nothing
+		// ---- L2: the warnings the start registers for the daily expiry check
 
 		[Fact]
-		public void ExpiryJobWithoutLicenceRaisesNoWarning()
+		public void ExpiringLicenceAndMaintenancePostTheirWarnings() => AppProcess.Run(typeof(SettingsJobTests), nameof(RaiseExpiryWarnings));
+
+		public static void RaiseExpiryWarnings()
 		{
-			var read = new ManualResetEventSlim();
-			ZenoApp.Register(new SettingsApp(SettingsFile()) { ProductRead = () => read.Set() });
-			var manager = (LicenseManager)LicenseManager.GetInstance();
-			int warnings = 0;
-			manager.OnLicenseExpired += () => Interlocked.Increment(ref warnings);
-			manager.OnLicenseExpiring += days => Interlocked.Increment(ref warnings);
-			manager.OnMaintenanceExpired += () => Interlocked.Increment(ref warnings);
-			manager.OnMaintenanceExpiring += days => Interlocked.Increment(ref warnings);
-			typeof(LicenseManager).GetMethod("StartLicenseExpireJob", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null);
-			Assert.True(read.Wait(30000));
-			Thread.Sleep(300);
-			Assert.Equal(0, warnings);
+			// the daily check finds no licence here (every licence is refused), so the test raises
+			// what it raises for one of its own: the licence ends in 10 days, the maintenance in 5,
+			// then the maintenance has ended
+			var manager = LicenseManager.GetInstance();
+			Action<string, object[]> raise = (name, args) => ((Delegate)typeof(LicenseManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager)).DynamicInvoke(args);
+			raise("OnLicenseExpiring", new object[] { 10 });
+			raise("OnMaintenanceExpiring", new object[] { 5 });
+			raise("OnMaintenanceExpired", new object[0]);
+
+			var notifications = NotificationManager.GetInstance();
+			Func<string, INotification> posted = title => Enumerable.Range(0, notifications.Count).Select(i => notifications[i]).Single(n => n.Title == title);
+			Assert.Equal(string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseExpiringDescription, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(ProductType.ZenoMobile), 10), posted(ALRINOR.Zeno.AppCore.Strings.LicenseExpiringTitle).Message);
+			Assert.Equal(string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiringDescription, 5), posted(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiringTitle).Message);
+			Assert.Equal(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiredDescription, posted(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiredTitle).Message);
 		}
 
 		// ---- N1: the notifications tab and the map's quick-info line
