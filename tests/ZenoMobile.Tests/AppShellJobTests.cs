@@ -137,49 +137,105 @@ namespace ZenoMobile.Tests
 			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
 		}
 
-		// points the update check at a server on this machine
+		// points the update check and the download at a server on this machine
 		class LocalUpdates : MyWorldUpdateManager
 		{
-			public static string Url { set { UPDATE_URL = value; } }
+			public static string Url { set { UPDATE_URL = value + "updtst"; DOC_URL = value + "docurl"; } }
+		}
+
+		/// <summary>An update server on 127.0.0.1: the check gets Reply, a document the package's bytes.</summary>
+		sealed class UpdateServer : IDisposable
+		{
+			readonly HttpListener m_server = new HttpListener();
+			public readonly List<string> Requests = new List<string>();
+			public string Reply;
+			public readonly byte[] Package = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
+
+			public UpdateServer()
+			{
+				var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+				port.Start();
+				string url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
+				port.Stop();
+				m_server.Prefixes.Add(url);
+				m_server.Start();
+				LocalUpdates.Url = url;
+				System.Threading.Tasks.Task.Run(() =>
+				{
+					while (m_server.IsListening)
+					{
+						HttpListenerContext context = m_server.GetContext();
+						lock (Requests)
+							Requests.Add(context.Request.Url.PathAndQuery);
+						byte[] body = context.Request.Url.AbsolutePath == "/docurl" ? Package : System.Text.Encoding.UTF8.GetBytes(Reply);
+						context.Response.ContentLength64 = body.Length;
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+				});
+			}
+
+			public bool Asked(string part) { lock (Requests) return Requests.Any(r => r.Contains(part)); }
+
+			public void Dispose() { m_server.Close(); }
 		}
 
 		[Fact]
-		public void UpdateIsOfferedOnlyForANewerReleaseThatIsNotWithheld()
+		public void NewerReleaseIsFoundDownloadedAndHandedToTheInstaller() => AppProcess.Run(typeof(AppShellJobTests), nameof(UpdateTheApp));
+
+		public static void UpdateTheApp()
 		{
-			var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			port.Start();
-			string url = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
-			port.Stop();
-			var server = new HttpListener();
-			server.Prefixes.Add(url);
-			server.Start();
-			string reply = null, query = null;
-			System.Threading.Tasks.Task.Run(() =>
+			string version = ALRINOR.Zeno.Product.Info(ProductType.ZenoMobile).Version;
+			string newer = string.Join(".", version.Split('.').Select((part, i) => i == 0 ? (int.Parse(part) + 1).ToString() : part));
+			using (var server = new UpdateServer { Reply = $"<RESPONSE><VERSION>{newer}</VERSION><STATUS>0</STATUS><DOCID>7</DOCID></RESPONSE>" })
 			{
-				while (server.IsListening)
+				var log = new StringWriter();
+				TextWriter err = Console.Error;
+				Console.SetError(log);
+				try
 				{
-					HttpListenerContext context = server.GetContext();
-					query = context.Request.Url.Query;
-					byte[] body = System.Text.Encoding.UTF8.GetBytes(reply);
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
+					// the monitoring ZenoMobileApp.LoadSystemSettings starts on a Zeno 20
+					var manager = new MyWorldUpdateManager { ComponentName = UpdateCode.ZenoMobile_Android, CurrentVersion = version, EquipmentNumber = "4711" };
+					IUpdateInfo offered = null;
+					manager.UpdateAvailable += info => offered = info;
+					manager.RegisterEvents();
+					manager.StartUpdateMonitoring();
+					WaitFor(() => offered != null);
+					Assert.True(server.Asked($"c=UPDZM_AD&v={version}&"));
+					Assert.Equal(newer, offered.Version);
+
+					// its notification's install button (shown only with a licence, refused here) downloads the package
+					string apk = ALRINOR.Zeno.AppCore.AppUtilities.GetDownloadFolder() + "Zeno Mobile.apk";
+					manager.StartDownloadingUpdateFile(apk);
+					WaitFor(() => log.ToString().Contains(Intent.ActionView + " file://" + apk));
+					Assert.True(server.Asked("d=7"));
+					Assert.Equal(server.Package, File.ReadAllBytes(apk));
+					Assert.Contains("10011: ", log.ToString());
 				}
-			});
-			LocalUpdates.Url = url + "updtst";
+				finally
+				{
+					Console.SetError(err);
+				}
+			}
+		}
+
+		[Fact]
+		public void UpdateIsNotOfferedForTheSameOrAnOlderOrAWithheldRelease()
+		{
 			var manager = new MyWorldUpdateManager();
 			manager.Init(new MvxBundle(new Dictionary<string, string> { { MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, "2.3.1" },
 				{ MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString() } }));
-			Func<string, int, bool> offered = (version, status) =>
+			using (var server = new UpdateServer())
 			{
-				reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
-				return manager.IsUpdateAvailable();
-			};
-			Assert.True(offered("2.4.0", 0));
-			Assert.Contains("c=UPDZM_AD&v=2.3.1&", query);
-			Assert.False(offered("2.3.1", 0));
-			Assert.False(offered("2.3.0", 0));
-			Assert.False(offered("2.4.0", 1));
-			server.Close();
+				Func<string, int, bool> offered = (version, status) =>
+				{
+					server.Reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
+					return manager.IsUpdateAvailable();
+				};
+				Assert.False(offered("2.3.1", 0));
+				Assert.False(offered("2.3.0", 0));
+				Assert.False(offered("2.4.0", 1));
+			}
 			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
 		}
 
