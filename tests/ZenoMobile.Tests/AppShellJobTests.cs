@@ -332,13 +332,17 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void SettingsScreenListsItsGroupsWithoutTheLicensedSensorExtras() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenSettings));
 
+		/// <summary>The settings screen as the drawer's "Settings" entry opens it.</summary>
+		internal static ZenoMobileSettingsViewModel SettingsScreen()
+		{
+			new Instrumentation().RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
+			return (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+		}
+
 		public static void OpenSettings()
 		{
-			// the drawer's "Settings" entry
-			var instrumentation = new Instrumentation();
-			instrumentation.RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
-			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
-			var settings = (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+			var settings = SettingsScreen();
 
 			Assert.Equal(new[] { Strings.SettingCatSensor, Strings.SettingCatPosition, Strings.SettingCatAccount, ALRINOR.Zeno.SurveyEngines.Strings.SettingCatSystem },
 				settings.Categories.Select(group => group.Name));

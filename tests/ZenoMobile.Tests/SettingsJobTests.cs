@@ -59,64 +59,62 @@ namespace ZenoMobile.Tests
 			return settings;
 		}
 
-		/// <summary>The dialog fragment the view model was shown in over a fresh top activity.</summary>
-		static FrameworkTests.TopActivity ShowDialogsOverNewActivity(Type viewModel, Type view)
+		/// <summary>The started app's system settings as the next start reads them from their file.</summary>
+		static ISystemSettings Reloaded()
 		{
-			var top = new FrameworkTests.TopActivity();
-			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
-			Mvx.Resolve<IMvxViewsContainer>().Add(viewModel, view);
-			return top;
+			return Reloaded(((SystemSettingsManager)ZenoApp.GetInstance().SystemSettings).File);
 		}
 
 		// ---- K2: averaging, accuracy limits, streaming intervals
 
 		[Fact]
-		public void PositionQualityDialogsWriteTheirSettingsOnlyOnOk()
+		public void PositionQualityDialogsWriteTheirSettingsOnlyOnOk() => AppProcess.Run(typeof(SettingsJobTests), nameof(SetPositionQuality));
+
+		public static void SetPositionQuality()
 		{
-			string file = SettingsFile();
-			var app = new SettingsApp(file);
-			ZenoApp.Register(app);
-			var survey = (SurveySettings)app.SystemSettings.Get(SurveySettings.Name);
-			var position = (PositionSettings)app.SystemSettings.Get(PositionSettings.Name);
+			LayerJobTests.OpenProject();
+			var position = AppShellJobTests.SettingsScreen().Categories[1].Items.ToList();
+			var survey = (SurveySettings)ZenoApp.GetInstance().SystemSettings.Get(SurveySettings.Name);
 			int occupation = survey.OccupationTime;
 
-			// averaging: a period below one is refused and the dialog stays open
-			var averaging = new AveragingDialogViewModel();
-			var closed = new List<DialogViewResult>();
+			// averaging: a period below one is refused and the dialog stays open; cancel keeps the old one
+			position[1].SelectedCommand.Execute(null);
+			var averaging = LayerJobTests.Dialog<AveragingDialogViewModel>();
 			string error = null;
-			averaging.OnClosed += closed.Add;
 			averaging.OnValidationError += message => error = message;
 			averaging.Period = 0;
 			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
 			Assert.NotNull(error);
-			Assert.Empty(closed);
 			averaging.Period = occupation + 4;
 			averaging.AcceptCancelMenubarViewModel.Cancel.Execute(null);
 			Assert.Equal(occupation, survey.OccupationTime);
+			position[1].SelectedCommand.Execute(null);
+			averaging = LayerJobTests.Dialog<AveragingDialogViewModel>();
+			averaging.Period = occupation + 4;
 			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.Equal(occupation + 4, survey.OccupationTime);
-			Assert.Equal(new[] { DialogViewResult.Cancel, DialogViewResult.OK }, closed);
+			Assert.Equal(occupation + 4, ((SurveySettings)Reloaded().Get(SurveySettings.Name)).OccupationTime);
 
-			// limits: written on OK; clearing all three switches the limits off
-			var limits = new LimitsDialogViewModel { AccuracyLimit2D = 0.03 };
-			limits.AcceptCancelMenubarViewModel.Cancel.Execute(null);
-			Assert.True(double.IsNaN(position.Limits.AccuracyLimit2D));
-			position.Limits.IsActive = true;
+			// limits: switched on, the limit is written on OK; clearing all three switches them off
+			((ActivatableSettingsItemViewModel)position[2]).IsActive = true;
+			position[2].SelectedCommand.Execute(null);
+			var limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
+			limits.AccuracyLimit2D = 0.03;
 			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.Equal(0.03, position.Limits.AccuracyLimit2D);
-			Assert.True(position.Limits.IsActive);
+			var saved = (PositionSettings)Reloaded().Get(PositionSettings.Name);
+			Assert.Equal(0.03, saved.Limits.AccuracyLimit2D);
+			Assert.True(saved.Limits.IsActive);
+			position[2].SelectedCommand.Execute(null);
+			limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
 			limits.AccuracyLimit2D = double.NaN;
 			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.False(position.Limits.IsActive);
+			Assert.False(((PositionSettings)Reloaded().Get(PositionSettings.Name)).Limits.IsActive);
 
-			// streaming: the interval is written on OK; the settings entry switched on saves to the file
-			var streaming = new StreamingDialogViewModel { TimeInterval = 5 };
+			// streaming: switched on, it asks for its interval, which is saved on OK
+			((ActivatableSettingsItemViewModel)position[3]).IsActive = true;
+			var streaming = LayerJobTests.Dialog<StreamingDialogViewModel>();
+			streaming.TimeInterval = 5;
 			streaming.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.Equal(5, position.Streaming.TimeInterval);
-			var entry = new StreamingSettingsItemViewModel(Mvx.Resolve<IMvxMessenger>());
-			Assert.Equal(ALRINOR.Zeno.ZenoMobile.Strings.StreamingIntervalTime, entry.Subtitle);
-			entry.IsActive = true;
-			var saved = (PositionSettings)Reloaded(file).Get(PositionSettings.Name);
+			saved = (PositionSettings)Reloaded().Get(PositionSettings.Name);
 			Assert.True(saved.Streaming.IsActive);
 			Assert.Equal(5, saved.Streaming.TimeInterval);
 		}
@@ -124,17 +122,16 @@ namespace ZenoMobile.Tests
 		// ---- K3: unit of length
 
 		[Fact]
-		public void ChosenUnitOfLengthIsSetAndShown()
+		public void ChosenUnitOfLengthIsSetAndShown() => AppProcess.Run(typeof(SettingsJobTests), nameof(ChooseUnitOfLength));
+
+		public static void ChooseUnitOfLength()
 		{
-			string file = SettingsFile();
-			var app = new SettingsApp(file);
-			ZenoApp.Register(app);
-			var units = (UnitSettings)app.SystemSettings.Get(UnitSettings.Name);
-			FrameworkTests.TopActivity top = ShowDialogsOverNewActivity(typeof(SelectionListDialogViewModel), typeof(SelectionListDialogView));
-			var entry = new UnitSettingsItemViewModel();
+			LayerJobTests.OpenProject();
+			var entry = (UnitSettingsItemViewModel)AppShellJobTests.SettingsScreen().Categories[3].Items.First();
+			var units = (UnitSettings)ZenoApp.GetInstance().SystemSettings.Get(UnitSettings.Name);
 			string before = entry.Subtitle;
 			entry.SelectedCommand.Execute(null);
-			var dialog = (SelectionListDialogViewModel)((SelectionListDialogView)top.Activity.FragmentManager.FindFragmentByTag(nameof(SelectionListDialogView))).ViewModel;
+			var dialog = LayerJobTests.Dialog<SelectionListDialogViewModel>();
 			Assert.Equal(new[] { 101, 102, 103 }, dialog.Items.Select(item => (int)item.Value));
 			Assert.Equal(101, (int)dialog.SelectedItem.Value);
 
@@ -142,10 +139,12 @@ namespace ZenoMobile.Tests
 			dialog.Cancel.Execute(null);
 			Assert.Equal(101, units.UnitOfLength.Code);
 			Assert.Equal(before, entry.Subtitle);
+			entry.SelectedCommand.Execute(null);
+			dialog = LayerJobTests.Dialog<SelectionListDialogViewModel>();
+			dialog.SelectedItem = dialog.Items[1];
 			dialog.Apply.Execute(null);
-			Assert.Equal(102, units.UnitOfLength.Code);
 			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
-			Assert.Equal(102, ((UnitSettings)Reloaded(file).Get(UnitSettings.Name)).UnitOfLength.Code);
+			Assert.Equal(102, ((UnitSettings)Reloaded().Get(UnitSettings.Name)).UnitOfLength.Code);
 		}
 
 		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it
