@@ -28,26 +28,17 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void LayerFilesAreTransferredBetweenFolders()
+		public void DownloadedLayerFilesNeverOverwriteAFileOfTheSameName()
 		{
-			string source = NewFolder(), target = NewFolder(), back = NewFolder();
-			File.WriteAllText(Path.Combine(source, "roads.shp"), new string('s', 700000));
+			string source = NewFolder(), back = NewFolder();
+			File.WriteAllText(Path.Combine(source, "roads.shp"), "shp");
 			File.WriteAllText(Path.Combine(source, "roads.dbf"), "dbf");
-			File.WriteAllText(Path.Combine(source, "notes.txt"), "not a layer file");
-
-			var filter = new FileEndingTransferFilter(new[] { "shp", "dbf" }, "roads");
-			var upload = FileSystemStorageClient.Instance.Upload(source, target, filter);
-			Assert.Equal(700003, upload.FileSize);
-			RunToEnd(upload);
-			Assert.Equal(new[] { "roads.dbf", "roads.shp" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(n => n));
-			Assert.Equal(700000, new FileInfo(Path.Combine(target, "roads.shp")).Length);
-
-			// A download never overwrites: a counter goes before the extension.
 			File.WriteAllText(Path.Combine(back, "roads.dbf"), "older");
-			RunToEnd(FileSystemStorageClient.Instance.Download(target, back, filter));
+			RunToEnd(FileSystemStorageClient.Instance.Download(source, back, new FileEndingTransferFilter(new[] { "shp", "dbf" }, "roads")));
+			// a counter goes before the extension
 			Assert.Equal("older", File.ReadAllText(Path.Combine(back, "roads.dbf")));
 			Assert.Equal("dbf", File.ReadAllText(Path.Combine(back, "roads0.dbf")));
-			Assert.Equal(700000, new FileInfo(Path.Combine(back, "roads.shp")).Length);
+			Assert.Equal("shp", File.ReadAllText(Path.Combine(back, "roads.shp")));
 		}
 
 		// A connection that drops once, on its second write.

@@ -10,11 +10,11 @@ namespace ZenoMobile.Tests
 	public class GnssMessageTests
 	{
 		// A receiver frame: 28-byte header, payload, CRC32 (0xEDB88320, start 0) over both.
-		internal static byte[] Frame(ushort id, byte[] payload, ushort week = 2200, uint ms = 345600000)
+		internal static byte[] Frame(ushort id, byte[] payload, ushort week = 2200, uint ms = 345600000, byte sync = 0x44)
 		{
 			var ms1 = new MemoryStream();
 			var w = new BinaryWriter(ms1);
-			w.Write(new byte[] { 0xAA, 0x44, 0x12, 28 });
+			w.Write(new byte[] { 0xAA, sync, 0x12, 28 });
 			w.Write(id); w.Write((byte)0); w.Write((byte)0x20); w.Write((ushort)payload.Length);
 			w.Write((ushort)0); w.Write((byte)0); w.Write((byte)180); w.Write(week); w.Write(ms);
 			w.Write(0x00000020u); w.Write((ushort)0); w.Write((ushort)0);
@@ -80,9 +80,7 @@ namespace ZenoMobile.Tests
 			NovatelMessage msg;
 			Assert.False(NovatelBinaryMsgFormat.Read(frame, out msg));       // CRC check fails
 			Assert.Null(msg);
-			frame = Frame(42, P(72));
-			frame[1] = 0x45;
-			Assert.False(NovatelBinaryMsgFormat.Read(frame, out msg));       // no sync
+			Assert.False(NovatelBinaryMsgFormat.Read(Frame(42, P(72), sync: 0x45), out msg));       // no sync
 			Assert.False(NovatelBinaryMsgFormat.Read(Frame(9999, P(4)), out msg));    // unknown log
 			Assert.False(NovatelBinaryMsgFormat.Read(Frame(42, P(40)), out msg));      // truncated
 		}
