@@ -73,6 +73,15 @@ namespace ZenoMobile.Tests
 			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
 		}
 
+		static string Version => ALRINOR.Zeno.Product.Info(ProductType.ZenoMobile).Version;
+
+		/// <summary>The app's preferences file as the start left it (empty while it is being written).</summary>
+		static string Preferences(string data)
+		{
+			try { return File.ReadAllText(Path.Combine(data, "shared_prefs", "com.alrinor.zenomobile_preferences.prefs")); }
+			catch (IOException) { return ""; }
+		}
+
 		// the start as the host runs it, on the given data folder, until it settles
 		/// <summary>Runs the host's start on the data folder and returns what it printed.</summary>
 		internal static string Start(string data)
@@ -83,8 +92,9 @@ namespace ZenoMobile.Tests
 			using (Process host = Process.Start(start))
 			{
 				// the catalogues and the geoid install on threads of their own; the start ends once they are there
+				// and the help and catalogues are recorded as installed for this version
 				WaitFor(() => File.Exists(Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml")) && File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml"))
-					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
+					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")) && new[] { "app.HelpFileVersion", "app.CrdSysFileVersion" }.All(key => Preferences(data).Split('\n').Contains($"{key}\ts\t{Version}")));
 				host.StandardInput.Close();
 				string output = host.StandardOutput.ReadToEnd();
 				Assert.True(host.WaitForExit(60000));
@@ -104,9 +114,12 @@ namespace ZenoMobile.Tests
 			Assert.True(File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml")));
 			Assert.True(File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
 
-			// the user's own systems and a page of their own stay through the next start
+			// the user's own systems stay through an update, which installs the catalogues again, and a
+			// page of their own through the next start
 			File.AppendAllText(crdSys, "<!-- mine -->");
 			File.WriteAllText(Path.Combine(help, "Notes.html"), "mine");
+			string prefs = Path.Combine(data, "shared_prefs", "com.alrinor.zenomobile_preferences.prefs");
+			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace($"app.CrdSysFileVersion\ts\t{Version}", "app.CrdSysFileVersion\ts\t0.9.0.0"));
 			Start(data);
 			Assert.EndsWith("<!-- mine -->", File.ReadAllText(crdSys));
 			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));

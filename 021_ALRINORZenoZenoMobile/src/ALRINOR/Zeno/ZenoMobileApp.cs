@@ -838,7 +838,7 @@ namespace ALRINOR.Zeno
 
                 //restore the previously saved CrdSys file to preserve the projected system list
                 if (System.IO.File.Exists(tmp))
-                    System.IO.File.Move(tmp, node1);
+                    System.IO.File.Move(tmp, node1, true);
 
                 var editor = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(this).Edit();
                 editor.PutString(SP_CRDSYS_FILE_VERSION, ALRINOR.Zeno.Product.Info(ZenoApp.GetInstance().Product).Version);
