@@ -1,20 +1,12 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Views;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Messenger;
 using Xunit;
-using AppResource = ALRINOR.Zeno.AppCore.Resource;
-using Notification = ALRINOR.Zeno.Framework.Notification;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
 
 namespace ZenoMobile.Tests
