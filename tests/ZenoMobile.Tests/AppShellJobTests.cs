@@ -73,6 +73,15 @@ namespace ZenoMobile.Tests
 			Assert.Equal(1, MapScreen.FindViewById<TabHostControl>(Resource.Id.ContextSpecificView).CurrentTab);
 		}
 
+		static string Version => ALRINOR.Zeno.Product.Info(ProductType.ZenoMobile).Version;
+
+		/// <summary>The app's preferences file as the start left it (empty while it is being written).</summary>
+		static string Preferences(string data)
+		{
+			try { return File.ReadAllText(Path.Combine(data, "shared_prefs", "com.alrinor.zenomobile_preferences.prefs")); }
+			catch (IOException) { return ""; }
+		}
+
 		// the start as the host runs it, on the given data folder, until it settles
 		/// <summary>Runs the host's start on the data folder and returns what it printed.</summary>
 		internal static string Start(string data)
@@ -83,8 +92,9 @@ namespace ZenoMobile.Tests
 			using (Process host = Process.Start(start))
 			{
 				// the catalogues and the geoid install on threads of their own; the start ends once they are there
+				// and the help and catalogues are recorded as installed for this version
 				WaitFor(() => File.Exists(Path.Combine(zeno, "Coordinate Systems", "CrdSys.xml")) && File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml"))
-					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
+					&& File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")) && new[] { "app.HelpFileVersion", "app.CrdSysFileVersion" }.All(key => Preferences(data).Split('\n').Contains($"{key}\ts\t{Version}")));
 				host.StandardInput.Close();
 				string output = host.StandardOutput.ReadToEnd();
 				Assert.True(host.WaitForExit(60000));
@@ -104,9 +114,12 @@ namespace ZenoMobile.Tests
 			Assert.True(File.Exists(Path.Combine(zeno, "Datum Transformations", "DatumTransformations.xml")));
 			Assert.True(File.Exists(Path.Combine(data, "files", "WGS84_WorldWide_10m_EGM2008.gem")));
 
-			// the user's own systems and a page of their own stay through the next start
+			// the user's own systems stay through an update, which installs the catalogues again, and a
+			// page of their own through the next start
 			File.AppendAllText(crdSys, "<!-- mine -->");
 			File.WriteAllText(Path.Combine(help, "Notes.html"), "mine");
+			string prefs = Path.Combine(data, "shared_prefs", "com.alrinor.zenomobile_preferences.prefs");
+			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace($"app.CrdSysFileVersion\ts\t{Version}", "app.CrdSysFileVersion\ts\t0.9.0.0"));
 			Start(data);
 			Assert.EndsWith("<!-- mine -->", File.ReadAllText(crdSys));
 			Assert.True(File.Exists(Path.Combine(help, "Notes.html")));
@@ -137,49 +150,105 @@ namespace ZenoMobile.Tests
 			Assert.Equal(Strings.ExternalStorageMounted, NotificationManager.GetInstance().Find(10008).Title);
 		}
 
-		// points the update check at a server on this machine
+		// points the update check and the download at a server on this machine
 		class LocalUpdates : MyWorldUpdateManager
 		{
-			public static string Url { set { UPDATE_URL = value; } }
+			public static string Url { set { UPDATE_URL = value + "updtst"; DOC_URL = value + "docurl"; } }
+		}
+
+		/// <summary>An update server on 127.0.0.1: the check gets Reply, a document the package's bytes.</summary>
+		sealed class UpdateServer : IDisposable
+		{
+			readonly HttpListener m_server = new HttpListener();
+			public readonly List<string> Requests = new List<string>();
+			public string Reply;
+			public readonly byte[] Package = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
+
+			public UpdateServer()
+			{
+				var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+				port.Start();
+				string url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
+				port.Stop();
+				m_server.Prefixes.Add(url);
+				m_server.Start();
+				LocalUpdates.Url = url;
+				System.Threading.Tasks.Task.Run(() =>
+				{
+					while (m_server.IsListening)
+					{
+						HttpListenerContext context = m_server.GetContext();
+						lock (Requests)
+							Requests.Add(context.Request.Url.PathAndQuery);
+						byte[] body = context.Request.Url.AbsolutePath == "/docurl" ? Package : System.Text.Encoding.UTF8.GetBytes(Reply);
+						context.Response.ContentLength64 = body.Length;
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+				});
+			}
+
+			public bool Asked(string part) { lock (Requests) return Requests.Any(r => r.Contains(part)); }
+
+			public void Dispose() { m_server.Close(); }
 		}
 
 		[Fact]
-		public void UpdateIsOfferedOnlyForANewerReleaseThatIsNotWithheld()
+		public void NewerReleaseIsFoundDownloadedAndHandedToTheInstaller() => AppProcess.Run(typeof(AppShellJobTests), nameof(UpdateTheApp));
+
+		public static void UpdateTheApp()
 		{
-			var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			port.Start();
-			string url = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
-			port.Stop();
-			var server = new HttpListener();
-			server.Prefixes.Add(url);
-			server.Start();
-			string reply = null, query = null;
-			System.Threading.Tasks.Task.Run(() =>
+			string version = ALRINOR.Zeno.Product.Info(ProductType.ZenoMobile).Version;
+			string newer = string.Join(".", version.Split('.').Select((part, i) => i == 0 ? (int.Parse(part) + 1).ToString() : part));
+			using (var server = new UpdateServer { Reply = $"<RESPONSE><VERSION>{newer}</VERSION><STATUS>0</STATUS><DOCID>7</DOCID></RESPONSE>" })
 			{
-				while (server.IsListening)
+				var log = new StringWriter();
+				TextWriter err = Console.Error;
+				Console.SetError(log);
+				try
 				{
-					HttpListenerContext context = server.GetContext();
-					query = context.Request.Url.Query;
-					byte[] body = System.Text.Encoding.UTF8.GetBytes(reply);
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
+					// the monitoring ZenoMobileApp.LoadSystemSettings starts on a Zeno 20
+					var manager = new MyWorldUpdateManager { ComponentName = UpdateCode.ZenoMobile_Android, CurrentVersion = version, EquipmentNumber = "4711" };
+					IUpdateInfo offered = null;
+					manager.UpdateAvailable += info => offered = info;
+					manager.RegisterEvents();
+					manager.StartUpdateMonitoring();
+					WaitFor(() => offered != null);
+					Assert.True(server.Asked($"c=UPDZM_AD&v={version}&"));
+					Assert.Equal(newer, offered.Version);
+
+					// its notification's install button (shown only with a licence, refused here) downloads the package
+					string apk = ALRINOR.Zeno.AppCore.AppUtilities.GetDownloadFolder() + "Zeno Mobile.apk";
+					manager.StartDownloadingUpdateFile(apk);
+					WaitFor(() => log.ToString().Contains(Intent.ActionView + " file://" + apk));
+					Assert.True(server.Asked("d=7"));
+					Assert.Equal(server.Package, File.ReadAllBytes(apk));
+					Assert.Contains("10011: ", log.ToString());
 				}
-			});
-			LocalUpdates.Url = url + "updtst";
+				finally
+				{
+					Console.SetError(err);
+				}
+			}
+		}
+
+		[Fact]
+		public void UpdateIsNotOfferedForTheSameOrAnOlderOrAWithheldRelease()
+		{
 			var manager = new MyWorldUpdateManager();
 			manager.Init(new MvxBundle(new Dictionary<string, string> { { MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, "2.3.1" },
 				{ MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString() } }));
-			Func<string, int, bool> offered = (version, status) =>
+			using (var server = new UpdateServer())
 			{
-				reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
-				return manager.IsUpdateAvailable();
-			};
-			Assert.True(offered("2.4.0", 0));
-			Assert.Contains("c=UPDZM_AD&v=2.3.1&", query);
-			Assert.False(offered("2.3.1", 0));
-			Assert.False(offered("2.3.0", 0));
-			Assert.False(offered("2.4.0", 1));
-			server.Close();
+				Func<string, int, bool> offered = (version, status) =>
+				{
+					server.Reply = $"<RESPONSE><VERSION>{version}</VERSION><STATUS>{status}</STATUS><DOCID>7</DOCID></RESPONSE>";
+					return manager.IsUpdateAvailable();
+				};
+				Assert.False(offered("2.3.1", 0));
+				Assert.False(offered("2.3.0", 0));
+				Assert.False(offered("2.4.0", 1));
+			}
 			Assert.Throws<MyWorldUpdateManagerBase.MyWorldNoConnectionException>(() => manager.IsUpdateAvailable());
 		}
 
@@ -255,15 +324,46 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void HelpFromTheDrawerOpensTheInstalledHelpPage() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenHelp));
+
+		public static void OpenHelp()
+		{
+			string installed = Path.Combine(ALRINOR.Zeno.ZenoMobile.AppUtilities.GetHelpFolder(), "Index.html");
+			WaitFor(() => File.Exists(installed));
+			// no browser here: the page the drawer's "Help" asks to view is read from the log
+			var log = new StringWriter();
+			TextWriter err = Console.Error;
+			Console.SetError(log);
+			try
+			{
+				new Instrumentation().RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 9, 9));
+				WaitFor(() => log.ToString().Contains(Intent.ActionView + " file:"));
+			}
+			finally
+			{
+				Console.SetError(err);
+			}
+			string url = log.ToString().Split(Intent.ActionView + " ")[1].Split('\n')[0].Trim();
+			// /mnt/sdcard/ is the app's data folder on the device
+			const string sdcard = "file://mnt/sdcard/";
+			Assert.StartsWith(sdcard, url);
+			Assert.Equal(Path.GetFullPath(installed), Path.GetFullPath(Path.Combine(ALRINOR.SystemUtilities.SysUtil.ApplicationDataFolder, Uri.UnescapeDataString(url.Substring(sdcard.Length)))));
+		}
+
+		[Fact]
 		public void SettingsScreenListsItsGroupsWithoutTheLicensedSensorExtras() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenSettings));
+
+		/// <summary>The settings screen as the drawer's "Settings" entry opens it.</summary>
+		internal static ZenoMobileSettingsViewModel SettingsScreen()
+		{
+			new Instrumentation().RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
+			return (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+		}
 
 		public static void OpenSettings()
 		{
-			// the drawer's "Settings" entry
-			var instrumentation = new Instrumentation();
-			instrumentation.RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
-			WaitFor(() => (Activity.CurrentActivity as MvxActivity)?.DataContext is ZenoMobileSettingsViewModel);
-			var settings = (ZenoMobileSettingsViewModel)((MvxActivity)Activity.CurrentActivity).DataContext;
+			var settings = SettingsScreen();
 
 			Assert.Equal(new[] { Strings.SettingCatSensor, Strings.SettingCatPosition, Strings.SettingCatAccount, ALRINOR.Zeno.SurveyEngines.Strings.SettingCatSystem },
 				settings.Categories.Select(group => group.Name));
