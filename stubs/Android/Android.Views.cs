@@ -18,7 +18,7 @@ namespace Android.Views
 {
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
-	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }
+	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255, PointerIndexMask = 65280 }
 
 	public enum MotionEventToolType { Unknown = 0, Finger = 1, Stylus = 2, Mouse = 3 }
 
@@ -312,46 +312,90 @@ namespace Android.Views
 		public int RepeatCount { get; set; }
 	}
 
+	public enum MotionEventButtonState { Primary = 1, Secondary = 2, Tertiary = 4 }
+
+	[Flags]
+	public enum Edge { Top = 1, Bottom = 2, Left = 4, Right = 8 }
+
+	public enum InputSourceType { Unknown = 0, Touchscreen = 4098 }
+
+	[Flags]
+	public enum MotionEventFlags { WindowIsObscured = 1 }
+
+	/// <summary>A touch event of one or more pointers; the action carries the index of the pointer
+	/// going down or up (ActionPointerIndexShift).</summary>
 	public class MotionEvent : Java.Lang.Object
 	{
-		readonly float x, y;
+		public const int ActionPointerIndexShift = 8;
 
-		MotionEvent(long downTime, long eventTime, MotionEventActions action, float x, float y)
+		readonly PointerProperties[] pointers;
+		readonly PointerCoords[] coords;
+
+		MotionEvent(long downTime, long eventTime, MotionEventActions action, PointerProperties[] pointers, PointerCoords[] coords)
 		{
-			DownTime = downTime; EventTime = eventTime; Action = action; this.x = x; this.y = y;
+			DownTime = downTime; EventTime = eventTime; Action = action; this.pointers = pointers; this.coords = coords;
 		}
 
 		public static MotionEvent Obtain(long downTime, long eventTime, [GeneratedEnum] MotionEventActions action, float x, float y, [GeneratedEnum] MetaKeyStates metaState)
 		{
-			return new MotionEvent(downTime, eventTime, action, x, y);
+			return new MotionEvent(downTime, eventTime, action, new[] { new PointerProperties { Id = 0, ToolType = MotionEventToolType.Finger } }, new[] { new PointerCoords { X = x, Y = y } });
 		}
 
 		public static MotionEvent Obtain(long downTime, long eventTime, [GeneratedEnum] MotionEventActions action, float x, float y, int metaState)
 		{
-			return new MotionEvent(downTime, eventTime, action, x, y);
+			return Obtain(downTime, eventTime, action, x, y, MetaKeyStates.None);
+		}
+
+		public static MotionEvent Obtain(long downTime, long eventTime, [GeneratedEnum] MotionEventActions action, int pointerCount, PointerProperties[] pointerProperties, PointerCoords[] pointerCoords,
+			[GeneratedEnum] MetaKeyStates metaState, [GeneratedEnum] MotionEventButtonState buttonState, float xPrecision, float yPrecision, int deviceId, [GeneratedEnum] Edge edgeFlags, [GeneratedEnum] InputSourceType source, [GeneratedEnum] MotionEventFlags flags)
+		{
+			return new MotionEvent(downTime, eventTime, action, pointerProperties.Take(pointerCount).ToArray(), pointerCoords.Take(pointerCount).Select(c => new PointerCoords { X = c.X, Y = c.Y }).ToArray());
 		}
 
 		public MotionEventActions Action { get; }
 		public MotionEventActions ActionMasked { get { return Action & MotionEventActions.Mask; } }
-		public int ActionIndex { get { return 0; } }
+		public int ActionIndex { get { return ((int)Action & (int)MotionEventActions.PointerIndexMask) >> ActionPointerIndexShift; } }
 		public long DownTime { get; }
 		public long EventTime { get; }
-		public int PointerCount { get { return 1; } }
+		public int PointerCount { get { return pointers.Length; } }
 		public int HistorySize { get { return 0; } }
-		public float RawX { get { return x; } }
-		public float RawY { get { return y; } }
-		public float GetX() { return x; }
-		public float GetY() { return y; }
-		public float GetX(int pointerIndex) { return x; }
-		public float GetY(int pointerIndex) { return y; }
-		public float GetHistoricalX(int pos) { return x; }
-		public float GetHistoricalY(int pos) { return y; }
-		public float GetHistoricalX(int pointerIndex, int pos) { return x; }
-		public float GetHistoricalY(int pointerIndex, int pos) { return y; }
-		public int GetPointerId(int pointerIndex) { return 0; }
-		public int FindPointerIndex(int pointerId) { return pointerId == 0 ? 0 : -1; }
-		public MotionEventToolType GetToolType(int pointerIndex) { return MotionEventToolType.Finger; }
+		public float RawX { get { return coords[0].X; } }
+		public float RawY { get { return coords[0].Y; } }
+		public float GetX() { return coords[0].X; }
+		public float GetY() { return coords[0].Y; }
+		public float GetX(int pointerIndex) { return coords[pointerIndex].X; }
+		public float GetY(int pointerIndex) { return coords[pointerIndex].Y; }
+		public float GetHistoricalX(int pos) { return GetX(); }
+		public float GetHistoricalY(int pos) { return GetY(); }
+		public float GetHistoricalX(int pointerIndex, int pos) { return GetX(pointerIndex); }
+		public float GetHistoricalY(int pointerIndex, int pos) { return GetY(pointerIndex); }
+		public int GetPointerId(int pointerIndex) { return pointers[pointerIndex].Id; }
+		public int FindPointerIndex(int pointerId) { return Array.FindIndex(pointers, p => p.Id == pointerId); }
+		public MotionEventToolType GetToolType(int pointerIndex) { return pointers[pointerIndex].ToolType; }
 		public void Recycle() { }
+
+		public class PointerProperties : Java.Lang.Object
+		{
+			public int Id { get; set; }
+			public MotionEventToolType ToolType { get; set; }
+		}
+
+		public class PointerCoords : Java.Lang.Object
+		{
+			public float X { get; set; }
+			public float Y { get; set; }
+		}
+	}
+
+	/// <summary>The platform's standard timeouts and distances of gestures.</summary>
+	public class ViewConfiguration : Java.Lang.Object
+	{
+		public static int LongPressTimeout { get { return 500; } }
+		public static int DoubleTapTimeout { get { return 300; } }
+		public static int TapTimeout { get { return 100; } }
+		public static ViewConfiguration Get(Context context) { return new ViewConfiguration(); }
+		public int ScaledTouchSlop { get { return (int)(8 * Resources.System.DisplayMetrics.Density); } }
+		public int ScaledDoubleTapSlop { get { return (int)(100 * Resources.System.DisplayMetrics.Density); } }
 	}
 
 	public class Display : Java.Lang.Object
@@ -508,6 +552,7 @@ namespace Android.Views
 		public Java.Lang.Object Tag { get; set; }
 		public ViewStates Visibility { get; set; }
 		public bool Enabled { get; set; } = true;
+		public bool Selected { get; set; }
 		public bool Clickable { get; set; }
 		public bool LongClickable { get; set; }
 		public bool Focusable { get; set; }
@@ -856,6 +901,9 @@ namespace Android.Views
 		public View GetChildAt(int index) { return index >= 0 && index < children.Count ? children[index] : null; }
 		public int IndexOfChild(View child) { return children.IndexOf(child); }
 
+		/// <summary>The layout parameters a child added without any gets: wrap content, of the group's own kind.</summary>
+		protected virtual LayoutParams GenerateDefaultLayoutParams() { return new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent); }
+
 		public virtual void AddView(View child) { AddView(child, -1); }
 		public virtual void AddView(View child, ViewGroup.LayoutParams @params) { AddView(child, -1, @params); }
 		public virtual void AddView(View child, int width, int height) { AddView(child, -1, new LayoutParams(width, height)); }
@@ -866,7 +914,7 @@ namespace Android.Views
 			if (child.ParentView != null)
 				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
 			if (child.LayoutParameters == null)
-				child.LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
+				child.LayoutParameters = GenerateDefaultLayoutParams();
 			if (index < 0 || index > children.Count)
 				index = children.Count;
 			children.Insert(index, child);
@@ -1298,34 +1346,181 @@ namespace Android.Views
 		}
 	}
 
+	/// <summary>
+	/// Gestures of a touch, as the platform's detector finds them: a tap on up unless the touch
+	/// moved past the touch slop (then it scrolls, by the focus's move since the last scroll); a
+	/// long press once the touch stays down past the long-press timeout; a double tap for a second
+	/// down within the double-tap timeout of the first near it; a single tap confirmed once the
+	/// double-tap timeout passes without a second down. Timeouts run on the creating thread's looper.
+	/// </summary>
 	public class GestureDetector : Java.Lang.Object
 	{
 		readonly IOnGestureListener listener;
-		MotionEvent down;
+		readonly IOnDoubleTapListener doubleTapListener;
+		readonly Handler showPress, longPress, tap;
+		MotionEvent currentDown, previousUp;
+		float lastFocusX, lastFocusY, downFocusX, downFocusY;
+		bool stillDown, inLongPress, alwaysInTapRegion, alwaysInBiggerTapRegion, isDoubleTapping, deferConfirmSingleTap, tapPending;
 
-		public GestureDetector(IOnGestureListener listener) { this.listener = listener; }
-		public GestureDetector(Context context, IOnGestureListener listener) { this.listener = listener; }
+		public GestureDetector(IOnGestureListener listener) : this(null, listener) { }
+		public GestureDetector(Context context, IOnGestureListener listener)
+		{
+			this.listener = listener;
+			doubleTapListener = listener as IOnDoubleTapListener;
+			Looper looper = Looper.MyLooper() ?? Looper.MainLooper;
+			showPress = new Handler(looper);
+			longPress = new Handler(looper);
+			tap = new Handler(looper);
+		}
 
-		/// <summary>A down and an up make a tap.</summary>
+		public bool IsLongpressEnabled { get; set; } = true;
+
 		public bool OnTouchEvent(MotionEvent e)
 		{
-			switch (e.ActionMasked)
+			MotionEventActions action = e.ActionMasked;
+			// the focus of the pointers that stay down
+			int skip = action == MotionEventActions.PointerUp ? e.ActionIndex : -1, count = 0;
+			float focusX = 0, focusY = 0;
+			for (int i = 0; i < e.PointerCount; i++)
+				if (i != skip)
+				{
+					focusX += e.GetX(i);
+					focusY += e.GetY(i);
+					count++;
+				}
+			focusX /= count;
+			focusY /= count;
+			bool handled = false;
+			switch (action)
 			{
+				case MotionEventActions.PointerDown:
+					downFocusX = lastFocusX = focusX;
+					downFocusY = lastFocusY = focusY;
+					CancelTaps();
+					break;
+				case MotionEventActions.PointerUp:
+					downFocusX = lastFocusX = focusX;
+					downFocusY = lastFocusY = focusY;
+					break;
 				case MotionEventActions.Down:
-					down = e;
-					return listener.OnDown(e);
-				case MotionEventActions.Up:
-					if (down == null)
-						return false;
-					down = null;
-					bool handled = listener.OnSingleTapUp(e);
-					if (listener is SimpleOnGestureListener simple)
-						handled |= simple.OnSingleTapConfirmed(e);
-					return handled;
+					if (doubleTapListener != null)
+					{
+						bool hadTap = tapPending;
+						CancelTap();
+						if (currentDown != null && previousUp != null && hadTap && IsConsideredDoubleTap(currentDown, e))
+						{
+							isDoubleTapping = true;
+							handled |= doubleTapListener.OnDoubleTap(currentDown);
+							handled |= doubleTapListener.OnDoubleTapEvent(e);
+						}
+						else
+						{
+							tapPending = true;
+							tap.PostDelayed(() =>
+							{
+								tapPending = false;
+								if (!stillDown)
+									doubleTapListener.OnSingleTapConfirmed(currentDown);
+								else
+									deferConfirmSingleTap = true;
+							}, ViewConfiguration.DoubleTapTimeout);
+						}
+					}
+					downFocusX = lastFocusX = focusX;
+					downFocusY = lastFocusY = focusY;
+					currentDown = e;
+					alwaysInTapRegion = alwaysInBiggerTapRegion = stillDown = true;
+					inLongPress = deferConfirmSingleTap = false;
+					if (IsLongpressEnabled)
+						longPress.PostDelayed(() =>
+						{
+							CancelTap();
+							deferConfirmSingleTap = false;
+							inLongPress = true;
+							listener.OnLongPress(currentDown);
+						}, ViewConfiguration.LongPressTimeout);
+					showPress.PostDelayed(() => listener.OnShowPress(currentDown), ViewConfiguration.TapTimeout);
+					handled |= listener.OnDown(e);
+					break;
 				case MotionEventActions.Move:
-					return down != null && listener.OnScroll(down, e, down.GetX() - e.GetX(), down.GetY() - e.GetY());
+					if (inLongPress || currentDown == null)
+						break;
+					float scrollX = lastFocusX - focusX, scrollY = lastFocusY - focusY;
+					if (isDoubleTapping)
+						handled |= doubleTapListener.OnDoubleTapEvent(e);
+					else if (alwaysInTapRegion)
+					{
+						float dx = focusX - downFocusX, dy = focusY - downFocusY, distance = dx * dx + dy * dy;
+						int slop = ViewConfiguration.Get(null).ScaledTouchSlop, doubleTapSlop = ViewConfiguration.Get(null).ScaledDoubleTapSlop;
+						if (distance > slop * slop)
+						{
+							handled = listener.OnScroll(currentDown, e, scrollX, scrollY);
+							lastFocusX = focusX;
+							lastFocusY = focusY;
+							alwaysInTapRegion = false;
+							CancelTap();
+							showPress.RemoveCallbacksAndMessages(null);
+							longPress.RemoveCallbacksAndMessages(null);
+						}
+						if (distance > doubleTapSlop * doubleTapSlop)
+							alwaysInBiggerTapRegion = false;
+					}
+					else if (Math.Abs(scrollX) >= 1 || Math.Abs(scrollY) >= 1)
+					{
+						handled = listener.OnScroll(currentDown, e, scrollX, scrollY);
+						lastFocusX = focusX;
+						lastFocusY = focusY;
+					}
+					break;
+				case MotionEventActions.Up:
+					stillDown = false;
+					if (isDoubleTapping)
+						handled |= doubleTapListener.OnDoubleTapEvent(e);
+					else if (inLongPress)
+					{
+						CancelTap();
+						inLongPress = false;
+					}
+					else if (alwaysInTapRegion && currentDown != null)
+					{
+						handled = listener.OnSingleTapUp(e);
+						if (deferConfirmSingleTap && doubleTapListener != null)
+							doubleTapListener.OnSingleTapConfirmed(e);
+					}
+					previousUp = e;
+					isDoubleTapping = deferConfirmSingleTap = false;
+					showPress.RemoveCallbacksAndMessages(null);
+					longPress.RemoveCallbacksAndMessages(null);
+					break;
+				case MotionEventActions.Cancel:
+					CancelTaps();
+					stillDown = false;
+					break;
 			}
-			return false;
+			return handled;
+		}
+
+		void CancelTap()
+		{
+			tap.RemoveCallbacksAndMessages(null);
+			tapPending = false;
+		}
+
+		void CancelTaps()
+		{
+			showPress.RemoveCallbacksAndMessages(null);
+			longPress.RemoveCallbacksAndMessages(null);
+			CancelTap();
+			isDoubleTapping = alwaysInTapRegion = alwaysInBiggerTapRegion = deferConfirmSingleTap = inLongPress = false;
+		}
+
+		bool IsConsideredDoubleTap(MotionEvent firstDown, MotionEvent secondDown)
+		{
+			if (!alwaysInBiggerTapRegion)
+				return false;
+			float dx = firstDown.GetX() - secondDown.GetX(), dy = firstDown.GetY() - secondDown.GetY();
+			int slop = ViewConfiguration.Get(null).ScaledDoubleTapSlop;
+			return dx * dx + dy * dy < slop * slop;
 		}
 
 		public interface IOnGestureListener : IJavaObject
@@ -1359,22 +1554,81 @@ namespace Android.Views
 		}
 	}
 
+	/// <summary>
+	/// A pinch: the span of the pointers around their focus (twice their mean distance from it);
+	/// the scale begins once two or more pointers' span changes past the touch slop, and each
+	/// move's factor is its span over the span at the last handled scale.
+	/// </summary>
 	public class ScaleGestureDetector : Java.Lang.Object
 	{
 		readonly IOnScaleGestureListener listener;
+		float initialSpan, currSpan, prevSpan;
 
 		public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { this.listener = listener; }
 
 		public float FocusX { get; private set; }
 		public float FocusY { get; private set; }
-		public float ScaleFactor { get { return 1; } }
-		public bool IsInProgress { get { return false; } }
+		public float CurrentSpan { get { return currSpan; } }
+		public float PreviousSpan { get { return prevSpan; } }
+		public float ScaleFactor { get { return prevSpan > 0 ? currSpan / prevSpan : 1; } }
+		public bool IsInProgress { get; private set; }
 
-		/// <summary>One pointer only here: no pinch ever begins.</summary>
 		public bool OnTouchEvent(MotionEvent e)
 		{
-			FocusX = e.GetX();
-			FocusY = e.GetY();
+			MotionEventActions action = e.ActionMasked;
+			bool streamComplete = action == MotionEventActions.Up || action == MotionEventActions.Cancel;
+			if (action == MotionEventActions.Down || streamComplete)
+			{
+				if (IsInProgress)
+				{
+					listener.OnScaleEnd(this);
+					IsInProgress = false;
+					initialSpan = 0;
+				}
+				if (streamComplete)
+					return true;
+			}
+			bool configChanged = action == MotionEventActions.Down || action == MotionEventActions.PointerUp || action == MotionEventActions.PointerDown;
+			int skip = action == MotionEventActions.PointerUp ? e.ActionIndex : -1, count = 0;
+			float sumX = 0, sumY = 0;
+			for (int i = 0; i < e.PointerCount; i++)
+				if (i != skip)
+				{
+					sumX += e.GetX(i);
+					sumY += e.GetY(i);
+					count++;
+				}
+			float focusX = sumX / count, focusY = sumY / count, devX = 0, devY = 0;
+			for (int i = 0; i < e.PointerCount; i++)
+				if (i != skip)
+				{
+					devX += Math.Abs(e.GetX(i) - focusX);
+					devY += Math.Abs(e.GetY(i) - focusY);
+				}
+			float span = (float)Math.Sqrt(Math.Pow(devX / count * 2, 2) + Math.Pow(devY / count * 2, 2));
+			bool wasInProgress = IsInProgress;
+			FocusX = focusX;
+			FocusY = focusY;
+			if (IsInProgress && (span == 0 || configChanged))
+			{
+				listener.OnScaleEnd(this);
+				IsInProgress = false;
+				initialSpan = span;
+			}
+			if (configChanged)
+				prevSpan = currSpan = initialSpan = span;
+			int slop = ViewConfiguration.Get(null).ScaledTouchSlop;
+			if (!IsInProgress && count > 1 && span >= slop && (wasInProgress || Math.Abs(span - initialSpan) > slop))
+			{
+				prevSpan = currSpan = span;
+				IsInProgress = listener.OnScaleBegin(this);
+			}
+			if (action == MotionEventActions.Move)
+			{
+				currSpan = span;
+				if (IsInProgress && listener.OnScale(this))
+					prevSpan = currSpan;
+			}
 			return true;
 		}
 

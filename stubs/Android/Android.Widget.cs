@@ -294,6 +294,8 @@ namespace Android.Widget
 		public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 		protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
+		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() { return new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent); }
+
 		public new class LayoutParams : ViewGroup.MarginLayoutParams
 		{
 			readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
