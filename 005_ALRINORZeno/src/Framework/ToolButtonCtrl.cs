@@ -22,9 +22,24 @@ namespace ALRINOR.Zeno.Framework
             get { return m_tool; }
             set
             {
+                if (m_tool is IToolEvents)
+                    ((IToolEvents)m_tool).OnStateChanged -= OnToolStateChanged;
                 m_tool = value;
                 SetImageBitmap(m_tool == null ? null : m_tool.Bitmap);
+                if (m_tool is IToolEvents)
+                    ((IToolEvents)m_tool).OnStateChanged += OnToolStateChanged;
+                if (m_tool != null)
+                    OnToolStateChanged(m_tool.State);
             }
+        }
+
+        /// <summary>
+        /// Shows the tool's state: greyed out when disabled, selected while pressed
+        /// </summary>
+        private void OnToolStateChanged(ToolState eNewState)
+        {
+            Enabled = (eNewState & ToolState.Disabled) == 0;
+            Selected = (eNewState & ToolState.Pressed) != 0;
         }
 
         /// <summary>
