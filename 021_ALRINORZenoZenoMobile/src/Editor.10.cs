@@ -463,8 +463,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                         finally
                         {
                             // The tracking graphic is removed in every case, including when
-                            // AddPosition throws.
-                            m_map.RemoveObject(m_gObjTracked);
+                            // AddPosition throws; a press that never moved has none.
+                            if (m_gObjTracked != null)
+                                m_map.RemoveObject(m_gObjTracked);
 
                             if (bAddPosition)
                             {

@@ -674,7 +674,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 return (false);
             }
-            return (m_toolDigitizePoints.State == ToolState.Enabled);
+            return (m_toolDigitizePoints.State == ToolState.Pressed);
         }
 
         private bool IsStakeoutViewVisible()

@@ -477,7 +477,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				// creation.
 				for (var i = 0; (i < lstFeatureItems.Count()) && bNew; i++)
 				{
-					if (!lstFeatureItems[i].Feature.IsNew())
+					if (lstFeatureItems[i].Feature != null && !lstFeatureItems[i].Feature.IsNew())
 						bNew = false;
 				}
 

@@ -2110,22 +2110,22 @@ namespace ALRINOR.Zeno.Map
 
         public void Clear()
         {
-            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).Clear();
+            cast<ALRINOR.Zeno.MapRenderEngine.ISnappingEnvironment>.obj(m_mapRenderEngine).Clear();
         }
 
         public void SetSymbols(ISymbol FloatingSymbol, ISymbol SnappedSymbol)
         {
-            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).SetSymbols(FloatingSymbol, SnappedSymbol);
+            cast<ALRINOR.Zeno.MapRenderEngine.ISnappingEnvironment>.obj(m_mapRenderEngine).SetSymbols(FloatingSymbol, SnappedSymbol);
         }
 
         public void GetSymbols(out ISymbol FloatingSymbol, out ISymbol SnappedSymbol)
         {
-            cast<ISnappingEnvironment>.obj(m_mapRenderEngine).GetSymbols(out FloatingSymbol, out SnappedSymbol);
+            cast<ALRINOR.Zeno.MapRenderEngine.ISnappingEnvironment>.obj(m_mapRenderEngine).GetSymbols(out FloatingSymbol, out SnappedSymbol);
         }
 
         public IObjectCursor SnapObjects(IPoint Pt, double dSnapRadiusInPixels, alrinorGeometryHitType eHitType)
         {
-            return cast<ISnappingEnvironment>.obj(m_mapRenderEngine).SnapObjects(Pt, dSnapRadiusInPixels, eHitType);
+            return cast<ALRINOR.Zeno.MapRenderEngine.ISnappingEnvironment>.obj(m_mapRenderEngine).SnapObjects(Pt, dSnapRadiusInPixels, eHitType);
         }
 
         public event MapGraphicEvents.OnSingleTapEventHandler OnSingleTap;
