@@ -34,8 +34,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_UsageTypes = new ObservableCollection<TypeSelectionItem<PositionUsageType>>()
             {
                 new TypeSelectionItem<PositionUsageType>(PositionUsageType.NewPosition, AppUtilities.ToUIString(PositionUsageType.NewPosition)),
-                new TypeSelectionItem<PositionUsageType>(PositionUsageType.ApplyStream, AppUtilities.ToUIString(PositionUsageType.ApplyStream)),
-                new TypeSelectionItem<PositionUsageType>(PositionUsageType.ApplyAmb, AppUtilities.ToUIString(PositionUsageType.ApplyAmb))
+                new TypeSelectionItem<PositionUsageType>(PositionUsageType.ResetPosition, AppUtilities.ToUIString(PositionUsageType.ResetPosition)),
+                new TypeSelectionItem<PositionUsageType>(PositionUsageType.VerifyPosition, AppUtilities.ToUIString(PositionUsageType.VerifyPosition))
             };
             // Without position settings nothing is preselected, and Apply then fails on a null
             // selection, which is only logged.

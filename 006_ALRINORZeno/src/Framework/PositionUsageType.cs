@@ -13,16 +13,10 @@ namespace ALRINOR.Zeno.Framework
 
         ImprovePosition,
 
-        ApplyStream,
-
-        ApplyAmb,
-
         AssistDigitize,
 
         ByBluetooth,
 
-        StakeOutPosition,
-
-        eUsageGIS
+        StakeOutPosition
     }
 }
