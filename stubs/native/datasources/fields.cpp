@@ -31,16 +31,63 @@ void GetObjectSafe(Stream& s, Ref<Object>& o)
 		s.pos = std::min(s.data.size(), s.pos + len);
 }
 
+// days from 1899-12-30 to the date, plus the time of day
+static double OleDate(int y, int m, int d, int h, int mi, int sec)
+{
+	int a = (14 - m) / 12, yy = y + 4800 - a, mm = m + 12 * a - 3;
+	long jdn = d + (153 * mm + 2) / 5 + 365L * yy + yy / 4 - yy / 100 + yy / 400 - 32045;
+	return (double)(jdn - 2415019) + (h * 3600 + mi * 60 + sec) / 86400.0;
+}
+
 double OleNow()
 {
 	time_t t = time(nullptr);
 	struct tm lt;
 	localtime_r(&t, &lt);
-	// days from 1899-12-30 to the local date, plus the time of day
-	int y = lt.tm_year + 1900, m = lt.tm_mon + 1, d = lt.tm_mday;
-	int a = (14 - m) / 12, yy = y + 4800 - a, mm = m + 12 * a - 3;
-	long jdn = d + (153 * mm + 2) / 5 + 365L * yy + yy / 4 - yy / 100 + yy / 400 - 32045;
-	return (double)(jdn - 2415019) + (lt.tm_hour * 3600 + lt.tm_min * 60 + lt.tm_sec) / 86400.0;
+	return OleDate(lt.tm_year + 1900, lt.tm_mon + 1, lt.tm_mday, lt.tm_hour, lt.tm_min, lt.tm_sec);
+}
+
+// a date's text as a VARIANT conversion reads it: month/day/year, year-month-day or
+// day.month.year, then an optional time h:mm[:ss] with AM/PM; false when it is no valid date
+static bool DateFromText(const std::string& u, double& d)
+{
+	int a, b, c, h = 0, mi = 0, sec = 0, n = 0, y, m, day;
+	const char* p = u.c_str();
+	if (sscanf(p, " %d-%d-%d%n", &a, &b, &c, &n) == 3)
+		y = a, m = b, day = c;
+	else if (sscanf(p, " %d/%d/%d%n", &a, &b, &c, &n) == 3)
+		m = a, day = b, y = c;
+	else if (sscanf(p, " %d.%d.%d%n", &a, &b, &c, &n) == 3)
+		day = a, m = b, y = c;
+	else
+		return false;
+	p += n;
+	if (*p == 'T')
+		p++;
+	if (sscanf(p, " %d:%d%n", &h, &mi, &(n = 0)) == 2)
+	{
+		p += n;
+		if (sscanf(p, ":%d%n", &sec, &(n = 0)) == 1)
+			p += n;
+		while (*p == ' ')
+			p++;
+		bool pm = (p[0] == 'P' || p[0] == 'p') && (p[1] == 'M' || p[1] == 'm');
+		if (pm || ((p[0] == 'A' || p[0] == 'a') && (p[1] == 'M' || p[1] == 'm')))
+		{
+			if (h < 1 || h > 12)
+				return false;
+			h = h % 12 + (pm ? 12 : 0);
+			p += 2;
+		}
+	}
+	while (*p == ' ')
+		p++;
+	static const int days[] = { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+	if (*p || m < 1 || m > 12 || day < 1 || day > days[m - 1] || (m == 2 && day == 29 && (y % 4 || (y % 100 == 0 && y % 400)))
+		|| h < 0 || h > 23 || mi < 0 || mi > 59 || sec < 0 || sec > 59)
+		return false;
+	d = OleDate(y, m, day, h, mi, sec);
+	return true;
 }
 
 bool Coerce(const Value& in, int fieldType, Value& out)
@@ -59,7 +106,7 @@ bool Coerce(const Value& in, int fieldType, Value& out)
 		d = strtod(u.c_str(), &end);
 		while (end && (*end == ' ' || *end == '\t'))
 			end++;
-		if (!end || *end)
+		if ((!end || *end) && !(fieldType == ftDate && DateFromText(u, d)))
 			return false;
 	}
 	switch (fieldType)

@@ -1145,10 +1145,13 @@ EXPORT HRESULT IArea_get_Area(void* ip, double* v)
 
 // ---- IPointCollection (one vertex index across the parts)
 
+// a shape's vertex: a point without a height (Z not a number) is a 2-D vertex, held with Z 0
 static Ref<Point> Vertex(Point* p, Geometry* owner)
 {
 	Ref<Point> v = CopyOf(p);
 	v->sr = owner->sr;
+	if (std::isnan(v->z))
+		v->z = 0;
 	return v;
 }
 
