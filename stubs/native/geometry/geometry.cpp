@@ -714,8 +714,15 @@ EXPORT HRESULT IPoint_Project(void* ip, int type, void* sr, void* trf, void* ipO
 			return E_INVALIDARG;
 		if (target != p)
 		{
-			target->CopyFrom(*p);
-			target->sr = p->sr, target->trf = p->trf;
+			// the output point takes the result only when the projection succeeds
+			Ref<Point> projected = CopyOf(p);
+			HRESULT hr = ProjectGeometry(projected.get(), As<Object>(sr), As<Object>(trf), type);
+			if (hr == S_OK)
+			{
+				target->CopyFrom(*projected);
+				target->sr = projected->sr, target->trf = projected->trf;
+			}
+			return hr;
 		}
 	}
 	return ProjectGeometry(target, As<Object>(sr), As<Object>(trf), type);
