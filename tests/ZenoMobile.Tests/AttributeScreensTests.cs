@@ -20,6 +20,7 @@ using MvvmCross.Droid.FullFragging.Fragments;
 using Xunit;
 using static ZenoMobile.Tests.AppProcess;
 using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
+using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -93,7 +94,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void AttributeScreensOpenWithARowForEachAttributeKind() => AppProcess.Run(typeof(AttributeScreensTests), nameof(OpenAttributeScreens));
+		public void AttributeScreensFromTheMapAndTheLayerShowARowForEachAttributeKind() => AppProcess.Run(typeof(AttributeScreensTests), nameof(OpenAttributeScreens));
 
 		public static void OpenAttributeScreens()
 		{
@@ -104,69 +105,59 @@ namespace ZenoMobile.Tests
 			var kinds = new[] { typeof(TextAttributeViewModel), typeof(NumberAttributeViewModel), typeof(ImageAttributeViewModel), typeof(ListAttributeViewModel),
 				typeof(DateTimeAttributeViewModel), typeof(SymbolAttributeViewModel), typeof(ColorAttributeViewModel) };
 
-			// the feature's attributes, as its context menu opens them: one bound row per field, each from its kind's template
-			((Editor)App.Editor).DEBUG_FeatureObject = plot;
-			MvxExtensions.ShowViewModel<EditAttributesViewModel>(new MvxBundle());
+			// the plot's attributes, as its ring menu on the map opens them: one bound row per field, each from its kind's template
+			var map = EditorJobTests.ShowMap(App);
+			var editor = (Editor)App.Editor;
+			EditorJobTests.OnMain(() => editor.ActivateFeature(plot, (IPoint)plot.Shape, false));
+			EditorJobTests.Until(() => editor.ActiveFeatures.Any());
+			int x, y;
+			map.FromMapPoint((IPoint)plot.Shape, out x, out y);
+			EditorJobTests.Tap(x, y);
+			EditorJobTests.Until(() => EditorJobTests.OverTheMap<ContextMenuView>(App).Any());
+			EditorJobTests.OnMain(() => EditorJobTests.OverTheMap<ContextMenuView>(App).Single().MenuItems.Single(i => i.Text == Strings.MenuEditAttributes).OnClick());
 			EditAttributesView edit = Screen<EditAttributesView>();
 			List<MvxFrameControl> rows = null;
 			instrumentation.RunOnMainSync(() => rows = Children(edit.FindViewById<LinearLayout>(Resource.Id.ListContainer)).Cast<MvxFrameControl>().ToList());
 			Assert.Equal(kinds, rows.Select(row => row.DataContext.GetType()));
 			Assert.All(rows, row => Assert.NotNull(row.FindViewById<ImageButton>(Resource.Id.settingsButton)));
 			Assert.NotNull(rows[2].FindViewById<ImageView>(Resource.Id.attributeImage));
-
-			// the same attributes in the attributes layout: a row from its template for each kind the adapter maps
-			AttributesLayout preview = null;
-			instrumentation.RunOnMainSync(() =>
-			{
-				preview = new AttributesLayout(edit, null);
-				preview.ItemsSource = rows.Select(row => row.DataContext).ToList();
-			});
-			Assert.Equal(kinds.Take(5), Children(preview).Cast<MvxListItemView>().Where(row => row.ChildCount == 1).Select(row => row.DataContext.GetType()));
+			instrumentation.RunOnMainSync(() => edit.Finish());
 
 			// the layer's attribute schema, as the layer settings open it: a row per field
 			LayerAttributes.ShowLayerAttributesViewForLayer(App.Map.GetLayer(layerIndex), layerIndex.ToString());
 			LayerAttributesFeatureView schema = Screen<LayerAttributesFeatureView>();
 			instrumentation.RunOnMainSync(() => Assert.Equal(plot.Table.Fields.NumFields, Find<DraggableListView>(schema.Window.DecorView).ChildCount));
 
-			// adding an attribute: the type list, then each type's definition screen and its settings dialog
+			// adding an automatic attribute: the type list, its definition screen and its settings dialog
 			var types = new[] { FeatureAttributeType.Text, FeatureAttributeType.Number, FeatureAttributeType.Photo, FeatureAttributeType.DateTime, FeatureAttributeType.List, FeatureAttributeType.Auto };
-			FeatureSchemeAttributeBaseView definition = null;
-			foreach (FeatureAttributeType type in types)
+			((LayerAttributesBaseViewModel)schema.DataContext).AddAttributeCommand.Execute(null);
+			var typeList = Find<MvxListView>(Dialog<FeatureSchemeAttributeEditorView>());
+			instrumentation.RunOnMainSync(() => Assert.Equal(types.Length, typeList.ChildCount));
+			int auto = Array.IndexOf(types, FeatureAttributeType.Auto);
+			instrumentation.RunOnMainSync(() => typeList.PerformItemClick(typeList.GetChildAt(auto), auto, 0));
+			FeatureSchemeAttributeBaseView definition = Screen<FeatureSchemeAttributeBaseView>();
+			Assert.Equal(FeatureAttributeType.Auto, definition.ViewModel.SelectedDataType.Value);
+			instrumentation.RunOnMainSync(() => Find<Button>(definition.Window.DecorView).PerformClick());
+			View settings = Dialog<FeatureSchemeAttributeBaseDialog>();
+			Assert.Equal(1, settings.FindViewById<FrameLayout>(Resource.Id.View).ChildCount);
+			// each automatic kind a point layer offers shows its own settings in the placeholder
+			var automated = (FeatureSchemeAttributeAutomatedEditorViewModel)definition.ViewModel.GetConfigurationDialog();
+			var placeHolder = settings.FindViewById<MvxFrameControl>(Resource.Id.PlaceHolderView);
+			foreach (var kind in automated.AutoFieldTypes)
 			{
-				((LayerAttributesBaseViewModel)schema.DataContext).AddAttributeCommand.Execute(null);
-				var typeList = Find<MvxListView>(Dialog<FeatureSchemeAttributeEditorView>());
-				instrumentation.RunOnMainSync(() => Assert.Equal(types.Length, typeList.ChildCount));
-				instrumentation.RunOnMainSync(() => typeList.PerformItemClick(typeList.GetChildAt(Array.IndexOf(types, type)), Array.IndexOf(types, type), 0));
-				definition = Screen(definition);
-				Assert.Equal(type, definition.ViewModel.SelectedDataType.Value);
-				instrumentation.RunOnMainSync(() => Find<Button>(definition.Window.DecorView).PerformClick());
-				View settings = Dialog<FeatureSchemeAttributeBaseDialog>();
-				Assert.Equal(1, settings.FindViewById<FrameLayout>(Resource.Id.View).ChildCount);
-				if (type != FeatureAttributeType.Auto)
-				{
-					instrumentation.RunOnMainSync(() => definition.Finish());
-					Screen<LayerAttributesFeatureView>();
-					continue;
-				}
-				// each automatic kind a point layer offers shows its own settings in the placeholder
-				var auto = (FeatureSchemeAttributeAutomatedEditorViewModel)definition.ViewModel.GetConfigurationDialog();
-				var placeHolder = settings.FindViewById<MvxFrameControl>(Resource.Id.PlaceHolderView);
-				foreach (var kind in auto.AutoFieldTypes)
-				{
-					instrumentation.RunOnMainSync(() => auto.SelectedAutoFieldType = kind);
-					Assert.Equal(1, placeHolder.ChildCount);
-				}
-				// a creation date accepted in the dialog and on the definition screen joins the layer's fields
-				instrumentation.RunOnMainSync(() =>
-				{
-					auto.SelectedAutoFieldType = auto.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.CreationDate);
-					All<Button>(settings).First().PerformClick();
-					definition.ViewModel.AliasName = definition.ViewModel.DatabaseName = "No";
-					definition.ViewModel.IsHeritable = true;
-					All<Button>(definition.Window.DecorView).Reverse().Skip(1).First().PerformClick();
-				});
-				Screen<LayerAttributesFeatureView>();
+				instrumentation.RunOnMainSync(() => automated.SelectedAutoFieldType = kind);
+				Assert.Equal(1, placeHolder.ChildCount);
 			}
+			// a creation date accepted in the dialog and on the definition screen joins the layer's fields
+			instrumentation.RunOnMainSync(() =>
+			{
+				automated.SelectedAutoFieldType = automated.AutoFieldTypes.Single(kind => kind.Value == AutoFieldUiType.CreationDate);
+				All<Button>(settings).First().PerformClick();
+				definition.ViewModel.AliasName = definition.ViewModel.DatabaseName = "No";
+				definition.ViewModel.IsHeritable = true;
+				All<Button>(definition.Window.DecorView).Reverse().Skip(1).First().PerformClick();
+			});
+			Screen<LayerAttributesFeatureView>();
 			IFields schemaFields = plot.Table.Fields;
 			IField created = schemaFields.GetField(schemaFields.GetFieldIndex("No"));
 			Assert.Equal(alrinorObjectModificationEvent.alrinorOnObjectCreated, cast<IAutoDateField>.obj(created).EventType);

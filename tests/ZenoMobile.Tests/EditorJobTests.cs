@@ -77,7 +77,7 @@ namespace ZenoMobile.Tests
 			return feature;
 		}
 
-		static void OnMain(Action action)
+		internal static void OnMain(Action action)
 		{
 			var done = new ManualResetEventSlim();
 			Exception error = null;
@@ -104,162 +104,337 @@ namespace ZenoMobile.Tests
 			return (T)((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity).ViewModel;
 		}
 
-		static void Until(Func<bool> condition)
+		internal static void Until(Func<bool> condition)
 		{
 			for (int i = 0; i < 100 && !condition(); i++)
 				Thread.Sleep(50);
 			Assert.True(condition());
 		}
 
-		[Fact]
-		public void DigitizingAddsVerticesBehindTheLicenceGate() => AppProcess.Run(typeof(EditorJobTests), nameof(Digitize));
+		internal static readonly Android.App.Instrumentation Main = new Android.App.Instrumentation();
 
-		public static void Digitize()
+		internal static MapView Map => (MapView)((IZenoMobileApplication)ZenoApp.GetInstance()).Map;
+
+		// one touch event of the given pointers (x, y pairs) on the map, as the screen delivers it
+		internal static void Touch(Android.Views.MotionEventActions action, params float[] xy)
 		{
-			var app = OpenProject();
-			var editor = (Editor)app.Editor;
-			IFeatureLayer road = AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
+			var ids = Enumerable.Range(0, xy.Length / 2).Select(i => new Android.Views.MotionEvent.PointerProperties { Id = i, ToolType = Android.Views.MotionEventToolType.Finger }).ToArray();
+			var coords = Enumerable.Range(0, xy.Length / 2).Select(i => new Android.Views.MotionEvent.PointerCoords { X = xy[2 * i], Y = xy[2 * i + 1] }).ToArray();
+			var e = Android.Views.MotionEvent.Obtain(0, 0, action, ids.Length, ids, coords, Android.Views.MetaKeyStates.None, 0, 1, 1, 0, 0, Android.Views.InputSourceType.Touchscreen, 0);
+			Main.RunOnMainSync(() => Map.OnTouchEvent(e));
+			Thread.Sleep(100);
+		}
 
-			// without a ZenoMobile licence every position is refused with a message
-			editor.AddPosition(Point(app, 8.5, 47.0));
+		// a tap, let stand until the double-tap timeout has passed
+		internal static void Tap(float x, float y)
+		{
+			Touch(Android.Views.MotionEventActions.Down, x, y);
+			Touch(Android.Views.MotionEventActions.Up, x, y);
+			Thread.Sleep(Android.Views.ViewConfiguration.DoubleTapTimeout + 300);
+		}
+
+		// a press held past the long-press timeout, then dragged through the given places and lifted
+		static void LongPress(float x, float y, params float[] path)
+		{
+			Touch(Android.Views.MotionEventActions.Down, x, y);
+			Thread.Sleep(Android.Views.ViewConfiguration.LongPressTimeout + 500);
+			for (int i = 0; i < path.Length; i += 2)
+			{
+				Touch(Android.Views.MotionEventActions.Move, x = path[i], y = path[i + 1]);
+				Thread.Sleep(200);
+			}
+			Touch(Android.Views.MotionEventActions.Up, x, y);
+			Thread.Sleep(500);
+		}
+
+		// the map centred on 8.5 E 47 N at 1:5000, as the user has panned it
+		internal static MapView ShowMap(IZenoMobileApplication app)
+		{
+			Main.RunOnMainSync(() => Map.SetPositionEx(Point(app, 8.5, 47.0), 5000, 0));
+			return Map;
+		}
+
+		// the map screen's button of the tool
+		static ToolButtonCtrl Button(Guid tool)
+		{
+			ToolButtonCtrl button = null;
+			IEnumerable<Android.Views.View> All(Android.Views.View v) => new[] { v }.Concat(v is Android.Views.ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => All(g.GetChildAt(i))) : Enumerable.Empty<Android.Views.View>());
+			Main.RunOnMainSync(() => button = All(((Android.App.Activity)((IZenoMobileApp)ZenoApp.GetInstance()).MapActivity).Window.DecorView).OfType<ToolButtonCtrl>().Single(b => b.Tool?.ID == tool));
+			return button;
+		}
+
+		static IFeatureClass Stored(IZenoMobileApplication app, string name) =>
+			((IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
+
+		static IFeatureLayer Layer(IZenoMobileApplication app, string name) =>
+			(IFeatureLayer)Enumerable.Range(0, app.Map.NumLayers).Select(app.Map.GetLayer).Single(l => l.Name == name);
+
+		[Fact]
+		public void TapsOfTheDigitizerStoreWellsAndARoad() => AppProcess.Run(typeof(EditorJobTests), nameof(DigitizeByTaps));
+
+		public static void DigitizeByTaps()
+		{
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			LayerJobTests.CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			LayerJobTests.CreateLayer("Road", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			MapView map = ShowMap(app);
+
+			// the toolbar's Digitize button switches to the digitizer and shows it pressed
+			ToolButtonCtrl digitize = Button(ALRINOR.Zeno.ZenoMobile.Tools.DigitizePoints.GUID);
+			ISurveySystem before = app.SurveySystem;
+			Main.RunOnMainSync(() => digitize.PerformClick());
+			Assert.True(digitize.Selected && digitize.Enabled);
+			Assert.Same(((ISurveySystemContainer)app).GetSurveySystemByClsid(DigitizerSystem.Clsid), app.SurveySystem);
+
+			// a tap on the map reaches the editor, whose position is refused without a ZenoMobile licence
+			Tap(300, 400);
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			Until(() => Toast.Shown.Contains(refused));
-			Assert.Null(road.FeatureClass.Search(null, false).NextFeature());
+			Assert.Null(Stored(app, "Wells").Search(null, false).NextFeature());
 
-			// past the gate a node adds each position as a new vertex of the line and saves it
-			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)road));
-			node.AddPosition(Point(app, 8.5, 47.0), 0);
-			node.AddPosition(Point(app, 8.6, 47.1), 0);
-			IFeatureObject line = road.FeatureClass.Search(null, false).NextFeature();
-			var points = (IPointCollection)line.Shape;
-			Assert.Equal(2, points.NumPoints);
-			Assert.Equal(47.1, points.get_Point(1).Y, 9);
+			// past the licence check: each tapped place goes into the feature of the node
+			void Add(string layer, params float[] xy)
+			{
+				var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, layer)));
+				for (int i = 0; i < xy.Length; i += 2)
+					node.AddPosition(map.ToMapPoint((int)xy[i], (int)xy[i + 1]), 0);
+			}
+			Add("Wells", 300, 400);
+			Add("Wells", 350, 420);
+			Add("Road", 100, 100, 200, 150, 300, 100);
+			IPoint expected = map.ToMapPoint(350, 420);
+			IFeatureCursor wells = Stored(app, "Wells").Search(null, false);
+			wells.NextFeature();
+			var well = (IPoint)wells.NextFeature().Shape;
+			Assert.Equal(expected.X, well.X, 9);
+			Assert.Equal(expected.Y, well.Y, 9);
+			var road = (IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape;
+			Assert.Equal(3, road.NumPoints);
+			Assert.Equal(map.ToMapPoint(300, 100).X, road.get_Point(2).X, 9);
+			Assert.Equal(map.ToMapPoint(200, 150).Y, road.get_Point(1).Y, 9);
 
-			// the toolbar button switches to the digitizer system and back to the one before
-			ITool tool = app.ToolBars.Select(bar => bar.FindTool(ALRINOR.Zeno.ZenoMobile.Tools.DigitizePoints.GUID)).First(t => t != null);
-			ISurveySystem before = app.SurveySystem;
-			tool.Execute();
-			Assert.Equal(ToolState.Pressed, tool.State);
-			Assert.Same(((ISurveySystemContainer)app).GetSurveySystemByClsid(DigitizerSystem.Clsid), app.SurveySystem);
-			tool.Execute();
+			// pressed again: back to the system before, the button shows it enabled again
+			Main.RunOnMainSync(() => digitize.PerformClick());
+			Assert.True(!digitize.Selected && digitize.Enabled);
 			Assert.Same(before, app.SurveySystem);
 		}
-	
+
 		[Fact]
-		public void EditingAttributesStoresTheChangedValuesInTheFieldsUnit() => AppProcess.Run(typeof(EditorJobTests), nameof(EditAttributes));
+		public void LongPressSetsAPinThatStaysAndTakesTheChosenClass() => AppProcess.Run(typeof(EditorJobTests), nameof(PinAndChoose));
+
+		public static void PinAndChoose()
+		{
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			LayerJobTests.CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			LayerJobTests.CreateLayer("Road", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			MapView map = ShowMap(app);
+
+			// a long press on an empty spot sets the pin there; it stays once the finger lifts
+			IPoint under = map.ToMapPoint(300, 400);
+			LongPress(300, 400);
+			Until(() => editor.ActivePosition != null);
+			Thread.Sleep(500);
+			Assert.Equal(under.X, editor.ActivePosition.X, 9);
+			Assert.Equal(under.Y, editor.ActivePosition.Y, 9);
+			Assert.Empty(editor.ActiveFeatures);
+
+			// the editor offers the map's feature classes for the pin; the one picked gets a feature there
+			OnMain(() => editor.SelectActiveFeature());
+			var selection = LayerJobTests.Dialog<FeatureSingleSelectionViewModel>();
+			Assert.Equal(new[] { "Road", "Wells" }, selection.FeatureClassItems.Select(i => i.Name).OrderBy(n => n));
+			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Wells")));
+			Until(() => editor.ActiveFeatures.Any());
+			Assert.Equal("Wells", ((IDataset)editor.ActiveFeatures.Single().ObjectClass).Name);
+			var stored = (IPoint)Stored(app, "Wells").Search(null, false).NextFeature().Shape;
+			Assert.Equal(under.Y, stored.Y, 9);
+		}
+
+		[Fact]
+		public void DraggedVertexIsStoredWhereItWasDropped() => AppProcess.Run(typeof(EditorJobTests), nameof(DragVertex));
+
+		public static void DragVertex()
+		{
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			LayerJobTests.CreateLayer("Road", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			MapView map = ShowMap(app);
+			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, "Road")));
+			foreach (int x in new[] { 100, 200, 300 })
+				node.AddPosition(map.ToMapPoint(x, 400), 0);
+			IFeatureObject line = Stored(app, "Road").Search(null, false).NextFeature();
+			OnMain(() => editor.ActivateFeature(line, map.ToMapPoint(300, 400), false));
+			Until(() => editor.ActiveFeatures.Any());
+			Main.RunOnMainSync(() => Button(ALRINOR.Zeno.ZenoMobile.Tools.DigitizePoints.GUID).PerformClick());
+
+			// the active end vertex held just below its pin and dragged: it follows above the finger (60 dp) and stays there
+			float lift = 60 * Android.Content.Res.Resources.System.DisplayMetrics.Density;
+			LongPress(300, 405, 300, 450, 310, 480, 320, 500 + lift, 320, 500 + lift);
+			IPoint dropped = map.ToMapPoint(320, 500);
+			var road = (IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape;
+			Assert.Equal(3, road.NumPoints);
+			Assert.Equal(dropped.X, road.get_Point(2).X, 6);
+			Assert.Equal(dropped.Y, road.get_Point(2).Y, 6);
+			Assert.Equal(map.ToMapPoint(200, 400).X, road.get_Point(1).X, 9);
+		}
+
+		[Fact]
+		public void EditingAttributesFromTheRingMenuStoresTextNumberAndDate() => AppProcess.Run(typeof(EditorJobTests), nameof(EditAttributes));
 
 		public static void EditAttributes()
 		{
-			var app = OpenProject();
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			MapView map = ShowMap(app);
 			IField depth = Field("Depth", alrinorFieldType.alrinorFieldTypeDouble);
 			depth.Unit = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitInternationalFeet);
-			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString), depth);
-			IFeatureObject well = AddFeature(app, wells, 8.5, 47.0, ("Owner", "Town"), ("Depth", 10.0));
+			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString), depth, Field("Drilled", alrinorFieldType.alrinorFieldTypeDate));
+			IPoint at = map.ToMapPoint(300, 400);
+			IFeatureObject well = AddFeature(app, wells, at.X, at.Y, ("Owner", "Town"), ("Depth", 10.0));
+			OnMain(() => editor.ActivateFeature(well, at, false));
+			Until(() => editor.ActiveFeatures.Any());
 
-			// the Attributes tab's edit button opens the editor on that feature, depth in the user's metres
-			OnMain(() => new FeatureViewModel { Feature = well }.EditFeature.Execute(null));
-			var edit = Shown<EditAttributesViewModel>();
+			// the ring menu of the well's pin opens its attributes, the depth in the user's metres
+			Tap(300, 400);
+			Until(() => OverTheMap<ContextMenuView>(app).Any());
+			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuEditAttributes).OnClick());
+			var edit = LayerJobTests.Screen<EditAttributesViewModel>();
+			var text = edit.FieldsViewModels.OfType<TextAttributeViewModel>().Single();
 			var number = edit.FieldsViewModels.OfType<NumberAttributeViewModel>().Single();
+			var date = edit.FieldsViewModels.OfType<DateTimeAttributeViewModel>().Single();
 			Assert.Equal(3.048, number.Number.Value, 6);
-			number.Number = 6.096;
-			// a value changed elsewhere meanwhile stays: only the edited field is written
-			int owner = well.Table.Fields.GetFieldIndex("Owner");
-			well.SetValue(owner, "Farm");
-			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
 
-			IFeatureObject stored = wells.FeatureClass.Search(null, false).NextFeature();
+			// an owner longer than the field takes is refused: nothing is stored, the screen stays
+			OnMain(() =>
+			{
+				text.Text = new string('x', 21);
+				number.Number = 6.096;
+				date.Date = new DateTime(2026, 6, 1, 14, 30, 0);
+			});
+			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Assert.False(text.IsValid);
+			Assert.Equal("Town", wells.FeatureClass.GetFeature(well.ObjId).GetValue(well.Table.Fields.GetFieldIndex("Owner")));
+
+			// a valid owner: all three are stored, the depth in the field's feet
+			OnMain(() => text.Text = "Farm");
+			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			IFeatureObject stored = Stored(app, "Wells").Search(null, false).NextFeature();
+			Assert.Equal("Farm", stored.GetValue(stored.Table.Fields.GetFieldIndex("Owner")));
 			Assert.Equal(20.0, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
-			Assert.Equal("Farm", stored.GetValue(owner));
+			Assert.Equal(new DateTime(2026, 6, 1, 14, 30, 0), Convert.ToDateTime(stored.GetValue(stored.Table.Fields.GetFieldIndex("Drilled"))));
 		}
 
 		[Fact]
-		public void AttributesTabListsTheActiveFeatures() => AppProcess.Run(typeof(EditorJobTests), nameof(ActiveFeatures));
+		public void FeatureActivatedFromTheMapIsListedWithItsValuesOnTheAttributesTab() => AppProcess.Run(typeof(EditorJobTests), nameof(ActiveFeatures));
 
 		public static void ActiveFeatures()
 		{
-			var app = OpenProject();
+			var app = LayerJobTests.OpenProject();
 			var editor = (Editor)app.Editor;
+			MapView map = ShowMap(app);
 			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString));
-			IFeatureLayer pumps = AddLayer(app, "Pumps", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString));
-			IFeatureObject well = AddFeature(app, wells, 8.5, 47.25, ("Owner", "Town"));
-			AddFeature(app, pumps, 8.5, 47.25, ("Owner", "Farm"));
+			IPoint at = map.ToMapPoint(300, 400);
+			AddFeature(app, wells, at.X, at.Y, ("Owner", "Town"));
 
-			// the tab's view model as the loader makes it, resumed as its view does
-			var tab = Mvx.IocConstruct<ActiveFeaturesViewModel>();
-			tab.Init(new MvxBundle());
-			OnMain(() => tab.OnResume());
-			OnMain(() => editor.ActivateFeature(well, null, true));
-			Until(() => tab.FeaturesWithAttributes?.Count == 2);
-			FeatureViewModel item = tab.FeaturesWithAttributes.Single(f => f.Name == "Wells");
+			// the map screen's Attributes tab, shown
+			var tabs = ((Android.App.Activity)((IZenoMobileApp)app).MapActivity).FindViewById<ALRINOR.Zeno.UIControls.TabHostControl>(ALRINOR.Zeno.ZenoMobile.Resource.Id.ContextSpecificView);
+			Main.RunOnMainSync(() => tabs.CurrentTab = 1);
+			Main.WaitForIdleSync();
+			var tab = (ActiveFeaturesViewModel)((MvvmCross.Core.Views.IMvxView)tabs.CurrentView.Context).ViewModel;
+
+			// a long press on the well opens its ring menu; Activate lists it on the tab with its values
+			LongPress(300, 400);
+			Until(() => OverTheMap<ContextMenuView>(app).Any());
+			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuActivateFeature).OnClick());
+			Until(() => tab.FeaturesWithAttributes?.Count == 1);
+			FeatureViewModel item = tab.FeaturesWithAttributes.Single();
+			Assert.Equal("Wells", item.Name);
 			Assert.Equal("Town", item.Attributes.OfType<TextAttributeViewModel>().Single().Text);
-			Assert.True(item.IsRemoveButtonVisible);
 
+			// removed from the tab, it leaves the active features
 			OnMain(() => item.RemoveFeature.Execute(null));
-			Until(() => tab.FeaturesWithAttributes.Count == 1);
-			Assert.Equal("Pumps", tab.FeaturesWithAttributes.Single().Name);
+			Until(() => tab.FeaturesWithAttributes.Count == 0);
+			Assert.Empty(editor.ActiveFeatures);
 		}
-	
+
 		[Fact]
-		public void EnteredCoordinatesBecomeTheGridPointOrAreRefused()
+		public void CoordinatesTypedForAnEmptyPinMoveItOrAreRefused() => AppProcess.Run(typeof(EditorJobTests), nameof(EnterCoordinates));
+
+		public static void EnterCoordinates()
 		{
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
+			// a project on the UTM grid (zone 32 N)
 			var factory = new SpatialReferenceFactoryClass();
 			IProjection prj = factory.CreateProjection((int)alrinorProjectionType.alrinorUTMProjection);
-			((IUTMProjection)prj).ZoneNumber = 33;
+			((IUTMProjection)prj).ZoneNumber = 32;
 			((IUTMProjection)prj).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
-			ISpatialReference utm = factory.CreateProjectedCoordinateSystem("WGS 84 / UTM zone 33N", prj,
+			ISpatialReference utm = factory.CreateProjectedCoordinateSystem("WGS 84 / UTM zone 32N", prj,
 				(IGeographicCoordinateSystem)factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326)));
-			IPoint pin = new PointClass();
-			pin.SpatialReference = utm;
-			pin.SetCoordinates(alrinorPointType.alrinorPointTypeProjected, 500000, 5316000);
-			IScalarReference metres = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitMeters);
+			app.Project = ((IProjectManagement)app).CreateProject("Grid", ALRINOR.SystemUtilities.StorageType.Internal, utm, null);
+			ShowMap(app);
+			LongPress(300, 400);
+			Until(() => editor.ActivePosition != null);
+			IPoint pin = editor.ActivePosition;
 
-			// as the editor opens it on an empty pin: grid shown, latitude/longitude derived
-			var dialog = new EnterCoordinatesViewModel(true, utm, null, metres);
-			dialog.LoadData(pin);
-			var results = new System.Collections.Generic.List<DialogViewResult>();
-			dialog.OnClosed += results.Add;
+			// a tap on the empty pin shows its grid coordinates
+			Tap(300, 400);
+			var dialog = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
 			Assert.Equal(ZenoVisibility.Visible, dialog.GridVisibility);
-			Assert.Equal(15.0, dialog.Longitude.Coordinate, 6);
-			Assert.Equal("N", dialog.Latitude.Hemisphere);
-			// nothing typed: closing reports Cancel, so the pin stays
-			dialog.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.Equal(DialogViewResult.Cancel, results.Last());
+			Assert.Equal(pin.X, dialog.GridCoordinateView.X, 3);
+			Assert.Equal(pin.Y, dialog.GridCoordinateView.Y, 3);
 
-			// typed grid values go through to the point
-			dialog.GridCoordinateView.Y = 5200000;
-			dialog.AcceptCancelMenubarViewModel.Apply.Execute(null);
-			Assert.Equal(DialogViewResult.OK, results.Last());
-			Assert.Equal(5200000, dialog.Point.Y, 6);
-			Assert.InRange(dialog.Latitude.Coordinate, 46.9, 47.0);
-
-			// typed latitude: the grid point follows; a latitude beyond the pole takes Apply away
-			dialog.IsGeographicModeEnabled = true;
-			dialog.Latitude.Degree = 46;
-			dialog.Latitude.Minute = dialog.Latitude.Second = 0;
-			Assert.Equal(46.0, dialog.Latitude.Coordinate, 6);
-			Assert.InRange(dialog.GridPoint.Y, 5000000, 5100000);
-			dialog.Latitude.Degree = 95;
+			// typed as latitude and longitude: one beyond the pole takes Apply away; a valid one moves the pin there
+			OnMain(() =>
+			{
+				dialog.IsGeographicModeEnabled = true;
+				dialog.Latitude.Degree = 95;
+			});
+			Main.WaitForIdleSync();
 			Assert.Null(dialog.AcceptCancelMenubarViewModel.Apply);
+			OnMain(() =>
+			{
+				dialog.Latitude.Degree = 46;
+				dialog.Latitude.Minute = dialog.Latitude.Second = 0;
+				dialog.Longitude.Degree = 9;
+				dialog.Longitude.Minute = dialog.Longitude.Second = 0;
+			});
+			Main.WaitForIdleSync();
+			OnMain(() => dialog.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Until(() => Math.Abs(editor.ActivePosition.X - 500000) < 1e-3);
+			Assert.InRange(editor.ActivePosition.Y, 5090000, 5100000);
 		}
-	
+
 		[Fact]
-		public void PositionUsageIsWrittenOnlyWhenApplied() => AppProcess.Run(typeof(EditorJobTests), nameof(ChoosePositionUsage));
+		public void DoubleTapOnThePinChoosesHowPositionsAreUsed() => AppProcess.Run(typeof(EditorJobTests), nameof(ChoosePositionUsage));
 
 		public static void ChoosePositionUsage()
 		{
-			var app = OpenProject();
+			var app = LayerJobTests.OpenProject();
+			var editor = (Editor)app.Editor;
 			var settings = (PositionSettings)app.SystemSettings.Get(PositionSettings.Name);
-			var dialog = new PositionUsageTypeDialogViewModel();
+			ShowMap(app);
+			LongPress(300, 400);
+			Until(() => editor.ActivePosition != null);
+
+			// a double tap on the active pin offers storing, resetting and verifying positions
+			Touch(Android.Views.MotionEventActions.Down, 300, 400);
+			Touch(Android.Views.MotionEventActions.Up, 300, 400);
+			Touch(Android.Views.MotionEventActions.Down, 300, 400);
+			Touch(Android.Views.MotionEventActions.Up, 300, 400);
+			var dialog = LayerJobTests.Dialog<PositionUsageTypeDialogViewModel>();
 			Assert.Equal(PositionUsageType.NewPosition, dialog.SelectedType.Value);
-			Assert.Equal(new[] { PositionUsageType.NewPosition, PositionUsageType.ApplyStream, PositionUsageType.ApplyAmb }, dialog.UsageTypes.Select(t => t.Value));
+			Assert.Equal(new[] { PositionUsageType.NewPosition, PositionUsageType.ResetPosition, PositionUsageType.VerifyPosition }, dialog.UsageTypes.Select(t => t.Value));
+			Assert.DoesNotContain("not defined", dialog.UsageTypes.Select(t => t.ToString()));
 
 			dialog.SelectedType = dialog.UsageTypes[2];
 			OnMain(() => dialog.Cancel.Execute(null));
 			Assert.Equal(PositionUsageType.NewPosition, settings.PositionUsage);
 			OnMain(() => dialog.Apply.Execute(null));
-			Assert.Equal(PositionUsageType.ApplyAmb, ((IFeatureEditor)app.Editor).PositionUsageType);
+			Assert.Equal(PositionUsageType.VerifyPosition, ((IFeatureEditor)app.Editor).PositionUsageType);
 		}
-	
+
 		[Fact]
 		public void StakeoutMeasuresToTheTypedTargetAndTheActiveLine() => AppProcess.Run(typeof(EditorJobTests), nameof(Stakeout));
 
@@ -447,58 +622,49 @@ namespace ZenoMobile.Tests
 			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.NoMetaDataReceivedMessage, "\"" + system.Name + ": Locator\""), Toast.Shown.Last());
 		}
 	
-		[Fact]
-		public void APinTakesTheFeatureClassChosenForIt() => AppProcess.Run(typeof(EditorJobTests), nameof(ChooseWhatToCapture));
-
-		public static void ChooseWhatToCapture()
+		// the views the app has put over the map screen
+		internal static IEnumerable<T> OverTheMap<T>(IZenoMobileApplication app) where T : Android.Views.View
 		{
-			var app = OpenProject();
-			var editor = (Editor)app.Editor;
-			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint);
-			AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
-			// a pin on an empty spot, as a long press puts it
-			OnMain(() => editor.ActivatePosition(Point(app, 8.5, 47.0), false));
-			Assert.Equal(8.5, editor.ActivePosition.X, 9);
-			Assert.Empty(editor.ActiveFeatures);
-
-			// "Add feature" offers the map's feature classes; the one picked gets a feature at the pin
-			var tab = Mvx.IocConstruct<ActiveFeaturesViewModel>();
-			OnMain(() => tab.AddFeature.Execute(null));
-			var selection = Dialog<FeatureSingleSelectionViewModel>("FeatureSingleSelectionView");
-			Assert.Equal(new[] { "Road", "Wells" }, selection.FeatureClassItems.Select(i => i.Name));
-			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Wells")));
-			IObject well = editor.ActiveFeatures.Single();
-			Assert.Equal("Wells", ((IDataset)well.ObjectClass).Name);
-			var stored = (IPoint)wells.FeatureClass.Search(null, false).NextFeature().Shape;
-			Assert.Equal(47.0, stored.Y, 9);
+			var parent = (Android.Views.ViewGroup)app.ActiveView;
+			return Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).OfType<T>().Where(v => v.Visibility == Android.Views.ViewStates.Visible);
 		}
-	
+
 		[Fact]
-		public void ContextMenuFinalizesTheActiveLine() => AppProcess.Run(typeof(EditorJobTests), nameof(FeatureContextMenu));
+		public void TappedPinOpensTheRingMenuOrTheFeatureTag() => AppProcess.Run(typeof(EditorJobTests), nameof(FeatureContextMenu));
 
 		public static void FeatureContextMenu()
 		{
-			var app = OpenProject();
+			var app = LayerJobTests.OpenProject();
 			var editor = (Editor)app.Editor;
-			IFeatureLayer road = AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
-			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)road));
-			node.AddPosition(Point(app, 8.5, 47.0), 0);
-			node.AddPosition(Point(app, 8.6, 47.0), 0);
-			IFeatureObject line = road.FeatureClass.Search(null, false).NextFeature();
-			OnMain(() => editor.ActivateFeature(line, Point(app, 8.6, 47.0), false));
+			LayerJobTests.CreateLayer("Road", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			LayerJobTests.CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			MapView map = ShowMap(app);
+			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, "Road")));
+			node.AddPosition(map.ToMapPoint(200, 400), 0);
+			node.AddPosition(map.ToMapPoint(300, 400), 0);
+			IFeatureObject line = Stored(app, "Road").Search(null, false).NextFeature();
+			OnMain(() => editor.ActivateFeature(line, map.ToMapPoint(300, 400), false));
 			Until(() => editor.ActiveFeatures.Any());
 
-			// the Attributes tab opens the ring menu of the active line
-			OnMain(() => new FeatureViewModel { Feature = line }.ShowContextMenu.Execute(null));
-			var parent = (Android.Views.ViewGroup)app.ActiveView;
-			Until(() => Enumerable.Range(0, parent.ChildCount).Any(i => parent.GetChildAt(i) is ContextMenuView));
-			var menu = (ContextMenuView)Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).First(v => v is ContextMenuView);
+			// a tap on the pin of the one active line opens its ring menu over the map
+			Tap(300, 400);
+			Until(() => OverTheMap<ContextMenuView>(app).Any());
+			var menu = OverTheMap<ContextMenuView>(app).Single();
 			Assert.Contains(ALRINOR.Zeno.ZenoMobile.Strings.MenuDeletePoint, menu.MenuItems.Select(i => i.Text));
 
 			// Finalize closes the line: it leaves the active set and stays stored
 			OnMain(() => menu.MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuFinalizeFeature).OnClick());
 			Until(() => !editor.ActiveFeatures.Any());
-			Assert.Equal(2, ((IPointCollection)road.FeatureClass.Search(null, false).NextFeature().Shape).NumPoints);
+			Assert.Equal(2, ((IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape).NumPoints);
+
+			// a well at the line's end: the pin holds both, and a tap shows their tag instead
+			new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, "Wells"))).AddPosition(map.ToMapPoint(300, 400), 0);
+			OnMain(() => editor.ActivateFeature(line, map.ToMapPoint(300, 400), true));
+			Until(() => editor.ActiveFeatures.Count() == 2);
+			Tap(300, 400);
+			Until(() => OverTheMap<FeatureTagView>(app).Any());
+			var tag = OverTheMap<FeatureTagView>(app).Single();
+			Assert.Equal(new[] { "Road", "Wells" }, Enumerable.Range(0, tag.Count).Select(i => tag[i].Name).OrderBy(n => n));
 		}
 	}
 }

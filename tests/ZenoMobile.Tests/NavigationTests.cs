@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Android.Views;
+using ALRINOR.Zeno;
 using ALRINOR.Zeno.Framework;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
@@ -41,6 +43,23 @@ namespace ZenoMobile.Tests
 			var content = Assert.IsType<WebViewModel>(latest.PayLoad);
 			Assert.Equal("file:///Help/Index.html", content.Url);
 			Assert.Equal("Help", content.Title);
+		}
+
+		[Fact]
+		public void PinchingZoomsTheMapByTheFingersSpread() => AppProcess.Run(typeof(NavigationTests), nameof(Pinch));
+
+		public static void Pinch()
+		{
+			var map = EditorJobTests.ShowMap(LayerJobTests.OpenProject());
+			// two fingers spread around the same middle: once the pinch has begun (at 200 px), spreading
+			// them to 300 px zooms the map in 1.5 times
+			EditorJobTests.Touch(MotionEventActions.Down, 290, 400);
+			EditorJobTests.Touch(MotionEventActions.PointerDown | (MotionEventActions)(1 << MotionEvent.ActionPointerIndexShift), 290, 400, 410, 400);
+			EditorJobTests.Touch(MotionEventActions.Move, 250, 400, 450, 400);
+			EditorJobTests.Touch(MotionEventActions.Move, 200, 400, 500, 400);
+			EditorJobTests.Touch(MotionEventActions.PointerUp | (MotionEventActions)(1 << MotionEvent.ActionPointerIndexShift), 200, 400, 500, 400);
+			EditorJobTests.Touch(MotionEventActions.Up, 200, 400);
+			Assert.Equal(5000 / 1.5, map.Scale, 6);
 		}
 	}
 }
