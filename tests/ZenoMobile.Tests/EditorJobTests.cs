@@ -163,6 +163,10 @@ namespace ZenoMobile.Tests
 			return button;
 		}
 
+		// the editor's errors in the app's log
+		static IEnumerable<string> EditorErrors() =>
+			System.IO.File.ReadAllLines(System.IO.Path.Combine(Environment.GetEnvironmentVariable("ZENO_DATA_ROOT"), "zenomobile.log")).Where(line => line.Contains("ERROR ALRINOR.Zeno.ZenoMobile.Editor"));
+
 		static IFeatureClass Stored(IZenoMobileApplication app, string name) =>
 			((IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
 
@@ -192,6 +196,10 @@ namespace ZenoMobile.Tests
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			Until(() => Toast.Shown.Contains(refused));
 			Assert.Null(Stored(app, "Wells").Search(null, false).NextFeature());
+			// a press held without moving leaves nothing to track and ends without an error (the refusal is one)
+			int refusal = EditorErrors().Count();
+			LongPress(250, 300);
+			Assert.Equal(refusal, EditorErrors().Count());
 
 			// past the licence check: each tapped place goes into the feature of the node
 			void Add(string layer, params float[] xy)
@@ -239,6 +247,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(under.X, editor.ActivePosition.X, 9);
 			Assert.Equal(under.Y, editor.ActivePosition.Y, 9);
 			Assert.Empty(editor.ActiveFeatures);
+			Assert.Empty(EditorErrors());
 
 			// the editor offers the map's feature classes for the pin; the one picked gets a feature there
 			OnMain(() => editor.SelectActiveFeature());
@@ -277,6 +286,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(dropped.X, road.get_Point(2).X, 6);
 			Assert.Equal(dropped.Y, road.get_Point(2).Y, 6);
 			Assert.Equal(map.ToMapPoint(200, 400).X, road.get_Point(1).X, 9);
+			Assert.Empty(EditorErrors());
 		}
 
 		[Fact]
@@ -650,6 +660,7 @@ namespace ZenoMobile.Tests
 			Tap(300, 400);
 			Until(() => OverTheMap<ContextMenuView>(app).Any());
 			var menu = OverTheMap<ContextMenuView>(app).Single();
+			Assert.Equal(Android.Views.ViewGroup.LayoutParams.MatchParent, ((Android.Widget.RelativeLayout.LayoutParams)menu.LayoutParameters).Width);
 			Assert.Contains(ALRINOR.Zeno.ZenoMobile.Strings.MenuDeletePoint, menu.MenuItems.Select(i => i.Text));
 
 			// Finalize closes the line: it leaves the active set and stays stored
