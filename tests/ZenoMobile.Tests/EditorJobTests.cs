@@ -91,19 +91,6 @@ namespace ZenoMobile.Tests
 				throw new Exception("on the main thread", error);
 		}
 
-		static T Dialog<T>(string view) where T : class
-		{
-			Func<object> find = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity.FragmentManager.FindFragmentByTag(view))?.ViewModel;
-			Until(() => find() is T);
-			return (T)find();
-		}
-
-		static T Shown<T>() where T : class
-		{
-			Until(() => Android.App.Activity.CurrentActivity is MvvmCross.Core.Views.IMvxView view && view.ViewModel is T);
-			return (T)((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity).ViewModel;
-		}
-
 		internal static void Until(Func<bool> condition)
 		{
 			for (int i = 0; i < 100 && !condition(); i++)
@@ -459,7 +446,7 @@ namespace ZenoMobile.Tests
 
 			// "insert point": the typed coordinates become the active pin, the tab's target
 			OnMain(() => nav.InsertPointCommand.Execute(null));
-			var dialog = Dialog<EnterCoordinatesViewModel>(nameof(EnterCoordinatesDialog));
+			var dialog = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
 			dialog.Longitude.Degree = 8;
 			dialog.Longitude.Hemisphere = "E";
 			dialog.Latitude.Degree = 47;
