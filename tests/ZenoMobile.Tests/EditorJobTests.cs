@@ -356,7 +356,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void CoordinatesTypedForAnEmptyPinMoveItOrAreRefused() => AppProcess.Run(typeof(EditorJobTests), nameof(EnterCoordinates));
+		public void CoordinatesTypedForAPinOrAVertexMoveItOrAreRefused() => AppProcess.Run(typeof(EditorJobTests), nameof(EnterCoordinates));
 
 		public static void EnterCoordinates()
 		{
@@ -401,6 +401,27 @@ namespace ZenoMobile.Tests
 			OnMain(() => dialog.AcceptCancelMenubarViewModel.Apply.Execute(null));
 			Until(() => Math.Abs(editor.ActivePosition.X - 500000) < 1e-3);
 			Assert.InRange(editor.ActivePosition.Y, 5090000, 5100000);
+
+			// while digitizing, the accuracy entry of a line's active vertex shows its coordinates and updates them
+			LayerJobTests.CreateLayer("Road", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			MapView map = ShowMap(app);
+			var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, "Road")));
+			node.AddPosition(map.ToMapPoint(200, 400), 0);
+			node.AddPosition(map.ToMapPoint(300, 400), 0);
+			IFeatureObject line = Stored(app, "Road").Search(null, false).NextFeature();
+			IPoint end = map.ToMapPoint(300, 400);
+			OnMain(() => editor.ActivateFeature(line, end, false));
+			Until(() => editor.ActiveFeatures.Any());
+			Main.RunOnMainSync(() => Button(ALRINOR.Zeno.ZenoMobile.Tools.DigitizePoints.GUID).PerformClick());
+			Tap(300, 400);
+			Until(() => OverTheMap<ContextMenuView>(app).Any());
+			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Last().OnClick());
+			var update = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
+			Assert.Equal(end.X, update.GridCoordinateView.X, 3);
+			OnMain(() => update.GridCoordinateView.X = end.X + 10);
+			Main.WaitForIdleSync();
+			OnMain(() => update.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Until(() => Math.Abs(((IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape).get_Point(1).X - (end.X + 10)) < 1e-6);
 		}
 
 		[Fact]
