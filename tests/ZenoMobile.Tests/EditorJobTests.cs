@@ -600,7 +600,7 @@ namespace ZenoMobile.Tests
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			int refusals = Toast.Shown.Count(text => text == refused);
 			OnMain(measure.Execute);
-			var selection = Dialog<FeatureSingleSelectionViewModel>("FeatureSingleSelectionView");
+			var selection = LayerJobTests.Dialog<FeatureSingleSelectionViewModel>();
 			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Track")));
 			Until(() => ((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Pressed);
 			Until(() => Toast.Shown.Count(text => text == refused) > refusals + 1);

@@ -127,8 +127,7 @@ namespace ZenoMobile.Tests
 		/// <summary>A new GPS ephemeris decoded: sent when the device logs gpsephemb onchanged.</summary>
 		public void NewEphemeris()
 		{
-			lock (m_logs)
-				Assert.True(m_logs.ContainsKey("gpsephemb"));
+			AppProcess.WaitFor(() => { lock (m_logs) return m_logs.ContainsKey("gpsephemb"); });
 			Send(Frame(7, GnssMessageTests.P(224, 17u, 345600.0, 0u, 10u, 10u, 2200u, 2200u, 345600.0, 26560000.0)));
 		}
 

@@ -136,7 +136,7 @@ namespace ZenoMobile.Tests
 			Main.RunOnMainSync(() => spinner.SetSelection(2));
 			Main.RunOnMainSync(() => All<Button>(dialog).First().PerformClick());
 			var saved = (PositionSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(PositionSettings.Name);
-			Assert.Equal(PositionUsageType.ApplyAmb, saved.PositionUsage);
+			Assert.Equal(PositionUsageType.VerifyPosition, saved.PositionUsage);
 		}
 	}
 }
