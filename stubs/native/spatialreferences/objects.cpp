@@ -498,7 +498,7 @@ static const char* s_projClass[] = {"ProjectionClass", "MercatorProjectionClass"
 #define PRJ_IFACES "IProjection IAlrinorProjection" SR_IFACES " "
 static const char* s_projIfaces[] = {PRJ_IFACES "ProjectionClass", PRJ_IFACES "IMercatorProjection MercatorProjectionClass",
 	PRJ_IFACES "ITransverseMercatorProjection TransverseMercatorProjectionClass",
-	PRJ_IFACES "IObliqueMercatorProjection ObliqueMercatorProjectionClass", PRJ_IFACES "IUTMProjection UTMProjectionClass",
+	PRJ_IFACES "IObliqueMercatorProjection ObliqueMercatorProjectionClass", PRJ_IFACES "IUTMProjection ITransverseMercatorProjection UTMProjectionClass",
 	PRJ_IFACES "ICassiniSoldnerProjection CassiniSoldnerProjectionClass", PRJ_IFACES "ILambertProjection LambertProjectionClass",
 	PRJ_IFACES "IStereographicProjection StereographicProjectionClass", PRJ_IFACES "IRSOProjection RSOProjectionClass",
 	PRJ_IFACES "IPredefinedProjection PredefinedProjectionClass"};
