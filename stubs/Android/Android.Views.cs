@@ -363,6 +363,24 @@ namespace Android.Views
 		public float RawY { get { return coords[0].Y; } }
 		public float GetX() { return coords[0].X; }
 		public float GetY() { return coords[0].Y; }
+		/// <summary>The focus of the pointers that stay down (all but the one going up), as the gesture detectors take it; returns their count.</summary>
+		internal int Focus(out float x, out float y, out int skip)
+		{
+			skip = ActionMasked == MotionEventActions.PointerUp ? ActionIndex : -1;
+			int count = 0;
+			x = y = 0;
+			for (int i = 0; i < PointerCount; i++)
+				if (i != skip)
+				{
+					x += GetX(i);
+					y += GetY(i);
+					count++;
+				}
+			x /= count;
+			y /= count;
+			return count;
+		}
+
 		public float GetX(int pointerIndex) { return coords[pointerIndex].X; }
 		public float GetY(int pointerIndex) { return coords[pointerIndex].Y; }
 		public float GetHistoricalX(int pos) { return GetX(); }
@@ -1378,18 +1396,7 @@ namespace Android.Views
 		public bool OnTouchEvent(MotionEvent e)
 		{
 			MotionEventActions action = e.ActionMasked;
-			// the focus of the pointers that stay down
-			int skip = action == MotionEventActions.PointerUp ? e.ActionIndex : -1, count = 0;
-			float focusX = 0, focusY = 0;
-			for (int i = 0; i < e.PointerCount; i++)
-				if (i != skip)
-				{
-					focusX += e.GetX(i);
-					focusY += e.GetY(i);
-					count++;
-				}
-			focusX /= count;
-			focusY /= count;
+			e.Focus(out float focusX, out float focusY, out _);
 			bool handled = false;
 			switch (action)
 			{
@@ -1589,16 +1596,8 @@ namespace Android.Views
 					return true;
 			}
 			bool configChanged = action == MotionEventActions.Down || action == MotionEventActions.PointerUp || action == MotionEventActions.PointerDown;
-			int skip = action == MotionEventActions.PointerUp ? e.ActionIndex : -1, count = 0;
-			float sumX = 0, sumY = 0;
-			for (int i = 0; i < e.PointerCount; i++)
-				if (i != skip)
-				{
-					sumX += e.GetX(i);
-					sumY += e.GetY(i);
-					count++;
-				}
-			float focusX = sumX / count, focusY = sumY / count, devX = 0, devY = 0;
+			int count = e.Focus(out float focusX, out float focusY, out int skip);
+			float devX = 0, devY = 0;
 			for (int i = 0; i < e.PointerCount; i++)
 				if (i != skip)
 				{
