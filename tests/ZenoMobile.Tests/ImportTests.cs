@@ -145,7 +145,10 @@ namespace ZenoMobile.Tests
 				var choice = Screen<SpatialReferenceViewModel>();
 				// the page offers the system of the .prj, else the project's
 				Assert.EndsWith(withPrj ? "32N" : app.Project.SpatialReference.Name, choice.SpatialReference.Name);
-				ChooseUtm32N(choice);
+				if (withPrj)
+					choice.Apply.Execute(null);
+				else
+					ChooseUtm32N(choice);
 				AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == name));
 				IPoint[] points = Points(app, name);
 				AssertLonLat(points[0], 9.0, 46.9535292);

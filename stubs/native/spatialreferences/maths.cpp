@@ -107,14 +107,17 @@ bool LookUpDatum(int code, DatumInfo& d)
 	double a, b, invf;
 	int computed;
 	bool ok = ell && proj_ellipsoid_get_parameters(Ctx(), ell, &a, &b, &computed, &invf);
+	// an ensemble (WGS 84, ETRS89) is named as in EPSG's datum list, as the catalogue names it
+	PJ* ensemble = ok ? proj_create_from_database(Ctx(), "EPSG", id.c_str(), PJ_CATEGORY_DATUM_ENSEMBLE, 0, nullptr) : nullptr;
 	if (ok)
 	{
 		const char* ec = proj_get_id_code(ell, 0);
-		d = {proj_get_name(datum), proj_get_name(ell), ec ? atoi(ec) : 0, a, invf > 0 ? 1 / invf : 0};
+		d = {proj_get_name(ensemble ? ensemble : datum), proj_get_name(ell), ec ? atoi(ec) : 0, a, invf > 0 ? 1 / invf : 0};
 		cache[code] = d;
 	}
 	else
 		missing[code] = true;
+	proj_destroy(ensemble);
 	proj_destroy(ell);
 	proj_destroy(datum);
 	return ok;
@@ -125,7 +128,7 @@ Datum* DatumByCode(int code)
 {
 	DatumInfo i;
 	if (code == 6326 && !LookUpDatum(code, i))
-		i = {"World Geodetic System 1984", "WGS 84", 7030, 6378137, 1 / 298.257223563};
+		i = {"World Geodetic System 1984 ensemble", "WGS 84", 7030, 6378137, 1 / 298.257223563};
 	else if (!LookUpDatum(code, i))
 		return nullptr;
 	Datum* d = new Datum();
