@@ -98,6 +98,30 @@ namespace ALRINOR.Zeno.ZenoMobile
 			m_bRemoveButtonVisible = bVisible;
 		}
 
+		/// <summary>
+		/// A tap on the tag: a row of 48 dp per item, its remove button at the row's start, then the add button's row.
+		/// </summary>
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (e.ActionMasked != MotionEventActions.Up)
+				return true;
+			int iRowHeight = (int)(48 * Resources.DisplayMetrics.Density);
+			int iRow = (int)e.GetY() / iRowHeight;
+			if (iRow < m_lstItems.Count)
+			{
+				if (m_bRemoveButtonVisible && e.GetX() < iRowHeight)
+				{
+					if (OnRemoveItem != null)
+						OnRemoveItem(m_lstItems[iRow]);
+				}
+				else if (OnClicked != null)
+					OnClicked(m_lstItems[iRow]);
+			}
+			else if (iRow == m_lstItems.Count && m_bAddButtonVisible && OnAddItem != null)
+				OnAddItem(null);
+			return true;
+		}
+
 		public event FeatureTagEvents.OnClosed OnClosed;
 		public event FeatureTagEvents.OnClicked OnClicked;
 		public event FeatureTagEvents.OnAddItem OnAddItem;

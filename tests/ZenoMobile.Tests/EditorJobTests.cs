@@ -710,6 +710,28 @@ namespace ZenoMobile.Tests
 			Until(() => OverTheMap<FeatureTagView>(app).Any());
 			var tag = OverTheMap<FeatureTagView>(app).Single();
 			Assert.Equal(new[] { "Road", "Wells" }, Enumerable.Range(0, tag.Count).Select(i => tag[i].Name).OrderBy(n => n));
+
+			// without a Professional licence the tag has no add button: its row raises nothing
+			bool added = false;
+			((IFeatureTagEvents)tag).OnAddItem += item => added = true;
+			Assert.False(tag.IsAddButtonVisible());
+			TapTag(tag, tag.Count);
+			Assert.False(added);
+
+			// the well's row closes the tag and opens the well's ring menu: its Delete point deletes the well, the line stays
+			TapTag(tag, Enumerable.Range(0, tag.Count).Single(i => tag[i].Name == "Wells"));
+			Until(() => !OverTheMap<FeatureTagView>(app).Any());
+			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuDeletePoint).OnClick());
+			Until(() => Stored(app, "Wells").Search(null, false).NextFeature() == null);
+			Assert.Equal(2, ((IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape).NumPoints);
+		}
+
+		// a tap on the tag's row (one row of 48 dp per item, then the add button's row), in the tag's own coordinates
+		static void TapTag(FeatureTagView tag, int row)
+		{
+			float y = (row + 0.5f) * 48 * tag.Resources.DisplayMetrics.Density, x = 100 * tag.Resources.DisplayMetrics.Density;
+			foreach (var action in new[] { Android.Views.MotionEventActions.Down, Android.Views.MotionEventActions.Up })
+				Main.RunOnMainSync(() => tag.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, action, x, y, Android.Views.MetaKeyStates.None)));
 		}
 	}
 }
