@@ -565,9 +565,10 @@ namespace ZenoMobile.Tests
 			Assert.Null(wells.FeatureClass.Search(null, false).NextFeature());
 			Assert.Empty(((IFeatureEditor)app.Editor).ActiveFeatures);
 
-			// with the receiver's fix the measured point is stored with its coordinates; the feature
-			// itself stays behind the ZenoMobile licence check, which refuses
+			// with the receiver's fix the survey system stores a survey point and hands the fix to
+			// the editor, which refuses it while the ZenoMobile licence is refused
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			HandedPositions handed = HandedPositions.Watch(app);
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			int refusals = Toast.Shown.Count(text => text == refused);
 			OnMain(measure.Execute);
@@ -576,6 +577,15 @@ namespace ZenoMobile.Tests
 			Assert.Equal(47.25, point.Latitude * 180 / Math.PI, 6);
 			Assert.Equal(8.5, point.Longitude * 180 / Math.PI, 6);
 			Assert.Null(wells.FeatureClass.Search(null, false).NextFeature());
+
+			// past the licence check: the handed fix (WGS 1984) is stored as a point of "Wells" at its coordinates
+			IPoint fix = handed.Points.Single();
+			Assert.Equal(8.5, fix.X, 9);
+			Assert.Equal(47.25, fix.Y, 9);
+			handed.StorePast(app, "Wells");
+			var well = (IPoint)Stored(app, "Wells").Search(null, false).NextFeature().Shape;
+			Assert.Equal(fix.X, well.X, 9);
+			Assert.Equal(fix.Y, well.Y, 9);
 		}
 
 		[Fact]
@@ -593,19 +603,75 @@ namespace ZenoMobile.Tests
 			Assert.Equal(ToolState.Enabled, states.Single());
 			Assert.False(((IFeatureEditor)app.Editor).IsInStreamingMode());
 
-			// with the receiver's fix the tool streams into the line chosen for it: the first fix and
-			// each one after it go to the editor, which refuses them while the ZenoMobile licence is refused
+			// with the receiver's fix (carried east) the tool streams into the line chosen for it: the
+			// first fix and each one after it go to the editor, which refuses them while the
+			// ZenoMobile licence is refused
 			AddLayer(app, "Track", alrinorGeometryType.alrinorGeometryPolyline);
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			receiver.Walk = 0.0001;
+			HandedPositions handed = HandedPositions.Watch(app);
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			int refusals = Toast.Shown.Count(text => text == refused);
 			OnMain(measure.Execute);
 			var selection = LayerJobTests.Dialog<FeatureSingleSelectionViewModel>();
 			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Track")));
 			Until(() => ((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Pressed);
-			Until(() => Toast.Shown.Count(text => text == refused) > refusals + 1);
+			Until(() => Toast.Shown.Count(text => text == refused) > refusals + 2);
 			OnMain(measure.Execute);
 			Until(() => !((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Enabled);
+
+			// the start and the streamed fixes, one per interval of the receiver's position log: each
+			// a newer one, further east than the one before
+			IPoint[] fixes = handed.Points.ToArray();
+			Assert.True(fixes.Length >= 3);
+			for (int i = 1; i < fixes.Length; i++)
+				Assert.True(fixes[i].X > fixes[i - 1].X);
+			// past the licence check: they are the vertices of a line in "Track"
+			handed.StorePast(app, "Track");
+			var track = (IPointCollection)Stored(app, "Track").Search(null, false).NextFeature().Shape;
+			Assert.Equal(fixes.Length, track.NumPoints);
+			for (int i = 0; i < fixes.Length; i++)
+			{
+				Assert.Equal(fixes[i].X, track.get_Point(i).X, 9);
+				Assert.Equal(fixes[i].Y, track.get_Point(i).Y, 9);
+			}
+		}
+
+		// the GNSS survey system's editor, keeping each position the survey system hands it on
+		public class HandedPositions : System.Reflection.DispatchProxy
+		{
+			IFeatureEditor m_editor;
+			public readonly System.Collections.Concurrent.ConcurrentQueue<IPoint> Points = new System.Collections.Concurrent.ConcurrentQueue<IPoint>();
+
+			internal static HandedPositions Watch(IZenoMobileApplication app)
+			{
+				var gnss = ((ISurveySystemContainer)app).GetSurveySystemByClsid(ALRINOR.Zeno.GNSS.GNSSSurveySystem.Clsid);
+				var field = typeof(ALRINOR.Zeno.GNSS.GNSSSurveySystem).GetField("m_editor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				IFeatureEditor proxy = Create<IFeatureEditor, HandedPositions>();
+				((HandedPositions)proxy).m_editor = (IFeatureEditor)field.GetValue(gnss);
+				field.SetValue(gnss, proxy);
+				return (HandedPositions)proxy;
+			}
+
+			protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+			{
+				if (method.Name == nameof(IFeatureEditor.AddPosition) || method.Name == nameof(IFeatureEditor.StartStreaming))
+					Points.Enqueue((IPoint)args[0]);
+				return method.Invoke(m_editor, args);
+			}
+
+			// past the licence check, as Editor.AddPosition goes on with a new position: projected
+			// onto the map and added to a node of the layer
+			internal void StorePast(IZenoMobileApplication app, string layer)
+			{
+				var editor = (Editor)app.Editor;
+				var node = new Editor.FeatureNode(editor, new Editor.FeatureItem(editor, (ILayer)Layer(app, layer)));
+				foreach (IPoint pt in Points)
+				{
+					pt.Project(app.Map.SpatialReference, app.Map.DatumTransformation);
+					node.AddPosition(pt, (pt as ALRINOR.Zeno.Survey.ISurveyPoint)?.Id ?? 0);
+				}
+			}
 		}
 	
 		// a Bluetooth cable locator as the editor sees it: a device of the cable-locator system that reports readings

@@ -21,7 +21,8 @@ namespace ZenoMobile.Tests
 	/// node. The receiver answers each command line with "&lt;OK" and its prompt, the version and
 	/// cut-off angle queries with their logs, streams the position (bestposb) and observation
 	/// (rangeb) logs the device asks for at the asked rate, and sends a GPS ephemeris logged
-	/// onchanged when told one is new. Everything the device sends is kept in Received.
+	/// onchanged when told one is new. Everything the device sends is kept in Received. Carried
+	/// east, each position log is Walk degrees further east than the one before.
 	/// </summary>
 	internal sealed class PtyReceiver
 	{
@@ -38,7 +39,9 @@ namespace ZenoMobile.Tests
 		readonly Dictionary<string, double> m_logs = new Dictionary<string, double>();
 		public readonly List<byte> Received = new List<byte>();
 		public readonly string Path;
-		const double Latitude = 47.25, Longitude = 8.5;
+		const double Latitude = 47.25;
+		double m_longitude = 8.5;
+		public double Walk;
 
 		/// <summary>A receiver that answers; with answers false it stays silent.</summary>
 		public PtyReceiver(bool answers = true)
@@ -155,7 +158,7 @@ namespace ZenoMobile.Tests
 						continue;
 					last[log.Key] = epoch;
 					if (log.Key == "bestposb")
-						Send(Frame(42, GnssMessageTests.P(72, 0u, 16u, Latitude, Longitude, 410.0, 48.0f, 61u, 0.5f, 0.5f, 0.8f, (byte)'0', (byte)'0', (byte)'0', (byte)'0', 0f, 0f, (byte)12, (byte)10)));
+						Send(Frame(42, GnssMessageTests.P(72, 0u, 16u, Latitude, m_longitude += Walk, 410.0, 48.0f, 61u, 0.5f, 0.5f, 0.8f, (byte)'0', (byte)'0', (byte)'0', (byte)'0', 0f, 0f, (byte)12, (byte)10)));
 					else if (log.Key == "rangeb")
 						Send(Frame(43, GnssMessageTests.P(4 + 44, 1, (ushort)5, (ushort)0, 21000000.5, 0.05f, -110000000.25, 0.01f, -1200.5f, 45.5f, 100f, 0x08109C04u)));
 				}
