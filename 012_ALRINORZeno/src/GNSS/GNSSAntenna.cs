@@ -231,6 +231,7 @@ namespace ALRINOR.Zeno.GNSS
                 case GNSSAntennaCode.GGA20:
                 case GNSSAntennaCode.GGA20M:
                 case GNSSAntennaCode.GGA21:
+                case GNSSAntennaCode.eRTK_42_1_INTICO_V3:
                     m_strAntennaName = eAntennaCode.ToString();
                     m_strIGSAntennaName = "";
                     m_eAntennaType = GNSSAntennaType.L1L2;
