@@ -226,7 +226,9 @@ namespace ZenoMobile.Tests
 			edit.AcceptCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 
-			WaitFor(() => project.SpatialReference.Name == "UTM 32N");
+			// the edit screen reports the projection once the project has taken the system and reopened
+			WaitFor(() => Android.Widget.Toast.Shown.Contains(Strings.LayersProjected));
+			Assert.Equal("UTM 32N", project.SpatialReference.Name);
 			Assert.Equal("UTM 32N", App.Map.SpatialReference.Name);
 			Assert.True(project.IsOpen());
 			var stored = new Project(project.GetPath(ProjectPathType.Root), null);
