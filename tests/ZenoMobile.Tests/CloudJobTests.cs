@@ -12,7 +12,7 @@ using static ZenoMobile.Tests.LayerJobTests;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The Dropbox jobs (M1–M3) inside the started app, against the local Dropbox service.</summary>
+	/// <summary>The Dropbox jobs (M2, M3) inside the started app, against the local Dropbox service.</summary>
 	public class CloudJobTests
 	{
 		/// <summary>A Dropbox account of the local service; its files are kept in the returned folder.</summary>
@@ -24,36 +24,6 @@ namespace ZenoMobile.Tests
 			return Path.Combine(LocalDropbox.DataFolder, id);
 		}
 
-		[Fact]
-		public void AccountLinkedThroughTheSignInPageIsListedAndItsRemovalClearsTheToken() => AppProcess.Run(typeof(CloudJobTests), nameof(LinkAccountBody));
-
-		public static void LinkAccountBody()
-		{
-			var app = OpenProject();
-			AddAccount(out string token);
-			var settings = (DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name);
-			var accounts = new AccountInfoViewModel();
-			accounts.Init(new MvxBundle());
-			accounts.AddAccountCommand.Execute(null);
-			var signIn = Screen<OauthWebbrowserViewModel>();
-			Assert.StartsWith("https://www.dropbox.com/oauth2/authorize", signIn.Url);
-			// the web view follows the service's redirect after the user allowed access
-			signIn.Url = "http://localhost/#access_token=" + token + "&token_type=bearer&uid=42";
-			new Android.App.Instrumentation().WaitForIdleSync();
-			Assert.Equal(token, settings.Token);
-			Assert.Equal("Field Crew", settings.AccountName);
-
-			accounts.Refresh();
-			var account = Assert.Single(accounts.AccountItems);
-			// the list asks the service for the account in the background
-			Assert.True(SpinWait.SpinUntil(() => account.Description.EndsWith(ALRINOR.Zeno.ZenoMobile.Strings.CloudStorageAccountConnected), 10000));
-			Assert.Equal("Field Crew", account.Title);
-			account.LongClickCommand.Execute(null);
-			accounts.DeleteSelectedItems.Execute(null);
-			Assert.Empty(accounts.AccountItems);
-			Assert.True(string.IsNullOrEmpty(settings.Token));
-		}
-	
 		[Fact]
 		public void DatasetPickedInDropboxIsDownloadedToTheDownloadsAndImported() => AppProcess.Run(typeof(CloudJobTests), nameof(BrowseDropboxBody));
 
@@ -88,51 +58,6 @@ namespace ZenoMobile.Tests
 			string copy = Assert.Single(Directory.GetFiles(downloads, "Site.dat", SearchOption.AllDirectories));
 			Assert.Matches(@"^\d{8}_\d{6}$", Path.GetFileName(Path.GetDirectoryName(copy)));
 			Assert.NotNull(new ALRINOR.Zeno.SpatialReferences.SpatialReferenceFactoryClass().GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50"));
-		}
-	
-		[Fact]
-		public void LayerExportedAsKmlAndShapefilesToADropboxFolderIsUploadedThere() => AppProcess.Run(typeof(CloudJobTests), nameof(UploadExportBody));
-
-		public static void UploadExportBody()
-		{
-			var app = OpenProject();
-			string folder = AddAccount(out string token);
-			Directory.CreateDirectory(Path.Combine(folder, "Exports"));
-			((DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name)).Token = token;
-			ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance.Token = token;
-			ImportWells();
-
-			// the layer list's share menu: KML, then zipped shapefiles, to a Dropbox folder
-			var wells = Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Where(l => l.Name == "Wells").ToList();
-			string Upload(Type controller, string pattern)
-			{
-				var bundle = new MvxBundle();
-				bundle.Data.Add("IFolderSelectionController", controller.ToString());
-				if (controller == typeof(LayerFileCloudStorageExportController))
-				{
-					bundle.Data.Add("ProjectPath", app.Project.GetPath(ProjectPathType.Root));
-					bundle.Data.Add("ArchiveExtension", "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".shp");
-					LayerFileExportController.AddToBundle(bundle, wells);
-				}
-				else
-					LayerExportControllerBase.BundleParameters.AddToBundle(bundle, wells);
-				ALRINOR.Zeno.AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(null, bundle);
-				var dropbox = Screen<DropBoxListViewModel>();
-				DataListViewModelBase.DataItem exports = null;
-				Assert.True(SpinWait.SpinUntil(() => (exports = dropbox.Items.ToList().FirstOrDefault(i => i.Name == "Exports")) != null, 10000));
-				dropbox.SelectDataSource.Execute(exports);
-				dropbox.FolderSelectedCommand.Execute(null);
-				string[] uploaded = null;
-				Assert.True(SpinWait.SpinUntil(() => (uploaded = Directory.GetFiles(Path.Combine(folder, "Exports"), pattern)).Length == 1, 30000), pattern);
-				return uploaded[0];
-			}
-
-			using (var archive = System.IO.Compression.ZipFile.OpenRead(Upload(typeof(KmlExportControllerCloudStorage), "Wells*.kml.zip")))
-				Assert.Contains(archive.Entries, e => e.Name == "Wells.kml");
-			using (var archive = System.IO.Compression.ZipFile.OpenRead(Upload(typeof(LayerFileCloudStorageExportController), "Wells*.shp.zip")))
-				Assert.Contains(archive.Entries, e => e.Name.EndsWith(".shp"));
-			// the archive staged in the project is removed once uploaded
-			Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(Path.Combine(app.Project.GetPath(ProjectPathType.Root), "Archive")).Length == 0, 10000));
 		}
 	
 		/// <summary>Chooses the item of the menu as a tap on it does (the menu holds no views to tap here).</summary>

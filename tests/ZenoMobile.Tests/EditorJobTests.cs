@@ -31,7 +31,7 @@ namespace ZenoMobile.Tests
 		}
 
 		// a shapefile layer in the project, as FeatureClassCreationViewModel makes it
-		static IFeatureLayer AddLayer(IZenoMobileApplication app, string name, alrinorGeometryType type, params IField[] fields)
+		internal static IFeatureLayer AddLayer(IZenoMobileApplication app, string name, alrinorGeometryType type, params IField[] fields)
 		{
 			IGeometryDefinition geoDef = new GeometryDefinitionClass();
 			geoDef.GeometryType = type;
@@ -56,7 +56,7 @@ namespace ZenoMobile.Tests
 			return pt;
 		}
 
-		static IField Field(string name, alrinorFieldType type)
+		internal static IField Field(string name, alrinorFieldType type)
 		{
 			IField field = new FieldClass();
 			field.Name = name;
@@ -67,7 +67,7 @@ namespace ZenoMobile.Tests
 		}
 
 		// a stored point feature with the given field values
-		static IFeatureObject AddFeature(IZenoMobileApplication app, IFeatureLayer layer, double x, double y, params (string, object)[] values)
+		internal static IFeatureObject AddFeature(IZenoMobileApplication app, IFeatureLayer layer, double x, double y, params (string, object)[] values)
 		{
 			IFeatureObject feature = layer.FeatureClass.CreateFeature();
 			feature.Shape = (IGeometry)Point(app, x, y);
@@ -320,39 +320,6 @@ namespace ZenoMobile.Tests
 			Assert.Equal("Farm", stored.GetValue(stored.Table.Fields.GetFieldIndex("Owner")));
 			Assert.Equal(20.0, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
 			Assert.Equal(new DateTime(2026, 6, 1, 14, 30, 0), Convert.ToDateTime(stored.GetValue(stored.Table.Fields.GetFieldIndex("Drilled"))));
-		}
-
-		[Fact]
-		public void FeatureActivatedFromTheMapIsListedWithItsValuesOnTheAttributesTab() => AppProcess.Run(typeof(EditorJobTests), nameof(ActiveFeatures));
-
-		public static void ActiveFeatures()
-		{
-			var app = LayerJobTests.OpenProject();
-			var editor = (Editor)app.Editor;
-			MapView map = ShowMap(app);
-			IFeatureLayer wells = AddLayer(app, "Wells", alrinorGeometryType.alrinorGeometryPoint, Field("Owner", alrinorFieldType.alrinorFieldTypeString));
-			IPoint at = map.ToMapPoint(300, 400);
-			AddFeature(app, wells, at.X, at.Y, ("Owner", "Town"));
-
-			// the map screen's Attributes tab, shown
-			var tabs = ((Android.App.Activity)((IZenoMobileApp)app).MapActivity).FindViewById<ALRINOR.Zeno.UIControls.TabHostControl>(ALRINOR.Zeno.ZenoMobile.Resource.Id.ContextSpecificView);
-			Main.RunOnMainSync(() => tabs.CurrentTab = 1);
-			Main.WaitForIdleSync();
-			var tab = (ActiveFeaturesViewModel)((MvvmCross.Core.Views.IMvxView)tabs.CurrentView.Context).ViewModel;
-
-			// a long press on the well opens its ring menu; Activate lists it on the tab with its values
-			LongPress(300, 400);
-			Until(() => OverTheMap<ContextMenuView>(app).Any());
-			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuActivateFeature).OnClick());
-			Until(() => tab.FeaturesWithAttributes?.Count == 1);
-			FeatureViewModel item = tab.FeaturesWithAttributes.Single();
-			Assert.Equal("Wells", item.Name);
-			Assert.Equal("Town", item.Attributes.OfType<TextAttributeViewModel>().Single().Text);
-
-			// removed from the tab, it leaves the active features
-			OnMain(() => item.RemoveFeature.Execute(null));
-			Until(() => tab.FeaturesWithAttributes.Count == 0);
-			Assert.Empty(editor.ActiveFeatures);
 		}
 
 		[Fact]
@@ -636,30 +603,23 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void LocatorReadingsAreWrittenOntoTheActiveFeature() => AppProcess.Run(typeof(EditorJobTests), nameof(RecordLocatorReadings));
+		public void LocatorReadingNoFieldTakesOrNoReadingIsRefusedWithAMessage() => AppProcess.Run(typeof(EditorJobTests), nameof(RecordLocatorReadings));
 
 		public static void RecordLocatorReadings()
 		{
 			var app = OpenProject();
-			IField depth = Field("Depth", alrinorFieldType.alrinorFieldTypeDouble);
-			depth.AliasName = "Depth";
-			IFeatureLayer cables = AddLayer(app, "Cables", alrinorGeometryType.alrinorGeometryPoint, depth);
+			IFeatureLayer cables = AddLayer(app, "Cables", alrinorGeometryType.alrinorGeometryPoint, Field("Depth", alrinorFieldType.alrinorFieldTypeDouble));
 			IFeatureObject cable = AddFeature(app, cables, 8.5, 47.0);
 			OnMain(() => ((Editor)app.Editor).ActivateFeature(cable, null, false));
 			Until(() => ((IFeatureEditor)app.Editor).ActiveFeatures.Any());
 
-			// the locator without auto-measure: its reading goes onto the active feature
+			// the locator without auto-measure (a reading written onto the feature is CableLocatorTests' I3 test):
+			// a reading no field takes, or none at all, is refused with a message
 			var locator = new Locator();
 			var system = MeasurementSystemCableDetectors.Instance;
 			system.MeasurePosition = false;
 			system.Device = locator;
 			system.Activate();
-			locator.Send(Reading("Depth", 1.25));
-			IFeatureObject stored = cables.FeatureClass.Search(null, false).NextFeature();
-			Assert.Equal(1.25, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
-			Assert.Equal(ALRINOR.Zeno.ZenoMobile.Strings.MetaDataValueReceivedMessage + " \"" + system.Name + "\"", Toast.Shown.Last());
-
-			// a reading no field takes, or none at all, is refused with a message
 			locator.Send(Reading("Signal", 3));
 			Assert.Equal(string.Format(ALRINOR.Zeno.ZenoMobile.Strings.MetaDataNotStoredMessage, "\"Signal\""), Toast.Shown.Last());
 			locator.Send();

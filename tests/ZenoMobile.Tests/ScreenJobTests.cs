@@ -24,7 +24,7 @@ using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 namespace ZenoMobile.Tests
 {
 	/// <summary>Screens of the started app read through the views they inflate: About (O2), the Attributes tab (E7),
-	/// the Dropbox account list (M1) and a drop-down setting (K1).</summary>
+	/// the Dropbox account list (M1: link and unlink) and a drop-down setting (K1).</summary>
 	public class ScreenJobTests
 	{
 		static readonly Instrumentation Main = new Instrumentation();
@@ -57,7 +57,7 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void AttributesTabListsTheActiveFeaturesAndRemovesOne() => AppProcess.Run(typeof(ScreenJobTests), nameof(AttributesTab));
+		public void AttributesTabListsTheActiveFeaturesWithTheirValuesAndRemovesOne() => AppProcess.Run(typeof(ScreenJobTests), nameof(AttributesTab));
 
 		public static void AttributesTab()
 		{
@@ -67,12 +67,8 @@ namespace ZenoMobile.Tests
 			IFeatureObject tree = null;
 			foreach (string name in new[] { "Trees", "Bushes" })
 			{
-				IFeatureObject feature = ((IFeatureLayer)LayerScreensTests.AddLayer(app.Project, name)).FeatureClass.CreateFeature();
-				IPoint pt = new PointClass();
-				pt.SpatialReference = app.Map.SpatialReference;
-				pt.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.25);
-				feature.Shape = (IGeometry)pt;
-				feature.Save();
+				IFeatureLayer layer = EditorJobTests.AddLayer(app, name, alrinorGeometryType.alrinorGeometryPoint, EditorJobTests.Field("Owner", alrinorFieldType.alrinorFieldTypeString));
+				IFeatureObject feature = EditorJobTests.AddFeature(app, layer, 8.5, 47.25, ("Owner", name == "Trees" ? "Town" : "Farm"));
 				tree = tree ?? feature;
 			}
 			// the map's second tab
@@ -83,6 +79,8 @@ namespace ZenoMobile.Tests
 			WaitFor(() => list.Adapter.Count == 2);
 			LayerScreensTests.NoErrors("ActiveFeaturesView");
 			View row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Single(r => All<TextView>(r).Any(t => t.Text == "Trees"));
+			// the row's item holds the values the layout leaves out
+			Assert.Equal("Town", Enumerable.Range(0, 2).Select(i => (FeatureViewModel)list.Adapter.GetRawItem(i)).Single(f => f.Name == "Trees").Attributes.OfType<TextAttributeViewModel>().Single().Text);
 			Button remove = Find<Button>(row);
 			Assert.Equal(ViewStates.Visible, remove.Visibility);
 			Main.RunOnMainSync(() => remove.PerformClick());
@@ -91,26 +89,28 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void LinkedAccountIsUnlinkedThroughTheMenusDeleteItem() => AppProcess.Run(typeof(ScreenJobTests), nameof(UnlinkAccount));
+		public void AccountLinkedThroughTheSignInPageIsListedAndUnlinkedThroughTheMenusDeleteItem() => AppProcess.Run(typeof(ScreenJobTests), nameof(LinkAccount));
 
-		public static void UnlinkAccount()
+		public static void LinkAccount()
 		{
 			LayerScreensTests.WatchLog();
 			var app = LayerJobTests.OpenProject();
-			// an account the sign-in page has linked
 			string id = "dbid-" + Guid.NewGuid().ToString("N");
 			LocalDropbox.AddAccount("token-" + id, id, "Field Crew");
-			var dropbox = (DropBoxSettings)app.SystemSettings.Get(DropBoxSettings.Name);
-			dropbox.Token = "token-" + id;
-			dropbox.AccountName = "Field Crew";
-			app.SystemSettings.Save();
-			((ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient)ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance).Token = "token-" + id;
 
+			// the account screen's add item opens the sign-in page
 			Setting(2, typeof(DropboxAccountSettingsItemViewModel));
 			LayerJobTests.Screen<AccountInfoViewModel>();
 			var list = Find<MvxListView>(Activity.CurrentActivity.Window.DecorView);
-			// the list asks the service for the account in the background
+			Assert.Equal(0, list.Adapter.Count);
+			Main.RunOnMainSync(() => Activity.CurrentActivity.OptionsMenu.PerformIdentifierAction(1, 0));
+			var signIn = LayerJobTests.Screen<OauthWebbrowserViewModel>();
+			Assert.StartsWith("https://www.dropbox.com/oauth2/authorize", signIn.Url);
+			// the web view follows the service's redirect after the user allowed access; the list, shown again,
+			// asks the service for the account in the background
+			signIn.Url = "http://localhost/#access_token=token-" + id + "&token_type=bearer&uid=42";
 			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Select(t => t.Text).SequenceEqual(new[] { "Field Crew", "Dropbox - " + ALRINOR.Zeno.ZenoMobile.Strings.CloudStorageAccountConnected }));
+			Assert.Equal("token-" + id, ((DropBoxSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(DropBoxSettings.Name)).Token);
 			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
 			LayerScreensTests.NoErrors("AccountInfoView");
 			Assert.NotNull(ActionMode.Current);
