@@ -173,10 +173,10 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			CreateLayer("Valves", (int)alrinorGeometryType.alrinorGeometryPoint);
-			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
-			bundle.Data[LayerAttributesBaseViewModel.LayerIndex] = IndexOf(app.Map, "Valves").ToString();
-			var attributes = new LayerAttributesFeatureViewModel();
-			attributes.Init(bundle);
+			// the layer's attributes, as its settings open them
+			int index = IndexOf(app.Map, "Valves");
+			LayerAttributes.ShowLayerAttributesViewForLayer(app.Map.GetLayer(index), index.ToString());
+			var attributes = Screen<LayerAttributesFeatureViewModel>();
 			attributes.AddAttributeCommand.Execute(null);
 			var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
 			types.ItemClicked += delegate { };
