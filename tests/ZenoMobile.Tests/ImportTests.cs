@@ -26,22 +26,14 @@ namespace ZenoMobile.Tests
 </Folder></Document></kml>";
 
 		[Fact]
-		public void KmlImportWritesAShapefileTheWorkspaceOpens() => AppProcess.Run(typeof(ImportTests), nameof(ImportKmlIntoTheOpenProject));
+		public void KmlPickedInTheDownloadsIsAShapefileLayerWithItsValues() => AppProcess.Run(typeof(ImportTests), nameof(ImportKmlIntoTheOpenProject));
 
 		public static void ImportKmlIntoTheOpenProject()
 		{
-			// past the licence gate: open the default project as the project list does
-			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
-			app.Project = ((IProjectManagement)app).Projects.First();
-			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
-			File.WriteAllText(kml, Kml);
-
-			var controller = new LayerFileController();
-			var finished = new ManualResetEventSlim();
-			controller.OnFilesSelectionFinished += () => finished.Set();
-			controller.OnFilesSelected(new[] { kml });
-			Assert.True(finished.Wait(60000));
-			Assert.Contains(Enumerable.Range(0, app.Map.NumLayers), i => app.Map.GetLayer(i).Name == "Wells");
+			var app = OpenProject();
+			File.WriteAllText(Path.Combine(Downloads, "wells.kml"), Kml);
+			AddFromDownloads("wells.kml");
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Wells"));
 
 			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
 			var workspace = (IFeatureWorkspace)factory.OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null);
@@ -60,10 +52,7 @@ namespace ZenoMobile.Tests
 		/// <summary>Picks the file in the download folder through the layer list's add-data dialog, as the user does (C5).</summary>
 		internal static void AddFromDownloads(string file)
 		{
-			MvxExtensions.ShowViewModel<TocViewModel>(null);
-			Screen<TocViewModel>().AddLayerCommand.Execute(null);
-			var add = Dialog<AddDataViewModel>();
-			add.OpenDataSource.Execute(add.Items.Single(i => i.Name == ALRINOR.Zeno.ZenoMobile.Strings.DownloadFolder));
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.DownloadFolder);
 			var list = Screen<DataListViewModel>();
 			DataListViewModelBase.DataItem item = null;
 			AppProcess.WaitFor(() => (item = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith(Path.GetFileNameWithoutExtension(file)))) != null);

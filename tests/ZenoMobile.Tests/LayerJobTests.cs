@@ -63,6 +63,24 @@ namespace ZenoMobile.Tests
 
 		static string[] LayerNames(IMap map) => Enumerable.Range(0, map.NumLayers).Select(i => map.GetLayer(i).Name).ToArray();
 
+		/// <summary>Chooses the source in the layer list's add-data dialog, as the user does.</summary>
+		internal static void AddData(string source)
+		{
+			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			Screen<TocViewModel>().AddLayerCommand.Execute(null);
+			var add = Dialog<AddDataViewModel>();
+			add.OpenDataSource.Execute(add.Items.Single(i => i.Name == source));
+		}
+
+		/// <summary>Opens the layer's settings as a tap on it in the layer list does, and chooses the entry.</summary>
+		static void LayerSetting(IMap map, string layer, LayerSettingsBaseViewModel.SettingItemIDs entry)
+		{
+			int index = IndexOf(map, layer);
+			LayerSettingsFactory.ShowLayerSettingsViewForLayer(map.GetLayer(index), index.ToString());
+			var settings = Screen<LayerSettingsFeatureViewModel>();
+			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)entry));
+		}
+
 		static IFeatureClass OpenClass(IZenoMobileApplication app, string name)
 		{
 			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
@@ -112,9 +130,8 @@ namespace ZenoMobile.Tests
 			var app = OpenProject();
 			CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
 			CreateLayer("Roads", (int)alrinorGeometryType.alrinorGeometryPolyline);
-			var toc = new TocViewModel();
-			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
-			toc.RefreshLayers();
+			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			var toc = Screen<TocViewModel>();
 			toc.IsInEditMode = true;
 			NodeViewModel Node(string name) => toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == name);
 
@@ -149,9 +166,8 @@ namespace ZenoMobile.Tests
 			var app = OpenProject();
 			CreateLayer("Zones", (int)alrinorGeometryType.alrinorGeometryPolygon);
 			CreateLayer("Trees", (int)alrinorGeometryType.alrinorGeometryPoint);
-			var toc = new TocViewModel();
-			toc.Init(new MvvmCross.Core.ViewModels.MvxBundle());
-			toc.RefreshLayers();
+			MvxExtensions.ShowViewModel<TocViewModel>(null);
+			var toc = Screen<TocViewModel>();
 			string[] before = LayerNames(app.Map);
 			Assert.Equal(before.Reverse(), toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
 
@@ -173,9 +189,7 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			CreateLayer("Valves", (int)alrinorGeometryType.alrinorGeometryPoint);
-			// the layer's attributes, as its settings open them
-			int index = IndexOf(app.Map, "Valves");
-			LayerAttributes.ShowLayerAttributesViewForLayer(app.Map.GetLayer(index), index.ToString());
+			LayerSetting(app.Map, "Valves", LayerSettingsBaseViewModel.SettingItemIDs.Attributes);
 			var attributes = Screen<LayerAttributesFeatureViewModel>();
 			attributes.AddAttributeCommand.Execute(null);
 			var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
@@ -304,10 +318,8 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			CreateLayer("Fences", (int)alrinorGeometryType.alrinorGeometryPolyline);
-			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
-			bundle.Data[EditSymbologyBaseViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Fences").ToString();
-			var symbology = new EditSymbologyFeatureLayerViewModel();
-			symbology.Init(bundle);
+			LayerSetting(app.Map, "Fences", LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
+			var symbology = Screen<EditSymbologyFeatureLayerViewModel>();
 			SelectableListViewItem Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs id) => symbology.Items.Single(i => i.ID == (int)id);
 
 			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Color));
@@ -331,10 +343,8 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			ImportWells();
-			var bundle = new MvvmCross.Core.ViewModels.MvxBundle();
-			bundle.Data[LayerInfoViewModel.PARAMETER_INDEX] = IndexOf(app.Map, "Wells").ToString();
-			var info = new LayerInfoViewModel();
-			info.Init(bundle);
+			LayerSetting(app.Map, "Wells", LayerSettingsBaseViewModel.SettingItemIDs.Info);
+			var info = Screen<LayerInfoViewModel>();
 			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.Features && i.Description == "2");
 			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.GeometryType && i.Description == ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint));
 			Assert.Equal(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, new[] { info.ExtentTop, info.ExtentBottom, info.ExtentLeft, info.ExtentRight });
@@ -369,8 +379,8 @@ namespace ZenoMobile.Tests
 			((ISimplePointSymbol)((IFeatureLayer)layer).Symbol).Color = red;
 			((Project)other).AddLayer((ILayer)layer);
 
-			var copy = new FeatureClassFromProjectViewModel();
-			copy.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.Project);
+			var copy = Screen<FeatureClassFromProjectViewModel>();
 			var project = copy.Items.OfType<FeatureClassFromProjectViewModel.ProjectItem>().Single(p => p.Project == other);
 			copy.ItemClick.Execute(project);
 			copy.ItemClick.Execute(copy.Items.OfType<FeatureClassFromProjectViewModel.LayerItem>().Single(l => l.Name == "Hydrants"));
@@ -456,8 +466,8 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			var servers = (WebMapServerSettings)app.SystemSettings.Get(WebMapServerSettings.Name);
-			var management = new WmsManagementViewModel();
-			management.Init(new MvvmCross.Core.ViewModels.MvxBundle());
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.WebMapService);
+			var management = Screen<WmsManagementViewModel>();
 			management.AddServiceCommand.Execute(null);
 			var connection = Dialog<WmsConnectionViewModel>();
 			connection.Name = "Cadastre";
@@ -469,6 +479,9 @@ namespace ZenoMobile.Tests
 			var list = Screen<WmsLayerListViewModel>();
 			list.ItemClick.Execute(list.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
 			Assert.True(SpinWait.SpinUntil(() => LayerNames(app.Map).Contains("Parcels"), 10000));
+			// the services screen closes once a layer is added: opened again, it lists the server
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.WebMapService);
+			management = Screen<WmsManagementViewModel>();
 			WmsItemViewModel server = management.WebMapServers.Single(s => s.Name == "Cadastre");
 			management.ItemClick.Execute(server);
 			var again = Screen<WmsLayerListViewModel>();
@@ -476,6 +489,9 @@ namespace ZenoMobile.Tests
 			again.ItemClick.Execute(again.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
 			new Android.App.Instrumentation().WaitForIdleSync();
 			Assert.Single(LayerNames(app.Map), "Parcels");
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.WebMapService);
+			management = Screen<WmsManagementViewModel>();
+			server = management.WebMapServers.Single(s => s.Name == "Cadastre");
 
 			management.ItemLongClick.Execute(server);
 			management.RenameServiceCommand.Execute(null);

@@ -333,8 +333,9 @@ namespace ZenoMobile.Tests
 				GNSSMeasurementEngine.SettingsPath = TempFolder();
 				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
 			}
-			var search = new AntennaSearchViewModel(NotificationManager.GetInstance());
-			OnMainThread(() => search.Init(new MvxBundle()));
+			// the settings' antenna entry opens the search
+			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			var search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
 			// the GNSS drivers' built-in receiver, not connected (its licence refuses); nothing paired or discovered
 			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
