@@ -67,12 +67,5 @@ namespace ZenoMobile.Tests
 			child.Cancel();
 			other.ThrowIfCancellationRequested();
 		}
-
-		// ---- views
-
-		internal sealed class TopActivity : MvvmCross.Platform.Droid.Platform.IMvxAndroidCurrentTopActivity
-		{
-			public Android.App.Activity Activity { get; } = new Android.App.Activity();
-		}
 	}
 }

@@ -40,36 +40,6 @@ namespace ZenoMobile.Tests
 			FrameworkTests.RegisterMvx();
 		}
 
-		/// <summary>Records the requests the app's presenter hands to a fragment host.</summary>
-		sealed class RecordingHost : IFragmentHost
-		{
-			public readonly List<MvxViewModelRequest> Requests = new List<MvxViewModelRequest>();
-			public bool Show(MvxViewModelRequest request) { lock (Requests) Requests.Add(request); return true; }
-		}
-
-		/// <summary>
-		/// A fresh top activity that dialogs open over, with the given view models mapped to their
-		/// dialog views, and a presenter whose requests for the given interface go to a recording host.
-		/// </summary>
-		static FrameworkTests.TopActivity Screens(RecordingHost host, string hostedInterface, params Type[] dialogs)
-		{
-			var presenter = new MvxAndroidViewPresenterEx();
-			if (host != null)
-				presenter.Register(hostedInterface, host);
-			new MvxAndroidViewDispatcher(presenter);
-			var top = new FrameworkTests.TopActivity();
-			Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(top);
-			for (int i = 0; i < dialogs.Length; i += 2)
-				Mvx.Resolve<IMvxViewsContainer>().Add(dialogs[i], dialogs[i + 1]);
-			return top;
-		}
-
-		static T Dialog<T>(FrameworkTests.TopActivity top, string tag) where T : class
-		{
-			var fragment = (MvvmCross.Droid.FullFragging.Fragments.MvxDialogFragment)top.Activity.FragmentManager.FindFragmentByTag(tag);
-			return fragment == null ? null : fragment.ViewModel as T;
-		}
-
 		static string TempFolder()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "sensors-" + Guid.NewGuid().ToString("N"));
@@ -120,16 +90,22 @@ namespace ZenoMobile.Tests
 
 		// ---- G6: RTK correction profiles
 
-		/// <summary>The realtime-corrections screen, opened as Settings → GNSS → Realtime corrections does.</summary>
-		static RTKProfilesViewModel OpenRtkProfiles()
+		/// <summary>The GNSS settings, opened from the drawer's settings screen.</summary>
+		static GPSSettingsViewModel OpenGnssSettings()
 		{
 			var main = new Android.App.Instrumentation();
 			var map = Android.App.Activity.RunningActivities.OfType<ALRINOR.Zeno.ZenoMobile.MapActivity>().Single();
 			main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
 			var settings = LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
 			main.RunOnMainSync(() => settings.Categories[0].ItemSelectedCommand.Execute(settings.Categories[0].Items.OfType<GPSSettingsItemViewModel>().Single()));
-			var gnss = LayerJobTests.Screen<GPSSettingsViewModel>();
-			main.RunOnMainSync(() => gnss.Items.OfType<RTKSettingsItemViewModel>().Single().SelectedCommand.Execute(null));
+			return LayerJobTests.Screen<GPSSettingsViewModel>();
+		}
+
+		/// <summary>The realtime-corrections screen, opened as Settings → GNSS → Realtime corrections does.</summary>
+		static RTKProfilesViewModel OpenRtkProfiles()
+		{
+			var gnss = OpenGnssSettings();
+			new Android.App.Instrumentation().RunOnMainSync(() => gnss.Items.OfType<RTKSettingsItemViewModel>().Single().SelectedCommand.Execute(null));
 			return LayerJobTests.Screen<RTKProfilesViewModel>();
 		}
 
@@ -288,24 +264,23 @@ namespace ZenoMobile.Tests
 		// ---- G4: antenna height and elevation cut-off
 
 		[Fact]
-		public void GnssSettingsStoreTheAntennaHeightAndTheCutOffAngle()
+		public void GnssSettingsStoreTheAntennaHeightAndTheCutOffAngle() => AppProcess.Run(typeof(SensorJobTests), nameof(SetHeightAndCutOff));
+
+		public static void SetHeightAndCutOff()
 		{
-			string folder = TempFolder(), file = SettingsJobTests.SettingsFile();
-			GNSSMeasurementEngine.SettingsPath = folder;
-			ZenoApp.Register(new SettingsJobTests.SettingsApp(file));
-			FrameworkTests.TopActivity top = Screens(null, null, typeof(AntennaHeightViewModel), typeof(AntennaHeightView), typeof(CutOffAngleViewModel), typeof(CutOffAngleView));
-			var gnss = new GPSSettingsViewModel();
+			var app = LayerJobTests.OpenProject();
+			var gnss = OpenGnssSettings();
 			SelectableListViewItem height = (SelectableListViewItem)gnss.Items[1], cutOff = (SelectableListViewItem)gnss.Items[2];
 
 			gnss.ShowSettings.Execute(height);
-			var heightDialog = Dialog<AntennaHeightViewModel>(top, nameof(AntennaHeightView));
+			var heightDialog = LayerJobTests.Dialog<AntennaHeightViewModel>();
 			heightDialog.Height = 1.75;
 			heightDialog.Apply.Execute(null);
-			Assert.Equal(1.75, ((SurveySettings)SettingsJobTests.Reloaded(file).Get(SurveySettings.Name)).AntennaHeight, 9);
+			Assert.Equal(1.75, ((SurveySettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(SurveySettings.Name)).AntennaHeight, 9);
 			Assert.Equal(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", height.Description);
 
 			gnss.ShowSettings.Execute(cutOff);
-			var cutOffDialog = Dialog<CutOffAngleViewModel>(top, nameof(CutOffAngleView));
+			var cutOffDialog = LayerJobTests.Dialog<CutOffAngleViewModel>();
 			cutOffDialog.ProgressValue = 6;
 			cutOffDialog.Cancel.Execute(null);
 			object angle;
@@ -314,10 +289,10 @@ namespace ZenoMobile.Tests
 			cutOffDialog.ProgressValue = 6;
 			cutOffDialog.Apply.Execute(null);
 			Assert.Equal("12°", cutOff.Description);
-			GNSSMeasurementEngine.SettingsPath = folder;
+			// read back from the engine's settings file
+			GNSSMeasurementEngine.SettingsPath = GNSSMeasurementEngine.SettingsPath;
 			GNSSMeasurementEngine.Settings.Get(15000, out angle);
 			Assert.Equal(12.0, angle);
-			Directory.Delete(folder, true);
 		}
 
 		// ---- G3: find a GNSS antenna

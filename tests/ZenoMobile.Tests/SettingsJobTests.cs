@@ -32,26 +32,6 @@ namespace ZenoMobile.Tests
 			FrameworkTests.RegisterMvx();
 		}
 
-		/// <summary>The app as the settings dialogs read it: its system settings, kept in a file.</summary>
-		internal sealed class SettingsApp : IApplication
-		{
-			public SettingsApp(string file)
-			{
-				var settings = new SystemSettingsManager { File = file };
-				settings.Load();
-				SystemSettings = settings;
-			}
-			public ProductType Product { get { return ProductType.ZenoMobile; } }
-			public Android.Views.ViewGroup ActiveView { get { return null; } }
-			public ISystemSettings SystemSettings { get; }
-			public IEnumerable<IToolBar> ToolBars { get { return new IToolBar[0]; } }
-		}
-
-		internal static string SettingsFile()
-		{
-			return Path.Combine(Path.GetTempPath(), "zeno-settings-" + Guid.NewGuid().ToString("N"), "ZenoMobileSettings.cfg");
-		}
-
 		internal static ISystemSettings Reloaded(string file)
 		{
 			var settings = new SystemSettingsManager { File = file };
