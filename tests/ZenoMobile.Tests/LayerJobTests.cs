@@ -104,7 +104,12 @@ namespace ZenoMobile.Tests
 		public static void CreateLayerBody()
 		{
 			var app = OpenProject();
-			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
+			// the add-data dialog's new layer: a line layer, named
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.NewLayer);
+			var creation = Screen<FeatureClassCreationViewModel>();
+			creation.SelectedType = creation.GeometryTypes.Single(t => (alrinorGeometryType)t.Value == alrinorGeometryType.alrinorGeometryPolyline);
+			creation.AliasName = "Pipes";
+			creation.Apply.Execute(null);
 			Assert.Contains("Pipes", LayerNames(app.Map));
 			Assert.Contains(app.Project.Layers, l => l.Name == "Pipes");
 			IFeatureClass pipes = OpenClass(app, "Pipes");
