@@ -26,9 +26,8 @@ namespace ZenoMobile.Tests
 			var bundle = new MvxBundle();
 			bundle.Data[SpatialReferenceViewModel.Param_SpatialReference] = new SpatialReferenceFactoryClass().SaveSpatialReferenceToString(spatialReference);
 			bundle.Data[SpatialReferenceViewModel.Param_DatumTransformation] = "";
-			var page = new SpatialReferenceViewModel();
-			page.Init(bundle);
-			return page;
+			MvxExtensions.ShowViewModel<SpatialReferenceViewModel>(bundle);
+			return Screen<SpatialReferenceViewModel>();
 		}
 
 		/// <summary>Waits for the page's result, published when it closes.</summary>
