@@ -68,7 +68,7 @@ namespace ZenoMobile.Tests
 			Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Single(i => i.TitleFormatted.ToString() == title);
 
 		/// <summary>Chooses the Dropbox folder in the list the export opened, and waits for the one upload there.</summary>
-		static string UploadTo(string account, string folder, string pattern)
+		internal static string UploadTo(string account, string folder, string pattern)
 		{
 			Directory.CreateDirectory(Path.Combine(account, folder));
 			var dropbox = Screen<DropBoxListViewModel>();

@@ -337,16 +337,14 @@ namespace ZenoMobile.Tests
 			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
 			Assert.Equal(2, ((IFeatureWorkspace)factory.OpenWorkspace(Path.Combine(unpacked, first.Name), null)).OpenFeatureClass("Trees").GetNumberOfFeatures(null));
 
+			// the second, from the menu's Dropbox entry into the folder chosen in the Dropbox list
 			string token = System.Guid.NewGuid().ToString("N");
 			LocalDropbox.AddAccount(token, "dbid-" + token, "Field Crew");
-			var client = (ICloudStorageClient)System.Activator.CreateInstance(typeof(DropBoxStorageClient), true);
-			client.Token = token;
-			var cloud = new ProjectCloudStorageExportController(client);
-			var bundle = new MvxBundle();
-			ProjectExportController.AddToBundle(bundle, new[] { second });
-			cloud.Init(bundle);
-			cloud.OnFolderSelected("/projects");
-			WaitFor(() => File.Exists(Path.Combine(LocalDropbox.DataFolder, "dbid-" + token, "projects", "Second.zip")));
+			((DropBoxSettings)App.SystemSettings.Get(DropBoxSettings.Name)).Token = token;
+			DropBoxStorageClient.Instance.Token = token;
+			list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == second));
+			list.ArchiveControls.Single(m => m.Title == ALRINOR.Zeno.AppCore.Strings.TransferDropBox).SubMenus.Single(m => m.Title == Strings.ExportToZenoProject).Command.Execute(null);
+			Assert.EndsWith("Second.zip", CloudJobTests.UploadTo(Path.Combine(LocalDropbox.DataFolder, "dbid-" + token), "projects", "*.zip"));
 		}
 	}
 }
