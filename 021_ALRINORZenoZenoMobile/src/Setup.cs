@@ -128,6 +128,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             // AppCore then SurveyEngines then ZenoMobile.
             Mvx.RegisterSingleton<IImageDataProvider>(new ZenoMobileDroidImageDataProvider(new Assembly[] { typeof(ALRINOR.Zeno.AppCore.Strings).Assembly, typeof(ALRINOR.Zeno.SurveyEngines.Strings).Assembly, typeof(ALRINOR.Zeno.ZenoMobile.Strings).Assembly }));
             Mvx.RegisterSingleton<IStringValueProvider>(new StaticStringValueProvider(new Type[] { typeof(ALRINOR.Zeno.AppCore.Strings), typeof(ALRINOR.Zeno.SurveyEngines.Strings), typeof(ALRINOR.Zeno.ZenoMobile.Strings) }));
+            BaseViewModel.navigationInstance = new DroidZenoNavigation();
         }
 
         /// <summary>

@@ -320,14 +320,19 @@ namespace ZenoMobile.Tests
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
 
-			// picked, it is the engine's new receiver, which the location service connects
+			// picked, it is the engine's new receiver, which the location service connects, and the search closes
 			ALRINOR.Zeno.GNSS.Devices.IGNSSDevice before = GNSSMeasurementEngine.Device;
+			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
 			OnMainThread(() => search.SwitchSensorCommand.Execute(search.Sensors.Single()));
 			Assert.NotSame(before, GNSSMeasurementEngine.Device);
+			Assert.True(WaitFor(() => shown() != search));
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 
-			// its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
-			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
+			// searched again, it is connected; its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
+			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			search = LayerJobTests.Screen<AntennaSearchViewModel>();
+			Assert.True(WaitFor(() => !search.IsSearching));
+			Assert.True(search.Sensors.Single().IsConnected);
 			OnMainThread(() => search.Sensors.Single().ShowSettingsCommand.Execute(null));
 			Assert.True(WaitFor(() => shown() is AntennaSettingsViewModel));
 			var settings = (AntennaSettingsViewModel)shown();
