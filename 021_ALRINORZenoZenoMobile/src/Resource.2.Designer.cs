@@ -650,6 +650,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			public const int view_settings = 2130903303;
 			public const int view_wms_layer_list = 2130903304;
 			public const int view_wms_manage = 2130903305;
+			public const int web_view_dialog = 2130903306;
 		}
 		
 		public partial class Raw

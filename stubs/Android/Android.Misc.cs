@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): Android.Animation, Android.Opengl, Android.Webkit,
 // Android.Media, Android.Support.V4 and Javax.Microedition.Khronos. Animations end at once; the GL
-// surface and the web view show nothing.
+// surface and the web view show nothing (the web view keeps the URL or data it was given).
 using System;
 using System.Reflection;
 using Android.Content;
@@ -289,7 +289,7 @@ namespace Android.Webkit
 	}
 
 	/// <summary>A web view with no browser engine: loading a URL only tells the client it started
-	/// and finished (the page itself is not fetched).</summary>
+	/// and finished (the page itself is not fetched); data it loads is kept as it was given.</summary>
 	public class WebView : ViewGroup
 	{
 		WebViewClient client;
@@ -299,6 +299,7 @@ namespace Android.Webkit
 
 		public WebSettings Settings { get; } = new WebSettings();
 		public string Url { get; private set; }
+		public string Data { get; private set; }
 
 		public void SetWebViewClient(WebViewClient client) { this.client = client; }
 		public void SetWebChromeClient(WebChromeClient client) { }
@@ -312,6 +313,8 @@ namespace Android.Webkit
 			client?.OnPageStarted(this, url, null);
 			client?.OnPageFinished(this, url);
 		}
+
+		public void LoadData(string data, string mimeType, string encoding) { Data = data; }
 
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{

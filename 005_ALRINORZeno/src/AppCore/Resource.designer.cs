@@ -692,6 +692,9 @@ namespace ALRINOR.Zeno.AppCore
 			// aapt resource value: 0x7f050070
 			public static int webbrowser = 2131034224;
 			
+			// aapt resource value: 0x7f050071
+			public static int webview = 2131034225;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -857,6 +860,9 @@ namespace ALRINOR.Zeno.AppCore
 			
 			// aapt resource value: 0x7f030032
 			public static int web_browser_view = 2130903090;
+			
+			// aapt resource value: 0x7f030033
+			public static int web_view_dialog = 2130903091;
 			
 			static Layout()
 			{
