@@ -7,6 +7,8 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Views;
+using Android.Webkit;
+using Android.Widget;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
@@ -17,6 +19,7 @@ using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.UIControls;
 using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Droid.FullFragging.Fragments;
 using MvvmCross.Droid.FullFragging.Views;
 using Xunit;
 using static ZenoMobile.Tests.AppProcess;
@@ -156,12 +159,13 @@ namespace ZenoMobile.Tests
 			public static string Url { set { UPDATE_URL = value + "updtst"; DOC_URL = value + "docurl"; } }
 		}
 
-		/// <summary>An update server on 127.0.0.1: the check gets Reply, a document the package's bytes.</summary>
+		/// <summary>An update server on 127.0.0.1: the check gets Reply, document 8 the release notes, another document the package's bytes.</summary>
 		sealed class UpdateServer : IDisposable
 		{
 			readonly HttpListener m_server = new HttpListener();
 			public readonly List<string> Requests = new List<string>();
 			public string Reply;
+			public const string Notes = "<p>Faster maps</p>";
 			public readonly byte[] Package = Enumerable.Range(0, 300000).Select(i => (byte)i).ToArray();
 
 			public UpdateServer()
@@ -180,7 +184,8 @@ namespace ZenoMobile.Tests
 						HttpListenerContext context = m_server.GetContext();
 						lock (Requests)
 							Requests.Add(context.Request.Url.PathAndQuery);
-						byte[] body = context.Request.Url.AbsolutePath == "/docurl" ? Package : System.Text.Encoding.UTF8.GetBytes(Reply);
+						byte[] body = context.Request.Url.AbsolutePath != "/docurl" ? System.Text.Encoding.UTF8.GetBytes(Reply)
+							: context.Request.QueryString["d"] == "8" ? System.Text.Encoding.UTF8.GetBytes(Notes) : Package;
 						context.Response.ContentLength64 = body.Length;
 						context.Response.OutputStream.Write(body, 0, body.Length);
 						context.Response.Close();
@@ -200,7 +205,7 @@ namespace ZenoMobile.Tests
 		{
 			string version = ALRINOR.Zeno.Product.Info(ProductType.ZenoMobile).Version;
 			string newer = string.Join(".", version.Split('.').Select((part, i) => i == 0 ? (int.Parse(part) + 1).ToString() : part));
-			using (var server = new UpdateServer { Reply = $"<RESPONSE><VERSION>{newer}</VERSION><STATUS>0</STATUS><DOCID>7</DOCID></RESPONSE>" })
+			using (var server = new UpdateServer { Reply = $"<RESPONSE><VERSION>{newer}</VERSION><STATUS>0</STATUS><DOCID>7</DOCID><NOTESID>8</NOTESID></RESPONSE>" })
 			{
 				var log = new StringWriter();
 				TextWriter err = Console.Error;
@@ -217,9 +222,33 @@ namespace ZenoMobile.Tests
 					Assert.True(server.Asked($"c=UPDZM_AD&v={version}&"));
 					Assert.Equal(newer, offered.Version);
 
-					// its notification's install button (shown only with a licence, refused here) downloads the package
+					// the notification's click (set only with a licence, refused here) shows the release notes as its handler does
 					string apk = ALRINOR.Zeno.AppCore.AppUtilities.GetDownloadFolder() + "Zeno Mobile.apk";
-					manager.StartDownloadingUpdateFile(apk);
+					var main = new Instrumentation();
+					Func<Button[]> click = () =>
+					{
+						var notes = new WebViewDialogViewModel { Html = ALRINOR.Zeno.AppCore.Strings.UpdateLoadingReleaseNotes };
+						notes.AcceptCancelMenubarViewModel.IsOkVisible = true;
+						notes.AcceptCancelMenubarViewModel.IsCancelVisible = true;
+						notes.AcceptCancelMenubarViewModel.AcceptButtonText = ALRINOR.Zeno.AppCore.Strings.UpdateInstall;
+						notes.OnClosed += result => { if (result == DialogViewResult.OK) manager.StartDownloadingUpdateFile(apk); };
+						MvxExtensions.ShowDialogViewModel(null, notes);
+						View dialog = AttributeScreensTests.Dialog<MvxDialogFragment>();
+						WebView page = AttributeScreensTests.All<WebView>(dialog).Single();
+						Assert.Equal(ALRINOR.Zeno.AppCore.Strings.UpdateLoadingReleaseNotes, page.Data);
+						notes.Html = manager.GetReleaseNotes();
+						WaitFor(() => page.Data == UpdateServer.Notes);
+						return AttributeScreensTests.All<Button>(dialog).Where(b => b.Visibility == ViewStates.Visible).ToArray();
+					};
+					Button[] buttons = click();
+					Assert.Equal(new[] { "Install", "Cancel" }, buttons.Select(b => b.Text));
+					// Cancel closes it without asking the server anything, Install downloads the package
+					int asked = server.Requests.Count;
+					main.RunOnMainSync(() => buttons[1].PerformClick());
+					WaitFor(() => !Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().Any());
+					Assert.Equal(asked, server.Requests.Count);
+					buttons = click();
+					main.RunOnMainSync(() => buttons[0].PerformClick());
 					WaitFor(() => log.ToString().Contains(Intent.ActionView + " file://" + apk));
 					Assert.True(server.Asked("d=7"));
 					Assert.Equal(server.Package, File.ReadAllBytes(apk));
