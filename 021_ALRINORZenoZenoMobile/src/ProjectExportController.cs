@@ -12,7 +12,7 @@ using File = System.IO.File;
 
 namespace ALRINOR.Zeno.ZenoMobile
 {
-    public partial class ProjectExportController : IFolderSelectionController
+    public partial class ProjectExportController : IFolderSelectionController, IFolderSelectionControllerEvents
     {
         #region Fields
 

@@ -67,6 +67,10 @@ namespace ZenoMobile.Tests
 		static Android.Views.IMenuItem Item(Android.Views.IMenu menu, string title) =>
 			Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Single(i => i.TitleFormatted.ToString() == title);
 
+		/// <summary>Taps the select item of the folder list's action bar (titled <paramref name="title"/>), which chooses the folder the list shows.</summary>
+		internal static void ChooseFolder(string title) =>
+			new Android.App.Instrumentation().RunOnMainSync(() => Tap(Item(Android.Views.ActionMode.Current.Menu, title)));
+
 		/// <summary>Chooses the Dropbox folder in the list the export opened, and waits for the one upload there.</summary>
 		internal static string UploadTo(string account, string folder, string pattern)
 		{
@@ -75,7 +79,7 @@ namespace ZenoMobile.Tests
 			DataListViewModelBase.DataItem item = null;
 			AppProcess.WaitFor(() => (item = dropbox.Items.ToList().FirstOrDefault(i => i.Name == folder)) != null);
 			dropbox.SelectDataSource.Execute(item);
-			dropbox.FolderSelectedCommand.Execute(null);
+			ChooseFolder(ALRINOR.Zeno.AppCore.Strings.DropBoxFolderChooseText);
 			string[] uploaded = null;
 			AppProcess.WaitFor(() => (uploaded = Directory.GetFiles(Path.Combine(account, folder), pattern)).Length == 1);
 			return uploaded[0];

@@ -259,7 +259,7 @@ namespace ZenoMobile.Tests
 			var events = (IFolderSelectionControllerEvents)list.FolderSelectionController;
 			events.OnFolderSelectedFinished += _ => done.Set();
 			events.OnFolderSelectedError += message => { error = message; done.Set(); };
-			list.FolderSelectedCommand.Execute(null);
+			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.FolderChooseText);
 			Assert.True(done.Wait(60000));
 			Assert.Null(error);
 			return Directory.GetFiles(folder, "*.zip", SearchOption.AllDirectories);

@@ -324,7 +324,8 @@ namespace ZenoMobile.Tests
 			list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == first));
 			list.ItemClick.Execute(list.Projects.Single(item => item.Project == second));
 			list.ExportToFolder(folder);
-			Opened<DataListViewModel>().FolderSelectedCommand.Execute(null);
+			Opened<DataListViewModel>();
+			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.FolderChooseText);
 			string[] zips = { Path.Combine(folder, first.Name + ".zip"), Path.Combine(folder, "Second.zip") };
 			WaitFor(() => zips.All(File.Exists) && Projects.Projects.All(p => p.StorageLocation != StorageType.Temporary) && first.IsOpen());
 			Assert.Equal(2, Directory.GetFiles(folder).Length);
