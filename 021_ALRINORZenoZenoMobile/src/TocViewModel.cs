@@ -230,7 +230,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                             // Only CAD drawing layers get an expand command, which toggles their
                             // sublayers in the list.
                             tntvm.ExpandCommand = new MvxCommand<string>(OnExpandFeatureClicked);
-                            LayerSettingsCadDrawingViewModel.GetRealLayers((cast<ICadDrawingLayer>.obj(layer))).Select(x => (new NodeViewModel(x))).ToList();
+                            children = LayerSettingsCadDrawingViewModel.GetRealLayers((cast<ICadDrawingLayer>.obj(layer))).Select(x => (new NodeViewModel(x))).ToList();
+                            tntvm.Children = new List<ITreeNode>(children);
                         }
                         newChildren.Add(tntvm);
                     }
