@@ -9,6 +9,7 @@
 #include <cstdio>
 #include <memory>
 #include <proj.h>
+#include <sqlite3.h>
 
 namespace
 {
@@ -85,6 +86,32 @@ void FromEcef(const Ellipsoid& e, const double* x, double& lon, double& lat, dou
 	h = fabs(cos(lat)) > 1e-12 ? p / cos(lat) - n : fabs(x[2]) - n * (1 - e2);
 }
 
+// The datum's ESRI name in PROJ's database (alias_name, source ESRI) as a .prj's datum reads:
+// without "D_" and with spaces; empty where PROJ has none.
+std::string EsriDatumName(const std::string& code)
+{
+	static sqlite3* db = [] {
+		sqlite3* h = nullptr;
+		const char* path = proj_context_get_database_path(Ctx());
+		if (path)
+			sqlite3_open_v2(path, &h, SQLITE_OPEN_READONLY, nullptr);
+		return h;
+	}();
+	std::string name;
+	sqlite3_stmt* s = nullptr;
+	if (db && sqlite3_prepare_v2(db, "select alt_name from alias_name where table_name = 'geodetic_datum' and auth_name = 'EPSG' and code = ? and source = 'ESRI'", -1, &s, nullptr) == SQLITE_OK)
+	{
+		sqlite3_bind_text(s, 1, code.c_str(), -1, SQLITE_TRANSIENT);
+		if (sqlite3_step(s) == SQLITE_ROW)
+			name = (const char*)sqlite3_column_text(s, 0);
+	}
+	sqlite3_finalize(s);
+	if (name.compare(0, 2, "D_") == 0)
+		name = name.substr(2);
+	std::replace(name.begin(), name.end(), '_', ' ');
+	return name;
+}
+
 struct DatumInfo
 {
 	std::string name, ellipsoidName;
@@ -107,12 +134,13 @@ bool LookUpDatum(int code, DatumInfo& d)
 	double a, b, invf;
 	int computed;
 	bool ok = ell && proj_ellipsoid_get_parameters(Ctx(), ell, &a, &b, &computed, &invf);
-	// an ensemble (WGS 84, ETRS89) is named as in EPSG's datum list, as the catalogue names it
+	// named as the catalogue names it: by its ESRI name, else as in EPSG's datum list (an ensemble's with "ensemble")
+	std::string esri = ok ? EsriDatumName(id) : "";
 	PJ* ensemble = ok ? proj_create_from_database(Ctx(), "EPSG", id.c_str(), PJ_CATEGORY_DATUM_ENSEMBLE, 0, nullptr) : nullptr;
 	if (ok)
 	{
 		const char* ec = proj_get_id_code(ell, 0);
-		d = {proj_get_name(ensemble ? ensemble : datum), proj_get_name(ell), ec ? atoi(ec) : 0, a, invf > 0 ? 1 / invf : 0};
+		d = {!esri.empty() ? esri : proj_get_name(ensemble ? ensemble : datum), proj_get_name(ell), ec ? atoi(ec) : 0, a, invf > 0 ? 1 / invf : 0};
 		cache[code] = d;
 	}
 	else
@@ -128,7 +156,7 @@ Datum* DatumByCode(int code)
 {
 	DatumInfo i;
 	if (code == 6326 && !LookUpDatum(code, i))
-		i = {"World Geodetic System 1984 ensemble", "WGS 84", 7030, 6378137, 1 / 298.257223563};
+		i = {"WGS 1984", "WGS 84", 7030, 6378137, 1 / 298.257223563};
 	else if (!LookUpDatum(code, i))
 		return nullptr;
 	Datum* d = new Datum();

@@ -72,6 +72,10 @@ def ellipsoid_xml(code):
 
 def datum_xml(code, role=None):
 	name, ell = one("select name, ellipsoid_code from geodetic_datum where auth_name='EPSG' and code=?", str(code))
+	# named by its ESRI alias as a .prj's datum reads (without "D_", with spaces), where PROJ has one
+	esri = one("select alt_name from alias_name where table_name='geodetic_datum' and auth_name='EPSG' and code=? and source='ESRI'", str(code))
+	if esri:
+		name = (esri[0][2:] if esri[0].startswith('D_') else esri[0]).replace('_', ' ')
 	r = ' role="%d"' % role if role else ''
 	return '<Datum name=%s code="%s"%s>%s</Datum>' % (quoteattr(name), code, r, ellipsoid_xml(ell))
 
