@@ -82,8 +82,11 @@ namespace ZenoMobile.Tests
 				feature.Save();
 			}
 			foreach (string part in Directory.GetFiles(folder))
-				if (withPrj || !part.EndsWith(".prj"))
+				if (!part.EndsWith(".prj"))
 					File.Copy(part, Path.Combine(Downloads, Path.GetFileName(part)));
+			// the .prj as other GIS programs write it
+			if (withPrj)
+				File.WriteAllText(Path.Combine(Downloads, name + ".prj"), "PROJCS[\"WGS_1984_UTM_Zone_32N\",GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137.0,298.257223563]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]],PROJECTION[\"Transverse_Mercator\"],PARAMETER[\"False_Easting\",500000.0],PARAMETER[\"False_Northing\",0.0],PARAMETER[\"Central_Meridian\",9.0],PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0.0],UNIT[\"Meter\",1.0]]");
 		}
 
 		/// <summary>The points of the layer, read back from its shapefile in the project.</summary>
