@@ -87,6 +87,25 @@ namespace ALRINOR.Zeno.ZenoMobile
 				OnClosed();
 		}
 
+		/// <summary>
+		/// A tap on the selector: a row of 48 dp per item; the tapped item becomes the selected one and is clicked.
+		/// </summary>
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (e.ActionMasked != MotionEventActions.Up)
+				return true;
+			int iRow = (int)e.GetY() / (int)(48 * Resources.DisplayMetrics.Density);
+			if (iRow < m_lstItems.Count)
+			{
+				if (iRow != m_nIndex && OnItemChanged != null)
+					OnItemChanged(m_nIndex < 0 ? null : m_lstItems[m_nIndex], m_lstItems[iRow]);
+				m_nIndex = iRow;
+				if (OnItemClicked != null)
+					OnItemClicked(m_lstItems[iRow]);
+			}
+			return true;
+		}
+
 		public event FeatureSelectorEvent.OnClosed OnClosed;
 		public event FeatureSelectorEvent.OnItemClicked OnItemClicked;
 		public event FeatureSelectorEvent.OnItemChanged OnItemChanged;

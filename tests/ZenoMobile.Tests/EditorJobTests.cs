@@ -750,10 +750,24 @@ namespace ZenoMobile.Tests
 			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuDeletePoint).OnClick());
 			Until(() => Stored(app, "Wells").Search(null, false).NextFeature() == null);
 			Assert.Equal(2, ((IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape).NumPoints);
+
+			// two wells 30 dp apart: a long press between them offers both in the selector; the second row opens its well's ring menu
+			float dp = map.Resources.DisplayMetrics.Density;
+			foreach (IPoint p in new[] { 300 - 15 * dp, 300 + 15 * dp }.Select(x => map.ToMapPoint((int)x, 800)))
+				AddFeature(app, Layer(app, "Wells"), p.X, p.Y);
+			LongPress(300, 800);
+			Until(() => OverTheMap<FeatureSelector>(app).Any());
+			var selector = OverTheMap<FeatureSelector>(app).Single();
+			Assert.Equal(2, selector.Count);
+			TapTag(selector, 1);
+			Until(() => OverTheMap<ContextMenuView>(app).SingleOrDefault()?.MenuItems.Any(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuDeleteFeature) == true);
+			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuActivateFeature).OnClick());
+			Until(() => editor.ActiveFeatures.Any(f => f.ObjId == selector[1].Feature.ObjId));
+			Assert.DoesNotContain(editor.ActiveFeatures, f => f.ObjId == selector[0].Feature.ObjId);
 		}
 
-		// a tap on the tag's row (one row of 48 dp per item, then the add button's row), in the tag's own coordinates
-		static void TapTag(FeatureTagView tag, int row)
+		// a tap on the tag's or selector's row (one row of 48 dp per item, then the tag's add button's row), in the view's own coordinates
+		static void TapTag(Android.Views.View tag, int row)
 		{
 			float y = (row + 0.5f) * 48 * tag.Resources.DisplayMetrics.Density, x = 100 * tag.Resources.DisplayMetrics.Density;
 			foreach (var action in new[] { Android.Views.MotionEventActions.Down, Android.Views.MotionEventActions.Up })
