@@ -14,7 +14,6 @@ using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
-using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Xunit;
 
@@ -427,10 +426,14 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			var editor = (Editor)app.Editor;
-			// the Stakeout tab's view model as the loader makes it, shown
-			var nav = Mvx.IocConstruct<NavigationViewModel>();
-			nav.Init(new MvxBundle());
-			OnMain(() => nav.Visible = true);
+			// past the Stakeout licence check: the map screen adds the Stakeout tab, the user turns to it
+			var screen = (MapActivity)((IZenoMobileApp)app).MapActivity;
+			var tabs = screen.FindViewById<ALRINOR.Zeno.UIControls.TabHostControl>(ALRINOR.Zeno.ZenoMobile.Resource.Id.ContextSpecificView);
+			OnMain(() => typeof(MapActivity).GetMethod("AddStakeOutTab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(screen, new object[] { ProductType.Stakeout }));
+			Until(() => tabs.FindViewWithTag(ALRINOR.Zeno.ZenoMobile.Strings.ContextViewNavigationTitle) != null);
+			OnMain(() => tabs.CurrentTab = tabs.TabWidget.TabCount - 1);
+			var nav = (NavigationViewModel)((MvvmCross.Droid.FullFragging.Views.MvxActivity)tabs.CurrentView.Context).ViewModel;
+			Until(() => nav.IsVisible());
 
 			// "insert point": the typed coordinates become the active pin, the tab's target
 			OnMain(() => nav.InsertPointCommand.Execute(null));
