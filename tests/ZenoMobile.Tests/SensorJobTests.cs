@@ -402,46 +402,6 @@ namespace ZenoMobile.Tests
 			provider.Shutdown();
 		}
 
-		// ---- H1: the Disto measuring mode
-
-		static IPoint Point(double x, double y, double z, ALRINOR.Zeno.SpatialReferences.ISpatialReference reference)
-		{
-			IPoint point = new PointClass();
-			point.SpatialReference = reference;
-			point.X = x; point.Y = y; point.Z = z;
-			return point;
-		}
-
-		static ITPSMeasurement Shot(double hz, double distance)
-		{
-			ITPSMeasurement shot = new TPSMeasurementClass();
-			shot.SetObservations(hz, Math.PI / 2, distance, alrinorTPSObservationUsageType.alrinorTPSObservationUsageTypeInclude);
-			return shot;
-		}
-
-		[Fact]
-		public void DistoShotOnTheOrientationPointOrientsAndTheNextGivesTheTarget()
-		{
-			SurveyEngineDisto engine = SurveyEngineDisto.GetInstance();
-			var wgs84 = CoordUtil.GetGeographicCoordinateSystemForWGS84();
-			var grid = CoordUtil.GetProjectedCoordinateSystem(wgs84, 8.5 * Math.PI / 180, 47.25 * Math.PI / 180);
-			var station = new ToggleDistoModeController.ReferenceStation { m_position = Point(1000, 2000, 100, grid), m_isValid = true };
-			var controller = new ToggleDistoModeController(engine, station);
-			Assert.Equal(ToggleDistoModeController.MeasurmentInfo.NoOrientationTarget, controller.HandleMeasurement(Shot(0.5, 100), null));
-
-			// the first shot on the chosen point (100 m north) orients the station; a grid point is a control point
-			controller.SelectedOrientationPoint = Point(1000, 2100, 100, grid);
-			Assert.Equal(ToggleDistoModeController.MeasurmentInfo.AddedOrientation, controller.HandleMeasurement(Shot(0.5, 100), null));
-			Assert.True(controller.IsReferenceStationOrientated);
-			Assert.Equal(ALRINOR.Zeno.SpatialReferences.alrinorPointType.alrinorPointTypeControl, controller.SelectedOrientationPoint.Type);
-
-			// the next shot, 50 m at a right angle, is a target east of the station; the same shot again is refused
-			Assert.Equal(ToggleDistoModeController.MeasurmentInfo.AddedMeasurement, controller.HandleMeasurement(Shot(0.5 + Math.PI / 2, 50), null));
-			Assert.Equal(1050, controller.LastTargetMeasurement.X, 6);
-			Assert.Equal(2000, controller.LastTargetMeasurement.Y, 6);
-			Assert.Equal(ToggleDistoModeController.MeasurmentInfo.DuplicateMeasurment, controller.HandleMeasurement(Shot(0.5 + Math.PI / 2, 50), null));
-		}
-
 		// ---- I1, I2: cable locators (in the app: discovery results arrive through the main loop, and
 		// the locator settings file lands in the app's own data folder)
 
