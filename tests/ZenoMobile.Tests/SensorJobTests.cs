@@ -8,15 +8,11 @@ using System.Text;
 using System.Threading;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
-using ALRINOR.Zeno.Disto;
 using ALRINOR.Zeno.Framework;
-using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.GNSS;
 using ALRINOR.Zeno.GNSS.Realtime;
 using ALRINOR.Zeno.Measuring;
-using ALRINOR.Zeno.SurveyComputations;
 using ALRINOR.Zeno.SurveyEngines;
-using ALRINOR.Zeno.Utilities;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Droid.Views;
@@ -31,7 +27,7 @@ namespace ZenoMobile.Tests
 {
 	/// <summary>
 	/// The sensor jobs' screens and controllers: RTK profiles, antenna settings and search, the
-	/// receiver's licences, the location service, the Disto measuring mode and the cable locators.
+	/// receiver's licences, the location service and the cable locators.
 	/// </summary>
 	public class SensorJobTests
 	{
