@@ -922,6 +922,9 @@ namespace Android.Views
 		/// <summary>The layout parameters a child added without any gets: wrap content, of the group's own kind.</summary>
 		protected virtual LayoutParams GenerateDefaultLayoutParams() { return new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent); }
 
+		/// <summary>The layout parameters of the group's own kind for a child's inflated ones.</summary>
+		protected internal virtual LayoutParams GenerateLayoutParams(LayoutParams p) { return p; }
+
 		public virtual void AddView(View child) { AddView(child, -1); }
 		public virtual void AddView(View child, ViewGroup.LayoutParams @params) { AddView(child, -1, @params); }
 		public virtual void AddView(View child, int width, int height) { AddView(child, -1, new LayoutParams(width, height)); }
@@ -1130,6 +1133,7 @@ namespace Android.Views
 						break;
 					default:
 						var view = CreateViewFromElement(child);
+						view.LayoutParameters = group.GenerateLayoutParams(view.LayoutParameters);
 						if (view is ViewGroup g)
 							AddChildren(child, g);
 						view.FinishInflate();

@@ -295,6 +295,7 @@ namespace Android.Widget
 		protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() { return new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent); }
+		protected internal override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p) { return new LayoutParams(p); }
 
 		public new class LayoutParams : ViewGroup.MarginLayoutParams
 		{
@@ -706,6 +707,8 @@ namespace Android.Widget
 	{
 		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
+		/// <summary>Laid out with items and none selected, it selects the first, as Android's does.</summary>
+		internal override void LayoutChildren() { if (SelectedItemPosition < 0 && Count > 0) SetSelection(0); }
 		public Java.Lang.Object SelectedItem { get { return SelectedItemPosition < 0 ? null : GetItemAtPosition(SelectedItemPosition); } }
 	}
 
