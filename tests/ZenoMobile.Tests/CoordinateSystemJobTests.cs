@@ -98,25 +98,27 @@ namespace ZenoMobile.Tests
 			page.ItemClicked.Execute(page.Items[2]);
 			var list = Screen<DatumTransformationSelectionViewModel>();
 
-			list.AddTransformation.Execute(null);
+			// the list's Create item opens the editor; the user types into its fields and presses OK
+			new Android.App.Instrumentation().RunOnMainSync(() => Android.App.Activity.CurrentActivity.OptionsMenu.PerformIdentifierAction(1, 0));
 			var edit = Dialog<DatumTransformationEditViewModel>();
+			var dialog = AttributeScreensTests.Dialog<DatumTransformationEditView>();
+			void Type(int id, string text) => EditorJobTests.OnMain(() => dialog.FindViewById<Android.Widget.EditText>(id).Text = text);
+			void Ok() => EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.Button>(dialog.FindViewById(ALRINOR.Zeno.SurveyEngines.Resource.Id.rlDialogButtonHolder)).PerformClick());
 			string error = null;
 			edit.OnError += message => error = message;
-			edit.TransformationName = "ED50 grid";
-			edit.UseCSCS = true;
-			edit.CSCSFile = Path.Combine(Android.Content.DataRoot.Path, "missing.csc");
-			edit.Apply.Execute(null);
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etTransName, "ED50 grid");
+			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = true);
+			Ok();
 			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
 			Assert.DoesNotContain(list.Items, i => i.Name == "ED50 grid");
 
-			list.AddTransformation.Execute(null);
-			edit = Dialog<DatumTransformationEditViewModel>();
-			edit.TransformationName = "ED50 site";
-			edit.SelectedTransformationType = edit.TransformationMethods.Single(m => (ALRINOR.Zeno.AlrinorTransformationTypes)m.Value == ALRINOR.Zeno.AlrinorTransformationTypes.BursaWolf);
-			edit.XTranslation = -87;
-			edit.YTranslation = -98;
-			edit.ZTranslation = -121;
-			edit.Apply.Execute(null);
+			// without the grid, as a Bursa-Wolf shift
+			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = false);
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etTransName, "ED50 site");
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etXtrans, "-87");
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etYtrans, "-98");
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etZtrans, "-121");
+			Ok();
 
 			// chosen and applied on the list, then on the page: the new project keeps it, with its parameters
 			list.SelectTransformation.Execute(list.Items.Single(i => i.Name == "ED50 site"));
