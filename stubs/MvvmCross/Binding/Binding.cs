@@ -1,5 +1,6 @@
 // Stand-in for MvvmCross 4.x MvvmCross.Binding (binding modes, target bindings and their factories, source paths,
-// binding descriptions, the binding context and the fluent binding sets) and MvvmCross.Platform.Converters.
+// binding descriptions, the binding context and the fluent binding sets), MvvmCross.Platform.Converters and the
+// CommandParameter converter.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -73,6 +74,46 @@ namespace MvvmCross.Platform.Converters
 
 	public abstract class MvxValueConverter<TFrom> : MvxValueConverter<TFrom, object>
 	{
+	}
+}
+
+namespace MvvmCross.Binding.ValueConverters
+{
+	// "Click CommandParameter(Command, Parameter)": the command run with the binding's parameter
+	public class MvxCommandParameterValueConverter : MvxValueConverter<ICommand, ICommand>
+	{
+		protected override ICommand Convert(ICommand value, Type targetType, object parameter, CultureInfo culture)
+		{
+			return new MvxWrappingCommand(value, parameter);
+		}
+	}
+
+	public class MvxWrappingCommand : ICommand
+	{
+		private readonly ICommand m_wrapped;
+		private readonly object m_commandParameterOverride;
+
+		public MvxWrappingCommand(ICommand wrapped, object commandParameterOverride)
+		{
+			m_wrapped = wrapped;
+			m_commandParameterOverride = commandParameterOverride;
+		}
+
+		public event EventHandler CanExecuteChanged
+		{
+			add { if (m_wrapped != null) m_wrapped.CanExecuteChanged += value; }
+			remove { if (m_wrapped != null) m_wrapped.CanExecuteChanged -= value; }
+		}
+
+		public bool CanExecute(object parameter)
+		{
+			return m_wrapped != null && m_wrapped.CanExecute(m_commandParameterOverride);
+		}
+
+		public void Execute(object parameter)
+		{
+			m_wrapped?.Execute(m_commandParameterOverride);
+		}
 	}
 }
 

@@ -24,6 +24,8 @@ namespace MvvmCross.Binding.Bindings
 		public MvxBindingMode Mode { get; set; }
 		public IMvxValueConverter Converter { get; set; }
 		public object ConverterParameter { get; set; }
+		// a converter call's parameter read from the data context, as Tibet reads an unquoted second argument
+		public string ConverterParameterPath { get; set; }
 		public object FallbackValue { get; set; }
 
 		// the "Swiss" syntax: "Target Path, Mode=TwoWay, Converter=Name, ConverterParameter=x, FallbackValue=y; Target2 Path2"
@@ -36,16 +38,18 @@ namespace MvvmCross.Binding.Bindings
 			{
 				var description = new MvxBindingDescription();
 				string rest = part;
-				// the "Tibet" converter call: "Target Converter(Path[, Parameter])[, options]"
-				var call = System.Text.RegularExpressions.Regex.Match(part, @"^(\S+)\s+(\w+)\(\s*([^,()]*?)\s*(?:,\s*'?([^()']*?)'?\s*)?\)\s*(,.*)?$");
+				// the "Tibet" converter call: "Target Converter(Path[, 'Parameter' or ParameterPath])[, options]"
+				var call = System.Text.RegularExpressions.Regex.Match(part, @"^(\S+)\s+(\w+)\(\s*([^,()]*?)\s*(?:,\s*('?)([^()']*?)'?\s*)?\)\s*(,.*)?$");
 				if (call.Success)
 				{
 					IMvxValueConverterRegistry converters;
 					if (Mvx.TryResolve(out converters))
 						description.Converter = converters.Find(call.Groups[2].Value);
-					if (call.Groups[4].Success)
-						description.ConverterParameter = call.Groups[4].Value;
-					rest = call.Groups[1].Value + " " + call.Groups[3].Value + call.Groups[5].Value;
+					if (call.Groups[5].Success && call.Groups[4].Value.Length > 0)
+						description.ConverterParameter = call.Groups[5].Value;
+					else if (call.Groups[5].Success)
+						description.ConverterParameterPath = call.Groups[5].Value;
+					rest = call.Groups[1].Value + " " + call.Groups[3].Value + call.Groups[6].Value;
 				}
 				string[] pieces = rest.Split(',');
 				string head = pieces[0].Trim();
@@ -212,6 +216,7 @@ namespace MvvmCross.Binding.Bindings
 		private readonly MvxBindingDescription m_description;
 		private readonly IMvxTargetBinding m_target;
 		private readonly MvxSourcePath m_source;
+		private readonly MvxSourcePath m_parameterSource;
 		private readonly MvxBindingMode m_mode;
 		private object m_dataContext;
 		private bool m_updatingSource;
@@ -233,8 +238,14 @@ namespace MvvmCross.Binding.Bindings
 				m_target.ValueChanged += OnTargetChanged;
 			}
 			m_source = new MvxSourcePath(description.SourcePath);
+			if (description.ConverterParameterPath != null)
+				m_parameterSource = new MvxSourcePath(description.ConverterParameterPath);
 			if (m_mode != MvxBindingMode.OneWayToSource && m_mode != MvxBindingMode.OneTime)
+			{
 				m_source.Changed += (s, e) => UpdateTarget();
+				if (m_parameterSource != null)
+					m_parameterSource.Changed += (s, e) => UpdateTarget();
+			}
 			DataContext = dataContext;
 		}
 
@@ -247,6 +258,8 @@ namespace MvvmCross.Binding.Bindings
 				if (m_target == null)
 					return;
 				m_source.Root = value;
+				if (m_parameterSource != null)
+					m_parameterSource.Root = value;
 				if (m_mode != MvxBindingMode.OneWayToSource)
 					UpdateTarget();
 			}
@@ -260,7 +273,7 @@ namespace MvvmCross.Binding.Bindings
 			if (!m_source.TryGetValue(out value))
 				value = m_description.FallbackValue;
 			else if (m_description.Converter != null)
-				value = m_description.Converter.Convert(value, m_target.TargetType, m_description.ConverterParameter, CultureInfo.CurrentUICulture);
+				value = m_description.Converter.Convert(value, m_target.TargetType, ConverterParameter(), CultureInfo.CurrentUICulture);
 			try
 			{
 				m_target.SetValue(value);
@@ -271,11 +284,17 @@ namespace MvvmCross.Binding.Bindings
 			}
 		}
 
+		private object ConverterParameter()
+		{
+			object parameter;
+			return m_parameterSource != null && m_parameterSource.TryGetValue(out parameter) ? parameter : m_description.ConverterParameter;
+		}
+
 		private void OnTargetChanged(object sender, MvxTargetChangedEventArgs e)
 		{
 			object value = e.Value;
 			if (m_description.Converter != null)
-				value = m_description.Converter.ConvertBack(value, m_source.LeafType ?? typeof(object), m_description.ConverterParameter, CultureInfo.CurrentUICulture);
+				value = m_description.Converter.ConvertBack(value, m_source.LeafType ?? typeof(object), ConverterParameter(), CultureInfo.CurrentUICulture);
 			m_updatingSource = true;
 			try
 			{
@@ -294,6 +313,7 @@ namespace MvvmCross.Binding.Bindings
 			m_target.ValueChanged -= OnTargetChanged;
 			m_target.Dispose();
 			m_source.Dispose();
+			m_parameterSource?.Dispose();
 		}
 	}
 }

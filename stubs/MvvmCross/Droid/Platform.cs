@@ -175,6 +175,7 @@ namespace MvvmCross.Droid.Platform
 			Mvx.RegisterSingleton<IMvxTargetBindingFactory>(registry);
 
 			var converters = new MvxValueConverterRegistry();
+			converters.AddOrOverwrite("CommandParameter", new MvvmCross.Binding.ValueConverters.MvxCommandParameterValueConverter());
 			converters.Fill(GetViewModelAssemblies().Concat(GetViewAssemblies()).Distinct().SelectMany(MvxAndroidSetupSingleton.SafeTypes));
 			converters.Fill(ValueConverterHolders);
 			Mvx.RegisterSingleton<IMvxValueConverterRegistry>(converters);
