@@ -420,9 +420,11 @@ namespace ZenoMobile.Tests
 			var toc = Screen<TocViewModel>();
 			NodeViewModel site = null;
 			AppProcess.WaitFor(() => (site = toc.Entries.ToList().Cast<NodeViewModel>().FirstOrDefault(n => n.Name == "Site")) != null);
-			// the drawing's expand command (its row's expand button) lists its CAD layers under it in the list
+			// the expand button in the drawing's row lists its CAD layers under it in the list
 			var list = AttributeScreensTests.Find<ALRINOR.Zeno.UIControls.Platform.Android.DraggableListView>(Android.App.Activity.CurrentActivity.Window.DecorView);
-			site.ExpandCommand.Execute(site.Name);
+			Android.Widget.Button expand = null;
+			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Android.Widget.Button>).FirstOrDefault()) != null);
+			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
 			toc.Poke(site);
 			var settings = Screen<LayerSettingsCadDrawingViewModel>();
