@@ -16,7 +16,7 @@ namespace ALRINOR.Zeno.Disto.Devices
     /// through a queue that a background thread drains. A ping thread checks reachability after
     /// Connect.
     /// </summary>
-    public class DistoDevice : ISurveyDevice2, IDistoDevice, IDistoDeviceEvents
+    public class DistoDevice : ISurveyDevice2, IDistoDevice, IDistoDeviceEvents, ISurveyDeviceEvents
     {
         internal const short UDP_BROADCAST_PORT = 22222;
         internal const short TCP_COMMUNICATION_PORT = 22222;
