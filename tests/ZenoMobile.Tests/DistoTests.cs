@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using Android.Views;
 using Android.Widget;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.Disto;
@@ -43,16 +42,6 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void DistoToolSwitchesToDistoSearchesAndSwitchesBack() => AppProcess.Run(typeof(DistoTests), nameof(PressTheDistoTool));
 
-		// a press on the map held past the long-press timeout, dragged through the given places and lifted
-		static void LongPress(float x, float y, params float[] path)
-		{
-			EditorJobTests.Touch(MotionEventActions.Down, x, y);
-			Thread.Sleep(ViewConfiguration.LongPressTimeout + 500);
-			for (int i = 0; i < path.Length; i += 2)
-				EditorJobTests.Touch(MotionEventActions.Move, x = path[i], y = path[i + 1]);
-			EditorJobTests.Touch(MotionEventActions.Up, x, y);
-		}
-
 		public static void PressTheDistoTool()
 		{
 			var app = LayerJobTests.OpenProject();
@@ -82,13 +71,13 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => Toast.Shown.Contains(Strings.DistoNoOrientationTarget));
 			var screen = Android.Content.Res.Resources.System.DisplayMetrics;
 			float x = screen.WidthPixels / 2, y = screen.HeightPixels / 2;
-			LongPress(x, y - Math.Min(screen.WidthPixels, screen.HeightPixels) / 2 * 0.75f);
+			EditorJobTests.LongPress(x, y - Math.Min(screen.WidthPixels, screen.HeightPixels) / 2 * 0.75f);
 			Assert.NotNull(mode.SelectedOrientationPoint);
 			player.Shoot(0.5, 100);
 			AppProcess.WaitFor(() => Toast.Shown.Contains(Strings.DistoReferenceStationNotPositioned));
 
 			// the station dragged into place: the shot on the orientation point orients it
-			LongPress(x, y, x + 100, y + 150, x + 150, y + 200);
+			EditorJobTests.LongPress(x, y, x + 100, y + 150, x + 150, y + 200);
 			Assert.True(mode.IsValidReferenceStationPosition);
 			player.Shoot(0.5, 100);
 			AppProcess.WaitFor(() => mode.IsReferenceStationOrientated);

@@ -120,7 +120,7 @@ namespace ZenoMobile.Tests
 		}
 
 		// a press held past the long-press timeout, then dragged through the given places and lifted
-		static void LongPress(float x, float y, params float[] path)
+		internal static void LongPress(float x, float y, params float[] path)
 		{
 			Touch(Android.Views.MotionEventActions.Down, x, y);
 			Thread.Sleep(Android.Views.ViewConfiguration.LongPressTimeout + 500);
