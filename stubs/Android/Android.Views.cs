@@ -1090,7 +1090,7 @@ namespace Android.Views
 				path = System.IO.Path.ChangeExtension(path, ".axml");
 			if (!File.Exists(path))
 				throw new Resources.NotFoundException("Layout file not found: " + path);
-			return Inflate(XDocument.Load(path).Root, root, attachToRoot);
+			return Inflate(XDocument.Load(path, LoadOptions.SetLineInfo).Root, root, attachToRoot);
 		}
 
 		View Inflate(XElement element, ViewGroup root, bool attachToRoot)
@@ -1102,7 +1102,7 @@ namespace Android.Views
 				AddChildren(element, root);
 				return root;
 			}
-			var view = CreateViewFromElement(element);
+			var view = CreateViewFromElement(element, root != null);
 			if (view is ViewGroup group)
 				AddChildren(element, group);
 			view.FinishInflate();
@@ -1132,7 +1132,7 @@ namespace Android.Views
 						group.RequestFocus();
 						break;
 					default:
-						var view = CreateViewFromElement(child);
+						var view = CreateViewFromElement(child, true);
 						view.LayoutParameters = group.GenerateLayoutParams(view.LayoutParameters);
 						if (view is ViewGroup g)
 							AddChildren(child, g);
@@ -1143,9 +1143,13 @@ namespace Android.Views
 			}
 		}
 
-		View CreateViewFromElement(XElement element)
+		/// <summary>An element inflated into a parent must give its layout_width and layout_height, as on Android.</summary>
+		View CreateViewFromElement(XElement element, bool inParent)
 		{
 			var attrs = new XmlAttributeSet(element);
+			foreach (var size in new[] { "layout_width", "layout_height" })
+				if (inParent && attrs.GetAttributeValue(AndroidNs, size) == null)
+					throw new InflateException("Binary XML file line #" + ((System.Xml.IXmlLineInfo)element).LineNumber + ": You must supply a " + size + " attribute.");
 			var name = element.Name.LocalName == "view" ? (string)element.Attribute("class") : element.Name.LocalName;
 			var view = Factory?.OnCreateView(name, Context, attrs) ?? CreateView(name, null, attrs);
 			var id = attrs.GetAttributeValue(AndroidNs, "id");

@@ -69,7 +69,7 @@ namespace ZenoMobile.Tests
 			var list = Top<ProjectManagementView>();
 			var projects = list.FindViewById<MvxListView>(Resource.Id.project_listview);
 			var model = (ProjectManagementViewModel)list.DataContext;
-			Assert.Equal(new[] { active.Name, newer.Name }.OrderBy(n => n), Descendants(projects).OfType<TextView>().Select(t => t.Text).OrderBy(n => n));
+			Assert.Equal(new[] { active.Name, newer.Name }.OrderBy(n => n), Enumerable.Range(0, projects.ChildCount).Select(i => Descendants(projects.GetChildAt(i)).OfType<TextView>().First(t => !(t is Button)).Text).OrderBy(n => n));
 			// a tap on the newer project: refused with a message, the open project stays
 			int position = model.Projects.IndexOf(model.Projects.Single(item => item.Project == newer));
 			main.RunOnMainSync(() => projects.PerformItemClick(projects.GetChildAt(position), position, position));

@@ -472,7 +472,7 @@ namespace MvvmCross.Binding.Droid.Views
 		protected virtual View GetBindableView(View convertView, object dataContext, int templateId)
 		{
 			var view = convertView as MvxListItemView;
-			if (view != null && view.TemplateId == templateId)
+			if (view != null && view.TemplateId == templateId && templateId != 0)
 			{
 				view.DataContext = dataContext;
 				return view;
@@ -519,6 +519,8 @@ namespace MvvmCross.Binding.Droid.Views
 			TemplateId = templateId;
 			if (templateId != 0)
 				this.BindingInflate(templateId, this);
+			else
+				AddView(new TextView(context) { Text = dataContext?.ToString() }); // no template: a one-line row of the item's ToString()
 		}
 
 		public int TemplateId { get; private set; }
