@@ -8,6 +8,10 @@ using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.Utilities;
 using ALRINOR.Zeno.ZenoMobile;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
@@ -28,6 +32,51 @@ namespace ZenoMobile.Tests
 			bundle.Data[SpatialReferenceViewModel.Param_DatumTransformation] = "";
 			MvxExtensions.ShowViewModel<SpatialReferenceViewModel>(bundle);
 			return Screen<SpatialReferenceViewModel>();
+		}
+
+		/// <summary>The content of the screen on top.</summary>
+		internal static View Shown => Activity.CurrentActivity.Window.DecorView;
+
+		/// <summary>The list of the screen or dialog.</summary>
+		static ListView List(View view) => AttributeScreensTests.Find<MvxListView>(view);
+
+		/// <summary>The row of the list that shows all the texts, once it does.</summary>
+		static View Row(ListView list, params string[] texts)
+		{
+			View row = null;
+			EditorJobTests.Until(() =>
+			{
+				EditorJobTests.Main.RunOnMainSync(() => row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt)
+					.SingleOrDefault(r => texts.All(text => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text))));
+				return row != null;
+			});
+			return row;
+		}
+
+		/// <summary>Taps the row of the list that shows the text.</summary>
+		static void TapRow(ListView list, string text)
+		{
+			View row = Row(list, text);
+			EditorJobTests.OnMain(() => list.PerformItemClick(row, list.IndexOfChild(row), list.IndexOfChild(row)));
+		}
+
+		static void Click(View view) => EditorJobTests.OnMain(() => view.PerformClick());
+
+		/// <summary>Taps the OK button of the screen or dialog.</summary>
+		internal static void Ok(View view) => Click(AttributeScreensTests.Find<Button>(view.FindViewById(ALRINOR.Zeno.SurveyEngines.Resource.Id.rlDialogButtonHolder)));
+
+		/// <summary>Chooses the system on the coordinate-system page on top from the catalogue, as the user does: a tap on the page's
+		/// system row, the recent systems' catalogue entry, a tap on each row of the path; returns the page's content.</summary>
+		internal static View ChooseFromCatalogue(SpatialReferenceViewModel page, params string[] path)
+		{
+			View screen = Shown;
+			TapRow(List(screen), page.SpatialReference.Name);
+			Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[Strings.PredefinedCoordinateSystems].Execute(null);
+			ListView catalogue = List(AttributeScreensTests.Dialog<CoordinateSystemSelectionView>());
+			foreach (string name in path)
+				TapRow(catalogue, name);
+			Row(List(screen), path.Last());
+			return screen;
 		}
 
 		/// <summary>Waits for the page's result, published when it closes.</summary>
@@ -55,24 +104,18 @@ namespace ZenoMobile.Tests
 		{
 			OpenProject();
 			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
-			page.ItemClicked.Execute(page.Items[0]);
-			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
-			recent.AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
-			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
-			foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 33N" })
-				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
-			Assert.Equal("WGS 84 / UTM zone 33N", page.SpatialReference.Name);
+			View screen = ChooseFromCatalogue(page, "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N");
 
 			// the system row's info button: its zone, hemisphere, central meridian and scale
-			page.Items[0].ButtonClickCommand.Execute(null);
-			string info = Dialog<CoordinateSystemInfoViewModel>().Info;
-			foreach (string line in new[] { $"{Strings.InfoZoneNumber}: 33", $"{Strings.InfoHemisphere}: {Strings.InfoHemisphereNorth}",
-				$"{Strings.InfoCentralMeridian}: {15.0.ToString("F6")}", $"{Strings.InfoScale}: {0.9996.ToString("F6")}" })
+			Click(AttributeScreensTests.Find<ImageButton>(Row(List(screen), "WGS 84 / UTM zone 32N")));
+			string info = string.Join("\n", AttributeScreensTests.All<TextView>(AttributeScreensTests.Dialog<CoordinateSystemInfoView>()).Select(t => t.Text));
+			foreach (string line in new[] { $"{Strings.InfoZoneNumber}: 32", $"{Strings.InfoHemisphere}: {Strings.InfoHemisphereNorth}",
+				$"{Strings.InfoCentralMeridian}: {9.0.ToString("F6")}", $"{Strings.InfoScale}: {0.9996.ToString("F6")}" })
 				Assert.Contains(line, info);
 
-			object[] result = Result(() => page.Apply.Execute(null));
+			object[] result = Result(() => Ok(screen));
 			Assert.Equal(DialogViewResult.OK, result[0]);
-			Assert.Equal("WGS 84 / UTM zone 33N", ((ISpatialReference)result[1]).Name);
+			Assert.Equal("WGS 84 / UTM zone 32N", ((ISpatialReference)result[1]).Name);
 		}
 	
 		[Fact]
@@ -88,27 +131,25 @@ namespace ZenoMobile.Tests
 			var add = Screen<ProjectAddViewModel>();
 			add.SelectCoordinateSystem.Execute(null);
 			var page = Screen<SpatialReferenceViewModel>();
-			page.ItemClicked.Execute(page.Items[0]);
-			Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
-			var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
-			foreach (string name in new[] { "Geographic", "ED50" })
-				catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
+			View screen = ChooseFromCatalogue(page, "Geographic", "ED50");
 			ISpatialReference ed50 = page.SpatialReference;
 			Assert.Equal("ED50", ed50.Name);
-			page.ItemClicked.Execute(page.Items[2]);
+			TapRow(List(screen), Strings.Transformation);
 			var list = Screen<DatumTransformationSelectionViewModel>();
+			View listScreen = Shown;
+			ListView transformations = List(listScreen);
 
-			// the list's Create item opens the editor; the user types into its fields and presses OK
+			// the list's Create item opens the editor, which tells the direction of its parameters; the user types into its fields and presses OK
 			new Android.App.Instrumentation().RunOnMainSync(() => Android.App.Activity.CurrentActivity.OptionsMenu.PerformIdentifierAction(1, 0));
 			var edit = Dialog<DatumTransformationEditViewModel>();
 			var dialog = AttributeScreensTests.Dialog<DatumTransformationEditView>();
+			Assert.Contains(AttributeScreensTests.All<TextView>(dialog), t => t.Text == $"(WGS84 to {ed50.Datum.Name})");
 			void Type(int id, string text) => EditorJobTests.OnMain(() => dialog.FindViewById<Android.Widget.EditText>(id).Text = text);
-			void Ok() => EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.Button>(dialog.FindViewById(ALRINOR.Zeno.SurveyEngines.Resource.Id.rlDialogButtonHolder)).PerformClick());
 			string error = null;
 			edit.OnError += message => error = message;
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etTransName, "ED50 grid");
 			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = true);
-			Ok();
+			Ok(dialog);
 			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
 			Assert.DoesNotContain(list.Items, i => i.Name == "ED50 grid");
 
@@ -118,13 +159,21 @@ namespace ZenoMobile.Tests
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etXtrans, "-87");
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etYtrans, "-98");
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etZtrans, "-121");
-			Ok();
+			Ok(dialog);
 
-			// chosen and applied on the list, then on the page: the new project keeps it, with its parameters
-			list.SelectTransformation.Execute(list.Items.Single(i => i.Name == "ED50 site"));
-			list.Apply.Execute(null);
+			// another one picked by a tap on its row, then the new one again, edited from its row's button
+			TapRow(transformations, "ED50 to WGS 84 (23)");
+			Assert.True(AttributeScreensTests.Find<RadioButton>(Row(transformations, "ED50 to WGS 84 (23)")).Checked);
+			TapRow(transformations, "ED50 site");
+			Click(AttributeScreensTests.Find<ImageButton>(Row(transformations, "ED50 site")));
+			dialog = AttributeScreensTests.Dialog<DatumTransformationEditView>();
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etZtrans, "-120");
+			Ok(dialog);
+
+			// applied on the list, then on the page: the new project keeps it, with its parameters
+			Ok(listScreen);
 			AppProcess.WaitFor(() => page.DatumTransformation?.Name == "ED50 site");
-			Result(() => page.Apply.Execute(null));
+			Result(() => Ok(screen));
 			add.ProjectName = "Site";
 			add.AcceptCommand.Execute(null);
 			var app = (IZenoMobileApplication)ZenoApp.GetInstance();
@@ -133,7 +182,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal("ED50", stored.SpatialReference.Name);
 			Assert.Equal("ED50 site", stored.DatumTransformation.Name);
 			((IBursaWolfTransformation)stored.DatumTransformation).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
-			Assert.Equal((-87.0, -98.0, -121.0), (dx, dy, dz));
+			Assert.Equal((-87.0, -98.0, -120.0), (dx, dy, dz));
 		}
 	
 		[Fact]
@@ -143,21 +192,23 @@ namespace ZenoMobile.Tests
 		{
 			OpenProject();
 			var page = Page(new SpatialReferenceFactoryClass().GetSpatialReferenceSet("UTM/WGS 84 North").GetSpatialReferenceByName("WGS 84 / UTM zone 32N"));
-			GeoidSelectionViewModel Choose(GeoidSelectionViewModel.GeoidType type)
+			ListView rows = List(Shown);
+			// the geoid row's button opens the choice, where the option is tapped
+			View Choose(string option)
 			{
-				page.SelectGeoidModel.Execute(null);
-				var geoid = Dialog<GeoidSelectionViewModel>();
-				geoid.Type = type;
+				Click(AttributeScreensTests.Find<ImageButton>(Row(rows, Strings.GeoidModel)));
+				View geoid = AttributeScreensTests.Dialog<GeoidSelectionView>();
+				Click(AttributeScreensTests.All<RadioButton>(geoid).Single(r => r.Text == option));
 				return geoid;
 			}
 
-			Choose(GeoidSelectionViewModel.GeoidType.PredefinedModel).Apply.Execute(null);
+			Ok(Choose(Strings.PredefinedGeoid));
 			Assert.NotNull(page.SpatialReference.Datum.Geoid.GeoidModel);
-			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.PredefinedGeoid, page.Items[1].Description);
+			Row(rows, Strings.GeoidModel, Strings.PredefinedGeoid);
 
-			Choose(GeoidSelectionViewModel.GeoidType.None).Apply.Execute(null);
+			Ok(Choose(Strings.None));
 			Assert.Null(page.SpatialReference.Datum.Geoid);
-			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.None, page.Items[1].Description);
+			Row(rows, Strings.GeoidModel, Strings.None);
 
 			// a model file in the geoid folder (a 2 x 2 grid in the GTX layout of the .gem models), picked from its list
 			Directory.CreateDirectory(CoordUtil.GetGeoidModelPath());
@@ -171,12 +222,12 @@ namespace ZenoMobile.Tests
 				foreach (float n in new[] { 40f, 42f, 44f, 46f })
 					Big(BitConverter.GetBytes(n));
 			}
-			var custom = Choose(GeoidSelectionViewModel.GeoidType.CustomModel);
-			custom.SelectGeoidFile.Execute(null);
+			// the file option opens the list of files
+			View custom = Choose(Strings.GeoidFile);
 			var files = Dialog<SelectionListDialogViewModel>();
 			files.SelectedItem = files.Items.Single(i => i.Name == "Site.gem");
 			files.Apply.Execute(null);
-			custom.Apply.Execute(null);
+			Ok(custom);
 			Assert.Equal(CoordUtil.GetGeoidModelPath() + "Site.gem", page.SpatialReference.Datum.Geoid.GeoidModel.Dataset);
 		}
 	
