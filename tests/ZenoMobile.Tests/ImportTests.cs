@@ -111,17 +111,6 @@ namespace ZenoMobile.Tests
 			var app = OpenProject();
 			Assert.Equal(6326, app.Project.SpatialReference.Datum.Code);
 			Assert.NotNull(ALRINOR.Zeno.cast<IGeographicCoordinateSystem>.obj(app.Project.SpatialReference));
-			// the app asks, then the user chooses UTM 32N from the catalogue in the coordinate-system page it opens
-			void ChooseUtm32N(SpatialReferenceViewModel choice)
-			{
-				choice.ItemClicked.Execute(choice.Items[0]);
-				Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[ALRINOR.Zeno.SurveyEngines.Strings.PredefinedCoordinateSystems].Execute(null);
-				var catalogue = Dialog<CoordinateSystemSelectionViewModel>();
-				foreach (string name in new[] { "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N" })
-					catalogue.SelectCoordinateSystem.Execute(catalogue.Items.Single(i => i.Name == name));
-				choice.Apply.Execute(null);
-			}
-
 			// declining the question closes the list, and the copied files are gone
 			WriteUtmShapefile("Pylons", true);
 			AddFromDownloads("Pylons.shp");
@@ -135,12 +124,12 @@ namespace ZenoMobile.Tests
 				AddFromDownloads(name + ".shp");
 				Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 				var choice = Screen<SpatialReferenceViewModel>();
-				// the page offers the system of the .prj, else the project's
+				// the page offers the system of the .prj, which the user keeps, else the project's: the user chooses UTM 32N from the catalogue
 				Assert.EndsWith(withPrj ? "32N" : app.Project.SpatialReference.Name, choice.SpatialReference.Name);
-				if (withPrj)
-					choice.Apply.Execute(null);
-				else
-					ChooseUtm32N(choice);
+				var page = CoordinateSystemJobTests.Shown;
+				if (!withPrj)
+					CoordinateSystemJobTests.ChooseFromCatalogue(choice, "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N");
+				CoordinateSystemJobTests.Ok(page);
 				AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == name));
 				IPoint[] points = Points(app, name);
 				AssertLonLat(points[0], 9.0, 46.9535292);
@@ -160,7 +149,7 @@ namespace ZenoMobile.Tests
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 			var choice = Screen<SpatialReferenceViewModel>();
 			Assert.Equal(app.Project.SpatialReference.Name, choice.SpatialReference.Name);
-			choice.Apply.Execute(null);
+			CoordinateSystemJobTests.Ok(CoordinateSystemJobTests.Shown);
 			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Hydrants"));
 			IPoint[] points = Points(app, "Hydrants");
 			AssertLonLat(points[0], 8.5, 47.25);

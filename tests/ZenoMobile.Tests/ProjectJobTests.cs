@@ -210,29 +210,24 @@ namespace ZenoMobile.Tests
 			IProject project = Projects.Projects.First();
 			App.Project = project;
 			AddTrees(project);
-			ISpatialReferenceFactory factory = new SpatialReferenceFactoryClass();
-			IProjection utm = factory.CreateProjection((int)alrinorProjectionType.alrinorUTMProjection);
-			((IUTMProjection)utm).ZoneNumber = 32;
-			((IUTMProjection)utm).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
-			var utm32 = factory.CreateProjectedCoordinateSystem("UTM 32N", utm, (IGeographicCoordinateSystem)factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326)));
+			const string utm32 = "WGS 84 / UTM zone 32N";
 
 			var edit = Load<ProjectEditViewModel>(new Dictionary<string, string> { { ProjectEditViewModel.BundlePrameters.ProjectName, project.Name },
 				{ ProjectEditViewModel.BundlePrameters.StorageSystem, project.StorageLocation.ToString() }, { ProjectEditViewModel.BundlePrameters.StorageEditable, "False" } });
 			edit.SelectCoordinateSystem.Execute(null);
-			var choice = Opened<SpatialReferenceViewModel>();
-			choice.SpatialReference = (ISpatialReference)utm32;
-			choice.Apply.Execute(null);
-			WaitFor(() => edit.CoordinateSystemName == "UTM 32N");
+			var choice = LayerJobTests.Screen<SpatialReferenceViewModel>();
+			CoordinateSystemJobTests.Ok(CoordinateSystemJobTests.ChooseFromCatalogue(choice, "UTM", "WGS 84 North", utm32));
+			WaitFor(() => edit.CoordinateSystemName == utm32);
 			edit.AcceptCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 
 			// the edit screen reports the projection once the project has taken the system and reopened
 			WaitFor(() => Android.Widget.Toast.Shown.Contains(Strings.LayersProjected));
-			Assert.Equal("UTM 32N", project.SpatialReference.Name);
-			Assert.Equal("UTM 32N", App.Map.SpatialReference.Name);
+			Assert.Equal(utm32, project.SpatialReference.Name);
+			Assert.Equal(utm32, App.Map.SpatialReference.Name);
 			Assert.True(project.IsOpen());
 			var stored = new Project(project.GetPath(ProjectPathType.Root), null);
-			Assert.Equal("UTM 32N", stored.SpatialReference.Name);
+			Assert.Equal(utm32, stored.SpatialReference.Name);
 			var tree = (IPoint)Workspace(project).OpenFeatureClass("Trees").Search(null, false).NextFeature().Shape;
 			Assert.InRange(tree.X, 400000, 500000);
 			Assert.InRange(tree.Y, 5100000, 5300000);
