@@ -610,6 +610,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 			public const int Layout_ProjectManagementSelectSource = 2130903263;
 			public const int Layout_ProjectManagerView = 2130903264;
 			public const int Layout_ProjectSelect = 2130903265;
+			public const int Layout_SymbolSizeEditor = 2130903336;
 			public const int Layout_Symbology = 2130903266;
 			public const int Layout_WmsConnection = 2130903267;
 			public const int MainView = 2130903268;

@@ -34,7 +34,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 RelativeLayout customFrame = dialogView.FindViewById<RelativeLayout>(Resource.Id.DialogCustomFrame);
                 // Content inflated into the dialog frame through binding, so it binds to this
                 // dialog's view model.
-                View view = this.BindingInflate(Resource.Layout.Layout_WmsConnection, null);
+                View view = this.BindingInflate(Resource.Layout.Layout_SymbolSizeEditor, null);
                 customFrame.AddView(view);
 
                 AlertDialog.Builder alert = new AlertDialog.Builder(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity);
