@@ -147,6 +147,9 @@ namespace ZenoMobile.Tests
 			{
 				instrumentation.RunOnMainSync(() => automated.SelectedAutoFieldType = kind);
 				Assert.Equal(1, placeHolder.ChildCount);
+				// a date kind offers its formats
+				if (kind.Value == AutoFieldUiType.CreationDate || kind.Value == AutoFieldUiType.ModificationDate)
+					Assert.True(Find<MvxSpinner>(placeHolder).Adapter.Count > 0);
 			}
 			// a creation date accepted in the dialog and on the definition screen joins the layer's fields
 			instrumentation.RunOnMainSync(() =>

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Android.Views;
+using Android.Widget;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.DataSources;
 using ALRINOR.Zeno.Framework;
@@ -69,17 +71,47 @@ namespace ZenoMobile.Tests
 			MvxExtensions.ShowViewModel<TocViewModel>(null);
 			Screen<TocViewModel>().AddLayerCommand.Execute(null);
 			var add = Dialog<AddDataViewModel>();
-			add.OpenDataSource.Execute(add.Items.Single(i => i.Name == source));
+			// on the main thread, as a tap: closing, the dialog refreshes the list while the list pauses for the next screen
+			Main.RunOnMainSync(() => add.OpenDataSource.Execute(add.Items.Single(i => i.Name == source)));
 		}
 
-		/// <summary>Opens the layer's settings as a tap on it in the layer list does, and chooses the entry.</summary>
+		/// <summary>Opens the layer's settings as a tap on it in the layer list does, and taps the entry's row (by its description: the info entry has no name).</summary>
 		static void LayerSetting(IMap map, string layer, LayerSettingsBaseViewModel.SettingItemIDs entry)
 		{
 			int index = IndexOf(map, layer);
 			LayerSettingsFactory.ShowLayerSettingsViewForLayer(map.GetLayer(index), index.ToString());
 			var settings = Screen<LayerSettingsFeatureViewModel>();
-			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)entry));
+			TapRow(settings.Items.Single(i => i.ID == (int)entry).Description);
 		}
+
+		static View Top => Android.App.Activity.CurrentActivity.Window.DecorView;
+
+		static readonly Android.App.Instrumentation Main = new Android.App.Instrumentation();
+
+		/// <summary>The row that shows the text in the list of the screen on top.</summary>
+		static View Row(string text) => LayerScreensTests.Row(AttributeScreensTests.Find<AbsListView>(Top), text);
+
+		/// <summary>Taps (or holds) the row that shows the text in the list of the screen on top.</summary>
+		static void TapRow(string text, bool hold = false) => LayerScreensTests.Tap(AttributeScreensTests.Find<AbsListView>(Top), Row(text), hold);
+
+		/// <summary>Whether the row that shows the text shows its tick.</summary>
+		static bool Ticked(string text)
+		{
+			var box = AttributeScreensTests.All<CheckBox>(Row(text)).Last();
+			return box.Checked && box.Visibility == ViewStates.Visible;
+		}
+
+		/// <summary>Types the text into the view's field of that place.</summary>
+		static void Type(View view, int field, string text) =>
+			Main.RunOnMainSync(() => AttributeScreensTests.All<EditText>(view).ElementAt(field).Text = text);
+
+		/// <summary>Presses the view's button that shows the text.</summary>
+		static void Press(View view, string text) =>
+			Main.RunOnMainSync(() => AttributeScreensTests.All<Button>(view).First(b => b.Text == text).PerformClick());
+
+		/// <summary>Whether the view shows the text (in a view that is not hidden).</summary>
+		static bool Shows(View view, string text) =>
+			AttributeScreensTests.All<TextView>(view).Any(t => t.Text == text && t.Visibility == ViewStates.Visible);
 
 		static IFeatureClass OpenClass(IZenoMobileApplication app, string name)
 		{
@@ -137,11 +169,11 @@ namespace ZenoMobile.Tests
 			CreateLayer("Roads", (int)alrinorGeometryType.alrinorGeometryPolyline);
 			MvxExtensions.ShowViewModel<TocViewModel>(null);
 			var toc = Screen<TocViewModel>();
-			toc.IsInEditMode = true;
-			NodeViewModel Node(string name) => toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == name);
-
-			toc.Poke(Node("Wells"));
-			toc.Poke(Node("Roads"));
+			// a long press on a layer's row selects it, a tap then another; each selected row shows its tick
+			Assert.False(Ticked("Wells"));
+			TapRow("Wells", hold: true);
+			TapRow("Roads");
+			Assert.True(Ticked("Wells") && Ticked("Roads"));
 			toc.DeleteSelectedLayersCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
 			Assert.Contains("Wells", LayerNames(app.Map));
@@ -153,8 +185,7 @@ namespace ZenoMobile.Tests
 
 			CreateLayer("Poles", (int)alrinorGeometryType.alrinorGeometryPoint);
 			toc.RefreshLayers();
-			toc.IsInEditMode = true;
-			toc.Poke(Node("Poles"));
+			TapRow("Poles", hold: true);
 			toc.RenameSelectedLayerCommand.Execute(null);
 			var rename = Dialog<LayerEditViewModel>();
 			rename.Name = "Masts";
@@ -196,22 +227,61 @@ namespace ZenoMobile.Tests
 			CreateLayer("Valves", (int)alrinorGeometryType.alrinorGeometryPoint);
 			LayerSetting(app.Map, "Valves", LayerSettingsBaseViewModel.SettingItemIDs.Attributes);
 			var attributes = Screen<LayerAttributesFeatureViewModel>();
-			attributes.AddAttributeCommand.Execute(null);
-			var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
-			types.ItemClicked += delegate { };
-			types.ItemClickCommand.Execute(new FeatureSchemeAttributeEditorViewModel.FeatureAttributeTypeUiWrapper(FeatureAttributeType.Number));
-			var field = Screen<FeatureSchemeAttributeBaseViewModel>();
-			field.AliasName = "Pressure";
-			field.DatabaseName = "Pressure";	// typed: the alias does not fill it in (reported)
-			field.OkCancelMenubarViewModel.Apply.Execute(null);
+			// the field screen of a new attribute of the type, its names typed (the alias does not fill in the database name: reported)
+			FeatureSchemeAttributeBaseViewModel NewField(FeatureAttributeType type, string name)
+			{
+				attributes.AddAttributeCommand.Execute(null);
+				var types = Dialog<FeatureSchemeAttributeEditorViewModel>();
+				types.ItemClicked += delegate { };
+				types.ItemClickCommand.Execute(new FeatureSchemeAttributeEditorViewModel.FeatureAttributeTypeUiWrapper(type));
+				var screen = Screen<FeatureSchemeAttributeBaseViewModel>();
+				Type(Top, 0, name);
+				Type(Top, 1, name);
+				return screen;
+			}
+			var field = NewField(FeatureAttributeType.Number, "Pressure");
+			// a database name the layer has already is refused, and the screen says why
+			Type(Top, 1, "Picture");
+			Assert.True(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
+			Type(Top, 1, "Pressure");
+			Assert.False(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
+			// the number settings: a minimum above the maximum is refused with its message; one decimal more
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Button>(Top).PerformClick());
+			var number = AttributeScreensTests.Dialog<FeatureSchemeAttributeNumberEditorView>();
+			Type(number, 0, "10");
+			Type(number, 1, "5");
+			Assert.True(Shows(number, ALRINOR.Zeno.ZenoMobile.Strings.ValidationMinBiggerThanMax));
+			Type(number, 1, "50");
+			Assert.False(Shows(number, ALRINOR.Zeno.ZenoMobile.Strings.ValidationMinBiggerThanMax));
+			Press(number, "+");
+			Assert.True(Shows(number, "4"));
+			Press(number, field.OkCancelMenubarViewModel.AcceptButtonText);
+			Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
 			ITable valves = (ITable)OpenClass(app, "Valves");
 			int pressure = valves.Fields.GetFieldIndex("Pressure");
 			Assert.True(pressure >= 0);
 			Assert.Equal(alrinorFieldType.alrinorFieldTypeDouble, valves.Fields.GetField(pressure).Type);
+			Assert.Equal(4, ((INumericDomain)valves.Fields.GetField(pressure).Domain).NumberOfDecimals);
 
+			// a list attribute: each entry typed into the spare row at the end, which a focus on it adds the next one after
+			field = NewField(FeatureAttributeType.List, "Kind");
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Button>(Top).PerformClick());
+			var list = AttributeScreensTests.Dialog<FeatureSchemeAttributeListEditorView>();
+			foreach (string entry in new[] { "Pillar", "Post" })
+			{
+				EditText spare = null;
+				AppProcess.WaitFor(() => (spare = AttributeScreensTests.All<EditText>(list).LastOrDefault(e => e.Text == "")) != null);
+				Main.RunOnMainSync(() => { spare.RequestFocus(); spare.Text = entry; });
+			}
+			Press(list, field.OkCancelMenubarViewModel.AcceptButtonText);
+			Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
+			valves = (ITable)OpenClass(app, "Valves");
+			var kinds = (IListDomain)valves.Fields.GetField(valves.Fields.GetFieldIndex("Kind")).Domain;
+			Assert.Equal(new[] { "Pillar", "Post" }, Enumerable.Range(0, kinds.NumFields).Select(i => { kinds.GetItem(i, out object value, out string alias); return alias; }));
+
+			// a long press on the attribute's row selects it
 			attributes.Refresh();
-			attributes.IsEditModeEnabled = true;
-			attributes.Poke(attributes.Items.Single(i => i.Name == "Pressure"));
+			TapRow("Pressure", hold: true);
 			attributes.DeleteSelectedItems.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 			Assert.DoesNotContain("Pressure", attributes.Items.Select(i => i.Name));
@@ -317,28 +387,48 @@ namespace ZenoMobile.Tests
 		}
 	
 		[Fact]
-		public void LineColourAndWidthChosenInTheSymbologyScreenAreTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
+		public void ColourSymbolAndSizeChosenInTheSymbologyScreenAreTheLayersSymbol() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbologyBody));
+
+		/// <summary>Sets the size dialog's slider to the size, reads it back and presses OK.</summary>
+		static void SetSize(int size)
+		{
+			var dialog = AttributeScreensTests.Dialog<SymbolSizeEditorView>();
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<SeekBar>(dialog).Progress = size);
+			Assert.True(Shows(dialog, size.ToString()));
+			Press(dialog, Dialog<SymbolSizeEditorViewModel>().AcceptButtonText);
+		}
 
 		public static void SymbologyBody()
 		{
 			var app = OpenProject();
 			CreateLayer("Fences", (int)alrinorGeometryType.alrinorGeometryPolyline);
 			LayerSetting(app.Map, "Fences", LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
-			var symbology = Screen<EditSymbologyFeatureLayerViewModel>();
-			SelectableListViewItem Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs id) => symbology.Items.Single(i => i.ID == (int)id);
+			Screen<EditSymbologyFeatureLayerViewModel>();
 
-			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Color));
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Color);
 			var colour = Dialog<ColorPickerDialogViewModel>();
 			colour.Color = System.Drawing.Color.FromArgb(255, 200, 30, 10);
 			colour.Apply.Execute(null);
-			symbology.ShowSetting.Execute(Item(EditSymbologyBaseViewModel.SymbolSettingItemIDs.Width));
-			var width = Dialog<SymbolSizeEditorViewModel>();
-			width.Value = 4;
-			width.Apply.Execute(null);
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Width);
+			SetSize(4);
 
 			var symbol = (ISimpleLineSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Fences"))).Symbol;
 			Assert.Equal(unchecked((int)0xFFC81E0A), symbol.Color.ARGB);
 			Assert.Equal(4.0, symbol.Width);
+
+			// a point layer's symbol picked from the symbols the picker shows, and its size set
+			CreateLayer("Posts", (int)alrinorGeometryType.alrinorGeometryPoint);
+			LayerSetting(app.Map, "Posts", LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
+			Screen<EditSymbologyFeatureLayerViewModel>();
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Symbol);
+			var grid = AttributeScreensTests.Find<GridView>(AttributeScreensTests.Dialog<SymbolPickerDialogView>());
+			AppProcess.WaitFor(() => grid.ChildCount == 2 && AttributeScreensTests.All<ImageView>(grid).All(cell => cell.Bitmap != null));
+			Main.RunOnMainSync(() => grid.PerformItemClick(grid.GetChildAt(1), 1, 1));
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Size);
+			SetSize(12);
+			var post = (ISimplePointSymbol)((IFeatureLayer)app.Map.GetLayer(IndexOf(app.Map, "Posts"))).Symbol;
+			Assert.Equal(alrinorPointSymbolStyle.alrinorPointSymbolStyleCirclesWithOutline, post.Style);
+			Assert.Equal(12.0, post.Size);
 		}
 	
 		[Fact]
@@ -349,10 +439,12 @@ namespace ZenoMobile.Tests
 			var app = OpenProject();
 			ImportWells();
 			LayerSetting(app.Map, "Wells", LayerSettingsBaseViewModel.SettingItemIDs.Info);
-			var info = Screen<LayerInfoViewModel>();
-			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.Features && i.Description == "2");
-			Assert.Contains(info.Items, i => i.Title == ALRINOR.Zeno.ZenoMobile.Strings.GeometryType && i.Description == ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint));
-			Assert.Equal(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, new[] { info.ExtentTop, info.ExtentBottom, info.ExtentLeft, info.ExtentRight });
+			Screen<LayerInfoViewModel>();
+			// each row shows its title over its value, and the extent's four sides show
+			string[] Shown(string title) => AttributeScreensTests.All<TextView>(Row(title)).Select(t => t.Text).ToArray();
+			Assert.Equal(new[] { ALRINOR.Zeno.ZenoMobile.Strings.Features, "2" }, Shown(ALRINOR.Zeno.ZenoMobile.Strings.Features));
+			Assert.Equal(new[] { ALRINOR.Zeno.ZenoMobile.Strings.GeometryType, ALRINOR.Zeno.ZenoMobile.AppUtilities.GetGeometryTypeDisplayText(alrinorGeometryType.alrinorGeometryPoint) }, Shown(ALRINOR.Zeno.ZenoMobile.Strings.GeometryType));
+			Assert.All(new[] { "47.250000", "47.000000", "8.500000", "8.750000" }, side => Assert.True(Shows(Top, side)));
 		}
 	
 		[Fact]
@@ -385,10 +477,12 @@ namespace ZenoMobile.Tests
 			((Project)other).AddLayer((ILayer)layer);
 
 			AddData(ALRINOR.Zeno.ZenoMobile.Strings.Project);
-			var copy = Screen<FeatureClassFromProjectViewModel>();
-			var project = copy.Items.OfType<FeatureClassFromProjectViewModel.ProjectItem>().Single(p => p.Project == other);
-			copy.ItemClick.Execute(project);
-			copy.ItemClick.Execute(copy.Items.OfType<FeatureClassFromProjectViewModel.LayerItem>().Single(l => l.Name == "Hydrants"));
+			Screen<FeatureClassFromProjectViewModel>();
+			// a tap on the project's row lists its layers; a long press on the layer's row ticks it; the action bar's add copies it
+			TapRow("Depot");
+			TapRow("Hydrants", hold: true);
+			Assert.True(Ticked("Hydrants"));
+			Main.RunOnMainSync(() => ActionMode.Current.Menu.PerformIdentifierAction(0, 0));
 			// the copy's symbol and fields are set by the map's layer-added handler, after the layer is in the map
 			IFeatureLayer copied = null;
 			IDomain Kind() => ((ITable)copied.FeatureClass).Fields.GetField(((ITable)copied.FeatureClass).Fields.GetFieldIndex("Kind")).Domain;
@@ -422,8 +516,8 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => (site = toc.Entries.ToList().Cast<NodeViewModel>().FirstOrDefault(n => n.Name == "Site")) != null);
 			// the expand button in the drawing's row lists its CAD layers under it in the list
 			var list = AttributeScreensTests.Find<ALRINOR.Zeno.UIControls.Platform.Android.DraggableListView>(Android.App.Activity.CurrentActivity.Window.DecorView);
-			Android.Widget.Button expand = null;
-			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Android.Widget.Button>).FirstOrDefault()) != null);
+			Button expand = null;
+			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
 			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
 			toc.Poke(site);
@@ -486,25 +580,27 @@ namespace ZenoMobile.Tests
 			connection.Apply.Execute(null);
 			Assert.Contains("Cadastre", servers.List);
 
-			// connecting lists the server's layers; picking one adds it to the map, picking it again adds nothing
+			// connecting lists the server's layers by title and name; a tap on one adds it to the map, a tap again adds nothing
 			var list = Screen<WmsLayerListViewModel>();
-			list.ItemClick.Execute(list.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			Assert.True(Shows(Row("Parcels"), "parcels"));
+			TapRow("Parcels");
 			Assert.True(SpinWait.SpinUntil(() => LayerNames(app.Map).Contains("Parcels"), 10000));
-			// the services screen closes once a layer is added: opened again, it lists the server
+			// the services screen closes once a layer is added: opened again, it lists the server with its address
 			AddData(ALRINOR.Zeno.ZenoMobile.Strings.WebMapService);
 			management = Screen<WmsManagementViewModel>();
 			WmsItemViewModel server = management.WebMapServers.Single(s => s.Name == "Cadastre");
-			management.ItemClick.Execute(server);
-			var again = Screen<WmsLayerListViewModel>();
-			Assert.True(SpinWait.SpinUntil(() => again != list, 10000));
-			again.ItemClick.Execute(again.Layers.Single(l => l.Layer.LayerDescription.Name == "parcels"));
+			Assert.True(Shows(Row("Cadastre"), server.Description));
+			TapRow("Cadastre");
+			AppProcess.WaitFor(() => Screen<WmsLayerListViewModel>() != list);
+			TapRow("Parcels");
 			new Android.App.Instrumentation().WaitForIdleSync();
 			Assert.Single(LayerNames(app.Map), "Parcels");
 			AddData(ALRINOR.Zeno.ZenoMobile.Strings.WebMapService);
 			management = Screen<WmsManagementViewModel>();
 			server = management.WebMapServers.Single(s => s.Name == "Cadastre");
 
-			management.ItemLongClick.Execute(server);
+			TapRow("Cadastre", hold: true);
+			Assert.True(Ticked("Cadastre"));
 			management.RenameServiceCommand.Execute(null);
 			var rename = Dialog<WmsServerNameEditViewModel>();
 			rename.Name = "Land";
@@ -512,7 +608,7 @@ namespace ZenoMobile.Tests
 			Assert.Contains("Land", servers.List);
 			Assert.DoesNotContain("Cadastre", servers.List);
 
-			management.ItemLongClick.Execute(server);
+			TapRow("Land", hold: true);
 			management.DeleteServiceCommand.Execute(null);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 			Assert.DoesNotContain("Land", servers.List);

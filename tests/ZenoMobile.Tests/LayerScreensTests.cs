@@ -92,11 +92,19 @@ namespace ZenoMobile.Tests
 		// the list view of the screen on top
 		static T List<T>() where T : MvxListView => AttributeScreensTests.Find<T>(Activity.CurrentActivity.Window.DecorView);
 
-		// the list's row of the item, tapped
-		static void Tap(MvxListView list, Func<object, bool> item)
+		// the list's row that shows the text, once the list has laid it out
+		internal static Android.Views.View Row(AbsListView list, string text)
 		{
-			int position = Enumerable.Range(0, list.Adapter.Count).Single(i => item(list.Adapter.GetRawItem(i)));
-			Main.RunOnMainSync(() => list.PerformItemClick(list.ChildCount > position ? list.GetChildAt(position) : null, position, position));
+			Android.Views.View row = null;
+			WaitFor(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(r => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text))) != null);
+			return row;
+		}
+
+		// the list's row tapped, or held for a long press
+		internal static void Tap(AbsListView list, Android.Views.View row, bool hold = false)
+		{
+			int position = list.IndexOfChild(row);
+			Main.RunOnMainSync(() => { if (hold) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });
 		}
 
 		[Fact]
@@ -125,13 +133,14 @@ namespace ZenoMobile.Tests
 			toc.Entries.Single(e => ((NodeViewModel)e).Layer.Name == "Trees").IsSelected = false;
 
 			// a tap on the layer opens its settings; their list opens the symbology and the info
-			Tap(layers, item => ((NodeViewModel)item).Layer.Name == "Trees");
+			Tap(layers, Row(layers, "Trees"));
 			Opened<LayerSettingsFeatureViewModel>();
 			NoErrors("LayerSettingsFeatureView");
-			Tap(List<MvxListView>(), item => ((SelectableListViewItem)item).ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
-			Screen<EditSymbologyFeatureLayerView>(v => Assert.True(AttributeScreensTests.Find<MvxListView>(v.Window.DecorView).Adapter.Count > 0));
-			Tap(List<MvxListView>(), item => ((SelectableListViewItem)item).ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Info);
-			Screen<LayerInfoView>(v => Assert.IsType<MvxListView>(v.FindViewById(Resource.Id.layer_info_listView)));
+			var settings = List<MvxListView>();
+			Tap(settings, Row(settings, Strings.Symbology));
+			Screen<EditSymbologyFeatureLayerView>(v => Row(AttributeScreensTests.Find<MvxListView>(v.Window.DecorView), Strings.Symbol));
+			Tap(settings, Row(settings, Strings.LayerInfo));
+			Screen<LayerInfoView>(v => Row((MvxListView)v.FindViewById(Resource.Id.layer_info_listView), Strings.GeometryType));
 			Screen<LayerSettingsFeatureView>();
 
 			// the add-data sources: a new layer, the map services with a new service's dialog
