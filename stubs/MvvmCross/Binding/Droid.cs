@@ -32,6 +32,7 @@ namespace MvvmCross.Binding.Droid
 			registry.RegisterCustomBindingFactory<View>("LongClick", view => new MvxViewClickBinding(view, true));
 			registry.RegisterCustomBindingFactory<AdapterView>("ItemClick", view => new MvxAdapterViewItemClickBinding(view, false));
 			registry.RegisterCustomBindingFactory<AdapterView>("ItemLongClick", view => new MvxAdapterViewItemClickBinding(view, true));
+			registry.RegisterCustomBindingFactory<ImageView>("Bitmap", view => new MvxImageViewBitmapTargetBinding(view));
 		}
 	}
 }
@@ -194,6 +195,20 @@ namespace MvvmCross.Binding.Droid
 		protected override void SetValueImpl(object target, object value)
 		{
 			((View)target).Visibility = (bool)value != m_hidden ? ViewStates.Visible : ViewStates.Gone;
+		}
+	}
+
+	public class MvxImageViewBitmapTargetBinding : MvxAndroidTargetBinding<ImageView>
+	{
+		public MvxImageViewBitmapTargetBinding(ImageView view) : base(view)
+		{
+		}
+
+		public override Type TargetType { get { return typeof(Android.Graphics.Bitmap); } }
+
+		protected override void SetValueImpl(object target, object value)
+		{
+			((ImageView)target).SetImageBitmap((Android.Graphics.Bitmap)value);
 		}
 	}
 
