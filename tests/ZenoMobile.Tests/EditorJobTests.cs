@@ -14,8 +14,10 @@ using ALRINOR.Zeno.Measuring;
 using ALRINOR.Zeno.SpatialReferences;
 using ALRINOR.Zeno.SurveyEngines;
 using ALRINOR.Zeno.ZenoMobile;
+using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Platform;
 using Xunit;
+using static ZenoMobile.Tests.AttributeScreensTests;
 
 namespace ZenoMobile.Tests
 {
@@ -159,6 +161,20 @@ namespace ZenoMobile.Tests
 		static IFeatureLayer Layer(IZenoMobileApplication app, string name) =>
 			(IFeatureLayer)Enumerable.Range(0, app.Map.NumLayers).Select(app.Map.GetLayer).Single(l => l.Name == name);
 
+		// the layer's row tapped in the layer choice the editor shows (the single one, without a Professional licence); the layers offered
+		static string[] ChooseLayer(string layer)
+		{
+			var list = Find<MvxListView>(Dialog<FeatureSingleSelectionView>());
+			string[] names = null;
+			Main.RunOnMainSync(() =>
+			{
+				names = Enumerable.Range(0, list.ChildCount).Select(i => All<TextView>(list.GetChildAt(i)).Last().Text).ToArray();
+				int row = Array.IndexOf(names, layer);
+				list.PerformItemClick(list.GetChildAt(row), row, row);
+			});
+			return names;
+		}
+
 		[Fact]
 		public void TapsOfTheDigitizerStoreWellsAndARoad() => AppProcess.Run(typeof(EditorJobTests), nameof(DigitizeByTaps));
 
@@ -235,11 +251,9 @@ namespace ZenoMobile.Tests
 			Assert.Empty(editor.ActiveFeatures);
 			Assert.Empty(EditorErrors());
 
-			// the editor offers the map's feature classes for the pin; the one picked gets a feature there
+			// the editor offers the map's feature classes for the pin; the one tapped gets a feature there
 			OnMain(() => editor.SelectActiveFeature());
-			var selection = LayerJobTests.Dialog<FeatureSingleSelectionViewModel>();
-			Assert.Equal(new[] { "Road", "Wells" }, selection.FeatureClassItems.Select(i => i.Name).OrderBy(n => n));
-			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Wells")));
+			Assert.Equal(new[] { "Road", "Wells" }, ChooseLayer("Wells").OrderBy(n => n));
 			Until(() => editor.ActiveFeatures.Any());
 			Assert.Equal("Wells", ((IDataset)editor.ActiveFeatures.Single().ObjectClass).Name);
 			var stored = (IPoint)Stored(app, "Wells").Search(null, false).NextFeature().Shape;
@@ -583,8 +597,7 @@ namespace ZenoMobile.Tests
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			int refusals = Toast.Shown.Count(text => text == refused);
 			OnMain(measure.Execute);
-			var selection = LayerJobTests.Dialog<FeatureSingleSelectionViewModel>();
-			OnMain(() => selection.SelectItem.Execute(selection.FeatureClassItems.Single(i => i.Name == "Track")));
+			ChooseLayer("Track");
 			Until(() => ((IFeatureEditor)app.Editor).IsInStreamingMode() && states.Last() == ToolState.Pressed);
 			Until(() => Toast.Shown.Count(text => text == refused) > refusals + 2);
 			OnMain(measure.Execute);
