@@ -68,12 +68,17 @@ namespace ZenoMobile.Tests
 			}
 			IContentDomain photo = new ContentDomainClass();
 			photo.Type = alrinorContentDomainType.alrinorContentTypeImage;
-			IListDomain kinds = new ListDomainClass();
+			IListDomain kinds = new ListDomainClass(), uses = new ListDomainClass();
 			kinds.AddItem("O", "Oak");
+			kinds.AddItem("A", "Ash");
+			uses.Type = alrinorListDomainType.alrinorListDomainMultiSelect;
+			uses.AddItem("T", "Timber");
+			uses.AddItem("F", "Fruit");
 			Add(new FieldClass(), "Name", alrinorFieldType.alrinorFieldTypeString);
 			Add(new FieldClass(), "Height", alrinorFieldType.alrinorFieldTypeDouble);
 			Add(new FieldClass(), "Photo", alrinorFieldType.alrinorFieldTypeString, (IDomain)photo);
 			Add(new FieldClass(), "Kind", alrinorFieldType.alrinorFieldTypeString, (IDomain)kinds);
+			Add(new FieldClass(), "Uses", alrinorFieldType.alrinorFieldTypeString, (IDomain)uses);
 			Add(new FieldClass(), "Seen", alrinorFieldType.alrinorFieldTypeDate);
 			Add((IField)new SymbolFieldClass(), "Mark", alrinorFieldType.alrinorFieldTypeInteger);
 			Add((IField)new ColorFieldClass(), "Colour", alrinorFieldType.alrinorFieldTypeInteger);
@@ -84,6 +89,10 @@ namespace ZenoMobile.Tests
 			IFeatureObject plot = plots.CreateFeature();
 			plot.Shape = pt;
 			plot.SetValue(plot.Table.Fields.GetFieldIndex("Name"), "North");
+			// its photo, in the project's pictures
+			plot.SetValue(plot.Table.Fields.GetFieldIndex("Photo"), "north.jpg");
+			System.IO.Directory.CreateDirectory(App.Project.GetPath(ProjectPathType.Images));
+			System.IO.File.WriteAllBytes(App.Project.GetPath(ProjectPathType.Images) + "north.jpg", new byte[24]);
 			plot.Save();
 			var layer = (ILayer)new ShapefileLayerClass();
 			((IFeatureLayer)layer).FeatureClass = plots;
@@ -103,7 +112,7 @@ namespace ZenoMobile.Tests
 			IFeatureObject plot = AddPlots(out int layerIndex);
 			var instrumentation = new Instrumentation();
 			var kinds = new[] { typeof(TextAttributeViewModel), typeof(NumberAttributeViewModel), typeof(ImageAttributeViewModel), typeof(ListAttributeViewModel),
-				typeof(DateTimeAttributeViewModel), typeof(SymbolAttributeViewModel), typeof(ColorAttributeViewModel) };
+				typeof(ListAttributeViewModel), typeof(DateTimeAttributeViewModel), typeof(SymbolAttributeViewModel), typeof(ColorAttributeViewModel) };
 
 			// the plot's attributes, as its ring menu on the map opens them: one bound row per field, each from its kind's template
 			var map = EditorJobTests.ShowMap(App);
@@ -120,7 +129,21 @@ namespace ZenoMobile.Tests
 			instrumentation.RunOnMainSync(() => rows = Children(edit.FindViewById<LinearLayout>(Resource.Id.ListContainer)).Cast<MvxFrameControl>().ToList());
 			Assert.Equal(kinds, rows.Select(row => row.DataContext.GetType()));
 			Assert.All(rows, row => Assert.NotNull(row.FindViewById<ImageButton>(Resource.Id.settingsButton)));
-			Assert.NotNull(rows[2].FindViewById<ImageView>(Resource.Id.attributeImage));
+			Assert.NotNull(rows[2].FindViewById<ImageView>(Resource.Id.attributeImage).Bitmap);
+			// a list's button opens its choices: a tap on one kind takes it, the uses ticked are taken with OK; each row then shows its values
+			foreach (var (row, chosen) in new[] { (rows[3], new[] { "Ash" }), (rows[4], new[] { "Timber", "Fruit" }) })
+			{
+				instrumentation.RunOnMainSync(() => Find<Button>(row).PerformClick());
+				View choices = Dialog<ALRINOR.Zeno.SurveyEngines.MultipleSelectionListDialogView>();
+				instrumentation.RunOnMainSync(() =>
+				{
+					foreach (CompoundButton choice in All<CompoundButton>(choices).Where(c => chosen.Contains(c.Text)))
+						choice.PerformClick();
+					All<Button>(choices).FirstOrDefault(b => !(b is CompoundButton))?.PerformClick();
+				});
+				instrumentation.WaitForIdleSync();
+				Assert.Equal(chosen, All<TextView>(Find<MvxLinearLayout>(row)).Select(t => t.Text));
+			}
 			instrumentation.RunOnMainSync(() => edit.Finish());
 
 			// the layer's attribute schema, as the layer settings open it: a row per field

@@ -309,26 +309,48 @@ namespace ZenoMobile.Tests
 			Tap(300, 400);
 			Until(() => OverTheMap<ContextMenuView>(app).Any());
 			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Single(i => i.Text == ALRINOR.Zeno.ZenoMobile.Strings.MenuEditAttributes).OnClick());
-			var edit = LayerJobTests.Screen<EditAttributesViewModel>();
-			var text = edit.FieldsViewModels.OfType<TextAttributeViewModel>().Single();
-			var number = edit.FieldsViewModels.OfType<NumberAttributeViewModel>().Single();
-			var date = edit.FieldsViewModels.OfType<DateTimeAttributeViewModel>().Single();
-			Assert.Equal(3.048, number.Number.Value, 6);
+			LayerJobTests.Screen<EditAttributesViewModel>();
+			Android.Views.View screen = Android.App.Activity.CurrentActivity.Window.DecorView;
+			MvxFrameControl Row<T>() => All<MvxFrameControl>(screen).Single(r => r.DataContext is T);
+			MvxFrameControl ownerRow = Row<TextAttributeViewModel>();
+			EditText owner = Find<EditText>(ownerRow), depthField = Find<EditText>(Row<NumberAttributeViewModel>());
+			Button ok = All<Button>(screen).Reverse().Skip(1).First();
+			Assert.Equal(3.048, double.Parse(depthField.Text), 6);
 
-			// an owner longer than the field takes is refused: nothing is stored, the screen stays
-			OnMain(() =>
+			// the date and the time taken in their dialogs
+			Button[] take = All<Button>(Row<DateTimeAttributeViewModel>()).ToArray();
+			Main.RunOnMainSync(() => take[0].PerformClick());
+			Android.Views.View dialog = Dialog<DatePickerDialogView>();
+			Main.RunOnMainSync(() =>
 			{
-				text.Text = new string('x', 21);
-				number.Number = 6.096;
-				date.Date = new DateTime(2026, 6, 1, 14, 30, 0);
+				Find<MvxDatePicker>(dialog).Value = new DateTime(2026, 6, 1);
+				All<Button>(dialog).First().PerformClick();
 			});
-			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
-			Assert.False(text.IsValid);
+			Main.RunOnMainSync(() => take[1].PerformClick());
+			dialog = Dialog<TimePickerDialogView>();
+			Main.RunOnMainSync(() =>
+			{
+				Find<MvxTimePicker>(dialog).Value = new TimeSpan(14, 30, 0);
+				All<Button>(dialog).First().PerformClick();
+			});
+			Main.WaitForIdleSync();
+			Assert.Contains(new DateTime(2026, 6, 1, 14, 30, 0).ToString(), All<TextView>(Row<DateTimeAttributeViewModel>()).Select(t => t.Text));
+
+			// an owner longer than the field takes is refused with its message: nothing is stored, the screen stays
+			Main.RunOnMainSync(() =>
+			{
+				owner.Text = new string('x', 21);
+				depthField.Text = "6.096";
+				ok.PerformClick();
+			});
+			TextView refusal = All<TextView>(ownerRow).Last();
+			Assert.Equal(Android.Views.ViewStates.Visible, refusal.Visibility);
+			Assert.Equal(((TextAttributeViewModel)ownerRow.DataContext).ValidationMessage, refusal.Text);
 			Assert.Equal("Town", wells.FeatureClass.GetFeature(well.ObjId).GetValue(well.Table.Fields.GetFieldIndex("Owner")));
 
 			// a valid owner: all three are stored, the depth in the field's feet
-			OnMain(() => text.Text = "Farm");
-			OnMain(() => edit.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Main.RunOnMainSync(() => owner.Text = "Farm");
+			Main.RunOnMainSync(() => ok.PerformClick());
 			IFeatureObject stored = Stored(app, "Wells").Search(null, false).NextFeature();
 			Assert.Equal("Farm", stored.GetValue(stored.Table.Fields.GetFieldIndex("Owner")));
 			Assert.Equal(20.0, Convert.ToDouble(stored.GetValue(stored.Table.Fields.GetFieldIndex("Depth"))), 6);
