@@ -53,7 +53,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The button needs both the F1 edition of the Station license and at least one
                 // listed feature; a null or empty list hides it.
-                return LicenseManager.GetInstance().QueryLicense(ProductType.Station).Edition == EditionType.F1
+                return LicenseManager.GetInstance().QueryLicense(ProductType.Station)?.Edition == EditionType.F1
                     && m_FeaturesWithAttributes != null && m_FeaturesWithAttributes.Count > 0;
             }
         }

@@ -79,8 +79,9 @@ namespace ZenoMobile.Tests
 			WaitFor(() => list.Adapter.Count == 2);
 			LayerScreensTests.NoErrors("ActiveFeaturesView");
 			View row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Single(r => All<TextView>(r).Any(t => t.Text == "Trees"));
-			// the row's item holds the values the layout leaves out
-			Assert.Equal("Town", Enumerable.Range(0, 2).Select(i => (FeatureViewModel)list.Adapter.GetRawItem(i)).Single(f => f.Name == "Trees").Attributes.OfType<TextAttributeViewModel>().Single().Text);
+			// the row shows the feature's attributes with their values; no add button without a Station licence
+			Assert.Equal(new[] { "Owner", "Town" }, All<TextView>(Find<AttributesLayout>(row)).Select(t => t.Text));
+			Assert.Equal(ViewStates.Gone, All<Button>(tabs.CurrentView).Last().Visibility);
 			Button remove = Find<Button>(row);
 			Assert.Equal(ViewStates.Visible, remove.Visibility);
 			Main.RunOnMainSync(() => remove.PerformClick());
