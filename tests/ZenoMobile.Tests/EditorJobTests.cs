@@ -379,28 +379,25 @@ namespace ZenoMobile.Tests
 
 			// a tap on the empty pin shows its grid coordinates
 			Tap(300, 400);
-			var dialog = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
-			Assert.Equal(ZenoVisibility.Visible, dialog.GridVisibility);
-			Assert.Equal(pin.X, dialog.GridCoordinateView.X, 3);
-			Assert.Equal(pin.Y, dialog.GridCoordinateView.Y, 3);
+			EditText[] fields = CoordinateFields(out Button ok);
+			Assert.Equal(pin.X, double.Parse(fields[8].Text), 3);
+			Assert.Equal(pin.Y, double.Parse(fields[9].Text), 3);
 
-			// typed as latitude and longitude: one beyond the pole takes Apply away; a valid one moves the pin there
-			OnMain(() =>
+			// typed as latitude and longitude: OK takes none beyond the pole; a valid one moves the pin there
+			Main.RunOnMainSync(() =>
 			{
-				dialog.IsGeographicModeEnabled = true;
-				dialog.Latitude.Degree = 95;
+				Find<CheckBox>(Dialog<EnterCoordinatesDialog>()).PerformClick();
+				fields[0].Text = "95";
+				ok.PerformClick();
+			});
+			Assert.Equal(pin.X, editor.ActivePosition.X, 9);
+			Main.RunOnMainSync(() =>
+			{
+				foreach (var (field, value) in new[] { (0, "46"), (1, "0"), (2, "0"), (4, "9"), (5, "0"), (6, "0") })
+					fields[field].Text = value;
 			});
 			Main.WaitForIdleSync();
-			Assert.Null(dialog.AcceptCancelMenubarViewModel.Apply);
-			OnMain(() =>
-			{
-				dialog.Latitude.Degree = 46;
-				dialog.Latitude.Minute = dialog.Latitude.Second = 0;
-				dialog.Longitude.Degree = 9;
-				dialog.Longitude.Minute = dialog.Longitude.Second = 0;
-			});
-			Main.WaitForIdleSync();
-			OnMain(() => dialog.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Main.RunOnMainSync(() => ok.PerformClick());
 			Until(() => Math.Abs(editor.ActivePosition.X - 500000) < 1e-3);
 			Assert.InRange(editor.ActivePosition.Y, 5090000, 5100000);
 
@@ -418,12 +415,27 @@ namespace ZenoMobile.Tests
 			Tap(300, 400);
 			Until(() => OverTheMap<ContextMenuView>(app).Any());
 			OnMain(() => OverTheMap<ContextMenuView>(app).Single().MenuItems.Last().OnClick());
-			var update = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
-			Assert.Equal(end.X, update.GridCoordinateView.X, 3);
-			OnMain(() => update.GridCoordinateView.X = end.X + 10);
+			fields = CoordinateFields(out ok);
+			Assert.Equal(end.X, double.Parse(fields[8].Text), 3);
+			Main.RunOnMainSync(() => fields[8].Text = (end.X + 10).ToString("R"));
 			Main.WaitForIdleSync();
-			OnMain(() => update.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Main.RunOnMainSync(() => ok.PerformClick());
 			Until(() => Math.Abs(((IPointCollection)Stored(app, "Road").Search(null, false).NextFeature().Shape).get_Point(1).X - (end.X + 10)) < 1e-6);
+
+			// the point info of the moved vertex lists its grid and geographic coordinates
+			var info = new PointInfoViewModel { FeatureItem = new Editor.FeatureItem(editor, (ILayer)Layer(app, "Road"), Stored(app, "Road").Search(null, false).NextFeature()) { ActiveIndex = 1 } };
+			OnMain(() => ALRINOR.Zeno.Framework.MvxExtensions.ShowDialogViewModel(null, info));
+			string[] shown = All<TextView>(Dialog<PointInfoView>()).Select(t => t.Text).ToArray();
+			Assert.Contains((end.X + 10).ToString("F3"), shown);
+			Assert.Contains(ALRINOR.Zeno.ZenoMobile.Strings.Latitude + ":", shown);
+		}
+
+		// the fields of the coordinate dialog shown: latitude and longitude (degrees, minutes, seconds, hemisphere), grid X and Y, height; and its OK button
+		static EditText[] CoordinateFields(out Button ok)
+		{
+			Android.Views.View dialog = Dialog<EnterCoordinatesDialog>();
+			ok = All<Button>(dialog).Where(b => !(b is CompoundButton)).First();
+			return All<EditText>(dialog).ToArray();
 		}
 
 		[Fact]
@@ -471,27 +483,38 @@ namespace ZenoMobile.Tests
 			var nav = (NavigationViewModel)((MvvmCross.Droid.FullFragging.Views.MvxActivity)tabs.CurrentView.Context).ViewModel;
 			Until(() => nav.IsVisible());
 
+			// the tab's read-outs: side offset, distance ahead, height difference, each after its label; the line mode's mark; Insert point
+			TextView[] readOuts = All<TextView>(tabs.CurrentView).ToArray();
+			Assert.Equal(Android.Views.ViewStates.Gone, readOuts[6].Visibility);
+			double ReadOut(int i)
+			{
+				Main.WaitForIdleSync();
+				return double.Parse(readOuts[i].Text.Split(' ')[0]);
+			}
+
 			// "insert point": the typed coordinates become the active pin, the tab's target
-			OnMain(() => nav.InsertPointCommand.Execute(null));
-			var dialog = LayerJobTests.Dialog<EnterCoordinatesViewModel>();
-			dialog.Longitude.Degree = 8;
-			dialog.Longitude.Hemisphere = "E";
-			dialog.Latitude.Degree = 47;
-			dialog.Latitude.Hemisphere = "N";
-			OnMain(() => dialog.AcceptCancelMenubarViewModel.Apply.Execute(null));
+			Main.RunOnMainSync(() => readOuts.OfType<Button>().Single().PerformClick());
+			EditText[] fields = CoordinateFields(out Button ok);
+			Main.RunOnMainSync(() =>
+			{
+				foreach (var (field, value) in new[] { (4, "8"), (7, "E"), (0, "47"), (3, "N") })
+					fields[field].Text = value;
+				ok.PerformClick();
+			});
 			Until(() => nav.Target != null);
 			Assert.Equal(47.0, nav.Target.Y, 9);
 
 			// standing 0.001 deg south of it, facing north
 			Thread.Sleep(50);
 			nav.CurrentPosition = Point(app, 8.0, 46.999);
-			Assert.Equal(111.2, nav.VerticalDistance, 1);
-			Assert.Equal(0.0, nav.HorizontalDistance, 6);
+			Assert.Equal(ALRINOR.Zeno.ZenoMobile.Strings.Latitude, readOuts[2].Text);
+			Assert.Equal(111.2, ReadOut(3), 1);
+			Assert.Equal(0.0, ReadOut(1), 6);
 			// the compass turns the user east: the target is now off to the side
 			Thread.Sleep(50);
 			nav.Azimuth = Math.PI / 2;
-			Assert.Equal(0.0, nav.VerticalDistance, 6);
-			Assert.Equal(111.2, Math.Abs(nav.HorizontalDistance), 1);
+			Assert.Equal(0.0, ReadOut(3), 6);
+			Assert.Equal(111.2, Math.Abs(ReadOut(1)), 1);
 
 			// an active east-west line: the tab measures to the nearest point along it
 			IFeatureLayer road = AddLayer(app, "Road", alrinorGeometryType.alrinorGeometryPolyline);
@@ -501,6 +524,8 @@ namespace ZenoMobile.Tests
 			IFeatureObject line = road.FeatureClass.Search(null, false).NextFeature();
 			OnMain(() => editor.ActivateFeature(line, Point(app, 8.0, 47.0), false));
 			Until(() => nav.LineModeEnabled);
+			Main.WaitForIdleSync();
+			Assert.Equal(Android.Views.ViewStates.Visible, readOuts[6].Visibility);
 			Thread.Sleep(50);
 			nav.Azimuth = 0;
 			Thread.Sleep(50);
@@ -508,7 +533,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(NavigationViewModel.Direction.ToLine, nav.WalkingDirection);
 			Assert.Equal(8.001, nav.PerpendicularPoint.X, 9);
 			Assert.Equal(47.0, nav.PerpendicularPoint.Y, 9);
-			Assert.Equal(111.2, nav.VerticalDistance, 1);
+			Assert.Equal(111.2, ReadOut(3), 1);
 		}
 	
 		[Fact]
