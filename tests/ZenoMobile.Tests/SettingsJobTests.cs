@@ -8,6 +8,9 @@ using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.ZenoMobile;
+using Android.Views;
+using Android.Widget;
+using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Droid.Views;
@@ -18,6 +21,7 @@ using MvvmCross.Plugins.Messenger;
 using Xunit;
 using Notification = ALRINOR.Zeno.Framework.Notification;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+using Strings = ALRINOR.Zeno.AppCore.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -138,23 +142,40 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
 			var overview = (LicenseOverviewViewModel)((LicenseOverviewView)top.Activity).ViewModel;
 			Assert.False(overview.AllowBackNavigation);
-			// online, key, file, and the current licence
-			Assert.Equal(4, overview.Entries.Count);
-			new Android.App.Instrumentation().RunOnMainSync(() => overview.Entries[1].ClickCommand.Execute(null));
+			// online, key, file, and the current licence: each row its title over its description
+			var main = new Android.App.Instrumentation();
+			var rows = AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView);
+			AppProcess.WaitFor(() => rows.ChildCount == 4);
+			Func<View, string[]> texts = view => AttributeScreensTests.All<TextView>(view).Where(t => t.Visibility == ViewStates.Visible).Select(t => t.Text).ToArray();
+			Assert.Equal(new[] { Strings.LicenseGetOnlineTitle, Strings.LicenseGetOnlineDescription }, texts(rows.GetChildAt(0)));
+			Assert.Equal(new[] { Strings.LicenseEnterKeyTitle, Strings.LicenseBrowseFileTitle, Strings.LicenseShowTitle }, Enumerable.Range(1, 3).Select(i => texts(rows.GetChildAt(i))[0]));
+			Action<int> tap = row => main.RunOnMainSync(() => AttributeScreensTests.Find<LinearLayout>(rows.GetChildAt(row)).PerformClick());
 
-			// the key goes through the overview's own licence controller to the licence manager,
-			// which refuses it: the dialog stays open with its message, the gate stays closed
-			var keyEdit = LayerJobTests.Dialog<LicenseKeyEditViewModel>();
+			// online: this product has none to fetch; the progress dialog says so and its one button, now OK, closes it
+			tap(0);
+			View progress = AttributeScreensTests.Dialog<ProgressIndicatorDialogView>();
+			Button ok = null;
+			AppProcess.WaitFor(() => (ok = AttributeScreensTests.All<Button>(progress).SingleOrDefault(b => b.Visibility == ViewStates.Visible)) != null);
+			Assert.Equal(Strings.Ok, ok.Text);
+			Assert.Contains(Strings.MyWorldUnknownError, texts(progress));
+			main.RunOnMainSync(() => ok.PerformClick());
+			AppProcess.WaitFor(() => !top.Activity.FragmentManager.Fragments.OfType<ProgressIndicatorDialogView>().Any(f => f.Dialog?.IsShowing == true));
+
+			// key: the refusal shows only once a typed key is refused; the dialog stays open with it, the gate stays closed
+			tap(1);
+			View key = AttributeScreensTests.Dialog<LicenseKeyEditView>();
 			var closed = new List<DialogViewResult>();
-			keyEdit.OnClosed += closed.Add;
-			keyEdit.LicenseKey = "ZM-1234-5678-9ABC";
-			keyEdit.OkCancelMenubarViewModel.Apply.Execute(null);
-			Assert.False(keyEdit.IsValid);
+			LayerJobTests.Dialog<LicenseKeyEditViewModel>().OnClosed += closed.Add;
+			TextView refused = AttributeScreensTests.All<TextView>(key).Single(t => t.Text == Strings.LicenseKeyValidationMessage);
+			Assert.Equal(ViewStates.Gone, refused.Visibility);
+			Button[] buttons = AttributeScreensTests.All<Button>(key).ToArray();
+			main.RunOnMainSync(() => AttributeScreensTests.Find<EditText>(key).Text = "ZM-1234-5678-9ABC");
+			main.RunOnMainSync(() => buttons[0].PerformClick());
+			Assert.Equal(ViewStates.Visible, refused.Visibility);
 			Assert.Empty(closed);
-			Assert.Same(keyEdit, LayerJobTests.Dialog<LicenseKeyEditViewModel>());
 			Assert.False(overview.RequestedClose);
 			Assert.Same(overview, ((LicenseOverviewView)top.Activity).ViewModel);
-			keyEdit.OkCancelMenubarViewModel.Cancel.Execute(null);
+			main.RunOnMainSync(() => buttons[1].PerformClick());
 			Assert.Equal(new[] { DialogViewResult.Cancel }, closed);
 		}
 
