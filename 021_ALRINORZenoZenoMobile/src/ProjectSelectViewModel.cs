@@ -35,6 +35,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 m_selectedProject = value;
                 RaisePropertyChanged(() => SelectedProject);
+                ((MvxCommand)OkCancelMenubarViewModel.Apply).RaiseCanExecuteChanged();
             }
         }
 

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
+using Android.Views;
+using Android.Widget;
 using ALRINOR.SystemUtilities;
 using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
@@ -24,6 +26,7 @@ using MvvmCross.Platform;
 using Xunit;
 using static ZenoMobile.Tests.AppProcess;
 using File = System.IO.File;
+using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 using Strings = ALRINOR.Zeno.ZenoMobile.Strings;
 
 namespace ZenoMobile.Tests
@@ -51,6 +54,37 @@ namespace ZenoMobile.Tests
 			WaitFor(() => shown() != null && shown() != previous);
 			return shown();
 		}
+
+		static readonly Instrumentation main = new Instrumentation();
+
+		static string Ok => ALRINOR.Zeno.AppCore.Strings.Ok;
+
+		// the drawer's entry at the position, as a tap on it
+		static void Drawer(int position) => main.RunOnMainSync(() => Activity.RunningActivities.OfType<MapActivity>().Single().FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, position, position));
+
+		// the button of the screen or dialog with the text, pressed
+		static void Press(View view, string text) => main.RunOnMainSync(() => AttributeScreensTests.All<Button>(view).Single(b => b.Text == text).PerformClick());
+
+		// the texts typed into the fields of the screen, in their order
+		static void Type(View view, params string[] texts)
+		{
+			EditText[] fields = AttributeScreensTests.All<EditText>(view).ToArray();
+			main.RunOnMainSync(() => { for (int i = 0; i < texts.Length; i++) fields[i].Text = texts[i]; });
+		}
+
+		// the text view showing the text, tapped
+		static void Tap(View view, string text) => main.RunOnMainSync(() => AttributeScreensTests.All<TextView>(view).Single(t => t.Text == text).PerformClick());
+
+		// the list's add item, then the source chosen in its dialog
+		static void AddProjectFrom(string source)
+		{
+			ProjectScreensTests.Show<ProjectManagementViewModel>();
+			var list = ProjectScreensTests.Top<ProjectManagementView>();
+			main.RunOnMainSync(() => list.MenuItemClickCommand(null));
+			ProjectScreensTests.TapRow(ProjectScreensTests.Shown<ProjectManagementSelectSourceViewModel>().Dialog.Window.DecorView, source);
+		}
+
+		static View Choices => ProjectScreensTests.Shown<SelectionListDialogViewModel>().Dialog.Window.DecorView;
 
 		static IFeatureWorkspace Workspace(IProject project) =>
 			(IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(project.GetPath(ProjectPathType.Root), null);
@@ -93,34 +127,36 @@ namespace ZenoMobile.Tests
 		public static void CreateProjects()
 		{
 			// on a fresh install, no project opened yet: the list's add item, "new", the add screen
-			// with its defaults and a description
-			var list = Load<ProjectManagementViewModel>();
-			list.AddProjectCommand.Execute(null);
-			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
-			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.ProjectNew));
-			var add = Opened<ProjectAddViewModel>();
-			add.ProjectName = "Plain";
-			add.ProjectDescription = "by the river";
-			add.AcceptCommand.Execute(null);
+			// with its defaults, a name and a description typed in
+			AddProjectFrom(Strings.ProjectNew);
+			var screen = ProjectScreensTests.Top<ProjectAddView>();
+			View add = screen.Window.DecorView;
+			Type(add, "Plain", "by the river");
+			Press(add, Ok);
 			IProject plain = Projects.Projects.Single(p => p.Name == "Plain");
 			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
 			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
-			// the name is taken on the storage the screen offers first
-			add = Load<ProjectAddViewModel>();
-			add.ProjectName = "Plain";
-			add.AcceptCommand.Execute(null);
-			Assert.Equal(Strings.ProjectAddValidationProjectNameUsed, add.ProjectNameValidationMessage);
-			Assert.Single(Projects.Projects, p => p.Name == "Plain");
 
 			IProject basis = Projects.Projects.First(p => p.Name != "Plain");
 			App.Project = basis;
 			AddTrees(basis);
 			// the folder carries the second it was made in
 			Thread.Sleep(1100);
-			add = Load<ProjectAddViewModel>(new Dictionary<string, string> { { ProjectAddEditViewModelBase.BundlePrameters.AutoActivate, "" } });
-			add.ProjectName = "Copy";
-			add.SelectedBasedOnProject = add.BasedOnProjects.Single(item => item.Project == basis);
-			add.AcceptCommand.Execute(null);
+			// the drawer's new project: the name is taken on the storage the screen offers first, which
+			// the screen says, staying open
+			Drawer(3);
+			add = ProjectScreensTests.Top(screen).Window.DecorView;
+			Type(add, "Plain");
+			Press(add, Ok);
+			TextView taken = AttributeScreensTests.All<TextView>(add).Single(t => t.Text == Strings.ProjectAddValidationProjectNameUsed);
+			Assert.Equal(ViewStates.Visible, taken.Visibility);
+			Assert.Single(Projects.Projects, p => p.Name == "Plain");
+			// another name, based on the open project chosen in its list: made and opened
+			Type(add, "Copy");
+			Assert.Equal(ViewStates.Gone, taken.Visibility);
+			Tap(add, Strings.EmptyEntry);
+			ProjectScreensTests.TapRow(Choices, basis.Name);
+			Press(add, Ok);
 			IProject copy = App.Project;
 			Assert.Equal("Copy", copy.Name);
 			IFeatureClass trees = Workspace(copy).OpenFeatureClass("Trees");
@@ -135,9 +171,9 @@ namespace ZenoMobile.Tests
 		// the second start on the same data: the list holds the project, its edit screen the description
 		public static void ListCreatedProject()
 		{
-			var list = Load<ProjectManagementViewModel>(new Dictionary<string, string> { { ProjectManagementViewModel.PARAM_MANAGE_PROJECTS, "True" } });
-			list.ItemClick.Execute(list.Projects.Single(item => item.Project.Name == "Plain"));
-			Assert.Equal("by the river", Opened<ProjectEditViewModel>().ProjectDescription);
+			Drawer(6);
+			ProjectScreensTests.TapRow(ProjectScreensTests.Top<ProjectManagementView>().Window.DecorView, "Plain");
+			Assert.Contains("by the river", AttributeScreensTests.All<EditText>(ProjectScreensTests.Top<ProjectEditView>().Window.DecorView).Select(field => field.Text));
 		}
 
 		[Fact]
@@ -152,8 +188,11 @@ namespace ZenoMobile.Tests
 			centre.SetCoordinates(alrinorPointType.alrinorPointTypeGeographic, 8.5, 47.0);
 			((IMapView)App.Map).SetPositionEx(centre, 5000, 0);
 
-			var list = Load<ProjectManagementViewModel>();
-			list.OpenProjectCommand.Execute(list.Projects.Single(item => item.Project == second));
+			// the drawer's open project: the project chosen in its list, then OK
+			Drawer(4);
+			View select = ProjectScreensTests.Shown<ProjectSelectViewModel>().Dialog.Window.DecorView;
+			ProjectScreensTests.TapRow(select, "Second");
+			Press(select, Ok);
 			WaitFor(() => App.Project == second);
 
 			Assert.False(first.IsOpen());
@@ -181,17 +220,25 @@ namespace ZenoMobile.Tests
 			string folder = other.GetPath(ProjectPathType.Root);
 			Directory.CreateDirectory(Path.Combine(Android.Content.DataRoot.Path, "extSdCard"));
 
-			var list = Load<ProjectManagementViewModel>(new Dictionary<string, string> { { ProjectManagementViewModel.PARAM_MANAGE_PROJECTS, "True" } });
-			list.ItemClick.Execute(list.Projects.Single(item => item.Project == active));
-			ProjectEditViewModel edit = Opened<ProjectEditViewModel>();
-			Assert.False(edit.IsStorageEditable);
-			list.ItemClick.Execute(list.Projects.Single(item => item.Project == other));
-			edit = Opened(edit);
-			Assert.True(edit.IsStorageEditable);
-			edit.ProjectName = "Moved";
-			edit.ProjectDescription = "on the card";
-			edit.SelectedMemoryLocation = edit.MemoryLocations.Single(location => location.StorageType == StorageType.ExternSD);
-			edit.AcceptCommand.Execute(null);
+			// the project list's row button: the open project's storage is fixed, another's may change
+			ProjectScreensTests.Show<ProjectManagementViewModel>();
+			View list = ProjectScreensTests.Top<ProjectManagementView>().Window.DecorView;
+			System.Func<string, View> edit = name =>
+			{
+				View row = ProjectScreensTests.Row(list, name);
+				main.RunOnMainSync(() => AttributeScreensTests.Find<ImageButton>(row).PerformClick());
+				return ProjectScreensTests.Top<ProjectEditView>().Window.DecorView;
+			};
+			System.Func<View, TextView> storage = form => AttributeScreensTests.All<TextView>(form).Single(t => t.Text == StorageType.Internal.ToUiString());
+			View form = edit(active.Name);
+			Assert.False(storage(form).Enabled);
+			Press(form, ALRINOR.Zeno.AppCore.Strings.Cancel);
+			form = edit("Other");
+			Assert.True(storage(form).Enabled);
+			Type(form, "Moved", "on the card");
+			main.RunOnMainSync(() => storage(form).PerformClick());
+			ProjectScreensTests.TapRow(Choices, StorageType.ExternSD.ToUiString());
+			Press(form, Ok);
 
 			Assert.False(Directory.Exists(folder));
 			Assert.Same(other, Projects.SearchProject("Moved", StorageType.ExternSD));
@@ -216,14 +263,15 @@ namespace ZenoMobile.Tests
 			((IUTMProjection)utm).Hemisphere = alrinorHemisphere.alrinorNorthernHemisphere;
 			var utm32 = factory.CreateProjectedCoordinateSystem("UTM 32N", utm, (IGeographicCoordinateSystem)factory.CreateGeographicCoordinateSystem("WGS 1984", factory.GetDatumByType(6326)));
 
-			var edit = Load<ProjectEditViewModel>(new Dictionary<string, string> { { ProjectEditViewModel.BundlePrameters.ProjectName, project.Name },
-				{ ProjectEditViewModel.BundlePrameters.StorageSystem, project.StorageLocation.ToString() }, { ProjectEditViewModel.BundlePrameters.StorageEditable, "False" } });
-			edit.SelectCoordinateSystem.Execute(null);
+			// the drawer's edit project, its coordinate system button
+			Drawer(5);
+			View edit = ProjectScreensTests.Top<ProjectEditView>().Window.DecorView;
+			Press(edit, "Coordinate system");
 			var choice = Opened<SpatialReferenceViewModel>();
 			choice.SpatialReference = (ISpatialReference)utm32;
 			choice.Apply.Execute(null);
-			WaitFor(() => edit.CoordinateSystemName == "UTM 32N");
-			edit.AcceptCommand.Execute(null);
+			WaitFor(() => AttributeScreensTests.All<TextView>(edit).Any(t => t.Text == "UTM 32N"));
+			Press(edit, Ok);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 
 			// the edit screen reports the projection once the project has taken the system and reopened
@@ -289,16 +337,15 @@ namespace ZenoMobile.Tests
 			}
 
 			// the list's add item, the download folder; both archives selected, then added
-			var list = Load<ProjectManagementViewModel>();
-			list.AddProjectCommand.Execute(null);
-			var sources = Dialog<ProjectManagementSelectSourceViewModel>();
-			sources.OpenDataSource.Execute(sources.Items.Single(item => item.Name == Strings.DownloadFolder));
-			var archives = Opened<DataListViewModel>();
-			WaitFor(() => archives.Items.Count(item => !item.IsDirectory && !item.IsLoading) == 2);
-			var zips = archives.Items.Where(item => !item.IsDirectory).ToList();
-			archives.SelectItems.Execute(zips[0]);
-			archives.SelectDataSource.Execute(zips[1]);
-			archives.AddData.Execute(null);
+			// the list's add item, the download folder: each archive's row shows its project and date once
+			// its header is read; both selected, then added
+			AddProjectFrom(Strings.DownloadFolder);
+			var rows = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxListView>(ProjectScreensTests.Top<ProjectArchiveDataListView>().Window.DecorView);
+			int[] dated = null;
+			WaitFor(() => (dated = Enumerable.Range(0, rows.ChildCount).Where(i => AttributeScreensTests.All<TextView>(rows.GetChildAt(i)).Select(t => t.Text).SequenceEqual(new[] { basis.Name, basis.CreationDate.ToString("g") })).ToArray()).Length == 2);
+			main.RunOnMainSync(() => rows.PerformItemLongClick(rows.GetChildAt(dated[0]), dated[0], dated[0]));
+			main.RunOnMainSync(() => rows.PerformItemClick(rows.GetChildAt(dated[1]), dated[1], dated[1]));
+			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.AddData);
 
 			WaitFor(() => Projects.SearchProject(basis.Name + "2", StorageType.Internal) != null);
 			foreach (string name in new[] { basis.Name + "1", basis.Name + "2" })

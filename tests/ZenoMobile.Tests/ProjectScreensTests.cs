@@ -30,15 +30,15 @@ namespace ZenoMobile.Tests
 		static readonly Instrumentation main = new Instrumentation();
 
 		// the screen on top once its views are laid out
-		static T Top<T>() where T : Activity
+		internal static T Top<T>(T previous = null) where T : Activity
 		{
-			WaitFor(() => Activity.CurrentActivity is T);
+			WaitFor(() => Activity.CurrentActivity is T shown && shown != previous);
 			main.WaitForIdleSync();
 			return (T)Activity.CurrentActivity;
 		}
 
 		// the dialog fragment of the top screen for a view model, once it made its dialog
-		static MvxDialogFragment Shown<T>()
+		internal static MvxDialogFragment Shown<T>()
 		{
 			System.Func<MvxDialogFragment> shown = () => Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().LastOrDefault(f => f.ViewModel is T);
 			WaitFor(() => shown()?.Dialog != null);
@@ -49,7 +49,25 @@ namespace ZenoMobile.Tests
 		static IEnumerable<View> Descendants(View view) =>
 			new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : Enumerable.Empty<View>());
 
-		static void Show<T>(IMvxBundle bundle = null) where T : IMvxViewModel => main.RunOnMainSync(() => MvxExtensions.ShowViewModel<T>(bundle));
+		internal static void Show<T>(IMvxBundle bundle = null) where T : IMvxViewModel => main.RunOnMainSync(() => MvxExtensions.ShowViewModel<T>(bundle));
+
+		// the row of a list in the view that shows a text starting with the one given, once listed
+		internal static View Row(View view, string text)
+		{
+			System.Func<View, bool> shows = row => AttributeScreensTests.All<TextView>(row).Any(t => t.Text != null && t.Text.StartsWith(text));
+			View found = null;
+			WaitFor(() => (found = AttributeScreensTests.All<AdapterView>(view).SelectMany(list => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt)).FirstOrDefault(shows)) != null);
+			return found;
+		}
+
+		// that row tapped, or pressed long
+		internal static void TapRow(View view, string text, bool longPress = false)
+		{
+			View row = Row(view, text);
+			var list = (AdapterView)row.Parent;
+			int position = list.IndexOfChild(row);
+			main.RunOnMainSync(() => { if (longPress) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });
+		}
 
 		[Fact]
 		public void ProjectListRefusesANewerProjectAndListsTheArchivesOfTheDownloadFolder() => AppProcess.Run(typeof(ProjectScreensTests), nameof(OpenScreens));

@@ -536,7 +536,25 @@ namespace MvvmCross.Binding.Droid.Views
 		{
 			adapter.ItemTemplateId = MvxLayoutInflation.ReadTemplateId(attrs, "MvxItemTemplate");
 			Adapter = adapter;
+			ItemClick += (s, e) => SelectedItem = Adapter.GetRawItem(e.Position);
 		}
+
+		private object m_selectedItem;
+
+		// the item of the row tapped last (4.x binds it through MvxListViewSelectedItemTargetBinding)
+		public object SelectedItem
+		{
+			get { return m_selectedItem; }
+			set
+			{
+				if (Equals(m_selectedItem, value))
+					return;
+				m_selectedItem = value;
+				SelectedItemChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
+		public event EventHandler SelectedItemChanged;
 
 		public new IMvxAdapter Adapter
 		{
