@@ -43,15 +43,9 @@ namespace ZenoMobile.Tests
 			var imported = new CountdownEvent(2);
 			var subscription = MvvmCross.Platform.Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Subscribe<ALRINOR.Zeno.SurveyEngines.TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
 			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.TransferDropBox].Execute(null);
-			var dropbox = Screen<DropBoxListViewModel>();
-			DataListViewModelBase.DataItem Item(string name)
-			{
-				DataListViewModelBase.DataItem item = null;
-				Assert.True(SpinWait.SpinUntil(() => (item = dropbox.Items.ToList().FirstOrDefault(i => i.Name.StartsWith(name))) != null, 10000), name);
-				return item;
-			}
-			dropbox.SelectDataSource.Execute(Item("Survey"));
-			dropbox.SelectDataSource.Execute(Item("Site"));
+			Screen<DropBoxListViewModel>();
+			ProjectScreensTests.TapRow(Android.App.Activity.CurrentActivity.Window.DecorView, "Survey");
+			ProjectScreensTests.TapRow(Android.App.Activity.CurrentActivity.Window.DecorView, "Site");
 			Assert.True(imported.Wait(30000));
 
 			string downloads = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath, "Dropbox");
@@ -67,7 +61,7 @@ namespace ZenoMobile.Tests
 		static Android.Views.IMenuItem Item(Android.Views.IMenu menu, string title) =>
 			Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Single(i => i.TitleFormatted.ToString() == title);
 
-		/// <summary>Taps the select item of the folder list's action bar (titled <paramref name="title"/>), which chooses the folder the list shows.</summary>
+		/// <summary>Taps the item of the list's action bar titled <paramref name="title"/>: the select item, which chooses the folder the list shows, or the add item of the files selected.</summary>
 		internal static void ChooseFolder(string title) =>
 			new Android.App.Instrumentation().RunOnMainSync(() => Tap(Item(Android.Views.ActionMode.Current.Menu, title)));
 
@@ -75,10 +69,8 @@ namespace ZenoMobile.Tests
 		internal static string UploadTo(string account, string folder, string pattern)
 		{
 			Directory.CreateDirectory(Path.Combine(account, folder));
-			var dropbox = Screen<DropBoxListViewModel>();
-			DataListViewModelBase.DataItem item = null;
-			AppProcess.WaitFor(() => (item = dropbox.Items.ToList().FirstOrDefault(i => i.Name == folder)) != null);
-			dropbox.SelectDataSource.Execute(item);
+			Screen<DropBoxListViewModel>();
+			ProjectScreensTests.TapRow(Android.App.Activity.CurrentActivity.Window.DecorView, folder);
 			ChooseFolder(ALRINOR.Zeno.AppCore.Strings.DropBoxFolderChooseText);
 			string[] uploaded = null;
 			AppProcess.WaitFor(() => (uploaded = Directory.GetFiles(Path.Combine(account, folder), pattern)).Length == 1);

@@ -53,10 +53,8 @@ namespace ZenoMobile.Tests
 		internal static void AddFromDownloads(string file)
 		{
 			AddData(ALRINOR.Zeno.ZenoMobile.Strings.DownloadFolder);
-			var list = Screen<DataListViewModel>();
-			DataListViewModelBase.DataItem item = null;
-			AppProcess.WaitFor(() => (item = list.Items.ToList().FirstOrDefault(i => i.Name.StartsWith(Path.GetFileNameWithoutExtension(file)))) != null);
-			list.SelectDataSource.Execute(item);
+			Screen<DataListViewModel>();
+			ProjectScreensTests.TapRow(Android.App.Activity.CurrentActivity.Window.DecorView, Path.GetFileNameWithoutExtension(file));
 		}
 
 		internal static string Downloads => Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;

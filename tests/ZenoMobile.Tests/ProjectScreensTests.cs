@@ -110,6 +110,10 @@ namespace ZenoMobile.Tests
 			var templates = Enumerable.Range(0, rows.ChildCount).Select(i => ((MvxListItemView)rows.GetChildAt(i)).TemplateId).ToList();
 			Assert.Contains(Resource.Layout.project_archive_data_directory_item, templates);
 			Assert.Contains(Resource.Layout.project_archive_data_item, templates);
+			// the empty archive is no project: its row says so and is off
+			View site = null;
+			WaitFor(() => AttributeScreensTests.All<TextView>(site = Row(archives.Window.DecorView, "Site")).Any(t => t.Text == Strings.ProjectItemNoZenoProject));
+			Assert.False(AttributeScreensTests.Find<LinearLayout>(site).Enabled);
 		}
 	}
 }
