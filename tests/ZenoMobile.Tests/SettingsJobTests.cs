@@ -78,17 +78,19 @@ namespace ZenoMobile.Tests
 			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
 			Assert.Equal(occupation + 4, ((SurveySettings)Reloaded().Get(SurveySettings.Name)).OccupationTime);
 
-			// limits: switched on, the limit is written on OK; clearing all three switches them off
+			// limits: switched on, the limit typed beside its unit is written on OK; clearing all three switches them off
 			((ActivatableSettingsItemViewModel)position[2]).IsActive = true;
 			position[2].SelectedCommand.Execute(null);
-			var limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
-			limits.AccuracyLimit2D = 0.03;
-			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			View shown = AttributeScreensTests.Dialog<LimitsDialogView>();
+			Assert.Contains("m", AttributeScreensTests.All<TextView>(shown).Select(t => t.Text));
+			var main = new Android.App.Instrumentation();
+			main.RunOnMainSync(() => AttributeScreensTests.Find<EditText>(shown).Text = "0.03");
+			main.RunOnMainSync(() => AttributeScreensTests.All<Button>(shown).First(b => b.Text == Strings.Ok).PerformClick());
 			var saved = (PositionSettings)Reloaded().Get(PositionSettings.Name);
 			Assert.Equal(0.03, saved.Limits.AccuracyLimit2D);
 			Assert.True(saved.Limits.IsActive);
 			position[2].SelectedCommand.Execute(null);
-			limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
+			var limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
 			limits.AccuracyLimit2D = double.NaN;
 			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
 			Assert.False(((PositionSettings)Reloaded().Get(PositionSettings.Name)).Limits.IsActive);
@@ -119,14 +121,14 @@ namespace ZenoMobile.Tests
 			Assert.Equal(new[] { 101, 102, 103 }, dialog.Items.Select(item => (int)item.Value));
 			Assert.Equal(101, (int)dialog.SelectedItem.Value);
 
-			dialog.SelectedItem = dialog.Items[1];
-			dialog.Cancel.Execute(null);
+			// Cancel keeps the unit, a tap on another one's row takes it
+			var main = new Android.App.Instrumentation();
+			main.RunOnMainSync(() => AttributeScreensTests.All<Button>(AttributeScreensTests.Dialog<SelectionListDialogView>()).Single(b => b.Text == "Cancel").PerformClick());
 			Assert.Equal(101, units.UnitOfLength.Code);
 			Assert.Equal(before, entry.Subtitle);
 			entry.SelectedCommand.Execute(null);
 			dialog = LayerJobTests.Dialog<SelectionListDialogViewModel>();
-			dialog.SelectedItem = dialog.Items[1];
-			dialog.Apply.Execute(null);
+			ProjectScreensTests.TapRow(AttributeScreensTests.Dialog<SelectionListDialogView>(), dialog.Items[1].Name);
 			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
 			Assert.Equal(102, ((UnitSettings)Reloaded().Get(UnitSettings.Name)).UnitOfLength.Code);
 		}
@@ -177,6 +179,20 @@ namespace ZenoMobile.Tests
 			Assert.Same(overview, ((LicenseOverviewView)top.Activity).ViewModel);
 			main.RunOnMainSync(() => buttons[1].PerformClick());
 			Assert.Equal(new[] { DialogViewResult.Cancel }, closed);
+
+			// file: the licence file picked in the list of the downloads is refused too, back on the overview
+			Directory.CreateDirectory(ImportTests.Downloads);
+			File.WriteAllText(Path.Combine(ImportTests.Downloads, "zeno.key"), "ZM-1234-5678-9ABC");
+			tap(2);
+			AppProcess.WaitFor(() => top.Activity is LicenseListView);
+			ProjectScreensTests.TapRow(top.Activity.Window.DecorView, "zeno");
+			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
+			Assert.False(overview.RequestedClose);
+			// show: no licence to show
+			tap(3);
+			AppProcess.WaitFor(() => top.Activity is LicenseInformationView);
+			main.WaitForIdleSync();
+			Assert.Equal(0, AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView).ChildCount);
 		}
 
 		// ---- L2: the warnings the start registers for the daily expiry check
@@ -219,6 +235,7 @@ namespace ZenoMobile.Tests
 			var clear = AttributeScreensTests.Find<Android.Widget.Button>(tabs.CurrentView);
 			var quickInfo = map.FindViewById<Android.Widget.TextView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.txtvQuickInfo);
 			LayerScreensTests.NoErrors("NotificationManagerView");
+			Assert.Equal("Clear", clear.Text);
 			var clicked = new List<INotification>();
 			var gnss = new Notification("GNSS connected", "GG04");
 			gnss.NotificationClicked += clicked.Add;
