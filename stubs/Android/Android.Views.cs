@@ -791,7 +791,7 @@ namespace Android.Views
 		public virtual void Draw(Canvas canvas) { OnDraw(canvas); }
 		protected virtual void OnDraw(Canvas canvas) { }
 
-		public void SetBackgroundColor(Color color) { }
+		public void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
 		public void SetBackgroundResource(int resid) { }
 		public void SetBackgroundDrawable(Drawable d) { Background = d; }
 		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }

@@ -114,6 +114,8 @@ namespace ZenoMobile.Tests
 			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
 			LayerScreensTests.NoErrors("AccountInfoView");
 			Assert.NotNull(ActionMode.Current);
+			// the account marked for unlinking is shaded
+			Assert.Equal(new Android.Graphics.Color(211, 211, 211), ((Android.Graphics.Drawables.ColorDrawable)Find<LinearLayout>(list.GetChildAt(0)).Background).Color);
 			Main.RunOnMainSync(() => ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
 			WaitFor(() => list.Adapter.Count == 0);
 			Assert.True(string.IsNullOrEmpty(((ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient)ALRINOR.Zeno.CloudStorage.DropBox.DropBoxStorageClient.Instance).Token));
