@@ -8,6 +8,9 @@ using ALRINOR.Zeno;
 using ALRINOR.Zeno.AppCore;
 using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.ZenoMobile;
+using Android.Views;
+using Android.Widget;
+using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Droid.Views;
@@ -18,6 +21,7 @@ using MvvmCross.Plugins.Messenger;
 using Xunit;
 using Notification = ALRINOR.Zeno.Framework.Notification;
 using NotificationManager = ALRINOR.Zeno.Framework.NotificationManager;
+using Strings = ALRINOR.Zeno.AppCore.Strings;
 
 namespace ZenoMobile.Tests
 {
@@ -74,17 +78,19 @@ namespace ZenoMobile.Tests
 			averaging.AcceptCancelMenubarViewModel.Apply.Execute(null);
 			Assert.Equal(occupation + 4, ((SurveySettings)Reloaded().Get(SurveySettings.Name)).OccupationTime);
 
-			// limits: switched on, the limit is written on OK; clearing all three switches them off
+			// limits: switched on, the limit typed beside its unit is written on OK; clearing all three switches them off
 			((ActivatableSettingsItemViewModel)position[2]).IsActive = true;
 			position[2].SelectedCommand.Execute(null);
-			var limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
-			limits.AccuracyLimit2D = 0.03;
-			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
+			View shown = AttributeScreensTests.Dialog<LimitsDialogView>();
+			Assert.Contains("m", AttributeScreensTests.All<TextView>(shown).Select(t => t.Text));
+			var main = new Android.App.Instrumentation();
+			main.RunOnMainSync(() => AttributeScreensTests.Find<EditText>(shown).Text = "0.03");
+			main.RunOnMainSync(() => AttributeScreensTests.All<Button>(shown).First(b => b.Text == Strings.Ok).PerformClick());
 			var saved = (PositionSettings)Reloaded().Get(PositionSettings.Name);
 			Assert.Equal(0.03, saved.Limits.AccuracyLimit2D);
 			Assert.True(saved.Limits.IsActive);
 			position[2].SelectedCommand.Execute(null);
-			limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
+			var limits = LayerJobTests.Dialog<LimitsDialogViewModel>();
 			limits.AccuracyLimit2D = double.NaN;
 			limits.AcceptCancelMenubarViewModel.Apply.Execute(null);
 			Assert.False(((PositionSettings)Reloaded().Get(PositionSettings.Name)).Limits.IsActive);
@@ -115,14 +121,14 @@ namespace ZenoMobile.Tests
 			Assert.Equal(new[] { 101, 102, 103 }, dialog.Items.Select(item => (int)item.Value));
 			Assert.Equal(101, (int)dialog.SelectedItem.Value);
 
-			dialog.SelectedItem = dialog.Items[1];
-			dialog.Cancel.Execute(null);
+			// Cancel keeps the unit, a tap on another one's row takes it
+			var main = new Android.App.Instrumentation();
+			main.RunOnMainSync(() => AttributeScreensTests.All<Button>(AttributeScreensTests.Dialog<SelectionListDialogView>()).Single(b => b.Text == "Cancel").PerformClick());
 			Assert.Equal(101, units.UnitOfLength.Code);
 			Assert.Equal(before, entry.Subtitle);
 			entry.SelectedCommand.Execute(null);
 			dialog = LayerJobTests.Dialog<SelectionListDialogViewModel>();
-			dialog.SelectedItem = dialog.Items[1];
-			dialog.Apply.Execute(null);
+			ProjectScreensTests.TapRow(AttributeScreensTests.Dialog<SelectionListDialogView>(), dialog.Items[1].Name);
 			Assert.Contains(dialog.Items[1].Name, entry.Subtitle);
 			Assert.Equal(102, ((UnitSettings)Reloaded().Get(UnitSettings.Name)).UnitOfLength.Code);
 		}
@@ -138,24 +144,55 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
 			var overview = (LicenseOverviewViewModel)((LicenseOverviewView)top.Activity).ViewModel;
 			Assert.False(overview.AllowBackNavigation);
-			// online, key, file, and the current licence
-			Assert.Equal(4, overview.Entries.Count);
-			new Android.App.Instrumentation().RunOnMainSync(() => overview.Entries[1].ClickCommand.Execute(null));
+			// online, key, file, and the current licence: each row its title over its description
+			var main = new Android.App.Instrumentation();
+			var rows = AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView);
+			AppProcess.WaitFor(() => rows.ChildCount == 4);
+			Func<View, string[]> texts = view => AttributeScreensTests.All<TextView>(view).Where(t => t.Visibility == ViewStates.Visible).Select(t => t.Text).ToArray();
+			Assert.Equal(new[] { Strings.LicenseGetOnlineTitle, Strings.LicenseGetOnlineDescription }, texts(rows.GetChildAt(0)));
+			Assert.Equal(new[] { Strings.LicenseEnterKeyTitle, Strings.LicenseBrowseFileTitle, Strings.LicenseShowTitle }, Enumerable.Range(1, 3).Select(i => texts(rows.GetChildAt(i))[0]));
+			Action<int> tap = row => main.RunOnMainSync(() => AttributeScreensTests.Find<LinearLayout>(rows.GetChildAt(row)).PerformClick());
 
-			// the key goes through the overview's own licence controller to the licence manager,
-			// which refuses it: the dialog stays open with its message, the gate stays closed
-			var keyEdit = LayerJobTests.Dialog<LicenseKeyEditViewModel>();
+			// online: this product has none to fetch; the progress dialog says so and its one button, now OK, closes it
+			tap(0);
+			View progress = AttributeScreensTests.Dialog<ProgressIndicatorDialogView>();
+			Button ok = null;
+			AppProcess.WaitFor(() => (ok = AttributeScreensTests.All<Button>(progress).SingleOrDefault(b => b.Visibility == ViewStates.Visible)) != null);
+			Assert.Equal(Strings.Ok, ok.Text);
+			Assert.Contains(Strings.MyWorldUnknownError, texts(progress));
+			main.RunOnMainSync(() => ok.PerformClick());
+			AppProcess.WaitFor(() => !top.Activity.FragmentManager.Fragments.OfType<ProgressIndicatorDialogView>().Any(f => f.Dialog?.IsShowing == true));
+
+			// key: the refusal shows only once a typed key is refused; the dialog stays open with it, the gate stays closed
+			tap(1);
+			View key = AttributeScreensTests.Dialog<LicenseKeyEditView>();
 			var closed = new List<DialogViewResult>();
-			keyEdit.OnClosed += closed.Add;
-			keyEdit.LicenseKey = "ZM-1234-5678-9ABC";
-			keyEdit.OkCancelMenubarViewModel.Apply.Execute(null);
-			Assert.False(keyEdit.IsValid);
+			LayerJobTests.Dialog<LicenseKeyEditViewModel>().OnClosed += closed.Add;
+			TextView refused = AttributeScreensTests.All<TextView>(key).Single(t => t.Text == Strings.LicenseKeyValidationMessage);
+			Assert.Equal(ViewStates.Gone, refused.Visibility);
+			Button[] buttons = AttributeScreensTests.All<Button>(key).ToArray();
+			main.RunOnMainSync(() => AttributeScreensTests.Find<EditText>(key).Text = "ZM-1234-5678-9ABC");
+			main.RunOnMainSync(() => buttons[0].PerformClick());
+			Assert.Equal(ViewStates.Visible, refused.Visibility);
 			Assert.Empty(closed);
-			Assert.Same(keyEdit, LayerJobTests.Dialog<LicenseKeyEditViewModel>());
 			Assert.False(overview.RequestedClose);
 			Assert.Same(overview, ((LicenseOverviewView)top.Activity).ViewModel);
-			keyEdit.OkCancelMenubarViewModel.Cancel.Execute(null);
+			main.RunOnMainSync(() => buttons[1].PerformClick());
 			Assert.Equal(new[] { DialogViewResult.Cancel }, closed);
+
+			// file: the licence file picked in the list of the downloads is refused too, back on the overview
+			Directory.CreateDirectory(ImportTests.Downloads);
+			File.WriteAllText(Path.Combine(ImportTests.Downloads, "zeno.key"), "ZM-1234-5678-9ABC");
+			tap(2);
+			AppProcess.WaitFor(() => top.Activity is LicenseListView);
+			ProjectScreensTests.TapRow(top.Activity.Window.DecorView, "zeno");
+			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
+			Assert.False(overview.RequestedClose);
+			// show: no licence to show
+			tap(3);
+			AppProcess.WaitFor(() => top.Activity is LicenseInformationView);
+			main.WaitForIdleSync();
+			Assert.Equal(0, AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView).ChildCount);
 		}
 
 		// ---- L2: the warnings the start registers for the daily expiry check
@@ -198,6 +235,7 @@ namespace ZenoMobile.Tests
 			var clear = AttributeScreensTests.Find<Android.Widget.Button>(tabs.CurrentView);
 			var quickInfo = map.FindViewById<Android.Widget.TextView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.txtvQuickInfo);
 			LayerScreensTests.NoErrors("NotificationManagerView");
+			Assert.Equal("Clear", clear.Text);
 			var clicked = new List<INotification>();
 			var gnss = new Notification("GNSS connected", "GG04");
 			gnss.NotificationClicked += clicked.Add;
