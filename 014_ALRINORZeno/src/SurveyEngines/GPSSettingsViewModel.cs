@@ -60,7 +60,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         public System.Collections.Generic.IList<object> Items { get; set; }
         public ICommand ShowSettings
         {
-            get { return new MvxCommand<SelectableListViewItem>(DoShowSettings); }
+            get { return new MvxCommand<object>(item => { if (item is AppCore.SettingsItemViewModel) ((AppCore.SettingsItemViewModel)item).SelectedCommand.Execute(null); else DoShowSettings((SelectableListViewItem)item); }); }
         }
 
 
