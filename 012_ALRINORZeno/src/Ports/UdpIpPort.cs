@@ -94,6 +94,8 @@ namespace ALRINOR.Zeno.Ports
                 // Creating the client binds the local port here and throws SocketException if that
                 // port is in use.
                 this._udpClient = new UdpClient(PortNumber);
+                // The Disto search sends its "who" to the subnet's broadcast address.
+                this._udpClient.EnableBroadcast = true;
                 
             }
         }
