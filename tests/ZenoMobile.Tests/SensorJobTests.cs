@@ -60,6 +60,40 @@ namespace ZenoMobile.Tests
 			Assert.Null(error);
 		}
 
+		// ---- the screens as the user sees them
+
+		static readonly Android.App.Instrumentation Main = new Android.App.Instrumentation();
+
+		/// <summary>The row of a list on the screen on top (or in the dialog's view) that shows the item.</summary>
+		internal static Android.Views.View Row(Func<object, bool> item, Android.Views.View root = null)
+		{
+			Main.WaitForIdleSync();
+			return AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListView>(root ?? Android.App.Activity.CurrentActivity.Window.DecorView)
+				.SelectMany(list => Enumerable.Range(0, list.ChildCount).Where(i => item(list.Adapter.GetRawItem(i))).Select(list.GetChildAt)).Single();
+		}
+
+		/// <summary>The row of the item tapped, as the user taps it.</summary>
+		internal static Android.Views.View TapRow(Func<object, bool> item, Android.Views.View root = null)
+		{
+			Android.Views.View row = Row(item, root);
+			var list = (Android.Widget.AdapterView)row.Parent;
+			Main.RunOnMainSync(() => list.PerformItemClick(row, list.GetPositionForView(row), list.GetPositionForView(row)));
+			return row;
+		}
+
+		internal static Func<object, bool> Named(string name) => item => (item as SelectableListViewItem)?.Name == name;
+
+		/// <summary>The texts the view shows.</summary>
+		internal static string[] Texts(Android.Views.View view) => AttributeScreensTests.All<Android.Widget.TextView>(view).Where(text => text.IsShown).Select(text => text.Text).ToArray();
+
+		/// <summary>The button showing the text, pressed.</summary>
+		internal static void Press(Android.Views.View root, string text) =>
+			Main.RunOnMainSync(() => Assert.True(AttributeScreensTests.All<Android.Widget.Button>(root).Single(button => button.Text == text && button.IsShown).PerformClick()));
+
+		/// <summary>The text typed into the n-th field.</summary>
+		internal static void Type(Android.Views.View root, string text, int field = 0) =>
+			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.EditText>(root).ElementAt(field).Text = text);
+
 		/// <summary>An NTRIP caster on 127.0.0.1 that streams a few bytes for mountpoint MP2 and answers every other request with its source table.</summary>
 		static TcpListener SourceTableCaster()
 		{
@@ -86,22 +120,21 @@ namespace ZenoMobile.Tests
 
 		// ---- G6: RTK correction profiles
 
-		/// <summary>The GNSS settings, opened from the drawer's settings screen.</summary>
+		/// <summary>The GNSS settings, opened by a tap on their row of the drawer's settings screen.</summary>
 		static GPSSettingsViewModel OpenGnssSettings()
 		{
-			var main = new Android.App.Instrumentation();
 			var map = Android.App.Activity.RunningActivities.OfType<ALRINOR.Zeno.ZenoMobile.MapActivity>().Single();
-			main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
-			var settings = LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
-			main.RunOnMainSync(() => settings.Categories[0].ItemSelectedCommand.Execute(settings.Categories[0].Items.OfType<GPSSettingsItemViewModel>().Single()));
+			Main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
+			TapRow(item => item is GPSSettingsItemViewModel);
 			return LayerJobTests.Screen<GPSSettingsViewModel>();
 		}
 
-		/// <summary>The realtime-corrections screen, opened as Settings → GNSS → Realtime corrections does.</summary>
+		/// <summary>The realtime-corrections screen, opened as a tap on Settings → GNSS → Realtime corrections does.</summary>
 		static RTKProfilesViewModel OpenRtkProfiles()
 		{
-			var gnss = OpenGnssSettings();
-			new Android.App.Instrumentation().RunOnMainSync(() => gnss.Items.OfType<RTKSettingsItemViewModel>().Single().SelectedCommand.Execute(null));
+			OpenGnssSettings();
+			TapRow(item => item is RTKSettingsItemViewModel);
 			return LayerJobTests.Screen<RTKProfilesViewModel>();
 		}
 
@@ -265,26 +298,31 @@ namespace ZenoMobile.Tests
 		public static void SetHeightAndCutOff()
 		{
 			var app = LayerJobTests.OpenProject();
-			var gnss = OpenGnssSettings();
-			SelectableListViewItem height = (SelectableListViewItem)gnss.Items[1], cutOff = (SelectableListViewItem)gnss.Items[2];
+			OpenGnssSettings();
+			string height = ALRINOR.Zeno.SurveyEngines.Strings.AntennaHt, cutOff = ALRINOR.Zeno.SurveyEngines.Strings.CutOffAngle;
 
-			gnss.ShowSettings.Execute(height);
-			var heightDialog = LayerJobTests.Dialog<AntennaHeightViewModel>();
-			heightDialog.Height = 1.75;
-			heightDialog.Apply.Execute(null);
+			// the height typed into the height row's dialog is kept and shown on the row
+			TapRow(Named(height));
+			var dialog = AttributeScreensTests.Dialog<AntennaHeightView>();
+			Type(dialog, 1.75.ToString(System.Globalization.CultureInfo.CurrentCulture));
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
 			Assert.Equal(1.75, ((SurveySettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(SurveySettings.Name)).AntennaHeight, 9);
-			Assert.Equal(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", height.Description);
+			Assert.Contains(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", Texts(Row(Named(height))));
 
-			gnss.ShowSettings.Execute(cutOff);
-			var cutOffDialog = LayerJobTests.Dialog<CutOffAngleViewModel>();
-			cutOffDialog.ProgressValue = 6;
-			cutOffDialog.Cancel.Execute(null);
+			// the cut-off slider shows its angle; Cancel keeps the one before, OK takes it
+			TapRow(Named(cutOff));
+			dialog = AttributeScreensTests.Dialog<CutOffAngleView>();
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Android.Widget.SeekBar>(dialog).Progress = 6);
+			Assert.Contains("12°", Texts(dialog));
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Cancel);
 			object angle;
 			GNSSMeasurementEngine.Settings.Get(15000, out angle);
 			Assert.NotEqual(12.0, angle);
-			cutOffDialog.ProgressValue = 6;
-			cutOffDialog.Apply.Execute(null);
-			Assert.Equal("12°", cutOff.Description);
+			TapRow(Named(cutOff));
+			dialog = AttributeScreensTests.Dialog<CutOffAngleView>();
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Android.Widget.SeekBar>(dialog).Progress = 6);
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			Assert.Contains("12°", Texts(Row(Named(cutOff))));
 			// read back from the engine's settings file
 			GNSSMeasurementEngine.SettingsPath = GNSSMeasurementEngine.SettingsPath;
 			GNSSMeasurementEngine.Settings.Get(15000, out angle);
@@ -299,41 +337,46 @@ namespace ZenoMobile.Tests
 
 		public static void SearchAntennas()
 		{
-			if (!GNSSMeasurementEngine.IsEngineReady())
-			{
-				GNSSMeasurementEngine.SettingsPath = TempFolder();
-				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
-			}
-			// the settings' antenna entry opens the search
-			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			LayerScreensTests.WatchLog();
+			// the GNSS settings' antenna row opens the search
+			OpenGnssSettings();
+			TapRow(item => item is AntennaSettingsItemViewModel);
 			var search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
 			// the GNSS drivers' built-in receiver, not connected (its licence refuses); nothing paired or discovered
-			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
-			Assert.False(search.Sensors.Single().IsConnected);
+			Func<object, bool> sensor = item => item is ConnectableDeviceViewModelBase;
+			Assert.Equal(new[] { "Zeno 20", ALRINOR.Zeno.SurveyEngines.Strings.NotConnected }, Texts(Row(sensor)));
 
-			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
+			var searchButton = AttributeScreensTests.All<Android.Widget.Button>(Android.App.Activity.CurrentActivity.Window.DecorView).Single();
+			OnMainThread(() => { Assert.True(searchButton.PerformClick()); Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Stop, searchButton.Text); });
 			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Search, searchButton.Text);
+			Assert.Equal("Zeno 20", Texts(Row(sensor))[0]);
 
 			// picked, it is the engine's new receiver, which the location service connects, and the search closes
 			ALRINOR.Zeno.GNSS.Devices.IGNSSDevice before = GNSSMeasurementEngine.Device;
 			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
-			OnMainThread(() => search.SwitchSensorCommand.Execute(search.Sensors.Single()));
+			TapRow(sensor);
 			Assert.NotSame(before, GNSSMeasurementEngine.Device);
-			Assert.True(WaitFor(() => shown() != search));
+			Assert.True(WaitFor(() => shown() is GPSSettingsViewModel));
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 
-			// searched again, it is connected; its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
-			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			// searched again, it is connected; its settings button opens the antenna settings, whose info row shows the receiver's
+			// serial number and whose upgrade row opens the receiver's licence overview (G4, G5)
+			TapRow(item => item is AntennaSettingsItemViewModel);
 			search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.True(search.Sensors.Single().IsConnected);
-			OnMainThread(() => search.Sensors.Single().ShowSettingsCommand.Execute(null));
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Connected, Texts(Row(sensor))[1]);
+			var settingsButton = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(sensor));
+			OnMainThread(() => Assert.True(settingsButton.PerformClick()));
 			Assert.True(WaitFor(() => shown() is AntennaSettingsViewModel));
-			var settings = (AntennaSettingsViewModel)shown();
-			OnMainThread(() => settings.ShowSettings.Execute(settings.Items.Single(item => item.Name == ALRINOR.Zeno.SurveyEngines.Strings.UpgradeAntennaTitle)));
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.Info));
+			var info = AttributeScreensTests.Dialog<AntennaInfoView>();
+			Assert.Contains("ZENO20-0001", Texts(info));
+			Press(info, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.UpgradeAntennaTitle));
 			Assert.True(WaitFor(() => shown() is LicenseOverviewViewModel));
+			LayerScreensTests.NoErrors(nameof(AntennaSettingsView));
 		}
 
 		// ---- G9: the location service other apps bind to
