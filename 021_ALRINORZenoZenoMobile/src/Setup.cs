@@ -124,6 +124,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                    };
 
             Mvx.RegisterSingleton<IDataTemplateDictionary>(templateDictionary);
+            Mvx.RegisterSingleton<IDialogService>(() => Mvx.IocConstruct<DialogService>());
             // The image and string providers get the same three assemblies, in the same order,
             // AppCore then SurveyEngines then ZenoMobile.
             Mvx.RegisterSingleton<IImageDataProvider>(new ZenoMobileDroidImageDataProvider(new Assembly[] { typeof(ALRINOR.Zeno.AppCore.Strings).Assembly, typeof(ALRINOR.Zeno.SurveyEngines.Strings).Assembly, typeof(ALRINOR.Zeno.ZenoMobile.Strings).Assembly }));

@@ -784,8 +784,14 @@ namespace Android.App
 
 		public virtual void DismissAllowingStateLoss() { Dismiss(); }
 
+		/// <summary>Not showing a dialog, it is a plain fragment, as on Android.</summary>
 		internal override void CreateView(ViewGroup container)
 		{
+			if (!ShowsDialog)
+			{
+				base.CreateView(container);
+				return;
+			}
 			Dialog = OnCreateDialog(null);
 			var view = OnCreateView(Activity.LayoutInflater, null, null);
 			if (view != null)

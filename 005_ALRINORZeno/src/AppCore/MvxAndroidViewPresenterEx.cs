@@ -24,6 +24,13 @@ namespace ALRINOR.Zeno.AppCore
         {
             try
             {
+                // A dialog view model is made here and shown in its dialog fragment, so the caller
+                // (DialogService) knows it once Show returns.
+                if (typeof(IDialog).IsAssignableFrom(request.ViewModelType))
+                {
+                    this.ShowDialogViewModel(Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null));
+                    return;
+                }
 				foreach(KeyValuePair<string, IFragmentHost> item in m_dictTypeName2FragHost)
 				{
 					// The key is matched as an interface name, so a view model implementing
