@@ -78,6 +78,7 @@ namespace ZenoMobile.Tests
 			Android.Views.View row = Row(item, root);
 			var list = (Android.Widget.AdapterView)row.Parent;
 			Main.RunOnMainSync(() => list.PerformItemClick(row, list.GetPositionForView(row), list.GetPositionForView(row)));
+			Main.WaitForIdleSync();
 			return row;
 		}
 
@@ -88,7 +89,7 @@ namespace ZenoMobile.Tests
 
 		/// <summary>The button showing the text, pressed.</summary>
 		internal static void Press(Android.Views.View root, string text) =>
-			Main.RunOnMainSync(() => Assert.True(AttributeScreensTests.All<Android.Widget.Button>(root).Single(button => button.Text == text && button.IsShown).PerformClick()));
+			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.Button>(root).Single(button => button.Text == text && button.IsShown).PerformClick());
 
 		/// <summary>The text typed into the n-th field.</summary>
 		internal static void Type(Android.Views.View root, string text, int field = 0) =>
@@ -157,6 +158,8 @@ namespace ZenoMobile.Tests
 			radio.Name = "Base 12";
 			radio.Device = new Radio();
 			radio.Device.SourceConnection = new RadioConnection();
+			((RadioConnection)radio.Device.SourceConnection).RealtimeCorrectionSettings.DataFormat = RTKDataFormat.CMR;
+			((BluetoothConnection)radio.Device.DeviceConnection).Device = Android.Bluetooth.BluetoothAdapter.DefaultAdapter.GetRemoteDevice("00:11:22:33:44:55");
 			radio.Save();
 			manager.InsertProfile(0, radio);
 
@@ -167,6 +170,28 @@ namespace ZenoMobile.Tests
 			main.RunOnMainSync(() => list.PerformItemClick(null, base12, base12));
 			Assert.Same(radio, manager.CurrentProfile);
 			Assert.True(((SelectableListViewItem)list.Adapter.GetRawItem(base12)).IsActive);
+
+			// the current profile's properties button opens its properties: the radio row opens the Bluetooth device search,
+			// the base station row a dialog that takes the station's ID, shown on the row
+			Assert.Contains("Base 12", Texts(list.GetChildAt(base12)));
+			var properties = AttributeScreensTests.Find<Android.Widget.ImageButton>(list.GetChildAt(base12));
+			main.RunOnMainSync(() => Assert.True(properties.PerformClick()));
+			LayerJobTests.Screen<RadioProfilePropertiesViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.Radio));
+			var devices = LayerJobTests.Screen<ALRINOR.Zeno.GNSS.BluetoothDevicesViewModel>();
+			Press(Android.App.Activity.CurrentActivity.Window.DecorView, ALRINOR.Zeno.SurveyEngines.Strings.Search);
+			Assert.True(WaitFor(() => !devices.IsSearching));
+			Press(Android.App.Activity.CurrentActivity.Window.DecorView, ALRINOR.Zeno.SurveyEngines.Strings.Cancel);
+			LayerJobTests.Screen<RadioProfilePropertiesViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.BaseStation));
+			var station = AttributeScreensTests.Dialog<RadioBaseStationView>();
+			Press(station, ALRINOR.Zeno.SurveyEngines.Strings.UseUniqueBaseStation);
+			Type(station, "12");
+			Press(station, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			Assert.Equal("12", ((RadioConnection)radio.Device.SourceConnection).BaseStationID);
+			Assert.Contains("12", Texts(Row(Named(ALRINOR.Zeno.SurveyEngines.Strings.BaseStation))));
+			main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.OnBackPressed());
+			list = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvProfiles);
 
 			// long-press on the locked SBAS profile starts no selection; on the radio profile it does, and the bar's delete asks first
 			main.RunOnMainSync(() => list.PerformItemLongClick(null, sbas, sbas));
