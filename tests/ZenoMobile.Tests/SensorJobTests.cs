@@ -84,12 +84,15 @@ namespace ZenoMobile.Tests
 
 		internal static Func<object, bool> Named(string name) => item => (item as SelectableListViewItem)?.Name == name;
 
-		/// <summary>The texts the view shows.</summary>
-		internal static string[] Texts(Android.Views.View view) => AttributeScreensTests.All<Android.Widget.TextView>(view).Where(text => text.IsShown).Select(text => text.Text).ToArray();
+		/// <summary>The texts the view shows, but for its buttons'.</summary>
+		internal static string[] Texts(Android.Views.View view) => AttributeScreensTests.All<Android.Widget.TextView>(view).Where(text => text.IsShown && !(text is Android.Widget.Button)).Select(text => text.Text).ToArray();
 
 		/// <summary>The button showing the text, pressed.</summary>
-		internal static void Press(Android.Views.View root, string text) =>
+		internal static void Press(Android.Views.View root, string text)
+		{
+			Main.WaitForIdleSync();
 			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.Button>(root).Single(button => button.Text == text && button.IsShown).PerformClick());
+		}
 
 		/// <summary>The text typed into the n-th field.</summary>
 		internal static void Type(Android.Views.View root, string text, int field = 0) =>
@@ -237,25 +240,31 @@ namespace ZenoMobile.Tests
 				name.Name = "Caster";
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
+				TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.InternetProfName));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
 				// the saved servers, listed on their page: "Local" is picked
 				Assert.IsType<NTRIPServersViewModel>(wizard.CurrentWizardPage);
 				var servers = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvServers);
-				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.Adapter.Count).Select(i => ((SelectableListViewItem)servers.Adapter.GetRawItem(i)).Name));
-				main.RunOnMainSync(() => servers.PerformItemClick(null, 1, 1));
+				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.ChildCount).Select(i => Texts(servers.GetChildAt(i))[0]));
+				TapRow(Named("Local"));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
+				// the mountpoint page's button lists the caster's source table
 				var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.Same(mountpoints, wizard.CurrentWizardPage);
-				main.RunOnMainSync(() => mountpoints.ShowSourceTable.Execute(null));
+				var page = Android.App.Activity.CurrentActivity.Window.DecorView;
+				Press(page, ALRINOR.Zeno.SurveyEngines.Strings.SelectMountpoint);
 				var table = LayerJobTests.Dialog<SelectionListDialogViewModel>();
 				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
 				main.RunOnMainSync(() => table.SelectItem.Execute(table.Items[1]));
-				Assert.Equal("MP2", mountpoints.Mountpoint);
+				Assert.Contains("MP2", Texts(page));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
+				// the correction settings page shows each setting's value
+				foreach (string setting in new[] { ALRINOR.Zeno.SurveyEngines.Strings.RtkDataFormat, ALRINOR.Zeno.SurveyEngines.Strings.NetworkType, ALRINOR.Zeno.SurveyEngines.Strings.ReferenceAntenna })
+					Assert.NotEmpty(Texts(Row(Named(setting)))[1]);
 				// the new profile carries the picked server and the chosen mountpoint
 				Assert.Equal("Caster", mountpoints.Profile.Name);
 				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;
@@ -266,6 +275,24 @@ namespace ZenoMobile.Tests
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				AppProcess.WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile);
 				Assert.True(mountpoints.Profile.Active);
+
+				// its properties: the data server row lists the servers; the picked one's button opens its fields, where
+				// the user typed is saved with the server
+				AppProcess.WaitFor(() => Android.App.Activity.CurrentActivity is ALRINOR.Zeno.GNSS.RTKProfilesView);
+				var properties = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(item => item is SelectableListViewItem profile && profile.Name == "Caster"));
+				main.RunOnMainSync(() => Assert.True(properties.PerformClick()));
+				LayerJobTests.Screen<InternetProfilePropertiesViewModel>();
+				Assert.Contains("Local", Texts(TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.RTKDataServer))));
+				LayerJobTests.Screen<NTRIPPropertiesViewModel>();
+				var edit = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(Named("Local")));
+				main.RunOnMainSync(() => Assert.True(edit.PerformClick()));
+				LayerJobTests.Screen<NTRIPServerPropertiesViewModel>();
+				var fields = Android.App.Activity.CurrentActivity.Window.DecorView;
+				Assert.Equal(new[] { "Local", "127.0.0.1" }, AttributeScreensTests.All<Android.Widget.EditText>(fields).Take(2).Select(field => field.Text));
+				Assert.Contains("MP2", Texts(fields));
+				Type(fields, "surveyor", 3);
+				Press(fields, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+				Assert.Equal("surveyor", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).UserID);
 			}
 			finally
 			{
