@@ -824,10 +824,12 @@ namespace Android.Widget
 		}
 	}
 
-	/// <summary>Views shown by another process (a notification): the values set are kept.</summary>
+	/// <summary>Views shown by another process (a notification): the values and click intents set are kept,
+	/// and applied to the layout's views when it is inflated.</summary>
 	public class RemoteViews : Java.Lang.Object, Android.OS.IParcelable
 	{
 		readonly Dictionary<int, object> values = new Dictionary<int, object>();
+		readonly Dictionary<int, PendingIntent> clicks = new Dictionary<int, PendingIntent>();
 
 		public RemoteViews(string packageName, int layoutId) { PackageName = packageName; LayoutId = layoutId; }
 
@@ -836,6 +838,28 @@ namespace Android.Widget
 
 		public void SetImageViewBitmap(int viewId, Bitmap bitmap) { values[viewId] = bitmap; }
 		public void SetTextViewText(int viewId, string text) { values[viewId] = text; }
-		public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) { }
+		public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) { clicks[viewId] = pendingIntent; }
+
+		/// <summary>The layout inflated, the values and click intents set on its views by id; one the layout
+		/// lacks is passed over, as on Android.</summary>
+		public View Apply(Context context, ViewGroup parent)
+		{
+			var root = LayoutInflater.From(context).Inflate(LayoutId, parent, false);
+			foreach (var value in values)
+			{
+				var view = root.FindViewById(value.Key);
+				if (view is ImageView image)
+					image.SetImageBitmap(value.Value as Bitmap);
+				else if (view is TextView text)
+					text.Text = value.Value as string;
+			}
+			foreach (var click in clicks)
+			{
+				var view = root.FindViewById(click.Key);
+				if (view != null)
+					view.Click += (sender, e) => click.Value.Send();
+			}
+			return root;
+		}
 	}
 }

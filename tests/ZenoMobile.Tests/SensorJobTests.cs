@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using ALRINOR.Zeno;
@@ -473,6 +474,20 @@ namespace ZenoMobile.Tests
 			Assert.Equal(8.5, position.GetX(), 6);
 			Assert.Equal(47.25, position.GetY(), 6);
 			Assert.DoesNotContain("in foreground", log.ToString());
+
+			// past the licence check that keeps it from the foreground, its notification shows the fix's solution type,
+			// accuracy and satellites and the RTK buttons
+			object running = typeof(AlrinorLocationService.AlrinorLocationServiceStub).GetField("m_service", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+			Android.Views.View notification = null;
+			OnMainThread(() =>
+			{
+				foreach (string step in new[] { "SetupNotificationView", "InitializeNotificationControls" })
+					typeof(AlrinorLocationService).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(running, null);
+				var shown = (Android.App.Notification)typeof(AlrinorLocationService).GetField("m_ServiceNotification", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(running);
+				notification = shown.ContentView.Apply(context, null);
+			});
+			foreach (int image in new[] { ALRINOR.Zeno.SurveyEngines.Resource.Id.ivSolutionType, ALRINOR.Zeno.SurveyEngines.Resource.Id.ivAccuracy, ALRINOR.Zeno.SurveyEngines.Resource.Id.ivSatellites, ALRINOR.Zeno.SurveyEngines.Resource.Id.btnRTK, ALRINOR.Zeno.SurveyEngines.Resource.Id.btnRTK2 })
+				Assert.NotNull(notification.FindViewById<Android.Widget.ImageView>(image).Bitmap);
 		}
 
 		// ---- G10: the external fix as the device's location
