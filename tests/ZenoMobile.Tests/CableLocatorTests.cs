@@ -53,10 +53,10 @@ namespace ZenoMobile.Tests
 			LayerJobTests.OpenProject();
 			var main = new Android.App.Instrumentation();
 			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
-			// the settings entry opens the locator settings; their device row opens the search
+			// the settings entry opens the locator settings; a tap on their device row opens the search
 			main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
 			var settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
-			main.RunOnMainSync(() => settings.ShowSettings.Execute(settings.Items[0]));
+			SensorJobTests.TapRow(item => item == settings.Items[0]);
 			var search = LayerJobTests.Screen<MeasurementDeviceSearchViewModel>();
 
 			// a Radiodetection locator found nearby, listed as the device manager lists it
@@ -68,7 +68,7 @@ namespace ZenoMobile.Tests
 			Mvx.Resolve<IMvxMessenger>().Publish(new ChangeNotification<MeasurementDeviceManagerState>(driver, locators.Id,
 				new MeasurementDeviceManagerState { Sensor = found, Status = MeasurementDeviceManagerState.MeasurementDeviceManagerStatus.SensorFound }));
 			AppProcess.WaitFor(() => search.Sensors.Contains(found));
-			main.RunOnMainSync(() => search.SwitchSensorCommand.Execute(found));
+			Assert.Equal(new[] { "RD8100", ALRINOR.Zeno.SurveyEngines.Strings.NotConnected }, SensorJobTests.Texts(SensorJobTests.TapRow(item => item == found)));
 			Assert.Same(device, locators.Device);
 
 			// the next start loads the saved system and activates it only when it was saved active

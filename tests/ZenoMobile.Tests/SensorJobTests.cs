@@ -521,36 +521,51 @@ namespace ZenoMobile.Tests
 
 		public static void ChooseLocatorReadings()
 		{
+			LayerScreensTests.WatchLog();
 			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
 			locators.Device = ALRINOR.Zeno.Measuring.CableDetectors.RadiodetectionCableLocatorDeviceDriver.Instance.CreateDevice();
-			var main = new Android.App.Instrumentation();
-			// the locator settings' device row opens the device's readings
-			main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
+			// the locator settings' device row button opens the device's readings
+			Main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
 			var settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
-			main.RunOnMainSync(() => settings.Items[0].ButtonClickCommand.Execute(null));
+			var readings = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(item => item == settings.Items[0]));
+			Main.RunOnMainSync(() => Assert.True(readings.PerformClick()));
 			var capabilities = LayerJobTests.Screen<MeasurementDeviceCapabilitiesViewModel>();
-			// the frame formats are listed closed; a click opens one and shows its readings
+			// the frame formats are listed closed; a tap opens one and shows its readings
 			Assert.Equal(3, capabilities.Items.Count);
 			var ascii1 = (MeasurementDeviceCapabilityItem)capabilities.Items[0];
-			main.RunOnMainSync(() => capabilities.ItemClickedCommand.Execute(ascii1));
-			var depth = (MeasurementDeviceCapabilityItem)capabilities.Items.Single(item => item.Name == "Depth");
+			TapRow(item => item == ascii1);
 			// a reading with a measurement type is an attribute unless chosen otherwise
-			Assert.True(depth.IsActive);
+			Assert.True(AttributeScreensTests.Find<Android.Widget.RadioButton>(Row(Named("Depth"))).Checked);
 
 			// its detail renames it and takes it off the attributes
-			main.RunOnMainSync(() => depth.ButtonClickCommand.Execute(null));
-			var detail = LayerJobTests.Screen<MeasurementValueDefinitionViewModel>();
-			detail.Name = "Cover";
-			detail.UsedAsAttribute = false;
-			main.RunOnMainSync(() => detail.AcceptCancelMenubarViewModel.Apply.Execute(null));
-			Assert.Equal("Cover", depth.Description);
+			var detail = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(Named("Depth")));
+			Main.RunOnMainSync(() => Assert.True(detail.PerformClick()));
+			LayerJobTests.Screen<MeasurementValueDefinitionViewModel>();
+			var screen = Android.App.Activity.CurrentActivity.Window.DecorView;
+			Type(screen, "Cover");
+			Press(screen, ALRINOR.Zeno.SurveyEngines.Strings.SaveAsAttribute);
+			Press(screen, ALRINOR.Zeno.AppCore.Strings.Ok);
+			LayerJobTests.Screen<MeasurementDeviceCapabilitiesViewModel>();
+			Assert.Equal(new[] { "Depth", "Cover" }, Texts(Row(Named("Depth"))));
 
-			// the locator's settings are saved and load back with the name and the choice
+			// back on the settings, the automatic measuring row's dialog takes the locator's position offsets
+			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.OnBackPressed());
+			LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.MeasurePointAutoTitle));
+			var offsets = AttributeScreensTests.Dialog<MeasurementDevicePositionOffsetsDialogView>();
+			Type(offsets, 0.5.ToString(System.Globalization.CultureInfo.CurrentCulture), 0);
+			Type(offsets, (-0.25).ToString(System.Globalization.CultureInfo.CurrentCulture), 1);
+			Press(offsets, ALRINOR.Zeno.AppCore.Strings.Ok);
+			LayerScreensTests.NoErrors(nameof(MeasurementDeviceCapabilitiesView));
+
+			// the locator's settings are saved and load back with the name, the choice and the offsets
 			locators.Device = null;
 			locators.Load();
 			IReadingDefinition loaded = locators.Device.Model.Capabilities.SupportedCategories.Single(category => category.Name == ascii1.Name).SupportedValues.Single(reading => reading.Name == "Depth");
 			Assert.Equal("Cover", loaded.AliasName);
 			Assert.False(loaded.UsedAsAttribute);
+			Assert.Equal(0.5, ((IMeasurementDeviceOffsets)locators.Device.Model).OffsetAlong, 9);
+			Assert.Equal(-0.25, ((IMeasurementDeviceOffsets)locators.Device.Model).OffsetRight, 9);
 		}
 
 		// ---- G7: the reference station tool
