@@ -484,9 +484,14 @@ namespace ZenoMobile.Tests
 			var headings = new System.Collections.Concurrent.ConcurrentQueue<double>();
 			((ISensorEvents)compass).OnValueChanged += (accuracy, value) => headings.Enqueue(value);
 			var calibration = new CompassCalibrationInfoViewModel();
-			bool closed = false;
+			bool closed = false, cancelled = false;
 			calibration.OnClose += (sender, e) => closed = true;
-			// the compass has no accuracy yet: the calibration starts
+			calibration.OnCancel += (sender, e) => cancelled = true;
+			// the compass has no accuracy yet: the calibration starts; its Cancel button stops it, and it starts again
+			OnMain(() => calibration.Show());
+			SensorJobTests.Press(AttributeScreensTests.Dialog<CompassCalibrationInfoView>(), ALRINOR.Zeno.AppCore.Strings.Cancel);
+			Assert.True(cancelled && closed);
+			closed = false;
 			OnMain(() => calibration.Show());
 
 			// the sensors report through the compass service, as Android calls it
