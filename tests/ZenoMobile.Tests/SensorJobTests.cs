@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using ALRINOR.Zeno;
@@ -60,6 +61,44 @@ namespace ZenoMobile.Tests
 			Assert.Null(error);
 		}
 
+		// ---- the screens as the user sees them
+
+		static readonly Android.App.Instrumentation Main = new Android.App.Instrumentation();
+
+		/// <summary>The row of a list on the screen on top (or in the dialog's view) that shows the item.</summary>
+		internal static Android.Views.View Row(Func<object, bool> item, Android.Views.View root = null)
+		{
+			Main.WaitForIdleSync();
+			return AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListView>(root ?? Android.App.Activity.CurrentActivity.Window.DecorView)
+				.SelectMany(list => Enumerable.Range(0, list.ChildCount).Where(i => item(list.Adapter.GetRawItem(i))).Select(list.GetChildAt)).Single();
+		}
+
+		/// <summary>The row of the item tapped, as the user taps it.</summary>
+		internal static Android.Views.View TapRow(Func<object, bool> item, Android.Views.View root = null)
+		{
+			Android.Views.View row = Row(item, root);
+			var list = (Android.Widget.AdapterView)row.Parent;
+			Main.RunOnMainSync(() => list.PerformItemClick(row, list.GetPositionForView(row), list.GetPositionForView(row)));
+			Main.WaitForIdleSync();
+			return row;
+		}
+
+		internal static Func<object, bool> Named(string name) => item => (item as SelectableListViewItem)?.Name == name;
+
+		/// <summary>The texts the view shows, but for its buttons'.</summary>
+		internal static string[] Texts(Android.Views.View view) => AttributeScreensTests.All<Android.Widget.TextView>(view).Where(text => text.IsShown && !(text is Android.Widget.Button)).Select(text => text.Text).ToArray();
+
+		/// <summary>The button showing the text, pressed.</summary>
+		internal static void Press(Android.Views.View root, string text)
+		{
+			Main.WaitForIdleSync();
+			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.Button>(root).Single(button => button.Text == text && button.IsShown).PerformClick());
+		}
+
+		/// <summary>The text typed into the n-th field.</summary>
+		internal static void Type(Android.Views.View root, string text, int field = 0) =>
+			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.EditText>(root).ElementAt(field).Text = text);
+
 		/// <summary>An NTRIP caster on 127.0.0.1 that streams a few bytes for mountpoint MP2 and answers every other request with its source table.</summary>
 		static TcpListener SourceTableCaster()
 		{
@@ -86,22 +125,21 @@ namespace ZenoMobile.Tests
 
 		// ---- G6: RTK correction profiles
 
-		/// <summary>The GNSS settings, opened from the drawer's settings screen.</summary>
+		/// <summary>The GNSS settings, opened by a tap on their row of the drawer's settings screen.</summary>
 		static GPSSettingsViewModel OpenGnssSettings()
 		{
-			var main = new Android.App.Instrumentation();
 			var map = Android.App.Activity.RunningActivities.OfType<ALRINOR.Zeno.ZenoMobile.MapActivity>().Single();
-			main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
-			var settings = LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
-			main.RunOnMainSync(() => settings.Categories[0].ItemSelectedCommand.Execute(settings.Categories[0].Items.OfType<GPSSettingsItemViewModel>().Single()));
+			Main.RunOnMainSync(() => map.FindViewById<Android.Widget.ListView>(ALRINOR.Zeno.ZenoMobile.Resource.Id.drawerMenu).PerformItemClick(null, 8, 8));
+			LayerJobTests.Screen<ALRINOR.Zeno.ZenoMobile.ZenoMobileSettingsViewModel>();
+			TapRow(item => item is GPSSettingsItemViewModel);
 			return LayerJobTests.Screen<GPSSettingsViewModel>();
 		}
 
-		/// <summary>The realtime-corrections screen, opened as Settings → GNSS → Realtime corrections does.</summary>
+		/// <summary>The realtime-corrections screen, opened as a tap on Settings → GNSS → Realtime corrections does.</summary>
 		static RTKProfilesViewModel OpenRtkProfiles()
 		{
-			var gnss = OpenGnssSettings();
-			new Android.App.Instrumentation().RunOnMainSync(() => gnss.Items.OfType<RTKSettingsItemViewModel>().Single().SelectedCommand.Execute(null));
+			OpenGnssSettings();
+			TapRow(item => item is RTKSettingsItemViewModel);
 			return LayerJobTests.Screen<RTKProfilesViewModel>();
 		}
 
@@ -124,6 +162,8 @@ namespace ZenoMobile.Tests
 			radio.Name = "Base 12";
 			radio.Device = new Radio();
 			radio.Device.SourceConnection = new RadioConnection();
+			((RadioConnection)radio.Device.SourceConnection).RealtimeCorrectionSettings.DataFormat = RTKDataFormat.CMR;
+			((BluetoothConnection)radio.Device.DeviceConnection).Device = Android.Bluetooth.BluetoothAdapter.DefaultAdapter.GetRemoteDevice("00:11:22:33:44:55");
 			radio.Save();
 			manager.InsertProfile(0, radio);
 
@@ -134,6 +174,28 @@ namespace ZenoMobile.Tests
 			main.RunOnMainSync(() => list.PerformItemClick(null, base12, base12));
 			Assert.Same(radio, manager.CurrentProfile);
 			Assert.True(((SelectableListViewItem)list.Adapter.GetRawItem(base12)).IsActive);
+
+			// the current profile's properties button opens its properties: the radio row opens the Bluetooth device search,
+			// the base station row a dialog that takes the station's ID, shown on the row
+			Assert.Contains("Base 12", Texts(list.GetChildAt(base12)));
+			var properties = AttributeScreensTests.Find<Android.Widget.ImageButton>(list.GetChildAt(base12));
+			main.RunOnMainSync(() => Assert.True(properties.PerformClick()));
+			LayerJobTests.Screen<RadioProfilePropertiesViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.Radio));
+			var devices = LayerJobTests.Screen<ALRINOR.Zeno.GNSS.BluetoothDevicesViewModel>();
+			Press(Android.App.Activity.CurrentActivity.Window.DecorView, ALRINOR.Zeno.SurveyEngines.Strings.Search);
+			Assert.True(WaitFor(() => !devices.IsSearching));
+			Press(Android.App.Activity.CurrentActivity.Window.DecorView, ALRINOR.Zeno.SurveyEngines.Strings.Cancel);
+			LayerJobTests.Screen<RadioProfilePropertiesViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.BaseStation));
+			var station = AttributeScreensTests.Dialog<RadioBaseStationView>();
+			Press(station, ALRINOR.Zeno.SurveyEngines.Strings.UseUniqueBaseStation);
+			Type(station, "12");
+			Press(station, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			Assert.Equal("12", ((RadioConnection)radio.Device.SourceConnection).BaseStationID);
+			Assert.Contains("12", Texts(Row(Named(ALRINOR.Zeno.SurveyEngines.Strings.BaseStation))));
+			main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.OnBackPressed());
+			list = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvProfiles);
 
 			// long-press on the locked SBAS profile starts no selection; on the radio profile it does, and the bar's delete asks first
 			main.RunOnMainSync(() => list.PerformItemLongClick(null, sbas, sbas));
@@ -179,25 +241,31 @@ namespace ZenoMobile.Tests
 				name.Name = "Caster";
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
+				TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.InternetProfName));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
 				// the saved servers, listed on their page: "Local" is picked
 				Assert.IsType<NTRIPServersViewModel>(wizard.CurrentWizardPage);
 				var servers = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvServers);
-				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.Adapter.Count).Select(i => ((SelectableListViewItem)servers.Adapter.GetRawItem(i)).Name));
-				main.RunOnMainSync(() => servers.PerformItemClick(null, 1, 1));
+				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.ChildCount).Select(i => Texts(servers.GetChildAt(i))[0]));
+				TapRow(Named("Local"));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 
+				// the mountpoint page's button lists the caster's source table
 				var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.Same(mountpoints, wizard.CurrentWizardPage);
-				main.RunOnMainSync(() => mountpoints.ShowSourceTable.Execute(null));
+				var page = Android.App.Activity.CurrentActivity.Window.DecorView;
+				Press(page, ALRINOR.Zeno.SurveyEngines.Strings.SelectMountpoint);
 				var table = LayerJobTests.Dialog<SelectionListDialogViewModel>();
 				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
 				main.RunOnMainSync(() => table.SelectItem.Execute(table.Items[1]));
-				Assert.Equal("MP2", mountpoints.Mountpoint);
+				Assert.Contains("MP2", Texts(page));
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
+				// the correction settings page shows each setting's value
+				foreach (string setting in new[] { ALRINOR.Zeno.SurveyEngines.Strings.RtkDataFormat, ALRINOR.Zeno.SurveyEngines.Strings.NetworkType, ALRINOR.Zeno.SurveyEngines.Strings.ReferenceAntenna })
+					Assert.NotEmpty(Texts(Row(Named(setting)))[1]);
 				// the new profile carries the picked server and the chosen mountpoint
 				Assert.Equal("Caster", mountpoints.Profile.Name);
 				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;
@@ -208,6 +276,24 @@ namespace ZenoMobile.Tests
 				main.RunOnMainSync(() => wizard.GoToNext.Execute());
 				AppProcess.WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile);
 				Assert.True(mountpoints.Profile.Active);
+
+				// its properties: the data server row lists the servers; the picked one's button opens its fields, where
+				// the user typed is saved with the server
+				AppProcess.WaitFor(() => Android.App.Activity.CurrentActivity is ALRINOR.Zeno.GNSS.RTKProfilesView);
+				var properties = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(item => item is SelectableListViewItem profile && profile.Name == "Caster"));
+				main.RunOnMainSync(() => Assert.True(properties.PerformClick()));
+				LayerJobTests.Screen<InternetProfilePropertiesViewModel>();
+				Assert.Contains("Local", Texts(TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.RTKDataServer))));
+				LayerJobTests.Screen<NTRIPPropertiesViewModel>();
+				var edit = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(Named("Local")));
+				main.RunOnMainSync(() => Assert.True(edit.PerformClick()));
+				LayerJobTests.Screen<NTRIPServerPropertiesViewModel>();
+				var fields = Android.App.Activity.CurrentActivity.Window.DecorView;
+				Assert.Equal(new[] { "Local", "127.0.0.1" }, AttributeScreensTests.All<Android.Widget.EditText>(fields).Take(2).Select(field => field.Text));
+				Assert.Contains("MP2", Texts(fields));
+				Type(fields, "surveyor", 3);
+				Press(fields, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+				Assert.Equal("surveyor", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).UserID);
 			}
 			finally
 			{
@@ -265,26 +351,31 @@ namespace ZenoMobile.Tests
 		public static void SetHeightAndCutOff()
 		{
 			var app = LayerJobTests.OpenProject();
-			var gnss = OpenGnssSettings();
-			SelectableListViewItem height = (SelectableListViewItem)gnss.Items[1], cutOff = (SelectableListViewItem)gnss.Items[2];
+			OpenGnssSettings();
+			string height = ALRINOR.Zeno.SurveyEngines.Strings.AntennaHt, cutOff = ALRINOR.Zeno.SurveyEngines.Strings.CutOffAngle;
 
-			gnss.ShowSettings.Execute(height);
-			var heightDialog = LayerJobTests.Dialog<AntennaHeightViewModel>();
-			heightDialog.Height = 1.75;
-			heightDialog.Apply.Execute(null);
+			// the height typed into the height row's dialog is kept and shown on the row
+			TapRow(Named(height));
+			var dialog = AttributeScreensTests.Dialog<AntennaHeightView>();
+			Type(dialog, 1.75.ToString(System.Globalization.CultureInfo.CurrentCulture));
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
 			Assert.Equal(1.75, ((SurveySettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(SurveySettings.Name)).AntennaHeight, 9);
-			Assert.Equal(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", height.Description);
+			Assert.Contains(1.75.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture) + "m", Texts(Row(Named(height))));
 
-			gnss.ShowSettings.Execute(cutOff);
-			var cutOffDialog = LayerJobTests.Dialog<CutOffAngleViewModel>();
-			cutOffDialog.ProgressValue = 6;
-			cutOffDialog.Cancel.Execute(null);
+			// the cut-off slider shows its angle; Cancel keeps the one before, OK takes it
+			TapRow(Named(cutOff));
+			dialog = AttributeScreensTests.Dialog<CutOffAngleView>();
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Android.Widget.SeekBar>(dialog).Progress = 6);
+			Assert.Contains("12°", Texts(dialog));
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Cancel);
 			object angle;
 			GNSSMeasurementEngine.Settings.Get(15000, out angle);
 			Assert.NotEqual(12.0, angle);
-			cutOffDialog.ProgressValue = 6;
-			cutOffDialog.Apply.Execute(null);
-			Assert.Equal("12°", cutOff.Description);
+			TapRow(Named(cutOff));
+			dialog = AttributeScreensTests.Dialog<CutOffAngleView>();
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Android.Widget.SeekBar>(dialog).Progress = 6);
+			Press(dialog, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			Assert.Contains("12°", Texts(Row(Named(cutOff))));
 			// read back from the engine's settings file
 			GNSSMeasurementEngine.SettingsPath = GNSSMeasurementEngine.SettingsPath;
 			GNSSMeasurementEngine.Settings.Get(15000, out angle);
@@ -299,41 +390,46 @@ namespace ZenoMobile.Tests
 
 		public static void SearchAntennas()
 		{
-			if (!GNSSMeasurementEngine.IsEngineReady())
-			{
-				GNSSMeasurementEngine.SettingsPath = TempFolder();
-				GNSSMeasurementEngine.Startup(IntPtr.Zero, 0);
-			}
-			// the settings' antenna entry opens the search
-			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			LayerScreensTests.WatchLog();
+			// the GNSS settings' antenna row opens the search
+			OpenGnssSettings();
+			TapRow(item => item is AntennaSettingsItemViewModel);
 			var search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
 			// the GNSS drivers' built-in receiver, not connected (its licence refuses); nothing paired or discovered
-			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
-			Assert.False(search.Sensors.Single().IsConnected);
+			Func<object, bool> sensor = item => item is ConnectableDeviceViewModelBase;
+			Assert.Equal(new[] { "Zeno 20", ALRINOR.Zeno.SurveyEngines.Strings.NotConnected }, Texts(Row(sensor)));
 
-			OnMainThread(() => { search.SetSearchCommand.Execute(null); Assert.True(search.IsSearching); });
+			var searchButton = AttributeScreensTests.All<Android.Widget.Button>(Android.App.Activity.CurrentActivity.Window.DecorView).Single();
+			OnMainThread(() => { Assert.True(searchButton.PerformClick()); Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Stop, searchButton.Text); });
 			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.Equal(new[] { "Zeno 20" }, search.Sensors.Select(sensor => sensor.Name));
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Search, searchButton.Text);
+			Assert.Equal("Zeno 20", Texts(Row(sensor))[0]);
 
 			// picked, it is the engine's new receiver, which the location service connects, and the search closes
 			ALRINOR.Zeno.GNSS.Devices.IGNSSDevice before = GNSSMeasurementEngine.Device;
 			Func<object> shown = () => ((MvvmCross.Core.Views.IMvxView)Android.App.Activity.CurrentActivity)?.ViewModel;
-			OnMainThread(() => search.SwitchSensorCommand.Execute(search.Sensors.Single()));
+			TapRow(sensor);
 			Assert.NotSame(before, GNSSMeasurementEngine.Device);
-			Assert.True(WaitFor(() => shown() != search));
+			Assert.True(WaitFor(() => shown() is GPSSettingsViewModel));
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 
-			// searched again, it is connected; its settings button opens the antenna settings, whose upgrade row opens the receiver's licence overview (G4, G5)
-			OnMainThread(() => new AntennaSettingsItemViewModel().SelectedCommand.Execute(null));
+			// searched again, it is connected; its settings button opens the antenna settings, whose info row shows the receiver's
+			// serial number and whose upgrade row opens the receiver's licence overview (G4, G5)
+			TapRow(item => item is AntennaSettingsItemViewModel);
 			search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
-			Assert.True(search.Sensors.Single().IsConnected);
-			OnMainThread(() => search.Sensors.Single().ShowSettingsCommand.Execute(null));
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Connected, Texts(Row(sensor))[1]);
+			var settingsButton = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(sensor));
+			OnMainThread(() => Assert.True(settingsButton.PerformClick()));
 			Assert.True(WaitFor(() => shown() is AntennaSettingsViewModel));
-			var settings = (AntennaSettingsViewModel)shown();
-			OnMainThread(() => settings.ShowSettings.Execute(settings.Items.Single(item => item.Name == ALRINOR.Zeno.SurveyEngines.Strings.UpgradeAntennaTitle)));
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.Info));
+			var info = AttributeScreensTests.Dialog<AntennaInfoView>();
+			Assert.Contains("ZENO20-0001", Texts(info));
+			Press(info, ALRINOR.Zeno.SurveyEngines.Strings.Ok);
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.UpgradeAntennaTitle));
 			Assert.True(WaitFor(() => shown() is LicenseOverviewViewModel));
+			LayerScreensTests.NoErrors(nameof(AntennaSettingsView));
 		}
 
 		// ---- G9: the location service other apps bind to
@@ -378,6 +474,20 @@ namespace ZenoMobile.Tests
 			Assert.Equal(8.5, position.GetX(), 6);
 			Assert.Equal(47.25, position.GetY(), 6);
 			Assert.DoesNotContain("in foreground", log.ToString());
+
+			// past the licence check that keeps it from the foreground, its notification shows the fix's solution type,
+			// accuracy and satellites and the RTK buttons
+			object running = typeof(AlrinorLocationService.AlrinorLocationServiceStub).GetField("m_service", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+			Android.Views.View notification = null;
+			OnMainThread(() =>
+			{
+				foreach (string step in new[] { "SetupNotificationView", "InitializeNotificationControls" })
+					typeof(AlrinorLocationService).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(running, null);
+				var shown = (Android.App.Notification)typeof(AlrinorLocationService).GetField("m_ServiceNotification", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(running);
+				notification = shown.ContentView.Apply(context, null);
+			});
+			foreach (int image in new[] { ALRINOR.Zeno.SurveyEngines.Resource.Id.ivSolutionType, ALRINOR.Zeno.SurveyEngines.Resource.Id.ivAccuracy, ALRINOR.Zeno.SurveyEngines.Resource.Id.ivSatellites, ALRINOR.Zeno.SurveyEngines.Resource.Id.btnRTK, ALRINOR.Zeno.SurveyEngines.Resource.Id.btnRTK2 })
+				Assert.NotNull(notification.FindViewById<Android.Widget.ImageView>(image).Bitmap);
 		}
 
 		// ---- G10: the external fix as the device's location
@@ -411,36 +521,51 @@ namespace ZenoMobile.Tests
 
 		public static void ChooseLocatorReadings()
 		{
+			LayerScreensTests.WatchLog();
 			IMeasurementSystem locators = MeasurementSystemCableDetectors.Instance;
 			locators.Device = ALRINOR.Zeno.Measuring.CableDetectors.RadiodetectionCableLocatorDeviceDriver.Instance.CreateDevice();
-			var main = new Android.App.Instrumentation();
-			// the locator settings' device row opens the device's readings
-			main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
+			// the locator settings' device row button opens the device's readings
+			Main.RunOnMainSync(() => new CableDetectorsSettingsItemViewModel().SelectedCommand.Execute(null));
 			var settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
-			main.RunOnMainSync(() => settings.Items[0].ButtonClickCommand.Execute(null));
+			var readings = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(item => item == settings.Items[0]));
+			Main.RunOnMainSync(() => Assert.True(readings.PerformClick()));
 			var capabilities = LayerJobTests.Screen<MeasurementDeviceCapabilitiesViewModel>();
-			// the frame formats are listed closed; a click opens one and shows its readings
+			// the frame formats are listed closed; a tap opens one and shows its readings
 			Assert.Equal(3, capabilities.Items.Count);
 			var ascii1 = (MeasurementDeviceCapabilityItem)capabilities.Items[0];
-			main.RunOnMainSync(() => capabilities.ItemClickedCommand.Execute(ascii1));
-			var depth = (MeasurementDeviceCapabilityItem)capabilities.Items.Single(item => item.Name == "Depth");
+			TapRow(item => item == ascii1);
 			// a reading with a measurement type is an attribute unless chosen otherwise
-			Assert.True(depth.IsActive);
+			Assert.True(AttributeScreensTests.Find<Android.Widget.RadioButton>(Row(Named("Depth"))).Checked);
 
 			// its detail renames it and takes it off the attributes
-			main.RunOnMainSync(() => depth.ButtonClickCommand.Execute(null));
-			var detail = LayerJobTests.Screen<MeasurementValueDefinitionViewModel>();
-			detail.Name = "Cover";
-			detail.UsedAsAttribute = false;
-			main.RunOnMainSync(() => detail.AcceptCancelMenubarViewModel.Apply.Execute(null));
-			Assert.Equal("Cover", depth.Description);
+			var detail = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(Named("Depth")));
+			Main.RunOnMainSync(() => Assert.True(detail.PerformClick()));
+			LayerJobTests.Screen<MeasurementValueDefinitionViewModel>();
+			var screen = Android.App.Activity.CurrentActivity.Window.DecorView;
+			Type(screen, "Cover");
+			Press(screen, ALRINOR.Zeno.SurveyEngines.Strings.SaveAsAttribute);
+			Press(screen, ALRINOR.Zeno.AppCore.Strings.Ok);
+			LayerJobTests.Screen<MeasurementDeviceCapabilitiesViewModel>();
+			Assert.Equal(new[] { "Depth", "Cover" }, Texts(Row(Named("Depth"))));
 
-			// the locator's settings are saved and load back with the name and the choice
+			// back on the settings, the automatic measuring row's dialog takes the locator's position offsets
+			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.OnBackPressed());
+			LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.MeasurePointAutoTitle));
+			var offsets = AttributeScreensTests.Dialog<MeasurementDevicePositionOffsetsDialogView>();
+			Type(offsets, 0.5.ToString(System.Globalization.CultureInfo.CurrentCulture), 0);
+			Type(offsets, (-0.25).ToString(System.Globalization.CultureInfo.CurrentCulture), 1);
+			Press(offsets, ALRINOR.Zeno.AppCore.Strings.Ok);
+			LayerScreensTests.NoErrors(nameof(MeasurementDeviceCapabilitiesView));
+
+			// the locator's settings are saved and load back with the name, the choice and the offsets
 			locators.Device = null;
 			locators.Load();
 			IReadingDefinition loaded = locators.Device.Model.Capabilities.SupportedCategories.Single(category => category.Name == ascii1.Name).SupportedValues.Single(reading => reading.Name == "Depth");
 			Assert.Equal("Cover", loaded.AliasName);
 			Assert.False(loaded.UsedAsAttribute);
+			Assert.Equal(0.5, ((IMeasurementDeviceOffsets)locators.Device.Model).OffsetAlong, 9);
+			Assert.Equal(-0.25, ((IMeasurementDeviceOffsets)locators.Device.Model).OffsetRight, 9);
 		}
 
 		// ---- G7: the reference station tool
