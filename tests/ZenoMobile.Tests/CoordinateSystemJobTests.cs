@@ -40,26 +40,6 @@ namespace ZenoMobile.Tests
 		/// <summary>The list of the screen or dialog.</summary>
 		static ListView List(View view) => AttributeScreensTests.Find<MvxListView>(view);
 
-		/// <summary>The row of the list that shows all the texts, once it does.</summary>
-		static View Row(ListView list, params string[] texts)
-		{
-			View row = null;
-			EditorJobTests.Until(() =>
-			{
-				EditorJobTests.Main.RunOnMainSync(() => row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt)
-					.SingleOrDefault(r => texts.All(text => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text))));
-				return row != null;
-			});
-			return row;
-		}
-
-		/// <summary>Taps the row of the list that shows the text.</summary>
-		static void TapRow(ListView list, string text)
-		{
-			View row = Row(list, text);
-			EditorJobTests.OnMain(() => list.PerformItemClick(row, list.IndexOfChild(row), list.IndexOfChild(row)));
-		}
-
 		static void Click(View view) => EditorJobTests.OnMain(() => view.PerformClick());
 
 		/// <summary>Taps the OK button of the screen or dialog.</summary>
@@ -70,12 +50,12 @@ namespace ZenoMobile.Tests
 		internal static View ChooseFromCatalogue(SpatialReferenceViewModel page, params string[] path)
 		{
 			View screen = Shown;
-			TapRow(List(screen), page.SpatialReference.Name);
+			LayerScreensTests.TapRow(List(screen), page.SpatialReference.Name);
 			Screen<LastUsedCoordinateSystemDialogViewModel>().AddDataSources[Strings.PredefinedCoordinateSystems].Execute(null);
 			ListView catalogue = List(AttributeScreensTests.Dialog<CoordinateSystemSelectionView>());
 			foreach (string name in path)
-				TapRow(catalogue, name);
-			Row(List(screen), path.Last());
+				LayerScreensTests.TapRow(catalogue, name);
+			LayerScreensTests.Row(List(screen), path.Last());
 			return screen;
 		}
 
@@ -107,7 +87,7 @@ namespace ZenoMobile.Tests
 			View screen = ChooseFromCatalogue(page, "UTM", "WGS 84 North", "WGS 84 / UTM zone 32N");
 
 			// the system row's info button: its zone, hemisphere, central meridian and scale
-			Click(AttributeScreensTests.Find<ImageButton>(Row(List(screen), "WGS 84 / UTM zone 32N")));
+			Click(AttributeScreensTests.Find<ImageButton>(LayerScreensTests.Row(List(screen), "WGS 84 / UTM zone 32N")));
 			string info = string.Join("\n", AttributeScreensTests.All<TextView>(AttributeScreensTests.Dialog<CoordinateSystemInfoView>()).Select(t => t.Text));
 			foreach (string line in new[] { $"{Strings.InfoZoneNumber}: 32", $"{Strings.InfoHemisphere}: {Strings.InfoHemisphereNorth}",
 				$"{Strings.InfoCentralMeridian}: {9.0.ToString("F6")}", $"{Strings.InfoScale}: {0.9996.ToString("F6")}" })
@@ -134,7 +114,7 @@ namespace ZenoMobile.Tests
 			View screen = ChooseFromCatalogue(page, "Geographic", "ED50");
 			ISpatialReference ed50 = page.SpatialReference;
 			Assert.Equal("ED50", ed50.Name);
-			TapRow(List(screen), Strings.Transformation);
+			LayerScreensTests.TapRow(List(screen), Strings.Transformation);
 			var list = Screen<DatumTransformationSelectionViewModel>();
 			View listScreen = Shown;
 			ListView transformations = List(listScreen);
@@ -162,10 +142,10 @@ namespace ZenoMobile.Tests
 			Ok(dialog);
 
 			// another one picked by a tap on its row, then the new one again, edited from its row's button
-			TapRow(transformations, "ED50 to WGS 84 (23)");
-			Assert.True(AttributeScreensTests.Find<RadioButton>(Row(transformations, "ED50 to WGS 84 (23)")).Checked);
-			TapRow(transformations, "ED50 site");
-			Click(AttributeScreensTests.Find<ImageButton>(Row(transformations, "ED50 site")));
+			LayerScreensTests.TapRow(transformations, "ED50 to WGS 84 (23)");
+			Assert.True(AttributeScreensTests.Find<RadioButton>(LayerScreensTests.Row(transformations, "ED50 to WGS 84 (23)")).Checked);
+			LayerScreensTests.TapRow(transformations, "ED50 site");
+			Click(AttributeScreensTests.Find<ImageButton>(LayerScreensTests.Row(transformations, "ED50 site")));
 			dialog = AttributeScreensTests.Dialog<DatumTransformationEditView>();
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etZtrans, "-120");
 			Ok(dialog);
@@ -196,7 +176,7 @@ namespace ZenoMobile.Tests
 			// the geoid row's button opens the choice, where the option is tapped
 			View Choose(string option)
 			{
-				Click(AttributeScreensTests.Find<ImageButton>(Row(rows, Strings.GeoidModel)));
+				Click(AttributeScreensTests.Find<ImageButton>(LayerScreensTests.Row(rows, Strings.GeoidModel)));
 				View geoid = AttributeScreensTests.Dialog<GeoidSelectionView>();
 				Click(AttributeScreensTests.All<RadioButton>(geoid).Single(r => r.Text == option));
 				return geoid;
@@ -204,11 +184,11 @@ namespace ZenoMobile.Tests
 
 			Ok(Choose(Strings.PredefinedGeoid));
 			Assert.NotNull(page.SpatialReference.Datum.Geoid.GeoidModel);
-			Row(rows, Strings.GeoidModel, Strings.PredefinedGeoid);
+			LayerScreensTests.Row(rows, Strings.GeoidModel, Strings.PredefinedGeoid);
 
 			Ok(Choose(Strings.None));
 			Assert.Null(page.SpatialReference.Datum.Geoid);
-			Row(rows, Strings.GeoidModel, Strings.None);
+			LayerScreensTests.Row(rows, Strings.GeoidModel, Strings.None);
 
 			// a model file in the geoid folder (a 2 x 2 grid in the GTX layout of the .gem models), picked from its list
 			Directory.CreateDirectory(CoordUtil.GetGeoidModelPath());

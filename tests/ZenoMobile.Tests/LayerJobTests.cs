@@ -92,7 +92,7 @@ namespace ZenoMobile.Tests
 		static View Row(string text) => LayerScreensTests.Row(AttributeScreensTests.Find<AbsListView>(Top), text);
 
 		/// <summary>Taps (or holds) the row that shows the text in the list of the screen on top.</summary>
-		static void TapRow(string text, bool hold = false) => LayerScreensTests.Tap(AttributeScreensTests.Find<AbsListView>(Top), Row(text), hold);
+		static void TapRow(string text, bool hold = false) => LayerScreensTests.TapRow(AttributeScreensTests.Find<AbsListView>(Top), text, hold);
 
 		/// <summary>Whether the row that shows the text shows its tick.</summary>
 		static bool Ticked(string text)
@@ -100,14 +100,6 @@ namespace ZenoMobile.Tests
 			var box = AttributeScreensTests.All<CheckBox>(Row(text)).Last();
 			return box.Checked && box.Visibility == ViewStates.Visible;
 		}
-
-		/// <summary>Types the text into the view's field of that place.</summary>
-		static void Type(View view, int field, string text) =>
-			Main.RunOnMainSync(() => AttributeScreensTests.All<EditText>(view).ElementAt(field).Text = text);
-
-		/// <summary>Presses the view's button that shows the text.</summary>
-		static void Press(View view, string text) =>
-			Main.RunOnMainSync(() => AttributeScreensTests.All<Button>(view).First(b => b.Text == text).PerformClick());
 
 		/// <summary>Whether the view shows the text (in a view that is not hidden).</summary>
 		static bool Shows(View view, string text) =>
@@ -235,28 +227,28 @@ namespace ZenoMobile.Tests
 				types.ItemClicked += delegate { };
 				types.ItemClickCommand.Execute(new FeatureSchemeAttributeEditorViewModel.FeatureAttributeTypeUiWrapper(type));
 				var screen = Screen<FeatureSchemeAttributeBaseViewModel>();
-				Type(Top, 0, name);
-				Type(Top, 1, name);
+				SensorJobTests.Type(Top, name, 0);
+				SensorJobTests.Type(Top, name, 1);
 				return screen;
 			}
 			var field = NewField(FeatureAttributeType.Number, "Pressure");
 			// a database name the layer has already is refused, and the screen says why
-			Type(Top, 1, "Picture");
+			SensorJobTests.Type(Top, "Picture", 1);
 			Assert.True(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
-			Type(Top, 1, "Pressure");
+			SensorJobTests.Type(Top, "Pressure", 1);
 			Assert.False(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
 			// the number settings: a minimum above the maximum is refused with its message; one decimal more
 			Main.RunOnMainSync(() => AttributeScreensTests.Find<Button>(Top).PerformClick());
 			var number = AttributeScreensTests.Dialog<FeatureSchemeAttributeNumberEditorView>();
-			Type(number, 0, "10");
-			Type(number, 1, "5");
+			SensorJobTests.Type(number, "10", 0);
+			SensorJobTests.Type(number, "5", 1);
 			Assert.True(Shows(number, ALRINOR.Zeno.ZenoMobile.Strings.ValidationMinBiggerThanMax));
-			Type(number, 1, "50");
+			SensorJobTests.Type(number, "50", 1);
 			Assert.False(Shows(number, ALRINOR.Zeno.ZenoMobile.Strings.ValidationMinBiggerThanMax));
-			Press(number, "+");
+			SensorJobTests.Press(number, "+");
 			Assert.True(Shows(number, "4"));
-			Press(number, field.OkCancelMenubarViewModel.AcceptButtonText);
-			Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
+			SensorJobTests.Press(number, field.OkCancelMenubarViewModel.AcceptButtonText);
+			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
 			ITable valves = (ITable)OpenClass(app, "Valves");
 			int pressure = valves.Fields.GetFieldIndex("Pressure");
 			Assert.True(pressure >= 0);
@@ -273,8 +265,8 @@ namespace ZenoMobile.Tests
 				AppProcess.WaitFor(() => (spare = AttributeScreensTests.All<EditText>(list).LastOrDefault(e => e.Text == "")) != null);
 				Main.RunOnMainSync(() => { spare.RequestFocus(); spare.Text = entry; });
 			}
-			Press(list, field.OkCancelMenubarViewModel.AcceptButtonText);
-			Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
+			SensorJobTests.Press(list, field.OkCancelMenubarViewModel.AcceptButtonText);
+			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
 			valves = (ITable)OpenClass(app, "Valves");
 			var kinds = (IListDomain)valves.Fields.GetField(valves.Fields.GetFieldIndex("Kind")).Domain;
 			Assert.Equal(new[] { "Pillar", "Post" }, Enumerable.Range(0, kinds.NumFields).Select(i => { kinds.GetItem(i, out object value, out string alias); return alias; }));
@@ -395,7 +387,7 @@ namespace ZenoMobile.Tests
 			var dialog = AttributeScreensTests.Dialog<SymbolSizeEditorView>();
 			Main.RunOnMainSync(() => AttributeScreensTests.Find<SeekBar>(dialog).Progress = size);
 			Assert.True(Shows(dialog, size.ToString()));
-			Press(dialog, Dialog<SymbolSizeEditorViewModel>().AcceptButtonText);
+			SensorJobTests.Press(dialog, Dialog<SymbolSizeEditorViewModel>().AcceptButtonText);
 		}
 
 		public static void SymbologyBody()

@@ -92,16 +92,19 @@ namespace ZenoMobile.Tests
 		// the list view of the screen on top
 		static T List<T>() where T : MvxListView => AttributeScreensTests.Find<T>(Activity.CurrentActivity.Window.DecorView);
 
-		// the list's row that shows the text, once the list has laid it out
-		internal static Android.Views.View Row(AbsListView list, string text)
+		// the list's row that shows all the texts, once the list has laid it out
+		internal static Android.Views.View Row(AbsListView list, params string[] texts)
 		{
 			Android.Views.View row = null;
-			WaitFor(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(r => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text))) != null);
+			WaitFor(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).SingleOrDefault(r => texts.All(text => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text)))) != null);
 			return row;
 		}
 
+		// the list's row that shows the text tapped, or held for a long press
+		internal static void TapRow(AbsListView list, string text, bool hold = false) => Tap(list, Row(list, text), hold);
+
 		// the list's row tapped, or held for a long press
-		internal static void Tap(AbsListView list, Android.Views.View row, bool hold = false)
+		internal static void Tap(AdapterView list, Android.Views.View row, bool hold = false)
 		{
 			int position = list.IndexOfChild(row);
 			Main.RunOnMainSync(() => { if (hold) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });

@@ -62,14 +62,11 @@ namespace ZenoMobile.Tests
 		// the drawer's entry at the position, as a tap on it
 		static void Drawer(int position) => main.RunOnMainSync(() => Activity.RunningActivities.OfType<MapActivity>().Single().FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, position, position));
 
-		// the button of the screen or dialog with the text, pressed
-		static void Press(View view, string text) => main.RunOnMainSync(() => AttributeScreensTests.All<Button>(view).Single(b => b.Text == text).PerformClick());
-
 		// the texts typed into the fields of the screen, in their order
 		static void Type(View view, params string[] texts)
 		{
-			EditText[] fields = AttributeScreensTests.All<EditText>(view).ToArray();
-			main.RunOnMainSync(() => { for (int i = 0; i < texts.Length; i++) fields[i].Text = texts[i]; });
+			for (int i = 0; i < texts.Length; i++)
+				SensorJobTests.Type(view, texts[i], i);
 		}
 
 		// the text view showing the text, tapped
@@ -132,7 +129,7 @@ namespace ZenoMobile.Tests
 			var screen = ProjectScreensTests.Top<ProjectAddView>();
 			View add = screen.Window.DecorView;
 			Type(add, "Plain", "by the river");
-			Press(add, Ok);
+			SensorJobTests.Press(add, Ok);
 			IProject plain = Projects.Projects.Single(p => p.Name == "Plain");
 			Assert.Matches(@"^P_\d{8}_\d{6}$", Path.GetFileName(Path.TrimEndingDirectorySeparator(plain.GetPath(ProjectPathType.Root))));
 			Assert.NotNull(cast<IOpenStreetMapLayer>.obj(plain.Layers.Single()));
@@ -147,7 +144,7 @@ namespace ZenoMobile.Tests
 			Drawer(3);
 			add = ProjectScreensTests.Top(screen).Window.DecorView;
 			Type(add, "Plain");
-			Press(add, Ok);
+			SensorJobTests.Press(add, Ok);
 			TextView taken = AttributeScreensTests.All<TextView>(add).Single(t => t.Text == Strings.ProjectAddValidationProjectNameUsed);
 			Assert.Equal(ViewStates.Visible, taken.Visibility);
 			Assert.Single(Projects.Projects, p => p.Name == "Plain");
@@ -156,7 +153,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(ViewStates.Gone, taken.Visibility);
 			Tap(add, Strings.EmptyEntry);
 			ProjectScreensTests.TapRow(Choices, basis.Name);
-			Press(add, Ok);
+			SensorJobTests.Press(add, Ok);
 			IProject copy = App.Project;
 			Assert.Equal("Copy", copy.Name);
 			IFeatureClass trees = Workspace(copy).OpenFeatureClass("Trees");
@@ -192,7 +189,7 @@ namespace ZenoMobile.Tests
 			Drawer(4);
 			View select = ProjectScreensTests.Shown<ProjectSelectViewModel>().Dialog.Window.DecorView;
 			ProjectScreensTests.TapRow(select, "Second");
-			Press(select, Ok);
+			SensorJobTests.Press(select, Ok);
 			WaitFor(() => App.Project == second);
 
 			Assert.False(first.IsOpen());
@@ -232,13 +229,13 @@ namespace ZenoMobile.Tests
 			System.Func<View, TextView> storage = form => AttributeScreensTests.All<TextView>(form).Single(t => t.Text == StorageType.Internal.ToUiString());
 			View form = edit(active.Name);
 			Assert.False(storage(form).Enabled);
-			Press(form, ALRINOR.Zeno.AppCore.Strings.Cancel);
+			SensorJobTests.Press(form, ALRINOR.Zeno.AppCore.Strings.Cancel);
 			form = edit("Other");
 			Assert.True(storage(form).Enabled);
 			Type(form, "Moved", "on the card");
 			main.RunOnMainSync(() => storage(form).PerformClick());
 			ProjectScreensTests.TapRow(Choices, StorageType.ExternSD.ToUiString());
-			Press(form, Ok);
+			SensorJobTests.Press(form, Ok);
 
 			Assert.False(Directory.Exists(folder));
 			Assert.Same(other, Projects.SearchProject("Moved", StorageType.ExternSD));
@@ -262,11 +259,11 @@ namespace ZenoMobile.Tests
 			// the drawer's edit project, its coordinate system button
 			Drawer(5);
 			View edit = ProjectScreensTests.Top<ProjectEditView>().Window.DecorView;
-			Press(edit, "Coordinate system");
+			SensorJobTests.Press(edit, "Coordinate system");
 			var choice = LayerJobTests.Screen<SpatialReferenceViewModel>();
 			CoordinateSystemJobTests.Ok(CoordinateSystemJobTests.ChooseFromCatalogue(choice, "UTM", "WGS 84 North", utm32));
 			WaitFor(() => AttributeScreensTests.All<TextView>(edit).Any(t => t.Text == utm32));
-			Press(edit, Ok);
+			SensorJobTests.Press(edit, Ok);
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
 
 			// the edit screen reports the projection once the project has taken the system and reopened

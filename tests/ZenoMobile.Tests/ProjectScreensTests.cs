@@ -64,9 +64,7 @@ namespace ZenoMobile.Tests
 		internal static void TapRow(View view, string text, bool longPress = false)
 		{
 			View row = Row(view, text);
-			var list = (AdapterView)row.Parent;
-			int position = list.IndexOfChild(row);
-			main.RunOnMainSync(() => { if (longPress) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });
+			LayerScreensTests.Tap((AdapterView)row.Parent, row, longPress);
 		}
 
 		[Fact]

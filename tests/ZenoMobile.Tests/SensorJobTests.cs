@@ -77,8 +77,7 @@ namespace ZenoMobile.Tests
 		internal static Android.Views.View TapRow(Func<object, bool> item, Android.Views.View root = null)
 		{
 			Android.Views.View row = Row(item, root);
-			var list = (Android.Widget.AdapterView)row.Parent;
-			Main.RunOnMainSync(() => list.PerformItemClick(row, list.GetPositionForView(row), list.GetPositionForView(row)));
+			LayerScreensTests.Tap((Android.Widget.AdapterView)row.Parent, row);
 			Main.WaitForIdleSync();
 			return row;
 		}
