@@ -366,7 +366,9 @@ namespace ZenoMobile.Tests
 			Opened<DataListViewModel>();
 			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.FolderChooseText);
 			string[] zips = { Path.Combine(folder, first.Name + ".zip"), Path.Combine(folder, "Second.zip") };
-			WaitFor(() => zips.All(File.Exists) && Projects.Projects.All(p => p.StorageLocation != StorageType.Temporary) && first.IsOpen());
+			// a temporary project being taken off the list may have no storage left to read: not yet
+			bool noTemporary() { try { return Projects.Projects.All(p => p.StorageLocation != StorageType.Temporary); } catch (System.NullReferenceException) { return false; } }
+			WaitFor(() => zips.All(File.Exists) && noTemporary() && first.IsOpen());
 			Assert.Equal(2, Directory.GetFiles(folder).Length);
 			var header = Projects.ReadArchive(zips[0]);
 			Assert.Equal(first.Name, header.Name);
