@@ -230,37 +230,40 @@ namespace ZenoMobile.Tests
 				main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
 				var wizard = LayerJobTests.Screen<WizardViewModel>();
 				AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
+				// Next and Finish are pressed on the wizard's own button, as the user does, after the pause a user takes:
+				// the wizard shows its first page once more 100 ms after it opens (WizardViewModel.RunWizardAsync)
+				var page = Android.App.Activity.CurrentActivity.Window.DecorView;
+				Thread.Sleep(1000);
 				// the name page refuses a missing name and one another profile has
 				var name = (NewProfileViewModel)wizard.CurrentWizardPage;
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				Assert.Same(name, wizard.CurrentWizardPage);
 				name.Name = GNSSMeasurementEngine.ProfileManager[0].Name.ToLowerInvariant();
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				Assert.Same(name, wizard.CurrentWizardPage);
 				name.Name = "Caster";
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				Assert.IsType<SelectProfileTypeViewModel>(wizard.CurrentWizardPage);
 				TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.InternetProfName));
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 
 				// the saved servers, listed on their page: "Local" is picked
 				Assert.IsType<NTRIPServersViewModel>(wizard.CurrentWizardPage);
 				var servers = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvServers);
 				Assert.Equal(new[] { "Remote", "Local" }, Enumerable.Range(0, servers.ChildCount).Select(i => Texts(servers.GetChildAt(i))[0]));
 				TapRow(Named("Local"));
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 
 				// the mountpoint page's button lists the caster's source table
 				var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				Assert.Same(mountpoints, wizard.CurrentWizardPage);
-				var page = Android.App.Activity.CurrentActivity.Window.DecorView;
 				Press(page, ALRINOR.Zeno.SurveyEngines.Strings.SelectMountpoint);
 				var table = LayerJobTests.Dialog<SelectionListDialogViewModel>();
 				Assert.Equal(new[] { "MP1", "MP2" }, table.Items.Select(item => item.Name));
 				main.RunOnMainSync(() => table.SelectItem.Execute(table.Items[1]));
 				Assert.Contains("MP2", Texts(page));
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
 				// the correction settings page shows each setting's value
 				foreach (string setting in new[] { ALRINOR.Zeno.SurveyEngines.Strings.RtkDataFormat, ALRINOR.Zeno.SurveyEngines.Strings.NetworkType, ALRINOR.Zeno.SurveyEngines.Strings.ReferenceAntenna })
@@ -272,7 +275,7 @@ namespace ZenoMobile.Tests
 				Assert.Equal("Local", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).Name);
 
 				// the last step follows the connection until corrections arrive, then saves the profile as the current one
-				main.RunOnMainSync(() => wizard.GoToNext.Execute());
+				Press(page, wizard.NextViewText);
 				AppProcess.WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile);
 				Assert.True(mountpoints.Profile.Active);
 
