@@ -222,17 +222,25 @@ namespace ZenoMobile.Tests
 					Assert.True(server.Asked($"c=UPDZM_AD&v={version}&"));
 					Assert.Equal(newer, offered.Version);
 
-					// the notification's click (set only with a licence, refused here) shows the release notes as its handler does
+					// the notification (posted only with a licence, refused here) is posted with the click its handler sets and
+					// tapped as the notification list does: its content intent starts NotificationActionActivity, which runs the click
 					string apk = ALRINOR.Zeno.AppCore.AppUtilities.GetDownloadFolder() + "Zeno Mobile.apk";
 					var main = new Instrumentation();
 					Func<Button[]> click = () =>
 					{
-						var notes = new WebViewDialogViewModel { Html = ALRINOR.Zeno.AppCore.Strings.UpdateLoadingReleaseNotes };
-						notes.AcceptCancelMenubarViewModel.IsOkVisible = true;
-						notes.AcceptCancelMenubarViewModel.IsCancelVisible = true;
-						notes.AcceptCancelMenubarViewModel.AcceptButtonText = ALRINOR.Zeno.AppCore.Strings.UpdateInstall;
-						notes.OnClosed += result => { if (result == DialogViewResult.OK) manager.StartDownloadingUpdateFile(apk); };
-						MvxExtensions.ShowDialogViewModel(null, notes);
+						WebViewDialogViewModel notes = null;
+						var builder = new Android.App.Notification.Builder(Application.Context).SetContentText(ALRINOR.Zeno.AppCore.Strings.UpdateNotificationMessage);
+						ALRINOR.Zeno.AppCore.AppUtilities.SetOnClickListener(builder, () =>
+						{
+							notes = new WebViewDialogViewModel { Html = ALRINOR.Zeno.AppCore.Strings.UpdateLoadingReleaseNotes };
+							notes.AcceptCancelMenubarViewModel.IsOkVisible = true;
+							notes.AcceptCancelMenubarViewModel.IsCancelVisible = true;
+							notes.AcceptCancelMenubarViewModel.AcceptButtonText = ALRINOR.Zeno.AppCore.Strings.UpdateInstall;
+							notes.OnClosed += result => { if (result == DialogViewResult.OK) manager.StartDownloadingUpdateFile(apk); };
+							MvxExtensions.ShowDialogViewModel(null, notes);
+						});
+						Android.App.NotificationManager.FromContext(Application.Context).Notify(10011, builder.Notification);
+						builder.Notification.ContentIntent.Send();
 						View dialog = AttributeScreensTests.Dialog<MvxDialogFragment>();
 						WebView page = AttributeScreensTests.All<WebView>(dialog).Single();
 						Assert.Equal(ALRINOR.Zeno.AppCore.Strings.UpdateLoadingReleaseNotes, page.Data);
@@ -248,11 +256,12 @@ namespace ZenoMobile.Tests
 					WaitFor(() => !Activity.CurrentActivity.FragmentManager.Fragments.OfType<MvxDialogFragment>().Any());
 					Assert.Equal(asked, server.Requests.Count);
 					buttons = click();
+					int pressed = log.ToString().Length;
 					main.RunOnMainSync(() => buttons[0].PerformClick());
 					WaitFor(() => log.ToString().Contains(Intent.ActionView + " file://" + apk));
 					Assert.True(server.Asked("d=7"));
 					Assert.Equal(server.Package, File.ReadAllBytes(apk));
-					Assert.Contains("10011: ", log.ToString());
+					Assert.Contains("10011: ", log.ToString().Substring(pressed));
 				}
 				finally
 				{

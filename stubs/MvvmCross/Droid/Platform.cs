@@ -18,6 +18,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform.Droid;
 using MvvmCross.Platform.Droid.Platform;
+using MvvmCross.Platform.Droid.Views;
 using MvvmCross.Platform.Plugins;
 
 namespace MvvmCross.Platform.Droid
@@ -35,12 +36,12 @@ namespace MvvmCross.Platform.Droid.Platform
 		Activity Activity { get; }
 	}
 
-	// the top of the Android stand-in's activity stack: the activity created or shown last and not finished
+	// the newest MvvmCross activity (one reporting its lifecycle) on the Android stand-in's stack and not finished; a plain activity is not tracked
 	public class MvxAndroidCurrentTopActivity : IMvxAndroidCurrentTopActivity
 	{
 		public Activity Activity
 		{
-			get { return Activity.CurrentActivity; }
+			get { return Activity.RunningActivities.LastOrDefault(a => a is IMvxEventSourceActivity && !a.IsFinishing); }
 		}
 	}
 }
