@@ -133,9 +133,10 @@ namespace ZenoMobile.Tests
 			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
 			Assert.DoesNotContain(list.Items, i => i.Name == "ED50 grid");
 
-			// without the grid, as a Bursa-Wolf shift
+			// without the grid, as a Bursa-Wolf shift; a wrong character typed first is not taken
 			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = false);
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etTransName, "ED50 site");
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etXtrans, "x");
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etXtrans, "-87");
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etYtrans, "-98");
 			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etZtrans, "-121");

@@ -13,6 +13,7 @@ using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Converters;
+using MvvmCross.Platform.Platform;
 using MvvmCross.Platform.WeakSubscription;
 
 namespace MvvmCross.Binding.Bindings
@@ -191,8 +192,17 @@ namespace MvvmCross.Binding.Bindings
 			if (owner == null)
 				return;
 			PropertyInfo p = owner.GetType().GetProperty(m_steps[m_steps.Length - 1], BindingFlags.Public | BindingFlags.Instance);
-			if (p != null && p.CanWrite)
+			if (p == null || !p.CanWrite)
+				return;
+			// a value the property cannot take (text that is no number for a number) is traced, and the property left as it was
+			try
+			{
 				p.SetValue(owner, MvxValueConversion.MakeSafeValue(p.PropertyType, value));
+			}
+			catch (Exception e)
+			{
+				MvxTrace.Trace("SetValue failed with exception - {0}", (e.InnerException ?? e).Message);
+			}
 		}
 
 		public void Dispose()
