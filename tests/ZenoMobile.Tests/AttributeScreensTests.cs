@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Provider;
 using Android.Views;
 using Android.Widget;
 using ALRINOR.Zeno;
@@ -100,6 +103,63 @@ namespace ZenoMobile.Tests
 			App.Map.AddLayer(layer);
 			layerIndex = App.Map.NumLayers - 1;
 			return plot;
+		}
+
+		// the system's picture chooser the photo row opens; the test takes the photo with the camera it offers
+		[Activity(Name = Intent.ActionChooser)]
+		public class PictureChooser : Activity
+		{
+		}
+
+		[Fact]
+		public void APhotoTakenForAFeatureOfANewLayerIsStoredInItsPicture() => AppProcess.Run(typeof(AttributeScreensTests), nameof(TakePhoto));
+
+		public static void TakePhoto()
+		{
+			LayerJobTests.OpenProject();
+			var instrumentation = new Instrumentation();
+			// a point layer made by the program, with its Picture field, and a tree in it
+			LayerJobTests.CreateLayer("Trees", (int)alrinorGeometryType.alrinorGeometryPoint);
+			var trees = (IFeatureLayer)Enumerable.Range(0, App.Map.NumLayers).Select(App.Map.GetLayer).Single(l => l.Name == "Trees");
+			var map = EditorJobTests.ShowMap(App);
+			IPoint at = map.ToMapPoint(300, 400);
+			IFeatureObject tree = EditorJobTests.AddFeature(App, trees, at.X, at.Y);
+
+			// the tree's attributes from its ring menu; a tap on the empty photo opens the chooser
+			var editor = (Editor)App.Editor;
+			EditorJobTests.OnMain(() => editor.ActivateFeature(tree, at, false));
+			EditorJobTests.Until(() => editor.ActiveFeatures.Any());
+			EditorJobTests.Tap(300, 400);
+			EditorJobTests.Until(() => EditorJobTests.OverTheMap<ContextMenuView>(App).Any());
+			EditorJobTests.OnMain(() => EditorJobTests.OverTheMap<ContextMenuView>(App).Single().MenuItems.Single(i => i.Text == Strings.MenuEditAttributes).OnClick());
+			var attributes = LayerJobTests.Screen<EditAttributesViewModel>();
+			EditAttributesView edit = Screen<EditAttributesView>();
+			MvxFrameControl photo = All<MvxFrameControl>(edit.Window.DecorView).Single(row => row.DataContext is ImageAttributeViewModel);
+			instrumentation.RunOnMainSync(() => photo.FindViewById<ImageView>(Resource.Id.attributeImage).PerformClick());
+
+			// the camera it offers writes the photo where the app asks and answers OK
+			PictureChooser chooser = Screen<PictureChooser>();
+			var camera = (Intent)((IParcelable[])chooser.Intent.Extras.Get(Intent.ExtraInitialIntents)).Single();
+			string taken = ((Android.Net.Uri)camera.GetParcelableExtra(MediaStore.ExtraOutput)).Path;
+			System.IO.File.WriteAllBytes(taken, new byte[24]);
+			instrumentation.RunOnMainSync(() =>
+			{
+				chooser.SetResult(Result.Ok);
+				chooser.Finish();
+			});
+			Screen<EditAttributesView>();
+			Assert.Equal(System.IO.Path.GetFileName(taken), ((ImageAttributeViewModel)photo.DataContext).ImageName);
+
+			// OK stores the photo's file name in the tree's Picture column of the .dbf and closes the screen
+			SensorJobTests.Press(edit.Window.DecorView, attributes.AcceptCancelMenubarViewModel.AcceptButtonText);
+			byte[] dbf = System.IO.File.ReadAllBytes(System.IO.Path.Combine(App.Project.GetPath(ProjectPathType.Root), "Trees.dbf"));
+			string stored = null;
+			// the first record's columns follow the header and its deletion mark, in the order of the field descriptors
+			for (int field = 32, column = BitConverter.ToInt16(dbf, 8) + 1; dbf[field] != 0x0D && stored == null; column += dbf[field + 16], field += 32)
+				if (System.Text.Encoding.ASCII.GetString(dbf, field, 11).TrimEnd('\0') == "Picture")
+					stored = System.Text.Encoding.ASCII.GetString(dbf, column, dbf[field + 16]).Trim();
+			Assert.Equal(System.IO.Path.GetFileName(taken), stored);
+			WaitFor(() => edit.IsFinishing);
 		}
 
 		[Fact]

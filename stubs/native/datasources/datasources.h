@@ -10,7 +10,7 @@
 
 enum FieldType
 {
-	ftShort, ftInteger, ftLong, ftFloat, ftDouble, ftString, ftDate, ftBlob, ftObject, ftUnknown = 99
+	ftShort, ftInteger, ftLong, ftFloat, ftDouble, ftString, ftDate, ftBlob, ftObject, ftHyperLink = 10, ftMedia = 12, ftUnknown = 99
 };
 enum AutoFieldType
 {

@@ -97,7 +97,8 @@ bool Coerce(const Value& in, int fieldType, Value& out)
 		return true;
 	bool text = in.vt == VT_BSTR;
 	double d = in.AsDouble();
-	if (text && fieldType != ftString && fieldType != ftBlob && fieldType != ftObject)
+	// a hyperlink or media field holds a text (a path or address), as a String field does
+	if (text && fieldType != ftString && fieldType != ftBlob && fieldType != ftObject && fieldType != ftHyperLink && fieldType != ftMedia)
 	{
 		std::string u = ToUtf8(in.s);
 		if (u.find_first_not_of(" \t") == std::string::npos)
