@@ -110,12 +110,34 @@ namespace Android.OS
 				current.Value = new Looper();
 		}
 
-		/// <summary>Makes the calling thread the main thread: posts to the main loop wait for Loop.</summary>
+		/// <summary>Makes the calling thread the main thread: posts to the main loop wait for Loop, and
+		/// code awaited on it goes on in the main loop, as on Android.</summary>
 		public static void PrepareMainLooper()
 		{
 			current.Value = main;
 			lock (main.gate)
 				main.Thread = System.Threading.Thread.CurrentThread;
+			SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+		}
+
+		// the main thread's synchronization context: what it is handed runs in the main loop
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback callback, object state) { main.Enqueue(() => callback(state), 0, null); }
+
+			public override void Send(SendOrPostCallback callback, object state)
+			{
+				if (IsMainThread)
+					callback(state);
+				else
+					using (var done = new ManualResetEventSlim())
+					{
+						main.Enqueue(() => { try { callback(state); } finally { done.Set(); } }, 0, null);
+						done.Wait();
+					}
+			}
+
+			public override SynchronizationContext CreateCopy() { return this; }
 		}
 
 		/// <summary>Runs the current thread's loop until Quit (the main loop when PrepareMainLooper
