@@ -486,8 +486,15 @@ namespace Android.Widget
 		protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
+		EventHandler<ItemLongClickEventArgs> itemLongClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+
+		/// <summary>A handler added makes the view long-clickable, as on Android.</summary>
+		public event EventHandler<ItemLongClickEventArgs> ItemLongClick
+		{
+			add { itemLongClick += value; LongClickable = true; }
+			remove { itemLongClick -= value; }
+		}
 
 		public virtual IListAdapter Adapter
 		{
@@ -558,10 +565,10 @@ namespace Android.Widget
 
 		public bool PerformItemLongClick(View view, int position, long id)
 		{
-			if (ItemLongClick == null)
+			if (itemLongClick == null)
 				return false;
 			var args = new ItemLongClickEventArgs(true, this, view, position, id);
-			ItemLongClick(this, args);
+			itemLongClick(this, args);
 			return args.Handled;
 		}
 
@@ -665,9 +672,41 @@ namespace Android.Widget
 					view.ParentView.RemoveView(view);
 				AddView(view);
 			}
+			if (IsAttachedToWindow)
+				PlaceRows();
 		}
 
-		public int PointToPosition(int x, int y) { return -1; }
+		internal override void DispatchAttach(int left, int top, int right, int bottom)
+		{
+			base.DispatchAttach(left, top, right, bottom);
+			PlaceRows();
+		}
+
+		/// <summary>The item views one below another, each the height its layout gives, else a
+		/// plain row height of 48 dp (the stand-in measures no content).</summary>
+		void PlaceRows()
+		{
+			int rowHeight = (int)(48 * Resources.DisplayMetrics.Density);
+			for (int i = 0, y = 0; i < ChildCount; i++)
+			{
+				var row = GetChildAt(i);
+				int h = row.LayoutParameters != null && row.LayoutParameters.Height >= 0 ? row.LayoutParameters.Height : rowHeight;
+				row.DispatchAttach(0, y, Width, y + h);
+				y += h;
+			}
+		}
+
+		/// <summary>The position of the shown item view whose bounds hold the point, else -1.</summary>
+		public int PointToPosition(int x, int y)
+		{
+			for (int i = 0; i < ChildCount; i++)
+			{
+				var row = GetChildAt(i);
+				if (row.Visibility == ViewStates.Visible && x >= row.Left && x < row.Right && y >= row.Top && y < row.Bottom)
+					return FirstVisiblePosition + i;
+			}
+			return -1;
+		}
 		public void SmoothScrollBy(int distance, int duration) { }
 		public void SmoothScrollToPosition(int position) { }
 		public void InvalidateViews() { }

@@ -10,6 +10,7 @@ using ALRINOR.Zeno.Framework;
 using ALRINOR.Zeno.GeoDatabase;
 using ALRINOR.Zeno.Geometry;
 using ALRINOR.Zeno.Map;
+using ALRINOR.Zeno.UIControls.Platform.Android;
 using ALRINOR.Zeno.ZenoMobile;
 using MvvmCross.Core.Views;
 using MvvmCross.Droid.FullFragging.Fragments;
@@ -199,13 +200,18 @@ namespace ZenoMobile.Tests
 			string[] before = LayerNames(app.Map);
 			Assert.Equal(before.Reverse(), toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
 
-			// drag the top entry to the bottom, then the list writes its order to the map
-			var top = toc.Entries[0];
-			toc.Entries.RemoveAt(0);
-			toc.Entries.Add(top);
-			toc.EntriesReordered.Execute(null);
+			// the top row dragged by touch: held past the long-press timeout, moved down past the last row in steps, lifted
+			var list = AttributeScreensTests.Find<DraggableListView>(Top);
+			var row = Row(before.Last());
+			int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
+			void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
+			Touch(MotionEventActions.Down);
+			Thread.Sleep(700);
+			for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
+				Touch(MotionEventActions.Move);
+			Touch(MotionEventActions.Up);
+			AppProcess.WaitFor(() => LayerNames(app.Map).First() == before.Last());
 			string[] after = LayerNames(app.Map);
-			Assert.Equal(before.Last(), after.First());
 			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Select(n => n.Name).Reverse(), after);
 			Assert.Equal(after, app.Project.Layers.Select(l => l.Name));
 		}
