@@ -180,7 +180,12 @@ namespace ZenoMobile.Tests
 			TapRow("Poles", hold: true);
 			toc.RenameSelectedLayerCommand.Execute(null);
 			var rename = Dialog<LayerEditViewModel>();
-			rename.Name = "Masts";
+			// the layer's own name is valid: the message shows only once the typed name is empty
+			var edit = AttributeScreensTests.Dialog<LayerEditView>();
+			Assert.False(Shows(edit, rename.ValidationMessage));
+			SensorJobTests.Type(edit, "");
+			Assert.True(Shows(edit, rename.ValidationMessage));
+			SensorJobTests.Type(edit, "Masts");
 			rename.OkCancelMenubarViewModel.Apply.Execute(null);
 			Assert.Contains("Masts", LayerNames(app.Map));
 			Assert.Contains("Masts", toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
