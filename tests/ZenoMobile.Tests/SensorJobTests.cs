@@ -268,6 +268,16 @@ namespace ZenoMobile.Tests
 				// the correction settings page shows each setting's value
 				foreach (string setting in new[] { ALRINOR.Zeno.SurveyEngines.Strings.RtkDataFormat, ALRINOR.Zeno.SurveyEngines.Strings.NetworkType, ALRINOR.Zeno.SurveyEngines.Strings.ReferenceAntenna })
 					Assert.NotEmpty(Texts(Row(Named(setting)))[1]);
+				// with the Automatic data format, the network type list offers Automatic once, each time it opens
+				Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.OptionAutomatic, Texts(Row(Named(ALRINOR.Zeno.SurveyEngines.Strings.RtkDataFormat)))[1]);
+				foreach (string type in new[] { ALRINOR.Zeno.SurveyEngines.Strings.OptionAutomatic, "VRS" })
+				{
+					TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.NetworkType));
+					var types = LayerJobTests.Dialog<SelectionListDialogViewModel>();
+					Assert.Single(types.Items, item => item.Name == ALRINOR.Zeno.SurveyEngines.Strings.OptionAutomatic);
+					main.RunOnMainSync(() => types.SelectItem.Execute(types.Items.Single(item => item.Name == type)));
+					Assert.Equal(type, Texts(Row(Named(ALRINOR.Zeno.SurveyEngines.Strings.NetworkType)))[1]);
+				}
 				// the new profile carries the picked server and the chosen mountpoint
 				Assert.Equal("Caster", mountpoints.Profile.Name);
 				var connection = (InternetConnection)mountpoints.Profile.Device.SourceConnection;

@@ -19,7 +19,7 @@ namespace ALRINOR.Zeno.GNSS
 		private const string c_strAntennaFile = "list.ant";
 
 		private static readonly RTKDataFormat[] s_arrDataFormats = { RTKDataFormat.Any, RTKDataFormat.RTCM_v3, RTKDataFormat.RTCM_1_2_v2, RTKDataFormat.RTCM_9_2_v2, RTKDataFormat.RTCM_18_19_v2, RTKDataFormat.RTCM_20_21_v2, RTKDataFormat.CMR, RTKDataFormat.CMRPlus, RTKDataFormat.AlrinorCMR, RTKDataFormat.Alrinor4G };
-		private static readonly RTKNetworkType[] s_arrNetworkTypes = { RTKNetworkType.Auto, RTKNetworkType.SingleBase, RTKNetworkType.Nearest, RTKNetworkType.VRS, RTKNetworkType.MAX, RTKNetworkType.IMAX, RTKNetworkType.FKP };
+		private static readonly RTKNetworkType[] s_arrNetworkTypes = { RTKNetworkType.SingleBase, RTKNetworkType.Nearest, RTKNetworkType.VRS, RTKNetworkType.MAX, RTKNetworkType.IMAX, RTKNetworkType.FKP };
 
 		public static void LogError(ILog log, Exception ex)
 		{
