@@ -799,15 +799,16 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 ProjectExportController.AddToBundle(bundle, SelectedItems.Select(item => item.Project));
                 // Here the selection is cleared only in the callback, so it stays in place until
-                // the cloud authentication flow calls back.
+                // the cloud authentication flow calls back. The callback runs on the check's own
+                // thread, so the clearing is marshalled to the main thread.
                 AppCore.AppUtilities.AuthenticateDropBox<DropBoxListViewModel>(
                     this,
                     bundle,
-                    () =>
+                    () => MvxSingleton<IMvxMainThreadDispatcher>.Instance.RequestMainThreadAction(() =>
                         {
                             IsEditModeEnabled = false;
                             SelectedItems.Clear();
-                        },
+                        }),
                     true,
                     false);
             }
