@@ -596,22 +596,42 @@ namespace ZenoMobile.Tests
 			Assert.Equal(ToolState.Disabled, tool.State);
 			Assert.False(GNSSMeasurementEngine.IsRTKSourceConnected());
 
-			// the current profile takes mountpoint MP1 of a caster on 127.0.0.1 that streams RTCM 3 frames
+			// the current profile takes mountpoint MP1 of a caster on 127.0.0.1 that streams RTCM 3 frames to each session
+			// until it ends, counting the sessions opened and those running
 			byte[] rtcm = GnssJobTests.Rtcm3(0x3E, 0xD0, 0x01, 0x02);
 			var caster = new TcpListener(IPAddress.Loopback, 0);
 			caster.Start();
+			int opened = 0, running = 0;
 			new Thread(() =>
 			{
-				using (TcpClient client = caster.AcceptTcpClient())
+				try
 				{
-					var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
-					Assert.StartsWith("GET /MP1 ", reader.ReadLine());
-					while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-					byte[] ok = Encoding.ASCII.GetBytes("ICY 200 OK\r\n");
-					client.GetStream().Write(ok, 0, ok.Length);
-					for (int i = 0; i < 50; i++, Thread.Sleep(200))
-						client.GetStream().Write(rtcm, 0, rtcm.Length);
+					while (true)
+					{
+						TcpClient client = caster.AcceptTcpClient();
+						Interlocked.Increment(ref opened);
+						Interlocked.Increment(ref running);
+						new Thread(() =>
+						{
+							try
+							{
+								var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+								Assert.StartsWith("GET /MP1 ", reader.ReadLine());
+								while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+								byte[] ok = Encoding.ASCII.GetBytes("ICY 200 OK\r\n");
+								client.GetStream().Write(ok, 0, ok.Length);
+								while (true)
+								{
+									client.GetStream().Write(rtcm, 0, rtcm.Length);
+									Thread.Sleep(200);
+								}
+							}
+							catch (IOException) { }
+							finally { client.Dispose(); Interlocked.Decrement(ref running); }
+						}) { IsBackground = true }.Start();
+					}
 				}
+				catch (Exception) { }
 			}) { IsBackground = true }.Start();
 			RealtimeProfileManager manager = GNSSMeasurementEngine.ProfileManager;
 			IRealtimeProfile profile = manager.CreateProfile();
@@ -620,14 +640,22 @@ namespace ZenoMobile.Tests
 			profile.Device.SourceConnection = new InternetConnectionActive { Server = new RealtimeDataServer { Name = "Local", Address = "127.0.0.1", PortNumber = ((IPEndPoint)caster.LocalEndpoint).Port, UserID = "u", Password = "p", MountpointID = "MP1" } };
 			manager.InsertProfile(0, profile);
 			manager.CurrentProfile = profile;
+			// the profile wizard's connection test leaves the profile's device connected
+			profile.Device.Connect();
+			AppProcess.WaitFor(() => profile.Device.IsConnected() && running == 1);
 
-			// once the receiver connects the tool is on; a press connects the profile and its corrections reach the receiver's port
+			// once the receiver connects the tool is on; a press connects the profile in one session and its corrections reach the receiver's port
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 			AppProcess.WaitFor(() => tool.State == ToolState.Enabled);
 			tool.Execute();
 			AppProcess.WaitFor(() => receiver.HasReceived(rtcm));
 			Assert.Equal(ToolState.Pressed, tool.State);
 			Assert.True(GNSSMeasurementEngine.IsRTKSourceConnected());
+			AppProcess.WaitFor(() => opened == 2 && running == 1);
+			// a second press ends it
+			tool.Execute();
+			AppProcess.WaitFor(() => running == 0);
+			Assert.False(GNSSMeasurementEngine.IsRTKSourceConnected());
 
 			// the profile is kept as the current one with its server and mountpoint
 			var reloaded = new RealtimeProfileManager(manager.Path);

@@ -302,6 +302,10 @@ namespace ALRINOR.Zeno.GNSS
 				DisconnectRTKSource();
 
 			IRealtimeDevice rtDevice = profile.Device;
+			// A device left connected (the profile wizard's connection test) is disconnected
+			// first, so one session runs and the handlers attached below see its end.
+			if (rtDevice.IsConnected())
+				rtDevice.Disconnect();
 			m_rtConnectedDevice = rtDevice;
 			rtDevice.OnConnected += RealtimeDevice_OnConnected;
 			rtDevice.OnDisconnected += RealtimeDevice_OnDisconnected;
