@@ -303,7 +303,8 @@ namespace ALRINOR.Zeno.GNSS
 
 			IRealtimeDevice rtDevice = profile.Device;
 			// A device left connected (the profile wizard's connection test) is disconnected
-			// first, so one session runs and the handlers attached below see its end.
+			// first, so one session runs. Disconnect drops every subscriber, so it comes before
+			// the handlers below are attached.
 			if (rtDevice.IsConnected())
 				rtDevice.Disconnect();
 			m_rtConnectedDevice = rtDevice;
