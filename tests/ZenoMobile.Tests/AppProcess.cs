@@ -34,9 +34,22 @@ namespace ZenoMobile.Tests
 		/// <summary>Waits up to 20 s for what the app does on its own threads and main loop.</summary>
 		public static void WaitFor(Func<bool> condition)
 		{
-			for (int i = 0; i < 400 && !condition(); i++)
+			bool met;
+			for (int i = 0; !(met = condition()) && i < 400; i++)
 				System.Threading.Thread.Sleep(50);
-			Assert.True(condition());
+			Assert.True(met);
+		}
+
+		/// <summary>Waits as WaitFor, each look taken on the main loop, where a list lays its rows out again.</summary>
+		public static void WaitOnMain(Func<bool> condition)
+		{
+			var main = new Android.App.Instrumentation();
+			WaitFor(() =>
+			{
+				bool met = false;
+				main.RunOnMainSync(() => met = condition());
+				return met;
+			});
 		}
 
 		static int Main(string[] args)

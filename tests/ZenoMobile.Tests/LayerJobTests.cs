@@ -425,7 +425,7 @@ namespace ZenoMobile.Tests
 			Screen<EditSymbologyFeatureLayerViewModel>();
 			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Symbol);
 			var grid = AttributeScreensTests.Find<GridView>(AttributeScreensTests.Dialog<SymbolPickerDialogView>());
-			AppProcess.WaitFor(() => grid.ChildCount == 2 && AttributeScreensTests.All<ImageView>(grid).All(cell => cell.Bitmap != null));
+			AppProcess.WaitOnMain(() => grid.ChildCount == 2 && AttributeScreensTests.All<ImageView>(grid).All(cell => cell.Bitmap != null));
 			Main.RunOnMainSync(() => grid.PerformItemClick(grid.GetChildAt(1), 1, 1));
 			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Size);
 			SetSize(12);

@@ -96,7 +96,7 @@ namespace ZenoMobile.Tests
 		internal static Android.Views.View Row(AbsListView list, params string[] texts)
 		{
 			Android.Views.View row = null;
-			WaitFor(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).SingleOrDefault(r => texts.All(text => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text)))) != null);
+			WaitOnMain(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).SingleOrDefault(r => texts.All(text => AttributeScreensTests.All<TextView>(r).Any(t => t.Text == text)))) != null);
 			return row;
 		}
 
@@ -106,8 +106,7 @@ namespace ZenoMobile.Tests
 		// the list's row tapped, or held for a long press
 		internal static void Tap(AdapterView list, Android.Views.View row, bool hold = false)
 		{
-			int position = list.IndexOfChild(row);
-			Main.RunOnMainSync(() => { if (hold) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });
+			Main.RunOnMainSync(() => { int position = list.IndexOfChild(row); if (hold) list.PerformItemLongClick(row, position, position); else list.PerformItemClick(row, position, position); });
 		}
 
 		[Fact]

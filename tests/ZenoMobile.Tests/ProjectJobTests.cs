@@ -334,7 +334,7 @@ namespace ZenoMobile.Tests
 			AddProjectFrom(Strings.DownloadFolder);
 			var rows = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxListView>(ProjectScreensTests.Top<ProjectArchiveDataListView>().Window.DecorView);
 			int[] dated = null;
-			WaitFor(() => (dated = Enumerable.Range(0, rows.ChildCount).Where(i => AttributeScreensTests.All<TextView>(rows.GetChildAt(i)).Select(t => t.Text).SequenceEqual(new[] { basis.Name, basis.CreationDate.ToString("g") })).ToArray()).Length == 2);
+			WaitOnMain(() => (dated = Enumerable.Range(0, rows.ChildCount).Where(i => AttributeScreensTests.All<TextView>(rows.GetChildAt(i)).Select(t => t.Text).SequenceEqual(new[] { basis.Name, basis.CreationDate.ToString("g") })).ToArray()).Length == 2);
 			main.RunOnMainSync(() => rows.PerformItemLongClick(rows.GetChildAt(dated[0]), dated[0], dated[0]));
 			main.RunOnMainSync(() => rows.PerformItemClick(rows.GetChildAt(dated[1]), dated[1], dated[1]));
 			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.AddData);

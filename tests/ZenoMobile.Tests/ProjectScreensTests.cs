@@ -56,7 +56,7 @@ namespace ZenoMobile.Tests
 		{
 			System.Func<View, bool> shows = row => AttributeScreensTests.All<TextView>(row).Any(t => t.Text != null && t.Text.StartsWith(text));
 			View found = null;
-			WaitFor(() => (found = AttributeScreensTests.All<AdapterView>(view).SelectMany(list => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt)).FirstOrDefault(shows)) != null);
+			WaitOnMain(() => (found = AttributeScreensTests.All<AdapterView>(view).SelectMany(list => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt)).FirstOrDefault(shows)) != null);
 			return found;
 		}
 
@@ -104,7 +104,7 @@ namespace ZenoMobile.Tests
 			var archives = Top<ProjectArchiveDataListView>();
 			var rows = Descendants(archives.Window.DecorView).OfType<MvxListView>().Single();
 			Assert.IsType<ProjectArchiveDataListView.ProjectAchriveAdapter>(rows.Adapter);
-			WaitFor(() => rows.ChildCount == 2);
+			WaitOnMain(() => rows.ChildCount == 2);
 			var templates = Enumerable.Range(0, rows.ChildCount).Select(i => ((MvxListItemView)rows.GetChildAt(i)).TemplateId).ToList();
 			Assert.Contains(Resource.Layout.project_archive_data_directory_item, templates);
 			Assert.Contains(Resource.Layout.project_archive_data_item, templates);

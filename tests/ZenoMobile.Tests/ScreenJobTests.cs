@@ -110,7 +110,7 @@ namespace ZenoMobile.Tests
 			// the web view follows the service's redirect after the user allowed access; the list, shown again,
 			// asks the service for the account in the background
 			signIn.Url = "http://localhost/#access_token=token-" + id + "&token_type=bearer&uid=42";
-			WaitFor(() => list.ChildCount == 1 && All<TextView>(list).Select(t => t.Text).SequenceEqual(new[] { "Field Crew", "Dropbox - " + ALRINOR.Zeno.ZenoMobile.Strings.CloudStorageAccountConnected }));
+			WaitOnMain(() => list.ChildCount == 1 && All<TextView>(list).Select(t => t.Text).SequenceEqual(new[] { "Field Crew", "Dropbox - " + ALRINOR.Zeno.ZenoMobile.Strings.CloudStorageAccountConnected }));
 			Assert.Equal("token-" + id, ((DropBoxSettings)SettingsJobTests.Reloaded(((SystemSettingsManager)app.SystemSettings).File).Get(DropBoxSettings.Name)).Token);
 			Main.RunOnMainSync(() => Find<LinearLayout>(list.GetChildAt(0)).PerformLongClick());
 			LayerScreensTests.NoErrors("AccountInfoView");

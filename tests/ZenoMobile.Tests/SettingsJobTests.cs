@@ -147,7 +147,7 @@ namespace ZenoMobile.Tests
 			// online, key, file, and the current licence: each row its title over its description
 			var main = new Android.App.Instrumentation();
 			var rows = AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView);
-			AppProcess.WaitFor(() => rows.ChildCount == 4);
+			AppProcess.WaitOnMain(() => rows.ChildCount == 4);
 			Func<View, string[]> texts = view => AttributeScreensTests.All<TextView>(view).Where(t => t.Visibility == ViewStates.Visible).Select(t => t.Text).ToArray();
 			Assert.Equal(new[] { Strings.LicenseGetOnlineTitle, Strings.LicenseGetOnlineDescription }, texts(rows.GetChildAt(0)));
 			Assert.Equal(new[] { Strings.LicenseEnterKeyTitle, Strings.LicenseBrowseFileTitle, Strings.LicenseShowTitle }, Enumerable.Range(1, 3).Select(i => texts(rows.GetChildAt(i))[0]));
@@ -241,7 +241,7 @@ namespace ZenoMobile.Tests
 			gnss.NotificationClicked += clicked.Add;
 			NotificationManager.GetInstance().Add(gnss);
 			AppProcess.WaitFor(() => list.Adapter.Count > 0 && list.Adapter.GetRawItem(0) == gnss);
-			AppProcess.WaitFor(() => list.ChildCount > 0 && AttributeScreensTests.All<Android.Widget.TextView>(list.GetChildAt(0)).Select(t => t.Text).SequenceEqual(new[] { "GNSS connected", "GG04" }));
+			AppProcess.WaitOnMain(() => list.ChildCount > 0 && AttributeScreensTests.All<Android.Widget.TextView>(list.GetChildAt(0)).Select(t => t.Text).SequenceEqual(new[] { "GNSS connected", "GG04" }));
 			AppProcess.WaitFor(() => quickInfo.Text == "GNSS connected");
 
 			main.RunOnMainSync(() => list.PerformItemClick(null, 0, 0));
