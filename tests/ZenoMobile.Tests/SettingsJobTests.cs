@@ -249,9 +249,10 @@ namespace ZenoMobile.Tests
 			NotificationManager.GetInstance().Update(new Notification(gnss.ID, "RTK fixed", ""));
 			AppProcess.WaitFor(() => quickInfo.Text == "RTK fixed");
 
-			// a long press removes the notification, the button clears the rest
-			int count = list.Adapter.Count;
-			main.RunOnMainSync(() => list.PerformItemLongClick(null, 0, 0));
+			// a long press removes the notification, the button clears the rest; the list is counted on the
+			// main loop, once the update's removal and re-insertion have both run there
+			int count = 0;
+			main.RunOnMainSync(() => { count = list.Adapter.Count; list.PerformItemLongClick(null, 0, 0); });
 			AppProcess.WaitFor(() => list.Adapter.Count == count - 1);
 			Assert.DoesNotContain(Enumerable.Range(0, list.Adapter.Count), i => ((INotification)list.Adapter.GetRawItem(i)).ID == gnss.ID);
 			NotificationManager.GetInstance().Add(new Notification("Storage low", ""));
