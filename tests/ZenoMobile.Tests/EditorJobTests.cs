@@ -94,9 +94,10 @@ namespace ZenoMobile.Tests
 
 		internal static void Until(Func<bool> condition)
 		{
-			for (int i = 0; i < 100 && !condition(); i++)
+			bool met;
+			for (int i = 0; !(met = condition()) && i < 100; i++)
 				Thread.Sleep(50);
-			Assert.True(condition());
+			Assert.True(met);
 		}
 
 		internal static readonly Android.App.Instrumentation Main = new Android.App.Instrumentation();

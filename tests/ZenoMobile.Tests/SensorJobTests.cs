@@ -46,9 +46,10 @@ namespace ZenoMobile.Tests
 
 		static bool WaitFor(Func<bool> condition)
 		{
-			for (int i = 0; i < 400 && !condition(); i++)
+			bool met;
+			for (int i = 0; !(met = condition()) && i < 400; i++)
 				Thread.Sleep(50);
-			return condition();
+			return met;
 		}
 
 		/// <summary>Runs the action on the app's main loop, as a view's lifecycle and clicks run, and waits for it.</summary>
