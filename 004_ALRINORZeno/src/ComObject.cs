@@ -433,10 +433,14 @@ namespace ALRINOR.Zeno
                 // the new pointer before a wrapper is made.
                 if ((item = SearchObject<I>(ipInterface)) == null)
                 {
-                    // The list passed in belongs to m_ip, not ipInterface, so the new item is
-                    // stored under ipInterface in that same list object.
-                    item = CreateObject(ipInterface, typeof(I), interfaces);
+                    // The list passed in is the one cached for ipInterface, or null when none
+                    // exists yet.
+                    List<InterfaceItem> lstQueried;
+                    m_dicInterface2Object.TryGetValue(ipInterface, out lstQueried);
+                    item = CreateObject(ipInterface, typeof(I), lstQueried);
                 }
+                else
+                    Release(ipInterface);
             }
             
             
@@ -466,6 +470,8 @@ namespace ALRINOR.Zeno
 
                         item = CreateObject(ipInterface, typeof(I), interfaces);
                     }
+                    else
+                        Release(ipInterface);
                 }
             }
 
