@@ -87,7 +87,7 @@ namespace ALRINOR.Zeno.AppCore
             try
             {
                 var availableMemory = MemoryManager.Instance.AvailableMemory(sOutFile);
-                m_totalBytes = inFiles.SelectMany(item => item.Files).Sum(item => new FileInfo(item).Length);
+                m_totalBytes = inFiles.SelectMany(item => item.Files).Sum(item => Directory.Exists(item) ? Directory.GetFiles(item, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length) : new FileInfo(item).Length);
                
                 if (availableMemory <= m_totalBytes)
                 {
@@ -326,6 +326,7 @@ namespace ALRINOR.Zeno.AppCore
             catch (Exception ex)
             {
                 log.Error(ex);
+                throw;
             }
             finally
             {
