@@ -248,6 +248,7 @@ namespace ALRINOR.Zeno.AppCore
         // UpdateInputListener, which writes to the filter.
         m_decimalFilter = new DecimalFilter(m_cultureInfo.NumberFormat.NumberDecimalSeparator[0], NumberOfDecimals);
         NumberOfDecimals = 5;
+        NumberOfPreDecimals = 99;
         InputType = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
         AddInputFilter(m_decimalFilter);
 
