@@ -286,7 +286,8 @@ namespace ALRINOR.Zeno.AppCore
 			{
 				GeographicPoint.X = Longitude.Coordinate;
 				GeographicPoint.Y = Latitude.Coordinate;
-				z = GeographicPoint.Z = GridCoordinateView.Z;
+				z = GridCoordinateView.Z;
+				GeographicPoint.Z = IsGridAvailable ? z * SpatialReference.ZUnit.ConversionFactor : z;
 			}
 			// No height clears the height bits. Otherwise the height is ellipsoidal when the datum
 			// has no geoid, and orthometric when it has one.
