@@ -28,7 +28,7 @@ namespace ALRINOR.Zeno.AppCore
 			int i = 0;
 			int j = 0;
 
-			for (i = 0; i + toFind.Length < toSearchLength; i++)
+			for (i = 0; i + toFind.Length <= toSearchLength; i++)
 			{
 				bool found = true;
 				for (j = 0; j < toFind.Length; j++)
@@ -50,13 +50,18 @@ namespace ALRINOR.Zeno.AppCore
 		public void MoveToInsertionPosition(string insertionString)
 		{
 			int len = 0;
+			byte[] toFind = Encoding.UTF8.GetBytes(insertionString);
 			while ((len = m_destinationStream.Read(m_buffer, 0, m_buffer.Length)) > 0)
 			{
-				int index = IndexOfSequence(m_buffer, Encoding.UTF8.GetBytes(insertionString), len);
+				int index = IndexOfSequence(m_buffer, toFind, len);
 				if (index >= 0)
 				{
 					Position = m_destinationStream.Position - len+index;
 					break;
+				}
+				if (len >= toFind.Length)
+				{
+					m_destinationStream.Position -= toFind.Length - 1;
 				}
 			}
 		}
