@@ -171,8 +171,16 @@ namespace ALRINOR.Zeno.AppCore
           default:
             throw new Exception("not supported product");
         }
+        var previousComponent = m_queryParameter["c"];
         ComponentName = code;
-        return GetResponse(GetUrl(KEY_URL));
+        try
+        {
+          return GetResponse(GetUrl(KEY_URL));
+        }
+        finally
+        {
+          m_queryParameter["c"] = previousComponent;
+        }
       }
       catch (WebException ex)
       {
@@ -254,6 +262,9 @@ namespace ALRINOR.Zeno.AppCore
       int[] newVersionParts = response.Version.Split('.').Select((item) => { return Int32.Parse(item); }).ToArray();
       int[] oldVersionParts = CurrentVersion.Split('.').Select((item) => { return Int32.Parse(item); }).ToArray();
       var isNew = false;
+      var partCount = Math.Max(newVersionParts.Length, oldVersionParts.Length);
+      newVersionParts = newVersionParts.Concat(Enumerable.Repeat(0, partCount - newVersionParts.Length)).ToArray();
+      oldVersionParts = oldVersionParts.Concat(Enumerable.Repeat(0, partCount - oldVersionParts.Length)).ToArray();
       if (newVersionParts.Length == oldVersionParts.Length)
       {
         for (int i = 0; i < newVersionParts.Length; i++)
@@ -395,11 +406,13 @@ namespace ALRINOR.Zeno.AppCore
 
     protected string GetResponse(string url)
     {
-      var r = new StreamReader(GetResponseStream(url));
-      var response = r.ReadToEnd();
-      log.Debug("response: " + response);
+      using (var r = new StreamReader(GetResponseStream(url)))
+      {
+        var response = r.ReadToEnd();
+        log.Debug("response: " + response);
 
-      return response;
+        return response;
+      }
     }
 
     protected Stream GetResponseStream(string url)
