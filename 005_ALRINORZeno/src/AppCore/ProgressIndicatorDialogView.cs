@@ -64,7 +64,7 @@ namespace ALRINOR.Zeno.AppCore
       base.OnResume();
       // On resume, a view model that is already closed dismisses the fragment, so a finished
       // progress dialog is not shown again.
-      if (this.ViewModel.IsClosed)
+      if (this.ViewModel != null && this.ViewModel.IsClosed)
       {
         this.Dismiss();
       }
