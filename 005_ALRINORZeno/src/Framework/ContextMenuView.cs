@@ -548,6 +548,7 @@ namespace ALRINOR.Zeno.Framework
             }
             else
             {
+                ((IContextMenuEvents)m_ChildContextMenu).OnMenuExecuted -= ContextMenuView_OnMenuItemExecuted;
                 CloseMenu (false);
                 if (OnMenuExecuted != null)
                 {
