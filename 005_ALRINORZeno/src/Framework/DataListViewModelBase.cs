@@ -146,6 +146,7 @@ namespace ALRINOR.Zeno.Framework
 		private bool m_folderSelectionPossible = false;
 		private OkCancelMenubarViewModel m_acceptCancelMenubarViewModel;
 		private SelectionModeActions m_supportedSelections;
+		private bool m_bDataItemAddedHandlerAttached = false;
 
 		protected ProgressIndicatorDialogViewModel m_dialog;
 		protected INotificationManager m_NotificationManager;
@@ -543,22 +544,32 @@ namespace ALRINOR.Zeno.Framework
 		protected virtual void DeleteSelectedItems()
 		{
 			this.ProgressBarVisibilty = ZenoVisibility.Visible;
+			var itemsToDelete = SelectedItems.ToArray();
 			new Thread(new ThreadStart(delegate
 			{
 				if (m_fileTransferClient == null)
 				{
 					return;
 				}
-				foreach (var dataItem in SelectedItems)
+				try
 				{
-					if (dataItem.IsDirectory)
+					foreach (var dataItem in itemsToDelete)
 					{
-						m_fileTransferClient.DeleteFolder(dataItem.Path);
+						if (dataItem.IsDirectory)
+						{
+							m_fileTransferClient.DeleteFolder(dataItem.Path);
+						}
+						else
+						{
+							m_fileSelectionController.GetFilesToDelete(dataItem.Path).ForEach(item => { m_fileTransferClient.DeleteFile(item); });
+						}
 					}
-					else
-					{
-						m_fileSelectionController.GetFilesToDelete(dataItem.Path).ForEach(item => { m_fileTransferClient.DeleteFile(item); });
-					}
+				}
+				catch (Exception ex)
+				{
+					log.Error(ex);
+					this.InvokeOnMainThread(() => { ProgressBarVisibilty = ZenoVisibility.Gone; });
+					return;
 				}
 
 				this.InvokeOnMainThread(delegate
@@ -676,11 +687,15 @@ namespace ALRINOR.Zeno.Framework
 						if (cloudProvider is ICloudStorageFileSelectionControllerEvents) 
 						{
 							item.IsLoading = true;
-							(cloudProvider as ICloudStorageFileSelectionControllerEvents).OnDataItemAddedFinished += (addedItem) =>
-								{
-									(addedItem as DataItem).IsLoading = false;
-									ReorderDataItems(); 
-								};
+							if (!m_bDataItemAddedHandlerAttached)
+							{
+								m_bDataItemAddedHandlerAttached = true;
+								(cloudProvider as ICloudStorageFileSelectionControllerEvents).OnDataItemAddedFinished += (addedItem) =>
+									{
+										(addedItem as DataItem).IsLoading = false;
+										ReorderDataItems(); 
+									};
+							}
 						}
 
 						cloudProvider.OnDataItemAdded(file, item); 
@@ -775,6 +790,7 @@ namespace ALRINOR.Zeno.Framework
 				}
 				// The download runs on a task. In the non-events branch above, this view model is
 				// already closed, but the task still runs.
+				var files = this.SelectedItems.Where(item => !item.IsDirectory).Select(item => item.Path).ToArray();
 				System.Threading.Tasks.Task searchTask = new System.Threading.Tasks.Task(delegate
 				{
 					try
@@ -785,7 +801,6 @@ namespace ALRINOR.Zeno.Framework
 							m_NotificationManager.ShowLong(cloudProvider.FilesSelectedMessage);
 						}
 
-						var files = this.SelectedItems.Where(item => !item.IsDirectory).Select(item => item.Path).ToArray();
 						IFileTransfer fileTransfer = null;
 						// The folder name has one-second resolution. Two selections in the same
 						// second share the folder, e.g. ".../cache/20240101_120000".
