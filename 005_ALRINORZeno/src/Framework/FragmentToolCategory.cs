@@ -56,6 +56,7 @@ namespace ALRINOR.Zeno.Framework
         public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             m_layout = new LinearLayout (Activity);
+            m_layout.Orientation = Orientation.Vertical;
 
             //set categories
             try
