@@ -19,12 +19,13 @@ namespace ALRINOR.Zeno.Framework
         /// </summary>
         public static Dictionary<int, Action> m_actions = new Dictionary<int, Action>();
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static int s_nextId;
 
         public static Intent RegisterAction(Action toRegister)
         {
             var intent = new Intent(Application.Context, typeof(NotificationActionActivity));
-            // The key is the current count. If that key is still taken, its action is replaced.
-            int index = m_actions.Count;
+            // The key is the next value of a counter. If that key is still taken, its action is replaced.
+            int index = s_nextId++;
             intent.PutExtra("id", index);
 
             if(m_actions.ContainsKey(index))
