@@ -681,6 +681,8 @@ namespace ALRINOR.Zeno.Framework
 			{
 				if (global::System.IO.File.Exists(File))
 				{
+					try
+					{
 					BinaryFormatter formatter = new BinaryFormatter();
 
                     using (
@@ -693,6 +695,11 @@ namespace ALRINOR.Zeno.Framework
 
                         // We only want to keep a copy of the m_lstProperties field.   
                         m_lstProperties = tempSettings.m_lstProperties;
+					}
+					}
+					catch (Exception ex)
+					{
+						log.Error(ex);
 					}
 				}
 
