@@ -60,7 +60,7 @@ namespace ALRINOR.Zeno.Framework
                 // Starts valid, so the message and mark are hidden.
                 IsValid = true;
                 // Overrides whatever input type the layout sets. Suggestions are off by default.
-                InputType = global::Android.Text.InputTypes.TextFlagNoSuggestions;
+                InputType = global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextFlagNoSuggestions;
             }
             catch (Exception ex)
             {
