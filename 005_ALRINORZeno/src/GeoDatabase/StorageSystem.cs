@@ -417,7 +417,7 @@ namespace ALRINOR.Zeno.GeoDatabase
 			    else
 			    {
 			        item.ChangeDate = item.StartDate = DateTime.Now;
-			        return Insert(item);
+			        Insert(item);
 			    }
 			    return item.Id;
 			}
