@@ -117,9 +117,9 @@ namespace ALRINOR.Zeno.Framework
         public IDialog ShowDialogViewModel<T, C>(Action<IDialogMessage> callback, object parameterValuesObject) where T : IDialog
         {
 			var t = parameterValuesObject.GetType();
-			// Each public property becomes a string entry. A property whose value is null throws
-			// here, and a ContentType property is replaced on the next line.
-			var dictionary = t.GetProperties().ToDictionary(p => p.Name, p => t.GetProperty(p.Name).GetValue(parameterValuesObject).ToString());
+			// Each public property becomes a string entry. A property whose value is null becomes
+			// a null entry, and a ContentType property is replaced on the next line.
+			var dictionary = t.GetProperties().ToDictionary(p => p.Name, p => t.GetProperty(p.Name).GetValue(parameterValuesObject)?.ToString());
             dictionary["ContentType"] = typeof(C).AssemblyQualifiedName;
 
 			return this.ShowDialogViewModel<T>(callback, dictionary);
