@@ -17,6 +17,10 @@ namespace ALRINOR.Zeno.CloudStorage
             {
                 builder.Append(fileName);
             }
+            else
+            {
+                builder.Append(".*");
+            }
             builder.Append(@"\.");
             builder.Append("(");
             foreach (var end in fileEndings)
