@@ -31,13 +31,24 @@ namespace ALRINOR.Zeno.DataExchange.CloudStorage
 
             var filesToUpload = Utils.GetFilesForUpload(filter, new DirectoryInfo(sourceDirectory));
             var transfer = new MultipleFilesTransfer();
+            var openedStreams = new List<FileStream>();
 
-            foreach (var file in filesToUpload)
+            try
             {
-                // The target file is created while the transfer is being prepared, not when it
-                // starts. FileMode.CreateNew throws if that file already exists.
-                var upStream = new FileStream(targetDirectory + file.Name, FileMode.CreateNew);
-                transfer.Add(new UploadFileTransfer(upStream, file, targetDirectory + file.Name));
+                foreach (var file in filesToUpload)
+                {
+                    // The target file is created while the transfer is being prepared, not when it
+                    // starts. FileMode.CreateNew throws if that file already exists.
+                    var upStream = new FileStream(targetDirectory + file.Name, FileMode.CreateNew);
+                    openedStreams.Add(upStream);
+                    transfer.Add(new UploadFileTransfer(upStream, file, targetDirectory + file.Name));
+                }
+            }
+            catch
+            {
+                foreach (var openedStream in openedStreams)
+                    openedStream.Dispose();
+                throw;
             }
             return transfer;
         }
@@ -63,8 +74,18 @@ namespace ALRINOR.Zeno.DataExchange.CloudStorage
                 var iFile = fileItem;
                 transfer.Add(
                     new DownloadFileTransfer(
-                        (offSet, size) => new FileStream(iFile.Path, FileMode.Open),
-                        (set, size) => new FileStream(downloadPath, FileMode.CreateNew),
+                        (offSet, size) =>
+                        {
+                            var sourceStream = new FileStream(iFile.Path, FileMode.Open);
+                            sourceStream.Seek(offSet, SeekOrigin.Begin);
+                            return sourceStream;
+                        },
+                        (set, size) =>
+                        {
+                            var targetStream = new FileStream(downloadPath, FileMode.OpenOrCreate);
+                            targetStream.Seek(set, SeekOrigin.Begin);
+                            return targetStream;
+                        },
                         fileItem.Size,
                         fileItem.Path,
                         downloadPath));
