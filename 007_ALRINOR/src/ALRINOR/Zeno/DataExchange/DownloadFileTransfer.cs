@@ -65,8 +65,10 @@ namespace ALRINOR.Zeno.DataExchange
                     }
                     catch (IOException)
                     {
+                        CloseConnections();
                         Status = FileTransferStatus.Disconnected;
                         InvokeEvent(OnTransferPaused);
+                        return;
                     }
                     catch (Exception e)
                     {
@@ -90,6 +92,13 @@ namespace ALRINOR.Zeno.DataExchange
             catch (Exception e)
             {
                 log.Error(e.Message, e);
+                // Only a copy that broke off is reported as paused, not a failing done handler.
+                if (_isRunning && ProcessedBytes < FileSize)
+                {
+                    CloseConnections();
+                    Status = FileTransferStatus.Disconnected;
+                    InvokeEvent(OnTransferPaused);
+                }
             }
             finally
             {
