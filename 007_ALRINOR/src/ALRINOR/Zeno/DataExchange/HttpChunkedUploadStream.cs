@@ -52,9 +52,12 @@ namespace ALRINOR.Zeno.DataExchange
                 var writeBytes = ChunkSize > count - written ? (int)(count - written) : ChunkSize;
                 var tmpBuffer = buffer.Skip(offset + (int)written).Take(writeBytes).ToArray();
                 IChunkMetaData metaData = WriteChunk(tmpBuffer, m_nTotalWrittenBytes);
-                // A null reply advances nothing, so the same part is sent again until a request
-                // succeeds.
-                if (metaData != null)
+                // A null reply means the part could not be uploaded, so the write fails.
+                if (metaData == null)
+                {
+                    throw new IOException("The chunk could not be uploaded.");
+                }
+                else
                 {
                     ChunkId = metaData.ChunkId;
                     ChunkOffSet = metaData.Offset;
