@@ -43,11 +43,10 @@ namespace ALRINOR.Zeno.DataExchange
 
     public override void Pause()
     {
-      // Order matters. The flag ends the loop, closing the stream breaks a blocked Write, and the
-      // wait gives the job up to 10 s to exit. After that the method goes on regardless. The job
-      // itself may also raise OnTransferPaused as it exits.
+      // Order matters. The flag ends the loop, the stream stays open so a resume can continue on
+      // it, and the wait gives the job up to 10 s to exit. After that the method goes on regardless.
+      // The job itself may also raise OnTransferPaused as it exits.
       _isRunning = false;
-      CloseConnections();
       _threadEndedSync.WaitOne(10000);
 
       Status = FileTransferStatus.Paused;
@@ -131,8 +130,9 @@ namespace ALRINOR.Zeno.DataExchange
           log.Debug(string.Format("finished writing data to stream: _isRunning:{0}; lastReadCount: {1}", _isRunning, lengthRead));
         }
 
-        // now close it all
-        CloseConnections();
+        // now close it all, once the whole file is written
+        if (ProcessedBytes >= FileSize)
+          CloseConnections();
 
         // was the transfer done
         if (ProcessedBytes >= FileSize)
@@ -152,7 +152,7 @@ namespace ALRINOR.Zeno.DataExchange
       catch (Exception ex)
       {
         log.Error(ex.Message, ex);
-        // Any failure, including a write to a stream closed by Pause or Stop, is reported as
+        // Any failure, including a write to a stream closed by Stop, is reported as
         // paused so the transfer can resume from ProcessedBytes.
         Status = FileTransferStatus.Paused;
         InvokeEvent(OnTransferPaused);
