@@ -299,6 +299,7 @@ namespace ALRINOR.Zeno.DataSources
             // Clearing the path first means a failed connect leaves no file path for LoadData to
             // parse.
             m_wmsServiceDescriptionFile = null;
+            m_lstSupportedLayers = null;
             HttpWebResponse httpResponse = null;
             WebExceptionStatus eStatusCode = WebExceptionStatus.UnknownError;
 
