@@ -312,7 +312,7 @@ namespace ALRINOR.Zeno.GeoDatabase {
 			// A null Fields is passed to the native call as a zero handle, while
 			// GeometryDefinition is dereferenced directly, so a null GeometryDef throws
 			// NullReferenceException before any native call.
-			int hr = IFeatureWorkspace_CreateFeatureClass(m_ip, strName, GeometryDef.m_ip, Fields == null ? default(nint) : Fields.m_ip, out ipFeatureClass);
+			int hr = IFeatureWorkspace_CreateFeatureClass(m_ip, strName, Fields == null ? default(nint) : Fields.m_ip, GeometryDef.m_ip, out ipFeatureClass);
 			if(hr < 0) {
 				throw new COMException("Failed to call method.", hr);
 			}

@@ -1012,7 +1012,7 @@ EXPORT HRESULT IFeatureWorkspace_OpenFeatureClass(void* ip, const char16_t* name
 	return OutObject(pp, fc);
 }
 
-// The wrapper passes the geometry definition third and the fields fourth; either order is taken.
+// The wrapper passes the fields third and the geometry definition fourth; either order is taken.
 EXPORT HRESULT IFeatureWorkspace_CreateFeatureClass(void* ip, const char16_t* name, void* third, void* fourth, void** pp)
 {
 	WKS(w);
