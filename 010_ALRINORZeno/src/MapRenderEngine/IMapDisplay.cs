@@ -269,6 +269,7 @@ namespace ALRINOR.Zeno.MapRenderEngine
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			finally
 			{
