@@ -52,7 +52,7 @@ namespace ALRINOR.Zeno.Data
     public override void Save(  Stream stm)
     {
       base.Save( stm);
-      Write(byAntennaContentFlag);
+      Write((byte)(byAntennaContentFlag & ~0x02));
       // The name is fixed at 31 characters in UTF-16, the two other strings at 32 ASCII bytes;
       // field order must match Load exactly.
       Write(strAntennaName, ANTENNA_NAME_LENGTH, Encoding.Unicode);
