@@ -8,7 +8,7 @@ namespace ALRINOR.Zeno.Devices
     /// </summary>
     [Serializable]
     [XmlType(TypeName = "ATCommands", Namespace = "ALRINOR.Devices")]
-    internal class ATCommands : ICloneable
+    public class ATCommands : ICloneable
     {
         #region fields
 
@@ -54,6 +54,7 @@ namespace ALRINOR.Zeno.Devices
         /// <summary>
         /// Each command stays null until set; no value is checked or trimmed here.
         /// </summary>
+        [XmlElement(ElementName="GSMCSDInit1")]
         public string GSM_CSD_Init1
         {
             get
@@ -66,6 +67,7 @@ namespace ALRINOR.Zeno.Devices
             }
         }
 
+        [XmlElement(ElementName="GSMCSDInit2")]
         public string GSM_CSD_Init2
         {
             get
@@ -78,6 +80,7 @@ namespace ALRINOR.Zeno.Devices
             }
         }
 
+        [XmlElement(ElementName="GPRSInternetInit1")]
         public string GPRS_Internet_Init1
         {
             get
@@ -90,6 +93,7 @@ namespace ALRINOR.Zeno.Devices
             }
         }
 
+        [XmlElement(ElementName="GPRSInternetInit2")]
         public string GPRS_Internet_Init2
         {
             get
