@@ -286,7 +286,10 @@ namespace ALRINOR.Zeno.Disto.Devices
 
         private void Send(string command, CommandProtocol protocol)
         {
-            m_commands.Enqueue(new KeyValuePair<CommandProtocol, string>(protocol, command));
+            lock (m_commands)
+            {
+                m_commands.Enqueue(new KeyValuePair<CommandProtocol, string>(protocol, command));
+            }
             // IsSending is set before Start so that later Send calls find the thread already
             // running.
             if(!IsSending || m_sendingThread == null)
@@ -361,7 +364,11 @@ namespace ALRINOR.Zeno.Disto.Devices
 				{
 				    if (m_commands.Count > 0)
 				    {
-				        var sendingCommand = m_commands.Dequeue();
+				        KeyValuePair<CommandProtocol, string> sendingCommand;
+				        lock (m_commands)
+				        {
+				            sendingCommand = m_commands.Dequeue();
+				        }
                         log.Debug("sending command: " + sendingCommand.Value + "via :" + sendingCommand.Key);
 				        switch (sendingCommand.Key)
 				        {
