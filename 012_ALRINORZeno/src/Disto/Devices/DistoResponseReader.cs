@@ -107,6 +107,7 @@ namespace ALRINOR.Zeno.Disto.Devices
                         catch (Exception ex)
                         {
                             log.Error(Name + ": error while reading line" + ex.Message, ex);
+                            line = null;
                         }
 
                         if (OnDataReceived != null && !String.IsNullOrEmpty(line))
