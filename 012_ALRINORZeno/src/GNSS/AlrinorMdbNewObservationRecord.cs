@@ -138,7 +138,11 @@ namespace ALRINOR.Zeno.GNSS
                             + ((unDataAvailFlag & OBS_MMT_INFO) == OBS_MMT_INFO ? 16 : 0)));
 
             // GPS and Glonass Signals
-            Write((byte)lstObs.Count);
+            int nChannels = 0;
+            foreach (ObsData oCount in lstObs)
+                if (oCount.arrFreq != null)
+                    nChannels++;
+            Write((byte)nChannels);
             for (int i = 0; i < lstObs.Count; i++)
             {
                 ObsData oData = lstObs[i];
