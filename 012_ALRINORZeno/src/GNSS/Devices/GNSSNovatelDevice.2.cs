@@ -259,9 +259,19 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                         case PrecisePointPositioningType.PPPConvergence:
                                             break;
                                         case PrecisePointPositioningType.PPPRealtime:
+                                            if (!CheckResponse(ReceiveResponse(COMMAND_RESPONSE_TIMEOUT), out strResponse)
+                                                && !string.IsNullOrEmpty(strResponse))
+                                            {
+                                                throw new Exception("Could not set pppsource: " + strResponse);
+                                            }
                                             m_ComPort1.WriteLine("pppconvergedcriteria horizontal_stddev 0.15");
                                             break;
                                         case PrecisePointPositioningType.PPPRefined:
+                                            if (!CheckResponse(ReceiveResponse(COMMAND_RESPONSE_TIMEOUT), out strResponse)
+                                                && !string.IsNullOrEmpty(strResponse))
+                                            {
+                                                throw new Exception("Could not set pppsource: " + strResponse);
+                                            }
                                             m_ComPort1.WriteLine("pppconvergedcriteria horizontal_stddev 0.60");
                                             break;
                                     }
@@ -273,7 +283,14 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                 // a subscription exists.
                                 m_ComPort1.WriteLine("sbascontrol disable auto 0 none");
                                 if (hasPPP)
+                                {
+                                    if (!CheckResponse(ReceiveResponse(COMMAND_RESPONSE_TIMEOUT), out strResponse)
+                                        && !string.IsNullOrEmpty(strResponse))
+                                    {
+                                        throw new Exception("Could not set sbascontrol: " + strResponse);
+                                    }
                                     m_ComPort1.WriteLine("pppsource none");
+                                }
                             }
                             if (!CheckResponse(ReceiveResponse(COMMAND_RESPONSE_TIMEOUT), out strResponse)
                                 && !string.IsNullOrEmpty(strResponse))
