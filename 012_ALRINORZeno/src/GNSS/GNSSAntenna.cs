@@ -96,7 +96,7 @@ namespace ALRINOR.Zeno.GNSS
                 case GNSSAntennaCode.AS10:
                     m_strAntennaName = "AS10";
                     m_strIGSAntennaName = "LEIAS10";
-                    m_eAntennaType = (strModel.Length < 1 || strModel[1] == '1') ?
+                    m_eAntennaType = (strModel.Length < 2 || strModel[1] == '1') ?
                         GNSSAntennaType.L1 : GNSSAntennaType.L1L2;
                     m_eAntennaType = GNSSAntennaType.L1L2;
                     SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0.0585));
@@ -162,7 +162,7 @@ namespace ALRINOR.Zeno.GNSS
                     // GG03 models with '1' and GG04 models with 'S' in the second character are
                     // single-band. The other branch reads the same character, '2' or 'D', to
                     // choose L1L2 over All.
-                    if ((strModel.Length < 1 || (eAntennaCode == GNSSAntennaCode.GG03 && strModel[1] == '1') || (eAntennaCode == GNSSAntennaCode.GG04 && strModel[1] == 'S')))
+                    if ((strModel.Length < 2 || (eAntennaCode == GNSSAntennaCode.GG03 && strModel[1] == '1') || (eAntennaCode == GNSSAntennaCode.GG04 && strModel[1] == 'S')))
                     {
                         m_eAntennaType = GNSSAntennaType.L1;
                         SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0.0624));
@@ -216,7 +216,7 @@ namespace ALRINOR.Zeno.GNSS
                 case GNSSAntennaCode.Zeno20:
                     m_strAntennaName = "Zeno 20";
                     m_strIGSAntennaName = "";
-                    if (strModel.Length < 1 || strModel[1] == '1')
+                    if (strModel.Length < 2 || strModel[1] == '1')
                     {
                         m_eAntennaType = GNSSAntennaType.L1;
                         SetOffsets(GNSSAntennaType.L1, new GNSSAntennaOffsets(0, 0, 0.045));
