@@ -550,6 +550,10 @@ namespace ALRINOR.Zeno.GNSS
         {
             try
             {
+                if (m_bLoggingStarted && !IsLogging())
+                {
+                    StopLogging();
+                }
                 m_bStoreIntervalRecord = false;
 
                 if (m_DataLoggingSystem != null)
@@ -598,7 +602,7 @@ namespace ALRINOR.Zeno.GNSS
         {
             try
             {
-                if (IsLogging())
+                if (m_bLoggingStarted)
                 {
                     // An open occupation is aborted first, so the canceled-point record and the
                     // interval end are written before the survey-stop record.
@@ -619,7 +623,8 @@ namespace ALRINOR.Zeno.GNSS
                         // The device is stopped before storage is closed, so no message arrives at
                         // a closed file. The handlers were already detached just above for the
                         // same reason.
-                        m_DataLoggingSystem.StopLogging();
+                        if (m_DataLoggingSystem.IsLogging())
+                            m_DataLoggingSystem.StopLogging();
                         CloseStorage();
                     }
                     if (OnLoggingStopped != null)
@@ -956,10 +961,9 @@ namespace ALRINOR.Zeno.GNSS
 
                     if (objMsg is MemoryStream)
                     {
-                        // GetBuffer returns the whole internal buffer, which can be longer than
-                        // the data written to the stream, so the extra bytes are checked and
-                        // written as well.
-                        arrMessage = ((MemoryStream)objMsg).GetBuffer();
+                        // ToArray returns only the data written to the stream, without the
+                        // unused part of the internal buffer.
+                        arrMessage = ((MemoryStream)objMsg).ToArray();
                     }
                     else
                     {
