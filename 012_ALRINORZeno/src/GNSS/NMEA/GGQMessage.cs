@@ -163,6 +163,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dLongitude = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -176,6 +177,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dLatitude = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -219,6 +221,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dtPositionTime = value;
+				m_strNMEAMessage = null;
 			}
 		}
 		
@@ -232,6 +235,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_nNumUsedSatellites = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -245,6 +249,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_ePositionSolution = value;
+				m_strNMEAMessage = null;
 			}
 
 		}
