@@ -139,6 +139,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dEasting = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -152,6 +153,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dNorthing = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -165,6 +167,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dHeight = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -192,6 +195,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dtPositionTime = value;
+				m_strNMEAMessage = null;
 			}
 		}
 		
@@ -205,6 +209,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_nNumUsedSatellites = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
