@@ -93,7 +93,7 @@ namespace ALRINOR.Zeno.GNSS
                                                              48.0, 96.0, 192.0, 384.0, 768.0, 1536.0, 3072.0, 6144.0 };
 
         public static double[] s_arrLockTime = new double[] { 0.0, 16.0, 32.0, 64.0, 128.0, 256.0, 512.0, 1024.0,
-                                                              20148.0, 4096.0, 8192.0, 16384.0, 32768.0, 65536.0, 131072.0, 262144.0 };
+                                                              2048.0, 4096.0, 8192.0, 16384.0, 32768.0, 65536.0, 131072.0, 262144.0 };
 
         public static double[] s_arrStdDev = new double[] { 0.02, 0.03, 0.045, 0.066, 0.099, 0.148, 0.22, 0.329,
                                                             0.491, 0.732, 1.092, 1.692, 2.43, 3.625, 5.409 };
@@ -196,6 +196,7 @@ namespace ALRINOR.Zeno.GNSS
             ulChannelTrackingStatus |= (uint)((cts.bySatelliteSystem & 0x07) << 16);
             ulChannelTrackingStatus |= (uint)(cts.bGroupingFlag ? 0x00100000 : 0x00);
             ulChannelTrackingStatus |= (uint)((cts.bySignalType & 0x1F) << 21);
+            ulChannelTrackingStatus |= (uint)(cts.bForwardErrorCorrection ? 0x04000000 : 0x00);
             ulChannelTrackingStatus |= (uint)(cts.bPrimaryL1Channel ? 0x08000000 : 0x00);
             ulChannelTrackingStatus |= (uint)(cts.bChannelAssignement ? 0x80000000 : 0x00);
         }
@@ -556,6 +557,7 @@ namespace ALRINOR.Zeno.GNSS
 
         private static void ConvertGalileoFNAVEphemerisMessage(NovatelGalileoFNAVEphemerisMessage Msg, out AlrinorMdbRecord Data)
         {
+            m_mdbGalileoEphemeris.Time = Msg.MsgHdr.MsgTime;
             m_mdbGalileoEphemeris.bySVID0 = (Byte)Msg.ulSatID;
             m_mdbGalileoEphemeris.bySVID1 = (Byte)Msg.ulSatID;
             m_mdbGalileoEphemeris.unGPSweek = (UInt16)(Msg.MsgHdr.MsgTime.unGPSweek - GPS_WEEKS_AT_GST_REFTIME);
