@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.GNSS
 
                 // VDOP
                 if (dop.fHDOP != 0)
-                    dop.fVDOP = (float)Math.Sqrt(dop.fPDOP * dop.fPDOP / (dop.fHDOP * dop.fHDOP));
+                    dop.fVDOP = (float)Math.Sqrt(dop.fPDOP * dop.fPDOP - dop.fHDOP * dop.fHDOP);
 
                 if (4 != m_BinaryReader.Read(NovatelMessage.m_byBuffer, 0, 4))
                 {
