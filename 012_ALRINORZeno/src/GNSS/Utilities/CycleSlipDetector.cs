@@ -139,11 +139,11 @@ namespace ALRINOR.Zeno.GNSS.Utilities
                 //5. Adjust the cycles
                 if (bIsClipped || double.IsNaN(satInfo.dDiffToCode))
                 {
-                    satInfo.dDiffToCode = 0;
                     // The raw phase is used, so this replaces any earlier offset. For example
                     // range/λ 105.7 and phase 3.2 give 102, and the phase becomes 105.2 with its
                     // fraction kept.
                     satInfo.dPhaseAdjustment = Math.Floor((dRange / dWaveLength) - dPhase);
+                    satInfo.dDiffToCode = (dRange / dWaveLength) - dPhase - satInfo.dPhaseAdjustment;
                 }
                 else
                 {
