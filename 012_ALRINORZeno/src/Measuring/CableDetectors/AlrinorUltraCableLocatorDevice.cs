@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using ALRINOR.SystemUtilities;
@@ -18,6 +19,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
 
         private bool m_bConnected;
         private BluetoothPort m_btPort;
+        private BluetoothPort m_SubscribedPort;
         private Dictionary<string, IReading> m_CurrentValues;
         private IMeasurementDeviceModel m_Model;
 
@@ -256,9 +258,11 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                         {
                             case 1:
                             {
-                                // TryParse uses the current culture. An empty or non-numeric field
-                                // becomes NaN instead of failing the whole sentence.
-                                if (!Double.TryParse(dataParts[i], out var val))
+                                // TryParse uses the invariant culture, so a decimal point in the
+                                // device text is read the same on handhelds set to a comma-decimal
+                                // locale. An empty or non-numeric field becomes NaN instead of
+                                // failing the whole sentence.
+                                if (!Double.TryParse(dataParts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
                                 {
                                     val = Double.NaN;
                                 }
@@ -280,7 +284,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                             }
                             case 2:
                             {
-                                if (!Double.TryParse(dataParts[i], out var val))
+                                if (!Double.TryParse(dataParts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
                                 {
                                     val = Double.NaN;
                                 }
@@ -295,7 +299,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                             }
                             case 3:
                             {
-                                if (!Double.TryParse(dataParts[i], out var val))
+                                if (!Double.TryParse(dataParts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
                                 {
                                     val = Double.NaN;
                                 }
@@ -310,7 +314,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                             }
                             case 4:
                             {
-                                if (!Double.TryParse(dataParts[i], out var val))
+                                if (!Double.TryParse(dataParts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
                                 {
                                     val = Double.NaN;
                                 }
@@ -325,7 +329,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                             }
                             case 5:
                             {
-                                if (!Double.TryParse(dataParts[i], out var val))
+                                if (!Double.TryParse(dataParts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
                                 {
                                     val = Double.NaN;
                                 }
@@ -453,6 +457,11 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
 
                 m_btPort.Open();
 
+                // Handlers are attached once per port instance.
+                if (m_SubscribedPort != m_btPort)
+                {
+                m_SubscribedPort = m_btPort;
+
                 // Each event reads exactly one byte and hands it to the line parser. Errors are
                 // logged so the port keeps delivering data.
                 m_btPort.DataReceived += (sender, e) =>
@@ -484,6 +493,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                                     InvokeOnDisconnected();
                                                 }
                                             });
+                }
             }
             catch (Exception e)
             {
