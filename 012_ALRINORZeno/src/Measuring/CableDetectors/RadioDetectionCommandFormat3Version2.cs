@@ -47,9 +47,9 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             RD = int.Parse(split[22]);
             RM = int.Parse(split[23]);
             RY = int.Parse(split[24]);
-            // float.Parse follows the current culture, so a decimal point in the device text may
-            // be misread or rejected on handhelds set to a comma-decimal locale.
-            RT = float.Parse(split[25]);
+            // float.Parse uses the invariant culture, so a decimal point in the device text is
+            // read the same on handhelds set to a comma-decimal locale.
+            RT = float.Parse(split[25], System.Globalization.CultureInfo.InvariantCulture);
             RU = int.Parse(split[26]);
         }
 
