@@ -24,6 +24,8 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         private bool m_bConnected = false;
 
         private BluetoothPort m_btPort = null;
+        // The port that the DataReceived, OnConnected and OnDisconnected handlers are attached to.
+        private BluetoothPort m_HandlersPort = null;
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
         /// This is null until the first complete frame and again after ClearValues. In that state
@@ -518,37 +520,44 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
 
                 m_btPort.Open();
 
-                m_btPort.DataReceived += (sender, e) =>
+                // Handlers are attached only once per port object, so reconnecting on the same
+                // port does not add them again.
+                if (m_HandlersPort != m_btPort)
                 {
-                    try
+                    m_btPort.DataReceived += (sender, e) =>
                     {
-                        // Read data from the port
-                        int chr = m_btPort.ReadByte();
+                        try
+                        {
+                            // Read data from the port
+                            int chr = m_btPort.ReadByte();
 
-                        ProcessReading(chr);
-                    }
-                    catch (Exception ex)
+                            ProcessReading(chr);
+                        }
+                        catch (Exception ex)
+                        {
+                            log.Error(ex);
+                            return;
+                        }
+                    };
+
+                    // The flag check keeps OnConnected from being raised a second time when the
+                    // pairing task has already set it.
+                    m_btPort.OnConnected += (string strName, string strAddress) =>
                     {
-                        log.Error(ex);
-                        return;
-                    }
-                };
+                        if (m_bConnected == false)
+                        {
+                            m_bConnected = true;
+                            InvokeOnConnected();
+                        }
+                    };
 
-                // The flag check keeps OnConnected from being raised a second time when the
-                // pairing task has already set it.
-                m_btPort.OnConnected += (string strName, string strAddress) =>
-                {
-                    if (m_bConnected == false)
+                    m_btPort.OnDisconnected += (string strName, string strAddress) =>
                     {
-                        m_bConnected = true;
-                        InvokeOnConnected();
-                    }
-                };
+                        // Not yet informed.
+                    };
 
-                m_btPort.OnDisconnected += (string strName, string strAddress) =>
-                {
-                    // Not yet informed.
-                };
+                    m_HandlersPort = m_btPort;
+                }
             }
             catch (Exception ex)
             {
