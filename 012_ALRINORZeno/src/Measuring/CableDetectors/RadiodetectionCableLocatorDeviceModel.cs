@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace ALRINOR.Zeno.Measuring.CableDetectors
 {
     // Parser to deserialize all the different messages.
@@ -109,16 +111,16 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             Version = int.Parse(split[2]); // Message frame format version, 1 for AsciiVersion1
             Index = int.Parse(split[3]); // File index in PLG8000
             Mode = split[4]; // Distinguishing between active Cable or Pipe location mode
-            Frequency = float.Parse(split[5]); // Locator Frequency
+            Frequency = float.Parse(split[5], CultureInfo.InvariantCulture); // Locator Frequency
             LogId = split[6]; // Locator Alpha Numeric Display Characters
             LocData = split[7]; // Additional Locator Data
             // Reserved Fields 1-6
-            F1 = float.Parse(split[8]);
-            F2 = float.Parse(split[9]);
-            F3 = float.Parse(split[10]);
-            F4 = float.Parse(split[11]);
-            F5 = float.Parse(split[12]);
-            F6 = float.Parse(split[13]);
+            F1 = float.Parse(split[8], CultureInfo.InvariantCulture);
+            F2 = float.Parse(split[9], CultureInfo.InvariantCulture);
+            F3 = float.Parse(split[10], CultureInfo.InvariantCulture);
+            F4 = float.Parse(split[11], CultureInfo.InvariantCulture);
+            F5 = float.Parse(split[12], CultureInfo.InvariantCulture);
+            F6 = float.Parse(split[13], CultureInfo.InvariantCulture);
             LGM = split[14];
             MT = split[15];
             MD = split[16];
@@ -127,20 +129,20 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             RD = int.Parse(split[19]);
             RM = int.Parse(split[20]);
             RY = int.Parse(split[21]);
-            RT = float.Parse(split[22]);
+            RT = float.Parse(split[22], CultureInfo.InvariantCulture);
             RU = int.Parse(split[23]);
             GD = int.Parse(split[24]);
             GM = int.Parse(split[25]);
             GY = int.Parse(split[26]);
-            GT = float.Parse(split[27]);
-            LA = float.Parse(split[28]);
-            LG = float.Parse(split[29]);
+            GT = float.Parse(split[27], CultureInfo.InvariantCulture);
+            LA = float.Parse(split[28], CultureInfo.InvariantCulture);
+            LG = float.Parse(split[29], CultureInfo.InvariantCulture);
             GF = int.Parse(split[30]);
             GN = int.Parse(split[31]);
-            HD = float.Parse(split[32]);
-            GA = float.Parse(split[33]);
+            HD = float.Parse(split[32], CultureInfo.InvariantCulture);
+            GA = float.Parse(split[33], CultureInfo.InvariantCulture);
             GAU = int.Parse(split[34]);
-            GG = float.Parse(split[35]);
+            GG = float.Parse(split[35], CultureInfo.InvariantCulture);
             GGU = int.Parse(split[36]);
             GDT = int.Parse(split[37]);
             GDI = int.Parse(split[38]);
@@ -237,20 +239,20 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
             RD = int.Parse(split[24]);
             RM = int.Parse(split[25]);
             RY = int.Parse(split[26]);
-            RT = float.Parse(split[27]);
+            RT = float.Parse(split[27], CultureInfo.InvariantCulture);
             RU = int.Parse(split[28]);
             GD = int.Parse(split[29]);
             GM = int.Parse(split[30]);
             GY = int.Parse(split[31]);
-            GT = float.Parse(split[32]);
-            LA = float.Parse(split[33]);
-            LG = float.Parse(split[34]);
+            GT = float.Parse(split[32], CultureInfo.InvariantCulture);
+            LA = float.Parse(split[33], CultureInfo.InvariantCulture);
+            LG = float.Parse(split[34], CultureInfo.InvariantCulture);
             GF = int.Parse(split[35]);
             GN = int.Parse(split[36]);
-            HD = float.Parse(split[37]);
-            GA = float.Parse(split[38]);
+            HD = float.Parse(split[37], CultureInfo.InvariantCulture);
+            GA = float.Parse(split[38], CultureInfo.InvariantCulture);
             GAU = int.Parse(split[39]);
-            GG = float.Parse(split[40]);
+            GG = float.Parse(split[40], CultureInfo.InvariantCulture);
             GGU = int.Parse(split[41]);
             GDT = int.Parse(split[42]);
             GDI = int.Parse(split[43]);
