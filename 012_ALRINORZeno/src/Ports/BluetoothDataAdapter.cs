@@ -30,6 +30,8 @@ namespace ALRINOR.Zeno.Ports
         private BluetoothDevice    m_btDevice;
         private AcceptThread       m_btAcceptThread;
         private RemoteConnectionListener m_btRemoteConnectionListener;
+        private IntentFilter m_intentFilter;
+        private bool m_bReceiverRegistered;
 
         //SPP service UUID 
         internal static readonly Java.Util.UUID SPS_UUID = Java.Util.UUID.FromString("00001101-0000-1000-8000-00805F9B34FB");
@@ -45,9 +47,11 @@ namespace ALRINOR.Zeno.Ports
             IntentFilter intentFilter = new IntentFilter();
             intentFilter.AddAction(BluetoothDevice.ActionAclDisconnected);
             intentFilter.AddAction(BluetoothDevice.ActionAclDisconnectRequested);
+            m_intentFilter = intentFilter;
             
             m_btRemoteConnectionListener = new RemoteConnectionListener(this);
             Application.Context.RegisterReceiver(m_btRemoteConnectionListener, intentFilter);
+            m_bReceiverRegistered = true;
         }
 
         private void InvokeOnConnected(string strName, string strAddress)
@@ -150,6 +154,12 @@ namespace ALRINOR.Zeno.Ports
 
         public void Open()
         {
+            if (!m_bReceiverRegistered)
+            {
+                Application.Context.RegisterReceiver(m_btRemoteConnectionListener, m_intentFilter);
+                m_bReceiverRegistered = true;
+            }
+
             BluetoothAdapter btAdapter = BluetoothAdapter.DefaultAdapter;
             if (!btAdapter.IsEnabled)
                 btAdapter.Enable();
@@ -245,6 +255,12 @@ namespace ALRINOR.Zeno.Ports
                 m_btDevice     = null;
                 m_strmInput    = null;
                 m_strmOutput   = null;
+
+                if (m_bReceiverRegistered)
+                {
+                    Application.Context.UnregisterReceiver(m_btRemoteConnectionListener);
+                    m_bReceiverRegistered = false;
+                }
             }
         }
 
@@ -446,10 +462,11 @@ namespace ALRINOR.Zeno.Ports
                 {
                     if (intent.Action == BluetoothDevice.ActionAclDisconnected)
                     {
-                        // There is no address check, so an ACL disconnect of any remote device
-                        // raises OnConnectionLost for this adapter.
+                        // Only an ACL disconnect of this adapter's remote device raises
+                        // OnConnectionLost for this adapter.
                         BluetoothDevice btDevice = (BluetoothDevice)intent.GetParcelableExtra(BluetoothDevice.ExtraDevice);
-                        m_btAdapter.InvokeOnConnectionLost(btDevice.Name, btDevice.Address);
+                        if (btDevice != null && btDevice.Address == m_btAdapter.m_strBtAddress)
+                            m_btAdapter.InvokeOnConnectionLost(btDevice.Name, btDevice.Address);
                     }
                 }
                 catch (Exception ex)
