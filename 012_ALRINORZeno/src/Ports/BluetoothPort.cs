@@ -327,6 +327,9 @@ namespace ALRINOR.Zeno.Ports
             // nothing.
             if (IsOpen) return;
 
+            // Release any adapter, data buffer or log file left from an earlier attempt.
+            Close();
+
             // Each Open builds a new adapter, and SetBluetoothAdapter moves the event handlers off
             // any previous one.
             SetBluetoothAdapter(new BluetoothDataAdapter(m_strBluetoothAddress, this.Channel, m_eConnectionType));
@@ -598,7 +601,9 @@ namespace ALRINOR.Zeno.Ports
             {
                 if (m_serialDataBuff != null)
                 {
+                    m_serialDataBuff.Stop();
                     m_serialDataBuff.Clear();
+                    m_serialDataBuff.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(InvokeDataReceived);
                 }
 
                 if (m_btDataAdapter != null)
@@ -607,6 +612,13 @@ namespace ALRINOR.Zeno.Ports
                 }
 
                 m_serialDataBuff = null;
+
+                if (m_CommunicationLogFile != null)
+                {
+                    m_CommunicationLogFile.Flush();
+                    m_CommunicationLogFile.Close();
+                    m_CommunicationLogFile = null;
+                }
 
                 m_btDataAdapter.OnConnected -= new BluetoothPortEvents.OnConnectedEventHandler(InvokeOnConnected);
                 m_btDataAdapter.OnDisconnected -= new BluetoothPortEvents.OnDisconnectedEventHandler(InvokeOnDisconnected);
