@@ -11,7 +11,7 @@ using System.Reflection;
 namespace ALRINOR.Zeno.Ports
 {
     /// <summary>
-    /// Received bytes are appended to _dataBuffer; _handledBytes counts those consumed, and
+    /// Received bytes are appended to _dataBuffer; _handledBytes counts those consumed and not yet discarded, and
     /// BytesToRead is the difference.
     /// </summary>
     internal abstract class IpPortBase : IVirtualPort2
@@ -64,6 +64,7 @@ namespace ALRINOR.Zeno.Ports
                 _isOpen = false;
                 _dataBuffer.SetLength(0);
                 _dataBuffer.Position = 0;
+                _handledBytes = 0;
             }
         }
 
@@ -102,6 +103,7 @@ namespace ALRINOR.Zeno.Ports
         public virtual int ReadByte()
         {
 
+            if (_handledBytes >= _dataBuffer.Length) return -1;
             byte by = _dataBuffer.GetBuffer()[_handledBytes++];
             CleanUp();
             return by;
@@ -148,7 +150,7 @@ namespace ALRINOR.Zeno.Ports
                 }
                 if (bar.Length - counter > 0)
                 {
-                    WriteToBuffer(bar, counter, bar.Length - counter);
+                    PutBack(bar, counter, bar.Length - counter);
                     log.Debug("wrote to buffer: " + Encoding.ASCII.GetString(bar, counter, bar.Length - counter));
                 }
             }
@@ -157,7 +159,25 @@ namespace ALRINOR.Zeno.Ports
 
         void CleanUp()
         {
+            int remaining = (int)_dataBuffer.Length - _handledBytes;
+            if (_handledBytes == 0 || _handledBytes < remaining) return;
+            byte[] buf = _dataBuffer.GetBuffer();
+            Buffer.BlockCopy(buf, _handledBytes, buf, 0, remaining);
+            _dataBuffer.SetLength(remaining);
+            _dataBuffer.Position = remaining;
+            _handledBytes = 0;
+        }
 
+        private void PutBack(byte[] b, int offSet, int count)
+        {
+            int remaining = (int)_dataBuffer.Length - _handledBytes;
+            byte[] rest = new byte[remaining];
+            Array.Copy(_dataBuffer.GetBuffer(), _handledBytes, rest, 0, remaining);
+            _dataBuffer.SetLength(0);
+            _dataBuffer.Position = 0;
+            _handledBytes = 0;
+            _dataBuffer.Write(b, offSet, count);
+            _dataBuffer.Write(rest, 0, remaining);
         }
 
         protected void WriteToBuffer(byte b)
