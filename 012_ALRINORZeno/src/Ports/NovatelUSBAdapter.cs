@@ -115,9 +115,9 @@ namespace ALRINOR.Zeno.Ports
 
         public void Close()
         {
-            // Closes the descriptor even if it was never opened. Setting it to -1 makes Read and
+            // Closes the descriptor only if it counts as open. Setting it to -1 makes Read and
             // Write return 0 until the next Open.
-            int n = close(m_fd);
+            int n = m_fd > 0 ? close(m_fd) : 0;
             m_fd = -1;
             log.Debug(string.Format("closed. {0}", n));
             // added for dynamic logging
