@@ -810,7 +810,7 @@ namespace ALRINOR.Zeno
             UpdatePositionAccuracy(Double.NaN);
             UpdateSatellites();
 
-            if (GNSSMeasurementEngine.IsEngineReady())
+            if (GNSSMeasurementEngine.IsEngineReady() && (GNSSMeasurementEngine.ProfileManager.CurrentProfile != null))
             {
                 UpdateRTKImage(GNSSMeasurementEngine.ProfileManager.CurrentProfile.Type);
             }
@@ -1250,7 +1250,7 @@ namespace ALRINOR.Zeno
                         m_canvasPosType.DrawBitmap(solType, 0, 0, m_paintPosType);
                     }
 
-                    if (GNSSMeasurementEngine.ProfileManager.CurrentProfile.Device.IsConnected())
+                    if ((GNSSMeasurementEngine.ProfileManager.CurrentProfile != null) && GNSSMeasurementEngine.ProfileManager.CurrentProfile.Device.IsConnected())
                     {
                         if (eSolType == GNSSSolutionType.Unknown || eSolType == GNSSSolutionType.Navigated)
                         {
@@ -1477,7 +1477,7 @@ namespace ALRINOR.Zeno
                 String strMessage = String.Format(Strings.NfAntennaDisconnectMsg, strName);
                 Framework.NotificationManager.GetInstance().Add(new Framework.Notification(Strings.NfAntennaDisconnectTitle, strMessage));
             }
-            else
+
             {
                 (m_SurveyDevice as INMEAMessagingSystemEvents).OnNewNMEAMessage -= INMEAMessagingSystemEvents_OnNewNMEAMessage;
 
@@ -1648,6 +1648,11 @@ namespace ALRINOR.Zeno
                 base.OnDestroy();
 
                 StopService();
+
+                if (m_arrEvents != null)
+                {
+                    m_arrEvents[(int)SyncEvent.StopThread].Set();
+                }
 
                 // Unregister for Notification Events
                 if (m_notificationEventHandler != null)
