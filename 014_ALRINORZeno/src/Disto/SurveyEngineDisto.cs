@@ -169,7 +169,7 @@ namespace ALRINOR.Zeno.Disto
 
         /// <summary>
         /// Lazily creates the shared instance. CreateSetupOnGPSPosition reads the spatial reference
-        /// through this field, so the instance must exist by then.
+        /// of the instance it is called on.
         /// </summary>
         public static SurveyEngineDisto GetInstance()
         {
@@ -782,9 +782,9 @@ namespace ALRINOR.Zeno.Disto
                 // project to current selected spatial reference
                 ZenoPoint = ZenoPosition.ToPoint(null);
 
-                // Read from the singleton, not from this instance.
-                spatialRef = m_SurveyEngine.SpatialReference;
-                datumTrf = m_SurveyEngine.DatumTransformation;
+                // Read from this instance.
+                spatialRef = this.SpatialReference;
+                datumTrf = this.DatumTransformation;
 
                 // project to geographic coordinate system
                 if (trycast<IGeographicCoordinateSystem>.obj(spatialRef))
@@ -807,11 +807,11 @@ namespace ALRINOR.Zeno.Disto
 
                 // A reference comparison. It is true only when a temporary UTM zone was created
                 // above, and the point is then projected back into the project reference.
-                if (spatialRef != m_SurveyEngine.SpatialReference)
+                if (spatialRef != this.SpatialReference)
                 {
                     // project back to survey project
                     ZenoPoint.Project(alrinorPointType.alrinorPointTypeGeographic,
-                        m_SurveyEngine.SpatialReference, m_SurveyEngine.DatumTransformation, null);
+                        this.SpatialReference, this.DatumTransformation, null);
                 }
 
                 // Call Setup on known point
