@@ -99,7 +99,7 @@ namespace ALRINOR.Zeno.GNSS
         {
             get
             {
-                return m_btDevice.Name;
+                return m_btDevice != null ? m_btDevice.Name : null;
             }
         }
         #endregion
@@ -347,6 +347,7 @@ namespace ALRINOR.Zeno.GNSS
                 StopScan();
                 item.IsActive = true;
                 m_activetItem = item;
+                m_btDevice = item.Value as BluetoothDevice;
             }
             catch (Exception ex)
             {
