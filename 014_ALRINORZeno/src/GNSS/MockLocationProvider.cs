@@ -168,6 +168,7 @@ namespace ALRINOR.Zeno.GNSS
             try
             {
                 m_LocationManager.RemoveTestProvider(m_strProviderName);
+                m_LocationManager.RemoveTestProvider(LocationManager.NetworkProvider);
             }
             catch ( Exception ex )
             {
@@ -236,7 +237,7 @@ namespace ALRINOR.Zeno.GNSS
         {
             string mockLocation = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.MockLocation);
             // Any value other than "0" counts as enabled.
-            return (mockLocation.Equals("0")) ? false : true;
+            return ("0".Equals(mockLocation)) ? false : true;
         }
     }
 }
