@@ -231,7 +231,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                     try
                     {
                         // A literal IP is used as it is. Otherwise the name is resolved and the
-                        // first address returned is taken. The socket is InterNetwork, so the
+                        // first IPv4 address returned is taken. The socket is InterNetwork, so the
                         // endpoint has to be IPv4.
                         http = IPAddress.Parse(m_rtServer.Address);
                     }
@@ -239,6 +239,14 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                     {
                         IPHostEntry hosts = Dns.GetHostEntry(m_rtServer.Address);
                         http = hosts.AddressList[0];
+                        foreach (IPAddress addr in hosts.AddressList)
+                        {
+                            if (addr.AddressFamily == AddressFamily.InterNetwork)
+                            {
+                                http = addr;
+                                break;
+                            }
+                        }
                     }
                     IPEndPoint ep = new IPEndPoint(http, m_rtServer.PortNumber);
                     sockConnection.Connect(ep);
@@ -248,6 +256,8 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                     //no connection
                     bConnected = false;
                 }
+
+                m_bConnected = bConnected;
 
                 FireOnConnectedToMountpointEvent(bConnected);
 
@@ -883,6 +893,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                         InternetConnection internetConnection = (InternetConnection)m_rtSourceConnection;
 
                         internetConnection.DeviceType = this.DeviceType;
+                        internetConnection.OnRealtimeDeviceConnected -= new OnDeviceConnectedEventHandler(internetConnection_OnDeviceConnected);
                         internetConnection.OnRealtimeDeviceConnected += new OnDeviceConnectedEventHandler(internetConnection_OnDeviceConnected);
 
                         // WAN_IP needs no modem activation. Other types are activated over
@@ -928,6 +939,9 @@ namespace ALRINOR.Zeno.GNSS.Realtime
                     {
                         DialUpConnection dialUpConnection = (DialUpConnection)SourceConnection;
 
+                        dialUpConnection.OnRealtimeDeviceConnected -= new OnDeviceConnectedEventHandler(dialUpConnection_OnDeviceConnected);
+                        dialUpConnection.OnCorrectionDataReceived -= new RealtimeDeviceEvents.OnCorrectionDataReceivedEventHandler(dialUpConnection_OnCorrectionDataReceived);
+                        dialUpConnection.OnConnectedToRTKSource -= new OnConnectedToRTKSourceEventHandler(dialUpConnection_OnConnectedToRTKSource);
                         dialUpConnection.OnRealtimeDeviceConnected += new OnDeviceConnectedEventHandler(dialUpConnection_OnDeviceConnected);
                         dialUpConnection.OnCorrectionDataReceived += new RealtimeDeviceEvents.OnCorrectionDataReceivedEventHandler(dialUpConnection_OnCorrectionDataReceived);
                         dialUpConnection.OnConnectedToRTKSource += new OnConnectedToRTKSourceEventHandler(dialUpConnection_OnConnectedToRTKSource);
@@ -962,7 +976,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         /// </summary>
         public virtual void Disconnect()
         {
-            // Does nothing unless a connected callback has set m_bConnected.
+            // Does nothing unless a connected callback or the GPUID session has set m_bConnected.
             if (!m_bConnected)
             {
                 return;
