@@ -27,6 +27,8 @@ namespace Android.Bluetooth
 
 	public sealed class BluetoothAdapter : Java.Lang.Object
 	{
+		public const string ActionDiscoveryStarted = "android.bluetooth.adapter.action.DISCOVERY_STARTED";
+		public const string ActionDiscoveryFinished = "android.bluetooth.adapter.action.DISCOVERY_FINISHED";
 		public const string ActionRequestDiscoverable = "android.bluetooth.adapter.action.REQUEST_DISCOVERABLE";
 		public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
 		public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
@@ -58,13 +60,13 @@ namespace Android.Bluetooth
 				return false;
 			IsDiscovering = true;
 			var context = Android.App.Application.Context;
-			context.SendBroadcast(new Intent(BluetoothDevice.ActionDiscoveryStarted));
+			context.SendBroadcast(new Intent(ActionDiscoveryStarted));
 			Looper.PostToMainThread(() =>
 			{
 				if (!IsDiscovering)
 					return;
 				IsDiscovering = false;
-				context.SendBroadcast(new Intent(BluetoothDevice.ActionDiscoveryFinished));
+				context.SendBroadcast(new Intent(ActionDiscoveryFinished));
 			});
 			return true;
 		}
@@ -74,7 +76,7 @@ namespace Android.Bluetooth
 			if (!IsDiscovering)
 				return true;
 			IsDiscovering = false;
-			Android.App.Application.Context.SendBroadcast(new Intent(BluetoothDevice.ActionDiscoveryFinished));
+			Android.App.Application.Context.SendBroadcast(new Intent(ActionDiscoveryFinished));
 			return true;
 		}
 
@@ -100,8 +102,6 @@ namespace Android.Bluetooth
 	public sealed class BluetoothDevice : Java.Lang.Object, IParcelable
 	{
 		public const string ActionFound = "android.bluetooth.device.action.FOUND";
-		public const string ActionDiscoveryStarted = "android.bluetooth.adapter.action.DISCOVERY_STARTED";
-		public const string ActionDiscoveryFinished = "android.bluetooth.adapter.action.DISCOVERY_FINISHED";
 		public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
 		public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
 		public const string ActionAclDisconnectRequested = "android.bluetooth.device.action.ACL_DISCONNECT_REQUESTED";

@@ -66,7 +66,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 // broadcasts.
                 m_eventReceiver = new EventReceiver(this);
 
-                IntentFilter intentfilter = new IntentFilter(BluetoothDevice.ActionDiscoveryFinished);
+                IntentFilter intentfilter = new IntentFilter(BluetoothAdapter.ActionDiscoveryFinished);
                 Application.Context.RegisterReceiver(m_eventReceiver, intentfilter);
 
                 intentfilter = new IntentFilter(BluetoothDevice.ActionFound);
@@ -285,7 +285,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                             }
                         }
                     }
-                    else if (action == BluetoothDevice.ActionDiscoveryFinished)
+                    else if (action == BluetoothAdapter.ActionDiscoveryFinished)
                     {
                         // The platform also sends this broadcast after CancelDiscovery, so
                         // stopping a search raises OnSearchFinished too.
