@@ -69,7 +69,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 ALRINOR.Zeno.ISurveyDevice surveyDevice = selectedDriver.CreateDevice();
                 // A Bluetooth antenna gets a port built from its address. The second argument is 1
                 // for names accepted by IsGG04PlusAntenna and -1 otherwise.
-                if (surveyDevice.Port is IBluetoothPort && toSensor is BluetoothAntenna)
+                if (surveyDevice != null && surveyDevice.Port is IBluetoothPort && toSensor is BluetoothAntenna)
                 {
                     BluetoothDeviceSelected = true;
                     surveyDevice.Port = new BluetoothPort(((BluetoothAntenna)toSensor).Address, GNSS.AppUtilities.IsGG04PlusAntenna(toSensor.Name) ? 1 : -1, ALRINOR.Zeno.Ports.BluetoothConnectionType.Outgoing);
