@@ -51,10 +51,10 @@ namespace ALRINOR.Zeno.SurveyEngines
 
                 m_eventReceiver = new EventReceiver(this);
 
-                IntentFilter intentfilter = new IntentFilter(BluetoothDevice.ActionDiscoveryFinished);
+                IntentFilter intentfilter = new IntentFilter(BluetoothAdapter.ActionDiscoveryFinished);
                 Application.Context.RegisterReceiver(m_eventReceiver, intentfilter);
 
-                intentfilter = new IntentFilter(BluetoothDevice.ActionDiscoveryStarted);
+                intentfilter = new IntentFilter(BluetoothAdapter.ActionDiscoveryStarted);
                 Application.Context.RegisterReceiver(m_eventReceiver, intentfilter);
 
                 intentfilter = new IntentFilter(BluetoothDevice.ActionFound);
@@ -164,11 +164,11 @@ namespace ALRINOR.Zeno.SurveyEngines
                         BluetoothDevice device = (BluetoothDevice)intent.GetParcelableExtra(BluetoothDevice.ExtraDevice);
                         m_btManager.FireOnBluetoothDeviceFound(device);
                     }
-                    else if (action == BluetoothDevice.ActionDiscoveryStarted)
+                    else if (action == BluetoothAdapter.ActionDiscoveryStarted)
                     {
                         m_btManager.FireOnScanStarted();
                     }
-                    else if (action == BluetoothDevice.ActionDiscoveryFinished)
+                    else if (action == BluetoothAdapter.ActionDiscoveryFinished)
                     {
                         m_btManager.FireOnScanFinished();
                     }
