@@ -43,6 +43,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         Queue<float> m_filteredValues = new Queue<float>(m_filterValuesLength);
 
         SensorManager m_sensorManager;
+        Looper m_sensorLooper;
         Sensor m_sensorAccelerometer;
         Sensor m_sensorOrientation;
 
@@ -291,6 +292,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 {
                     // get instance of looper for current thread
                     Looper.Prepare();
+                    m_sensorLooper = Looper.MyLooper();
                 
                     Handler handler = new Handler();
                     // register for accelerometer in current thread
@@ -318,6 +320,11 @@ namespace ALRINOR.Zeno.SurveyEngines
                 m_sensorManager.UnregisterListener(this, m_sensorOrientation);
                 m_sensorManager.UnregisterListener(this, m_sensorAccelerometer);
                 m_sensorManager.UnregisterListener(this);
+            }
+            if (m_sensorLooper != null)
+            {
+                m_sensorLooper.Quit();
+                m_sensorLooper = null;
             }
         }
         #endregion
