@@ -14,9 +14,11 @@ namespace ALRINOR.Zeno.SurveyEngines
         public    static log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         protected bool m_bIsConnecting = false;
         private ISurveyDeviceEvents m_surveyDeviceEvents;
+        private readonly WeakHandlers m_handlers;
 
         public ConnectingSettingsItemViewModel() : base()
         {
+            m_handlers = new WeakHandlers(this);
             try
             {
                 // A device that does not implement ISurveyDeviceEvents makes this cast throw,
@@ -30,7 +32,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                     UpdateConnectionStatus();
                     AttachSurveyDeviceEvents(m_surveyDeviceEvents);
                 }
-                GNSSSurveyEngine.GetInstance().OnSurveyDeviceChanged += OnSurveyDeviceChanged;
+                GNSSSurveyEngine.GetInstance().OnSurveyDeviceChanged += m_handlers.SurveyDeviceChanged;
             }
             catch (Exception e)
             {
@@ -46,7 +48,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             try
             {
                 DetachSurveyDeviceEvents();
-                GNSSSurveyEngine.GetInstance().OnSurveyDeviceChanged -= OnSurveyDeviceChanged;
+                GNSSSurveyEngine.GetInstance().OnSurveyDeviceChanged -= m_handlers.SurveyDeviceChanged;
             }
             catch
             {
@@ -114,9 +116,9 @@ namespace ALRINOR.Zeno.SurveyEngines
             DetachSurveyDeviceEvents();
             if (surveyDeviceEvents != null)
             {
-                surveyDeviceEvents.OnConnect += OnDeviceConnecting;
-                surveyDeviceEvents.OnConnected += OnDeviceConnected;
-                surveyDeviceEvents.OnDisconnected += OnDeviceDisconnected;
+                surveyDeviceEvents.OnConnect += m_handlers.Connecting;
+                surveyDeviceEvents.OnConnected += m_handlers.Connected;
+                surveyDeviceEvents.OnDisconnected += m_handlers.Disconnected;
                 m_surveyDeviceEvents = surveyDeviceEvents;
             }
         }
@@ -124,11 +126,39 @@ namespace ALRINOR.Zeno.SurveyEngines
         {
             if (m_surveyDeviceEvents != null)
             {
-                m_surveyDeviceEvents.OnConnect -= OnDeviceConnecting;
-                m_surveyDeviceEvents.OnConnected -= OnDeviceConnected;
-                m_surveyDeviceEvents.OnDisconnected -= OnDeviceDisconnected;
+                m_surveyDeviceEvents.OnConnect -= m_handlers.Connecting;
+                m_surveyDeviceEvents.OnConnected -= m_handlers.Connected;
+                m_surveyDeviceEvents.OnDisconnected -= m_handlers.Disconnected;
             }
             m_surveyDeviceEvents = null;
+        }
+        private sealed class WeakHandlers
+        {
+            private readonly WeakReference<ConnectingSettingsItemViewModel> m_owner;
+            public WeakHandlers(ConnectingSettingsItemViewModel owner)
+            {
+                m_owner = new WeakReference<ConnectingSettingsItemViewModel>(owner);
+            }
+            public void Connecting()
+            {
+                ConnectingSettingsItemViewModel owner;
+                if (m_owner.TryGetTarget(out owner)) owner.OnDeviceConnecting();
+            }
+            public void Connected()
+            {
+                ConnectingSettingsItemViewModel owner;
+                if (m_owner.TryGetTarget(out owner)) owner.OnDeviceConnected();
+            }
+            public void Disconnected()
+            {
+                ConnectingSettingsItemViewModel owner;
+                if (m_owner.TryGetTarget(out owner)) owner.OnDeviceDisconnected();
+            }
+            public void SurveyDeviceChanged(ISurveyDevice NewDevice)
+            {
+                ConnectingSettingsItemViewModel owner;
+                if (m_owner.TryGetTarget(out owner)) owner.OnSurveyDeviceChanged(NewDevice);
+            }
         }
     }
 }
