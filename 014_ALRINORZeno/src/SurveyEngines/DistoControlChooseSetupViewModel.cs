@@ -203,6 +203,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                 case DistoSetupType.Tripod: SelectedDeviceSetup = TriSetup; break;
                 default: break;
             }
+            RaisePropertyChanged(() => PoleSelectedBgColor);
+            RaisePropertyChanged(() => TriSelectedBgColor);
         }
 
         /// <summary>
