@@ -409,6 +409,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 if (!bIsValid)
                 {
                     // On invalid input Message is set and the dialog stays open.
+                    RaisePropertyChanged(() => Message);
                     return;
                 }
             }
