@@ -218,13 +218,21 @@ namespace ALRINOR.Zeno.SurveyEngines
             catch (Exception ex)
             {
                 log.Debug(ex.Message, ex);
-                // On error only OnConnectionError fires; OnConnectionStarted also fires when
-                // nothing changed or when switching off.
+                // On error only OnConnectionError fires; OnConnectionStarted or OnConnectionStopped
+                // also fires when nothing changed.
                 Invoke(OnConnectionError,ex);
                 return;
             }
-            log.Debug("invoking OnConnectionStarted");
-            Invoke(OnConnectionStarted);
+            if (switchOn)
+            {
+                log.Debug("invoking OnConnectionStarted");
+                Invoke(OnConnectionStarted);
+            }
+            else
+            {
+                log.Debug("invoking OnConnectionStopped");
+                Invoke(OnConnectionStopped);
+            }
         }
 
         /// <summary>
