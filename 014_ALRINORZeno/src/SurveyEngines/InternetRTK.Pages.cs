@@ -553,8 +553,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                 else
                 {
                     // Deactivate & finish here to save Profile save
-                    this.Deactivate(PageNavigationType.Finish);
-                    m_wizDlg.Finish.Execute();
+                    if (this.Deactivate(PageNavigationType.Finish))
+                        m_wizDlg.Finish.Execute();
                 }
             }
             catch (Exception ex)
@@ -568,8 +568,8 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (result == DialogViewResult.OK)
                 {
-                    this.Deactivate(PageNavigationType.Finish);
-                    m_wizDlg.Finish.Execute();
+                    if (this.Deactivate(PageNavigationType.Finish))
+                        m_wizDlg.Finish.Execute();
                 }
                 else
                 {
@@ -654,9 +654,9 @@ namespace ALRINOR.Zeno.SurveyEngines
             catch (Exception ex)
             {
                 log.Error(null, ex);
+                return false;
             }
-            // Also reached when an exception is logged, so a failed save still lets navigation go
-            // on.
+            // Not reached when an exception is logged, so a failed save keeps the page open.
             return true;
         }
 
