@@ -29,8 +29,8 @@ namespace ALRINOR.Zeno.SurveyEngines
             : base()
         {
             // Records the Bluetooth state at construction. DefaultAdapter is null on hardware
-            // without Bluetooth, so this line would throw there.
-            m_bBluetoothEnabled = BluetoothAdapter.DefaultAdapter.IsEnabled;
+            // without Bluetooth, so there is nothing to turn off again on exit.
+            m_bBluetoothEnabled = BluetoothAdapter.DefaultAdapter?.IsEnabled ?? true;
         }
 
         #endregion
