@@ -183,6 +183,7 @@ namespace ALRINOR.Zeno.SurveyEngines
                 try
                 {
                     m_rtProfile = value;
+                    m_lstMountpoints = null;
 
                     m_internetConn = m_rtProfile.Device.SourceConnection as ALRINOR.Zeno.GNSS.Realtime.InternetConnection;
 
