@@ -122,6 +122,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                     {
                         if (item.MessageType == eMsgType)
                         {
+                            if (double.IsNaN(item.LoggingRate))
+                                item.LoggingRate = 1.0;
                             loggingRate = item.LoggingRate;
                             break;
                         }
