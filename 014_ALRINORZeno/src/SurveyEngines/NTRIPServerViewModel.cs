@@ -327,9 +327,12 @@ namespace ALRINOR.Zeno.SurveyEngines
             catch (System.Exception ex)
             {
                 log.Error(null, ex);
+                if (eType == ALRINOR.Zeno.Framework.PageNavigationType.Next)
+                {
+                    return false;
+                }
             }
-            // Any navigation other than forward, and a forward save that throws, fall through to
-            // Close.
+            // Any navigation other than forward falls through to Close.
             return this.Close(this);
         }
 
