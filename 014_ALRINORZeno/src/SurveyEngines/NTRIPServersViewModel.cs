@@ -263,6 +263,8 @@ namespace ALRINOR.Zeno.SurveyEngines
 						// Servers are removed by ID and saved once after the loop. The list is
 						// cleared and rebuilt only after the save.
 						m_serverManager.RemoveServer ((item.Value as RealtimeDataServer).ID);
+						if (ReferenceEquals (item.Value, m_serverSelected))
+							m_serverSelected = null;
 					}
 					m_serverManager.Save ();
 
