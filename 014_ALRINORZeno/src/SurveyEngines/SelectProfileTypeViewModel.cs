@@ -137,20 +137,27 @@ namespace ALRINOR.Zeno.SurveyEngines
 
 				item.IsActive = true;
 
-                // Items are matched by display name. Each type replaces both the device and the
-                // connection on the shared profile, so earlier connection settings are discarded.
+                // Items are matched by display name. A type whose device and connection do not
+                // already match replaces both on the shared profile, discarding earlier settings.
+                IRealtimeDevice device = this.m_rtkProfile.Device;
                 if (item.Name == m_itemInternetProfile.Name) 
 				{
+					if (device != null && device.SourceConnection is InternetConnection)
+						return;
 					this.m_rtkProfile.Device = new MobilePhone ();
 					this.m_rtkProfile.Device.SourceConnection = new InternetConnectionActive();
 				}
 				else if (item.Name == m_itemRadioProfile.Name)
 				{
+					if (device is Radio && !(device is BeaconRadio) && device.SourceConnection is RadioConnection)
+						return;
 					this.m_rtkProfile.Device = new Radio ();
 					this.m_rtkProfile.Device.SourceConnection = new RadioConnection ();
 				} 
 				else if (item.Name == m_itemBeaconProfile.Name) 
 				{
+					if (device is BeaconRadio && device.SourceConnection is RadioConnection)
+						return;
 					this.m_rtkProfile.Device = new BeaconRadio ();
 					// Beacon uses the same RadioConnection as radio. Only the device class tells
 					// them apart, and the Parameters setter depends on that.
@@ -230,9 +237,8 @@ namespace ALRINOR.Zeno.SurveyEngines
 							itemProfile = m_itemRadioProfile;
 						}
 					}
-					// Applies the type at once, which also replaces the profile's device and
-					// connection. Reopening an existing profile therefore resets its connection
-					// settings.
+					// Applies the type at once. A device and connection that already match the
+					// type are kept, so reopening an existing profile keeps its settings.
 					SetProfileType(itemProfile);
                 }
                 catch (Exception ex)
