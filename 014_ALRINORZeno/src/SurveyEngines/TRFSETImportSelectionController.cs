@@ -100,7 +100,6 @@ namespace ALRINOR.Zeno.SurveyEngines
             var fileFoundInVSS = new Func<string, bool>(name => files.Any(item => item.EndsWith(name)));
             Task task = new Task(() =>
                 {
-                    InvokeOnFileSelectionProgress(m_progressToken);
                     try
                     {
                         // The dataset's coordinate systems join the recently used list of the
@@ -123,16 +122,18 @@ namespace ALRINOR.Zeno.SurveyEngines
                         if (m_additionalFilesNames.Length > 0)
                         {
                             m_progressToken = new ProgressCancellationToken(m_additionalFilesNames.Length);
-                            // Returning still runs the finally block, so the finished event and
-                            // the import message fire on this path too.
+                            InvokeOnFileSelectionProgress(m_progressToken);
+                            // The finished event and the import message fire on this path too.
+                            InvokeOnFilesSelectedFinished();
+                            Mvx.Resolve<IMvxMessenger>().Publish(new TRFSETDatImportedMessage(this));
                             return;
                         }
                         else {
                             m_progressToken = new ProgressCancellationToken(1);
+                            InvokeOnFileSelectionProgress(m_progressToken);
                             m_progressToken.Advance(1);
                         }
-                        // The finally block raises finished and publishes the message again, so
-                        // handlers must tolerate repeats.
+                        // The message is published and finished is raised once, here.
                         m_progressToken.Clear();
                         Mvx.Resolve<IMvxMessenger>().Publish(new TRFSETDatImportedMessage(this));
                         InvokeOnFilesSelectedFinished();
@@ -146,11 +147,6 @@ namespace ALRINOR.Zeno.SurveyEngines
                     {
                         log.Error(ex);
                         InvokeOnFilesSelectedError(ex.Message);
-                    }
-                    finally
-                    {
-                        InvokeOnFilesSelectedFinished();
-						Mvx.Resolve<IMvxMessenger>().Publish(new TRFSETDatImportedMessage(this));
                     }
                 });
             // Events and the message are raised from the task, not from the caller's thread.
