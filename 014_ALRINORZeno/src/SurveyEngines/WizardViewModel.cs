@@ -241,7 +241,7 @@ namespace ALRINOR.Zeno.SurveyEngines
         /// </summary>
         private PageInfo GetPreviousPage()
         {
-            if (m_stkPageInfo.Count == 0)
+            if (m_stkPageInfo.Count <= 1)
                 return null;
 
             PageInfo pageInfo = m_stkPageInfo.Pop();
@@ -251,8 +251,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                     m_lstWizardInfo[pageInfo.nInfoIndex].nCurrentPageIndex--;
             }
 
-            // When only one page was on the stack nothing is left to show, so the pop removes the
-            // first page and callers stay put.
+            // When only one page is on the stack nothing is left to show, so the first page is
+            // kept and callers stay put.
             if (m_stkPageInfo.Count == 0)
                 return null;
 
