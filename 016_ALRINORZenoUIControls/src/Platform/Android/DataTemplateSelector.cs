@@ -59,15 +59,17 @@ namespace ALRINOR.Zeno.UIControls.Platform.Android
 
         public override int ViewTypeCount
         {
-            // One view type per registered template, so zero when none is registered.
-            get { return m_Templates.Count; }
+            // One view type per registered template, and at least one when none is registered.
+            get { return Math.Max(1, m_Templates.Count); }
         }
 
         protected override View GetBindableView(View convertView, object source, int templateId)
         {
             var type = source.GetType();
-            // Replaces the incoming templateId with the one registered for the item's type.
-            m_Templates.TryGetValue(type, out templateId);
+            // Replaces the incoming templateId with the one registered for the item's type, if any.
+            int registeredId;
+            if (m_Templates.TryGetValue(type, out registeredId))
+                templateId = registeredId;
 
             return base.GetBindableView(convertView, source, templateId);
         }
