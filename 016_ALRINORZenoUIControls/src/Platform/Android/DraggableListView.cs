@@ -592,7 +592,7 @@ namespace ALRINOR.Zeno.UIControls.Platform.Android
                         return;
 
                     int position = PointToPosition(mHoverCellCurrentBounds.Left, mHoverCellOriginalBounds.CenterY() + deltaY);
-                    MvxTrace.Trace($">>>>> Above: {aboveView.Top}, This: {HoverCell.Bounds.Top}, Below: {belowView.Top} <<<<<<");
+                    MvxTrace.Trace($">>>>> Above: {aboveView?.Top}, This: {HoverCell.Bounds.Top}, Below: {belowView?.Top} <<<<<<");
 
                     var id = (int)Adapter.GetItemId(position);
                     // Skips the lifted row itself and points outside the list (negative ids).
@@ -621,7 +621,7 @@ namespace ALRINOR.Zeno.UIControls.Platform.Android
         {
             // Integer percentage of the hover height. For a height of 100, tops 9 px apart give 9,
             // which overlaps; 10 px apart gives 10, which does not.
-            Func<bool, View, bool> pred = (b, v) => ((100 * Math.Abs((v.Top - bounds.Top))) / (bounds.Height()) < 10 || b);
+            Func<bool, View, bool> pred = (b, v) => ((v != null && (100 * Math.Abs((v.Top - bounds.Top))) / (bounds.Height()) < 10) || b);
 
             var result = views.Aggregate(false, pred);
 
@@ -676,6 +676,8 @@ namespace ALRINOR.Zeno.UIControls.Platform.Android
             if (m_DropTarget != null)
             {
                 m_DropTarget = null;
+                mCellIsMobile = false;
+                mActivePointerId = INVALID_POINTER_ID;
                 HandleHoverAnimationEnd(this, EventArgs.Empty);
             }
             else
