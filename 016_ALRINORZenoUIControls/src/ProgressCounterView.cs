@@ -190,9 +190,9 @@ namespace ALRINOR.Zeno.UIControls
                 if (m_iMax - m_iMin > 0)
                 {
                     // Integer arithmetic truncates toward zero. Example: Min 0, Max 10, Value 3
-                    // gives 3 * 360 / 10 = 108 degrees. The percentage is taken from Value itself,
-                    // not from Value - Min.
-                    iArcSweep = m_iValue * 360 / (m_iMax - m_iMin) % 360;
+                    // gives 3 * 360 / 10 = 108 degrees. The percentage is taken from Value - Min,
+                    // not from Value itself.
+                    iArcSweep = (m_iValue - m_iMin) * 360 / (m_iMax - m_iMin) % 360;
                     // With Min at 0, a full value gives 360 % 360 = 0 and would draw nothing. The
                     // maximum is drawn as 359 degrees so the ring looks closed.
                     if (m_iValue == m_iMax)
