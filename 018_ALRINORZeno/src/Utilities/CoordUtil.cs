@@ -425,6 +425,7 @@ namespace ALRINOR.Zeno.Utilities
                     else if ((pWktObj is WktVerticalCoordinateSystem) && (spatialRef != null))
                     {
                         WktVerticalCoordinateSystem verticalCS = (WktVerticalCoordinateSystem)pWktObj;
+                        IGeoid shiftedGeoid = null;
                         foreach (WktParameter wktParam in verticalCS.Parameters)
                         {
                             if (String.Compare(wktParam.Name, VCRDSYS_FIELD_VERTICAL_SHIFT, true) == 0)
@@ -446,6 +447,7 @@ namespace ALRINOR.Zeno.Utilities
                                 }
 
                                 datum.Geoid.AverageGeoidSeparation = geoidSeparation;
+                                shiftedGeoid = datum.Geoid;
                                 break;
                             }
                         }
@@ -471,6 +473,12 @@ namespace ALRINOR.Zeno.Utilities
                             // and returns null, so one unsupported vertical unit discards the
                             // whole import.
                             throw new Exception("Unit not supported: " + strUnitName);
+                        }
+
+                        // The shift is given in the vertical unit, the geoid holds metres
+                        if ((shiftedGeoid != null) && (verticalCsUnit != UnitMeter))
+                        {
+                            shiftedGeoid.AverageGeoidSeparation = verticalCsUnit.Convert(shiftedGeoid.AverageGeoidSeparation, UnitMeter);
                         }
 
                         // Set the z unit of the spatialRef
