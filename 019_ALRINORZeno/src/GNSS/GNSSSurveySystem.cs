@@ -41,6 +41,7 @@ namespace ALRINOR.Zeno.GNSS
 		private IFeatureEditor m_editor;
 		private IZenoMobileApplication m_app;
 		private SurveySettings m_SurveySettings;
+		private SurveySettings m_SettingsListenerOwner;
 		private static ISurveyEngine m_SurveyEngine;
         private static ISurveyDevice m_SurveyDevice;
         private IGNSSRawDataLogging m_gnssObsLogging;
@@ -739,6 +740,9 @@ namespace ALRINOR.Zeno.GNSS
 					devIGNSSPos.AntennaHeight = m_SurveySettings.AntennaHeight;
                 // Later antenna-height changes in the settings are pushed to the engine; a null
                 // value is ignored.
+                bool bSubscribeSettings = !ReferenceEquals(m_SettingsListenerOwner, m_SurveySettings);
+                m_SettingsListenerOwner = m_SurveySettings;
+                if (bSubscribeSettings)
                 m_SurveySettings.OnPropertyChanged += (prop) =>
                 {
                     try
@@ -787,6 +791,8 @@ namespace ALRINOR.Zeno.GNSS
 			try
             {
                 DetachApplicationEvents();
+                DetachPositionEvents(m_SurveyDevice);
+                DetachSurveyDeviceEvents(m_SurveyDevice);
                 Android.App.Application.Context.StopService(new Android.Content.Intent(Zeno.ZenoUtil.GetLocationServiceName()));
                 ((ISurveyEngineEvents)m_SurveyEngine).OnSurveyDeviceChanged -= OnSurveyDeviceChanged;
 			}
