@@ -355,14 +355,19 @@ namespace ALRINOR.Zeno.Map
 
         public void Destroy()
         {
-            m_mapDisplay = null; 
-            m_bInitialized = false;
+            IMapRenderEngine engine;
+            lock (m_objLock)
+            {
+                m_mapDisplay = null; 
+                m_bInitialized = false;
+                engine = m_mapRenderEngine;
+                m_mapRenderEngine = null;
+            }
 
             // The native engine is torn down off the calling thread. m_bInitialized is cleared
             // first so the guarded members throw instead of touching it.
             Task.Factory.StartNew(() => {
-                m_mapRenderEngine.Destroy();
-                m_mapRenderEngine = null;
+                engine.Destroy();
                 GC.Collect();
             });
 
@@ -413,15 +418,19 @@ namespace ALRINOR.Zeno.Map
                     case MotionEventActions.PointerUp:
                         m_bTouched = false;
                         m_bDoubleTabbed = false;
-                        // When the previous pointer-up work has not finished, the event is dropped
-                        // and false is returned, so the gesture detectors below also do not see
-                        // it. At most one up, one move and one down task run at a time.
-                        if (m_tskPointerUp?.Wait(0) == false) return false;
+                        // Each pointer-up task first waits for the previous one, so up events run
+                        // in order and still reach the gesture detectors below. At most one move
+                        // and one down task run at a time.
+                        Task tskPrevUp = m_tskPointerUp;
+                        int nUpPointerId = e.GetPointerId(e.ActionIndex);
+                        float fUpX = e.GetX();
+                        float fUpY = e.GetY();
                         m_tskPointerUp = Task.Run(() =>
                         {
                             try
                             {
-                                if (OnPointerUp?.Invoke(e.GetPointerId(e.ActionIndex), e.GetX(), e.GetY()) == true)
+                                tskPrevUp?.Wait();
+                                if (OnPointerUp?.Invoke(nUpPointerId, fUpX, fUpY) == true)
                                 {
                                     return;
                                 }
@@ -454,17 +463,19 @@ namespace ALRINOR.Zeno.Map
                         }
                         else
                         {
+                            int nMovePointerId = e.GetPointerId(e.ActionIndex);
+                            float fMoveX = e.GetX();
+                            float fMoveY = e.GetY();
                             m_tskPointerMove = Task.Run(() =>
                             {
                                 try
                                 {
-                                    // Raw screen coordinates are used here, while the down, up and
-                                    // tap handlers use view-relative GetX and GetY. The two differ
-                                    // by the view's offset on screen.
-                                    float x = e.RawX;
-                                    float y = e.RawY;
+                                    // View-relative GetX and GetY are used here, as in the down,
+                                    // up and tap handlers.
+                                    float x = fMoveX;
+                                    float y = fMoveY;
 
-                                    if (OnPointerMove?.Invoke(e.GetPointerId(e.ActionIndex), x, y) == true)
+                                    if (OnPointerMove?.Invoke(nMovePointerId, x, y) == true)
                                     {
                                         return;
                                     }
@@ -483,16 +494,20 @@ namespace ALRINOR.Zeno.Map
                     case MotionEventActions.PointerDown:
                         m_bTouched = true;
                         if (m_tskPointerDown?.Wait(0) == false) return false;
+                        int nDownPointerId = e.GetPointerId(e.ActionIndex);
+                        float fDownX = e.GetX();
+                        float fDownY = e.GetY();
+                        MotionEventToolType eDownToolType = e.GetToolType(e.GetPointerId(e.ActionIndex));
                         m_tskPointerDown = Task.Run(() =>
                         {
                             try
                             {
-                                if (OnPointerDown?.Invoke(e.GetPointerId(e.ActionIndex), e.GetX(), e.GetY()) == true)
+                                if (OnPointerDown?.Invoke(nDownPointerId, fDownX, fDownY) == true)
                                 {
                                     return;
                                 }
 
-                                m_eTouchType = e.GetToolType(e.GetPointerId(e.ActionIndex));
+                                m_eTouchType = eDownToolType;
 
                             }
                             catch (Exception ex)
@@ -1344,9 +1359,7 @@ namespace ALRINOR.Zeno.Map
                 throw new Exception("Map renderer not initialized yet.");
             }
 
-            // This calls ToMapDistance, not a reverse conversion, so it returns the same value as
-            // ToMapDistance for the same input.
-            return m_mapDisplay.ToMapDistance(dMapDistance);
+            return m_mapDisplay.FromMapDistance(dMapDistance);
         }
 
         ///<summary>OnPointerUp시 호출되는 이벤트</summary> 
@@ -1803,18 +1816,20 @@ namespace ALRINOR.Zeno.Map
                 // runs, so that subsequent Move events zoom.
                 if (m_tskDoubleTap?.Wait(0) == false) return false;
                 m_MapView.m_bDoubleTabbed = true;
+                float fX = e.GetX();
+                float fY = e.GetY();
                 m_tskDoubleTap = Task.Run(() =>
                 {
                     try
                     {
-                        if (m_MapView.OnDoubleTap?.Invoke(e.GetX(), e.GetY(), m_MapView.SearchObjects(e.GetX(), e.GetY())) == true)
+                        if (m_MapView.OnDoubleTap?.Invoke(fX, fY, m_MapView.SearchObjects(fX, fY)) == true)
                         {
                             return true;
                         }
                         else
                         {
                             IGesture activeGesture = m_MapView.GetActveGesture(typeof(IDoubleTapGesture));
-                            if (activeGesture != null && (activeGesture as IDoubleTapGesture).OnDoubleTap(e.GetX(), e.GetY()))
+                            if (activeGesture != null && (activeGesture as IDoubleTapGesture).OnDoubleTap(fX, fY))
                             {
                                 return true;
                             }
@@ -1837,18 +1852,20 @@ namespace ALRINOR.Zeno.Map
             public override bool OnSingleTapConfirmed(MotionEvent e)
             {
                 if (m_tskSingleTap?.Wait(0) == false) return false;
+                float fX = e.GetX();
+                float fY = e.GetY();
                 m_tskSingleTap = Task.Run(() =>
                 {
                     try
                     {
-                        if (m_MapView.OnSingleTap?.Invoke(e.GetX(), e.GetY(), m_MapView.SearchObjects(e.GetX(), e.GetY())) == true)
+                        if (m_MapView.OnSingleTap?.Invoke(fX, fY, m_MapView.SearchObjects(fX, fY)) == true)
                         {
                             return true;
                         }
                         else
                         {
                             IGesture activeGesture = m_MapView.GetActveGesture(typeof(ISingleTapGesture));
-                            if (activeGesture != null && (activeGesture as ISingleTapGesture).OnSingleTap(e.GetX(), e.GetY()))
+                            if (activeGesture != null && (activeGesture as ISingleTapGesture).OnSingleTap(fX, fY))
                             {
                                 return true;
                             }
@@ -1870,6 +1887,8 @@ namespace ALRINOR.Zeno.Map
             public override void OnLongPress(MotionEvent e)
             {
                 if (m_tskLongPress?.Wait(0) == false) return;
+                float fX = e.GetX();
+                float fY = e.GetY();
                 m_tskLongPress = Task.Run(() =>
                 {
                     try
@@ -1884,8 +1903,8 @@ namespace ALRINOR.Zeno.Map
 
                         if (m_MapView.OnLongPress != null)
                         {
-                            float x = e.GetX();
-                            float y = e.GetY();
+                            float x = fX;
+                            float y = fY;
                             IGraphicObjectCursor pCur = m_MapView.SearchObjects(x, y);
                             // The tracker is cleared so that the loop condition starts fresh for
                             // this press.
@@ -1941,7 +1960,7 @@ namespace ALRINOR.Zeno.Map
 
                         if (activeGesture != null)
                         {
-                            (activeGesture as ILongPressGesture).OnLongPress(e.GetX(), e.GetY());
+                            (activeGesture as ILongPressGesture).OnLongPress(fX, fY);
                         }
                     }
                     catch (Exception ex)
