@@ -184,6 +184,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                             log.Error(ex);
                         }
                     });
+                    try
+                    {
                     if (DropBoxProvider.Instance.IsAuthenticated())
                     {
                         var accData = DropBoxProvider.Instance.GetAccountData();
@@ -225,6 +227,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 log.Error(ex);
                             }
                         });
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        log.Error(ex);
                     }
                 });
 
