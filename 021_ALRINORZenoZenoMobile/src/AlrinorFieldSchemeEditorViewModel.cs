@@ -302,7 +302,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                     listDomain.GetItem(i, out val, out desc);
                     // Throws if a stored value is null. Items are added before RefreshItems, so
                     // the empty row still ends up last.
-                    ListItems.Add(new ListItemTextViewViewModel(desc, val.ToString()));
+                    var loadedItem = new ListItemTextViewViewModel(desc, val.ToString());
+                    PropertyChangedListener(loadedItem);
+                    ListItems.Add(loadedItem);
                 }
 
                 // refresh items will add the ending empty item
@@ -314,7 +316,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] items = DefaultValue != null ? ((string)DefaultValue).Split(';') : null;
                 if (items != null && ListItems != null)
                 {
+                    object storedDefault = DefaultValue;
                     ListDefaultValue = ListItems.FirstOrDefault(item => items.Contains(item.Value));
+                    if (IsMultiSelect)
+                        DefaultValue = storedDefault;
                 }
             }
         }
