@@ -217,7 +217,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         fs.Position = 0;
                         ReadStream.DiscardBufferedData();
                         // To identify the file geometry type, reading first line.
-                        HeaderLine = ReadStream.ReadLine();
+                        HeaderLine = ReadStream.ReadLine()?.TrimStart('\uFEFF');
 
                         IdentifyImportFeatureType();
                     }
@@ -355,6 +355,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 string[] headerData = null;
                 string[] dataValues = null;
                 string[] attributeValues = null;
+                string[] previousAttributeValues = null;
                 GeoDatabase.IFeatureClass asciiFeatureClass = null;
                 Geometry.IPointCollection geometryCollection = null;
                 ProgressToken.ThrowIfCancellationRequested();
@@ -456,7 +457,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (!string.IsNullOrEmpty(previousFid))
                                 {
                                     asciiFeatureClass = asciiFeatureClass ?? (ImportInstance as AsciiImportController).m_workSpace.CreateFeatureClass(tableName, geometryDef, allFields);
-                                    (ImportInstance as AsciiImportController).SaveFeature(asciiFeatureClass, geometry, attributeValues);
+                                    (ImportInstance as AsciiImportController).SaveFeature(asciiFeatureClass, geometry, previousAttributeValues);
                                 }
 
                                 if (FeatureGeometryType == Geometry.alrinorGeometryType.alrinorGeometryPolyline)
@@ -472,6 +473,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                             }
 
                             geometryCollection.AddPoint(point);
+                            previousAttributeValues = attributeValues;
                         }
                     }
                 }
