@@ -46,7 +46,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             int templateId = 0;
 
-            s_Types.TryGetValue(item.GetType(), out templateId);
+            if (item != null)
+                s_Types.TryGetValue(item.GetType(), out templateId);
 
             return templateId;
         }
@@ -59,7 +60,10 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         protected override AndroidView GetBindableView(AndroidView convertView, object dataContext, int templateId)
         {
-            s_Types.TryGetValue(dataContext?.GetType(), out templateId);
+            if (dataContext == null)
+                templateId = 0;
+            else
+                s_Types.TryGetValue(dataContext.GetType(), out templateId);
 
             return base.GetBindableView(convertView, dataContext, templateId);
         }
