@@ -54,9 +54,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 IRgbColor rgbCol = new RgbColorClass();
                                 rgbCol.ARGB = clrChosen.ToArgb();
                                 m_typedField.Color = rgbCol;
-                                // The Color hex string is not recomputed here, so it keeps the
-                                // value from construction.
+                                // The Color hex string is recomputed here from the chosen colour.
                                 ColorValue = rgbCol;
+                                Color = string.Format("#{0:X8}", clrChosen.ToArgb());
                             }
                         }
                         catch (Exception ex) { log.Error(ex); }
@@ -84,6 +84,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             set
             {
                 m_color = value;
+                RaisePropertyChanged(() => Color);
             }
         }
 
