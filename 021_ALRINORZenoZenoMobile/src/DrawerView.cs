@@ -50,28 +50,42 @@ namespace ALRINOR.Zeno.ZenoMobile
             return position;
         }
 
+        public override int ViewTypeCount
+        {
+            get
+            {
+                return 2;
+            }
+        }
+
+        public override int GetItemViewType(int position)
+        {
+            return m_lstItems[position].IsHeader ? 1 : 0;
+        }
+
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var item = m_lstItems[position];
             View view = convertView;
 
-            // A recycled convertView is returned unchanged, so its text, icon and header layout
-            // come from the row it was first built for.
-            if (view == null)
+            // A recycled convertView has the same layout type as this row; its text and icon
+            // are refreshed for the current item.
+            if (item.IsHeader)
             {
-                if (item.IsHeader)
+                if (view == null)
                 {
                     view = m_context.LayoutInflater.Inflate(Resource.Layout.DrawerListHeader, null);
-                    view.FindViewById<TextView>(Resource.Id.txtItem).Text = item.Text;
                     // Headers are made non-clickable.
                     view.Clickable = false;
                 }
-                else
-                {
+                view.FindViewById<TextView>(Resource.Id.txtItem).Text = item.Text;
+            }
+            else
+            {
+                if (view == null)
                     view = m_context.LayoutInflater.Inflate(Resource.Layout.DrawerListRow, null);
-                    view.FindViewById<TextView>(Resource.Id.txtDescription).Text = item.Text;
-                    view.FindViewById<ImageView>(Resource.Id.imgLogo).SetImageResource(item.ImageId);
-                }
+                view.FindViewById<TextView>(Resource.Id.txtDescription).Text = item.Text;
+                view.FindViewById<ImageView>(Resource.Id.imgLogo).SetImageResource(item.ImageId);
             }
 
             return view;
