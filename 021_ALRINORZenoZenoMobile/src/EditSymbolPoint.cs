@@ -38,8 +38,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         #endregion
         #region Constructors
         /// <summary>
-        /// Only a simple point symbol fills the list here; for any other symbol both fields stay
-        /// null and Items is left unset.
+        /// Only a simple point symbol or a monochrome image symbol fills the list here; for any
+        /// other symbol both fields stay null and Items is left unset.
         /// </summary>
         public EditSymbolPoint(ISymbol symbol, ILayer layer) : base(symbol, layer)
         {
@@ -48,6 +48,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                 pointSymbol = (ISimplePointSymbol)symbol;
 
                 GenerateListItemsForSymbol();
+            }
+            else if (((ComObjectRoot)symbol).TryCast<IMonochromeImageSymbol>())
+            {
+                m_symbolMonochromeImage = (IMonochromeImageSymbol)symbol;
+
+                GenerateListItemsForMonochromeSymbol();
             }
         }
         #endregion
@@ -430,7 +436,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
 
                         // Unkown point symbol from survey data
-                        if (m_symUnknownPointSymbol != null && m_symblPickerDialog.ChosenSymbol.SymbolStyle == m_symblPickerDialog.SymbolsAvailable.Count)
+                        if (m_symUnknownPointSymbol != null && m_symblPickerDialog.ChosenSymbol.SymbolStyle == m_symblPickerDialog.SymbolsAvailable.Count - 1)
                         {
                             m_symbolMonochromeImage.Image = m_symUnknownPointSymbol.Image;
                         }
