@@ -170,8 +170,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 double dXY = arrAntennaOffsets[1], dYX = arrAntennaOffsets[0];
                                 // The device offsets (x = index 1, y = index 0) are rotated by the
                                 // heading, which Math.Cos/Math.Sin take in radians, and negated.
-                                // For example, a heading of 0 with offsets {0.2, 0.5} gives {-0.2,
-                                // -0.5}.
+                                // For example, a heading of 0 with offsets {0.2, 0.5} gives {-0.5,
+                                // -0.2}.
                                 arrAntennaOffsets[0] = -1 * (dXY * Math.Cos(dHeading) + dYX * Math.Sin(dHeading));
                                 arrAntennaOffsets[1] = -1 * (-dXY * Math.Sin(dHeading) + dYX * Math.Cos(dHeading));
                             }
@@ -197,9 +197,10 @@ namespace ALRINOR.Zeno.ZenoMobile
             catch (Exception ex)
             {
                 log.Error(ex);
+                bSuccess = false;
+                strErrorMsg = ex.Message;
             }
-            // Set even when an exception was swallowed above. In that case bSuccess can still be
-            // true.
+            // Set even when an exception was caught above. In that case bSuccess is false.
             m_bMetaDataValidated = true;
             return bSuccess;
         }
