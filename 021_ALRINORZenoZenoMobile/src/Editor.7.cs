@@ -376,6 +376,9 @@ namespace ALRINOR.Zeno.ZenoMobile {
 												if (0 <= num) {
 													featureItem.Nodes.RemoveAt(num);
 													pointCollection.RemovePoint(num, out vCoord2);
+													if (num < k) {
+														k--;
+													}
 													// A one-point line is padded back to two points by
 													// repeating its only point.
 													if (pointCollection.NumPoints == 1) {
