@@ -396,10 +396,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 stm.Read(buf, 0, 2);
                 m_nID = BitConverter.ToUInt16(buf, 0);
-                // A loaded ID at or above the shared counter moves the counter up by one. With the
-                // counter at 5, loading ID 5 sets it to 6.
+                // A loaded ID at or above the shared counter moves the counter to one past that ID.
+                // With the counter at 5, loading ID 5 sets it to 6.
                 if (m_nID >= m_sNextNodeID)
-                    m_sNextNodeID++;
+                    m_sNextNodeID = (ushort)(m_nID + 1);
 
                 stm.Read(buf, 0, 8);
                 m_dAccuracy = BitConverter.ToDouble(buf, 0);
