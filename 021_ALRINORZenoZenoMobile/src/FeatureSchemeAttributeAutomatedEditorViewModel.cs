@@ -99,10 +99,12 @@ namespace ALRINOR.Zeno.ZenoMobile
 
     /// <summary>
     /// The field is replaced by whatever the active child view model produces, so only the kind
-    /// selected at save time is kept. This throws if no kind was ever selected.
+    /// selected at save time is kept. Nothing is saved if no kind was ever selected.
     /// </summary>
     public override bool Save()
     {
+      if (this.ActiveAutoFieldViewModel == null)
+        return false;
       this.m_featureField = this.ActiveAutoFieldViewModel.Save();
       return true;
     }
