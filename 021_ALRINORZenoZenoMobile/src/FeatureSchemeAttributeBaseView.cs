@@ -27,7 +27,14 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 if (ViewModel != null)
                 {
-                    RefreshTitle();
+                    try
+                    {
+                        RefreshTitle();
+                    }
+                    catch (Exception e)
+                    {
+                        log.Error(e);
+                    }
 
                     ViewModel.PropertyChanged += (sender, args) =>
                         {
