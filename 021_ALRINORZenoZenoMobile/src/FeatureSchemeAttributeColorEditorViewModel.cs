@@ -34,9 +34,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 
     public override bool Save()
     {
-      // Writes back whatever ColorValue holds; this is null unless the picker was applied in this
-      // session.
-      this.m_typedField.Color = this.ColorValue;
+      // Writes back ColorValue when the picker was applied in this session; otherwise the field's
+      // existing colour is kept.
+      if (this.ColorValue != null)
+        this.m_typedField.Color = this.ColorValue;
       return true;
     }
 
