@@ -92,6 +92,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         newFeature.Shape = ConvertVector(((Point) geometry).Coordinate);
                     }
+                    else
+                    {
+                        return;
+                    }
                     break;
                 case alrinorGeometryType.alrinorGeometryPolyline:
                     if (geometry is LineString)
@@ -260,6 +264,10 @@ namespace ALRINOR.Zeno.ZenoMobile
             foreach (SharpKml.Dom.Data data in extendedData.Data)
             {
                 var fieldIndex = feature.Table.Fields.GetFieldIndex(data.Name);
+                if (fieldIndex < 0)
+                {
+                    continue;
+                }
                 feature.SetValue(fieldIndex, data.Value);
             }
 
@@ -268,6 +276,10 @@ namespace ALRINOR.Zeno.ZenoMobile
             foreach (SimpleData simpleData in extendedData.SchemaData.SelectMany(schemadata => schemadata.SimpleData))
             {
                 var fieldIndex = feature.Table.Fields.GetFieldIndex(simpleData.Name);
+                if (fieldIndex < 0)
+                {
+                    continue;
+                }
                 var field = feature.Table.Fields.GetField(fieldIndex);
                 switch (field.Type)
                 {
@@ -591,6 +603,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             // Layers from a previous call are forgotten here but not deleted.
             m_featureLayers.Clear();
+            m_schemas.Clear();
+            m_styles.Clear();
             progressToken = progressToken ?? new ProgressCancellationToken();
 
             ProgressCancellationToken parsingWork = new ProgressCancellationToken();
@@ -642,6 +656,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // deleted, and the file is parsed again with UTF-8 and byte-order-mark
                     // detection. A second XmlException goes to the general handler below.
                     CleanUp();
+                    m_schemas.Clear();
+                    m_styles.Clear();
                     using (StreamReader stream = new StreamReader(new FileStream(file, FileMode.Open), Encoding.UTF8, true))
                     {
                         parser.Parse(stream, false);
