@@ -241,6 +241,8 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
             catch (Exception exp)
             {
+                if (m_transaction != null && m_transaction.IsInTransaction())
+                    m_transaction.Abort();
                 log.Error(null, exp);
             }
         }
@@ -283,6 +285,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 {
                                     ImportKmlFiles(m_layerFilePaths);
                                     ImportAsciiFiles(m_layerFilePaths);
+                                    ImportZenoDataModels(m_layerFilePaths);
                                     DoReprojection();
                                     SortedInsertIntoMap();
                                     InvokeOnSelectionFinished();
@@ -293,6 +296,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 }
                             }).Start();
                         }
+                        else
+                        {
+                            InvokeOnSelectionFinished();
+                        }
+                    }
+                    else
+                    {
+                        InvokeOnSelectionFinished();
                     }
                 }
             }
@@ -450,6 +461,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // The field is overwritten for each feature class, so Cancel aborts only the most
             // recently started transaction.
+            if (m_progressToken.IsCancellationRequested)
+                return;
             m_transaction = cast<ITransaction>.obj(geoDataset);
             m_transaction.Start();
 
