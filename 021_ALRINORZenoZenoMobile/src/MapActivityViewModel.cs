@@ -17,6 +17,8 @@ namespace ALRINOR.Zeno.ZenoMobile
     public class MapActivityViewModel : MvxViewModel
     {
         string m_quickInfo;
+        // The map view model currently subscribed to the shared notification manager.
+        private static MapActivityViewModel s_subscribedViewModel;
         private static readonly ILog log = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
 
         /// <summary>
@@ -33,8 +35,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                 Mvx.RegisterSingleton(typeof(INotificationManager), notifyMgr);
                 // Both events call the same handler, so an update to an older notification also
                 // replaces the text shown.
+                if (s_subscribedViewModel != null)
+                {
+                    notifyMgr.OnNotificationAdded -= s_subscribedViewModel.OnNotification;
+                    notifyMgr.OnNotificationUpdated -= s_subscribedViewModel.OnNotification;
+                }
                 notifyMgr.OnNotificationAdded += OnNotification;
                 notifyMgr.OnNotificationUpdated += OnNotification;
+                s_subscribedViewModel = this;
             }
             catch (Exception ex)
             {
