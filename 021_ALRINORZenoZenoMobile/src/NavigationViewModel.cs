@@ -1096,6 +1096,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         private void UpdateDistanceAndDirection()
         {
+            var worked = false;
             try
             {
                 if (DateTime.UtcNow - m_lastworked > m_differenceTimeSpan)
@@ -1108,6 +1109,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // difference and skip the work; the finally block then restores it to the
                         // current time.
                         m_lastworked = DateTime.MaxValue;
+                        worked = true;
 
 						m_perpendicularPoint = m_perpendicularPoint ?? new PointClass();
 
@@ -1274,9 +1276,12 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
             finally
             {
-                // This runs on every call, including throttled and failed ones, so a call arriving
-                // within 40 ms of the last one keeps pushing the next allowed update further out.
-                m_lastworked = DateTime.UtcNow;
+                // Only a call that started the computation, including a failed one, restamps the
+                // time, so throttled calls do not push the next allowed update further out.
+                if (worked)
+                {
+                    m_lastworked = DateTime.UtcNow;
+                }
             }
         }
         #endregion Private methods
