@@ -266,9 +266,10 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         public void MoveTo(ITreeNode newParent, int newIndex)
         {
-            Parent.Children.Remove(this);
-            if (Parent.Children.Count == 0) Parent.Children = null;
-            (Parent as NodeViewModel)?.RaiseAllPropertiesChanged();
+            var oldParent = Parent;
+            oldParent.Children.Remove(this);
+            if (oldParent.Children.Count == 0) oldParent.Children = null;
+            (oldParent as NodeViewModel)?.RaiseAllPropertiesChanged();
             if (newParent.Children == null)
             {
                 // A plain List raises no CollectionChanged, so Parent is set by hand after the
