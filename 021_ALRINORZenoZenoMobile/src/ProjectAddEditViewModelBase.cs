@@ -90,12 +90,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         vm.SelectedItem = SelectedMemoryLocation;
                     }
-                    // SelectedMemoryLocation is written for any result, not only Positive, so the
-                    // value the dialog leaves in SelectedItem is taken even on cancel. The setter
+                    // SelectedMemoryLocation is written only for a Positive result with a selection,
+                    // so a cancel keeps the previous choice. The setter
                     // re-runs Validate.
                     vm.OnClosed += (DialogViewResult result) =>
                         {
-                            SelectedMemoryLocation = (MemoryLocation)vm.SelectedItem;
+                            if (result == DialogViewResult.OK && vm.SelectedItem != null)
+                            {
+                                SelectedMemoryLocation = (MemoryLocation)vm.SelectedItem;
+                            }
                         };
                     this.ShowDialogViewModel(vm);
                 }
