@@ -238,8 +238,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         }
 
         /// <summary>
-        /// Runs on a new task so the caller is not blocked; the finished event is raised in the
-        /// finally block, so it fires even when the import throws.
+        /// Runs on a new task so the caller is not blocked; the finished event is raised only when
+        /// the import succeeds, otherwise the error event reports the failure.
         /// </summary>
         public void OnFilesSelected(string[] projectPathes)
         {
@@ -257,15 +257,13 @@ namespace ALRINOR.Zeno.ZenoMobile
                 {
                     // Each project path gets its own new token rather than the shared one.
                     projectHelper.ImportProjects(projectPathes, path => new ProgressCancellationToken());
+                    if ( OnFilesSelectionFinished != null )
+                        OnFilesSelectionFinished( );
                 }
                 catch (Exception e)
                 {
                     log.Error(null, e);
-                }
-                finally
-                {
-                    if ( OnFilesSelectionFinished != null )
-                        OnFilesSelectionFinished( );
+                    InvokeOnFilesSelectionError(e.Message);
                 }
             } ).Start();
         }
