@@ -154,7 +154,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // Picking "none" keeps the current spatial reference rather than resetting it.
                 if( m_selectedBasedOnProject != null && m_selectedBasedOnProject.Project != null)
                 {
-                    SpatialReference = m_selectedBasedOnProject.Project.SpatialReference;
+                    SpatialReference = (ISpatialReference)((IClone)m_selectedBasedOnProject.Project.SpatialReference)?.Clone();
                     DatumTransformation = m_selectedBasedOnProject.Project.DatumTransformation;
                 }
                 RaisePropertyChanged(() => SelectedBasedOnProject);
