@@ -104,6 +104,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         /// </summary>
         private void UploadAndFinishExport()
         {
+            if ( m_fileTransfer == null )
+                return;
             m_fileTransfer.OnTransferProgress += ProgressDownloadNotification;
             m_fileTransfer.OnTransferStarted += StartDownloadNotification;
             m_fileTransfer.OnTransferPaused += ResumeDownloadNotification;
