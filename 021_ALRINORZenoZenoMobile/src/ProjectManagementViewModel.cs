@@ -681,6 +681,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 MvxExtensions.ShowViewModel<DataListViewModel>(bundle);
                 IsEditModeEnabled = false;
+                SelectedItems.Clear();
             }
             catch (Exception ex)
             {
@@ -728,6 +729,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 MvxExtensions.ShowViewModel<DataListViewModel>(bundle);
                 IsEditModeEnabled = false;
+                SelectedItems.Clear();
             }
             catch (Exception ex)
             {
