@@ -50,6 +50,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 		private ISpatialReference m_spatialRefSelected;
 		private ITransaction m_transaction;
 		private IProgressTransaction m_progressToken;
+		private Thread m_workerThread;
 		#endregion Fields
 		public event FileSelectionControllerEvents.OnFilesSelectionErrorEventHandler OnFilesSelectionError;
 		public event FileSelectionControllerEvents.OnFilesSelectionFinishedEventHandler OnFilesSelectionFinished;
@@ -342,6 +343,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 								OnFilesSelectionStarted();
 							ThreadStart cloUpdateThreadStart = new ThreadStart(DoReprojection);
 							var cloThread = new Thread(cloUpdateThreadStart);
+							m_workerThread = cloThread;
 							cloThread.Start();
 							return;
 						}
@@ -387,6 +389,9 @@ namespace ALRINOR.Zeno.ZenoMobile
 		{
 			try
 			{
+				var worker = m_workerThread;
+				if (worker != null && worker != Thread.CurrentThread)
+					worker.Join();
 				// Only an open transaction is aborted; committed files are undone by CleanUp
 				// deleting them.
 				if (m_transaction != null && m_transaction.IsInTransaction())
