@@ -56,9 +56,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 // SymbolStyle holds the loop index the symbol was listed under, so
                                 // it maps back to the same domain entry.
                                 m_typedField.Symbol = m_symDomain.GetSymbol(m_symblPickerDialog.ChosenSymbol.SymbolStyle);
-                                // Only the symbol value is updated here; the Symbol bitmap keeps
-                                // the image built in the constructor.
+                                // The symbol value and the Symbol bitmap are both updated here.
                                 SymbolValue = m_typedField.Symbol;
+                                Symbol = SymbolValue != null ? SymbolValue.GetImage(true) : null;
+                                RaisePropertyChanged(() => Symbol);
+                                RaisePropertyChanged(() => HintText);
                             }
 
                         }
