@@ -27,7 +27,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private static Dictionary<ISymbol, Android.Graphics.Bitmap> m_dictSymbol2Bmp = new Dictionary<ISymbol, Android.Graphics.Bitmap>();
         /// <summary>
         /// Second view of the same bitmaps keyed by a composed string ID, so a bitmap can be found
-        /// by name. Clear() does not empty it, so entries can outlive recycled bitmaps.
+        /// by name. Clear() empties it together with the symbol-keyed cache.
         /// </summary>
         private static Dictionary<string, Android.Graphics.Bitmap> m_dictString2Bmp = new Dictionary<string, Android.Graphics.Bitmap>();
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -484,8 +484,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         {
             try
             {
-                // Recycles only the symbol-keyed bitmaps; string keys still point at the recycled
-                // bitmaps.
+                // Recycles the symbol-keyed bitmaps and empties both caches.
                 foreach (var bmp in m_dictSymbol2Bmp.Values)
                 {
                     if (bmp != null && !bmp.IsRecycled)
@@ -493,6 +492,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 }
 
                 m_dictSymbol2Bmp.Clear();
+                m_dictString2Bmp.Clear();
             }
             catch { }
         }
