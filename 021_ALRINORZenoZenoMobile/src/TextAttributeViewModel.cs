@@ -78,7 +78,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             else
             {
                 // All stops at the first failing validator, so ValidationMessage holds that
-                // validator's message; on success the old message is not cleared.
+                // validator's message; on success the message is cleared.
                 IsValid = Validators.All(validator =>
                 {
                     if (!validator.Validate(Text))
@@ -88,6 +88,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     return true;
                 });
+                if (IsValid)
+                {
+                    ValidationMessage = null;
+                }
             }
 
             return IsValid;
