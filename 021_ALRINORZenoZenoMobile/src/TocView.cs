@@ -414,6 +414,10 @@ namespace ALRINOR.Zeno.ZenoMobile
             m_menuSDFolder.RemoveGroup(0);
             m_menuUSBFolder.RemoveGroup(0);
             m_menuDownloadFolder.RemoveGroup(0);
+            m_menuDropBox.Item.SetOnMenuItemClickListener((IMenuItemOnMenuItemClickListener)null);
+            m_menuSDFolder.Item.SetOnMenuItemClickListener((IMenuItemOnMenuItemClickListener)null);
+            m_menuUSBFolder.Item.SetOnMenuItemClickListener((IMenuItemOnMenuItemClickListener)null);
+            m_menuDownloadFolder.Item.SetOnMenuItemClickListener((IMenuItemOnMenuItemClickListener)null);
             if (dctThisLayer.Share)
             {
                 // When no format is common to the selection, the storage item itself triggers a
