@@ -12,6 +12,8 @@ namespace ALRINOR.Zeno.ZenoMobile
     using MvvmCross.Core.ViewModels;
     using MvvmCross.Plugins.Messenger;
     using System;
+    using System.Collections.Specialized;
+    using System.ComponentModel;
     using System.Reflection;
 
     /// <summary>
@@ -25,6 +27,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         private IMenuItem m_addMenu;
         private ActionMode m_actionMode;
         private ActionModeCallback m_actionModeCallback;
+        private PropertyChangedEventHandler m_propertyChangedHandler;
+        private NotifyCollectionChangedEventHandler m_selectionChangedHandler;
 
         /// <summary>
         /// Null when the bound view model is not a WmsLayerListViewModel, so every handler below
@@ -44,7 +48,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 this.ShowUpNavigation = false;
 
-                (ViewModel as MvxNotifyPropertyChanged).PropertyChanged += (sender, args) =>
+                (ViewModel as MvxNotifyPropertyChanged).PropertyChanged += m_propertyChangedHandler = (sender, args) =>
                     {
                         switch (args.PropertyName)
                         {
@@ -85,7 +89,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         }
                     };
 
-                ViewModel.SelectedItems.CollectionChanged += (sender, args) =>
+                ViewModel.SelectedItems.CollectionChanged += m_selectionChangedHandler = (sender, args) =>
                 {
                     this.RunOnUiThread(() =>
                     {
@@ -125,6 +129,21 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 log.Error(ex);
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            try
+            {
+                (ViewModel as MvxNotifyPropertyChanged).PropertyChanged -= m_propertyChangedHandler;
+                ViewModel.SelectedItems.CollectionChanged -= m_selectionChangedHandler;
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex);
+            }
+
+            base.OnDestroy();
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)
