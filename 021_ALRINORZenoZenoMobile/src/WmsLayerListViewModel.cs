@@ -89,9 +89,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                 try
                 {
                     IsInActionMode = true;
-                    // A layer already selected is added again, so it can appear twice in the
-                    // published list.
-                    SelectedItems.Add(wmsLayer);
+                    // A layer already selected is not added again.
+                    if (!SelectedItems.Contains(wmsLayer))
+                    {
+                        SelectedItems.Add(wmsLayer);
+                    }
                 }
                 catch (Exception exception)
                 {
