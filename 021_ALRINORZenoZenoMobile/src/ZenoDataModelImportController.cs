@@ -162,14 +162,14 @@ namespace ALRINOR.Zeno.ZenoMobile
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     xmlReader.Read();
-                                    numDomain.MinValue = Convert.ToDouble(xmlReader.Value);
+                                    numDomain.MinValue = Convert.ToDouble(xmlReader.Value, System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 break;
                             case "MaxValue":
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     xmlReader.Read();
-                                    numDomain.MaxValue = Convert.ToDouble(xmlReader.Value);
+                                    numDomain.MaxValue = Convert.ToDouble(xmlReader.Value, System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 break;
                             case "Decimals":
@@ -354,7 +354,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                                     if (strDefaultValue != string.Empty)
                                     {
-                                        fld.DefaultValue = Convert.ToDouble(strDefaultValue);
+                                        fld.DefaultValue = Convert.ToDouble(strDefaultValue, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     break;
                                 case "Photo":
@@ -603,6 +603,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             ISymbol symbol = null;
 
+            xmlReader.MoveToElement();
             bool bEmptyLayer = xmlReader.IsEmptyElement;
 
             while (!bEmptyLayer && xmlReader.Read())
