@@ -261,5 +261,22 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => list.Adapter.Count == 0);
 			Assert.Equal(0, NotificationManager.GetInstance().Count);
 		}
+
+		[Fact]
+		public void TruncatedSettingsFileStillGivesTheDefaultSettingSets() => AppProcess.Run(typeof(SettingsJobTests), nameof(ReadTruncatedSettings));
+
+		public static void ReadTruncatedSettings()
+		{
+			// a settings file cut short, as a write interrupted by a power loss leaves it
+			var app = (SystemSettingsManager)ZenoApp.GetInstance().SystemSettings;
+			app.Save();
+			byte[] saved = File.ReadAllBytes(app.File);
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Settings.dat");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, saved.Take(saved.Length / 2).ToArray());
+			var settings = Reloaded(file);
+			Assert.IsType<UnitSettings>(settings.Get(UnitSettings.Name));
+			Assert.IsType<MapSettings>(settings.Get(MapSettings.Name));
+		}
 	}
 }
