@@ -388,5 +388,22 @@ namespace ZenoMobile.Tests
 			list.ArchiveControls.Single(m => m.Title == ALRINOR.Zeno.AppCore.Strings.TransferDropBox).SubMenus.Single(m => m.Title == Strings.ExportToZenoProject).Command.Execute(null);
 			Assert.EndsWith("Second.zip", CloudJobTests.UploadTo(Path.Combine(LocalDropbox.DataFolder, "dbid-" + token), "projects", "*.zip"));
 		}
+
+		[Fact]
+		public void FolderWithASubfolderIsArchivedAndUnpackedWhole() => AppProcess.Run(typeof(ProjectJobTests), nameof(ArchiveFolder));
+
+		public static void ArchiveFolder()
+		{
+			// a folder given whole, as the folder-based entry lists it: a file and a subfolder with a photo
+			string root = Android.Content.DataRoot.Path, folder = Path.Combine(root, "survey");
+			Directory.CreateDirectory(Path.Combine(folder, "photos"));
+			File.WriteAllText(Path.Combine(folder, "notes.txt"), "north gate");
+			File.WriteAllText(Path.Combine(folder, "photos", "tree.jpg"), "oak");
+			string zip = Path.Combine(root, "survey.zip"), unpacked = Path.Combine(root, "survey-unpacked");
+			new CompressionEngine().CompressFiles(new[] { new CompressionEngine.CompressionDirectory("survey", folder) }, zip);
+			new CompressionEngine().DecompressToDirectory(zip, unpacked);
+			Assert.Equal("north gate", File.ReadAllText(Path.Combine(unpacked, "survey", "notes.txt")));
+			Assert.Equal("oak", File.ReadAllText(Path.Combine(unpacked, "survey", "photos", "tree.jpg")));
+		}
 	}
 }
