@@ -412,5 +412,16 @@ namespace ZenoMobile.Tests
 			Assert.Equal(new[] { typeof(DropboxAccountSettingsItemViewModel) }, items(2));
 			Assert.Equal(new[] { typeof(UnitSettingsItemViewModel), typeof(ZenoMobileLicenseSettingsItemViewModel) }, items(3));
 		}
+
+		[Fact]
+		public void NewerReleaseIsOfferedWhenItsVersionHasMoreParts()
+		{
+			var manager = new MyWorldUpdateManager();
+			manager.Init(new MvxBundle(new Dictionary<string, string> { { MyWorldUpdateManagerBase.BundleParameters.ApplicationVersion, "2.3" },
+				{ MyWorldUpdateManagerBase.BundleParameters.ComponentName, UpdateCode.ZenoMobile_Android.ToString() } }));
+			using (new UpdateServer { Reply = "<RESPONSE><VERSION>2.3.1</VERSION><STATUS>0</STATUS><DOCID>7</DOCID></RESPONSE>" })
+				Assert.True(manager.IsUpdateAvailable());
+		}
+
 	}
 }
