@@ -423,5 +423,27 @@ namespace ZenoMobile.Tests
 				Assert.True(manager.IsUpdateAvailable());
 		}
 
+		[Fact]
+		public void EachNotificationTapRunsItsOwnAction() => AppProcess.Run(typeof(AppShellJobTests), nameof(TapNotifications));
+
+		public static void TapNotifications()
+		{
+			// two notifications posted, the first tapped, then a third posted: the second still runs its own action
+			var ran = new List<string>();
+			Func<string, Android.App.Notification.Builder> post = name =>
+			{
+				var builder = new Android.App.Notification.Builder(Application.Context).SetContentText(name);
+				ALRINOR.Zeno.AppCore.AppUtilities.SetOnClickListener(builder, () => { lock (ran) ran.Add(name); });
+				return builder;
+			};
+			var gnss = post("GNSS connected");
+			var update = post("Update available");
+			gnss.Notification.ContentIntent.Send();
+			WaitFor(() => { lock (ran) return ran.Count == 1; });
+			post("Storage low");
+			update.Notification.ContentIntent.Send();
+			WaitFor(() => { lock (ran) return ran.Count == 2; });
+			Assert.Equal(new[] { "GNSS connected", "Update available" }, ran);
+		}
 	}
 }
