@@ -82,5 +82,26 @@ namespace ZenoMobile.Tests
 			try { Assert.Equal(WebExceptionStatus.ConnectFailure, await service.Connect()); }
 			finally { listener.Stop(); }
 		}
+
+		[Fact]
+		public async Task ServiceConnectedAgainToAnotherUrlListsTheLayersOfThatServer()
+		{
+			var service = new WebMapService { Name = "moved-" + Guid.NewGuid().ToString("N"), Url = Serve(HttpStatusCode.OK, Capabilities, out var listener) };
+			try
+			{
+				Assert.Equal(WebExceptionStatus.Success, await service.Connect());
+				Assert.Equal("Cadastre", Assert.Single(service.GetSupportedLayers()).Name);
+			}
+			finally { listener.Stop(); }
+			service.Url = Serve(HttpStatusCode.OK, Capabilities.Replace("Cadastre", "Forests"), out listener);
+			try
+			{
+				Assert.Equal(WebExceptionStatus.Success, await service.Connect());
+				var top = Assert.Single(service.GetSupportedLayers());
+				Assert.Equal("Forests", top.Name);
+				Assert.Equal(service.Url, ((IWebMapLayerConnection)top).Url);
+			}
+			finally { listener.Stop(); }
+		}
 	}
 }
