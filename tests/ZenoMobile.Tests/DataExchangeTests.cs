@@ -101,5 +101,32 @@ namespace ZenoMobile.Tests
 			Assert.Equal(content, File.ReadAllBytes(Path.Combine(back, "site.zip")));
 		}
 
+		[Fact]
+		public void UploadPausedByTheUserResumesWhereItStopped()
+		{
+			string source = Path.Combine(NewFolder(), "survey.zip"), target = Path.Combine(NewFolder(), "survey.zip");
+			var content = Enumerable.Range(0, 1300000).Select(i => (byte)(i % 251)).ToArray();
+			File.WriteAllBytes(source, content);
+			var transfer = new UploadFileTransfer(new FileStream(target, FileMode.CreateNew), new FileInfo(source), target);
+			var running = typeof(UploadFileTransfer).GetField("_isRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			System.Threading.Tasks.Task pausing = null;
+			var done = new ManualResetEventSlim();
+			// the user pauses while the first part is reported
+			transfer.OnTransferProgress += e =>
+			{
+				if (pausing != null)
+					return;
+				pausing = System.Threading.Tasks.Task.Run(transfer.Pause);
+				SpinWait.SpinUntil(() => !(bool)running.GetValue(transfer), 10000);
+			};
+			transfer.OnTransferDone += e => done.Set();
+
+			transfer.Start();
+			Assert.True(SpinWait.SpinUntil(() => pausing != null && pausing.Wait(0), 20000));
+			Assert.Equal(512000, transfer.ProcessedBytes);
+			transfer.Resume();
+			Assert.True(done.Wait(10000));
+			Assert.Equal(content, File.ReadAllBytes(target));
+		}
 	}
 }
