@@ -92,5 +92,44 @@ namespace ZenoMobile.Tests
 				port.Close();
 			}
 		}
+
+		[Fact]
+		public void TcpPortReadsManyLinesInTheOrderTheyWereSent()
+		{
+			TcpListener listener = null;
+			for (int p = 20000 + new Random().Next(10000); listener == null; p++)
+			{
+				try { listener = new TcpListener(IPAddress.Loopback, p); listener.Start(); }
+				catch (SocketException) { listener = null; }
+			}
+			try
+			{
+				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);
+				port.Open();
+				using (TcpClient receiver = listener.AcceptTcpClient())
+				{
+					// 40 lines of 60 bytes: more than one 1024-byte read of the port
+					var sent = new string[40];
+					for (int i = 0; i < sent.Length; i++)
+						sent[i] = string.Format("$GPTXT,01,01,{0:00},", i).PadRight(59, 'x');
+					byte[] bytes = Encoding.ASCII.GetBytes(string.Join("\r", sent) + "\r");
+					receiver.GetStream().Write(bytes, 0, bytes.Length);
+					for (int i = 0; i < 200 && port.BytesToRead < bytes.Length; i++) Thread.Sleep(10);
+
+					var read = new System.Collections.Generic.List<string>();
+					for (int i = 0; i < 200 && read.Count < sent.Length; i++)
+					{
+						string line = port.ReadLine();
+						if (line != null) read.Add(line);
+					}
+					Assert.Equal(string.Join("\n", sent), string.Join("\n", read));
+				}
+				port.Close();
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
 	}
 }
