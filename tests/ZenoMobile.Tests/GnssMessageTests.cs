@@ -106,6 +106,32 @@ namespace ZenoMobile.Tests
 			Assert.Equal(bytes.Length - 3, BitConverter.ToUInt16(bytes, 3));   // from the length field to the end
 			Assert.Equal((byte)MdbRecordType.Observation, bytes[5]);
 		}
+
+		[Fact]
+		public void DopLogGivesTheVerticalDopFromPdopAndHdop()
+		{
+			// PDOP 1.8 and HDOP 0.9: VDOP = sqrt(1.8² - 0.9²)
+			var dop = Decode<NovatelPseudoRangeDOPMessage>(174, P(36, 2.0f, 1.8f, 0.9f, 1.0f, 0.7f, 10f, 2, 5u, 40u));
+			Assert.Equal(Math.Sqrt(1.8 * 1.8 - 0.9 * 0.9), dop.dop.fVDOP, 4);
+		}
+
+		[Fact]
+		public void SteadyPhaseAtTenHertzIsNotMarkedAsACycleSlip()
+		{
+			// GPS PRN 7 L1 C/A, code and phase locked; the phase is 1000.9 cycles off the range
+			double dRange = 21000000.5;
+			double dCycles = dRange / ALRINOR.Zeno.GNSS.Utilities.FrequencyManager.GetWaveLength(ALRINOR.Zeno.GNSS.Utilities.SatelliteSystem.GPS, ALRINOR.Zeno.GNSS.Utilities.FrequencyType.L1CA, 0) - 1000.9;
+			for (uint ms = 345600000; ms <= 345600300; ms += 100)
+			{
+				NovatelMessage msg;
+				Assert.True(NovatelBinaryMsgFormat.Read(Frame(43, P(4 + 44, 1, (ushort)7, (ushort)0, dRange, 0.05f, dCycles, 0.01f, -1200.5f, 42.37f, 100f, 0x1C04u), ms: ms), out msg));
+				AlrinorMdbRecord record;
+				Assert.True(NovatelBinaryMsgFormat.ConvertTo(msg, out record));
+				var freq = Assert.Single(((AlrinorMdbNewObservationRecord)record).lstObs).arrFreq[0];
+				Assert.Equal((AlrinorMdbNewObservationRecord.FreqData.Flags)0, freq.eFlags & AlrinorMdbNewObservationRecord.FreqData.Flags.LossOfLock);
+				Assert.Equal(0, freq.bySlipCount);
+			}
+		}
 	}
 }
 
