@@ -667,5 +667,60 @@ namespace ZenoMobile.Tests
 			Assert.Equal("MP1", connection.Server.MountpointID);
 			caster.Stop();
 		}
+
+		// ---- G9: the location service stops its receiver connection thread
+
+		[Fact]
+		public void StoppedLocationServiceEndsItsAntennaConnectionThread() => AppProcess.Run(typeof(SensorJobTests), nameof(StopTheLocationService));
+
+		public static void StopTheLocationService()
+		{
+			// the start started the service and its thread; stopping the service ends the thread
+			var log = new StringWriter();
+			Console.SetError(TextWriter.Synchronized(log));
+			var context = Android.App.Application.Context;
+			Assert.True(context.StopService(new Android.Content.Intent(context, typeof(AlrinorLocationService))));
+			Assert.True(WaitFor(() => log.ToString().Contains("AntennaConnectionThread finished.")));
+		}
+
+		// ---- G6: a correction server without NTRIP, logged into with $GPUID
+
+		[Fact]
+		public void CorrectionSessionWithoutNtripEndsOnDisconnect() => AppProcess.Run(typeof(SensorJobTests), nameof(DisconnectTheGpuidSession));
+
+		public static void DisconnectTheGpuidSession()
+		{
+			// the server takes the login line, then streams RTCM 3 frames until the session ends
+			byte[] rtcm = GnssJobTests.Rtcm3(0x3E, 0xD0, 0x01, 0x02);
+			var server = new TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			string login = null;
+			bool ended = false;
+			new Thread(() =>
+			{
+				try
+				{
+					using (TcpClient client = server.AcceptTcpClient())
+					{
+						login = new StreamReader(client.GetStream(), Encoding.ASCII).ReadLine();
+						while (true)
+						{
+							client.GetStream().Write(rtcm, 0, rtcm.Length);
+							Thread.Sleep(200);
+						}
+					}
+				}
+				catch (Exception) { }
+				ended = true;
+			}) { IsBackground = true }.Start();
+			var phone = new MobilePhone();
+			phone.SourceConnection = new InternetConnectionActive { Server = new RealtimeDataServer { Name = "Local", Address = "127.0.0.1", PortNumber = ((IPEndPoint)server.LocalEndpoint).Port, UserID = "u", Password = "p", UseNTRIP = false } };
+			phone.Connect();
+			AppProcess.WaitFor(() => login == "$GPUID,u,p" && phone.IsConnected());
+			phone.Disconnect();
+			AppProcess.WaitFor(() => ended);
+			Assert.False(phone.IsConnected());
+			server.Stop();
+		}
 	}
 }
