@@ -40,7 +40,7 @@ namespace ZenoMobile.Tests
 			var page = CoordinateSystemJobTests.Page(ALRINOR.Zeno.Utilities.CoordUtil.GetGeographicCoordinateSystemForWGS84());
 			page.ItemClicked.Execute(page.Items[0]);
 			var recent = Screen<ALRINOR.Zeno.SurveyEngines.LastUsedCoordinateSystemDialogViewModel>();
-			var imported = new CountdownEvent(2);
+			var imported = new CountdownEvent(1);
 			var subscription = MvvmCross.Platform.Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Subscribe<ALRINOR.Zeno.SurveyEngines.TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
 			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.TransferDropBox].Execute(null);
 			Screen<DropBoxListViewModel>();

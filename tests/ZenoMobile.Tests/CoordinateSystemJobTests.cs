@@ -233,9 +233,10 @@ namespace ZenoMobile.Tests
 			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
 			page.ItemClicked.Execute(page.Items[0]);
 			var recent = Screen<LastUsedCoordinateSystemDialogViewModel>();
-			// the import publishes its message once when done and once more as it ends
-			var imported = new CountdownEvent(2);
-			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<TRFSETDatImportedMessage>(_ => { if (!imported.IsSet) imported.Signal(); });
+			// the import publishes its message once, when done
+			int published = 0;
+			var imported = new CountdownEvent(1);
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<TRFSETDatImportedMessage>(_ => { Interlocked.Increment(ref published); if (!imported.IsSet) imported.Signal(); });
 			recent.AddDataSources[ALRINOR.Zeno.AppCore.Strings.DownloadFolder].Execute(null);
 			var list = Screen<DataListViewModel>();
 			DataListViewModelBase.DataItem file = null;
@@ -253,6 +254,7 @@ namespace ZenoMobile.Tests
 			});
 			Assert.Equal(102, listed);
 			Assert.Equal(102, recent.Items.Select(i => i.Name).Distinct().Count());
+			Assert.Equal(1, published);
 
 			var factory = new SpatialReferenceFactoryClass();
 			ISpatialReference site = factory.GetSpatialReferenceSet("").GetSpatialReferenceByName("Site ED50");
