@@ -722,5 +722,45 @@ namespace ZenoMobile.Tests
 			Assert.False(phone.IsConnected());
 			server.Stop();
 		}
+
+		[Fact]
+		public void DeletingTheActiveServerInTheProfileWizardLeavesNoServerPicked() => AppProcess.Run(typeof(SensorJobTests), nameof(DeleteTheActiveServer));
+
+		public static void DeleteTheActiveServer()
+		{
+			var main = new Android.App.Instrumentation();
+			foreach (string serverName in new[] { "Remote", "Local" })
+				GNSSMeasurementEngine.RealtimeDataServerManager.AddServer(new RealtimeDataServer { Name = serverName, Address = "127.0.0.1", PortNumber = 2101, UseNTRIP = true });
+			GNSSMeasurementEngine.RealtimeDataServerManager.Save();
+			RTKProfilesViewModel profiles = OpenRtkProfiles();
+			main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
+			var wizard = LayerJobTests.Screen<WizardViewModel>();
+			AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
+			var page = Android.App.Activity.CurrentActivity.Window.DecorView;
+			Thread.Sleep(1000);
+			((NewProfileViewModel)wizard.CurrentWizardPage).Name = "Caster";
+			Press(page, wizard.NextViewText);
+			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.InternetProfName));
+			Press(page, wizard.NextViewText);
+
+			// the first server, active as the page opens, is long-pressed and deleted
+			var servers = Assert.IsType<NTRIPServersViewModel>(wizard.CurrentWizardPage);
+			Assert.Equal("Remote", servers.SelectedDataServer.Name);
+			var list = ListOnTop(ALRINOR.Zeno.SurveyEngines.Resource.Id.lvServers);
+			main.RunOnMainSync(() => list.PerformItemLongClick(null, 0, 0));
+			main.RunOnMainSync(() => Android.Views.ActionMode.Current.Menu.PerformIdentifierAction(1, 0));
+			var confirm = LayerJobTests.Dialog<ConfirmationDialogViewModel>();
+			main.RunOnMainSync(() => confirm.Apply.Execute(null));
+			var left = GNSSMeasurementEngine.RealtimeDataServerManager;
+			Assert.Equal(new[] { "Local" }, Enumerable.Range(0, left.Count).Select(i => left[i].Name));
+
+			// no server is picked now: Next stays on the page until one is
+			Press(page, wizard.NextViewText);
+			Assert.Same(servers, wizard.CurrentWizardPage);
+			TapRow(Named("Local"));
+			Press(page, wizard.NextViewText);
+			var mountpoints = Assert.IsType<SelectMountpointViewModel>(wizard.CurrentWizardPage);
+			Assert.Equal("Local", ((InternetConnection)mountpoints.Profile.Device.SourceConnection).Server.Name);
+		}
 	}
 }
