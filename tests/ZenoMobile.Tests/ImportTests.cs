@@ -153,5 +153,29 @@ namespace ZenoMobile.Tests
 			AssertLonLat(points[0], 8.5, 47.25);
 			AssertLonLat(points[1], 8.75, 47.0);
 		}
+
+		[Fact]
+		public void TextFileOfTwoLinesKeepsEachLinesName() => AppProcess.Run(typeof(ImportTests), nameof(ImportTextLinesBody));
+
+		public static void ImportTextLinesBody()
+		{
+			var app = OpenProject();
+			// two lines of two vertices each, each line with its own name
+			File.WriteAllText(Path.Combine(Downloads, "Fences.csv"), "FID;VID;Name;X;Y\n1;1;Fence;8.5;47.0\n1;2;Fence;8.6;47.0\n2;1;Hedge;8.5;47.1\n2;2;Hedge;8.6;47.1\n");
+			AddFromDownloads("Fences.csv");
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Screen<SpatialReferenceViewModel>();
+			CoordinateSystemJobTests.Ok(CoordinateSystemJobTests.Shown);
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Fences"));
+			var workspace = (IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null);
+			IFeatureClass fences = workspace.OpenFeatureClass("Fences");
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPolyline, fences.ShapeType);
+			IFeatureCursor cursor = fences.Search(null, false);
+			IFeatureObject fence = cursor.NextFeature(), hedge = cursor.NextFeature();
+			Assert.Null(cursor.NextFeature());
+			int name = fence.Table.Fields.GetFieldIndex("Name");
+			Assert.Equal("Fence", fence.GetValue(name));
+			Assert.Equal("Hedge", hedge.GetValue(name));
+		}
 	}
 }
