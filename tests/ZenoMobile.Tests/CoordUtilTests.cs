@@ -26,5 +26,16 @@ namespace ZenoMobile.Tests
 			var pcs = WellKnownTextParser.Parse(File.ReadAllText(back)).OfType<WktProjectedCoordinateSystem>().Single();
 			Assert.Equal(9.0, double.Parse(pcs.Parameters.Single(p => p.Name == "Central_Meridian").Value, System.Globalization.CultureInfo.InvariantCulture), 9);
 		}
+
+		[Fact]
+		public void VerticalShiftInFeetIsReadAsMetresOfGeoidSeparation()
+		{
+			string prj = Path.Combine(Directory.CreateTempSubdirectory().FullName, "in.prj");
+			// heights in US survey feet, 10 ft above the ellipsoid
+			File.WriteAllText(prj, Utm32N + ",VERTCS[\"Unknown\",VDATUM[\"Unknown\"],PARAMETER[\"Vertical_Shift\",10.0],PARAMETER[\"Direction\",1.0],UNIT[\"Foot_US\",0.3048006096012192]]");
+
+			ISpatialReference sr = CoordUtil.ConvertWktToAlrinorSpatialReference(prj);
+			Assert.Equal(3.048006, sr.Datum.Geoid.AverageGeoidSeparation, 6);
+		}
 	}
 }
