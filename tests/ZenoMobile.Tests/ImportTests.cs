@@ -177,5 +177,42 @@ namespace ZenoMobile.Tests
 			Assert.Equal("Fence", fence.GetValue(name));
 			Assert.Equal("Hedge", hedge.GetValue(name));
 		}
+
+		[Fact]
+		public void KmlWhoseLaterPlacemarkHasAnotherValueIsImportedWhole() => AppProcess.Run(typeof(ImportTests), nameof(ImportKmlWithAnotherValueBody));
+
+		public static void ImportKmlWithAnotherValueBody()
+		{
+			var app = OpenProject();
+			// the second pump of the folder has a value the first lacks
+			File.WriteAllText(Path.Combine(Downloads, "pumps.kml"), @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<kml xmlns=""http://www.opengis.net/kml/2.2""><Document><Folder><name>Pumps</name>
+<Placemark><name>East</name><ExtendedData><Data name=""Owner""><value>Town</value></Data></ExtendedData><Point><coordinates>8.5,47.25,400</coordinates></Point></Placemark>
+<Placemark><name>West</name><ExtendedData><Data name=""Owner""><value>Farm</value></Data><Data name=""Make""><value>Ajax</value></Data></ExtendedData><Point><coordinates>8.75,47.0,410</coordinates></Point></Placemark>
+</Folder></Document></kml>");
+			AddFromDownloads("pumps.kml");
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Pumps"));
+			IFeatureCursor cursor = ((IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass("Pumps").Search(null, false);
+			IFeatureObject east = cursor.NextFeature(), west = cursor.NextFeature();
+			Assert.Null(cursor.NextFeature());
+			Assert.Equal("Farm", west.GetValue(west.Table.Fields.GetFieldIndex("Owner")));
+			AssertLonLat((IPoint)west.Shape, 8.75, 47.0);
+		}
+
+		[Fact]
+		public void TextFileWhoseSystemIsNotChosenClosesTheListWithoutALayer() => AppProcess.Run(typeof(ImportTests), nameof(CancelTextSystemBody));
+
+		public static void CancelTextSystemBody()
+		{
+			var app = OpenProject();
+			File.WriteAllText(Path.Combine(Downloads, "Valves.csv"), "Name;X;Y;Z\nNorth;8.5;47.25;400\nSouth;8.75;47.0;410\n");
+			AddFromDownloads("Valves.csv");
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			// the user leaves the coordinate-system page with Cancel: the import ends and the list closes
+			var choice = Screen<SpatialReferenceViewModel>();
+			EditorJobTests.OnMain(() => choice.Cancel.Execute(null));
+			Screen<TocViewModel>();
+			Assert.DoesNotContain("Valves", Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i).Name));
+		}
 	}
 }
