@@ -214,5 +214,25 @@ namespace ZenoMobile.Tests
 			Screen<TocViewModel>();
 			Assert.DoesNotContain("Valves", Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i).Name));
 		}
+
+		[Fact]
+		public void KmlPointsOfAMultiGeometryAddNoRecordWithoutAShape() => AppProcess.Run(typeof(ImportTests), nameof(ImportKmlMultiPointBody));
+
+		public static void ImportKmlMultiPointBody()
+		{
+			var app = OpenProject();
+			// the folder's first placemark is a pair of points, which a point layer cannot hold
+			File.WriteAllText(Path.Combine(Downloads, "posts.kml"), @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<kml xmlns=""http://www.opengis.net/kml/2.2""><Document><Folder><name>Posts</name>
+<Placemark><name>Gate</name><MultiGeometry><Point><coordinates>8.5,47.25,400</coordinates></Point><Point><coordinates>8.5,47.26,400</coordinates></Point></MultiGeometry></Placemark>
+<Placemark><name>Fence</name><Point><coordinates>8.75,47.0,410</coordinates></Point></Placemark>
+</Folder></Document></kml>");
+			AddFromDownloads("posts.kml");
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Posts"));
+			IFeatureCursor cursor = ((IFeatureWorkspace)((IWorkspaceFactory)new ShapefileWorkspaceFactoryClass()).OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass("Posts").Search(null, false);
+			IFeatureObject fence = cursor.NextFeature();
+			Assert.Null(cursor.NextFeature());
+			AssertLonLat((IPoint)fence.Shape, 8.75, 47.0);
+		}
 	}
 }
