@@ -234,5 +234,35 @@ namespace ZenoMobile.Tests
 			Assert.Null(cursor.NextFeature());
 			AssertLonLat((IPoint)fence.Shape, 8.75, 47.0);
 		}
+
+		[Fact]
+		public void DataModelPickedInTheDownloadsMakesEachSymbolizedLayerWithItsDecimalNumbers() => AppProcess.Run(typeof(ImportTests), nameof(ImportDataModelBody));
+
+		public static void ImportDataModelBody()
+		{
+			var app = OpenProject();
+			// a model of a point layer left without symbol and a line layer after it, its numbers written with a decimal point
+			File.WriteAllText(Path.Combine(Downloads, "Model.zdm"), @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<Datasets><Schema>
+<Domains><Domain Type=""Numeric"" Name=""Widths""><MinValue>0.5</MinValue><MaxValue>12.5</MaxValue><Decimals>1</Decimals></Domain></Domains>
+<Dataset Name=""Trees"" SystemName=""Trees"" Type=""Point""><Fields><Field Type=""Text"" SystemName=""Kind"" Name=""Kind""/></Fields></Dataset>
+<Dataset Name=""Roads"" SystemName=""Roads"" Type=""Polyline""><Fields><Field Type=""Number"" SystemName=""Width"" Name=""Width"" Domain=""Widths"" Default=""2.5""/></Fields></Dataset>
+</Schema>
+<Layers><Layer Name=""Trees"" Dataset=""Trees""/><Layer Name=""Roads"" Dataset=""Roads""><Symbol Color=""0x00FF00"" Size=""2""/></Layer></Layers>
+</Datasets>");
+			// on a device whose decimal separator is a comma
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+			AddFromDownloads("Model.zdm");
+			AppProcess.WaitFor(() => Enumerable.Range(0, app.Map.NumLayers).Any(i => app.Map.GetLayer(i).Name == "Roads"));
+			Assert.DoesNotContain(Enumerable.Range(0, app.Map.NumLayers), i => app.Map.GetLayer(i).Name == "Trees");
+			var roads = ((ALRINOR.Zeno.Map.IFeatureLayer)Enumerable.Range(0, app.Map.NumLayers).Select(i => app.Map.GetLayer(i)).Single(l => l.Name == "Roads")).FeatureClass;
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPolyline, roads.ShapeType);
+			IFields fields = ((ITable)roads).Fields;
+			IField width = fields.GetField(fields.GetFieldIndex("Width"));
+			Assert.Equal(2.5, Convert.ToDouble(width.DefaultValue));
+			var range = (INumericDomain)width.Domain;
+			Assert.Equal(0.5, range.MinValue);
+			Assert.Equal(12.5, range.MaxValue);
+		}
 	}
 }
