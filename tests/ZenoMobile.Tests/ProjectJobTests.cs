@@ -331,6 +331,9 @@ namespace ZenoMobile.Tests
 			// the list's add item, the download folder; both archives selected, then added
 			// the list's add item, the download folder: each archive's row shows its project and date once
 			// its header is read; both selected, then added
+			// the projects are read once each import has saved them
+			var created = new CountdownEvent(2);
+			((IProjectManagementEvents)Projects).OnProjectCreated += project => created.Signal();
 			AddProjectFrom(Strings.DownloadFolder);
 			var rows = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxListView>(ProjectScreensTests.Top<ProjectArchiveDataListView>().Window.DecorView);
 			int[] dated = null;
@@ -339,7 +342,7 @@ namespace ZenoMobile.Tests
 			main.RunOnMainSync(() => rows.PerformItemClick(rows.GetChildAt(dated[1]), dated[1], dated[1]));
 			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.AddData);
 
-			WaitFor(() => Projects.SearchProject(basis.Name + "2", StorageType.Internal) != null);
+			Assert.True(created.Wait(30000));
 			foreach (string name in new[] { basis.Name + "1", basis.Name + "2" })
 				Assert.NotNull(cast<IOpenStreetMapLayer>.obj(Projects.SearchProject(name, StorageType.Internal).Layers.Single()));
 			Assert.Equal("geoid", File.ReadAllText(ALRINOR.Zeno.Utilities.CoordUtil.GetGeoidModelPath() + "test.gem"));
