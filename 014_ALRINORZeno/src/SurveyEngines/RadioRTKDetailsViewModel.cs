@@ -49,8 +49,8 @@ namespace ALRINOR.Zeno.SurveyEngines
                 {
                     // Forward deactivation with the status flag already cleared saves, activates
                     // and closes the profile before the wizard finishes.
-                    this.Deactivate(PageNavigationType.Next);
-                    m_wizDlg.Finish.Execute();
+                    if (this.Deactivate(PageNavigationType.Next))
+                        m_wizDlg.Finish.Execute();
                 }
             }
             catch (Exception ex)
@@ -69,8 +69,8 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 if (result == ALRINOR.Zeno.Framework.DialogViewResult.Cancel)
                 {
-                    this.Deactivate(PageNavigationType.Next);
-                    m_wizDlg.Finish.Execute();
+                    if (this.Deactivate(PageNavigationType.Next))
+                        m_wizDlg.Finish.Execute();
                 }
                 else
                 {
@@ -174,9 +174,9 @@ namespace ALRINOR.Zeno.SurveyEngines
             catch (Exception ex)
             {
                 log.Error(null, ex);
+                return false;
             }
-            // Reached on Backward navigation and after a logged exception; the wizard may move on
-            // even though the save failed.
+            // Reached on Backward navigation only; a logged exception keeps the page open.
             return true; // always close
         }
 
