@@ -109,6 +109,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dLongitude = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -122,6 +123,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dLatitude = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -135,6 +137,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_dtPositionTime = value;
+				m_strNMEAMessage = null;
 			}
 		}
 
@@ -148,6 +151,7 @@ namespace ALRINOR.Zeno.GNSS.NMEA
 			set
 			{
 				m_ePositionSolution = value;
+				m_strNMEAMessage = null;
 			}
 
 		}
