@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace ALRINOR.Zeno.Measuring.CableDetectors
@@ -383,10 +384,10 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                             else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
                                             else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
 
-                                            // double.Parse uses the current culture, so the
-                                            // device's decimal separator must match the handheld's
-                                            // culture.
-                                            double val = double.Parse(values[0]);
+                                            // double.Parse uses the invariant culture, so the
+                                            // device's decimal point is read the same whatever the
+                                            // handheld's culture.
+                                            double val = double.Parse(values[0], CultureInfo.InvariantCulture);
                                             attrVal[1] = Devices.Utilities.ConvertValue(val, unit, readVal.MeasurementUnit).ToString();
                                         }
                                     }
@@ -450,7 +451,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                         else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
                                         else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
 
-                                        double val = double.Parse(values[0]);
+                                        double val = double.Parse(values[0], CultureInfo.InvariantCulture);
                                         attrVal[1] = Devices.Utilities.ConvertValue(val, unit, readVal.MeasurementUnit).ToString();
                                     }
                                     m_CurrentValues.Add(dataLine[2], new MeasurementReading
