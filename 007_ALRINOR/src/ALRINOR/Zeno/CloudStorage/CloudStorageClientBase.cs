@@ -104,7 +104,12 @@ namespace ALRINOR.Zeno.CloudStorage
 
         private Stream GetOffSetStream(IRestRequest request, RestClient client, long offSet, long size)
         { 
-            return client.GetRawDownloadResponse(request).GetResponseStream();
+            var stream = client.GetRawDownloadResponse(request).GetResponseStream();
+            var skipBuffer = new byte[4096];
+            int read;
+            while (offSet > 0 && (read = stream.Read(skipBuffer, 0, (int)Math.Min(skipBuffer.Length, offSet))) > 0)
+                offSet -= read;
+            return stream;
         }
 
         public string Name { get; protected set; }
