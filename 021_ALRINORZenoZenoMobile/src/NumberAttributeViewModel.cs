@@ -215,6 +215,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                     return true;
                 });
+                if (IsValid)
+                {
+                    ValidationMessage = null;
+                }
             }
 
             return IsValid;
