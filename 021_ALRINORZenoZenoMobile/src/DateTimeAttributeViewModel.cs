@@ -205,6 +205,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 ValidationMessage = item.Message;
                 return false;
             });
+            if (IsValid)
+                ValidationMessage = null;
             return IsValid;
         }
 
