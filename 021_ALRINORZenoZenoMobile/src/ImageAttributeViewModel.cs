@@ -140,7 +140,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             if (trycast<IAutoField>.obj(Field))
                 return IsValid = true;
             // All stops at the first failing validator, so ValidationMessage holds that
-            // validator's message; on success the old message is left as it was.
+            // validator's message; on success the message is cleared.
             IsValid = Validators.All(item =>
             {
                 if (item.Validate(ImageName))
@@ -148,6 +148,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 ValidationMessage = item.Message;
                 return false;
             });
+            if (IsValid)
+                ValidationMessage = null;
             return IsValid;
         }
 
