@@ -48,7 +48,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                         vm.Items = BasedOnProjects.Cast<SelectableListViewItem>().ToList();
                         vm.Title = Strings.ProjectAddBasedOn;
                         // This mirrors the storage picker: every item is inactive, then the
-                        // current one is selected. The result is taken even on cancel.
+                        // current one is selected. The result is taken only on OK.
                         vm.Items.ForEach(item => item.IsActive = false);
                         if(SelectedBasedOnProject != null)
                         {
@@ -58,7 +58,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                             {
                                 try
                                 {
-                                    SelectedBasedOnProject = (ProjectItem)vm.SelectedItem;
+                                    if (result == DialogViewResult.OK && vm.SelectedItem != null)
+                                    {
+                                        SelectedBasedOnProject = (ProjectItem)vm.SelectedItem;
+                                    }
                                 }
                                 catch (Exception e)
                                 {
