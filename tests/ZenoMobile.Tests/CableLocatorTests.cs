@@ -135,14 +135,7 @@ namespace ZenoMobile.Tests
 			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 			try
 			{
-				string[] f = Enumerable.Repeat("0", 40).ToArray();
-				f[0] = "$"; f[1] = "9"; f[2] = "1"; f[4] = "C"; f[8] = "1.75"; f[22] = "1.8";
-				var ascii1 = Assert.IsType<RadioDetectionCommandFormat1Version1>(RadioDetectionCommandBase.GenerateAppropriateObject(string.Join(",", f)));
-				Assert.Equal(1.75f, ascii1.F1);
-				Assert.Equal(1.8f, ascii1.RT);
-				var fmt3 = Assert.IsType<RadioDetectionCommandFormat3Version2>(RadioDetectionCommandBase.GenerateAppropriateObject(
-					"R,12,A,u1,u2,u3,LS,ANT,m,123,mA,45,dB,67,x,y,z,2,A,05,80,03,10,1,0,1.25,0\n"));
-				Assert.Equal(1.25f, fmt3.RT);
+				LocatorLineBecomesTheFormatItsHeaderNames();
 			}
 			finally
 			{

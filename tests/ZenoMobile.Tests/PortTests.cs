@@ -11,16 +11,22 @@ namespace ZenoMobile.Tests
 {
 	public class PortTests
 	{
-		[Fact]
-		public void TcpPortReadsTheReceiversLinesAndWritesWhatItIsGiven()
+		/// <summary>A listener on a free loopback port below 32768: the code's port number is a short.</summary>
+		static TcpListener Listen()
 		{
-			// the port number of the code is a short: listen below 32768
 			TcpListener listener = null;
 			for (int p = 20000 + new Random().Next(10000); listener == null; p++)
 			{
 				try { listener = new TcpListener(IPAddress.Loopback, p); listener.Start(); }
 				catch (SocketException) { listener = null; }
 			}
+			return listener;
+		}
+
+		[Fact]
+		public void TcpPortReadsTheReceiversLinesAndWritesWhatItIsGiven()
+		{
+			TcpListener listener = Listen();
 			try
 			{
 				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);
@@ -96,12 +102,7 @@ namespace ZenoMobile.Tests
 		[Fact]
 		public void TcpPortReadsManyLinesInTheOrderTheyWereSent()
 		{
-			TcpListener listener = null;
-			for (int p = 20000 + new Random().Next(10000); listener == null; p++)
-			{
-				try { listener = new TcpListener(IPAddress.Loopback, p); listener.Start(); }
-				catch (SocketException) { listener = null; }
-			}
+			TcpListener listener = Listen();
 			try
 			{
 				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);

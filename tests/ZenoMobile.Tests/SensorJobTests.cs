@@ -136,6 +136,22 @@ namespace ZenoMobile.Tests
 		}
 
 		/// <summary>The realtime-corrections screen, opened as a tap on Settings → GNSS → Realtime corrections does.</summary>
+		/// <summary>
+		/// Adds a profile from the profile list and waits for the wizard's name page. Next and Finish are then pressed on the
+		/// wizard's own button, as the user does, after the pause a user takes: the wizard shows its first page once more
+		/// 100 ms after it opens (WizardViewModel.RunWizardAsync).
+		/// </summary>
+		static WizardViewModel OpenProfileWizard(Android.App.Instrumentation main, out Android.Views.View page)
+		{
+			RTKProfilesViewModel profiles = OpenRtkProfiles();
+			main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
+			var wizard = LayerJobTests.Screen<WizardViewModel>();
+			AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
+			page = Android.App.Activity.CurrentActivity.Window.DecorView;
+			Thread.Sleep(1000);
+			return wizard;
+		}
+
 		static RTKProfilesViewModel OpenRtkProfiles()
 		{
 			OpenGnssSettings();
@@ -227,14 +243,7 @@ namespace ZenoMobile.Tests
 					GNSSMeasurementEngine.RealtimeDataServerManager.AddServer(saved);
 				}
 				GNSSMeasurementEngine.RealtimeDataServerManager.Save();
-				RTKProfilesViewModel profiles = OpenRtkProfiles();
-				main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
-				var wizard = LayerJobTests.Screen<WizardViewModel>();
-				AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
-				// Next and Finish are pressed on the wizard's own button, as the user does, after the pause a user takes:
-				// the wizard shows its first page once more 100 ms after it opens (WizardViewModel.RunWizardAsync)
-				var page = Android.App.Activity.CurrentActivity.Window.DecorView;
-				Thread.Sleep(1000);
+				var wizard = OpenProfileWizard(main, out Android.Views.View page);
 				// the name page refuses a missing name and one another profile has
 				var name = (NewProfileViewModel)wizard.CurrentWizardPage;
 				Press(page, wizard.NextViewText);
@@ -732,12 +741,7 @@ namespace ZenoMobile.Tests
 			foreach (string serverName in new[] { "Remote", "Local" })
 				GNSSMeasurementEngine.RealtimeDataServerManager.AddServer(new RealtimeDataServer { Name = serverName, Address = "127.0.0.1", PortNumber = 2101, UseNTRIP = true });
 			GNSSMeasurementEngine.RealtimeDataServerManager.Save();
-			RTKProfilesViewModel profiles = OpenRtkProfiles();
-			main.RunOnMainSync(() => profiles.AddProfile.Execute(null));
-			var wizard = LayerJobTests.Screen<WizardViewModel>();
-			AppProcess.WaitFor(() => wizard.CurrentWizardPage is NewProfileViewModel);
-			var page = Android.App.Activity.CurrentActivity.Window.DecorView;
-			Thread.Sleep(1000);
+			var wizard = OpenProfileWizard(main, out Android.Views.View page);
 			((NewProfileViewModel)wizard.CurrentWizardPage).Name = "Caster";
 			Press(page, wizard.NextViewText);
 			TapRow(Named(ALRINOR.Zeno.SurveyEngines.Strings.InternetProfName));
