@@ -43,7 +43,7 @@ namespace ZenoMobile.Tests
 			Assert.Throws<IndexOutOfRangeException>(() => RadioDetectionCommandBase.GenerateAppropriateObject("R,12,A"));
 		}
 
-		// ---- I1: a locator picked in the search is the cable-detector system's device, active from the next start on
+		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on
 
 		[Fact]
 		public void LocatorPickedInTheSearchStaysActiveAfterARestart() => AppProcess.Run(typeof(CableLocatorTests), nameof(PickALocator));
@@ -78,7 +78,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal("RD8100", locators.Device.Name);
 		}
 
-		// ---- I3: a locator reading lands on the active point: the depth as its attribute and its height
+		// ---- a locator reading lands on the active point: the depth as its attribute and its height
 
 		[Fact]
 		public void LocatorReadingIsWrittenOntoTheActivePoint() => AppProcess.Run(typeof(CableLocatorTests), nameof(RecordAReading));

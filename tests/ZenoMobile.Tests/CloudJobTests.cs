@@ -12,7 +12,7 @@ using static ZenoMobile.Tests.LayerJobTests;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The Dropbox jobs (M2, M3) inside the started app, against the local Dropbox service.</summary>
+	/// <summary>The Dropbox jobs inside the started app, against the local Dropbox service.</summary>
 	public class CloudJobTests
 	{
 		/// <summary>A Dropbox account of the local service; its files are kept in the returned folder.</summary>

@@ -21,7 +21,7 @@ using Strings = ALRINOR.Zeno.SurveyEngines.Strings;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The coordinate-system jobs (J1–J4) inside the started app, on the catalogue its start installs.</summary>
+	/// <summary>The coordinate-system jobs inside the started app, on the catalogue its start installs.</summary>
 	public class CoordinateSystemJobTests
 	{
 		/// <summary>The coordinate-system page as a caller opens it, for the given system and no transformation.</summary>

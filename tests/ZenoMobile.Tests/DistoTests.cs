@@ -35,7 +35,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(DistoCommands.Invalid, DistoCommandCodeHelper.GetEnum("MA"));
 		}
 
-		// ---- H1: the toolbar's Disto tool, pressed on the map as its button does (on the main thread);
+		// ---- the toolbar's Disto tool, pressed on the map as its button does (on the main thread);
 		// a Disto played on loopback answers the search, the user places the station and picks the
 		// orientation point on the map, and the Disto's shots go through the tool's own controller
 

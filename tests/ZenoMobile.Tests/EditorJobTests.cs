@@ -748,7 +748,7 @@ namespace ZenoMobile.Tests
 			OnMain(() => ((Editor)app.Editor).ActivateFeature(cable, null, false));
 			Until(() => ((IFeatureEditor)app.Editor).ActiveFeatures.Any());
 
-			// the locator without auto-measure (a reading written onto the feature is CableLocatorTests' I3 test):
+			// the locator without auto-measure (a reading written onto the feature is CableLocatorTests' reading test):
 			// a reading no field takes, or none at all, is refused with a message
 			var locator = new Locator();
 			var system = MeasurementSystemCableDetectors.Instance;

@@ -185,7 +185,7 @@ namespace ZenoMobile.Tests
 			return receiver;
 		}
 
-		// ---- G3: the Zeno 20 receiver connects; a failed connect leaves it disconnected
+		// ---- the Zeno 20 receiver connects; a failed connect leaves it disconnected
 
 		[Fact]
 		public void Zeno20ReceiverConnectsWithItsAntennaAndAFailedConnectEndsDisconnected() => AppProcess.Run(typeof(GnssJobTests), nameof(ConnectZeno20));
@@ -212,7 +212,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(47.25, fix.Latitude * 180 / Math.PI, 6);
 		}
 
-		// ---- G8: raw observations logged into the open project
+		// ---- raw observations logged into the open project
 
 		[Fact]
 		public void RawDataFileGrowsWhileTheReceiverLogs() => AppProcess.Run(typeof(GnssJobTests), nameof(LogRawData));

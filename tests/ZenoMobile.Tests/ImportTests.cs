@@ -49,7 +49,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(47.0, point.Y, 6);
 		}
 	
-		/// <summary>Picks the file in the download folder through the layer list's add-data dialog, as the user does (C5).</summary>
+		/// <summary>Picks the file in the download folder through the layer list's add-data dialog, as the user does.</summary>
 		internal static void AddFromDownloads(string file)
 		{
 			AddData(ALRINOR.Zeno.ZenoMobile.Strings.DownloadFolder);

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>The layer jobs (C1–C10, F1) inside the started app, on its default project.</summary>
+	/// <summary>The layer jobs inside the started app, on its default project.</summary>
 	public class LayerJobTests
 	{
 		// past the licence gate: open the default project as the project list does
@@ -112,7 +112,7 @@ namespace ZenoMobile.Tests
 			return ((IFeatureWorkspace)factory.OpenWorkspace(app.Project.GetPath(ProjectPathType.Root), null)).OpenFeatureClass(name);
 		}
 
-		/// <summary>Creates a layer of the geometry type through the creation dialog, as the add-data list does (C3).</summary>
+		/// <summary>Creates a layer of the geometry type through the creation dialog, as the add-data list does.</summary>
 		internal static void CreateLayer(string name, int type)
 		{
 			var creation = new FeatureClassCreationViewModel();
@@ -297,7 +297,7 @@ namespace ZenoMobile.Tests
 <Placemark><name>South</name><ExtendedData><Data name=""Owner""><value>Farm</value></Data></ExtendedData><Point><coordinates>8.75,47.0,410</coordinates></Point></Placemark>
 </Folder></Document></kml>";
 
-		/// <summary>Imports a point layer "Wells" of two wells (C5's path).</summary>
+		/// <summary>Imports a point layer "Wells" of two wells.</summary>
 		internal static void ImportWells()
 		{
 			string kml = Path.Combine(Android.Content.DataRoot.Path, "wells.kml");
@@ -309,7 +309,7 @@ namespace ZenoMobile.Tests
 			Assert.True(imported.Wait(60000));
 		}
 
-		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does (F1).</summary>
+		/// <summary>Selects the layers in the list and exports them with the controller into the folder, as the list's share menu does.</summary>
 		static string[] Export(IZenoMobileApplication app, Type controller, string folder, params string[] layers)
 		{
 			Directory.CreateDirectory(folder);

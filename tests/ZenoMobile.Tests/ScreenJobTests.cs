@@ -23,8 +23,8 @@ using Resource = ALRINOR.Zeno.ZenoMobile.Resource;
 
 namespace ZenoMobile.Tests
 {
-	/// <summary>Screens of the started app read through the views they inflate: About (O2), the Attributes tab (E7),
-	/// the Dropbox account list (M1: link and unlink) and a drop-down setting (K1).</summary>
+	/// <summary>Screens of the started app read through the views they inflate: About, the Attributes tab,
+	/// the Dropbox account list (link and unlink) and a drop-down setting.</summary>
 	public class ScreenJobTests
 	{
 		static readonly Instrumentation Main = new Instrumentation();

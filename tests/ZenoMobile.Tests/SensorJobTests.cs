@@ -123,7 +123,7 @@ namespace ZenoMobile.Tests
 			return listener;
 		}
 
-		// ---- G6: RTK correction profiles
+		// ---- RTK correction profiles
 
 		/// <summary>The GNSS settings, opened by a tap on their row of the drawer's settings screen.</summary>
 		static GPSSettingsViewModel OpenGnssSettings()
@@ -323,7 +323,7 @@ namespace ZenoMobile.Tests
 			}
 		}
 
-		// ---- G5: receiver options (NovAtel authorisation codes)
+		// ---- receiver options (NovAtel authorisation codes)
 
 		[Fact]
 		public void ReceiverUpgradeScreenTakesAuthCodesAndAddsNoneWithoutANovatelReceiver()
@@ -365,7 +365,7 @@ namespace ZenoMobile.Tests
 			Assert.Empty(added);
 		}
 
-		// ---- G4: antenna height and elevation cut-off
+		// ---- antenna height and elevation cut-off
 
 		[Fact]
 		public void GnssSettingsStoreTheAntennaHeightAndTheCutOffAngle() => AppProcess.Run(typeof(SensorJobTests), nameof(SetHeightAndCutOff));
@@ -404,7 +404,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(12.0, angle);
 		}
 
-		// ---- G3: find a GNSS antenna
+		// ---- find a GNSS antenna
 
 		// discovery results arrive through the main loop, as on the device: the search runs in the app
 		[Fact]
@@ -437,7 +437,7 @@ namespace ZenoMobile.Tests
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
 
 			// searched again, it is connected; its settings button opens the antenna settings, whose info row shows the receiver's
-			// serial number and whose upgrade row opens the receiver's licence overview (G4, G5)
+			// serial number and whose upgrade row opens the receiver's licence overview
 			TapRow(item => item is AntennaSettingsItemViewModel);
 			search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
@@ -454,7 +454,7 @@ namespace ZenoMobile.Tests
 			LayerScreensTests.NoErrors(nameof(AntennaSettingsView));
 		}
 
-		// ---- G9: the location service other apps bind to
+		// ---- the location service other apps bind to
 
 		sealed class Connection : Java.Lang.Object, Android.Content.IServiceConnection
 		{
@@ -512,7 +512,7 @@ namespace ZenoMobile.Tests
 				Assert.NotNull(notification.FindViewById<Android.Widget.ImageView>(image).Bitmap);
 		}
 
-		// ---- G10: the external fix as the device's location
+		// ---- the external fix as the device's location
 
 		[Fact]
 		public void ExternalFixReachesTheGpsAndNetworkTestProvidersInDegrees()
@@ -535,7 +535,7 @@ namespace ZenoMobile.Tests
 			provider.Shutdown();
 		}
 
-		// ---- I1, I2: cable locators (in the app: discovery results arrive through the main loop, and
+		// ---- cable locators (in the app: discovery results arrive through the main loop, and
 		// the locator settings file lands in the app's own data folder)
 
 		[Fact]
@@ -590,7 +590,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(-0.25, ((IMeasurementDeviceOffsets)locators.Device.Model).OffsetRight, 9);
 		}
 
-		// ---- G7: the reference station tool
+		// ---- the reference station tool
 
 		[Fact]
 		public void ReferenceStationToolForwardsTheLocalCastersCorrectionsToTheReceiver() => AppProcess.Run(typeof(SensorJobTests), nameof(PressTheReferenceStationTool));
@@ -677,7 +677,7 @@ namespace ZenoMobile.Tests
 			caster.Stop();
 		}
 
-		// ---- G9: the location service stops its receiver connection thread
+		// ---- the location service stops its receiver connection thread
 
 		[Fact]
 		public void StoppedLocationServiceEndsItsAntennaConnectionThread() => AppProcess.Run(typeof(SensorJobTests), nameof(StopTheLocationService));
@@ -692,7 +692,7 @@ namespace ZenoMobile.Tests
 			Assert.True(WaitFor(() => log.ToString().Contains("AntennaConnectionThread finished.")));
 		}
 
-		// ---- G6: a correction server without NTRIP, logged into with $GPUID
+		// ---- a correction server without NTRIP, logged into with $GPUID
 
 		[Fact]
 		public void CorrectionSessionWithoutNtripEndsOnDisconnect() => AppProcess.Run(typeof(SensorJobTests), nameof(DisconnectTheGpuidSession));

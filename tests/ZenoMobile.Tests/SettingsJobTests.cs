@@ -49,7 +49,7 @@ namespace ZenoMobile.Tests
 			return Reloaded(((SystemSettingsManager)ZenoApp.GetInstance().SystemSettings).File);
 		}
 
-		// ---- K2: averaging, accuracy limits, streaming intervals
+		// ---- averaging, accuracy limits, streaming intervals
 
 		[Fact]
 		public void PositionQualityDialogsWriteTheirSettingsOnlyOnOk() => AppProcess.Run(typeof(SettingsJobTests), nameof(SetPositionQuality));
@@ -105,7 +105,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(5, saved.Streaming.TimeInterval);
 		}
 
-		// ---- K3: unit of length
+		// ---- unit of length
 
 		[Fact]
 		public void ChosenUnitOfLengthIsSetAndShown() => AppProcess.Run(typeof(SettingsJobTests), nameof(ChooseUnitOfLength));
@@ -133,7 +133,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(102, ((UnitSettings)Reloaded().Get(UnitSettings.Name)).UnitOfLength.Code);
 		}
 
-		// ---- L1: the licence overview the start-up gate opens, and the key dialog behind it
+		// ---- the licence overview the start-up gate opens, and the key dialog behind it
 
 		[Fact]
 		public void TypedLicenceKeyIsRefusedAndTheGateOverviewStaysOpen() => AppProcess.Run(typeof(SettingsJobTests), nameof(TypeALicenceKey));
@@ -195,7 +195,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(0, AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView).ChildCount);
 		}
 
-		// ---- L2: the warnings the start registers for the daily expiry check
+		// ---- the warnings the start registers for the daily expiry check
 
 		[Fact]
 		public void ExpiringLicenceAndMaintenancePostTheirWarnings() => AppProcess.Run(typeof(SettingsJobTests), nameof(RaiseExpiryWarnings));
@@ -218,7 +218,7 @@ namespace ZenoMobile.Tests
 			Assert.Equal(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiredDescription, posted(ALRINOR.Zeno.AppCore.Strings.LicenseMaintenanceExpiredTitle).Message);
 		}
 
-		// ---- N1: the notifications tab and the map's quick-info line
+		// ---- the notifications tab and the map's quick-info line
 
 		[Fact]
 		public void NotificationTapRunsItsActionClearEmptiesTheListAndQuickInfoShowsTheNewest() => AppProcess.Run(typeof(SettingsJobTests), nameof(NotificationsTab));
