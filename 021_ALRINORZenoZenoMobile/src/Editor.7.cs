@@ -63,17 +63,17 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						// written only once. Pinned nodes without features are added directly;
 						// otherwise all nodes of their features are written, which is what lets
 						// Load rebuild the links between items and nodes.
-						Dictionary<int, FeatureNode> dictionary = new Dictionary<int, FeatureNode>();
+						Dictionary<int, FeatureNode> dicNodes = new Dictionary<int, FeatureNode>();
 						foreach (FeatureNode item in this.PinnedNodes) {
 							if (item.FeatureItems.Count == 0) {
-								if (!dictionary.ContainsKey((int)item.ID)) {
-									dictionary.Add((int)item.ID, item);
+								if (!dicNodes.ContainsKey((int)item.ID)) {
+									dicNodes.Add((int)item.ID, item);
 								}
 							} else {
-								foreach (FeatureItem featureItem2 in item.FeatureItems) {
-									foreach (FeatureNode node in featureItem2.Nodes) {
-										if (!dictionary.ContainsKey((int)node.ID)) {
-											dictionary.Add((int)node.ID, node);
+								foreach (FeatureItem ftPinnedItem in item.FeatureItems) {
+									foreach (FeatureNode node in ftPinnedItem.Nodes) {
+										if (!dicNodes.ContainsKey((int)node.ID)) {
+											dicNodes.Add((int)node.ID, node);
 										}
 									}
 								}
@@ -84,26 +84,26 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						// item a 2-byte length and its data. Load reads these in the same order,
 						// so any change here needs a matching change there.
 						fileStream.Write(BitConverter.GetBytes((ushort)1), 0, 2);
-						List<FeatureItem> list = new List<FeatureItem>();
-						fileStream.Write(BitConverter.GetBytes((ushort)dictionary.Count), 0, 2);
+						List<FeatureItem> lstItems = new List<FeatureItem>();
+						fileStream.Write(BitConverter.GetBytes((ushort)dicNodes.Count), 0, 2);
 						long position = fileStream.Seek(0L, SeekOrigin.Current);
-						foreach (FeatureNode value in dictionary.Values) {
+						foreach (FeatureNode ftNode in dicNodes.Values) {
 							// Writes a zero placeholder for the record length, then seeks back
 							// after the node is written and stores the real length. The length
 							// covers the placeholder plus the data, so Load can add it to the
 							// position before the placeholder.
 							fileStream.Write(BitConverter.GetBytes((ushort)0), 0, 2);
-							value.Save(fileStream);
-							long num = fileStream.Seek(0L, SeekOrigin.Current);
+							ftNode.Save(fileStream);
+							long nNodeEnd = fileStream.Seek(0L, SeekOrigin.Current);
 							fileStream.Seek(position, SeekOrigin.Begin);
 							// The length is cast to ushort, so a record of 65536 bytes or more
 							// wraps around and Load will skip to the wrong offset.
-							fileStream.Write(BitConverter.GetBytes((ushort)(num - position)), 0, 2);
-							position = num;
-							fileStream.Seek(num, SeekOrigin.Begin);
-							foreach (FeatureItem featureItem3 in value.FeatureItems) {
-								if (!list.Contains(featureItem3)) {
-									list.Add(featureItem3);
+							fileStream.Write(BitConverter.GetBytes((ushort)(nNodeEnd - position)), 0, 2);
+							position = nNodeEnd;
+							fileStream.Seek(nNodeEnd, SeekOrigin.Begin);
+							foreach (FeatureItem ftNodeItem in ftNode.FeatureItems) {
+								if (!lstItems.Contains(ftNodeItem)) {
+									lstItems.Add(ftNodeItem);
 								}
 							}
 						}
@@ -113,16 +113,16 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							// read back in Load.
 							fileStream.Write(BitConverter.GetBytes(pinnedNode.ID), 0, 2);
 						}
-						fileStream.Write(BitConverter.GetBytes((ushort)list.Count), 0, 2);
+						fileStream.Write(BitConverter.GetBytes((ushort)lstItems.Count), 0, 2);
 						position = fileStream.Seek(0L, SeekOrigin.Current);
-						foreach (FeatureItem item2 in list) {
+						foreach (FeatureItem ftItem in lstItems) {
 							fileStream.Write(BitConverter.GetBytes((ushort)0), 0, 2);
-							item2.Save(fileStream);
-							long num2 = fileStream.Seek(0L, SeekOrigin.Current);
+							ftItem.Save(fileStream);
+							long nItemEnd = fileStream.Seek(0L, SeekOrigin.Current);
 							fileStream.Seek(position, SeekOrigin.Begin);
-							fileStream.Write(BitConverter.GetBytes((ushort)(num2 - position)), 0, 2);
-							position = num2;
-							fileStream.Seek(num2, SeekOrigin.Begin);
+							fileStream.Write(BitConverter.GetBytes((ushort)(nItemEnd - position)), 0, 2);
+							position = nItemEnd;
+							fileStream.Seek(nItemEnd, SeekOrigin.Begin);
 						}
 					}
 				} catch (Exception ex) {
@@ -139,83 +139,83 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					delegate {
 						try {
 							this.Clear();
-							string text = this.m_edt.Application.Project.GetPath(ProjectPathType.Root) + Path.DirectorySeparatorChar + FILE;
-							if (File.Exists(text)) {
-								using (FileStream fileStream = File.Open(text, FileMode.Open, FileAccess.Read)) {
-									byte[] array = new byte[8];
+							string strFile = this.m_edt.Application.Project.GetPath(ProjectPathType.Root) + Path.DirectorySeparatorChar + FILE;
+							if (File.Exists(strFile)) {
+								using (FileStream fileStream = File.Open(strFile, FileMode.Open, FileAccess.Read)) {
+									byte[] arrBuffer = new byte[8];
 									// The first read skips the version word. Only the second read
 									// is used, as the node count.
-									fileStream.Read(array, 0, 2);
-									fileStream.Read(array, 0, 2);
-									ushort num = BitConverter.ToUInt16(array, 0);
-									long num2 = fileStream.Seek(0L, SeekOrigin.Current);
-									Dictionary<int, FeatureNode> dictionary = new Dictionary<int, FeatureNode>();
-									for (int i = 0; i < num; i++) {
-										fileStream.Read(array, 0, 2);
-										num2 += BitConverter.ToUInt16(array, 0);
+									fileStream.Read(arrBuffer, 0, 2);
+									fileStream.Read(arrBuffer, 0, 2);
+									ushort nCount = BitConverter.ToUInt16(arrBuffer, 0);
+									long nRecordEnd = fileStream.Seek(0L, SeekOrigin.Current);
+									Dictionary<int, FeatureNode> dicNodes = new Dictionary<int, FeatureNode>();
+									for (int i = 0; i < nCount; i++) {
+										fileStream.Read(arrBuffer, 0, 2);
+										nRecordEnd += BitConverter.ToUInt16(arrBuffer, 0);
 										try {
-											FeatureNode value = new FeatureNode(this.m_edt);
-											value.Load(fileStream);
-											dictionary.Add((int)value.ID, value);
-										} catch (Exception value2) {
-											Editor.log.Error(value2);
+											FeatureNode ftNode = new FeatureNode(this.m_edt);
+											ftNode.Load(fileStream);
+											dicNodes.Add((int)ftNode.ID, ftNode);
+										} catch (Exception ex) {
+											Editor.log.Error(ex);
 										}
 										// If a node fails to load or reads too little or too much,
 										// the stream is moved to the end of the record so the
 										// following records stay aligned.
-										if (num2 != fileStream.Seek(0L, SeekOrigin.Current)) {
-											fileStream.Seek(num2, SeekOrigin.Begin);
+										if (nRecordEnd != fileStream.Seek(0L, SeekOrigin.Current)) {
+											fileStream.Seek(nRecordEnd, SeekOrigin.Begin);
 										}
 									}
-									fileStream.Read(array, 0, 2);
-									num = BitConverter.ToUInt16(array, 0);
-									for (int num3 = 0; num3 < num; num3++) {
-										fileStream.Read(array, 0, 2);
-										ushort key = BitConverter.ToUInt16(array, 0);
+									fileStream.Read(arrBuffer, 0, 2);
+									nCount = BitConverter.ToUInt16(arrBuffer, 0);
+									for (int iPin = 0; iPin < nCount; iPin++) {
+										fileStream.Read(arrBuffer, 0, 2);
+										ushort key = BitConverter.ToUInt16(arrBuffer, 0);
 										// Pinned IDs whose node record failed to load are dropped
 										// without a message.
-										if (dictionary.TryGetValue(key, out FeatureNode value3)) {
-											this.PinnedNodes.Add(value3);
+										if (dicNodes.TryGetValue(key, out FeatureNode ftPinnedNode)) {
+											this.PinnedNodes.Add(ftPinnedNode);
 										}
 									}
-									fileStream.Read(array, 0, 2);
-									ushort num4 = BitConverter.ToUInt16(array, 0);
+									fileStream.Read(arrBuffer, 0, 2);
+									ushort nItemCount = BitConverter.ToUInt16(arrBuffer, 0);
 									IEnumerable<ILayer> layers = this.m_edt.Application.Project.Layers;
-									num2 = fileStream.Seek(0L, SeekOrigin.Current);
-									for (int j = 0; j < num4; j++) {
-										fileStream.Read(array, 0, 2);
-										num2 += BitConverter.ToUInt16(array, 0);
+									nRecordEnd = fileStream.Seek(0L, SeekOrigin.Current);
+									for (int j = 0; j < nItemCount; j++) {
+										fileStream.Read(arrBuffer, 0, 2);
+										nRecordEnd += BitConverter.ToUInt16(arrBuffer, 0);
 										try {
 											FeatureItem featureItem = new FeatureItem(this.m_edt, null);
 											// Items link themselves to the nodes in the dictionary
 											// while loading. The result is not kept here, so the
 											// pinned nodes reach their items only through those
 											// links.
-											featureItem.Load(fileStream, layers, dictionary);
-										} catch (Exception value4) {
-											Editor.log.Error(value4);
+											featureItem.Load(fileStream, layers, dicNodes);
+										} catch (Exception ex) {
+											Editor.log.Error(ex);
 										}
-										if (num2 != fileStream.Seek(0L, SeekOrigin.Current)) {
-											fileStream.Seek(num2, SeekOrigin.Begin);
+										if (nRecordEnd != fileStream.Seek(0L, SeekOrigin.Current)) {
+											fileStream.Seek(nRecordEnd, SeekOrigin.Begin);
 										}
 									}
-									List<int> list = new List<int>();
+									List<int> lstEmptyNodes = new List<int>();
 									for (int k = 0; k < this.PinnedNodes.Count; k++) {
 										FeatureNode featureNode = this.PinnedNodes[k];
 										// A pinned node with no features and no position has
 										// nothing to show. It is removed, and the file is
 										// rewritten so it is not loaded again.
 										if (featureNode.FeatureItems.Count == 0 && featureNode.Position == null) {
-											list.Add(k);
+											lstEmptyNodes.Add(k);
 										} else {
 											featureNode.UpdateFeaturePreview(this.m_edt.Application.SurveySystem, true);
 										}
 									}
-									if (list.Count() > 0) {
+									if (lstEmptyNodes.Count() > 0) {
 										// Indexes are removed from highest to lowest, so the
 										// indexes still to be removed do not shift.
-										for (int num5 = list.Count() - 1; num5 >= 0; num5--) {
-											this.PinnedNodes.RemoveAt(list[num5]);
+										for (int iEmpty = lstEmptyNodes.Count() - 1; iEmpty >= 0; iEmpty--) {
+											this.PinnedNodes.RemoveAt(lstEmptyNodes[iEmpty]);
 										}
 										this.Save();
 									}
@@ -223,8 +223,8 @@ namespace ALRINOR.Zeno.ZenoMobile {
 									this.m_edt.InvokeOnActiveFeaturesChanged();
 								}
 							}
-						} catch (Exception value5) {
-							Editor.log.Error(value5);
+						} catch (Exception ex) {
+							Editor.log.Error(ex);
 						}
 					}
 				);
@@ -261,8 +261,8 @@ namespace ALRINOR.Zeno.ZenoMobile {
 								}
 							}
 						}
-					} catch (Exception value) {
-						Editor.log.Error(value);
+					} catch (Exception ex) {
+						Editor.log.Error(ex);
 					} finally {
 						mapGraphics.ResumeUpdates();
 					}
@@ -282,34 +282,34 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			public void RemoveAbandonedNodes() {
 				try {
 					List<FeatureNode> pinnedNodes = this.PinnedNodes;
-					List<int> list = new List<int>();
+					List<int> lstAbandoned = new List<int>();
 					// The last node is never checked, because it is the active one. A node is
 					// abandoned unless it is the active vertex of one of its non-point features.
 					for (int i = 0; i < pinnedNodes.Count() - 1; i++) {
-						bool flag = true;
+						bool bAbandoned = true;
 						FeatureNode node = pinnedNodes[i];
-						for (int j = 0; j < node.FeatureItems.Count() && flag; j++) {
+						for (int j = 0; j < node.FeatureItems.Count() && bAbandoned; j++) {
 							FeatureItem featureItem = node.FeatureItems[j];
 							if (featureItem.Nodes != null && featureItem.Feature != null && featureItem.Feature.GetShape(null, null).GeometryType != alrinorGeometryType.alrinorGeometryPoint) {
 								int activeIndex = featureItem.ActiveIndex;
 								if (activeIndex >= 0 && activeIndex < featureItem.Nodes.Count()) {
-									flag = (node != featureItem.Nodes[activeIndex]);
+									bAbandoned = (node != featureItem.Nodes[activeIndex]);
 								}
 							}
 						}
-						if (flag) {
-							list.Add(i);
+						if (bAbandoned) {
+							lstAbandoned.Add(i);
 						}
 					}
-					if (list.Count() > 0) {
-						for (int num = list.Count() - 1; num >= 0; num--) {
-							pinnedNodes[list[num]].RemovePin();
-							pinnedNodes.RemoveAt(list[num]);
+					if (lstAbandoned.Count() > 0) {
+						for (int iAbandoned = lstAbandoned.Count() - 1; iAbandoned >= 0; iAbandoned--) {
+							pinnedNodes[lstAbandoned[iAbandoned]].RemovePin();
+							pinnedNodes.RemoveAt(lstAbandoned[iAbandoned]);
 						}
 						this.Save();
 					}
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
 			}
 
@@ -372,11 +372,11 @@ namespace ALRINOR.Zeno.ZenoMobile {
 											// occurrence is removed from both the node list and
 											// the geometry before the merge.
 											if (ftNode.FeatureItems.Find((FeatureItem ftItem) => ftItem.Feature.ObjectClass.Equals(ftObj.ObjectClass) && ftItem.Feature.ObjId == ftObj.ObjId) != null) {
-												int num = featureItem.Nodes.FindIndex((FeatureNode node) => node == ftNode);
-												if (0 <= num) {
-													featureItem.Nodes.RemoveAt(num);
-													pointCollection.RemovePoint(num, out vCoord2);
-													if (num < k) {
+												int nOldIndex = featureItem.Nodes.FindIndex((FeatureNode node) => node == ftNode);
+												if (0 <= nOldIndex) {
+													featureItem.Nodes.RemoveAt(nOldIndex);
+													pointCollection.RemovePoint(nOldIndex, out vCoord2);
+													if (nOldIndex < k) {
 														k--;
 													}
 													// A one-point line is padded back to two points by
@@ -389,7 +389,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 													// Removing an entry at or before the active index
 													// moves the active vertex down by one. For example,
 													// removing index 1 while active is 3 makes it 2.
-													if (num <= featureItem.ActiveIndex) {
+													if (nOldIndex <= featureItem.ActiveIndex) {
 														featureItem.ActiveIndex = featureItem.ActiveIndex - 1;
 													}
 												}
@@ -407,8 +407,8 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						}
 					}
 					this.Save();
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
 			}
 
@@ -417,14 +417,14 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {
 						List<FeatureItem> featureItems = this.PinnedNodes[i].FeatureItems;
 						for (int j = 0; j < featureItems.Count(); j++) {
-							int num = Editor.HitTest(pt, featureItems[j].Feature);
-							if (num >= 0 && num < featureItems[j].Nodes.Count) {
-								return featureItems[j].Nodes[num];
+							int nHitIndex = Editor.HitTest(pt, featureItems[j].Feature);
+							if (nHitIndex >= 0 && nHitIndex < featureItems[j].Nodes.Count) {
+								return featureItems[j].Nodes[nHitIndex];
 							}
 						}
 					}
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
 				return null;
 			}
@@ -444,51 +444,51 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			}
 
 			public void ActivateNode(FeatureNode ftNode) {
-				int num = -1;
+				int nPinIndex = -1;
 				this.m_NewNode = null;
 				int count = this.PinnedNodes.Count;
 				// Finds ftNode's place in the pin stack. If it is already the last pin, nothing is
 				// rebuilt and the node is only saved and refreshed.
-				for (int i = 0; i < count && num < 0; i++) {
+				for (int i = 0; i < count && nPinIndex < 0; i++) {
 					if (ftNode == this.m_lstPinnedNodes[i]) {
-						num = i;
+						nPinIndex = i;
 					}
 				}
-				bool flag = false;
-				if (num < 0) {
-					flag = true;
-				} else if (num >= 0 && num < count - 1) {
-					flag = true;
-					this.m_lstPinnedNodes[num].RemovePin();
-					this.m_lstPinnedNodes.RemoveAt(num);
+				bool bRebuild = false;
+				if (nPinIndex < 0) {
+					bRebuild = true;
+				} else if (nPinIndex >= 0 && nPinIndex < count - 1) {
+					bRebuild = true;
+					this.m_lstPinnedNodes[nPinIndex].RemovePin();
+					this.m_lstPinnedNodes.RemoveAt(nPinIndex);
 				}
-				if (flag) {
+				if (bRebuild) {
 					FeatureNode activeNode = this.ActiveNode;
-					List<int> list = new List<int>();
+					List<int> lstPinsToRemove = new List<int>();
 					for (int j = 0; j < this.m_lstPinnedNodes.Count; j++) {
-						bool flag2 = true;
+						bool bRemove = true;
 						List<FeatureItem> featureItems = this.m_lstPinnedNodes[j].FeatureItems;
-						for (int k = 0; k < featureItems.Count && flag2; k++) {
+						for (int k = 0; k < featureItems.Count && bRemove; k++) {
 							IObject feature = featureItems[k].Feature;
 							if (feature.ObjectClass.GetShapeType() != alrinorGeometryType.alrinorGeometryPoint) {
 								// A pin is kept only if one of its non-point features is not
 								// shared with ftNode and is not new. Pins whose features are all
 								// points are always removed.
-								flag2 = (0 <= ftNode.FindFeature(feature) || feature.IsNew());
+								bRemove = (0 <= ftNode.FindFeature(feature) || feature.IsNew());
 							}
 						}
-						if (flag2) {
-							list.Add(j);
+						if (bRemove) {
+							lstPinsToRemove.Add(j);
 							this.m_lstPinnedNodes[j].RemovePin();
 						}
 					}
-					for (int num2 = list.Count() - 1; num2 >= 0; num2--) {
-						this.m_lstPinnedNodes.RemoveAt(list[num2]);
+					for (int iRemove = lstPinsToRemove.Count() - 1; iRemove >= 0; iRemove--) {
+						this.m_lstPinnedNodes.RemoveAt(lstPinsToRemove[iRemove]);
 					}
-					bool flag3 = activeNode == this.ActiveNode;
+					bool bActiveKept = activeNode == this.ActiveNode;
 					this.m_lstPinnedNodes.Add(ftNode);
 					ftNode.SetActive();
-					if (flag3 && activeNode != null) {
+					if (bActiveKept && activeNode != null) {
 						activeNode.UpdateFeaturePreview(null, true);
 						// Blocks this thread for one second after refreshing the previous preview.
 						Java.Lang.Thread.Sleep(1000L);
@@ -509,12 +509,12 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					} else {
 						// Looks up the pinned node that already holds this feature, so the
 						// existing item is reused rather than a second copy being pinned.
-						int num = this.FindFeature(ftObj)?.Node?.ID ?? (-1);
-						if (num >= 0) {
-							FeatureItem featureItem = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == num)?.FeatureItems?.Find((FeatureItem x) => x.Feature != null && x.Feature.ObjectClass.Equals(ftObj.ObjectClass) && x.Feature.ObjId == ftObj.ObjId);
+						int nNodeID = this.FindFeature(ftObj)?.Node?.ID ?? (-1);
+						if (nNodeID >= 0) {
+							FeatureItem featureItem = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == nNodeID)?.FeatureItems?.Find((FeatureItem x) => x.Feature != null && x.Feature.ObjectClass.Equals(ftObj.ObjectClass) && x.Feature.ObjId == ftObj.ObjId);
 							if (featureItem != null) {
 								if (featureItem.Nodes.Count == 0 && featureItem.ActiveIndex != -1) {
-									featureNode = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == num);
+									featureNode = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == nNodeID);
 									if (featureNode != null) {
 										featureNode.FeatureItems.Clear();
 									} else {
@@ -526,7 +526,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 									// The existing node is cloned, and only the chosen item is
 									// kept. The clone is appended as a new pin, so the original
 									// node stays as it was.
-									node = (featureNode = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == num)?.Clone());
+									node = (featureNode = this.m_lstPinnedNodes.Find((FeatureNode x) => x.ID == nNodeID)?.Clone());
 									featureNode.FeatureItems.Clear();
 									featureNode.FeatureItems.Add(featureItem);
 									featureItem.ActiveIndex = ((featureItem.Nodes.Count == 0) ? (-1) : 0);
@@ -558,9 +558,9 @@ namespace ALRINOR.Zeno.ZenoMobile {
 			}
 
 			public List<int[]> FindPinnedFeatures(ILayer lyr) {
-				List<int[]> list = new List<int[]>();
+				List<int[]> lstPinIndices = new List<int[]>();
 				try {
-					List<long> list2 = new List<long>();
+					List<long> lstObjIds = new List<long>();
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {
 						List<FeatureItem> featureItems = this.PinnedNodes[i].FeatureItems;
 						for (int j = 0; j < featureItems.Count(); j++) {
@@ -568,9 +568,9 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							// once per layer, as a pair of pinned-node index and item index.
 							if (lyr == featureItems[j].Layer) {
 								long objId = featureItems[j].Feature.ObjId;
-								if (!list2.Contains(objId)) {
-									list2.Add(objId);
-									list.Add(new int[2]
+								if (!lstObjIds.Contains(objId)) {
+									lstObjIds.Add(objId);
+									lstPinIndices.Add(new int[2]
 									{
 											i,
 											j
@@ -579,12 +579,12 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							}
 						}
 					}
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
 				// Returns null instead of an empty list when nothing matches.
-				if (list.Count != 0) {
-					return list;
+				if (lstPinIndices.Count != 0) {
+					return lstPinIndices;
 				}
 				return null;
 			}
@@ -593,7 +593,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 				if (ftObj == null) {
 					return null;
 				}
-				List<int[]> list = new List<int[]>();
+				List<int[]> lstPinIndices = new List<int[]>();
 				try {
 					long objId = ftObj.ObjId;
 					IObjectClass objectClass = ftObj.ObjectClass;
@@ -602,7 +602,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 						for (int j = 0; j < featureItems.Count(); j++) {
 							IObject feature = featureItems[j].Feature;
 							if (objectClass.Equals(feature.ObjectClass) && objId == feature.ObjId) {
-								list.Add(new int[2]
+								lstPinIndices.Add(new int[2]
 								{
 										i,
 										j
@@ -610,11 +610,11 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							}
 						}
 					}
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
-				if (list.Count != 0) {
-					return list;
+				if (lstPinIndices.Count != 0) {
+					return lstPinIndices;
 				}
 				return null;
 			}
@@ -625,7 +625,7 @@ namespace ALRINOR.Zeno.ZenoMobile {
 					IObjectClass objectClass = ftObj.ObjectClass;
 					// For point features, a match on the vertex nodes of other pinned features is
 					// also accepted, so a point found at a shared vertex still counts as pinned.
-					bool flag = trycast<IPoint>.obj(ftObj.GetShape(null, null));
+					bool bIsPoint = trycast<IPoint>.obj(ftObj.GetShape(null, null));
 					for (int i = 0; i < this.PinnedNodes.Count(); i++) {
 						List<FeatureItem> featureItems2 = this.PinnedNodes[i].FeatureItems;
 						for (int j = 0; j < featureItems2.Count(); j++) {
@@ -633,22 +633,22 @@ namespace ALRINOR.Zeno.ZenoMobile {
 							if (objectClass.Equals(feature.ObjectClass) && objId == feature.ObjId) {
 								return featureItems2[j];
 							}
-							if (flag) {
+							if (bIsPoint) {
 								List<FeatureNode> nodes = featureItems2[j].Nodes;
 								if (nodes != null) {
 									for (int k = 0; k < nodes.Count(); k++) {
 										FeatureNode featureNode = nodes[k];
-										int num = featureNode.FindFeature(ftObj);
-										if (num >= 0) {
-											return featureNode.FeatureItems[num];
+										int nItemIndex = featureNode.FindFeature(ftObj);
+										if (nItemIndex >= 0) {
+											return featureNode.FeatureItems[nItemIndex];
 										}
 									}
 								}
 							}
 						}
 					}
-				} catch (Exception value) {
-					Editor.log.Error(value);
+				} catch (Exception ex) {
+					Editor.log.Error(ex);
 				}
 				return null;
 			}
