@@ -174,24 +174,24 @@ namespace ALRINOR.Zeno.ZenoMobile
 				var project = m_app.Project;
 				string strSpatialReferenceName = "";
 				string strDatumTransformationName = "";
-				ISpatialReferenceFactory cloSpatialReferenceFactory = new SpatialReferenceFactoryClass();
+				ISpatialReferenceFactory spatialReferenceFactory = new SpatialReferenceFactoryClass();
 				// With files missing a .prj, the dialog is preset to the project's system;
 				// otherwise to the selected one and its default transformation.
 				if (m_bFoundShpWithoutPrj)
 				{
-					strSpatialReferenceName = cloSpatialReferenceFactory.SaveSpatialReferenceToString(project.SpatialReference);
+					strSpatialReferenceName = spatialReferenceFactory.SaveSpatialReferenceToString(project.SpatialReference);
 					if (project.DatumTransformation != null)
 					{
-						strDatumTransformationName = cloSpatialReferenceFactory.SaveDatumTransformationToString(project.DatumTransformation);
+						strDatumTransformationName = spatialReferenceFactory.SaveDatumTransformationToString(project.DatumTransformation);
 					}
 				}
 				else
 				{
-					strSpatialReferenceName = cloSpatialReferenceFactory.SaveSpatialReferenceToString(m_spatialRefSelected);
-					var cloDatumTransformation = CoordUtil.GetDefaultDatumTransformation(m_spatialRefSelected);
-					if (cloDatumTransformation != null)
+					strSpatialReferenceName = spatialReferenceFactory.SaveSpatialReferenceToString(m_spatialRefSelected);
+					var datumTransformation = CoordUtil.GetDefaultDatumTransformation(m_spatialRefSelected);
+					if (datumTransformation != null)
 					{
-						strDatumTransformationName = cloSpatialReferenceFactory.SaveDatumTransformationToString(cloDatumTransformation);
+						strDatumTransformationName = spatialReferenceFactory.SaveDatumTransformationToString(datumTransformation);
 					}
 				}
 				navBundle.Data.Add("SpatialReference", strSpatialReferenceName);
@@ -320,31 +320,31 @@ namespace ALRINOR.Zeno.ZenoMobile
 					var dialogViewResult = (DialogViewResult)parameters[0];
 					if ((DialogViewResult.OK == dialogViewResult))
 					{
-						ISpatialReference cloSpatialReference = null;
+						ISpatialReference spatialReference = null;
 						// This repeats the outer Id check, so the branch always runs.
 						if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
 						{
-							cloSpatialReference = parameters[1] as ISpatialReference;
-							m_spatialRefSelected = cloSpatialReference;
+							spatialReference = parameters[1] as ISpatialReference;
+							m_spatialRefSelected = spatialReference;
 						}
 
 						m_datumTransSelected = parameters[2] as IDatumTransformation;
 
-						IClone cloCloneRefSelected = (IClone)m_spatialRefSelected;
-						IClone cloCloneDatTransSelected = m_datumTransSelected != null ? (IClone)m_datumTransSelected : null;
+						IClone cloneRefSelected = (IClone)m_spatialRefSelected;
+						IClone cloneDatTransSelected = m_datumTransSelected != null ? (IClone)m_datumTransSelected : null;
 
 						// Reprojection runs on a background thread when the reference differs, or
 						// when a chosen transformation differs; otherwise only .prj files are
 						// written and layers inserted on this thread.
-						if (!cloCloneRefSelected.IsEqual(m_cloneProjSpatialRef)
-							|| cloCloneDatTransSelected != null && !cloCloneDatTransSelected.IsEqual(m_cloneProjDatumTrans))
+						if (!cloneRefSelected.IsEqual(m_cloneProjSpatialRef)
+							|| cloneDatTransSelected != null && !cloneDatTransSelected.IsEqual(m_cloneProjDatumTrans))
 						{
 							if (OnFilesSelectionStarted != null)
 								OnFilesSelectionStarted();
-							ThreadStart cloUpdateThreadStart = new ThreadStart(DoReprojection);
-							var cloThread = new Thread(cloUpdateThreadStart);
-							m_workerThread = cloThread;
-							cloThread.Start();
+							ThreadStart updateThreadStart = new ThreadStart(DoReprojection);
+							var thread = new Thread(updateThreadStart);
+							m_workerThread = thread;
+							thread.Start();
 							return;
 						}
 						else
@@ -417,7 +417,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				string folderPath = m_app.Project.GetPath(ProjectPathType.Root);
 				IFeatureWorkspace ws = (IFeatureWorkspace)factory.OpenWorkspace(folderPath, null);
 
-				ISpatialReference cloMetricSpatialRef = CoordUtil.GetGeographicCoordinateSystemForWGS84();
+				ISpatialReference wgs84Geographic = CoordUtil.GetGeographicCoordinateSystemForWGS84();
 
 				var isProjGeographic = trycast<IGeographicCoordinateSystem>.obj(m_spatialRefProject);
 				var isSelectedGeographic = trycast<IGeographicCoordinateSystem>.obj(m_spatialRefSelected);
@@ -430,10 +430,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 					m_progressToken.Description = layerName;
 					m_progressToken.Report(-1f);
 
-					IFeatureClass cloFeatureClass;
+					IFeatureClass featureClass;
 					try
 					{
-						cloFeatureClass = ws.OpenFeatureClass(Path.GetFileNameWithoutExtension(layerName));
+						featureClass = ws.OpenFeatureClass(Path.GetFileNameWithoutExtension(layerName));
 					}
 					catch (System.Exception)
 					{
@@ -441,7 +441,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						throw;
 					}
 
-					IGeoDataset geoDataset = (IGeoDataset)cloFeatureClass;
+					IGeoDataset geoDataset = (IGeoDataset)featureClass;
 					((IGeoDatasetEdit)geoDataset).SpatialReference = m_spatialRefSelected; // set the desired spatialreference
 					int iProjDatum = m_spatialRefProject.Datum.Code;
 					int iDatumFeatureClass = geoDataset.SpatialReference.Datum.Code;
@@ -475,7 +475,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 						// Two-step path: first to WGS84 geographic with the selected
 						// transformation, then to the project system with the project
 						// transformation.
-						geoDataset.Project(cloMetricSpatialRef, m_datumTransSelected);
+						geoDataset.Project(wgs84Geographic, m_datumTransSelected);
 						geoDataset.Project(m_spatialRefProject, m_datumTransProject);
 					}
 					// After a cancel the transaction is left open so AbortTransaction can roll it
