@@ -88,7 +88,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 // The feature is read from the editor only once; Refresh keeps the same feature.
                 if (m_feature == null)
                 {
-                    m_feature = ((Editor)((IZenoMobileApplication)ZenoApp.GetInstance()).Editor).DEBUG_FeatureObject;
+                    m_feature = ((Editor)((IZenoMobileApplication)ZenoApp.GetInstance()).Editor).FeatureToEdit;
                 }
 
                 if (m_feature != null)

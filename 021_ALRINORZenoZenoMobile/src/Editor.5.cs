@@ -61,7 +61,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             MvxBundle surveyBundle = new MvxBundle();
             // The feature is handed over through a field, because the bundle passed to the view
             // model is left empty.
-            this.DEBUG_FeatureObject = cast<IFeatureObject>.obj(ftObj);
+            this.FeatureToEdit = cast<IFeatureObject>.obj(ftObj);
             MvxExtensions.ShowViewModel<EditAttributesViewModel>(surveyBundle);
         }
 

@@ -132,7 +132,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 		private static ISnappingEnvironment m_snapEnvironment;
 
-		public IFeatureObject DEBUG_FeatureObject;
+		public IFeatureObject FeatureToEdit;
 
 		private object m_objLock = new object();
 		#endregion

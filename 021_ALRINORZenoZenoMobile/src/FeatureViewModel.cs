@@ -68,7 +68,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 // The editor must hold this feature before the edit screen opens, since no bundle
                 // carries the feature to it.
-                ((Editor)((IZenoMobileApplication)ZenoApp.GetInstance()).Editor).DEBUG_FeatureObject = Feature;
+                ((Editor)((IZenoMobileApplication)ZenoApp.GetInstance()).Editor).FeatureToEdit = Feature;
                 ShowViewModel<EditAttributesViewModel>();
             }
             catch (Exception e)
