@@ -369,7 +369,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     canvas.Clear(SKColors.Transparent);
                     // Walks the graphic object tree, drawing every simple object onto the one
                     // canvas.
-                    GetBitmapFromGraphicObject(gObject.Object, ref canvas);
+                    DrawGraphicObject(gObject.Object, ref canvas);
                 }
                 bitmap.UnlockPixels();
                 return bitmap;
@@ -381,7 +381,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
         }
 
-        private static void GetBitmapFromGraphicObject(IGraphicObject gObject, ref SKCanvas pcanvas)
+        private static void DrawGraphicObject(IGraphicObject gObject, ref SKCanvas pcanvas)
         {
             // Objects that are neither simple nor composite are skipped silently.
             if (((ComObjectRoot)gObject).TryCast<ISimpleGraphicObject>())
@@ -397,7 +397,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // ones.
                     for (int i = 0; i < cGObj.NumObjects; i++)
                     {
-                        GetBitmapFromGraphicObject(cGObj.GetObject(i), ref pcanvas);
+                        DrawGraphicObject(cGObj.GetObject(i), ref pcanvas);
                     }
                 }
             }
