@@ -155,7 +155,7 @@ using System.Linq;
         }
         #endregion // Public properties
 
-        #region Private techniques
+        #region Private methods
         /// <summary>
         /// Set sky view configuration
         /// </summary>
@@ -617,9 +617,9 @@ using System.Linq;
             // All commands need to be sent to receiver before send save config.
             SendCommand("saveconfig", COMMAND_RESPONSE_TIMEOUT);
         }
-        #endregion // Private techniques
+        #endregion // Private methods
 
-        #region Public techniques
+        #region Public methods
 
         /// <summary>
         /// Store the receiver license
@@ -632,7 +632,7 @@ using System.Linq;
             m_dtExpirationDate = dtExpirationDate;
         }
 
-        #endregion // Public techniques
+        #endregion // Public methods
 
         #region Port and serial events
         /// <summary>

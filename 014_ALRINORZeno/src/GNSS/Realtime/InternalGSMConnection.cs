@@ -35,7 +35,7 @@ namespace ALRINOR.Zeno.GNSS.Realtime
         #endregion
 
 
-        #region Public Abilities
+        #region Public members
 
         public bool IsModemON
         {
