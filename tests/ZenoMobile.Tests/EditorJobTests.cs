@@ -426,8 +426,10 @@ namespace ZenoMobile.Tests
 			// the point info of the moved vertex lists its grid and geographic coordinates
 			var info = new PointInfoViewModel { FeatureItem = new Editor.FeatureItem(editor, (ILayer)Layer(app, "Road"), Stored(app, "Road").Search(null, false).NextFeature()) { ActiveIndex = 1 } };
 			OnMain(() => ALRINOR.Zeno.Framework.MvxExtensions.ShowDialogViewModel(null, info));
-			string[] shown = All<TextView>(Dialog<PointInfoView>()).Select(t => t.Text).ToArray();
-			Assert.Contains((end.X + 10).ToString("F3"), shown);
+			// its rows are filled after the dialog shows
+			Android.Views.View infoView = Dialog<PointInfoView>();
+			string[] shown = null;
+			AppProcess.WaitOnMain(() => (shown = All<TextView>(infoView).Select(t => t.Text).ToArray()).Contains((end.X + 10).ToString("F3")));
 			Assert.Contains(ALRINOR.Zeno.ZenoMobile.Strings.Latitude + ":", shown);
 		}
 
