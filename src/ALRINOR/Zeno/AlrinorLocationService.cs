@@ -1478,21 +1478,19 @@ namespace ALRINOR.Zeno
                 Framework.NotificationManager.GetInstance().Add(new Framework.Notification(Strings.NfAntennaDisconnectTitle, strMessage));
             }
 
+            (m_SurveyDevice as INMEAMessagingSystemEvents).OnNewNMEAMessage -= INMEAMessagingSystemEvents_OnNewNMEAMessage;
+
+            if (m_ServiceNotificationTimer != null)
             {
-                (m_SurveyDevice as INMEAMessagingSystemEvents).OnNewNMEAMessage -= INMEAMessagingSystemEvents_OnNewNMEAMessage;
+                m_ServiceNotificationTimer.Stop();
+            }
 
-                if (m_ServiceNotificationTimer != null)
-                {
-                    m_ServiceNotificationTimer.Stop();
-                }
-
-                if (m_bStartedInForeground)
-                {
-                    // No longer have valid data for satellites
-                    m_arrNumSats = null;
-                    m_nIndexOfSatSysToDisplay = -1;
-                    m_lstSupportedSatelliteSystems = null;
-                }
+            if (m_bStartedInForeground)
+            {
+                // No longer have valid data for satellites
+                m_arrNumSats = null;
+                m_nIndexOfSatSysToDisplay = -1;
+                m_lstSupportedSatelliteSystems = null;
             }
         }
 

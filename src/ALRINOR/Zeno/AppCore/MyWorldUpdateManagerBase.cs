@@ -265,20 +265,17 @@ namespace ALRINOR.Zeno.AppCore
       var partCount = Math.Max(newVersionParts.Length, oldVersionParts.Length);
       newVersionParts = newVersionParts.Concat(Enumerable.Repeat(0, partCount - newVersionParts.Length)).ToArray();
       oldVersionParts = oldVersionParts.Concat(Enumerable.Repeat(0, partCount - oldVersionParts.Length)).ToArray();
-      if (newVersionParts.Length == oldVersionParts.Length)
+      for (int i = 0; i < newVersionParts.Length; i++)
       {
-        for (int i = 0; i < newVersionParts.Length; i++)
+        if (newVersionParts[i] > oldVersionParts[i])
         {
-          if (newVersionParts[i] > oldVersionParts[i])
-          {
-            isNew = true;
-            break;
-          }
-          
-          if (newVersionParts[i] < oldVersionParts[i])
-          {
-            break;
-          }
+          isNew = true;
+          break;
+        }
+        
+        if (newVersionParts[i] < oldVersionParts[i])
+        {
+          break;
         }
       }
       return response.Status == UpdateStatus.None && isNew;

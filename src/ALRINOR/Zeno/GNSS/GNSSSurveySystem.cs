@@ -740,24 +740,25 @@ namespace ALRINOR.Zeno.GNSS
 					devIGNSSPos.AntennaHeight = m_SurveySettings.AntennaHeight;
                 // Later antenna-height changes in the settings are pushed to the engine; a null
                 // value is ignored.
-                bool bSubscribeSettings = !ReferenceEquals(m_SettingsListenerOwner, m_SurveySettings);
-                m_SettingsListenerOwner = m_SurveySettings;
-                if (bSubscribeSettings)
-                m_SurveySettings.OnPropertyChanged += (prop) =>
+                if (!ReferenceEquals(m_SettingsListenerOwner, m_SurveySettings))
                 {
-                    try
+                    m_SettingsListenerOwner = m_SurveySettings;
+                    m_SurveySettings.OnPropertyChanged += (prop) =>
                     {
-                        if (prop.Name == PropertySet.GetPropertyName<SurveySettings>( x => x.AntennaHeight))
+                        try
                         {
-                            if (prop.Value != null)
-                                ((IGNSSSurveyEngine)m_SurveyEngine).AntennaHeight = (double)prop.Value;
+                            if (prop.Name == PropertySet.GetPropertyName<SurveySettings>( x => x.AntennaHeight))
+                            {
+                                if (prop.Value != null)
+                                    ((IGNSSSurveyEngine)m_SurveyEngine).AntennaHeight = (double)prop.Value;
+                            }
                         }
-                    }
-                    catch (Exception ex)
-                    {
-                        log.Error(ex);
-                    }
-                };
+                        catch (Exception ex)
+                        {
+                            log.Error(ex);
+                        }
+                    };
+                }
         	
 				if (m_SurveyEngine as IInspectQualityGates != null)
         			(m_SurveyEngine as IInspectQualityGates).QualityGatesInspector.Init(SysSettings);

@@ -460,39 +460,39 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                 // Handlers are attached once per port instance.
                 if (m_SubscribedPort != m_btPort)
                 {
-                m_SubscribedPort = m_btPort;
+                    m_SubscribedPort = m_btPort;
 
-                // Each event reads exactly one byte and hands it to the line parser. Errors are
-                // logged so the port keeps delivering data.
-                m_btPort.DataReceived += (sender, e) =>
-                        {
-                            try
+                    // Each event reads exactly one byte and hands it to the line parser. Errors are
+                    // logged so the port keeps delivering data.
+                    m_btPort.DataReceived += (sender, e) =>
                             {
-                                var chr = m_btPort.ReadByte();
-                                ProcessReading(chr);
-                            }
-                            catch (Exception exception)
-                            {
-                                log.Error(exception);
-                            }
-                        };
+                                try
+                                {
+                                    var chr = m_btPort.ReadByte();
+                                    ProcessReading(chr);
+                                }
+                                catch (Exception exception)
+                                {
+                                    log.Error(exception);
+                                }
+                            };
 
-                m_btPort.OnConnected += ((name, address) =>
-                                         {
-                                             this.m_bConnected = true;
-                                             InvokeOnConnected();
-                                         });
-                m_btPort.OnDisconnected += ((name, address) =>
-                                            {
-                                                // Only a disconnect from this device's own address
-                                                // changes the state. Disconnects reported for other
-                                                // devices are ignored.
-                                                if (m_btPort.Address == SysUtil.ConvertBluetoothAddressToLong(address))
+                    m_btPort.OnConnected += ((name, address) =>
+                                             {
+                                                 this.m_bConnected = true;
+                                                 InvokeOnConnected();
+                                             });
+                    m_btPort.OnDisconnected += ((name, address) =>
                                                 {
-                                                    this.m_bConnected = false;
-                                                    InvokeOnDisconnected();
-                                                }
-                                            });
+                                                    // Only a disconnect from this device's own address
+                                                    // changes the state. Disconnects reported for other
+                                                    // devices are ignored.
+                                                    if (m_btPort.Address == SysUtil.ConvertBluetoothAddressToLong(address))
+                                                    {
+                                                        this.m_bConnected = false;
+                                                        InvokeOnDisconnected();
+                                                    }
+                                                });
                 }
             }
             catch (Exception e)
