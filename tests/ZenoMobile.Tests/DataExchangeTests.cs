@@ -83,22 +83,28 @@ namespace ZenoMobile.Tests
 			string source = NewFolder(), back = NewFolder();
 			var content = Enumerable.Range(0, 1300000).Select(i => (byte)(i % 251)).ToArray();
 			File.WriteAllBytes(Path.Combine(source, "site.zip"), content);
-			var transfer = FileSystemStorageClient.Instance.Download(source, back, new FileNameTransferFilter("site.zip"));
+			PauseAfterTheFirstPartAndResume(FileSystemStorageClient.Instance.Download(source, back, new FileNameTransferFilter("site.zip")));
+			Assert.Equal(content, File.ReadAllBytes(Path.Combine(back, "site.zip")));
+		}
+
+		/// <summary>
+		/// Starts the transfer, pauses it after its first part, as the archive header reader does, resumes it once the
+		/// paused job has ended, as the user does, and waits until it is done.
+		/// </summary>
+		internal static void PauseAfterTheFirstPartAndResume(IFileTransfer transfer)
+		{
 			var paused = new CountdownEvent(2);
 			var done = new ManualResetEventSlim();
 			IFileTransfer file = null;
-			// paused after the first part, as the archive header reader does
 			transfer.OnTransferProgress += e => { if (paused.CurrentCount == 2) transfer.Pause(); };
 			transfer.OnTransferPaused += e => { file = e.FileTransfer; if (!paused.IsSet) paused.Signal(); };
 			transfer.OnTransferDone += e => done.Set();
 
 			transfer.Start();
 			Assert.True(paused.Wait(10000));
-			// the user resumes once the paused job has ended
 			Assert.True(((AutoResetEvent)file.GetType().GetField("_threadEndedSync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(file)).WaitOne(10000));
 			transfer.Resume();
 			Assert.True(done.Wait(10000));
-			Assert.Equal(content, File.ReadAllBytes(Path.Combine(back, "site.zip")));
 		}
 
 		[Fact]

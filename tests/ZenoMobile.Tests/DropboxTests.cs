@@ -52,20 +52,7 @@ namespace ZenoMobile.Tests
 				content[i] = (byte)(i % 251);
 			System.IO.File.WriteAllBytes(Path.Combine(folder, "Exports", "site.zip"), content);
 			string back = Path.Combine(Path.GetTempPath(), "zeno-db-" + Guid.NewGuid().ToString("N"));
-			var transfer = client.Download("/Exports", back, new FileNameTransferFilter("site.zip"));
-			var paused = new System.Threading.CountdownEvent(2);
-			var done = new System.Threading.ManualResetEventSlim();
-			ALRINOR.Zeno.DataExchange.IFileTransfer file = null;
-			// paused after the first part, then resumed once the paused job has ended
-			transfer.OnTransferProgress += e => { if (paused.CurrentCount == 2) transfer.Pause(); };
-			transfer.OnTransferPaused += e => { file = e.FileTransfer; if (!paused.IsSet) paused.Signal(); };
-			transfer.OnTransferDone += e => done.Set();
-
-			transfer.Start();
-			Assert.True(paused.Wait(10000));
-			Assert.True(((System.Threading.AutoResetEvent)file.GetType().GetField("_threadEndedSync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(file)).WaitOne(10000));
-			transfer.Resume();
-			Assert.True(done.Wait(10000));
+			DataExchangeTests.PauseAfterTheFirstPartAndResume(client.Download("/Exports", back, new FileNameTransferFilter("site.zip")));
 			Assert.Equal(content, System.IO.File.ReadAllBytes(Path.Combine(back, "site.zip")));
 		}
 	}
