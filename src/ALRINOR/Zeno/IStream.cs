@@ -92,15 +92,14 @@ namespace ALRINOR.Zeno
         }
 
         [DllImport("Atl", EntryPoint = "IStream_Stat")]
-        extern static Int32 IStream_Stat(nint ipI, STATSTG statstg, Int32 grfStatFlag);
+        extern static Int32 IStream_Stat(nint ipI, out STATSTG statstg, Int32 grfStatFlag);
 
         /// <summary>
-        /// statstg is passed by value, so changes made by the native side do not reach the caller's
-        /// struct.
+        /// The native side fills statstg, which is returned to the caller.
         /// </summary>
-        public void Stat(STATSTG statstg, Int32 grfStatFlag)
+        public void Stat(out STATSTG statstg, Int32 grfStatFlag)
         {
-            Int32 hRes = IStream_Stat(m_ip, statstg, grfStatFlag);
+            Int32 hRes = IStream_Stat(m_ip, out statstg, grfStatFlag);
             if (hRes < 0)
                 throw new COMException("Failed to call method.", hRes);
         }
