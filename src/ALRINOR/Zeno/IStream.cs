@@ -139,11 +139,10 @@ namespace ALRINOR.Zeno
     public struct FILETIME
     {
         /// <summary>
-        /// The high part is declared before the low part, and this order defines the marshalled
-        /// layout.
+        /// The low part is declared before the high part, as in the native layout.
         /// </summary>
-        public Int32 dwHighDateTime;
         public Int32 dwLowDateTime;
+        public Int32 dwHighDateTime;
     }
 
     public struct STATSTG
