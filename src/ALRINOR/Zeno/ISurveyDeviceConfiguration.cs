@@ -15,6 +15,6 @@ namespace ALRINOR.Zeno
         /// Saves the configuration to a <c>string</c>.
         /// </summary>
         /// <param name="ConfigData"><c>String</c> containing the configuration data .</param>
-        void Save(string ConfigData);
+        void Save(out string ConfigData);
     }
 }
