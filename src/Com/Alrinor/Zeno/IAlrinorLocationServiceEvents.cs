@@ -24,7 +24,7 @@ namespace Com.Alrinor.Zeno
 		/// prns, snrs, elevations and azimuths are arrays passed side by side, and svCount travels
 		/// with them.
 		/// </summary>
-		[Register ("OnSatellitesChanged", "(I[I[F[F[F[I[I[I)V", "GetOnSatellitesChanged_I_arrayI_arrayF_arrayF_arrayF_arrayI_arrayI_arrayIHandler:Com.Alrinor.Zeno.IAlrinorLocationServiceEventsInvoker, SurveyEngines")]
+		[Register ("OnSatellitesChanged", "(I[I[F[F[FIII)V", "GetOnSatellitesChanged_I_arrayI_arrayF_arrayF_arrayF_IIIHandler:Com.Alrinor.Zeno.IAlrinorLocationServiceEventsInvoker, SurveyEngines")]
 		void OnSatellitesChanged (int svCount, int[] prns, float[] snrs, float[] elevations, float[] azimuths, int ephemerisMask, int almanacMask, int usedInFixMask);
 
 	}
