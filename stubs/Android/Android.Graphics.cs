@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Mono.Android): Android.Graphics. Bitmaps hold real pixel memory
-// (LockPixels hands it to SkiaSharp); Canvas keeps its size and draws nothing.
+// in Android's RGBA byte order (LockPixels hands it to SkiaSharp); Canvas keeps its size and draws nothing.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -110,19 +110,22 @@ namespace Android.Graphics
 			return scaled;
 		}
 
+		// ARGB_8888 memory holds the bytes R, G, B, A: an ARGB colour and a pixel differ by red and blue swapped
+		static int Swap(int c) { return (int)((uint)c & 0xff00ff00 | (uint)c >> 16 & 0xff | ((uint)c & 0xff) << 16); }
+
 		public int GetPixel(int x, int y)
 		{
-			unsafe { return ((int*)pixels)[y * Width + x]; }
+			unsafe { return Swap(((int*)pixels)[y * Width + x]); }
 		}
 
 		public void SetPixel(int x, int y, int color)
 		{
-			unsafe { ((int*)pixels)[y * Width + x] = color; }
+			unsafe { ((int*)pixels)[y * Width + x] = Swap(color); }
 		}
 
 		public void EraseColor(int color)
 		{
-			unsafe { new Span<int>((void*)pixels, Width * Height).Fill(color); }
+			unsafe { new Span<int>((void*)pixels, Width * Height).Fill(Swap(color)); }
 		}
 
 		public IntPtr LockPixels() { return pixels; }

@@ -433,6 +433,27 @@ namespace ZenoMobile.Tests
 			Assert.Equal(alrinorPointSymbolStyle.alrinorPointSymbolStyleCirclesWithOutline, post.Style);
 			Assert.Equal(12.0, post.Size);
 		}
+
+		[Fact]
+		public void PointSymbolsOfAChosenColourArePreviewedInThatColour() => AppProcess.Run(typeof(LayerJobTests), nameof(SymbolPreviewBody));
+
+		public static void SymbolPreviewBody()
+		{
+			var app = OpenProject();
+			CreateLayer("Posts", (int)alrinorGeometryType.alrinorGeometryPoint);
+			LayerSetting(app.Map, "Posts", LayerSettingsBaseViewModel.SettingItemIDs.Symbology);
+			Screen<EditSymbologyFeatureLayerViewModel>();
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Color);
+			var colour = Dialog<ColorPickerDialogViewModel>();
+			colour.Color = System.Drawing.Color.FromArgb(255, 255, 0, 0);
+			colour.Apply.Execute(null);
+			// the picker's circle is drawn in the symbol's colour: red at its centre
+			TapRow(ALRINOR.Zeno.ZenoMobile.Strings.Symbol);
+			var grid = AttributeScreensTests.Find<GridView>(AttributeScreensTests.Dialog<SymbolPickerDialogView>());
+			AppProcess.WaitOnMain(() => grid.ChildCount == 2 && AttributeScreensTests.All<ImageView>(grid).All(cell => cell.Bitmap != null));
+			var circle = AttributeScreensTests.All<ImageView>(grid).First().Bitmap;
+			Assert.Equal(Android.Graphics.Color.Red.ToArgb(), circle.GetPixel(circle.Width / 2, circle.Height / 2));
+		}
 	
 		[Fact]
 		public void LayerInformationGivesTypeCountAndExtent() => AppProcess.Run(typeof(LayerJobTests), nameof(LayerInfoBody));

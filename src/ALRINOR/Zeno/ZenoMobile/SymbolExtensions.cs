@@ -210,7 +210,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             // SkiaSharp draws straight into the Android bitmap's pixel buffer; the row stride is
             // width * 4 bytes for 32-bit pixels.
-            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Bgra8888, SKAlphaType.Premul, circleBitmap.LockPixels(), nWidth * 4))
+            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Rgba8888, SKAlphaType.Premul, circleBitmap.LockPixels(), nWidth * 4))
             {
                 DrawingHelper.DrawCircle(surface.Canvas, new SKSizeI(nWidth, nHeight), size, outlineSize, new SKColor(color.Red, color.Green, color.Blue, color.Alpha), new SKColor(strokeColor.Red, strokeColor.Green, strokeColor.Blue, strokeColor.Alpha));
             }
@@ -232,7 +232,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             circleBitmap = Android.Graphics.Bitmap.CreateBitmap(nWidth, nHeight, Bitmap.Config.Argb8888);
 
-            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Bgra8888, SKAlphaType.Premul, circleBitmap.LockPixels(), nWidth * 4))
+            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Rgba8888, SKAlphaType.Premul, circleBitmap.LockPixels(), nWidth * 4))
             {
                 SKCanvas canvas = surface.Canvas;
 
@@ -252,7 +252,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             Android.Graphics.Bitmap bitmap = Android.Graphics.Bitmap.CreateBitmap(nWidth, nHeight, Bitmap.Config.Argb8888);
 
-            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Bgra8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
+            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Rgba8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
             {
                 SKCanvas canvas = surface.Canvas;
 
@@ -278,7 +278,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
             Android.Graphics.Bitmap bitmap = Android.Graphics.Bitmap.CreateBitmap(nWidth, nHeight, Bitmap.Config.Argb8888);
 
-            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Bgra8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
+            using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Rgba8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
             {
                 SKCanvas canvas = surface.Canvas;
 
@@ -363,7 +363,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                 int nHeight = 100;
 
                 Android.Graphics.Bitmap bitmap = Android.Graphics.Bitmap.CreateBitmap(nWidth, nHeight, Bitmap.Config.Argb8888);
-                using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Bgra8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
+                using (var surface = SKSurface.Create(nWidth, nHeight, SKColorType.Rgba8888, SKAlphaType.Premul, bitmap.LockPixels(), nWidth * 4))
                 {
                     var canvas = surface.Canvas;
                     canvas.Clear(SKColors.Transparent);
