@@ -362,30 +362,37 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
-		public void HelpFromTheDrawerOpensTheInstalledHelpPage() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenHelp));
+		public void HelpFromTheDrawerAndTheHelpKeyOpensTheInstalledHelpPage() => AppProcess.Run(typeof(AppShellJobTests), nameof(OpenHelp));
 
 		public static void OpenHelp()
 		{
 			string installed = Path.Combine(ALRINOR.Zeno.ZenoMobile.AppUtilities.GetHelpFolder(), "Index.html");
 			WaitFor(() => File.Exists(installed));
-			// no browser here: the page the drawer's "Help" asks to view is read from the log
-			var log = new StringWriter();
-			TextWriter err = Console.Error;
-			Console.SetError(log);
-			try
+			// the drawer's "Help", then the device's help key (131)
+			foreach (Action open in new Action[] {
+				() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 9, 9),
+				() => MapScreen.OnKeyUp((Keycode)131, new KeyEvent(KeyEventActions.Up, (Keycode)131)) })
 			{
-				new Instrumentation().RunOnMainSync(() => MapScreen.FindViewById<Android.Widget.ListView>(Resource.Id.drawerMenu).PerformItemClick(null, 9, 9));
-				WaitFor(() => log.ToString().Contains(Intent.ActionView + " file:"));
+				// no browser here: the page it asks to view is read from the log
+				var log = new StringWriter();
+				TextWriter err = Console.Error;
+				Console.SetError(log);
+				try
+				{
+					new Instrumentation().RunOnMainSync(open);
+					WaitFor(() => log.ToString().Contains(Intent.ActionView + " file:"));
+				}
+				finally
+				{
+					Console.SetError(err);
+				}
+				string url = log.ToString().Split(Intent.ActionView + " ")[1].Split('\n')[0].Trim();
+				// /mnt/sdcard/ is the app's data folder on the device
+				const string sdcard = "/mnt/sdcard/";
+				string path = Android.Net.Uri.Parse(url).Path;
+				Assert.StartsWith(sdcard, path);
+				Assert.Equal(Path.GetFullPath(installed), Path.GetFullPath(Path.Combine(ALRINOR.SystemUtilities.SysUtil.ApplicationDataFolder, path.Substring(sdcard.Length))));
 			}
-			finally
-			{
-				Console.SetError(err);
-			}
-			string url = log.ToString().Split(Intent.ActionView + " ")[1].Split('\n')[0].Trim();
-			// /mnt/sdcard/ is the app's data folder on the device
-			const string sdcard = "file://mnt/sdcard/";
-			Assert.StartsWith(sdcard, url);
-			Assert.Equal(Path.GetFullPath(installed), Path.GetFullPath(Path.Combine(ALRINOR.SystemUtilities.SysUtil.ApplicationDataFolder, Uri.UnescapeDataString(url.Substring(sdcard.Length)))));
 		}
 
 		[Fact]

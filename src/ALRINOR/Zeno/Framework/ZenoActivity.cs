@@ -20,7 +20,7 @@ namespace ALRINOR.Zeno.Framework
     public class ZenoActivity<T> : MvxActivity<T>, IKeyEvents where T : class, IMvxViewModel
     {
         private static readonly ILog log = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
-        private static readonly string HELP_FILE = "file://mnt/sdcard/Alrinor%20Geosystems/Zeno/Help/Index.html";
+        private static readonly string HELP_FILE = "file:///mnt/sdcard/Alrinor%20Geosystems/Zeno/Help/Index.html";
 
         #region events
         public event EventHandler<Android.Views.View.KeyEventArgs> KeyUp;
