@@ -165,6 +165,35 @@ namespace ZenoMobile.Tests
 			((IBursaWolfTransformation)stored.DatumTransformation).GetParameters(out double dx, out double dy, out double dz, out _, out _, out _, out _);
 			Assert.Equal((-87.0, -98.0, -120.0), (dx, dy, dz));
 		}
+
+		[Fact]
+		public void ShiftTypedInFeetIsKeptInMetersWhenOkIsPressedAgainAfterAMissingGridFile() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(FeetTransformationBody));
+
+		public static void FeetTransformationBody()
+		{
+			OpenProject();
+			((UnitSettings)ZenoApp.GetInstance().SystemSettings.Get(UnitSettings.Name)).UnitOfLength = new ScalarReferenceFactoryClass().GetScalarReferenceByType((int)alrinorScalarReferenceType.alrinorUnitInternationalFeet);
+			var page = Page(CoordUtil.GetGeographicCoordinateSystemForWGS84());
+			View screen = ChooseFromCatalogue(page, "Geographic", "ED50");
+			LayerScreensTests.TapRow(List(screen), Strings.Transformation);
+			Screen<DatumTransformationSelectionViewModel>();
+			new Android.App.Instrumentation().RunOnMainSync(() => Android.App.Activity.CurrentActivity.OptionsMenu.PerformIdentifierAction(1, 0));
+			var edit = Dialog<DatumTransformationEditViewModel>();
+			var dialog = AttributeScreensTests.Dialog<DatumTransformationEditView>();
+			void Type(int id, string text) => EditorJobTests.OnMain(() => dialog.FindViewById<Android.Widget.EditText>(id).Text = text);
+			string error = null;
+			edit.OnError += message => error = message;
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etTransName, "ED50 feet");
+			Type(ALRINOR.Zeno.SurveyEngines.Resource.Id.etXtrans, "100");
+			// OK with the grid on and no grid file is refused; the user turns the grid off and presses OK again
+			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = true);
+			Ok(dialog);
+			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.MsgEnterCscsFile, error);
+			EditorJobTests.OnMain(() => AttributeScreensTests.Find<Android.Widget.CheckBox>(dialog).Checked = false);
+			Ok(dialog);
+			((IBursaWolfTransformation)edit.DatumTransformation).GetParameters(out double dx, out _, out _, out _, out _, out _, out _);
+			Assert.Equal(30.48, dx, 6);
+		}
 	
 		[Fact]
 		public void GeoidChosenForTheSystemIsNoneThePredefinedModelOrAModelFile() => AppProcess.Run(typeof(CoordinateSystemJobTests), nameof(GeoidBody));

@@ -846,14 +846,6 @@ namespace ALRINOR.Zeno.SurveyEngines
                     }
                 }
 
-                //Convert the translations from current unit to meter
-                m_dictParam2Value[c_strXTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strXTrans], m_scalarRefMeter);
-                m_dictParam2Value[c_strYTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strYTrans], m_scalarRefMeter);
-                m_dictParam2Value[c_strZTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strZTrans], m_scalarRefMeter);
-                m_dictParam2Value[c_strX0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strX0], m_scalarRefMeter);
-                m_dictParam2Value[c_strY0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strY0], m_scalarRefMeter);
-                m_dictParam2Value[c_strZ0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strZ0], m_scalarRefMeter);
-
                 if (m_bUseCscs)
                 {
                     // File.Exists returns false for an empty or inaccessible path, so a stale path
@@ -864,6 +856,14 @@ namespace ALRINOR.Zeno.SurveyEngines
                         return false;
                     }
                 }
+
+                //Convert the translations from current unit to meter
+                m_dictParam2Value[c_strXTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strXTrans], m_scalarRefMeter);
+                m_dictParam2Value[c_strYTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strYTrans], m_scalarRefMeter);
+                m_dictParam2Value[c_strZTrans] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strZTrans], m_scalarRefMeter);
+                m_dictParam2Value[c_strX0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strX0], m_scalarRefMeter);
+                m_dictParam2Value[c_strY0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strY0], m_scalarRefMeter);
+                m_dictParam2Value[c_strZ0] = m_scalarRefCurrentUnit.Convert(m_dictParam2Value[c_strZ0], m_scalarRefMeter);
 
                 if (m_bIsCreatingTrans)
                 {
