@@ -559,6 +559,23 @@ namespace ZenoMobile.Tests
 			Assert.True(drawing.GetLayer(0).Visible);
 		}
 
+		[Fact]
+		public void DrawingWhoseSystemIsNotChosenIsNeitherCopiedNorALayer() => AppProcess.Run(typeof(LayerJobTests), nameof(CancelCadDrawingBody));
+
+		public static void CancelCadDrawingBody()
+		{
+			var app = OpenProject();
+			File.WriteAllText(Path.Combine(ImportTests.Downloads, "Site.dxf"), Site);
+			// the user leaves the coordinate-system page with Cancel: the list closes, and the drawing is neither copied nor a layer
+			ImportTests.AddFromDownloads("Site.dxf");
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			var choice = Screen<ALRINOR.Zeno.SurveyEngines.SpatialReferenceViewModel>();
+			EditorJobTests.OnMain(() => choice.Cancel.Execute(null));
+			Screen<TocViewModel>();
+			Assert.Equal(-1, IndexOf(app.Map, "Site"));
+			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "Site*"));
+		}
+
 		const string Capabilities = "<?xml version=\"1.0\"?><WMS_Capabilities version=\"1.3.0\" xmlns=\"http://www.opengis.net/wms\"><Service><Name>WMS</Name></Service><Capability>"
 			+ "<Layer><Title>Cadastre</Title><CRS>EPSG:4326</CRS><Layer><Name>parcels</Name><Title>Parcels</Title></Layer></Layer></Capability></WMS_Capabilities>";
 

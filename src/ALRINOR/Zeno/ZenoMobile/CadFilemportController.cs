@@ -141,10 +141,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                     object[] parameters = message.Parameters as object[];
                     // Parameters are read by position: 0 is the dialog result, 1 the spatial
                     // reference, 2 the datum transformation. A result other than OK raises the
-                    // canceled event, but execution still falls through to the import below.
+                    // canceled event and ends here, before any file is copied.
                     if ((DialogViewResult)parameters[0] != DialogViewResult.OK)
                     {
                         InvokeOnFilesSelectionCanceled();
+                        return;
                     }
                     if (message.Id == MvxNotificationMessage.MessageId.SelectSpatialReferenceViewClosed)
                     {
