@@ -566,6 +566,11 @@ namespace ZenoMobile.Tests
 		{
 			var app = OpenProject();
 			File.WriteAllText(Path.Combine(ImportTests.Downloads, "Site.dxf"), Site);
+			// the user declines the question: the list closes and no coordinate-system page opens
+			ImportTests.AddFromDownloads("Site.dxf");
+			Dialog<ConfirmationDialogViewModel>().Cancel.Execute(null);
+			Screen<TocViewModel>();
+			Assert.DoesNotContain(Android.App.Activity.RunningActivities, a => (a as IMvxView)?.ViewModel is ALRINOR.Zeno.SurveyEngines.SpatialReferenceViewModel);
 			// the user leaves the coordinate-system page with Cancel: the list closes, and the drawing is neither copied nor a layer
 			ImportTests.AddFromDownloads("Site.dxf");
 			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);

@@ -226,7 +226,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         }
 
         /// <summary>
-        /// Raises the canceled event on a result other than OK but still goes on to open the
+        /// Raises the canceled event on a result other than OK and ends there; otherwise opens the
         /// spatial reference selection, subscribing to the messenger first so the selection result
         /// is not missed.
         /// </summary>
@@ -235,6 +235,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             if (result != DialogViewResult.OK)
             {
                 InvokeOnFilesSelectionCanceled();
+                return;
             }
             MvxBundle bundle = new MvxBundle();
             IProject project = m_app.Project;
