@@ -49,6 +49,21 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void UploadWhoseSessionCannotStartIsPaused()
+		{
+			// a token the service does not know, as an expired one: the upload session is refused
+			var client = (ICloudStorageClient)Activator.CreateInstance(typeof(DropBoxProvider), true);
+			client.Token = "expired-" + Guid.NewGuid().ToString("N");
+			string export = NewFolder();
+			File.WriteAllText(Path.Combine(export, "parcels.kml"), "<kml/>");
+			var transfer = client.Upload(export, "/exports", new FileNameTransferFilter("parcels.kml"));
+			var paused = new ManualResetEventSlim();
+			transfer.OnTransferPaused += e => paused.Set();
+			transfer.Start();
+			Assert.True(paused.Wait(20000));
+		}
+
+		[Fact]
 		public void SignInPageRefusedOrNotYetAnsweredGivesNoToken()
 		{
 			var authenticator = DropBoxProvider.Instance.Authenticator;

@@ -81,7 +81,8 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
         /// <summary>
         /// With a session id, appends the chunk at junkOffset and blocks until done. Without one,
         /// starts a session with close=false so more chunks can follow, then calls itself with the
-        /// new id. The returned Offset is where this chunk began.
+        /// new id; null when the session cannot be started. The returned Offset is where this chunk
+        /// began.
         /// </summary>
         internal override IChunkMetaData CreateUploadChunkedFilePutRequest(byte[] chunkToTransfer, long junkOffset, string sessionId)
         {
@@ -102,6 +103,8 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
             request.AddParameter("Dropbox-API-Arg", JsonConvert.SerializeObject(new { close = false }), ParameterType.HttpHeader);
 
             var response = m_restClient.Execute<DropBoxJunkMetaData>(request);
+            if (response.Data == null || response.Data.Session_Id == null)
+                return null;
             sessionId = response.Data.Session_Id;
             return CreateUploadChunkedFilePutRequest(chunkToTransfer, junkOffset, sessionId);
         }
