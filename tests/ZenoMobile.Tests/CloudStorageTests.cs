@@ -46,6 +46,12 @@ namespace ZenoMobile.Tests
 			string uploaded = Path.Combine(LocalDropbox.DataFolder, "dbid:" + token, remote.TrimStart('/'));
 			Assert.Equal(new[] { "parcels.kml" }, Directory.GetFiles(uploaded).Select(Path.GetFileName));
 			Assert.Equal(File.ReadAllText(Path.Combine(export, "parcels.kml")), File.ReadAllText(Path.Combine(uploaded, "parcels.kml")));
+
+			// exported again and uploaded to the same folder: the file there is replaced
+			File.WriteAllText(Path.Combine(export, "parcels.kml"), "<kml>changed</kml>");
+			RunToEnd(client.Upload(export, remote, new FileEndingTransferFilter(new[] { "kml", "kmz" }, "parcels")));
+			Assert.Equal(new[] { "parcels.kml" }, Directory.GetFiles(uploaded).Select(Path.GetFileName));
+			Assert.Equal("<kml>changed</kml>", File.ReadAllText(Path.Combine(uploaded, "parcels.kml")));
 		}
 
 		[Fact]

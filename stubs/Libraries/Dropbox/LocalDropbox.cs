@@ -207,6 +207,10 @@ namespace Dropbox.Api
 						Reply(context, 409, Error(local == null ? "path/malformed_path/" : "lookup_failed/incorrect_offset/"));
 						return;
 					}
+					if (File.Exists(local) && (string)commit["mode"] == "overwrite")
+					{
+						File.Delete(local);
+					}
 					if (File.Exists(local) && !(bool)commit["autorename"])
 					{
 						Reply(context, 409, Error("path/conflict/file/"));

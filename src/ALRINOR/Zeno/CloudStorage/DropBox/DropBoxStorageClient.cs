@@ -136,8 +136,8 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
         }
 
         /// <summary>
-        /// uploadedAmount must be the total bytes sent in the session. overrideFile is passed as
-        /// autorename, while mode stays add.
+        /// uploadedAmount must be the total bytes sent in the session. With overrideFile the commit
+        /// overwrites a file of the same path; without it, such a file is a conflict.
         /// </summary>
         internal override IFile SaveUploadedChunkFile(string sessionId, string filePath, bool overrideFile, ulong uploadedAmount)
         {
@@ -151,7 +151,7 @@ namespace ALRINOR.Zeno.CloudStorage.DropBox
                     session_id = sessionId,
                     offset = uploadedAmount
                 },
-                commit = new { path = filePath, mode = "add", autorename = overrideFile, mute = false }
+                commit = new { path = filePath, mode = overrideFile ? "overwrite" : "add", autorename = false, mute = false }
             }));
 
             var response = m_restClient.Execute<DropBoxMetaData>(request);
