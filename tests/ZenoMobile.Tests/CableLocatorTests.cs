@@ -43,6 +43,18 @@ namespace ZenoMobile.Tests
 			Assert.Throws<IndexOutOfRangeException>(() => RadioDetectionCommandBase.GenerateAppropriateObject("R,12,A"));
 		}
 
+		[Fact]
+		public void DynatelRecordsReadingIsFoundByItsFieldName()
+		{
+			// a record of a known kind, as the port hands it over byte by byte: header, two data lines, trailer
+			var device = new Dynatel3MCableLocatorDevice();
+			MethodInfo processReading = typeof(Dynatel3MCableLocatorDevice).GetMethod("ProcessReading", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (char c in "HL,LR,1,2,Marker\nDA,1,Depth: 45 cm\nDA,2,Freq: 577Hz\nDL,2,\n")
+				processReading.Invoke(device, new object[] { (int)c });
+			Assert.Equal(0.45, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
+			Assert.Equal("577Hz", device.GetValue("Freq").Value);
+		}
+
 		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on
 
 		[Fact]

@@ -454,7 +454,7 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                         double val = double.Parse(values[0], CultureInfo.InvariantCulture);
                                         attrVal[1] = Devices.Utilities.ConvertValue(val, unit, readVal.MeasurementUnit).ToString();
                                     }
-                                    m_CurrentValues.Add(dataLine[2], new MeasurementReading
+                                    m_CurrentValues.Add(attrVal[0], new MeasurementReading
                                                                      {
                                                                          Value = attrVal[1],
                                                                          TimeStamp = DateTime.UtcNow,
