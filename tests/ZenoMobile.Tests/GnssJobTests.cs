@@ -42,6 +42,8 @@ namespace ZenoMobile.Tests
 		const double Latitude = 47.25;
 		double m_longitude = 8.5;
 		public double Walk;
+		/// <summary>The model its version log names; its seventh character names the fastest output rate ("1": 1 Hz).</summary>
+		public string Model = "D2LR0RCCR";
 
 		/// <summary>A receiver that answers; with answers false it stays silent.</summary>
 		public PtyReceiver(bool answers = true)
@@ -122,7 +124,7 @@ namespace ZenoMobile.Tests
 			}
 			Send(Encoding.ASCII.GetBytes("<OK\r\n[USB1]"));
 			if (command == "log versionb once")
-				Send(Frame(37, GnssMessageTests.P(4 + 108, 1, 1u, "D2LR0RCCR", "ZENO20-0001", "ME4GIS-1.00", "OEM060600RN0000")));
+				Send(Frame(37, GnssMessageTests.P(4 + 108, 1, 1u, Model, "ZENO20-0001", "ME4GIS-1.00", "OEM060600RN0000")));
 			else if (command == "log ecutoffb once")
 				Send(Frame(50, GnssMessageTests.P(4, 10f)));
 		}
@@ -230,6 +232,29 @@ namespace ZenoMobile.Tests
 			long size = file.Length;
 			receiver.NewEphemeris();
 			AppProcess.WaitFor(() => { file.Refresh(); return file.Length > size; });
+		}
+
+		// ---- NMEA output asked faster than the receiver can give it
+
+		[Fact]
+		public void NmeaLogAskedFasterThanTheReceiverAllowsIsLoggedAtItsShortestPeriod() => AppProcess.Run(typeof(GnssJobTests), nameof(LogGgaTooFast));
+
+		public static void LogGgaTooFast()
+		{
+			// a 1 Hz receiver, asked for GGA every 0.2 s (a period kept from a faster receiver)
+			var receiver = new PtyReceiver { Model = "D2LR0R1CR" };
+			IGNSSDevice device = GNSSMeasurementEngine.Device;
+			if (device.RoverAntenna == null)
+				GNSSSurveyEngine.GetInstance().RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GGA20);
+			receiver.Attach(device);
+			AppProcess.WaitFor(() => device.IsConnected() && ((IGNSSPositioningSystem)device).Position != null);
+			var nmea = (ALRINOR.Zeno.GNSS.NMEA.INMEAMessagingSystem)device;
+			nmea.SetLoggingRate(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA, 0.2);
+			nmea.StartLogging(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA);
+			string sent;
+			lock (receiver.Received)
+				sent = Encoding.ASCII.GetString(receiver.Received.ToArray());
+			Assert.Contains("log gpggalong ontime 1\r\n", sent);
 		}
 
 		/// <summary>An RTCM 3 frame around the payload, with its CRC-24Q.</summary>

@@ -359,7 +359,6 @@ namespace ALRINOR.Zeno.GNSS.Devices
                     if (!double.IsNaN(info.LoggingRate))
                     {
                         info.Logging = true;
-                        double dLoggingRate = info.LoggingRate;
                         switch (info.MessageType)
                         {
                             case NMEAMessageType.RMC:
@@ -430,7 +429,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                             }
                             // InvariantCulture keeps '.' as the decimal separator in the period,
                             // whatever the device locale.
-                            SendCommand(String.Format(CultureInfo.InvariantCulture, "log {0} ontime {1}", info.GetCommand(m_Version), dLoggingRate), COMMAND_RESPONSE_TIMEOUT);
+                            SendCommand(String.Format(CultureInfo.InvariantCulture, "log {0} ontime {1}", info.GetCommand(m_Version), info.LoggingRate), COMMAND_RESPONSE_TIMEOUT);
 							
 							// The SR20 also repeats each message on usb1 and usb3. GGA and ZDA are
 							// the exceptions and go to the default port only.
@@ -438,8 +437,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
 							{
 								if (info.MessageType != NMEAMessageType.ZDA && info.MessageType != NMEAMessageType.GGA)
 								{
-									SendCommand(String.Format(CultureInfo.InvariantCulture, "log usb1 {0} ontime {1}", info.GetCommand(m_Version), dLoggingRate), COMMAND_RESPONSE_TIMEOUT);
-									SendCommand(String.Format(CultureInfo.InvariantCulture, "log usb3 {0} ontime {1}", info.GetCommand(m_Version), dLoggingRate), COMMAND_RESPONSE_TIMEOUT);
+									SendCommand(String.Format(CultureInfo.InvariantCulture, "log usb1 {0} ontime {1}", info.GetCommand(m_Version), info.LoggingRate), COMMAND_RESPONSE_TIMEOUT);
+									SendCommand(String.Format(CultureInfo.InvariantCulture, "log usb3 {0} ontime {1}", info.GetCommand(m_Version), info.LoggingRate), COMMAND_RESPONSE_TIMEOUT);
 								}
 							}
 						}
