@@ -42,7 +42,7 @@ namespace ZenoMobile.Tests
 		const double Latitude = 47.25;
 		double m_longitude = 8.5;
 		public double Walk;
-		/// <summary>The model its version log names; its seventh character names the fastest output rate ("1": 1 Hz).</summary>
+		/// <summary>The model its version log names; its seventh character names the fastest output rate ("5": 5 Hz, "C": 100 Hz).</summary>
 		public string Model = "D2LR0RCCR";
 
 		/// <summary>A receiver that answers; with answers false it stays silent.</summary>
@@ -241,20 +241,20 @@ namespace ZenoMobile.Tests
 
 		public static void LogGgaTooFast()
 		{
-			// a 1 Hz receiver, asked for GGA every 0.2 s (a period kept from a faster receiver)
-			var receiver = new PtyReceiver { Model = "D2LR0R1CR" };
+			// a 5 Hz receiver, asked for GGA every 0.1 s (a period kept from a faster receiver)
+			var receiver = new PtyReceiver { Model = "D2LR0R5CR" };
 			IGNSSDevice device = GNSSMeasurementEngine.Device;
 			if (device.RoverAntenna == null)
 				GNSSSurveyEngine.GetInstance().RoverAntenna = new GNSSAntenna(GNSSAntennaCode.GGA20);
 			receiver.Attach(device);
 			AppProcess.WaitFor(() => device.IsConnected() && ((IGNSSPositioningSystem)device).Position != null);
 			var nmea = (ALRINOR.Zeno.GNSS.NMEA.INMEAMessagingSystem)device;
-			nmea.SetLoggingRate(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA, 0.2);
+			nmea.SetLoggingRate(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA, 0.1);
 			nmea.StartLogging(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA);
 			string sent;
 			lock (receiver.Received)
 				sent = Encoding.ASCII.GetString(receiver.Received.ToArray());
-			Assert.Contains("log gpggalong ontime 1\r\n", sent);
+			Assert.Contains("log gpggalong ontime 0.2\r\n", sent);
 		}
 
 		/// <summary>An RTCM 3 frame around the payload, with its CRC-24Q.</summary>

@@ -414,7 +414,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
                                 // some min logging rate not possible
                                 // overwrite with device depended logging rate
                                 double dLogRate = ConvertDataRateToHz(eRate);
-                                if (info.LoggingRate < dLogRate)
+                                if (info.LoggingRate < 1 / dLogRate)
                                 {
                                     info.LoggingRate = 1 / dLogRate;
                                 }

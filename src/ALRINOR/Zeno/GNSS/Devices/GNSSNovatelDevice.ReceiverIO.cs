@@ -397,6 +397,15 @@ namespace ALRINOR.Zeno.GNSS.Devices
             double dRateHz = 1.0;
             switch (eDataRate)
             {
+                case OutputDataRate.HundertPerSecond:
+                    dRateHz = 100.0;
+                    break;
+                case OutputDataRate.FiftyPerSecond:
+                    dRateHz = 50.0;
+                    break;
+                case OutputDataRate.TwentyPerSecond:
+                    dRateHz = 20.0;
+                    break;
                 case OutputDataRate.TenPerSecond:
                     dRateHz = 10.0;
                     break;
@@ -431,7 +440,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         }
 
         /// <summary>
-        /// FieldPC sensors are fixed at 0.2 Hz. Otherwise the seventh character of the model name
+        /// FieldPC sensors are fixed at 5 Hz. Otherwise the seventh character of the model name
         /// selects the rate. A missing version, a shorter model name or an unlisted character gives
         /// 1 Hz.
         /// </summary>
@@ -439,7 +448,7 @@ namespace ALRINOR.Zeno.GNSS.Devices
         {
             if (m_eSensorType == GNSSSensorType.NovatelFieldPC)
             {
-                return OutputDataRate.EveryFiveSeconds;
+                return OutputDataRate.FivePerSecond;
             }
 
             OutputDataRate eMinDataRate = OutputDataRate.OnePerSecond;
@@ -452,19 +461,19 @@ namespace ALRINOR.Zeno.GNSS.Devices
                         eMinDataRate = OutputDataRate.OnePerSecond;
                         break;
                     case '5':
-                        eMinDataRate = OutputDataRate.EveryFiveSeconds;
+                        eMinDataRate = OutputDataRate.FivePerSecond;
                         break;
                     case 'X':
-                        eMinDataRate = OutputDataRate.EveryTenSeconds;
+                        eMinDataRate = OutputDataRate.TenPerSecond;
                         break;
                     case 'T':
-                        eMinDataRate = OutputDataRate.EveryTwentySeconds;
+                        eMinDataRate = OutputDataRate.TwentyPerSecond;
                         break;
                     case 'F':
-                        eMinDataRate = OutputDataRate.EveryFiftySeconds;
+                        eMinDataRate = OutputDataRate.FiftyPerSecond;
                         break;
                     case 'C':
-                        eMinDataRate = OutputDataRate.EveryHundredSeconds;
+                        eMinDataRate = OutputDataRate.HundertPerSecond;
                         break;
                     default:
                         eMinDataRate = OutputDataRate.OnePerSecond;
