@@ -195,6 +195,41 @@ namespace ZenoMobile.Tests
 			Assert.Equal(0, AttributeScreensTests.Find<MvxListView>(top.Activity.Window.DecorView).ChildCount);
 		}
 
+		// ---- the progress dialog's bar and circle, switched while it shows
+
+		[Fact]
+		public void ProgressDialogSwitchedToTheCircleHidesItsBar() => AppProcess.Run(typeof(SettingsJobTests), nameof(SwitchProgressIndicator));
+
+		public static void SwitchProgressIndicator()
+		{
+			var top = Mvx.Resolve<IMvxAndroidCurrentTopActivity>();
+			AppProcess.WaitFor(() => top.Activity is LicenseOverviewView);
+			var overview = (LicenseOverviewViewModel)((LicenseOverviewView)top.Activity).ViewModel;
+			var main = new Android.App.Instrumentation();
+			// shown, then switched to the circle as the web map services screen does on connecting; bar and
+			// circle as views bound to them show them, read again when the dialog says they changed
+			ProgressIndicatorDialogViewModel dialog = null;
+			bool bar = false, circle = false;
+			main.RunOnMainSync(() =>
+			{
+				dialog = overview.ShowProgressDialog();
+				bar = dialog.IsBarVisible;
+				circle = dialog.IsCircleVisible;
+				dialog.PropertyChanged += (sender, e) =>
+				{
+					if (e.PropertyName == nameof(dialog.IsBarVisible)) bar = dialog.IsBarVisible;
+					if (e.PropertyName == nameof(dialog.IsCircleVisible)) circle = dialog.IsCircleVisible;
+				};
+			});
+			Assert.True(bar);
+			main.RunOnMainSync(() => dialog.Type = ProgressIndicatorDialogViewModel.IndicatorType.Circle);
+			Assert.True(circle);
+			Assert.False(bar);
+			main.RunOnMainSync(() => dialog.Type = ProgressIndicatorDialogViewModel.IndicatorType.Bar);
+			Assert.True(bar);
+			Assert.False(circle);
+		}
+
 		// ---- the warnings the start registers for the daily expiry check
 
 		[Fact]

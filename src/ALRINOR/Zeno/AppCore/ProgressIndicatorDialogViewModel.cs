@@ -203,9 +203,10 @@ namespace ALRINOR.Zeno.AppCore
             {
                 m_type = value;
                 RaisePropertyChanged(() => Type);
-                // IsCircleVisible is derived from Type, so bound views must be told it changed
-                // too.
+                // IsCircleVisible and IsBarVisible are derived from Type, so bound views must be
+                // told they changed too.
                 RaisePropertyChanged(() => IsCircleVisible);
+                RaisePropertyChanged(() => IsBarVisible);
             }
         }
         /// <summary>Gets the cancel command.</summary>
