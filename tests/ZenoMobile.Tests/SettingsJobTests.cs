@@ -228,6 +228,11 @@ namespace ZenoMobile.Tests
 			main.RunOnMainSync(() => dialog.Type = ProgressIndicatorDialogViewModel.IndicatorType.Bar);
 			Assert.True(bar);
 			Assert.False(circle);
+			// the progress hidden as the licence overview hides it once the job has ended, and shown again
+			main.RunOnMainSync(() => dialog.ProgressBarVisibilty = ZenoVisibility.Gone);
+			Assert.False(bar);
+			main.RunOnMainSync(() => { dialog.Type = ProgressIndicatorDialogViewModel.IndicatorType.Circle; dialog.ProgressBarVisibilty = ZenoVisibility.Visible; });
+			Assert.True(circle);
 		}
 
 		// ---- the warnings the start registers for the daily expiry check

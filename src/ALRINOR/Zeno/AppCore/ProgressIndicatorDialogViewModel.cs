@@ -130,6 +130,8 @@ namespace ALRINOR.Zeno.AppCore
             {
                 m_eProgressBarVisibilty = value;
                 RaisePropertyChanged(() => ProgressBarVisibilty);
+                RaisePropertyChanged(() => IsCircleVisible);
+                RaisePropertyChanged(() => IsBarVisible);
             }
         }
 
