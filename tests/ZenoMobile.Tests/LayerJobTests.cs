@@ -153,6 +153,28 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void NewLayerTakesTheTypeChosenAfterItsSymbologyWasOpened() => AppProcess.Run(typeof(LayerJobTests), nameof(TypeAfterSymbologyBody));
+
+		public static void TypeAfterSymbologyBody()
+		{
+			var app = OpenProject();
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.NewLayer);
+			var creation = Screen<FeatureClassCreationViewModel>();
+			SensorJobTests.Type(Top, "Meters", 0);
+			// the symbology of the point layer the dialog makes for it, and back
+			SensorJobTests.Press(Top, creation.SymbologyTitle);
+			Screen<EditSymbologyFeatureLayerViewModel>();
+			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.Finish());
+			Assert.Same(creation, Screen<FeatureClassCreationViewModel>());
+			// a line layer after all: OK makes it under the name typed
+			creation.SelectedType = creation.GeometryTypes.Single(t => (alrinorGeometryType)t.Value == alrinorGeometryType.alrinorGeometryPolyline);
+			SensorJobTests.Press(Top, creation.AcceptButtonText);
+			Assert.True(creation.IsDatabaseNameValid);
+			Assert.Single(LayerNames(app.Map), "Meters");
+			Assert.Equal(alrinorGeometryType.alrinorGeometryPolyline, OpenClass(app, "Meters").ShapeType);
+		}
+
+		[Fact]
 		public void SelectedLayersAreRemovedOnlyOnOkAndOneIsRenamed() => AppProcess.Run(typeof(LayerJobTests), nameof(RemoveRenameBody));
 
 		public static void RemoveRenameBody()

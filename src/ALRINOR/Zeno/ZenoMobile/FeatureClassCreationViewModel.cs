@@ -18,8 +18,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 {
     /// <summary>
     /// Dialog that names and creates a new shapefile layer; the layer is created lazily and added
-    /// to the map before OK so attributes and symbology can be edited, and is removed again on
-    /// cancel or on any name or type change.
+    /// to the map before OK so attributes and symbology can be edited, and is removed again, with
+    /// its table, on cancel or on any name or type change.
     /// </summary>
     internal class FeatureClassCreationViewModel:MvxViewModel
     {
@@ -395,8 +395,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         }
 
         /// <summary>
-        /// Only the map layer is removed and the references cleared; the created table is left in
-        /// the workspace.
+        /// The map layer is removed and the created table deleted from the workspace, so a later
+        /// existence check does not find this dialog's own table.
         /// </summary>
         private void DeleteFeatureClass()
         {
@@ -405,6 +405,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (m_layer != null)
                 {
                     m_map.RemoveLayer(m_layer);
+                }
+                if (m_featureCls != null)
+                {
+                    ((IDataset)m_featureCls).Delete();
                 }
                 m_layer = null;
                 m_featureCls = null;
