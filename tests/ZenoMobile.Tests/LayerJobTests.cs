@@ -499,7 +499,7 @@ namespace ZenoMobile.Tests
 		public static void CopyFromProjectBody()
 		{
 			var app = OpenProject();
-			// another project holding a point layer "Hydrants" with a red symbol and a list field
+			// another project holding a point layer "Hydrants" with a red symbol, a list field and a running number that is at 7
 			var other = ((IProjectManagement)app).CreateProject("Depot", ALRINOR.SystemUtilities.StorageType.Internal, app.Project.SpatialReference, null);
 			IGeometryDefinition geoDef = new GeometryDefinitionClass();
 			geoDef.GeometryType = alrinorGeometryType.alrinorGeometryPoint;
@@ -512,6 +512,10 @@ namespace ZenoMobile.Tests
 			kinds.AddItem("pillar", "Pillar");
 			kind.Domain = (IDomain)kinds;
 			fields.AddField(kind);
+			IAutoNumberField number = new AutoNumberFieldClass();
+			((IField)number).Name = "No";
+			number.StartValue = 7;
+			fields.AddField((IField)number);
 			var factory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
 			var workspace = (IFeatureWorkspace)factory.OpenWorkspace(other.GetPath(ProjectPathType.Root), null);
 			var layer = new ShapefileLayerClass();
@@ -538,6 +542,10 @@ namespace ZenoMobile.Tests
 			Assert.StartsWith(app.Project.GetPath(ProjectPathType.Root).TrimEnd('/'), ((IDataLayer)(ILayer)copied).DataSource);
 			((IListDomain)Kind()).GetItem(0, out object value, out string alias);
 			Assert.Equal(("pillar", "Pillar"), ((string)value, alias));
+			// the copy's running number starts at 1; the other project's goes on at 7
+			IAutoNumberField No(IFeatureLayer of) => (IAutoNumberField)((ITable)of.FeatureClass).Fields.GetField(((ITable)of.FeatureClass).Fields.GetFieldIndex("No"));
+			Assert.Equal(1, No(copied).StartValue);
+			Assert.Equal(7, No((IFeatureLayer)layer).StartValue);
 		}
 	
 		const string Site = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\nFence\n10\n1000\n20\n2000\n30\n0\n11\n1050\n21\n2010\n31\n0\n0\nPOINT\n8\nTrees\n10\n1020\n20\n2030\n30\n0\n0\nENDSEC\n0\nEOF\n";

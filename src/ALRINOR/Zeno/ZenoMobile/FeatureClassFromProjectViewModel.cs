@@ -329,16 +329,17 @@ namespace ALRINOR.Zeno.ZenoMobile
             for (int i = 0; i < nFields; i++)
             {
                 var sField = sFields.GetField(i);
-                nt.UpdateField(i, (IField)cast<IClone>.obj(sField).Clone());
+                var nField = (IField)cast<IClone>.obj(sField).Clone();
 
                 // autonumber field -> startValue from 1
-                IAutoNumberField auNumberField = cast<IAutoNumberField>.obj(sField);
+                IAutoNumberField auNumberField = cast<IAutoNumberField>.obj(nField);
                 if (auNumberField != null)
                 {
-                    // The start value is set on the source field after its clone was stored, so it
-                    // only affects the source field object.
+                    // Set on the clone before it is stored, so the new layer counts from 1 and the
+                    // source project's field keeps its own start value.
                     auNumberField.StartValue = 1;
                 }
+                nt.UpdateField(i, nField);
             }
 
             ((IZenoMobileApp)ZenoApp.GetInstance())
