@@ -268,6 +268,11 @@ namespace ZenoMobile.Tests
 			// a database name the layer has already is refused, and the screen says why
 			SensorJobTests.Type(Top, "Picture", 1);
 			Assert.True(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
+			// and by OK, which leaves the layer's columns as they were and the screen open
+			int columns = ((ITable)OpenClass(app, "Valves")).Fields.NumFields;
+			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
+			Assert.Equal(columns, ((ITable)OpenClass(app, "Valves")).Fields.NumFields);
+			Assert.Same(field, Screen<FeatureSchemeAttributeBaseViewModel>());
 			SensorJobTests.Type(Top, "Pressure", 1);
 			Assert.False(Shows(Top, ALRINOR.Zeno.ZenoMobile.Strings.ValidationNameDuplicate));
 			// the number settings: a minimum above the maximum is refused with its message; one decimal more

@@ -322,6 +322,15 @@ namespace ALRINOR.Zeno.ZenoMobile
                 m_configurationDialog = GetConfigurationDialog();
                 m_configurationDialog.Save();
             }
+
+            // Validation runs before the dialog's field replaces the stored one and takes the
+            // names, so a new column's names are checked against the layer's columns, while an
+            // edited column still keeps its own name and alias.
+            if (!Validate())
+            {
+                return false;
+            }
+
             m_storedFeatureField = m_configurationDialog.FeatureField;
 
             // A blank database name keeps whatever name the dialog's field already has.
@@ -336,13 +345,6 @@ namespace ALRINOR.Zeno.ZenoMobile
             if (heritableField != null)
             {
                 heritableField.Heritable = IsHeritable;
-            }
-
-            // Validation runs after the name, alias and flags have been copied onto the field. An
-            // unchanged alias or name therefore compares equal to itself and passes.
-            if (!Validate())
-            {
-                return false;
             }
 
             try
@@ -423,7 +425,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public bool Validate()
         {
-            return m_storedFeatureField != null && ValidateAliasName() && ValidateDatabaseName();
+            return m_configurationDialog?.FeatureField != null && ValidateAliasName() && ValidateDatabaseName();
         }
 
         public bool ValidateAliasName()
