@@ -408,5 +408,27 @@ namespace ZenoMobile.Tests
 			Assert.Equal("north gate", File.ReadAllText(Path.Combine(unpacked, "survey", "notes.txt")));
 			Assert.Equal("oak", File.ReadAllText(Path.Combine(unpacked, "survey", "photos", "tree.jpg")));
 		}
+
+		// a serializable type that is no archive header; it counts how often it is built
+		[System.Serializable]
+		public class CountedHeader
+		{
+			public static int Built;
+
+			[System.Runtime.Serialization.OnDeserialized]
+			void Count(System.Runtime.Serialization.StreamingContext context) => Built++;
+		}
+
+		[Fact]
+		public void ArchiveWhoseHeaderIsOfAnotherTypeIsNotRead() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReadOtherHeader));
+
+		public static void ReadOtherHeader()
+		{
+			string root = Android.Content.DataRoot.Path, notes = Path.Combine(root, "notes.txt"), zip = Path.Combine(root, "other.zip");
+			File.WriteAllText(notes, "north gate");
+			new CompressionEngine().CompressFiles(new[] { notes }, zip, new CountedHeader());
+			Assert.Null(Projects.ReadArchive(zip));
+			Assert.Equal(0, CountedHeader.Built);
+		}
 	}
 }

@@ -368,7 +368,9 @@ namespace ALRINOR.Zeno.AppCore
                 {
                     if (theEntry.Name == HEADER_NAME)
                     {
-                        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        // Only the header's own type may be built from the archive; the values it holds are
+                        // primitives, which the formatter reads without binding a type.
+                        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new AllowedTypesBinder(typeof(T)) };
                         var stream = new MemoryStream();
                         int bufferSize;
                         var buffer = new byte[1024];

@@ -1000,6 +1000,34 @@ namespace ALRINOR.Zeno.Framework
     }
 #endregion PropertySet
 
+#region AllowedTypesBinder
+/// <summary>
+/// Lets a BinaryFormatter build only the given types, matched by their full names whatever
+/// assembly the stream names; a stream naming any other type is refused.
+/// </summary>
+    public class AllowedTypesBinder : SerializationBinder
+    {
+        private readonly Type[] m_types;
+
+        public AllowedTypesBinder(params Type[] types)
+        {
+            m_types = types;
+        }
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            // Returning null would let the formatter load the named type itself, so a type that
+            // is not allowed throws.
+            var type = m_types.FirstOrDefault(t => t.FullName == typeName);
+            if (type == null)
+            {
+                throw new SerializationException("Type not allowed: " + typeName);
+            }
+            return type;
+        }
+    }
+#endregion AllowedTypesBinder
+
 #region UnitSettings
     [Serializable]
     public class UnitSettings : PropertySet
