@@ -430,5 +430,36 @@ namespace ZenoMobile.Tests
 			Assert.Null(Projects.ReadArchive(zip));
 			Assert.Equal(0, CountedHeader.Built);
 		}
+
+		[Fact]
+		public void ProjectFileWhoseInfoHoldsAnotherTypeIsNotRead() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReadOtherProjectInfo));
+
+		public static void ReadOtherProjectInfo()
+		{
+			// the app's own project file, saved with no description, is read as the project list reads it
+			var basis = (Project)Projects.Projects.First();
+			basis.Description = null;
+			basis.Save();
+			var again = new Project(basis.Path, null);
+			Assert.True(again.LoadProjectInfo());
+			Assert.Equal(basis.Name, again.Name);
+			Assert.Null(again.Description);
+
+			// a project file laid out as Save lays it out, whose info holds a value of another type
+			var info = new PropertySet();
+			info.Set("Name", "site");
+			info.Set("Extra", new CountedHeader());
+			string folder = Path.Combine(Android.Content.DataRoot.Path, "site");
+			Directory.CreateDirectory(folder);
+			using (var fs = File.Create(Path.Combine(folder, "prj.zmsys")))
+			{
+				var header = new Project.Header();
+				header.Save(fs);
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(fs, info);
+				header.Save(fs);
+			}
+			Assert.False(new Project(folder, null).LoadProjectInfo());
+			Assert.Equal(0, CountedHeader.Built);
+		}
 	}
 }

@@ -77,7 +77,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 
 			public void Load(FileStream fs)
 			{
-				var fmt = new BinaryFormatter();
+				// Only the types Save writes may be built: the property set, its properties, the storage
+				// location and the holder that stands for a null value; the other values are primitives.
+				var fmt = new BinaryFormatter { Binder = new Framework.AllowedTypesBinder(typeof(Framework.PropertySet), typeof(Framework.PropertySet.Property),
+					typeof(SystemUtilities.StorageType), Type.GetType("System.UnitySerializationHolder")) };
 				m_Properties = (Framework.IPropertySet)fmt.Deserialize(fs);
 			}
 			#endregion
