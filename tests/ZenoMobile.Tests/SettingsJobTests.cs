@@ -318,5 +318,22 @@ namespace ZenoMobile.Tests
 			Assert.IsType<UnitSettings>(settings.Get(UnitSettings.Name));
 			Assert.IsType<MapSettings>(settings.Get(MapSettings.Name));
 		}
+
+		[Fact]
+		public void ByteArraySettingIsReadBackAsSaved() => AppProcess.Run(typeof(SettingsJobTests), nameof(SaveByteArraySetting));
+
+		public static void SaveByteArraySetting()
+		{
+			// a setting whose value is a plain byte array, beside the unit settings whose units are persisted objects
+			var app = (SystemSettingsManager)ZenoApp.GetInstance().SystemSettings;
+			int feet = (int)ALRINOR.Zeno.SpatialReferences.alrinorScalarReferenceType.alrinorUnitInternationalFeet;
+			((UnitSettings)app.Get(UnitSettings.Name)).UnitOfLength = new ALRINOR.Zeno.SpatialReferences.ScalarReferenceFactoryClass().GetScalarReferenceByType(feet);
+			byte[] key = { 7, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8 };
+			app.Set("Key", key);
+			app.Save();
+			var settings = Reloaded();
+			Assert.Equal(key, (byte[])settings.Get("Key"));
+			Assert.Equal(feet, ((UnitSettings)settings.Get(UnitSettings.Name)).UnitOfLength.Code);
+		}
 	}
 }

@@ -886,9 +886,9 @@ namespace ALRINOR.Zeno.Framework
                     {
                         Value = null;
                     }
-                    else if (enumerator.ObjectType == typeof(byte[]))
+                    else if (enumerator.ObjectType == typeof(byte[]) && IsPersistedObject((byte[])enumerator.Value))
                     {
-                        // A byte array holds a 4-byte Int32 length, then that many ASCII bytes
+                        // The byte array holds a 4-byte Int32 length, then that many ASCII bytes
                         // naming the assembly file, then the persisted object's data. A
                         // 5-character assembly name gives 9 bytes with the ".dll" suffix, so the
                         // object data starts at offset 13.
@@ -921,6 +921,19 @@ namespace ALRINOR.Zeno.Framework
                 {
                     log.Error(ex);
                 }
+            }
+
+            /// <summary>
+            /// GetObjectData writes a byte array of its own only for a persisted object: an Int32
+            /// length, that many ASCII bytes naming the assembly file (ending in ".dll"), then the
+            /// 16-byte class id. Any other byte array is a plain value, written and read as it is.
+            /// </summary>
+            private static bool IsPersistedObject(byte[] bytes)
+            {
+                if (bytes.Length < 4)
+                    return false;
+                int count = BitConverter.ToInt32(bytes, 0);
+                return count > 0 && count <= bytes.Length - 4 - 16 && Encoding.ASCII.GetString(bytes, 4, count).EndsWith(".dll");
             }
 
         #region IProperty Members
