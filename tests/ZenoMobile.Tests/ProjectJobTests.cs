@@ -432,6 +432,15 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void ProjectInfoIsReadFromItsFile() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReadProjectInfo));
+
+		public static void ReadProjectInfo()
+		{
+			var basis = (Project)Projects.Projects.First();
+			Assert.Equal(basis.Name, Project.Info.Load(basis.File).Name);
+		}
+
+		[Fact]
 		public void ProjectFileWhoseInfoHoldsAnotherTypeIsNotRead() => AppProcess.Run(typeof(ProjectJobTests), nameof(ReadOtherProjectInfo));
 
 		public static void ReadOtherProjectInfo()

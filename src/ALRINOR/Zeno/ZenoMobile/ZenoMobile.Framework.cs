@@ -90,6 +90,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 			{
 				// project object is needed in order to initialize prjInfo in Load()
 				var prj = new Project(System.IO.Path.GetDirectoryName(strFile), null);
+				// given its info here, the ProjectInfo getter below does not open the file a second time to read it
+				prj.m_prjInfo = new Info();
 
 				// read project info from the file
 				using (FileStream fs = new FileStream(strFile, FileMode.Open, FileAccess.Read))
