@@ -53,6 +53,11 @@ namespace ZenoMobile.Tests
 				processReading.Invoke(device, new object[] { (int)c });
 			Assert.Equal(0.45, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
 			Assert.Equal("577Hz", device.GetValue("Freq").Value);
+
+			// a depth in feet and inches, 5 ft 6 in written 5.06, is 1.6764 m
+			foreach (char c in "HL,LR,2,1,Marker\nDA,1,Depth: 5.06 ft-in\nDL,1,\n")
+				processReading.Invoke(device, new object[] { (int)c });
+			Assert.Equal(1.6764, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
 		}
 
 		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on

@@ -448,8 +448,8 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                         var unit = MeasurementUnit.Generic;
                                         var values = attrVal[1].Split(' ');
                                         if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeters;
-                                        else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
                                         else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
+                                        else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
 
                                         double val = double.Parse(values[0], CultureInfo.InvariantCulture);
                                         attrVal[1] = Devices.Utilities.ConvertValue(val, unit, readVal.MeasurementUnit).ToString();
