@@ -54,10 +54,13 @@ namespace ZenoMobile.Tests
 			Assert.Equal(0.45, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
 			Assert.Equal("577Hz", device.GetValue("Freq").Value);
 
-			// a depth in feet and inches, 5 ft 6 in written 5.06, is 1.6764 m
+			// a depth in feet and inches, 5 ft 6 in written 5.06, is 1.6764 m; so in a record that learns its fields (3 ft 9 in)
 			foreach (char c in "HL,LR,2,1,Marker\nDA,1,Depth: 5.06 ft-in\nDL,1,\n")
 				processReading.Invoke(device, new object[] { (int)c });
 			Assert.Equal(1.6764, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
+			foreach (char c in "HL,MR,3,2,Splice\nDA,1,Splice: 12\nDA,2,Depth: 3.09 ft-in\nDL,2,\n")
+				processReading.Invoke(device, new object[] { (int)c });
+			Assert.Equal(1.143, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
 		}
 
 		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on

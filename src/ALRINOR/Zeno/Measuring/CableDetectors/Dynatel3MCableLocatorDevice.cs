@@ -381,8 +381,8 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                                             // a space throws here.
                                             var values = attrVal[1].Split(' ');
                                             if (values[1].Contains("cm"))       unit = MeasurementUnit.Centimeters;
-                                            else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
                                             else if (values[1].Contains("ft-in"))   unit = MeasurementUnit.FeetInches;
+                                            else if (values[1].Contains("in"))  unit = MeasurementUnit.Inches;
 
                                             // double.Parse uses the invariant culture, so the
                                             // device's decimal point is read the same whatever the
