@@ -61,6 +61,12 @@ namespace ZenoMobile.Tests
 			foreach (char c in "HL,MR,3,2,Splice\nDA,1,Splice: 12\nDA,2,Depth: 3.09 ft-in\nDL,2,\n")
 				processReading.Invoke(device, new object[] { (int)c });
 			Assert.Equal(1.143, double.Parse(device.GetValue("Depth").Value.ToString()), 6);
+
+			// a link opened while the locator was sending: the rest of that record comes first, the next record is read
+			var joined = new Dynatel3MCableLocatorDevice();
+			foreach (char c in "q: 577Hz\nDL,2,\nHL,LR,4,1,Marker\nDA,1,Depth: 60 cm\nDL,1,\n")
+				processReading.Invoke(joined, new object[] { (int)c });
+			Assert.Equal(0.6, double.Parse(joined.GetValue("Depth").Value.ToString()), 6);
 		}
 
 		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on

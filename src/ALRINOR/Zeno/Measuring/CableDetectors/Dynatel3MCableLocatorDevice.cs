@@ -26,7 +26,8 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         private Dictionary<string, IReading> m_CurrentValues;
         /// <summary>
         /// Collects incoming characters until a complete record ends. It is reset after each
-        /// complete record, or when it grows past 250 characters.
+        /// complete record, at the end of a line that does not start a record, or when it grows
+        /// past 250 characters.
         /// </summary>
         private List<char> m_InputBuffer = new List<char>();
 
@@ -300,10 +301,11 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
                 var dataGroup = new string(m_InputBuffer.ToArray());
                 log.Debug($"{dataGroup} (T: {System.Threading.Thread.CurrentThread.ManagedThreadId})");
 
-                // A buffer that does not start with "HL" is kept as it is. Only the size check
-                // below, which runs on a non-newline character, resets it.
+                // A buffer that does not start with "HL" holds no record (e.g. the rest of one sent
+                // before the link opened), so it is dropped at its line end.
                 if (!dataGroup.StartsWith("HL"))
                 {
+                    m_InputBuffer = new List<char>();
                     return;
                 }
 
