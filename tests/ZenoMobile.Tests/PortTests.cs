@@ -42,6 +42,13 @@ namespace ZenoMobile.Tests
 					Assert.Equal(48.1173, Assert.IsType<GGAMessage>(NMEAMessage.CreateObject(line)).Latitude, 6);
 					Assert.Null(port.ReadLine());               // "PART" has no line end yet
 
+					// bytes read into the middle of the caller's array arrive there as sent
+					stream.Write(new byte[] { 7, 8, 9 }, 0, 3);
+					for (int i = 0; i < 200 && port.BytesToRead < 3; i++) Thread.Sleep(10);
+					byte[] into = new byte[8];
+					Assert.Equal(3, port.ReadBytes(into, 2, 6));
+					Assert.Equal(new byte[] { 0, 0, 7, 8, 9, 0, 0, 0 }, into);
+
 					port.WriteBytes(new byte[] { 1, 2, 3, 4 }, 1, 2);
 					byte[] got = new byte[4];
 					stream.ReadTimeout = 2000;

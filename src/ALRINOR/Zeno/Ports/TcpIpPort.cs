@@ -123,7 +123,7 @@ namespace ALRINOR.Zeno.Ports
             if (_tcpClient.Client.Available > 0)
             {
                 int count = _tcpClient.GetStream().Read(byBuffer, nOffset, nCount);
-                WriteToBuffer(byBuffer, 0, count);
+                WriteToBuffer(byBuffer, nOffset, count);
             }
             return base.ReadBytes(byBuffer, nOffset, nCount);
         }
