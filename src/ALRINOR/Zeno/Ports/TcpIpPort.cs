@@ -63,9 +63,12 @@ namespace ALRINOR.Zeno.Ports
 
         public override void Close()
         {
-            if (IsOpen)
+            // The base flag, not IsOpen: after a failed connect or a lost connection the socket no
+            // longer reports Connected, and the flag must still be cleared and the client disposed.
+            if (base.IsOpen)
             {
                 base.Close();
+                base.IsOpen = false;
                 _tcpClient.Close();
             }
         }
