@@ -234,7 +234,26 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => { file.Refresh(); return file.Length > size; });
 		}
 
-		// ---- NMEA output asked faster than the receiver can give it
+		// ---- NMEA output asked faster than the receiver can give it; its output ports open while any message is logged
+
+		/// <summary>An NMEA output port that, like a serial port, refuses to be opened twice.</summary>
+		sealed class NmeaOutputPort : ALRINOR.Zeno.GNSS.NMEA.INMEALoggingPort
+		{
+			public bool IsOpen;
+			public string PortName => "COM9";
+			public string DisplayName { get; set; } = "COM9";
+			public bool Active { get; set; } = true;
+			public bool IsBluetoothPort { get; set; }
+			public ISerialPort Settings { get; set; }
+			public void Open()
+			{
+				if (IsOpen)
+					throw new InvalidOperationException("The port is already open.");
+				IsOpen = true;
+			}
+			public void Close() => IsOpen = false;
+			public void WriteLine(string strMessage) { }
+		}
 
 		[Fact]
 		public void NmeaLogAskedFasterThanTheReceiverAllowsIsLoggedAtItsShortestPeriod() => AppProcess.Run(typeof(GnssJobTests), nameof(LogGgaTooFast));
@@ -249,12 +268,26 @@ namespace ZenoMobile.Tests
 			receiver.Attach(device);
 			AppProcess.WaitFor(() => device.IsConnected() && ((IGNSSPositioningSystem)device).Position != null);
 			var nmea = (ALRINOR.Zeno.GNSS.NMEA.INMEAMessagingSystem)device;
+			var port = new NmeaOutputPort();
+			nmea.LoggingPorts = new ALRINOR.Zeno.GNSS.NMEA.INMEALoggingPort[] { port };
 			nmea.SetLoggingRate(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA, 0.1);
 			nmea.StartLogging(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GGA);
 			string sent;
 			lock (receiver.Received)
 				sent = Encoding.ASCII.GetString(receiver.Received.ToArray());
 			Assert.Contains("log gpggalong ontime 0.2\r\n", sent);
+			Assert.True(port.IsOpen);
+
+			// GSA logged beside it and stopped again: the port stays open for GGA; stopping all
+			// closes it, and starting again (as after a reconnect) opens it again
+			nmea.SetLoggingRate(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GSA, 1);
+			nmea.StartLogging(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GSA);
+			nmea.StopLogging(ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GSA);
+			Assert.True(port.IsOpen);
+			nmea.StopLogging();
+			Assert.False(port.IsOpen);
+			nmea.StartLogging();
+			Assert.True(port.IsOpen && port.Active);
 		}
 
 		/// <summary>An RTCM 3 frame around the payload, with its CRC-24Q.</summary>

@@ -358,6 +358,11 @@ namespace ALRINOR.Zeno.GNSS.Devices
                 {
                     if (!double.IsNaN(info.LoggingRate))
                     {
+                        // The output ports are opened when the first message starts logging.
+                        if (!IsLogging(null))
+                        {
+                            OpenNMEALoggingPorts();
+                        }
                         info.Logging = true;
                         switch (info.MessageType)
                         {
@@ -536,8 +541,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
 
             SendCommand("saveconfig", COMMAND_RESPONSE_TIMEOUT);
 
-            // The output ports are closed only when a single message type was stopped.
-            if (eMsgType != 0)
+            // The output ports are closed once no message is logged any more.
+            if (!IsLogging(null))
             {
                 CloseNMEALoggingPorts();
             }
