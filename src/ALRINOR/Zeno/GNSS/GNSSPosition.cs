@@ -76,8 +76,8 @@ namespace ALRINOR.Zeno.GNSS
     {
       lock (m_objLock)
       {
-        m_dLongitude = ggaMsg.Longitude;
-        m_dLatitude = ggaMsg.Latitude;
+        m_dLongitude = ggaMsg.Longitude / c_dRadToDegFactor;
+        m_dLatitude = ggaMsg.Latitude / c_dRadToDegFactor;
         m_dHeight = ggaMsg.Height;
         m_dtPositionTime = ggaMsg.PositionTime;
         m_ePositionType = GNSSSolutionType.Unknown;
