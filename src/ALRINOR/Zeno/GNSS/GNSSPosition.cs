@@ -78,7 +78,8 @@ namespace ALRINOR.Zeno.GNSS
       {
         m_dLongitude = ggaMsg.Longitude / c_dRadToDegFactor;
         m_dLatitude = ggaMsg.Latitude / c_dRadToDegFactor;
-        m_dHeight = ggaMsg.Height;
+        m_dHeight = double.IsNaN(ggaMsg.GeoidUndulation) ? ggaMsg.Height : (ggaMsg.Height + ggaMsg.GeoidUndulation);
+        m_dGeoidUndulation = ggaMsg.GeoidUndulation;
         m_dtPositionTime = ggaMsg.PositionTime;
         m_ePositionType = GNSSSolutionType.Unknown;
         m_dHDOP = ggaMsg.HDOP;
