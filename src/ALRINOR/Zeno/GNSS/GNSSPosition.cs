@@ -49,8 +49,8 @@ namespace ALRINOR.Zeno.GNSS
     {}
 
     /// <summary>
-    /// Copies coordinates, time, type, DOPs and deviations only; geoid undulation, satellite
-    /// counts, station id and correction age keep their defaults.
+    /// Copies coordinates, geoid undulation, time, type, DOPs, satellite counts, station id,
+    /// correction age and deviations.
     /// </summary>
     public GNSSPosition(GNSSPosition otherPos)
     {
@@ -59,6 +59,11 @@ namespace ALRINOR.Zeno.GNSS
         m_dLongitude = otherPos.m_dLongitude;
         m_dLatitude = otherPos.m_dLatitude;
         m_dHeight = otherPos.m_dHeight;
+        m_dGeoidUndulation = otherPos.m_dGeoidUndulation;
+        m_nNumberOfUsedSatellites = otherPos.m_nNumberOfUsedSatellites;
+        m_nNumberOfTrackedSatellites = otherPos.m_nNumberOfTrackedSatellites;
+        m_strReferenceStationId = otherPos.m_strReferenceStationId;
+        m_dAgeOfDeifferentialCorrection = otherPos.m_dAgeOfDeifferentialCorrection;
         m_dtPositionTime = otherPos.m_dtPositionTime;
         m_ePositionType = otherPos.m_ePositionType;
         m_dHDOP = otherPos.m_dHDOP;
