@@ -390,6 +390,41 @@ namespace ZenoMobile.Tests
 			list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == second));
 			list.ArchiveControls.Single(m => m.Title == ALRINOR.Zeno.AppCore.Strings.TransferDropBox).SubMenus.Single(m => m.Title == Strings.ExportToZenoProject).Command.Execute(null);
 			Assert.EndsWith("Second.zip", CloudJobTests.UploadTo(Path.Combine(LocalDropbox.DataFolder, "dbid-" + token), "projects", "*.zip"));
+
+			// three to another folder, cancelled in the progress dialog as the first archive is written: the export
+			// ends as cancelled with that one archive, and no archive deleted by the cancel is reported as written
+			IProject third = Projects.CreateProject("Third", StorageType.Internal, first.SpatialReference, null);
+			string again = Path.Combine(root, "Again");
+			Directory.CreateDirectory(again);
+			int pressed = 0;
+			foreach (IProject project in new[] { first, second, third })
+				project.OnArchived += (archived, zip) =>
+				{
+					if (Interlocked.Exchange(ref pressed, 1) == 0)
+					{
+						var progress = Dialog<ProgressIndicatorDialogViewModel>();
+						main.RunOnMainSync(() => progress.AcceptCancelMenubarViewModel.Cancel.Execute(null));
+					}
+				};
+			WaitOnMain(() => noTemporary() && list.Projects.Any(item => item.Project == third));
+			main.RunOnMainSync(() =>
+			{
+				list.ItemLongClick.Execute(list.Projects.Single(item => item.Project == first));
+				list.ItemClick.Execute(list.Projects.Single(item => item.Project == second));
+				list.ItemClick.Execute(list.Projects.Single(item => item.Project == third));
+			});
+			list.ExportToFolder(again);
+			var export = (IFolderSelectionControllerEvents)Opened<DataListViewModel>().FolderSelectionController;
+			var ended = new ManualResetEventSlim();
+			bool canceled = false;
+			string finished = null;
+			export.OnFolderSelectedCanceled += () => { canceled = true; ended.Set(); };
+			export.OnFolderSelectedFinished += path => { finished = path; ended.Set(); };
+			CloudJobTests.ChooseFolder(ALRINOR.Zeno.AppCore.Strings.FolderChooseText);
+			Assert.True(ended.Wait(30000));
+			Assert.True(canceled);
+			Assert.Null(finished);
+			Assert.Single(Directory.GetFiles(again));
 		}
 
 		[Fact]

@@ -1543,7 +1543,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                     }
                     catch (Framework.TransactionCanceledException)
                     {
-                        // Delete file as user cancelled the operation
+                        // Delete file as user cancelled the operation; no archive is reported after it
+                        bError = true;
                         if (System.IO.File.Exists(strFilename))
                         {
                             System.IO.File.Delete(strFilename);
