@@ -592,6 +592,21 @@ namespace ZenoMobile.Tests
 			Assert.True(drawing.GetLayer(1).Visible);
 			fence.IsActivated = true;
 			Assert.True(drawing.GetLayer(0).Visible);
+
+			// two drawings picked together: the import is reported finished once both are layers
+			string[] picked = { Path.Combine(ImportTests.Downloads, "North.dxf"), Path.Combine(ImportTests.Downloads, "South.dxf") };
+			foreach (string file in picked)
+				File.WriteAllText(file, Site);
+			var import = new LayerFileController();
+			string[] atFinish = null;
+			var finished = new ManualResetEventSlim();
+			import.OnFilesSelectionFinished += () => { atFinish = LayerNames(app.Map); finished.Set(); };
+			import.OnFilesSelected(picked);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Screen<ALRINOR.Zeno.SurveyEngines.SpatialReferenceViewModel>().Apply.Execute(null);
+			Assert.True(finished.Wait(30000));
+			Assert.Contains("North", atFinish);
+			Assert.Contains("South", atFinish);
 		}
 
 		[Fact]

@@ -209,12 +209,11 @@ namespace ALRINOR.Zeno.ZenoMobile
                         // again by this name, so the two must stay derived the same way.
                         ((ILayer)currentLayer).Name = Path.GetFileNameWithoutExtension(fName);
                         map.AddLayer(cast<ILayer>.obj(currentLayer));
-                        // Called once per imported file, so the progress report of 100, the
-                        // finished event and disposal of the subscription token run for every
-                        // file, not only after the last one.
-                        OnSelectionFinished();
                         i++;
                     }
+                    // Called once after the last file, so the progress report of 100 and the
+                    // finished event come when every selected file is imported.
+                    OnSelectionFinished();
                 }
             }
             catch (Exception ex)
