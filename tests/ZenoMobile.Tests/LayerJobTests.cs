@@ -387,6 +387,20 @@ namespace ZenoMobile.Tests
 			Assert.Contains("<SimpleData name=\"Owner\">Town</SimpleData>", text);
 			Assert.Matches(@"8\.50*,47\.250*", text);
 
+			// a layer whose name holds an ampersand and an apostrophe: its wells are written into its folder of the file
+			string named = Path.Combine(Android.Content.DataRoot.Path, "named.kml");
+			File.WriteAllText(named, Wells.Replace("<name>Wells</name>", "<name>Tom &amp; Jerry's</name>"));
+			var import = new LayerFileController();
+			var imported = new ManualResetEventSlim();
+			import.OnFilesSelectionFinished += () => imported.Set();
+			import.OnFilesSelected(new[] { named });
+			Assert.True(imported.Wait(60000));
+			text = Unzipped(Assert.Single(Export(app, typeof(KmlExportController), Path.Combine(exports, "named"), "Tom & Jerry's")), ".kml");
+			var kml = System.Xml.Linq.XDocument.Parse(text);
+			var layerFolder = kml.Descendants().Single(e => e.Name.LocalName == "Folder");
+			Assert.Equal("Tom & Jerry's", layerFolder.Elements().Single(e => e.Name.LocalName == "name").Value);
+			Assert.Equal(2, layerFolder.Elements().Count(e => e.Name.LocalName == "Placemark"));
+
 			// a layer made in the app, with its picture link field, and a date field added
 			CreateLayer("Pipes", (int)alrinorGeometryType.alrinorGeometryPolyline);
 			IField laid = new FieldClass();

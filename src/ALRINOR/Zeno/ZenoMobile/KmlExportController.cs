@@ -288,7 +288,10 @@ namespace ALRINOR.Zeno.ZenoMobile
 							//traversal thru temporal layerdata and write-read bytes as stream
 							foreach (var folder in folders)
 							{
-								projectWStream.MoveToInsertionPosition("<name>" + folder.Name + "</name>");
+								if (folder.Name.IndexOfAny(new[] { '&', '\'', '<', '>', '"' }) == -1)
+									projectWStream.MoveToInsertionPosition("<name>" + folder.Name + "</name>");
+								else
+									projectWStream.MoveToInsertionPosition("<name><![CDATA[" + folder.Name + "]]></name>");
 
 								//read temporal layerfile
 								long tmpPosition;
