@@ -99,8 +99,11 @@ namespace ZenoMobile.Tests
 		internal static void Type(Android.Views.View root, string text, int field = 0) =>
 			Main.RunOnMainSync(() => AttributeScreensTests.All<Android.Widget.EditText>(root).ElementAt(field).Text = text);
 
-		/// <summary>An NTRIP caster on 127.0.0.1 that streams a few bytes for mountpoint MP2 and answers every other request with its source table.</summary>
-		static TcpListener SourceTableCaster()
+		/// <summary>
+		/// An NTRIP caster on 127.0.0.1 that streams a few bytes for mountpoint MP2 and answers every other request with its source
+		/// table. Given an event, it answers the first MP2 request but sends nothing until the client hangs up, and then sets it.
+		/// </summary>
+		static TcpListener SourceTableCaster(ManualResetEventSlim hungUp = null)
 		{
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -114,6 +117,15 @@ namespace ZenoMobile.Tests
 							var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
 							string request = reader.ReadLine();
 							while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+							if (hungUp != null && !hungUp.IsSet && request.StartsWith("GET /MP2 "))
+							{
+								byte[] ok = Encoding.ASCII.GetBytes("ICY 200 OK\r\n");
+								client.GetStream().Write(ok, 0, ok.Length);
+								try { while (client.GetStream().Read(new byte[64], 0, 64) > 0) { } }
+								catch (IOException) { }
+								hungUp.Set();
+								continue;
+							}
 							byte[] answer = Encoding.ASCII.GetBytes(request.StartsWith("GET /MP2 ") ? "ICY 200 OK\r\nRTCM" : "SOURCETABLE 200 OK\r\n\r\nSTR;MP1;Here;RTCM 3.2;;2;GPS;Net;DEU;50.0;8.0;1;0;sNTRIP;none;B;N;9600;\r\nSTR;MP2;There;RTCM 3.2;;2;GPS;Net;DEU;51.0;9.0;1;0;sNTRIP;none;B;N;9600;\r\nENDSOURCETABLE\r\n");
 							client.GetStream().Write(answer, 0, answer.Length);
 						}
@@ -233,7 +245,8 @@ namespace ZenoMobile.Tests
 		{
 			var main = new Android.App.Instrumentation();
 			LayerScreensTests.WatchLog();
-			TcpListener caster = SourceTableCaster();
+			var hungUp = new ManualResetEventSlim();
+			TcpListener caster = SourceTableCaster(hungUp);
 			try
 			{
 				// a server saved before, and one more
@@ -294,7 +307,17 @@ namespace ZenoMobile.Tests
 				Assert.Equal("MP2", connection.MountpointID);
 				Assert.Equal("Local", GNSSMeasurementEngine.RealtimeDataServerManager.QueryServer(connection.Server.ID).Name);
 
-				// the last step follows the connection until corrections arrive, then saves the profile as the current one
+				// the last step follows the connection until corrections arrive; cancelled while the caster sends none, the
+				// connection ends at once, and declining to save keeps the wizard on its page
+				Press(page, wizard.NextViewText);
+				var tracker = LayerJobTests.Dialog<TaskTrackerViewModel>();
+				AppProcess.WaitFor(() => tracker.Message == ALRINOR.Zeno.SurveyEngines.Strings.RTKCorrectionWaiting);
+				main.RunOnMainSync(() => tracker.Cancel.Execute(null));
+				AppProcess.WaitFor(() => hungUp.IsSet);
+				var save = LayerJobTests.Dialog<ConfirmationDialogViewModel>();
+				main.RunOnMainSync(() => save.Cancel.Execute(null));
+				Assert.IsType<InternetRTKDetailsViewModel>(wizard.CurrentWizardPage);
+				// then it saves the profile as the current one once corrections arrive
 				Press(page, wizard.NextViewText);
 				AppProcess.WaitFor(() => GNSSMeasurementEngine.ProfileManager.CurrentProfile == mountpoints.Profile);
 				Assert.True(mountpoints.Profile.Active);

@@ -243,8 +243,9 @@ namespace ALRINOR.Zeno.SurveyEngines
                OnClosed(result);
             }
 
-            // The reference is dropped here, but the timer itself is neither disarmed nor disposed
-            // at this point.
+            // The timer is disarmed before its reference is dropped, so no timeout fires on the
+            // closed dialog.
+            m_timer.Change(Timeout.Infinite, Timeout.Infinite);
             m_timer = null;
             Close(this);
          }
@@ -255,13 +256,19 @@ namespace ALRINOR.Zeno.SurveyEngines
       }
 
       /// <summary>
-      /// Setting kAbort before closing means the dialog no longer counts as finished once it is
-      /// dismissed.
+      /// A task that has not finished is stopped and the timeout disarmed. Setting kAbort before
+      /// closing means the dialog no longer counts as finished once it is dismissed.
       /// </summary>
       private void OnCancelButtonClicked()
       {
          try
          {
+            m_timer.Change(Timeout.Infinite, Timeout.Infinite);
+            if (m_state != TaskState.Finished)
+            {
+               var thread = new Thread(StopTask);
+               thread.Start();
+            }
             m_state = TaskState.Aborted;
             if (OnClosed != null)
             {
