@@ -89,8 +89,7 @@ namespace ALRINOR.Zeno.SurveyEngines
             }
             catch (Exception ex)
             {
-                if(toSensor != null)
-                    m_Notifications.ShowLong(string.Format(ALRINOR.Zeno.Localization.Strings.AntennaSelectionSuccess, toSensor.Name));
+                m_Notifications.ShowLong(ex.Message);
                 ISurveyException surveyException = null;
 
                 log.Error(surveyException, ex);
