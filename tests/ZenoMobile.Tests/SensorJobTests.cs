@@ -458,6 +458,10 @@ namespace ZenoMobile.Tests
 			Assert.NotSame(before, GNSSMeasurementEngine.Device);
 			Assert.True(WaitFor(() => shown() is GPSSettingsViewModel));
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			// the closed search hears no later search
+			var closed = search;
+			int heard = 0;
+			closed.PropertyChanged += (sender, e) => heard++;
 
 			// searched again, it is connected; its settings button opens the antenna settings, whose info row shows the receiver's
 			// serial number and whose upgrade row opens the receiver's licence overview
@@ -465,6 +469,7 @@ namespace ZenoMobile.Tests
 			search = LayerJobTests.Screen<AntennaSearchViewModel>();
 			Assert.True(WaitFor(() => !search.IsSearching));
 			Assert.Equal(ALRINOR.Zeno.SurveyEngines.Strings.Connected, Texts(Row(sensor))[1]);
+			Assert.Equal(0, heard);
 			var settingsButton = AttributeScreensTests.Find<Android.Widget.ImageButton>(Row(sensor));
 			OnMainThread(() => Assert.True(settingsButton.PerformClick()));
 			Assert.True(WaitFor(() => shown() is AntennaSettingsViewModel));

@@ -19,7 +19,7 @@ namespace ALRINOR.Zeno.SurveyEngines
     /// Collects GNSS antennas for selection: embedded ones, the connected Bluetooth antenna, bonded
     /// devices and devices found by discovery. A given name is reported at most once per search.
     /// </summary>
-    public class AntennaManager
+    public class AntennaManager : IDisposable
     {
         public delegate void OnSearchFinishedEventHandler();
         public delegate void OnSurveyDeviceFoundEventHandler(ConnectableDeviceViewModelBase device);
@@ -198,6 +198,21 @@ namespace ALRINOR.Zeno.SurveyEngines
             {
                 m_lstAntennaNames.Clear();
                 m_btAdapter.CancelDiscovery();
+            }
+            catch (Exception e)
+            {
+                log.Error(e);
+            }
+        }
+
+        /// <summary>
+        /// Unregisters the receiver, so the manager hears no more discovery broadcasts.
+        /// </summary>
+        public void Dispose()
+        {
+            try
+            {
+                Application.Context.UnregisterReceiver(m_eventReceiver);
             }
             catch (Exception e)
             {

@@ -14,7 +14,7 @@ namespace ALRINOR.Zeno.SurveyEngines
     /// Lists the antennas found by a search. Selecting one disconnects the current GNSS device and
     /// installs a device from the chosen driver.
     /// </summary>
-    public class AntennaSearchViewModel : SensorSearchViewModelBase
+    public class AntennaSearchViewModel : SensorSearchViewModelBase, IDisposable
     {
         private AntennaManager m_AntennaManager = null;
 
@@ -42,6 +42,14 @@ namespace ALRINOR.Zeno.SurveyEngines
             base.InitFromBundle(parameters);
         }
        
+        /// <summary>
+        /// The view calls this as it is destroyed; the manager then stops hearing discovery.
+        /// </summary>
+        public void Dispose()
+        {
+            m_AntennaManager.Dispose();
+        }
+
         /// <summary>
         /// Searching stops first. Picking the antenna that is already connected returns without
         /// closing the view.
