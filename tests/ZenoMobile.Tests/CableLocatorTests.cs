@@ -102,6 +102,20 @@ namespace ZenoMobile.Tests
 			locators.Load();
 			Assert.True(locators.IsActive());
 			Assert.Equal("RD8100", locators.Device.Name);
+
+			// searched again, only the open search tells of its scan: the closed one hears no more
+			settings = LayerJobTests.Screen<CableDetectorsSettingsViewModel>();
+			var started = new System.Collections.Generic.List<object>();
+			MvxSubscriptionToken token = Mvx.Resolve<IMvxMessenger>().Subscribe<ChangeNotification<MeasurementDeviceManagerState>>(m =>
+			{
+				if (m.Payload.Status == MeasurementDeviceManagerState.MeasurementDeviceManagerStatus.SearchStarted)
+					lock (started) started.Add(m.Sender);
+			}, MvxReference.Strong);
+			SensorJobTests.TapRow(item => item == settings.Items[0]);
+			search = LayerJobTests.Screen<MeasurementDeviceSearchViewModel>();
+			AppProcess.WaitFor(() => !search.IsSearching);
+			lock (started) Assert.Single(started.Distinct());
+			token.Dispose();
 		}
 
 		// ---- a locator reading lands on the active point: the depth as its attribute and its height

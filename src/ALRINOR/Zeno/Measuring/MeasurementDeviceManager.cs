@@ -223,6 +223,7 @@ namespace ALRINOR.Zeno.Measuring
         public void Dispose()
         {
             m_Manager.OnScanFinished -= OnScanFinished;
+            m_Manager.Dispose();
         }
     }
 

@@ -13,7 +13,7 @@ namespace ALRINOR.Zeno.SurveyEngines
     /// General Bluetooth scanner that raises events for scan start, scan finish and each device
     /// found. A device is reported once per scan, keyed by address.
     /// </summary>
-    class BluetoothManager
+    class BluetoothManager : IDisposable
     {
         public delegate void OnScanStartedEventHandler();
         public delegate void OnScanFinishedEventHandler();
@@ -104,6 +104,21 @@ namespace ALRINOR.Zeno.SurveyEngines
             try
             {
                 m_btAdapter.CancelDiscovery(); 
+            }
+            catch (Exception ex)
+            {
+                log.Error(null, ex);
+            }
+        }
+
+        /// <summary>
+        /// Unregisters the receiver, so the manager hears no more discovery broadcasts.
+        /// </summary>
+        public void Dispose()
+        {
+            try
+            {
+                Application.Context.UnregisterReceiver(m_eventReceiver);
             }
             catch (Exception ex)
             {
