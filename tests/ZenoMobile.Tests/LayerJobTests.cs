@@ -309,6 +309,13 @@ namespace ZenoMobile.Tests
 			var kinds = (IListDomain)valves.Fields.GetField(valves.Fields.GetFieldIndex("Kind")).Domain;
 			Assert.Equal(new[] { "Pillar", "Post" }, Enumerable.Range(0, kinds.NumFields).Select(i => { kinds.GetItem(i, out object value, out string alias); return alias; }));
 
+			// a new number attribute offers the types it may take in its list
+			field = NewField(FeatureAttributeType.Number, "Installed");
+			var typeList = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxSpinner>(Top);
+			Assert.Equal(ViewStates.Visible, typeList.Visibility);
+			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.CancelButtonText);
+			Assert.Same(attributes, Screen<LayerAttributesFeatureViewModel>());
+
 			// a long press on the attribute's row selects it
 			attributes.Refresh();
 			TapRow("Pressure", hold: true);

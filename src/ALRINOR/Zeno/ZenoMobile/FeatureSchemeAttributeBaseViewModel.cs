@@ -635,9 +635,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                 if (types != null)
                 {
                     DataTypes.AddRange(types.Select(item => new TypeSelectionItem<FeatureAttributeType>(item, AppUtilities.ToUIString(item))));
-                    // The type list is hidden whenever it has entries. Show remains only when the
-                    // list is empty.
-                    if (DataTypes.Count > 0)
+                    // The type list is hidden only when it offers no choice (one entry or none).
+                    if (DataTypes.Count < 2)
                     {
                         DataTypesVisibility = ZenoVisibility.Invisible;
                     }
