@@ -309,12 +309,20 @@ namespace ZenoMobile.Tests
 			var kinds = (IListDomain)valves.Fields.GetField(valves.Fields.GetFieldIndex("Kind")).Domain;
 			Assert.Equal(new[] { "Pillar", "Post" }, Enumerable.Range(0, kinds.NumFields).Select(i => { kinds.GetItem(i, out object value, out string alias); return alias; }));
 
-			// a new number attribute offers the types it may take in its list
+			// a new number attribute offers the types it may take in its list; its number settings opened and cancelled,
+			// then a date picked from the list: OK adds a date column
 			field = NewField(FeatureAttributeType.Number, "Installed");
 			var typeList = AttributeScreensTests.Find<MvvmCross.Binding.Droid.Views.MvxSpinner>(Top);
 			Assert.Equal(ViewStates.Visible, typeList.Visibility);
-			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.CancelButtonText);
+			Main.RunOnMainSync(() => AttributeScreensTests.Find<Button>(Top).PerformClick());
+			SensorJobTests.Press(AttributeScreensTests.Dialog<FeatureSchemeAttributeNumberEditorView>(), field.OkCancelMenubarViewModel.CancelButtonText);
+			Main.RunOnMainSync(() => typeList.SetSelection(field.DataTypes.FindIndex(t => t.Value == FeatureAttributeType.DateTime)));
+			SensorJobTests.Press(Top, field.OkCancelMenubarViewModel.AcceptButtonText);
 			Assert.Same(attributes, Screen<LayerAttributesFeatureViewModel>());
+			valves = (ITable)OpenClass(app, "Valves");
+			int installed = valves.Fields.GetFieldIndex("Installed");
+			Assert.True(installed >= 0);
+			Assert.Equal(alrinorDomainType.alrinorDomainTypeDateTime, valves.Fields.GetField(installed).Domain.Type);
 
 			// a long press on the attribute's row selects it
 			attributes.Refresh();

@@ -282,6 +282,12 @@ namespace ALRINOR.Zeno.ZenoMobile
             get { return m_selectedDataType; }
             set
             {
+                // A dialog kept from another type (one that was cancelled, or a colour or symbol
+                // one) is dropped, so Save builds the dialog of the type now selected.
+                if (value?.Value != m_selectedDataType?.Value)
+                {
+                    m_configurationDialog = null;
+                }
                 m_selectedDataType = value;
                 // Behaviour options are shown only for automatic fields, or while no type is
                 // selected.
@@ -702,8 +708,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 this.ShowDialogViewModel(m_configurationDialog);
                 // After OK the dialog reference is cleared. Save then fetches the same cached
-                // dialog again and saves it. After Cancel the reference is kept, so the current
-                // settings are used as they stand.
+                // dialog again and saves it. After Cancel the reference is kept until another type
+                // is selected, so the current settings are used as they stand.
                 m_configurationDialog.OnClosed += result =>
                 {
                     if (result == DialogViewResult.OK)
