@@ -150,6 +150,34 @@ namespace ZenoMobile.Tests
 			again.Apply.Execute(null);
 			Assert.False(again.IsDatabaseNameValid);
 			Assert.Single(LayerNames(app.Map), "Pipes");
+
+			// while the project folder is away the dialog cannot open it, and Cancel still closes it and says so
+			string root = Path.TrimEndingDirectorySeparator(app.Project.GetPath(ProjectPathType.Root));
+			object cancelled = null;
+			var closed = new ManualResetEventSlim();
+			var token = Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Subscribe<MvxNotificationMessage>(m =>
+			{
+				if (m.Id == MvxNotificationMessage.MessageId.FeatureClassCreationViewClosed)
+				{
+					cancelled = m.Parameters;
+					closed.Set();
+				}
+			});
+			Directory.Move(root, root + ".away");
+			try
+			{
+				AddData(ALRINOR.Zeno.ZenoMobile.Strings.NewLayer);
+				var away = Screen<FeatureClassCreationViewModel>();
+				SensorJobTests.Press(Top, away.CancelButtonText);
+				Assert.True(closed.Wait(10000));
+				Assert.Equal(DialogViewResult.Cancel, cancelled);
+				Screen<TocViewModel>();
+			}
+			finally
+			{
+				Directory.Move(root + ".away", root);
+			}
+			GC.KeepAlive(token);
 		}
 
 		[Fact]

@@ -78,10 +78,6 @@ namespace ALRINOR.Zeno.ZenoMobile
 
                 IZenoMobileApplication zenoMobApp = (IZenoMobileApplication)ZenoApp.GetInstance();
                 IWorkspaceFactory workspaceFactory = (IWorkspaceFactory)new ShapefileWorkspaceFactoryClass();
-                // Opens the active project folder as a shapefile workspace; if this throws,
-                // m_featureWksp stays null and later validation reports the name as invalid.
-                m_featureWksp = (IFeatureWorkspace)workspaceFactory.OpenWorkspace(zenoMobApp.
-                    Project.GetPath(ProjectPathType.Root), null);
                 m_map = zenoMobApp.Map;
 
                 m_messenger = Mvx.Resolve<IMvxMessenger>();
@@ -95,6 +91,12 @@ namespace ALRINOR.Zeno.ZenoMobile
                     AcceptButtonText = AcceptButtonText,
                     CancelButtonText = CancelButtonText
                 };
+
+                // Opens the active project folder as a shapefile workspace, last, so that the
+                // map, messenger and menubar are set even if this throws; m_featureWksp then
+                // stays null and later validation reports the name as invalid.
+                m_featureWksp = (IFeatureWorkspace)workspaceFactory.OpenWorkspace(zenoMobApp.
+                    Project.GetPath(ProjectPathType.Root), null);
             }
             catch (Exception e)
             {
