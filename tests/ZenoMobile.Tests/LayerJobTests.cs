@@ -151,8 +151,20 @@ namespace ZenoMobile.Tests
 			Assert.False(again.IsDatabaseNameValid);
 			Assert.Single(LayerNames(app.Map), "Pipes");
 
-			// while the project folder is away the dialog cannot open it, and Cancel still closes it and says so
+			// a stray file that is no layer under the database name typed: OK says the layer could not be made and leaves the dialog open, with no layer
 			string root = Path.TrimEndingDirectorySeparator(app.Project.GetPath(ProjectPathType.Root));
+			File.WriteAllBytes(Path.Combine(root, "Tanks.shp"), new byte[0]);
+			AddData(ALRINOR.Zeno.ZenoMobile.Strings.NewLayer);
+			var tanks = Screen<FeatureClassCreationViewModel>();
+			SensorJobTests.Type(Top, "Tanks", 0);
+			SensorJobTests.Type(Top, "Tanks", 1);
+			SensorJobTests.Press(Top, tanks.AcceptButtonText);
+			AppProcess.WaitFor(() => Toast.Shown.Contains(ALRINOR.Zeno.ZenoMobile.Strings.AddDataFailed));
+			Assert.Same(tanks, Screen<FeatureClassCreationViewModel>());
+			Assert.DoesNotContain("Tanks", LayerNames(app.Map));
+			SensorJobTests.Press(Top, tanks.CancelButtonText);
+
+			// while the project folder is away the dialog cannot open it, and Cancel still closes it and says so
 			object cancelled = null;
 			var closed = new ManualResetEventSlim();
 			var token = Mvx.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Subscribe<MvxNotificationMessage>(m =>

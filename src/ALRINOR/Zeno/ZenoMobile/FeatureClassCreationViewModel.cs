@@ -376,6 +376,9 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return;
                 if(m_featureCls == null)
                     CreateFeatureClass();
+                // A layer that could not be created keeps the dialog open.
+                if (m_layer == null)
+                    return;
                 Close(this);
                 // The new layer is passed back with OK so the caller can use it; on cancel only
                 // the result is sent.
@@ -432,6 +435,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return;
                 if (m_featureCls == null)
                     CreateFeatureClass();
+                if (m_layer == null)
+                    return;
 
                 LayerAttributes.ShowLayerAttributesViewForLayer(m_layer, m_nLayerIndex.ToString());
             }
@@ -448,6 +453,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                     return;
                 if (m_featureCls == null)
                     CreateFeatureClass();
+                if (m_layer == null)
+                    return;
                 var bundle = new MvxBundle();
                 bundle.Data.Add("Index", m_nLayerIndex.ToString());
                 ShowViewModel<EditSymbologyFeatureLayerViewModel>(bundle);
@@ -460,7 +467,8 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         /// <summary>
         /// Builds a Picture hyperlink field plus one automatic field by type: Accuracy for points,
-        /// Length for lines, Area for polygons. Errors are logged and leave m_featureCls null.
+        /// Length for lines, Area for polygons. Errors are logged and shown; a table that cannot be
+        /// created leaves m_featureCls and m_layer null.
         /// </summary>
         private void CreateFeatureClass()
         {
@@ -531,6 +539,7 @@ namespace ALRINOR.Zeno.ZenoMobile
             catch (System.Exception e)
             {
                 log.Error(e);
+                NotificationManager.GetInstance().ShowLong(Strings.AddDataFailed);
             }
         }
 
