@@ -673,6 +673,21 @@ namespace ZenoMobile.Tests
 				Assert.Equal(fixes[i].X, track.get_Point(i).X, 9);
 				Assert.Equal(fixes[i].Y, track.get_Point(i).Y, 9);
 			}
+
+			// a stream started and stopped while the digitizer is chosen: the digitizer stays chosen, its
+			// button shows it pressed again, and a click on it goes back to the system before
+			ToolButtonCtrl digitize = Button(ALRINOR.Zeno.ZenoMobile.Tools.DigitizePoints.GUID);
+			ISurveySystem before = app.SurveySystem;
+			Main.RunOnMainSync(() => digitize.PerformClick());
+			OnMain(measure.Execute);
+			ChooseLayer("Track");
+			Until(() => ((IFeatureEditor)app.Editor).IsInStreamingMode() && !digitize.Enabled);
+			OnMain(measure.Execute);
+			Until(() => !((IFeatureEditor)app.Editor).IsInStreamingMode() && digitize.Enabled);
+			Assert.True(digitize.Selected);
+			Main.RunOnMainSync(() => digitize.PerformClick());
+			Assert.True(!digitize.Selected && digitize.Enabled);
+			Assert.Same(before, app.SurveySystem);
 		}
 
 		// the GNSS survey system's editor, keeping each position the survey system hands it on

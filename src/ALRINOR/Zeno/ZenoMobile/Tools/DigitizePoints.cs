@@ -70,7 +70,7 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 		public override void Init(IApplication app)
 		{
 			// Editor streaming and manual digitizing exclude each other: the button is disabled
-			// while streaming and re-enabled when it stops.
+			// while streaming and shows its earlier state again when it stops.
 			m_app = app;
 			((IFeatureEditorEvents)((IZenoMobileApplication)m_app).Editor).OnStreamingStarted += new FeatureEditorEvents.OnStreamingStartedEventHandler(() => 
 			{
@@ -90,7 +90,9 @@ namespace ALRINOR.Zeno.ZenoMobile.Tools
 			{
 				try
 				{
-					m_eToolState = ToolState.Enabled;
+					// Digitizing stays selected through streaming: while the digitizer is still the
+					// active system the button shows pressed again, so a click leaves digitizing.
+					m_eToolState = ((IZenoMobileApplication)m_app).SurveySystem == ((ISurveySystemContainer)m_app).GetSurveySystemByClsid(DigitizerSystem.Clsid) ? ToolState.Pressed : ToolState.Enabled;
 					OnStateChanged(m_eToolState);
 				}
 				catch (Exception exp)
