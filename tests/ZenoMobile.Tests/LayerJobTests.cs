@@ -630,6 +630,8 @@ namespace ZenoMobile.Tests
 		public static void CadDrawingBody()
 		{
 			var app = OpenProject();
+			CreateLayer("Wells", (int)alrinorGeometryType.alrinorGeometryPoint);
+			CreateLayer("Poles", (int)alrinorGeometryType.alrinorGeometryPoint);
 			File.WriteAllText(Path.Combine(ImportTests.Downloads, "Site.dxf"), Site);
 			ImportTests.AddFromDownloads("Site.dxf");
 			// a drawing names no system: the app asks, and the user keeps the one it offers
@@ -648,6 +650,18 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
 			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
+			// with the drawing's layers listed under it, a layer dragged by touch below the last row: the map takes the order of the map layers' rows
+			var row = Row("Poles");
+			int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
+			void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
+			Touch(MotionEventActions.Down);
+			Thread.Sleep(700);
+			for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
+				Touch(MotionEventActions.Move);
+			Touch(MotionEventActions.Up);
+			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Poles");
+			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Where(n => n.Parent == toc).Select(n => n.Name).Reverse(), LayerNames(app.Map));
+			Assert.Equal(LayerNames(app.Map), app.Project.Layers.Select(l => l.Name));
 			toc.Poke(site);
 			var settings = Screen<LayerSettingsCadDrawingViewModel>();
 			settings.ShowSetting.Execute(settings.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Layers));

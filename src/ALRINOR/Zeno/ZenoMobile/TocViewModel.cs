@@ -69,7 +69,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 
         public void OnPause()
         {
-            // Pausing writes the displayed order back to the map.
+            // Pausing writes the displayed order of the map layers back to the map.
             SaveLayers();
         }
 
@@ -280,9 +280,13 @@ namespace ALRINOR.Zeno.ZenoMobile
             try
             {
                 // Entries runs from top to bottom, so the first entry gets the highest map index.
-                // With 3 layers, the entries are moved to indexes 2, 1 and 0 in turn.
+                // With 3 layers, the entries are moved to indexes 2, 1 and 0 in turn. Only map
+                // layers are moved: the sublayers of a CAD drawing (its expanded rows, or the whole
+                // custom list) are not in the map.
+                if (UseCustomLayers)
+                    return;
                 int iNewLayerIndex = m_app.Map.NumLayers - 1;
-                foreach (NodeViewModel node in Entries)
+                foreach (NodeViewModel node in Entries.Where((e) => { return e.Parent == this; }))
                 {
                     m_app.Map.MoveLayer(node.Layer, iNewLayerIndex--);
                 }
