@@ -537,6 +537,17 @@ namespace ZenoMobile.Tests
 			Assert.Equal(8.001, nav.PerpendicularPoint.X, 9);
 			Assert.Equal(47.0, nav.PerpendicularPoint.Y, 9);
 			Assert.Equal(111.2, ReadOut(3), 1);
+
+			// the map page closed and opened again: the old page's tab no longer follows the editor's pin
+			OnMain(() => screen.Finish());
+			Until(() => ((IZenoMobileApp)app).MapActivity == null);
+			OnMain(() => ALRINOR.Zeno.Framework.MvxExtensions.ShowViewModel<MapActivityViewModel>(null));
+			Until(() => app.Map != null);
+			app.Project = ((IProjectManagement)app).Projects.First();
+			Main.WaitForIdleSync();
+			OnMain(() => editor.ActivatePosition(Point(app, 8.5, 47.5), false));
+			AppProcess.WaitFor(() => Math.Abs((editor.ActivePosition?.Y ?? 0) - 47.5) < 1e-6);
+			Assert.NotEqual(47.5, nav.Target?.Y ?? 0, 6);
 		}
 	
 		[Fact]

@@ -252,6 +252,20 @@ namespace ALRINOR.Zeno.ZenoMobile
             }
         }
 
+        protected override void OnDestroy()
+        {
+            try
+            {
+                // The model is held by the app's events: it leaves them with its page.
+                ViewModel.Release();
+            }
+            catch(System.Exception e)
+            {
+                log.Error(e);
+            }
+            base.OnDestroy();
+        }
+
         private void DisplayOverview()
         {
             Task.Run(() =>

@@ -550,6 +550,25 @@ namespace ALRINOR.Zeno.ZenoMobile
 			}
 		}
 
+		/// <summary>
+		/// Called when the page is destroyed: the model leaves the editor's, the compass's and the
+		/// app's events, so a page opened again is followed by its own model only.
+		/// </summary>
+		public void Release()
+		{
+			try
+			{
+				Visible = false;
+				((ISensorEvents)m_compass).OnValueChanged -= OnSensorValueChanged;
+				((IFeatureEditorEvents)m_featureEditor).OnStreamingStarted -= m_streamingStarted;
+				((IFeatureEditorEvents)m_featureEditor).OnStreamingStopped -= m_streamingStopped;
+			}
+			catch (Exception e)
+			{
+				log.Error(e);
+			}
+		}
+
 		protected override void InitFromBundle(IMvxBundle parameters)
 		{
 			try
@@ -569,7 +588,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 				
 				ArrowZVisibility = ArrowXYVisibility = ZenoVisibility.Invisible;
 		
-				((IFeatureEditorEvents)m_featureEditor).OnStreamingStarted += delegate
+				((IFeatureEditorEvents)m_featureEditor).OnStreamingStarted += m_streamingStarted = delegate
 				{
 					if(IsActive())
 					{
@@ -577,7 +596,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 					}
 				}; 
 		
-				((IFeatureEditorEvents)m_featureEditor).OnStreamingStopped += delegate
+				((IFeatureEditorEvents)m_featureEditor).OnStreamingStopped += m_streamingStopped = delegate
 				{
 					if (IsVisible() && !IsActive())
 					{
@@ -1317,6 +1336,8 @@ namespace ALRINOR.Zeno.ZenoMobile
         private Direction m_eWalkingDirection;
         private ISegment m_activeSegment;
         private ICommand m_insertPointCommand;
+        private FeatureEditorEvents.OnStreamingStartedEventHandler m_streamingStarted;
+        private FeatureEditorEvents.OnStreamingStoppedEventHandler m_streamingStopped;
 
         internal object m_geometrySync = new object();
         private DateTime m_lastworked = DateTime.UtcNow;
