@@ -771,6 +771,16 @@ namespace ZenoMobile.Tests
 			Assert.True(Shows(Row("Cadastre"), server.Description));
 			TapRow("Cadastre");
 			AppProcess.WaitFor(() => Screen<WmsLayerListViewModel>() != list);
+			// held, the layer is ticked in the selection bar; held again, the same bar stays; a tap unticks it and ends the bar
+			TapRow("Parcels", hold: true);
+			Assert.True(Ticked("Parcels"));
+			ActionMode selection = ActionMode.Current;
+			Assert.NotNull(selection);
+			TapRow("Parcels", hold: true);
+			Assert.Same(selection, ActionMode.Current);
+			TapRow("Parcels");
+			Assert.False(Ticked("Parcels"));
+			Assert.Null(ActionMode.Current);
 			TapRow("Parcels");
 			new Android.App.Instrumentation().WaitForIdleSync();
 			Assert.Single(LayerNames(app.Map), "Parcels");

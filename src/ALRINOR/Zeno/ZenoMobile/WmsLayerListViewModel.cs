@@ -88,7 +88,11 @@ namespace ALRINOR.Zeno.ZenoMobile
             {
                 try
                 {
-                    IsInActionMode = true;
+                    // Entered once: raised again, the view would start a second action mode.
+                    if (!IsInActionMode)
+                    {
+                        IsInActionMode = true;
+                    }
                     // A layer already selected is not added again.
                     if (!SelectedItems.Contains(wmsLayer))
                     {
