@@ -17,10 +17,9 @@ namespace ALRINOR.Zeno.ZenoMobile
         }
 
         /// <summary>
-        /// Android resource id of the list icon; it must match the generated drawable id of the app
-        /// build.
+        /// Android resource id of the list icon, the generated drawable id of the app build.
         /// </summary>
-        public int Image => 2130837659;
+        public int Image => Resource.Drawable.layer_wms;
 
         /// <summary>
         /// Hides the base member so selecting also sets IsActive, which together with
