@@ -651,14 +651,18 @@ namespace ZenoMobile.Tests
 			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
 			// with the drawing's layers listed under it, a layer dragged by touch below the last row: the map takes the order of the map layers' rows
-			var row = Row("Poles");
-			int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
-			void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
-			Touch(MotionEventActions.Down);
-			Thread.Sleep(700);
-			for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
-				Touch(MotionEventActions.Move);
-			Touch(MotionEventActions.Up);
+			void DragDown(string name)
+			{
+				var row = Row(name);
+				int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
+				void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
+				Touch(MotionEventActions.Down);
+				Thread.Sleep(700);
+				for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
+					Touch(MotionEventActions.Move);
+				Touch(MotionEventActions.Up);
+			}
+			DragDown("Poles");
 			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Poles");
 			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Where(n => n.Parent == toc).Select(n => n.Name).Reverse(), LayerNames(app.Map));
 			Assert.Equal(LayerNames(app.Map), app.Project.Layers.Select(l => l.Name));
@@ -675,6 +679,22 @@ namespace ZenoMobile.Tests
 			Assert.True(drawing.GetLayer(1).Visible);
 			fence.IsActivated = true;
 			Assert.True(drawing.GetLayer(0).Visible);
+
+			// back in the layer list, the drawing dragged below the other layers and its layers listed: a tap on the top layer opens that layer's settings
+			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.Finish());
+			Screen<LayerSettingsCadDrawingViewModel>();
+			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.Finish());
+			AppProcess.WaitFor(() => Screen<TocViewModel>() == toc);
+			DragDown("Site");
+			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Site");
+			site = toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == "Site");
+			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
+			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
+			AppProcess.WaitFor(() => toc.Entries.ToList().Any(n => n.Parent == site));
+			toc.Poke(toc.Entries.First());
+			var top = Screen<LayerSettingsFeatureViewModel>();
+			top.ShowSetting.Execute(top.Items.Single(i => i.ID == (int)LayerSettingsBaseViewModel.SettingItemIDs.Info));
+			Assert.Equal(LayerNames(app.Map).Last(), Screen<LayerInfoViewModel>().Items.First().Description);
 
 			// two drawings picked together: the import is reported finished once both are layers
 			string[] picked = { Path.Combine(ImportTests.Downloads, "North.dxf"), Path.Combine(ImportTests.Downloads, "South.dxf") };

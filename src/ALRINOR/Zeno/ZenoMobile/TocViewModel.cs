@@ -111,9 +111,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     {
                         if (!UseCustomLayers)
                         {
-                            var level = Entries.Reverse().Where(x => x.Parent == child && x.IsVisible).ToList().Count;
-                            // Subtracts the number of visible entries whose parent is the clicked
-                            // item from its bottom-first position before building the layer path.
+                            var level = Entries.Reverse().Take(selectedLayerIndex).Where(x => x.Parent != this).ToList().Count;
+                            // Subtracts the sublayer rows below the clicked item (its own and those
+                            // of drawings under it) from its bottom-first position before building
+                            // the layer path.
                             sLayerPath = (selectedLayerIndex - level).ToString();
                         }
                         else
