@@ -92,6 +92,19 @@ namespace ZenoMobile.Tests
 		/// <summary>The row that shows the text in the list of the screen on top.</summary>
 		static View Row(string text) => LayerScreensTests.Row(AttributeScreensTests.Find<AbsListView>(Top), text);
 
+		// the named row dragged by touch: held past the long-press timeout, moved down past the last row in steps, lifted
+		static void DragDown(AbsListView list, string name)
+		{
+			var row = Row(name);
+			int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
+			void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
+			Touch(MotionEventActions.Down);
+			Thread.Sleep(700);
+			for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
+				Touch(MotionEventActions.Move);
+			Touch(MotionEventActions.Up);
+		}
+
 		/// <summary>Taps (or holds) the row that shows the text in the list of the screen on top.</summary>
 		static void TapRow(string text, bool hold = false) => LayerScreensTests.TapRow(AttributeScreensTests.Find<AbsListView>(Top), text, hold);
 
@@ -267,16 +280,8 @@ namespace ZenoMobile.Tests
 			string[] before = LayerNames(app.Map);
 			Assert.Equal(before.Reverse(), toc.Entries.Cast<NodeViewModel>().Select(n => n.Name));
 
-			// the top row dragged by touch: held past the long-press timeout, moved down past the last row in steps, lifted
-			var list = AttributeScreensTests.Find<DraggableListView>(Top);
-			var row = Row(before.Last());
-			int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
-			void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
-			Touch(MotionEventActions.Down);
-			Thread.Sleep(700);
-			for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
-				Touch(MotionEventActions.Move);
-			Touch(MotionEventActions.Up);
+			// the top row dragged by touch below the last row
+			DragDown(AttributeScreensTests.Find<DraggableListView>(Top), before.Last());
 			AppProcess.WaitFor(() => LayerNames(app.Map).First() == before.Last());
 			string[] after = LayerNames(app.Map);
 			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Select(n => n.Name).Reverse(), after);
@@ -651,18 +656,7 @@ namespace ZenoMobile.Tests
 			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
 			// with the drawing's layers listed under it, a layer dragged by touch below the last row: the map takes the order of the map layers' rows
-			void DragDown(string name)
-			{
-				var row = Row(name);
-				int x = row.Width / 2, y = (row.Top + row.Bottom) / 2;
-				void Touch(MotionEventActions action) { Main.RunOnMainSync(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, x, y, 0))); Thread.Sleep(150); }
-				Touch(MotionEventActions.Down);
-				Thread.Sleep(700);
-				for (int bottom = list.GetChildAt(list.ChildCount - 1).Bottom; y < bottom; y += row.Height / 4)
-					Touch(MotionEventActions.Move);
-				Touch(MotionEventActions.Up);
-			}
-			DragDown("Poles");
+			DragDown(list, "Poles");
 			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Poles");
 			Assert.Equal(toc.Entries.Cast<NodeViewModel>().Where(n => n.Parent == toc).Select(n => n.Name).Reverse(), LayerNames(app.Map));
 			Assert.Equal(LayerNames(app.Map), app.Project.Layers.Select(l => l.Name));
@@ -685,7 +679,7 @@ namespace ZenoMobile.Tests
 			Screen<LayerSettingsCadDrawingViewModel>();
 			Main.RunOnMainSync(() => Android.App.Activity.CurrentActivity.Finish());
 			AppProcess.WaitFor(() => Screen<TocViewModel>() == toc);
-			DragDown("Site");
+			DragDown(list, "Site");
 			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Site");
 			site = toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == "Site");
 			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
