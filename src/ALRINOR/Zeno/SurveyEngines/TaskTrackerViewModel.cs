@@ -256,7 +256,7 @@ namespace ALRINOR.Zeno.SurveyEngines
       }
 
       /// <summary>
-      /// A task that has not finished is stopped and the timeout disarmed. Setting kAbort before
+      /// The timeout is disarmed and OnAbort stops a task that has not finished. Setting kAbort before
       /// closing means the dialog no longer counts as finished once it is dismissed.
       /// </summary>
       private void OnCancelButtonClicked()
@@ -264,11 +264,7 @@ namespace ALRINOR.Zeno.SurveyEngines
          try
          {
             m_timer.Change(Timeout.Infinite, Timeout.Infinite);
-            if (m_state != TaskState.Finished)
-            {
-               var thread = new Thread(StopTask);
-               thread.Start();
-            }
+            OnAbort();
             m_state = TaskState.Aborted;
             if (OnClosed != null)
             {
