@@ -279,19 +279,17 @@ namespace ALRINOR.Zeno.ZenoMobile
 						using (var projectWStream =
 							new InsertionStream(new FileStream(outputFileOfKml, FileMode.Open, FileAccess.ReadWrite)))
 						{
+							// a name holding a character XML escapes is written by the serializer as CDATA
+							string NameElement(string name) => name.IndexOfAny(new[] { '&', '\'', '<', '>', '"' }) == -1
+								? "<name>" + name + "</name>" : "<name><![CDATA[" + name + "]]></name>";
+
 							//write root-kml/project-container and set content insertion right before except latest container node
-							if (project.Name.IndexOfAny(new[] { '&', '\'', '<', '>', '"' }) == -1)
-								projectWStream.MoveToInsertionPosition("<name>" + project.Name + "</name>");
-							else
-								projectWStream.MoveToInsertionPosition("<name><![CDATA[" + project.Name + "]]></name>");
+							projectWStream.MoveToInsertionPosition(NameElement(project.Name));
 
 							//traversal thru temporal layerdata and write-read bytes as stream
 							foreach (var folder in folders)
 							{
-								if (folder.Name.IndexOfAny(new[] { '&', '\'', '<', '>', '"' }) == -1)
-									projectWStream.MoveToInsertionPosition("<name>" + folder.Name + "</name>");
-								else
-									projectWStream.MoveToInsertionPosition("<name><![CDATA[" + folder.Name + "]]></name>");
+								projectWStream.MoveToInsertionPosition(NameElement(folder.Name));
 
 								//read temporal layerfile
 								long tmpPosition;
