@@ -545,8 +545,8 @@ namespace ZenoMobile.Tests
 			Until(() => app.Map != null);
 			app.Project = ((IProjectManagement)app).Projects.First();
 			Main.WaitForIdleSync();
-			OnMain(() => editor.ActivatePosition(Point(app, 8.5, 47.5), false));
-			AppProcess.WaitFor(() => Math.Abs((editor.ActivePosition?.Y ?? 0) - 47.5) < 1e-6);
+			// the editor reloads its pins on a pool thread after the project is set, which may undo a pin set meanwhile: set until it holds
+			AppProcess.WaitFor(() => { OnMain(() => editor.ActivatePosition(Point(app, 8.5, 47.5), false)); return Math.Abs((editor.ActivePosition?.Y ?? 0) - 47.5) < 1e-6; });
 			Assert.NotEqual(47.5, nav.Target?.Y ?? 0, 6);
 		}
 	
