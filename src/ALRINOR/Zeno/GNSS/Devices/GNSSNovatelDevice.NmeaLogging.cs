@@ -58,7 +58,8 @@ namespace ALRINOR.Zeno.GNSS.Devices
             if (QueryNumVisibleSatellites(GNSSSystem.All) > 0)
             {
                 m_nNumVisibleSats = 0;
-                OnVisibleSatellitesChanged(GNSSSystem.All, 0);
+                if (OnVisibleSatellitesChanged != null)
+                    OnVisibleSatellitesChanged(GNSSSystem.All, 0);
             }
 		}
 
