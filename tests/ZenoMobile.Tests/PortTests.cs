@@ -11,11 +11,11 @@ namespace ZenoMobile.Tests
 {
 	public class PortTests
 	{
-		/// <summary>A listener on a free loopback port below 32768: the code's port number is a short.</summary>
-		static TcpListener Listen()
+		/// <summary>A listener on a free loopback port, tried upward from a random one of the 10000 from <paramref name="from"/> on.</summary>
+		static TcpListener Listen(int from = 20000)
 		{
 			TcpListener listener = null;
-			for (int p = 20000 + new Random().Next(10000); listener == null; p++)
+			for (int p = from + new Random().Next(10000); listener == null; p++)
 			{
 				try { listener = new TcpListener(IPAddress.Loopback, p); listener.Start(); }
 				catch (SocketException) { listener = null; }
@@ -29,7 +29,7 @@ namespace ZenoMobile.Tests
 			TcpListener listener = Listen();
 			try
 			{
-				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);
+				var port = new TcpIpPort(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 				port.Open();
 				using (TcpClient receiver = listener.AcceptTcpClient())
 				{
@@ -54,6 +54,23 @@ namespace ZenoMobile.Tests
 					stream.ReadTimeout = 2000;
 					Assert.Equal(2, stream.Read(got, 0, 4));
 					Assert.Equal(new byte[] { 2, 3 }, new[] { got[0], got[1] });
+				}
+				port.Close();
+
+				// a port number above 32767 is connected to as it is
+				listener.Stop();
+				listener = Listen(40000);
+				port = new TcpIpPort(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+				port.Open();
+				using (TcpClient receiver = listener.AcceptTcpClient())
+				{
+					receiver.GetStream().Write(Encoding.ASCII.GetBytes("$PONG\r"), 0, 6);
+					for (int i = 0; i < 200 && port.BytesToRead < 6; i++) Thread.Sleep(10);
+					Assert.Equal("$PONG", port.ReadLine());
+					port.WriteText("$PING");
+					byte[] got = new byte[8];
+					receiver.GetStream().ReadTimeout = 2000;
+					Assert.Equal("$PING", Encoding.ASCII.GetString(got, 0, receiver.GetStream().Read(got, 0, 8)));
 				}
 				port.Close();
 			}
@@ -112,7 +129,7 @@ namespace ZenoMobile.Tests
 			TcpListener listener = Listen();
 			try
 			{
-				var port = new TcpIpPort(IPAddress.Loopback, (short)((IPEndPoint)listener.LocalEndpoint).Port);
+				var port = new TcpIpPort(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
 				port.Open();
 				using (TcpClient receiver = listener.AcceptTcpClient())
 				{

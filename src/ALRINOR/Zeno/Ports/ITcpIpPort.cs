@@ -19,6 +19,6 @@ namespace ALRINOR.Zeno.Ports
         /// <summary>
         /// Gets or sets the port number
         /// </summary>
-        short PortNumber { get; set; }
+        int PortNumber { get; set; }
     }
 }

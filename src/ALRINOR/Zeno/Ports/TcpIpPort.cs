@@ -17,7 +17,7 @@ namespace ALRINOR.Zeno.Ports
     {
         private readonly TcpClient _tcpClient;
 
-        public TcpIpPort(IPAddress adress, short tcpEventPort)
+        public TcpIpPort(IPAddress adress, int tcpEventPort)
         {
             IPAddress = adress;
             PortName = adress.ToString();
@@ -59,7 +59,7 @@ namespace ALRINOR.Zeno.Ports
 
         public IPAddress IPAddress { get; set; }
 
-        public short PortNumber { get; set; }
+        public int PortNumber { get; set; }
 
         public override void Close()
         {
