@@ -108,6 +108,18 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void QzssEphemerisUraVarianceIsIndexedLikeTheGpsOne()
+		{
+			// QZSS PRN 193 with a URA variance of 100 m² (at offset 216): the first GPS table entry
+			// >= 100 is 127.69, index 5
+			byte[] payload = P(228, 193u, 345600.0);
+			BitConverter.GetBytes(100.0).CopyTo(payload, 216);
+			AlrinorMdbRecord record;
+			Assert.True(NovatelBinaryMsgFormat.ConvertTo(Decode<NovatelQZSSEphemerisMessage>(1336, payload), out record));
+			Assert.Equal(5, Assert.IsType<AlrinorMdbQZSSEphemerisRecord>(record).byURA);
+		}
+
+		[Fact]
 		public void DopLogGivesTheVerticalDopFromPdopAndHdop()
 		{
 			// PDOP 1.8 and HDOP 0.9: VDOP = sqrt(1.8² - 0.9²)

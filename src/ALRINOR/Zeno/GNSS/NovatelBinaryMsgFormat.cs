@@ -497,9 +497,9 @@ namespace ALRINOR.Zeno.GNSS
             m_mdbQZSSEphemeris.fAf2 = (float)Msg.dAf2;
             m_mdbQZSSEphemeris.byAS = (Byte)Msg.ulAS;
             m_mdbQZSSEphemeris.dN = Msg.dN;
-            // The square root is taken before the lookup, so the GPS URA table is indexed by its
-            // square root here. For example, a dURA of 100 gives 10 and then index 2.
-            m_mdbQZSSEphemeris.byURA = (Byte)GetIndex(ref s_arrUraGPS, Math.Sqrt(Msg.dURA));
+            // dURA is the URA variance in m², looked up as for GPS in the table of squared URA
+            // bounds. For example, a dURA of 100 gives index 5 (127.69 is the first entry >= 100).
+            m_mdbQZSSEphemeris.byURA = (Byte)GetIndex(ref s_arrUraGPS, Msg.dURA);
             m_mdbQZSSEphemeris.byFitInterval = Msg.byFitInterval;
 
             Data = m_mdbQZSSEphemeris;
