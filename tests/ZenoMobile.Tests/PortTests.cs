@@ -124,6 +124,14 @@ namespace ZenoMobile.Tests
 		}
 
 		[Fact]
+		public void BluetoothWriteWithNoLinkReportsNothingSent()
+		{
+			var adapter = new BluetoothDataAdapter("00:11:22:33:44:55");
+			Assert.Equal(0, adapter.Write(new byte[] { 1, 2, 3 }, 0, 3));   // before Open: no output stream
+			adapter.Close();
+		}
+
+		[Fact]
 		public void TcpPortReadsManyLinesInTheOrderTheyWereSent()
 		{
 			TcpListener listener = Listen();

@@ -315,19 +315,22 @@ namespace ALRINOR.Zeno.Ports
 
         public int Write(byte[] byBuffer, int nOffset, int nCount)
         {
+            int nWriteCount = 0;
             try
             {
                 if (m_strmOutput != null)
+                {
                     m_strmOutput.Write(byBuffer, nOffset, nCount);
+                    nWriteCount = nCount;
+                }
             }
             catch (Exception)
             {
                 
             }
 
-            // Reports nCount whether or not the bytes were written, including when no output
-            // stream is open.
-            return nCount;
+            // 0 when no output stream is open or the write threw, as after a dropped link.
+            return nWriteCount;
         }
 
         #endregion
