@@ -129,6 +129,16 @@ namespace ZenoMobile.Tests
 			var adapter = new BluetoothDataAdapter("00:11:22:33:44:55");
 			Assert.Equal(0, adapter.Write(new byte[] { 1, 2, 3 }, 0, 3));   // before Open: no output stream
 			adapter.Close();
+
+			// a port still waiting for its device writes nothing as sent into its communication log
+			string logfile = System.IO.Path.GetTempFileName();
+			var port = new BluetoothPort("00:11:22:33:44:55", -1, BluetoothConnectionType.Incoming) { Logfile = logfile };
+			port.Open();
+			port.WriteText("$PING\r\n");
+			port.WriteBytes(new byte[] { 1, 2, 3 }, 0, 3);
+			port.Close();
+			Assert.Equal(0, new System.IO.FileInfo(logfile).Length);
+			System.IO.File.Delete(logfile);
 		}
 
 		[Fact]

@@ -477,11 +477,11 @@ namespace ALRINOR.Zeno.Ports
             // Text is always ASCII-encoded here, whatever the Encoding property holds, so
             // non-ASCII characters become '?'.
             byte[] byBuff = System.Text.Encoding.ASCII.GetBytes(strText);
-            m_btDataAdapter.Write(byBuff, 0, byBuff.Length);
+            int nWriteCount = m_btDataAdapter.Write(byBuff, 0, byBuff.Length);
 
             if (m_CommunicationLogFile != null)
             {
-                this.LogTransmittedData(DateTimeEx.Now, byBuff, 0, byBuff.Length);
+                this.LogTransmittedData(DateTimeEx.Now, byBuff, 0, nWriteCount);
             }
         }
 
@@ -502,11 +502,11 @@ namespace ALRINOR.Zeno.Ports
         /// <param name="nCount">Number of bytes to write</param>
         public void WriteBytes(byte[] byBuffer, int nOffset, int nCount)
         {
-            m_btDataAdapter.Write(byBuffer, nOffset, nCount);
+            int nWriteCount = m_btDataAdapter.Write(byBuffer, nOffset, nCount);
 
             if (m_CommunicationLogFile != null)
             {
-                this.LogTransmittedData(DateTimeEx.Now, byBuffer, nOffset, nCount);
+                this.LogTransmittedData(DateTimeEx.Now, byBuffer, nOffset, nWriteCount);
             }
         }
 
