@@ -67,6 +67,19 @@ namespace ZenoMobile.Tests
 			foreach (char c in "q: 577Hz\nDL,2,\nHL,LR,4,1,Marker\nDA,1,Depth: 60 cm\nDL,1,\n")
 				processReading.Invoke(joined, new object[] { (int)c });
 			Assert.Equal(0.6, double.Parse(joined.GetValue("Depth").Value.ToString()), 6);
+
+			// connected again, as the locator system does on deactivate and activate (a listening port, which opens on the
+			// host): the port's report of its link is told once
+			var linked = new Dynatel3MCableLocatorDevice();
+			linked.Port = new BluetoothPort("00:11:22:33:44:55", -1, BluetoothConnectionType.Incoming);
+			linked.Connect();
+			linked.Disconnect();
+			linked.Connect();
+			int connected = 0;
+			linked.OnConnected += () => connected++;
+			typeof(BluetoothPort).GetMethod("InvokeOnConnected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(linked.Port, new object[] { "Locator", "00:11:22:33:44:55" });
+			Assert.Equal(1, connected);
+			linked.Disconnect();
 		}
 
 		// ---- a locator picked in the search is the cable-detector system's device, active from the next start on

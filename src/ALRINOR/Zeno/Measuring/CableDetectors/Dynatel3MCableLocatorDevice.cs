@@ -23,6 +23,8 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
         bool m_bConnected;
 
         private Ports.BluetoothPort m_btPort;
+        // The port that the DataReceived, OnConnected and OnDisconnected handlers are attached to.
+        private Ports.BluetoothPort m_HandlersPort;
         private Dictionary<string, IReading> m_CurrentValues;
         /// <summary>
         /// Collects incoming characters until a complete record ends. It is reset after each
@@ -564,37 +566,44 @@ namespace ALRINOR.Zeno.Measuring.CableDetectors
 
                 // Opened right away, without waiting for the background task.
                 m_btPort.Open();
-                m_btPort.DataReceived += (sender, e) =>
+                // Handlers are attached only once per port object, so reconnecting on the same
+                // port does not add them again.
+                if (m_HandlersPort != m_btPort)
                 {
-                    try
+                    m_btPort.DataReceived += (sender, e) =>
                     {
-                        // Each event reads a single byte and handles it as one character. No text
-                        // decoding is applied.
-                        var value = m_btPort.ReadByte();
-                        this.ProcessReading(value);
-                    }
-                    catch (Exception ex)
-                    {
-                        log.Error(ex);
-                    }
-                };
+                        try
+                        {
+                            // Each event reads a single byte and handles it as one character. No
+                            // text decoding is applied.
+                            var value = m_btPort.ReadByte();
+                            this.ProcessReading(value);
+                        }
+                        catch (Exception ex)
+                        {
+                            log.Error(ex);
+                        }
+                    };
 
-                m_btPort.OnConnected += (strName, strAddress) =>
-                {
-                    m_bConnected = true;
-                    this.InvokeOnConnected();
-                };
-
-                m_btPort.OnDisconnected += (strName, strAddress) =>
-                {
-                    // Only a disconnect reported for this port's address clears the connected
-                    // state.
-                    if (m_btPort.Address == SystemUtilities.SysUtil.ConvertBluetoothAddressToLong(strAddress))
+                    m_btPort.OnConnected += (strName, strAddress) =>
                     {
-                        m_bConnected = false;
-                        this.InvokeOnDisconnected();
-                    }
-                };
+                        m_bConnected = true;
+                        this.InvokeOnConnected();
+                    };
+
+                    m_btPort.OnDisconnected += (strName, strAddress) =>
+                    {
+                        // Only a disconnect reported for this port's address clears the connected
+                        // state.
+                        if (m_btPort.Address == SystemUtilities.SysUtil.ConvertBluetoothAddressToLong(strAddress))
+                        {
+                            m_bConnected = false;
+                            this.InvokeOnDisconnected();
+                        }
+                    };
+
+                    m_HandlersPort = m_btPort;
+                }
                 // Set as soon as Open returns, without waiting for the port's OnConnected event.
                 m_bConnected = true;
                 this.InvokeOnConnected();
