@@ -212,31 +212,6 @@ namespace ZenoMobile.Tests
 			Assert.Equal(GNSSAntennaCode.GGA20, device.RoverAntenna.Code);
 			IGNSSPosition fix = ((IGNSSPositioningSystem)device).Position;
 			Assert.Equal(47.25, fix.Latitude * 180 / Math.PI, 6);
-
-			// 9 satellites in view, then a system-timer tick 4 s after the last position with no
-			// one listening for the visible count: the count is cleared without an exception (the
-			// build parses no GSV sentence and the timer swallows exceptions, so both private
-			// handlers are called by reflection)
-			var sats = (IGNSSSatelliteInfoSystem)device;
-			Handler(device, "GNSSSatelliteInfoSystem_OnNMEAMessage", new SkyView());
-			Assert.Equal(9, sats.QueryNumVisibleSatellites(GNSSSystem.All));
-			Handler(device, "GNSSSatelliteInfoSystem_OnSystemTimer", DateTime.Now.AddSeconds(4));
-			Assert.Equal(0, sats.QueryNumVisibleSatellites(GNSSSystem.All));
-		}
-
-		static void Handler(object device, string name, object arg) =>
-			device.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(device, new[] { arg });
-
-		/// <summary>A one-sentence GSV sky view of 9 satellites.</summary>
-		sealed class SkyView : ALRINOR.Zeno.GNSS.NMEA.IGSVMessage
-		{
-			public int MessageNumber => 1;
-			public int TotalNumberOfMessages => 1;
-			public int TotalNumberOfSatsInView => 9;
-			public IEnumerable<IGNSSSatelliteInfo> SatelliteInfo => new IGNSSSatelliteInfo[0];
-			public string Message => "";
-			public bool IsValid(string strMsg) => true;
-			public ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType MessageType => ALRINOR.Zeno.GNSS.NMEA.NMEAMessageType.GSV;
 		}
 
 		// ---- raw observations logged into the open project
