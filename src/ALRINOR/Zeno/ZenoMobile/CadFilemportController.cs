@@ -72,7 +72,7 @@ namespace ALRINOR.Zeno.ZenoMobile
                     foreach (string file in m_lstImportedFiles)
                     {
                         string strLayerName = Path.GetFileNameWithoutExtension(file);
-                        ICadLayer cadLayer = cast<ICadLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
+                        ICadDrawingLayer cadLayer = cast<ICadDrawingLayer>.obj(m_app.Project.Layers.FirstOrDefault((ILayer item) => item.Name == strLayerName));
                         if (cadLayer != null)
                         {
                             m_app.Map.RemoveLayer(cast<ILayer>.obj(cadLayer));
