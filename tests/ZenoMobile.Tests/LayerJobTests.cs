@@ -726,6 +726,28 @@ namespace ZenoMobile.Tests
 			Screen<TocViewModel>();
 			Assert.Equal(-1, IndexOf(app.Map, "Site"));
 			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "Site*"));
+
+			// two drawings picked, Cancel pressed once the first is a layer: the import ends with no error, and neither drawing stays copied or a layer
+			string[] picked = { Path.Combine(ImportTests.Downloads, "East.dxf"), Path.Combine(ImportTests.Downloads, "West.dxf") };
+			foreach (string file in picked)
+				File.WriteAllText(file, Site);
+			var import = new LayerFileController();
+			string error = null;
+			var finished = new ManualResetEventSlim();
+			import.OnFilesSelectionError += message => error = message;
+			import.OnFilesSelectionFinished += () => finished.Set();
+			MapEvents.OnLayerAddedEventHandler cancel = layer => { if (layer.Name == "East") import.Cancel(); };
+			((IMapEvents)app.Map).OnLayerAdded += cancel;
+			import.OnFilesSelected(picked);
+			Dialog<ConfirmationDialogViewModel>().Apply.Execute(null);
+			Screen<ALRINOR.Zeno.SurveyEngines.SpatialReferenceViewModel>().Apply.Execute(null);
+			Assert.True(finished.Wait(30000));
+			AppProcess.WaitFor(() => IndexOf(app.Map, "East") < 0 && Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "East*").Length == 0);
+			((IMapEvents)app.Map).OnLayerAdded -= cancel;
+			Assert.False(SpinWait.SpinUntil(() => error != null, 1000), error);
+			Assert.Equal(-1, IndexOf(app.Map, "West"));
+			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "East*"));
+			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "West*"));
 		}
 
 		const string Capabilities = "<?xml version=\"1.0\"?><WMS_Capabilities version=\"1.3.0\" xmlns=\"http://www.opengis.net/wms\"><Service><Name>WMS</Name></Service><Capability>"

@@ -34,6 +34,7 @@ namespace ALRINOR.Zeno.ZenoMobile
         private List<string> m_lstImportedFiles;
         private ISpatialReference m_spatialRefSelected;
         private IDatumTransformation m_datumTrFSelected;
+        private readonly object m_importLock = new object();
         #endregion
 
         #region constructor
@@ -88,14 +89,18 @@ namespace ALRINOR.Zeno.ZenoMobile
         }
 
         /// <summary>
-        /// Runs on its own thread from Cancel. The finally block makes sure listeners get the
+        /// Runs on its own thread from Cancel. Cleanup waits for a running import loop to stop, so
+        /// it removes every file that loop copied. The finally block makes sure listeners get the
         /// finished event even if cleanup throws.
         /// </summary>
         private void AbortTransaction()
         {
             try
             {
-                CleanUp();
+                lock (m_importLock)
+                {
+                    CleanUp();
+                }
             }
             catch (Exception ex)
             {
@@ -176,6 +181,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                     IWorkspaceFactory workspaceFactory = (global::ALRINOR.Zeno.GeoDatabase.IWorkspaceFactory)new AutoCADWorkspaceFactoryClass();
                     string[] arrSelectedFiles = m_arrSelectedFiles;
                     int i = 0;
+                    // Held while files are copied, so a cleanup from Cancel waits for the loop.
+                    lock (m_importLock)
                     while (i < arrSelectedFiles.Length)
                     {
                         string strSelectedFile = arrSelectedFiles[i];
@@ -191,8 +198,8 @@ namespace ALRINOR.Zeno.ZenoMobile
                             fName = Path.GetFileNameWithoutExtension(Path.GetFileName(strSelectedFile)) + ++iCount + Path.GetExtension(fName);
                         }
                         // Checked before each copy, so a cancel requested between files stops the
-                        // loop before the next file is copied; the exception is caught below,
-                        // which reports an error and runs CleanUp.
+                        // loop before the next file is copied; the exception is caught below
+                        // without an error, as Cancel's thread cleans up once the loop has stopped.
                         m_progressToken.ThrowIfCancellationRequested();
                         FileOperation.CopyFile(strSelectedFile, strProjectPath + fName);
                         // The target is recorded right after the copy and before the workspace is
@@ -215,6 +222,10 @@ namespace ALRINOR.Zeno.ZenoMobile
                     // finished event come when every selected file is imported.
                     OnSelectionFinished();
                 }
+            }
+            catch (TransactionCanceledException)
+            {
+                // A cancel is no error: Cancel's thread cleans up and raises the finished event.
             }
             catch (Exception ex)
             {
