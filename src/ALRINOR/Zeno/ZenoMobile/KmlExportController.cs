@@ -568,6 +568,7 @@ namespace ALRINOR.Zeno.ZenoMobile
 							var w = (img.Width > img.Height) ? 500 : (int)(500.0 * ((double)img.Width / (double)img.Height));
 							var h = (img.Height > img.Width) ? 500 : (int)(500.0 * ((double)img.Height / (double)img.Width));
 							ext = $"width=\"{w}\" height=\"{h}\"";
+							img.Dispose();
 						}
 						simpleData.Text = $"<![CDATA[<img src=\"Images/{value}\" {ext}/>]]>";
 					}
