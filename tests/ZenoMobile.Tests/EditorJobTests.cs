@@ -618,6 +618,10 @@ namespace ZenoMobile.Tests
 			// with the receiver's fix the survey system stores a survey point and hands the fix to
 			// the editor, which refuses it while the ZenoMobile licence is refused
 			PtyReceiver receiver = GnssJobTests.ConnectReceiver();
+			// measured once the raw-data logging that the connect starts is running, between two of
+			// the receiver's whole-second epochs, so that the one-second occupation holds one of them
+			AppProcess.WaitFor(() => ((ALRINOR.Zeno.GNSS.IGNSSRawDataLogging)ALRINOR.Zeno.GNSS.GNSSSurveyEngine.GetInstance()).IsLogging());
+			Thread.Sleep(1300 - DateTime.UtcNow.Millisecond);
 			HandedPositions handed = HandedPositions.Watch(app);
 			string refused = string.Format(ALRINOR.Zeno.AppCore.Strings.LicenseNotValidMsg, ALRINOR.Zeno.AppCore.AppUtilities.ToUiString(app.Product));
 			int refusals = Toast.Shown.Count(text => text == refused);
