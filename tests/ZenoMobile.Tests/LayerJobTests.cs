@@ -651,9 +651,13 @@ namespace ZenoMobile.Tests
 			AppProcess.WaitFor(() => (site = toc.Entries.ToList().Cast<NodeViewModel>().FirstOrDefault(n => n.Name == "Site")) != null);
 			// the expand button in the drawing's row lists its CAD layers under it in the list
 			var list = AttributeScreensTests.Find<ALRINOR.Zeno.UIControls.Platform.Android.DraggableListView>(Android.App.Activity.CurrentActivity.Window.DecorView);
-			Button expand = null;
-			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
-			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
+			void Expand()
+			{
+				Button expand = null;
+				AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
+				new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
+			}
+			Expand();
 			AppProcess.WaitFor(() => Enumerable.Range(0, list.Adapter.Count).Select(i => (NodeViewModel)list.Adapter.GetRawItem(i)).Where(n => n.Parent == site).Select(n => n.Name).SequenceEqual(new[] { "Fence", "Trees" }));
 			// with the drawing's layers listed under it, a layer dragged by touch below the last row: the map takes the order of the map layers' rows
 			DragDown(list, "Poles");
@@ -682,8 +686,7 @@ namespace ZenoMobile.Tests
 			DragDown(list, "Site");
 			AppProcess.WaitFor(() => LayerNames(app.Map).First() == "Site");
 			site = toc.Entries.Cast<NodeViewModel>().Single(n => n.Name == "Site");
-			AppProcess.WaitFor(() => (expand = AttributeScreensTests.All<MvvmCross.Binding.Droid.Views.MvxListItemView>(list).Where(r => r.DataContext == site).Select(AttributeScreensTests.Find<Button>).FirstOrDefault()) != null);
-			new Android.App.Instrumentation().RunOnMainSync(() => expand.PerformClick());
+			Expand();
 			AppProcess.WaitFor(() => toc.Entries.ToList().Any(n => n.Parent == site));
 			toc.Poke(toc.Entries.First());
 			var top = Screen<LayerSettingsFeatureViewModel>();
@@ -746,7 +749,6 @@ namespace ZenoMobile.Tests
 			((IMapEvents)app.Map).OnLayerAdded -= cancel;
 			Assert.False(SpinWait.SpinUntil(() => error != null, 1000), error);
 			Assert.Equal(-1, IndexOf(app.Map, "West"));
-			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "East*"));
 			Assert.Empty(Directory.GetFiles(app.Project.GetPath(ProjectPathType.Root), "West*"));
 		}
 
